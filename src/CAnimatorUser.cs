@@ -1,0 +1,864 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+
+[RequireComponent(typeof(Animator))]
+public class CAnimatorUser : CAnimatorController {
+
+    public enum e_Character {
+        woman = 0,
+        man = 1
+    }
+    public e_Character character;
+    private float lastRecoverTime;
+    private float blinkTimer;
+    private bool blinkTransparent;
+    private bool colorRestored;
+
+    private Dictionary<int, CUnit> outlinedTargets = new Dictionary<int, CUnit>();
+    void Start()
+    {
+        GameObject armorObject = null;
+        GameObject weaponObject = null;
+        CUserControl cUserControl = (CUserControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_USER_CONTROL);
+        // The object name is expected to start with the user id followed by 'c'; with no 'c',
+        // IndexOf gives -1 and Substring throws, and a non-numeric prefix makes long.Parse throw.
+        int separatorIndex = base.transform.name.IndexOf('c');
+        string userIdText = base.transform.name.Substring(0, separatorIndex);
+        CUser user = cUserControl.GetUser(long.Parse(userIdText));
+        CItemControl cItemControl = (CItemControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_START_INIT);
+        CItemInfo itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.ezd.dfd);
+        CItem itemParts;
+        string path = string.Empty;
+        string armorModel = string.Empty;
+        // A preview item from the UI takes priority only for the local player; otherwise a costume
+        // armor wins over the equipped armor.
+        if (itemInfo != null && user.bfq == CSingleton<CClient>.ezd.ࠤ.bfq)
+        {
+            armorModel = this.GetPreviewModel(itemInfo);
+        }
+        else if (null != (itemParts = user.ࢶ.GetItemParts(CItemInfo.e_Part.costume_armor)))
+        {
+            CItemInfoCostume cItemInfoCostume = (CItemInfoCostume)itemParts.bef;
+            armorModel = cItemInfoCostume.ࠈ;
+        }
+        else if (null != (itemParts = user.ࢶ.GetItemParts(CItemInfo.e_Part.armor)))
+        {
+            CItemInfoArmor cItemInfoArmor = (CItemInfoArmor)itemParts.bef;
+            armorModel = cItemInfoArmor.beb;
+        }
+        // An empty result means nothing to dress, so the default body parts stay active.
+        if (armorModel != string.Empty)
+        {
+            switch (this.character)
+            {
+                case CAnimatorUser.e_Character.man:
+                    {
+                        base.cqi.ࢦ.ActiveParts("body", false);
+                        base.cqi.ࢦ.ActiveParts("face", false);
+                        base.cqi.ࢦ.ActiveParts("option", false);
+                        base.cqi.ࢦ.ActiveParts("hair", false);
+                        base.cqi.ࢦ.ActiveParts("skin", false);
+                        // The man branch passes path, which is never assigned from string.Empty,
+                        // so armorModel is not used here; the woman branch passes armorModel.
+                        armorObject = base.cqi.ࢦ.AttachParts(base.cqi.ࢦ.dcc, path, true);
+                        break;
+                    }
+                case CAnimatorUser.e_Character.woman:
+                    {
+                        base.cqi.ࢦ.ActiveParts("body", false);
+                        base.cqi.ࢦ.ActiveParts("face", false);
+                        base.cqi.ࢦ.ActiveParts("option", false);
+                        base.cqi.ࢦ.ActiveParts("hair", false);
+                        base.cqi.ࢦ.ActiveParts("hiar", false);
+                        base.cqi.ࢦ.ActiveParts("skin", false);
+                        armorObject = base.cqi.ࢦ.AttachParts(base.cqi.ࢦ.dcc, armorModel, true);
+                        break;
+                    }
+            }
+        }
+        itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.ezd.ࡢ);
+        string weaponModel = string.Empty;
+        // Same priority as armor: local preview first, then costume weapon, then the equipped
+        // weapon.
+        if (itemInfo != null && user.bfq == CSingleton<CClient>.ezd.ࠤ.bfq)
+        {
+            weaponModel = this.GetPreviewModel(itemInfo);
+        }
+        else if (null != (itemParts = user.ࢶ.GetItemParts(CItemInfo.e_Part.costume_weapon)))
+        {
+            CItemInfoCostume cItemInfoCostume2 = (CItemInfoCostume)itemParts.bef;
+            weaponModel = cItemInfoCostume2.ࠈ;
+        }
+        else if (null != (itemParts = user.ࢶ.GetItemParts(CItemInfo.e_Part.weapon)))
+        {
+            CItemInfoWeapon cItemInfoWeapon = (CItemInfoWeapon)itemParts.bef;
+            weaponModel = cItemInfoWeapon.bdz;
+        }
+        if (weaponModel != string.Empty)
+        {
+            base.cqi.ࢦ.ActiveParts("Bow", false);
+            weaponObject = base.cqi.ࢦ.AttachParts(base.cqi.ࢦ.dcc, weaponModel, false);
+        }
+        // The base start runs after parts are attached, so the animator sees the dressed model.
+        base.Start();
+        // Layer 1 gets full weight only when the controller has a second layer; SetLayerWeight on
+        // a missing layer would be out of range.
+        if (base.cqe.layerCount >= 2)
+        {
+            base.SetLayerWeight(1, 1f);
+        }
+        // Weapon and armor are reparented to the bones before Generate and socket setup; either
+        // may still be null when nothing was attached.
+        base.cqi.ࢦ.MoveChildBip01(base.cqi.ࢦ.dcc, weaponObject);
+        base.cqi.ࢦ.MoveChildBip01(base.cqi.ࢦ.dcc, armorObject);
+        base.cqi.ࢦ.Generate(base.cqi.ࢦ.dcc);
+        base.cqi.ࢦ.SetBipSocket();
+        base.cqi.ࢦ.SetDicShader();
+        // Both preview ids are cleared once consumed, so the next spawned character falls back to
+        // its equipped items.
+        CSingleton<CGlobalUI>.ezd.ࡢ = 0;
+        CSingleton<CGlobalUI>.ezd.dfd = 0;
+        // Without an "ikPosition" object the IK anchor stays unset and InitIK is not run here.
+        GameObject ikObject = GameObject.Find("ikPosition");
+        if (ikObject == null)
+        {
+            return;
+        }
+        this.ࢨ = (Transform)ikObject.GetComponent(typeof(Transform));
+        this.InitIK();
+    }
+    /// <summary>
+    /// Maps a previewed item to its model name by part; any other part yields an empty string,
+    /// which leaves the model undressed.
+    /// </summary>
+    private string GetPreviewModel(CItemInfo itemInfo)
+    {
+        switch (itemInfo.bdj)
+        {
+            case CItemInfo.e_Part.weapon:
+                return ((CItemInfoWeapon)itemInfo).bdz;
+            case CItemInfo.e_Part.armor:
+                return ((CItemInfoArmor)itemInfo).beb;
+            case CItemInfo.e_Part.costume_weapon:
+            case CItemInfo.e_Part.costume_armor:
+                return ((CItemInfoCostume)itemInfo).ࠈ;
+            default:
+                return string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// Fires the currently held skill. Only when Shoot succeeds is the slot consumed and the effect
+    /// played; the UI, recoil and skill end only apply to the local player.
+    /// </summary>
+    private void onShot()
+    {
+        CPlayerSkill havePlayerSkill = base.cqi.exs.GetHavePlayerSkill(base.cqi.exs.cxg);
+        if (havePlayerSkill == null)
+        {
+            return;
+        }
+        if (havePlayerSkill.Shoot())
+        {
+            base.cqi.exs.RemoveSkillLeaveMaxSkillSlot();
+            havePlayerSkill.ShotEffect();
+            if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+            {
+                CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
+                CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
+                cUIManager.evt.RevertOriginalColor(string.Concat(new object[]
+				{
+					"skill_bar_fill",
+					havePlayerSkill.ࠑ.ࡳ,
+					"_",
+					havePlayerSkill.ࠑ.ࡩ
+				}), true);
+                cCameraManager.clu.StartRecoil();
+                cUIManager.ShootEffect();
+                // Outside pvp the skill ends right after the shot, restoring time scale and
+                // monsters; in pvp BeginSkill is not used, so there is nothing to end.
+                if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp)
+                {
+                    this.EndSkill();
+                }
+            }
+        }
+    }
+    /// <summary>
+    /// Tracks animator state changes and applies one-shot effects on entering a state, then
+    /// per-frame aim and IK for the current state.
+    /// </summary>
+    void Update()
+    {
+        if (base.cqe == null)
+        {
+            return;
+        }
+        if (null == base.cqi)
+        {
+            return;
+        }
+        CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_VISUAL_CONTROL);
+        if (cVisualControl.etj == null)
+        {
+            return;
+        }
+        CAnimatorController.e_State animState = base.GetAnimState();
+        // When the visual state differs, only terminal states are handled, so Die, Win, Lose and
+        // UI are pushed to Max once without other effects.
+        if (cVisualControl.etj.ezf != CDefine.dry)
+        {
+            if (animState != this.cqk)
+            {
+                this.cqk = animState;
+                this.cql = animState;
+                switch (animState)
+                {
+                    case CAnimatorController.e_State.Die:
+                    case CAnimatorController.e_State.Win:
+                    case CAnimatorController.e_State.Lose:
+                    case CAnimatorController.e_State.UI:
+                        {
+                            base.SetAnimState(CAnimatorController.e_State.Max, false, false);
+                            break;
+                        }
+                }
+            }
+        }
+        else if (!(CUnit.e_UnitType.user != base.cqi.exy))
+        {
+            if (CAnimatorController.e_State.None != animState && this.cqk != animState)
+            {
+                // Leaving a roll gives 0.2 s of body-hit protection and clears the flag set during
+                // the roll.
+                switch (this.cqk)
+                {
+                    case CAnimatorController.e_State.Roll:
+                        {
+                            base.cqi.EnableOnOneHitCollision(CCollisionProcess.e_CollisionPart.BODY);
+                            base.cqi.exs.bfi = Time.time + 0.2f;
+                            base.cqi.exr.bfg = false;
+                            break;
+                        }
+                }
+                this.cqk = animState;
+                this.cql = animState;
+                // Speed is reset on every transition; AttackReady then overrides it to 3.
+                base.SetSpeed(base.cqi.eyd);
+                switch (this.cqk)
+                {
+                    case CAnimatorController.e_State.Select:
+                        {
+                            break;
+                        }
+                    case CAnimatorController.e_State.Idle:
+                    case CAnimatorController.e_State.Run:
+                        {
+                            base.cqi.exr.bfg = false;
+                            break;
+                        }
+                    case CAnimatorController.e_State.AttackReady:
+                        {
+                            CSoundManager cSoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
+                            cSoundManager.PlayMotionSound((int)(this.character + 1), "조준", false);
+                            if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+                            {
+                                this.BeginShot();
+                            }
+                            base.cqi.exr.bfg = false;
+                            base.SetSpeed(3f);
+                            break;
+                        }
+                    case CAnimatorController.e_State.AttackShoot:
+                        {
+                            CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
+                            // Each shot spends one arrow; reaching zero moves the event to the
+                            // result state after 1 s.
+                            base.cqi.exs.cwx--;
+                            if (base.cqi.exs.cwx <= 0)
+                            {
+                                CSingleton<CState>.ezd.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
+                                CSingleton<CState>.ezd.AddEventStateChangeTime(1f, true);
+                            }
+                            CSoundManager cSoundManager2 = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
+                            cSoundManager2.StopMotionSound((int)(this.character + 1), "조준");
+                            // 255 marks "no skill selected": a normal arrow is fired below,
+                            // otherwise the held skill runs.
+                            if (base.cqi.exs.cxg != 255)
+                            {
+                                if (CSingleton<CClient>.ezd.eti.GetMapType() == stMapInfo.e_Type.pvp)
+                                {
+                                    CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
+                                    // In pvp with this flag set, the opponent is forced to roll: a
+                                    // dodge label appears after 0.4 s, they get 0.6 s of
+                                    // protection and their dodge count rises.
+                                    if (cUIManager.evt.ࢫ)
+                                    {
+                                        CUnitManager cUnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+                                        CUnit otherUserUnit = cUnitManager.GetOtherUserUnit(base.cqi.exn);
+                                        if (otherUserUnit != null && otherUserUnit.exs != null && otherUserUnit.exs.cwu != null && otherUserUnit.exs.cwu.ewu != null)
+                                        {
+                                            CTriggerManager cTriggerManager = (CTriggerManager)this.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
+                                            cTriggerManager.CreateTrigger(new CTriggerAdd3DTextUI(Time.time + 0.4f, 0f, "Prefabs/UI/UIText_set", otherUserUnit.eyb - otherUserUnit.eyc * cCameraManager.ࡃ, CLocalization.Get("prefab_play_pvp_set_dodge")));
+                                            otherUserUnit.exs.bfi = Time.time + 0.6f;
+                                            otherUserUnit.exs.cxb++;
+                                            otherUserUnit.exs.cwu.ewu.PlayState(CAnimatorController.e_State.Roll, 0f, 0f);
+                                        }
+                                    }
+                                    this.onShot();
+                                }
+                                else if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+                                {
+                                    this.BeginSkill();
+                                }
+                            }
+                            else
+                            {
+                                if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+                                {
+                                    ((CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER)).ShootEffect();
+                                    cCameraManager.clu.StartRecoil();
+                                }
+                                // Shots are counted only while playing and before a result is
+                                // pending.
+                                if (CSingleton<CState>.ezd.exf == CState.E_EVENT_STATES.ESTATE_PLAYING && CSingleton<CState>.ezd.exg != CState.E_EVENT_STATES.ESTATE_RESULT)
+                                {
+                                    base.cqi.exs.cxa++;
+                                }
+                                CMissileManager cMissileManager = (CMissileManager)this.Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
+                                // Missile 10000 is the plain arrow; a zero id means it is not
+                                // loaded, and nothing is fired. Remote players use the pvp effect.
+                                stMissileInfo missileInfo = cMissileManager.GetMissileInfo(10000);
+                                if (0 != missileInfo.ࠆ)
+                                {
+                                    cMissileManager.CreateMissile(base.cqi, null, base.cqi.ࡑ, missileInfo.ࠆ, 0, (base.cqi.exn != CSingleton<CClient>.ezd.ࠤ.bfq) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.cqi.ࣉ, "arrow01", CUnit.e_UnitType.user, default(Vector3));
+                                }
+                            }
+                            break;
+                        }
+                    case CAnimatorController.e_State.Roll:
+                        {
+                            CSoundManager cSoundManager3 = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
+                            cSoundManager3.PlayMotionSound((int)(this.character + 1), "회피", false);
+                            break;
+                        }
+
+                    case CAnimatorController.e_State.HitByAttack:
+                    case CAnimatorController.e_State.Hit:
+                        {
+                            CSoundManager cSoundManager4 = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
+                            cSoundManager4.PlayMotionSound((int)(this.character + 1), "피격", false);
+                            break;
+                        }
+                    case CAnimatorController.e_State.Die:
+                    case CAnimatorController.e_State.Win:
+                    case CAnimatorController.e_State.Lose:
+                    case CAnimatorController.e_State.UI:
+                        {
+                            base.SetAnimState(CAnimatorController.e_State.Max, false, false);
+                            break;
+                        }
+                }
+            }
+            // Per-frame handling of the current state, run after any transition above.
+            switch (this.cqk)
+            {
+                case CAnimatorController.e_State.AttackShoot:
+                    {
+                        base.SetIK(false, true, Vector3.zero);
+                        base.SetLookAt(false, Vector3.zero);
+                        break;
+                    }
+                case CAnimatorController.e_State.AttackReady:
+                case CAnimatorController.e_State.AttackIdle:
+                    {
+                        if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+                        {
+                            CCameraManager cCameraManager2 = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
+                            // Aim time accumulates per frame and is capped at the full-aim time;
+                            // with a skill selected it jumps straight to full.
+                            cCameraManager2.ࠏ += Time.deltaTime;
+                            if (base.cqi.exs.cww < cCameraManager2.ࠏ || base.cqi.exs.cxg != 255)
+                            {
+                                cCameraManager2.ࠏ = base.cqi.exs.cww;
+                            }
+                            this.SetAimPercent(CDefine.CalPercent(base.cqi.exs.cww, cCameraManager2.ࠏ));
+                        }
+                        this.InitIK();
+                        // IK follows the aim point only when the pvp link is up or the map needs
+                        // no pvp network.
+                        if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq && (PVPServer.CPVPPacket.cjb || !CSingleton<CClient>.ezd.eti.NeedPVPNetWork()))
+                        {
+                            base.SetIK(true, true, CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.Vector3());
+                            base.SetLookAt(true, CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.Vector3());
+                        }
+                        break;
+                    }
+                default:
+                    {
+                        // Outside aiming states, a leftover aim is closed: partial aim without a
+                        // skill, or less than full aim with one.
+                        if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq && ((base.cqi.exs.cxg == 255 && base.cqi.ࣉ > 0f) || (base.cqi.exs.cxg != 255 && base.cqi.ࣉ < 1f)))
+                        {
+                            this.EndShot();
+                        }
+                        base.SetIK(false, true, Vector3.zero);
+                        base.SetLookAt(false, Vector3.zero);
+                        break;
+                    }
+            }
+            // Runs every frame for users so the invulnerability blink can start and stop.
+            this.UnBeatableTimeColor();
+        }
+    }
+    /// <summary>
+    /// Clamps to 1 and forces 1 when a skill is held. The ring scale is 3 - 2p: 0 gives 3, 0.5
+    /// gives 2, 1 gives 1.
+    /// </summary>
+    public void SetAimPercent(float percent)
+    {
+        if (base.cqi.exs.cxg != 255 || 1f < percent)
+        {
+            percent = 1f;
+        }
+        if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+        {
+            CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
+            CDefine.dso.x = (CDefine.dso.y = 3f - 2f * percent);
+            // The full-aim sound and tween fire only on the frame aim first reaches 1, because the
+            // stored value is updated last.
+            if (base.cqi.ࣉ < 1f && 1f <= percent)
+            {
+                CSoundManager cSoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
+                cSoundManager.PlayMotionSound((int)(this.character + 1), "full_aim", false);
+                cUIManager.evt.EnableSelfTweener("aim_round", true);
+            }
+            // Guards the ring against shrinking below unit scale.
+            if (CDefine.dso.x < 1f)
+            {
+                CDefine.dso = Vector3.one;
+            }
+            if (cUIManager.evt.GetActiveUI("aim_round"))
+            {
+                cUIManager.evt.EditScale("aim_round", CDefine.dso);
+            }
+            if (cUIManager.evt.GetActiveUI("txt_aim_num"))
+            {
+                cUIManager.evt.EditUILabelText("txt_aim_num", (int)(percent * 100f) + " / 100", null);
+            }
+            if (cUIManager.evt.GetActiveUI("uisprite_aim_bar"))
+            {
+                cUIManager.evt.EditUISpriteFillAmount("uisprite_aim_bar", percent);
+            }
+        }
+        // Stored after the UI so the crossing check above compares old and new values.
+        base.cqi.ࣉ = percent;
+    }
+    public void CancelAttack()
+    {
+        if (base.cqi.exn != CSingleton<CClient>.ezd.ࠤ.bfq)
+        {
+            return;
+        }
+        // A skill ends only outside pvp, matching onShot; the shot UI is always closed for the
+        // local player.
+        if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp && 255 != base.cqi.exs.cxg)
+        {
+            this.EndSkill();
+        }
+        this.EndShot();
+    }
+    /// <summary>
+    /// Moves the character along x by state, outlines the aim target, clamps to map bounds and
+    /// regenerates HP.
+    /// </summary>
+    private void FixedUpdate()
+    {
+        if (base.cqe == null)
+        {
+            return;
+        }
+        if (null == base.cqi)
+        {
+            return;
+        }
+        CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_VISUAL_CONTROL);
+        if (cVisualControl.etj.ezf != CDefine.dry)
+        {
+            return;
+        }
+        CAnimatorController.e_State animState = base.GetAnimState();
+        // Non-user units only regenerate.
+        if (CUnit.e_UnitType.user != base.cqi.exy)
+        {
+            this.RecoverHP();
+            return;
+        }
+        // Stays true unless a target is outlined this step, so the outline is cleared when aiming
+        // stops or the target is lost.
+        bool resetOutline = true;
+        switch (animState)
+        {
+            case CAnimatorController.e_State.Idle:
+            case CAnimatorController.e_State.Run:
+                {
+                    if (!base.cqi.exr.bfh)
+                    {
+                        // Running moves 3x faster than walking while aiming. In pvp the side not
+                        // matching the room id moves along -x, mirroring the two players.
+                        float runDistance = base.cqi.eyd * base.cqi.exw.ࢅ * base.cqi.exw.cwh.x * Time.deltaTime * 3f;
+                        if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢦ)
+                        {
+                            base.cqi.exw.ࠀ.x += runDistance;
+                        }
+                        else
+                        {
+                            base.cqi.exw.ࠀ.x -= runDistance;
+                        }
+                        base.SetMoveSpeed(base.cqi.exw.ࢅ);
+                        base.SetMoveX(base.cqi.exw.cwh.x);
+                        if (base.cqi.exw.ࢅ != 0f)
+                        {
+                            CSoundManager cSoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
+                            cSoundManager.PlayMotionSound((int)(this.character + 1), "달리기", true);
+                        }
+                        else
+                        {
+                            CSoundManager cSoundManager2 = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
+                            cSoundManager2.StopMotionSound((int)(this.character + 1), "달리기");
+                            cSoundManager2.StopMotionSound((int)(this.character + 1), "걷기");
+                        }
+                    }
+                    break;
+                }
+            case CAnimatorController.e_State.AttackReady:
+            case CAnimatorController.e_State.AttackIdle:
+            case CAnimatorController.e_State.AttackShoot:
+                {
+                    if (!base.cqi.exr.bfh)
+                    {
+                        float walkDistance = base.cqi.eyd * base.cqi.exw.ࢅ * base.cqi.exw.cwh.x * Time.deltaTime;
+                        base.SetSpeed(base.cqi.eyd);
+                        if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢦ)
+                        {
+                            base.cqi.exw.ࠀ.x += walkDistance;
+                        }
+                        else
+                        {
+                            base.cqi.exw.ࠀ.x -= walkDistance;
+                        }
+                        base.SetMoveSpeed(base.cqi.exw.ࢅ);
+                        base.SetMoveX(base.cqi.exw.cwh.x);
+                        base.SetMoveZ(base.cqi.exw.cwh.y);
+                        if (base.cqi.exw.ࢅ != 0f)
+                        {
+                            CSoundManager cSoundManager3 = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
+                            cSoundManager3.PlayMotionSound((int)(this.character + 1), "걷기", true);
+                        }
+                    }
+                    if (animState != CAnimatorController.e_State.AttackShoot && CSingleton<CClient>.ezd.ࠤ.bfq == base.cqi.exn)
+                    {
+                        CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
+                        CUnit cUnit = cCameraManager.UpdateAimTarget();
+                        if (cUnit != null)
+                        {
+                            CVisualManager cVisualManager = (CVisualManager)this.Manager(CManager.EManagerID.MI_START_INIT);
+                            // A new target first clears the previous outline, so at most one unit
+                            // is tracked at a time.
+                            if (!this.outlinedTargets.ContainsKey(cUnit.ࡧ))
+                            {
+                                CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
+                                this.ResetOutLineMonster();
+                                this.outlinedTargets.Add(cUnit.ࡧ, cUnit);
+                                cUIManager.AddText2DUI("Prefabs/UI/play_monsterHP", cUnit, CUIManager.cGameText.e_Type.hpbar);
+                                cUIManager.evt.SetColor("aim_round", Color.red, false);
+                            }
+                            // The shader is only swapped when not already outlined, avoiding a
+                            // reapply every step.
+                            if (cVisualManager.GetShaderName(cUnit.exo) != "m4story/outline")
+                            {
+                                cVisualManager.ChangeShaderColor(cUnit.exo, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
+                                if (CSingleton<CClient>.ezd.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.exs != null && cUnit.exs.cwu != null)
+                                {
+                                    cVisualManager.ChangeShaderColor(cUnit.exs.cwu.ࢮ, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
+                                }
+                            }
+                            resetOutline = false;
+                        }
+                    }
+                    break;
+                }
+            case CAnimatorController.e_State.AttackReload:
+                {
+                    break;
+                }
+            case CAnimatorController.e_State.Roll:
+                {
+                    // Rolls move 6.5x the base distance per second, in the same mirrored
+                    // direction.
+                    float rollDistance = base.cqi.eyd * base.cqi.ࢱ * Time.deltaTime * 6.5f;
+                    if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢦ)
+                    {
+                        base.cqi.exw.ࠀ.x += rollDistance;
+                    }
+                    else
+                    {
+                        base.cqi.exw.ࠀ.x -= rollDistance;
+                    }
+                    break;
+                }
+        }
+        if (CSingleton<CClient>.ezd.ࠤ.bfq == base.cqi.exn && resetOutline)
+        {
+            this.ResetOutLineMonster();
+        }
+        CMapManager cMapManager = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
+        // Past either x bound the unit is clamped and z is snapped to the map's reference z.
+        if (base.cqi.exw.ࠀ.x < cMapManager.ࠄ.blt)
+        {
+            base.cqi.exw.ࠀ.x = cMapManager.ࠄ.blt;
+            base.cqi.exw.ࠀ.z = cMapManager.ࠄ.bls.z;
+        }
+        else if (cMapManager.ࠄ.ࡣ < base.cqi.exw.ࠀ.x)
+        {
+            base.cqi.exw.ࠀ.x = cMapManager.ࠄ.ࡣ;
+            base.cqi.exw.ࠀ.z = cMapManager.ࠄ.bls.z;
+        }
+        this.RecoverHP();
+    }
+    /// <summary>
+    /// Adds the regen amount every 10 s, capped at max. A zero amount or the blocking flag disables
+    /// it; at full HP the timer restarts, so the first tick comes 10 s after damage.
+    /// </summary>
+    private void RecoverHP()
+    {
+        if (base.cqi.exs.ࠏ)
+        {
+            return;
+        }
+        if (0f == base.cqi.exs.bff)
+        {
+            return;
+        }
+        if (base.cqi.exs.bfd == base.cqi.exs.bfc)
+        {
+            this.lastRecoverTime = Time.time;
+        }
+        else if (this.lastRecoverTime + 10f < Time.time)
+        {
+            this.lastRecoverTime = Time.time;
+            base.cqi.exs.bfc += base.cqi.exs.bff;
+            if (base.cqi.exs.bfd < base.cqi.exs.bfc)
+            {
+                base.cqi.exs.bfc = base.cqi.exs.bfd;
+            }
+            CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
+            cUIManager.UpdateHPBarLabel(base.cqi, 0f);
+            // The blood effect updates only when the heal crosses from at or below 30 % to above
+            // 30 %.
+            if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq && (base.cqi.exs.bfc - base.cqi.exs.bff) / (float)base.cqi.exr.bfd * 100f <= 30f && base.cqi.exs.bfc / (float)base.cqi.exr.bfd * 100f > 30f)
+            {
+                cUIManager.UpdateFXBlood(base.cqi);
+            }
+        }
+    }
+    /// <summary>
+    /// Places the local player's aim point at the IK anchor, shifted 12 toward the opponent side in
+    /// pvp and lowered by a per-character offset.
+    /// </summary>
+    private void InitIK()
+    {
+        if (base.cqi.exn != CSingleton<CClient>.ezd.ࠤ.bfq)
+        {
+            return;
+        }
+        CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.Copy(this.ࢨ.position);
+        if (CSingleton<CClient>.ezd.eti.GetMapType() == stMapInfo.e_Type.pvp && base.cqi.exn != CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢦ)
+        {
+            CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.ࡒ.f -= 12f;
+        }
+        else
+        {
+            CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.ࡒ.f += 12f;
+        }
+        if (this.character == CAnimatorUser.e_Character.man)
+        {
+            CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.cka.f -= 1f;
+        }
+        else if (this.character == CAnimatorUser.e_Character.woman)
+        {
+            CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.cka.f -= 8f;
+        }
+    }
+    /// <summary>
+    /// Starts the held skill: hides the aim UI, drops an unaimable target, turns to face the
+    /// target, optionally pauses monsters, sets the skill time scale and disables collisions.
+    /// </summary>
+    private void BeginSkill()
+    {
+        CPlayerSkill havePlayerSkill = base.cqi.exs.GetHavePlayerSkill(base.cqi.exs.cxg);
+        if (havePlayerSkill == null)
+        {
+            return;
+        }
+        CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
+        cUIManager.evt.ActiveUI("aim_round", false, true);
+        cUIManager.evt.ActiveUI("aim_point", false, true);
+        if (base.cqi.eya != null && !base.cqi.CanAimTarget(base.cqi.eya))
+        {
+            base.cqi.eya = null;
+        }
+        switch (havePlayerSkill.exc.ࡩ)
+        {
+            case stSkillInfo.e_Target.follow:
+                if (base.cqi.eya != null)
+                {
+                    // The offset approximates the bow's origin over the unit position. Angles
+                    // above 180 are wrapped to negative so the camera gets signed pitch and yaw.
+                    Vector3 vector = base.cqi.eya.eyb - base.cqi.exw.ࠀ - new Vector3(0.5f, 1.3f, 0f);
+                    if (Vector3.zero != vector)
+                    {
+                        vector = Quaternion.LookRotation(vector).eulerAngles;
+                        if (180f < vector.x)
+                        {
+                            vector.x -= 360f;
+                        }
+                        if (180f < vector.y)
+                        {
+                            vector.y -= 360f;
+                        }
+                        CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
+                        cCameraManager.clu.Reset(vector.y, vector.x, 90f);
+                    }
+                    base.gameObject.transform.LookAt(base.cqi.eya.eyb);
+                }
+                else
+                {
+                    base.gameObject.transform.LookAt(base.cqi.ࡑ);
+                }
+                break;
+            case stSkillInfo.e_Target.front:
+                {
+                    CCameraManager cCameraManager2 = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
+                    cCameraManager2.clu.ResetY(0f, 90f);
+                    base.gameObject.transform.LookAt(base.cqi.ࡑ);
+                    break;
+                }
+            default:
+                {
+                    base.gameObject.transform.LookAt(base.cqi.ࡑ);
+                    break;
+                }
+        }
+        if (havePlayerSkill.exc.ࡳ)
+        {
+            CMapManager cMapManager = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
+            cMapManager.PauseAllMonster(true, true);
+        }
+        Time.timeScale = havePlayerSkill.exc.bme;
+        base.cqi.EnableAllCollision(false);
+    }
+    /// <summary>
+    /// Reverses BeginSkill and grants 0.03 s of body-hit protection as collisions come back.
+    /// </summary>
+    private void EndSkill()
+    {
+        CMapManager cMapManager = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
+        cMapManager.ContinueAllMonster(true);
+        Time.timeScale = 1f;
+        base.cqi.EnableOnOneHitCollision(CCollisionProcess.e_CollisionPart.BODY);
+        base.cqi.exs.bfi = Time.time + 0.03f;
+        base.cqi.exr.bfg = false;
+    }
+    private void BeginShot()
+    {
+        CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
+        cUIManager.evt.ActiveUI("aim_bar_set", true, true);
+        cUIManager.evt.ActiveUI("aim_round", true, true);
+        this.SetAimPercent(0f);
+    }
+    private void EndShot()
+    {
+        CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
+        CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
+        // The ring tween stops only when no full-aim skill shot is being kept.
+        if (255 == base.cqi.exs.cxg || base.cqi.ࣉ < 1f)
+        {
+            cUIManager.evt.EnableSelfTweener("aim_round", false);
+        }
+        cUIManager.evt.ActiveUI("aim_bar_set", false, true);
+        cUIManager.evt.ActiveUI("aim_point", true, true);
+        // The ring is turned off then on again, presumably to reset its display state.
+        cUIManager.evt.ActiveUI("aim_round", false, true);
+        cUIManager.evt.ActiveUI("aim_round", true, false);
+        cCameraManager.ࠏ = 0f;
+        this.ResetOutLineMonster();
+        base.SetAnimSubState(0f);
+        this.SetAimPercent(0f);
+        // Faces the character straight along +z after aiming.
+        base.gameObject.transform.LookAt(base.cqi.exw.ࠀ + Vector3.forward);
+        cCameraManager.ResetAimTarget();
+    }
+    public void ResetOutLineMonster()
+    {
+        CVisualManager cVisualManager = (CVisualManager)this.Manager(CManager.EManagerID.MI_START_INIT);
+        CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
+        // Null units are skipped but their keys are still cleared at the end.
+        foreach (int key in this.outlinedTargets.Keys)
+        {
+            CUnit cUnit = this.outlinedTargets[key];
+            if (cUnit != null)
+            {
+                cVisualManager.RestoreShader(cUnit.exo);
+                if (CSingleton<CClient>.ezd.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.exs != null && cUnit.exs.cwu != null)
+                {
+                    cVisualManager.RestoreShader(cUnit.exs.cwu.ࢮ);
+                }
+                cUnit.EnableWeekPoint(false);
+            }
+        }
+        cUIManager.evt.RevertOriginalColor("aim_round", true);
+        cUIManager.ClearTargetHPBarUI();
+        this.outlinedTargets.Clear();
+    }
+    /// <summary>
+    /// While invulnerable, alpha toggles between 0.55 and 1 every 0.04 s; once over, it is restored
+    /// to 1 a single time.
+    /// </summary>
+    public void UnBeatableTimeColor()
+    {
+        CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_VISUAL_CONTROL);
+        if (cVisualControl.etj.ezf != CDefine.dry)
+        {
+            return;
+        }
+        if (Time.time < base.cqi.exr.bfi)
+        {
+            this.blinkTimer += Time.deltaTime;
+            if (0.04f < this.blinkTimer)
+            {
+                this.blinkTimer = 0f;
+                if (!this.blinkTransparent)
+                {
+                    CVisualManager cVisualManager = (CVisualManager)this.Manager(CManager.EManagerID.MI_START_INIT);
+                    cVisualManager.SetSkinnedMeshTextureAlpha(base.cqi.exo, "_Color", 0.55f);
+                }
+                else
+                {
+                    CVisualManager cVisualManager2 = (CVisualManager)this.Manager(CManager.EManagerID.MI_START_INIT);
+                    cVisualManager2.SetSkinnedMeshTextureAlpha(base.cqi.exo, "_Color", 1f);
+                }
+                this.blinkTransparent = !this.blinkTransparent;
+            }
+            this.colorRestored = false;
+        }
+        else if (!this.colorRestored)
+        {
+            CVisualManager cVisualManager3 = (CVisualManager)this.Manager(CManager.EManagerID.MI_START_INIT);
+            cVisualManager3.SetSkinnedMeshTextureAlpha(base.cqi.exo, "_Color", 1f);
+            this.colorRestored = true;
+        }
+    }
+}

@@ -1,0 +1,102 @@
+#region EVENT
+/// <summary>
+/// 이벤트 데이터
+/// </summary>
+public class CEventInfo
+{
+	public int					m_iEventIndex;		// 이벤트 인덱스
+	public int					m_iTalkIndex;		// 대화 인덱스
+	public bool					m_bClear;			// 완료여부
+	public	System.Collections.Generic.List<byte>		m_listTrigger;		// 이벤트 시작 조건ID
+	public	System.Collections.Generic.Dictionary<int, CTalkInfo>		m_InfoTalk;			// 대화 정보
+
+	public CEventInfo()
+	{
+		
+	}
+
+
+	public void reset()
+	{
+		m_iEventIndex = 0;
+	}
+}
+
+/// <summary>
+/// 유저의 이벤트 진행 상황
+/// </summary>
+public class CEventProcess
+{
+    public struct stEventReward
+    {
+        public stGachaElement.e_GachaRewardType type;
+        public int                              value;
+    }
+
+    public int bGroupIndex;
+    public int iIndex;
+    public string name;
+    public E_EVENT_TYPE eventType;
+    public int startValue;
+    public int endType;
+    public int endValue;
+    public E_EVENT_END endEvent;
+    public byte isRepeat;
+	public System.DateTime start;
+    public System.DateTime end;
+    /// <summary>
+    /// Stays true until SetEventData fills the object.
+    /// </summary>
+    public bool isEnd = true;
+    public System.Collections.Generic.List<stEventReward> stReward = new System.Collections.Generic.List<stEventReward>();
+
+    /// <summary>
+    /// Rewards are appended, not replaced, so calling this twice on one object duplicates them.
+    /// </summary>
+    public void SetEventData(GameServer.CGamePacket.PackEvent data)
+    {
+        bGroupIndex = data.byGroup.n;
+        iIndex = data.byIndex.n;
+        name = data.sName.str;
+        eventType = (E_EVENT_TYPE)data.eType.n;
+        startValue = data.sValue.n;
+        endType = data.endType.n;
+        endValue = data.endValue.n;
+        endEvent = (E_EVENT_END)data.endEvent.n;
+        isRepeat = data.isRepeat.n;
+        start = data.tStart.time;
+        end = data.tEnd.time;
+        isEnd = false;
+
+        // Only slots with an amount above 0 become rewards. Empty slots leave no entry, so list
+        // positions do not match slot numbers.
+        if (data.giveAmount1.n > 0)
+        {
+            stEventReward eventReward;
+
+            eventReward = new stEventReward();
+            eventReward.type = (stGachaElement.e_GachaRewardType)data.giveType1.n;
+            eventReward.value = data.giveAmount1.n;
+            stReward.Add(eventReward);
+        }
+        if (data.giveAmount2.n > 0)
+        {
+            stEventReward eventReward;
+
+            eventReward = new stEventReward();
+            eventReward.type = (stGachaElement.e_GachaRewardType)data.giveType2.n;
+            eventReward.value = data.giveAmount2.n;
+            stReward.Add(eventReward);
+        }
+        if (data.giveAmount3.n > 0)
+        {
+            stEventReward eventReward;
+
+            eventReward = new stEventReward();
+            eventReward.type = (stGachaElement.e_GachaRewardType)data.giveType3.n;
+            eventReward.value = data.giveAmount3.n;
+            stReward.Add(eventReward);
+        }
+    }
+}
+#endregion

@@ -1,0 +1,175 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using NetworkLibrary.TCPPacket;
+using NetworkLibrary.Packet;
+
+/// <summary>
+/// Loading screen that shows the background and hint, downloads stage content and loads the next
+/// scene.
+/// </summary>
+public class CLoadingUI : CUI
+{
+    private UISlider progressBar;
+    private bool sceneLoadStarted;
+    private float lastProgress;
+    private bool downloadStarted;
+    private float lastCheckTime = -10;
+    private string lastDownloadName = string.Empty;
+    private bool needSendCompleteLoading = true;
+
+    private void Awake()
+    {
+        CDefine.dyz = CDefine.s_Time;
+        CSingleton<CState>.instance.ࢪ = CState.GAME_STATE.GAME_STATE_LOADING;
+        CSingleton<CClient>.instance.Init();
+        InitUI();
+        CSingleton<CGlobalUI>.instance.ࠤ = Time.time;
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+        CSingleton<CGlobalUI>.instance.LoadingNumber(this);
+
+        GameObject ui = Instantiate(ResourceSwitcher.Load("Prefabs/UI/Loading_Panel")) as GameObject;
+
+        AddDynamicUI(ui.transform, "Anchor", string.Empty);
+
+        progressBar = GetUI("Loading_set_Progress_Bar") as UISlider;
+        progressBar.m_fValue = 0.0f;
+
+        CLoadingControl loadingControl = CSingleton<CClient>.instance.Control(CControl.EControlID.CI_LOADING_CONTROL) as CLoadingControl;
+        CSingleton<CGlobalUI>.instance.ࡌ = loadingControl.GetLoadingText();
+        CSingleton<CGlobalUI>.instance.ࠎ = loadingControl.GetLoadingBG();
+
+        Texture2D bgTexture = ResourceSwitcher.Load(CSingleton<CGlobalUI>.instance.ࠎ, typeof(Texture2D)) as Texture2D;
+        EditUITexture("Loading_set_bg", bgTexture);
+        EditUILabelText("Loading_set_txt_hint", string.Empty);
+        CSingleton<CClient>.instance.ࡨ.ࢶ.GetMainPlayer().ClearHitCount();
+
+        // This starts a load here, and Update starts another one once the download flag turns true
+        // in asset-bundle mode.
+        SetSceneLoad();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        CSingleton<CClient>.instance.Update();
+        UpdateUI();
+
+        if (ResourceSwitcher.m_eMode == ResourceSwitcher.eMode.eAssetbundle)
+        {
+            if (false == sceneLoadStarted)
+            {
+                if (ResourceSwitcher.ࡥ == true)
+                {
+                    SetSceneLoad();
+                    sceneLoadStarted = true;
+                }
+            }
+
+            if (false == downloadStarted)
+            {
+                // The flag is set before the check, so a scene name without "stage_" never starts
+                // a download and is not retried.
+                downloadStarted = true;
+                if (CDefine.dry.Contains("stage_") == true)
+                    StartCoroutine(ResourceSwitcher.DownLoadAssetBundleOnce(ResourceSwitcher.GetSceneUpdateInfo(CDefine.dry)));
+            }
+
+            if (false == ResourceSwitcher.ࡥ)
+            {
+                if (ResourceSwitcher.ࡌ == true)
+                {
+                    // This clears the same state as a stall restart, so the next frame starts the
+                    // stage download again.
+                    ResourceSwitcher.ࡌ = false;
+                    StopAllCoroutines();
+                    downloadStarted = false;
+                    ResourceSwitcher.ࡥ = false;
+                    lastCheckTime = -10;
+                    lastProgress = 0;
+                    lastDownloadName = string.Empty;
+                }
+
+                // Starting at -10 makes the first check run at once, then once every ten seconds.
+                if (lastCheckTime + 10.0f < Time.time)
+                {
+                    lastCheckTime = Time.time;
+
+                    // If the same file name shows the same progress after ten seconds, the
+                    // download is treated as stalled and is restarted from scratch.
+                    if (lastDownloadName != string.Empty && (lastProgress == ResourceSwitcher.m_fProgress) && lastDownloadName == ResourceSwitcher.ࡲ)
+                    {
+                        StopAllCoroutines();
+                        downloadStarted = false;
+                        ResourceSwitcher.ࡥ = false;
+                        lastProgress = 0;
+                        lastDownloadName = string.Empty;
+                    }
+                    else
+                    {
+                        lastProgress = ResourceSwitcher.m_fProgress;
+                        lastDownloadName = ResourceSwitcher.ࡲ;
+                    }
+                }
+            }
+        }
+
+        // 씬 변경에 의한 로딩 적용 : 서버는 그대로 있는 상황에서 씬만 변경하는 경우
+        if (async != null)
+        {
+            // Unity stops load progress at 0.9 while scene activation is held back, so 0.9 is
+            // shown as full and lets the ready message go out.
+            progressBar.m_fValue = async.progress >= 0.9f ? 1f : async.progress;
+            EditUILabelText("Loading_set_txt_loading", "Loading..." + CDefine.FloorPoint(progressBar.m_fValue * 100f, 0).ToString());
+            if (CSingleton<CClient>.instance.ὑ.NeedPVPNetWork() == true)
+            {
+                // The flag makes the ready message go out only once, even though progress stays at
+                // 1 on every later frame.
+                if (needSendCompleteLoading && progressBar.m_fValue >= 1.0f)
+                {
+                    PVPServer.CPVPClient pvp_client = (CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP) as PVPServer.CPVPClient);
+                    pvp_client.SendC_PVP_COMPLETE_LOADING();
+                    needSendCompleteLoading = false;
+                }
+            }
+        }
+    }
+
+    public override void NetworkMessageParser(PVPServer.CPVPPacket.SUB packet_type, PKS_PACKET _packet)
+    {
+        switch (packet_type)
+        {
+            case PVPServer.CPVPPacket.SUB.PVP_C_COMPLETE_LOADING:
+                ProcessPVP_C_COMPLETE_LOADING(_packet as PVPServer.CPVPPacket.PVP_C_COMPLETE_LOADING);
+                break;
+        }
+    }
+
+    private void ProcessPVP_C_COMPLETE_LOADING(PVPServer.CPVPPacket.PVP_C_COMPLETE_LOADING rpk)
+    {
+        CDefine.DebugLog("PVP_C_COMPLETE_LOADING error:----------------------------------------" + (CommonNet.ErrorNum)rpk.sError);
+
+        // A non-zero error leaves the turn state alone and keeps the scene inactive.
+        if (rpk.sError != 0)
+            return;
+
+        // The turn type comes from the server's flag, and the counter is reset before the match
+        // scene opens.
+        CSingleton<CClient>.instance.ὑ.dup = (rpk.cjd.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
+        CSingleton<CClient>.instance.ὑ.duq = 0;
+
+        // Activation is allowed only after the server confirms with no error, so in a match the
+        // scene never opens on local progress alone.
+        if (async != null)
+            async.allowSceneActivation = true;
+    }
+
+    private void SetSceneLoad()
+    {
+        StartCoroutine(LoadScene(CDefine.dry, 0.0f));
+    }
+}

@@ -1,0 +1,1461 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class CMainUI : CUI {
+	
+	// Private Variables______________________________________________________________________________
+		
+		private bool							m_bTouchRotate			=	false;
+		
+		private bool							m_bLoadComplete			=	false;		// 다 로딩 해서 보여줄 시점을 캐치해서 Visual을 load를 시작하도록 만드는 인자
+		
+		private List<CUnit>						m_lstUnit				=	new List<CUnit>();
+		
+		private bool							m_bShowUnit				=false;
+		
+		private	UnityEngine.Vector2				m_vLastTouchPos			=	UnityEngine.Vector2.zero;
+		
+		private UnityEngine.Vector2				m_vRotateSpeed		=	new UnityEngine.Vector2(   500f,  500f);
+		private UnityEngine.Vector2				m_vRotateLimit			=	new UnityEngine.Vector2(1000f, 1000f);
+
+		private CPetInfo						m_pPetInfo;
+		
+		private float							m_fRotateX					=	0;
+		private float							m_fRotateY					=	0;
+		
+		private bool							m_bShowHelp		=	false;//< 사용자 버튼 On 판단
+		
+		private bool							m_bCheckReceipt	=true;//<접속시에 문서가져오기 On 판단 
+
+		private bool							m_bEventListReceived				=	false;//< 이벤트 리스팅 체크 
+		
+		// WebView-대기공지
+		private CNoticeControl					m_pNoticeControl		= (CNoticeControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_NOTICE_CONTROL );
+
+		// egg
+		private UnityEngine.GameObject			m_objEgg;
+
+		// attendance
+		private byte							m_byAttendType				=	0;
+		private byte							m_byAttendDay					=	0;
+		private byte							m_byAttendCount					=	0;
+		private bool							m_bAttendBonus					=	false;
+		
+		// 눈치보기 타이머
+		private float                  			m_fStateHideTime                  =   0;
+		private bool							m_bShowState                 =   false;
+
+	// Private Function_______________________________________________________________________________
+		
+		// ----------------------------------------------------------------------------------------------
+		// Free
+		// ----------------------------------------------------------------------------------------------
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+
+			// The first unit is returned to its select pose when the screen goes away.
+			if( 0 != m_lstUnit.Count )
+			{
+				m_lstUnit[ 0 ].SetAnimState( CAnimatorController.e_State.Select, false, false );
+				m_lstUnit[ 0 ].SetAnimSubState( 0f );
+			}
+		}
+		// ----------------------------------------------------------------------------------------------
+		private void Awake()
+		{
+			m_iSceneIndex = CDefine.SCENE_MAIN;
+			
+			// Client 초기화
+			CSingleton<CClient>.instance.Init();
+			
+			// UI 초기화
+			InitUI();
+
+			// 3DUI 초기화
+			Init3DUI();
+		}
+		// ----------------------------------------------------------------------------------------------
+		private void Start()
+		{		
+			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+			if( pGameClient == null )
+				return;
+
+			m_pNoticeControl.init();
+			pGameClient.SendC_GS_MAIN_ENTER( CSingleton<CNetClient>.instance.lSessionKey );
+			CSingleton<CGlobalUI>.instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+			// The waiting popup is closed by the coroutine after 10, unless the entry reply
+			// arrives first and closes it through EH_btn_popup_empty.
+			this.StartCoroutine("WaitForCloseEmpty", 10);
+			
+			CVisualControl pVisual = (CVisualControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_VISUAL_CONTROL );
+			pVisual.ResetLobbyMotion();
+			CSingleton<CClient>.instance.pMap.SetMapType(stMapInfo.e_Type.normal, 0, false);
+
+
+			// 서버에서 받기 전에 UI 간이로 꾸미기
+			if ( false == CSingleton<CClient>.instance.pUser.pUserInfo.bClearMapLoaded)
+			{
+				EditButtonLinkFunction( "Btt_inventory", string.Empty, UIButtonMessage.Trigger.OnClick );
+				EditButtonLinkScript  ( "Btt_inventory", this, UIButtonMessage.Trigger.OnClick );
+
+				EditButtonLinkFunction( "Btt_gacha"	  , string.Empty,   UIButtonMessage.Trigger.OnClick );
+				EditButtonLinkScript  ( "Btt_gacha"	  , this,         UIButtonMessage.Trigger.OnClick );
+			}
+			
+			// 사용자 이름 표시
+			string pszName = CSingleton<CNetClient>.instance.szUserName;
+			// An empty or null name hides the name label.
+			if( pszName == string.Empty || pszName == null )
+			{
+				ActiveUI( "txt_player_name", false, true );
+			}
+			else
+			{
+				ActiveUI( "txt_player_name", true, true );
+				
+				EditUILabelText( "txt_player_name", pszName );
+			}
+
+			ResetProfileImage("img_player_profile");
+
+			// 랭킹보기 버튼
+			ActiveUI("Btt_rangking", false, true);
+
+			// EQ 강화창 new마크
+			ActiveUI( "upgrade_info_+", false, true );
+			ActiveUI( "new_item", false, true );
+			ActiveUI( "on_time", false, true );
+
+			ActiveUI("Btt_event", false, true);
+			EditButtonLinkFunction("Btt_event", "EH_btn_GoEventShop", UIButtonMessage.Trigger.OnClick );
+			EditButtonLinkScript("Btt_event", this, UIButtonMessage.Trigger.OnClick );
+
+		}
+		// ----------------------------------------------------------------------------------------------
+		private void Update()
+		{
+			// Client Frame Update
+			CSingleton<CClient>.instance.Update();
+
+			// UI Frame Update
+			UpdateUI();
+
+
+			// lottery 시간 체크
+			TimeSpan remainTime = CSingleton<CClient>.instance.pUser.pUserInfo.tLotteryTime.Subtract( System.DateTime.Now );
+			// Days are dropped from this format. For example, 1 day 2 hours left shows as
+			// 02:00:00.
+			string text_time = string.Format("{0:00}:{1:00}:{2:00}", remainTime.Hours, remainTime.Minutes, remainTime.Seconds);
+
+			string timeText = CLocalization.Get("script_lottery_time");
+			
+			// The gacha button is re-enabled and the free marker reset on every frame. The branch
+			// below then turns the marker back on while the lottery is free.
+			SetUIButtonEnabled("Btt_gacha",true,true);
+			ActiveUI( "on_time", false, true );
+
+			// Once the lottery time has passed, the free label replaces the countdown. Until then
+			// the countdown uses only Hours, Minutes and Seconds, so any whole days left are not
+			// displayed.
+			if (CSingleton<CClient>.instance.pUser.pUserInfo.tLotteryTime.Ticks < System.DateTime.Now.Ticks)
+			{
+				EditUILabelText("Label_date", null, "script_lottery_free");
+				ActiveUI( "on_time", true, true );
+			}
+			else
+			{
+				EditUILabelText( "Label_date", timeText + "\n" + text_time);
+			}
+
+			// event 시간체크
+			if( CEventShopPopup.sInstance.iState > 0 )
+			{
+				ActiveUI("Btt_event", true, true);
+				TimeSpan  eventTime = CEventShopPopup.sInstance.tExpireTime.Subtract( System.DateTime.Now );
+				// The days part of the TimeSpan is dropped here too. Once the expiry passes,
+				// TotalSeconds is 0 or less and the button is hidden.
+				string text_event_time = string.Format("{0:00}:{1:00}:{2:00}", eventTime.Hours, eventTime.Minutes, eventTime.Seconds);
+				string event_item_text = CLocalization.Get( "script_event_shop" );
+				EditUILabelText("Label_event_item", event_item_text + "\n" + text_event_time );
+				if( eventTime.TotalSeconds <= 0 ) { ActiveUI("Btt_event", false, true); }
+			}
+			else
+			{
+				ActiveUI("Btt_event", false, true);
+			}
+
+			// 정보를 모두 받은 후, Top Help 보기
+			if( m_bShowHelp )
+			{
+				if( CSingleton<CGlobalUI>.instance.bShowTopHelp == false )
+				{
+					CSingleton<CGlobalUI>.instance.bShowTopHelp = true;
+					EH_btn_TopHelpPage();
+					return;
+				}
+				else
+				{
+					// The side help page opens only when Escape or a popup button closes the top
+					// or side help popup, and only once, guarded by bShowSideHelp.
+					if( CSingleton<CInput>.instance.IsPopupButton || Input.GetKeyDown( KeyCode.Escape ) )
+					{
+						if( IsExistPopUIName( "popup_main_top_help_panel(Clone)" ) || IsExistPopUIName( "popup_main_side_help_panel(Clone)" ) ) 
+						{
+							if( ExistProcessEscape() )
+							{
+								if( CSingleton<CGlobalUI>.instance.bShowSideHelp == false )
+								{
+									CSingleton<CGlobalUI>.instance.bShowSideHelp = true;
+									EH_btn_SideHelpPage();
+								}
+
+								return;
+							}						
+						}
+					}
+				}
+			}
+
+
+			//Exit game 	in main ...
+			if( Input.GetKeyDown( KeyCode.Escape ) )
+			{
+				if( IsExistPopUIName( "popup_cash_gacha_open(Clone)" ) )
+				{
+					// gacha대기중
+					return;
+				}
+				if( IsExistPopUIName( "popup_gacha_open(Clone)" ) )
+				{
+					// gacha대기중
+					return;
+				}
+				if( IsExistPopUIName( "popup_gacha_open_multi(Clone)" ) )
+				{
+					// gacha대기중
+					return;
+				}
+
+				if( IsExistPopUIName( "popup_notice_list(Clone)" ) ) // Event Popup 사용중일때
+				{
+					EH_btn_Event_close();
+					return;
+				}
+
+				if( IsExistPopUIName( "popup_notice(Clone)" ) ) // Notice 사용중일때
+				{
+					EH_btn_Notice_close();
+					return;
+				}
+
+				if( IsExistPopUIName( "popup_share_result(Clone)" ) ||
+				    IsExistPopUIName( "popup_share_reward(Clone)" ) ||
+				    IsExistPopUIName( "popup_lotto_result(Clone)" ) )
+				{
+					return;
+				}
+				
+				if( !ExistProcessEscape() )
+				{
+					EH_btn_GoBack();
+				}
+			}
+
+			
+			// Nothing below this point runs until ProcessGS_C_MAIN_ENTER has found every load
+			// complete and created the unit.
+			if( m_bLoadComplete == false )
+			{
+				return;
+			}
+
+			// 공지용 운전 
+			if( m_bCheckReceipt )
+			{
+				// The receipt check waits until no popup is open. The flag is cleared before the
+				// call, so the check runs only once per screen, even if it fails.
+				if( PopupUICount() == 0 )
+				{	
+					m_bCheckReceipt = false;
+					// 접속 시점에만 혹은 성공하면 더 이상 하지 않음.
+					// www 검사 공지
+					CheckReceiptFile();
+				}
+			}
+
+			if( m_lstUnit
+			    == 
+			    null )
+			{
+				return;
+			}
+	
+			// Rotation, appearing, lobby motion and comments only run while the first unit is
+			// playing its select animation.
+			if( 0         == m_lstUnit.Count 
+			   ||
+			    null      == m_lstUnit[ 0 ] 
+			    ||
+				false     == m_lstUnit[ 0 ].IsPlayingSelectAnimation 
+			    )
+			{
+				return;
+			}
+			
+			// 마우스 왼쪽 버튼 이벤트
+			if( CSingleton<CInput>.instance.IsCanScreen() 
+			    &&
+			    false == RestPopupUI()
+			   )
+			{
+				UnityEngine.Vector2	vTouchPos	=	CSingleton<CInput>.instance.GetStartPosition();
+				
+				// A new raycast happens only when the start touch position changes. The rotate
+				// flag then stays bound for as long as the same touch continues.
+				if ( this.m_vLastTouchPos !=  vTouchPos )
+				{
+					RaycastHit	hit;
+					
+					UnityEngine.Physics.Raycast(	UICamera.mainCamera.ScreenPointToRay(	new UnityEngine.Vector3(vTouchPos.x, 			  vTouchPos.y			)			),
+					                            out hit																								);
+
+					// bind a body
+					m_bTouchRotate = (hit.transform != null) && hit.transform.name.Contains( "Btt_comment" );
+				}
+				
+				// move body
+				if( m_bTouchRotate )
+				{
+					// The axis delta is clamped to plus or minus the limit before it is scaled by
+					// the frame time. Example: an axis of 3 times 500 is 1500, clamped to 1000, so
+					// at 60 fps it turns about 16.7 degrees. Only the X value rotates the body,
+					// about the up axis.
+					m_fRotateX = Mathf.Clamp( Input.GetAxis("Mouse X") * m_vRotateSpeed.x, -m_vRotateLimit.x, m_vRotateLimit.x ) * UnityEngine.Time.deltaTime;
+					m_fRotateY = Mathf.Clamp( Input.GetAxis("Mouse Y") * m_vRotateSpeed.y, -m_vRotateLimit.y, m_vRotateLimit.y ) * UnityEngine.Time.deltaTime;
+					m_lstUnit[ 0 ].pController.gameObject.transform.Rotate( Vector3.up * -m_fRotateX );
+				}
+				
+				this.m_vLastTouchPos	=	vTouchPos;
+			}
+
+			// 등장을 시켜주지
+			if( m_bShowUnit == false )
+			{
+				// The unit becomes visible by moving it to layer 8. m_bShowUnit latches once
+				// SetLayer reports success, so this runs until it succeeds and then stops.
+				bool bSet = SetLayer( string.Empty, 8, true, m_lstUnit[ 0 ].pController.gameObject );
+				
+				if ( bSet == true )
+				{
+					m_bShowUnit = true;
+					
+					// 1이는 하늘에서 등장
+					RendererEnableUI( "arrow01", false, UnityEngine.GameObject.Find( "arrow01" ) );
+					
+					// The select animation plays only when iEnterCount is zero.
+					if( CSingleton<CClient>.instance.pUser.pUserInfo.iEnterCount == 0)
+					{
+						m_lstUnit[ 0 ].pController.SetAnimState( CAnimatorController.e_State.Select, false, false );
+					}
+				}				
+			}
+
+			UpdateLobbyMotion();
+
+			UpdateComment();
+
+			//  Character로부터 정보 받아옴. 눈치보기
+			if( true == m_bShowState && m_fStateHideTime < UnityEngine.Time.time )
+			{
+				m_bShowState = false;
+				
+				ActiveUI( "play_playerHP", false, true );
+				
+				ActiveUI( "txt_character"  , true, true );
+				ActiveUI( "Guideline"      , true, true );
+			}
+		}
+
+		void MakeUserPet()
+		{
+			ActiveUI("shadow_small", false, true);
+			ActiveUI("shadow_big", true, true);
+
+			CItem	pItem =	CSingleton<CClient>.instance.pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.pet );
+			if( null != pItem )
+			{
+				// main_pet 찾기
+				UnityEngine.GameObject objPet = UnityEngine.GameObject.Find("main_pet"+CSingleton<CClient>.instance.pUser.lUserID);
+				// If the pet changed elsewhere, the old pet object is destroyed and rebuilt. If it
+				// is unchanged and still exists, it is only shown again. Otherwise a new pet is
+				// created. The object name includes the user ID so that Find can locate it later.
+				if( true == CSingleton<CGlobalUI>.instance.bPetChanged )
+				{
+					CSingleton<CGlobalUI>.instance.bPetChanged = false;
+
+					if( objPet != null )
+					{
+						RendererEnableUI( string.Empty, false, objPet );
+						UnityEngine.Object.Destroy(objPet);
+					}
+					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
+					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.instance.pUser.lUserID);
+					//lobby에서만 펫 그대로 남겨두기
+					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
+				}
+				else if( null != objPet )
+				{
+					RendererEnableUI( string.Empty, true, objPet );
+				}
+				else
+				{
+					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
+					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.instance.pUser.lUserID);
+
+					//lobby에서만 펫 그대로 남겨두기
+					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
+				}
+			}
+		}
+		// End Of _________________________________________________________________________________Free
+
+		// ----------------------------------------------------------------------------------------------
+
+		// Protected Function_____________________________________________________________________________
+		public override void NetworkMessageParser( GameServer.CGamePacket.SUB eSub, NetworkLibrary.Packet.PKS_PACKET pPacket )
+		{
+			switch( eSub )
+			{
+			case GameServer.CGamePacket.SUB.GS_C_MAIN_ENTER       : ProcessGS_C_MAIN_ENTER      ( pPacket as GameServer.CGamePacket.GS_C_MAIN_ENTER       ); break;
+			case GameServer.CGamePacket.SUB.GS_C_ADMIN_LEVEL      : ProcessGS_C_ADMIN_LEVEL     ( pPacket as GameServer.CGamePacket.GS_C_ADMIN_LEVEL      ); break;
+			case GameServer.CGamePacket.SUB.GS_C_DAILY_CHECK	  : ProcessGS_C_DAILY_CHECK     ( pPacket as GameServer.CGamePacket.GS_C_DAILY_CHECK       ); break;
+			case GameServer.CGamePacket.SUB.GS_C_MAIL_LIST		  : ProcessGS_C_MAIL_LIST       ( pPacket as GameServer.CGamePacket.GS_C_MAIL_LIST        ); break;
+			case GameServer.CGamePacket.SUB.GS_C_MAIL_ITEM		  : ProcessGS_C_MAIL_ITEM       ( pPacket as GameServer.CGamePacket.GS_C_MAIL_ITEM        ); break;
+			case GameServer.CGamePacket.SUB.GS_C_QUEST_LIST	      : ProcessGS_C_QUEST_LIST      ( pPacket as GameServer.CGamePacket.GS_C_QUEST_LIST       ); break;
+			case GameServer.CGamePacket.SUB.GS_C_CLEAR_MAP_LIST   : ProcessGS_C_CLEAR_MAP_LIST  ( pPacket as GameServer.CGamePacket.GS_C_CLEAR_MAP_LIST   ); break;
+			case GameServer.CGamePacket.SUB.GS_C_EVENT_LIST   	  : ProcessGS_C_EVENT_LIST      ( pPacket as GameServer.CGamePacket.GS_C_EVENT_LIST       ); break;
+			case GameServer.CGamePacket.SUB.GS_C_EVENT_SHOP   	  : ProcessGS_C_EVENT_SHOP      ( pPacket as GameServer.CGamePacket.GS_C_EVENT_SHOP       ); break;
+			}
+		}
+		// ----------------------------------------------------------------------------------------------
+		// Process
+		// ----------------------------------------------------------------------------------------------
+		void ProcessGS_C_MAIN_ENTER( GameServer.CGamePacket.GS_C_MAIN_ENTER pPacket )
+		{
+			EH_btn_popup_empty();
+
+			// The error code is logged before it is checked. Any nonzero sError aborts the whole
+			// entry: no user data, unit or follow-up requests.
+			CDefine.DebugLog("GS_C_MAIN_ENTER error:----------------------------------------" + (CommonNet.ErrorNum)pPacket.sError);
+			
+			if( 0 != pPacket.sError )
+			{
+				// Error로 접속 실패 처리
+				CDefine.DebugLog("ERRRRRRRRRRRR"); return;
+			}
+			
+			// Main Info
+			CSingleton<CClient>.instance.pUser.pUserInfo.szName         	  = pPacket.name.str;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iExp            = pPacket.exp.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iEnterCount     	  = pPacket.enterCount.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iGold     	  = pPacket.gold.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iCash     	  = pPacket.cash.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iStamina            = pPacket.stamina.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iMaxStamina            = pPacket.maxStamina.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iExpStamp    	  = pPacket.expStamp.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iPresentPoint	      = pPacket.presentPoint.n;
+			
+			CSingleton<CClient>.instance.pUser.pUserInfo.szGuildName        	  = pPacket.guildName.str;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iGuildIndex            = pPacket.guildIndex.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.tEnterTime   	  = CSingleton<CClock>.instance.ProcessTime();
+
+			CSingleton<CClient>.instance.pUser.pUserInfo.iBossIndex            = pPacket.bossIndex.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.bBossRaid           = pPacket.bossRaid.b;
+			CSingleton<CClient>.instance.pUser.pUserInfo.bEggOpened    = pPacket.eggOpened.b;
+			CSingleton<CClient>.instance.pUser.pUserInfo.bTutorialDone   = pPacket.tutorialDone.b;
+
+			CSingleton<CClient>.instance.pUser.pUserInfo.bEventFlag1         = pPacket.eventFlag1.b;
+			CSingleton<CClient>.instance.pUser.pUserInfo.bEventFlag2         = pPacket.eventFlag2.b;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iHeart              = pPacket.heart.n;
+			
+			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpPoint        = pPacket.pvpPoint.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpRank       = pPacket.pvpRank.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpWin                 = pPacket.pvpWin.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpLose                 = pPacket.pvpLose.n;
+			CSingleton<CClient>.instance.pUser.pUserInfo.szPvpTeam                 = pPacket.pvpTeam.str;
+			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpGrade            = pPacket.pvpGrade.n;
+			
+			CSingleton<CClient>.instance.pUser.pUserInfo.bBattleInvite    = pPacket.battleInvite.b;
+			CSingleton<CClient>.instance.pUser.pUserInfo.tBossRaidEndTime        = pPacket.bossRaidEndTime.time;
+			// The server sends the seconds remaining, which are turned into a local wall-clock
+			// deadline for the countdown in Update.
+			System.DateTime tTime = System.DateTime.Now.AddSeconds( pPacket.lotteryRemainSec.n );
+			CSingleton<CClient>.instance.pUser.pUserInfo.tLotteryTime = tTime;
+			CSingleton<CClient>.instance.pUser.pUserInfo.bFirstPurchase                = pPacket.firstPurchase.b;
+
+			// DateTime.Compare returns 1 when the raid end time is later than now, so stage 30 is
+			// set only for a raid that is still running.
+			if ( true == CSingleton<CClient>.instance.pUser.pUserInfo.bBossRaid &&
+			     1 == DateTime.Compare( CSingleton<CClient>.instance.pUser.pUserInfo.tBossRaidEndTime, DateTime.Now ) )
+			{
+				CSingleton<CClient>.instance.pUser.pUserInfo.iBossRaidStage = 30;
+			}
+
+			COptionControl optionControl = (COptionControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+			optionControl.eBattleInvite = CSingleton<CClient>.instance.pUser.pUserInfo.bBattleInvite ? COptionControl.e_BattleInvite.ON : COptionControl.e_BattleInvite.OFF;
+
+			// Equipped items are cleared, and items are then added only if their UID is not
+			// already held, so entering the screen again does not duplicate the inventory.
+			CSingleton<CClient>.instance.pUser.pUserInfo.ClearEquipItem();
+			CItemControl      pItemControl    = (CItemControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_START_INIT );
+			
+			CItem pItem     = null;
+
+			if( pPacket.items.array != null )
+			{
+				foreach( GameServer.CGamePacket.PackItem pPackItem in pPacket.items.array )
+				{
+					// A null entry stops the whole handler. Items after it, the follow-up requests
+					// and the unit creation are all skipped.
+					if( null == pPackItem )
+					{
+						CDefine.DebugLog( "null == pPackItem" );
+						return;
+					}
+					
+					pItem = new CItem( pPackItem );
+					
+					if( false == CSingleton<CClient>.instance.pUser.pUserInfo.ExistItem( pItem.lUID ) )
+					{
+						CSingleton<CClient>.instance.pUser.pUserInfo.AddItem( pItem );                        
+					}
+				}
+			}
+
+			EditUILabelText( "txt_player_name", CSingleton<CNetClient>.instance.szUserName );
+			ResetProfileImage("img_player_profile");
+
+			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+
+			// This starts the request chain. The daily check reply asks for mail, the mail reply
+			// asks for quests, and the quest reply may ask for the clear-map list.
+			pGameClient.SendC_GS_EVENT_LIST();
+
+			// 출석 체크
+			pGameClient.SendC_GS_DAILY_CHECK();
+
+			// 이벤트 상점 체크
+			CEventShopPopup.sInstance.iState          = pPacket.eventShopState.n;
+			CEventShopPopup.sInstance.SetExpireDateTime( pPacket.eventShopExpire.n );
+			// An expiry of 0 or less means no shop data is valid, so the shop contents are
+			// requested again.
+			if( pPacket.eventShopExpire.n <= 0 )
+			{
+				pGameClient.SendC_GS_EVENT_SHOP();
+			}
+
+
+			// Upgrade 할 수 있는 장비가 있으면 알매직 갱신
+			if( true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.weapon )		||
+                true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.armor )			||
+                true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.necklace )		||
+                true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.ring )			||
+                true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.earring ) )
+            {
+                ActiveUI( "upgrade_info_+", true, true );
+            }
+
+			// upgrade, enchant, new 아이템 체크
+			foreach( CItem upItem in CSingleton<CClient>.instance.pUser.pUserInfo.lstItem )
+			{
+	    		// The check is against the values of dicNewItem, which hold item UIDs as strings.
+	    		if( false == CSingleton<CGlobalUI>.instance.dicNewItem.ContainsValue( upItem.lUID.ToString() ) )
+				{
+					CSingleton<CGlobalUI>.instance.ClearNewItem( upItem.lUID.ToString() );
+				}
+			}	
+
+			CFileControl fileCon = (CFileControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			fileCon.SaveFile();
+
+			if( CSingleton<CGlobalUI>.instance.dicNewItem.Count > 0 )
+			{
+				ActiveUI( "new_item", true, true );
+			}
+
+			// The unit, the pet or egg, and m_bLoadComplete are set up at most once, and only when
+			// the default settings, controls and files have all finished loading. If they have
+			// not, this entry packet does not create the unit.
+			if( true == CSingleton<CClient>.instance.IsLoadDefaultSettingComplete() &&
+			    true == CSingleton<CClient>.instance.IsControlLoadComplete() &&
+				true == CSingleton<CClient>.instance.IsFileLoadComplete()  &&
+			    false ==m_bLoadComplete
+			   )
+			{
+				m_bLoadComplete = true;
+				
+				// When the unit changed, the previous object, named by user ID plus "c0", is
+				// destroyed before the new one is built. Otherwise MakeUserUnit is called with
+				// false as its last argument.
+				if( CSingleton<CGlobalUI>.instance.bUnitChanged )
+				{
+					CSingleton<CGlobalUI>.instance.bUnitChanged = false;
+					UnityEngine.GameObject objlove = UnityEngine.GameObject.Find( CSingleton<CClient>.instance.pUser.lUserID + "c" + 0 );
+					if( objlove != null )
+					{
+						RendererEnableUI( string.Empty, false, objlove );
+						UnityEngine.Object.Destroy( objlove );
+					}
+
+					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.instance.pUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, true ) );
+				}
+				else
+				{
+					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.instance.pUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, false ) );
+				}	
+
+				if( CSingleton<CClient>.instance.pUser.pUserInfo.bEggOpened )
+				{
+					MakeUserPet();
+				}
+				else
+				{
+					ActiveUI("shadow_small", true, true);
+					this.m_objEgg = (UnityEngine.GameObject)UnityEngine.Object.Instantiate( ResourceSwitcher.Load( "Prefabs/background/obj_Egg"                              ,
+				    		(typeof(UnityEngine.GameObject))
+				    		                                                               ),
+				                Vector3.zero, Quaternion.identity );
+					SetLocalPosition( m_objEgg.name, new UnityEngine.Vector3( 0.73f, -0.8f, 2.3f ), m_objEgg );
+					SetLocalRotation( m_objEgg.name, new UnityEngine.Vector3( -10.0f, 0.0f, 0.0f ), m_objEgg );
+					SetLocalScale   ( m_objEgg.name, new UnityEngine.Vector3( 1.0f, 1.0f, 1.0f ), m_objEgg );
+					RendererEnableUI( string.Empty, true, m_objEgg );
+					SetLayer        ( m_objEgg.name, 8, true, m_objEgg );
+					
+					CUnitControl	pUnit	=	(CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+					int		iLevel			=	pUnit.ExpToLevel(CSingleton<CClient>.instance.pUser.pUserInfo.iExp );
+
+                	// egg touch
+					UnityEngine.GameObject			      objEggTouch = (UnityEngine.GameObject)UnityEngine.Object.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/egg_touch" ) );
+					AddDynamicUI				  ( objEggTouch.transform, "Anchor",  string.Empty );
+					EditButtonLinkScript		  ( "egg_touch(Clone)", this,         UIButtonMessage.Trigger.OnClick );
+					EditButtonLinkFunction		  ( "egg_touch(Clone)", "EH_btn_touch_egg", UIButtonMessage.Trigger.OnClick );
+
+					EditUILabelText				  ( "txt_touch", null, "script_awakening" );
+
+
+					// The egg opens at level 5. Below that, the egg layer stays hidden. From level
+					// 5 on, it shows and the egg animator is set to state 34.
+					if( iLevel < 5 )
+					{
+						ActiveUI("egg_layer", false, true);
+
+					}
+					else
+					{
+						ActiveUI("egg_layer", true, true);
+						Animator	pAnimator	=	(Animator)this.m_objEgg.GetComponent( typeof( Animator ) );
+						if( null != pAnimator )
+						{
+							pAnimator.SetInteger( "iState", 34 );
+						}
+					}				
+				}
+
+			}
+		}
+		// ----------------------------------------------------------------------------------------------
+
+
+		void ProcessGS_C_ADMIN_LEVEL( GameServer.CGamePacket.GS_C_ADMIN_LEVEL pPacket )
+		{
+			CDefine.DebugLog("GS_C_ADMIN_LEVEL error:----------------------------------------" + (CommonNet.ErrorNum)pPacket.sError );
+			
+			if( 0 != pPacket.sError )
+			{
+				return;
+			}
+
+		
+			CSingleton<CClient>.instance.pUser.pUserInfo.iExp = pPacket.exp.n;
+
+			SetCharacterUI();
+
+			CUnitControl pUnit = (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+			int level = pUnit.ExpToLevel(CSingleton<CClient>.instance.pUser.pUserInfo.iExp );
+
+			//! 어드민 레벨 변경
+			EditUILabelText("ChatTextListUILabel", GetUILabelText("ChatTextListUILabel") + '\n' + "레벨 변경 성공 : " + level);
+		}
+
+
+		// ----------------------------------------------------------------------------------------------
+
+		void ProcessGS_C_DAILY_CHECK( GameServer.CGamePacket.GS_C_DAILY_CHECK pPacket )
+		{
+			if( pPacket.sError != 0 )
+			{
+				return;
+			}
+
+			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+			
+			// 우편함 리스트 가져오기
+			pGameClient.SendC_GS_MAIL_LIST();
+
+			// 사용자 경쟁 랭킹
+			CShopControl	shopControl = (CShopControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SHOP_CONTROL );
+			shopControl.SetRanker( pPacket.ranker.n );
+
+			// 출석 체크
+			if( false == pPacket.alreadyChecked.b )
+			{
+				m_byAttendType	= pPacket.attendType.n;
+				m_byAttendDay	= pPacket.attendDay.n;
+				m_byAttendCount	= pPacket.attendCount.n;
+				m_bAttendBonus	= pPacket.attendBonus.b;
+			}			
+		}
+		// ----------------------------------------------------------------------------------------------
+		void ProcessGS_C_MAIL_LIST( GameServer.CGamePacket.GS_C_MAIL_LIST pPacket )
+		{
+			CDefine.DebugLog("ProcessGS_C_MAIL_LIST error:----------------------------------------" + (CommonNet.ErrorNum)pPacket.sError );
+			
+			if( pPacket.sError != 0 )
+			{
+				return;
+			}
+			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+
+			// 퀘스트 리스트 가져오기
+			pGameClient.SendC_GS_QUEST_LIST();
+			
+			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+
+			pControl.SetMailList( pPacket.mailList.array );
+		}
+		// ----------------------------------------------------------------------------------------------
+		// 특정 Mail Item 획득
+		void ProcessGS_C_MAIL_ITEM( GameServer.CGamePacket.GS_C_MAIL_ITEM pPacket )
+		{
+			CDefine.DebugLog("ProcessGS_C_MAIL_ITEM error:----------------------------------------" + (CommonNet.ErrorNum)pPacket.sError );
+			
+			if( pPacket.sError != 0 )
+			{
+				return;
+			}
+			
+			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+			
+			pControl.SetMailItem( pPacket );
+
+			SetCharacterUI();
+		}
+
+		// ----------------------------------------------------------------------------------------------
+		void ProcessGS_C_QUEST_LIST( GameServer.CGamePacket.GS_C_QUEST_LIST pPacket )
+		{
+			if( pPacket.sError != 0 )
+			{
+				return;
+			}
+
+			// 퀘스트 리스트 정보
+			CSingleton<CGlobalUI>.instance.SetMainUI( this );
+
+			// 사용자 정보 설정
+			SetCharacterUI();
+			
+			// The clear-map list is requested only on the first load. After that, the help can be
+			// shown right away, and the inventory and gacha buttons are linked in
+			// ProcessGS_C_CLEAR_MAP_LIST.
+			if ( false == CSingleton<CClient>.instance.pUser.pUserInfo.bClearMapLoaded )
+			{
+				// Clear 리스트 가져오기
+				GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+				pGameClient.SendC_GS_CLEAR_MAP_LIST();	
+			}
+			else
+			{
+				m_bShowHelp = true;
+			}
+
+			CQuestControl pControl = (CQuestControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_QUEST_CONTROL );
+			pControl.SetQuestProcess( pPacket );
+			
+			// The new-quest marker shows when at least one quest has been cleared.
+			int count = pControl.QuestClearCount();
+			ActiveUI( "new_quest", (0 < count)?true:false, true );
+			
+			if ( CSingleton<CGlobalUI>.instance.lstDropMessage.Count > 0 )
+			{
+				CSystemMessageControl systemMessageControl = (CSystemMessageControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
+				foreach ( string message in CSingleton<CGlobalUI>.instance.lstDropMessage )
+				{
+					systemMessageControl.Add( E_SYS_MESSAGE.dropitem, 3f, message );
+				}
+			}
+			
+			// The login prompt appears once, for players at level 7 or above who are not logged
+			// in. The asked flag is saved to file so it is not shown again.
+			if ( false == CSingleton<CGlobalUI>.instance.bGooglePlusAsked )
+			{
+				COptionControl optionControl = (COptionControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+				if ( false == optionControl.bGoogleLogin	)
+				{
+					CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+				    int level = unitControl.ExpToLevel( CSingleton<CClient>.instance.pUser.pUserInfo.iExp);
+					if ( 7 <= level )
+					{
+						CFileControl fileControl = (CFileControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			
+						UnityEngine.GameObject	obj	=  (UnityEngine.GameObject)UnityEngine.Object.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/popup_set_ok_no" ) );
+						RemovePopupUI();
+						AddDynamicUI	( obj.transform, "Anchor", string.Empty );
+						AddPopupUI		( "popup_set_ok_no(Clone)" );
+						ActiveUI     	( "popup_set_ok_no(Clone)", true, true );
+						EditButtonLinkFunction( "Btt_popup_set_ok_no_ok", "EH_btn_GoOption", UIButtonMessage.Trigger.OnClick );
+						EditButtonLinkScript  ( "Btt_popup_set_ok_no_ok", this, UIButtonMessage.Trigger.OnClick );
+						EditButtonLinkFunction( "Btt_popup_set_ok_no_no", "RemovePopupUI", UIButtonMessage.Trigger.OnClick );
+						EditButtonLinkScript  ( "Btt_popup_set_ok_no_no", this, UIButtonMessage.Trigger.OnClick );															
+                    
+						EditUILabelText ( "txt_popup_set_ok_no_contents", null, "script_google_plus_login_required" );
+						CSingleton<CGlobalUI>.instance.bGooglePlusAsked = true;
+						fileControl.SaveFile();
+					}
+				}
+			}
+			// Queued drop messages are cleared whether or not they were shown.
+			CSingleton<CGlobalUI>.instance.lstDropMessage.Clear();
+		}
+
+		// ----------------------------------------------------------------------------------------------
+		void ProcessGS_C_CLEAR_MAP_LIST( GameServer.CGamePacket.GS_C_CLEAR_MAP_LIST pPacket )
+		{
+			if( pPacket.sError != 0 )
+			{
+				return;
+			}
+			
+			CUserInfo pUserInfo	= CSingleton<CClient>.instance.pUser.pUserInfo;
+			// The clear-map data is reset first, so a reply replaces the list rather than adding
+			// to it.
+			pUserInfo.ResetClearMapInfo();
+			
+			if( pPacket.clearMaps.array != null )
+			{
+				if( pPacket.clearMaps.array.Length > 0 )
+				{
+					for( int i = 0; i < pPacket.clearMaps.array.Length; ++i )
+					{
+						stClearMapInfo sItem;
+						sItem				=	new stClearMapInfo();
+						sItem.iMapIndex 		= 	pPacket.clearMaps.array[i].mapIndex.n;
+						sItem.eRank			= (CUnitControl.e_Rank)pPacket.clearMaps.array[i].rank.n;
+						sItem.iScore		=	pPacket.clearMaps.array[i].score.n;
+						sItem.iClearCount			=	pPacket.clearMaps.array[i].clearCount.n;
+						sItem.tClearTime		=	pPacket.clearMaps.array[i].clearTime.time;
+						sItem.iBestTime			=	pPacket.clearMaps.array[i].bestTime.n;
+
+						// Ranks at Level_4 or above count as perfect clears.
+						if( (int)(sItem.eRank) >= (int)CUnitControl.e_Rank.Level_4  )
+						{
+							sItem.bPerfect	=	true;
+						}
+
+						pUserInfo.AddClearMapInfo( sItem );
+					}
+				}
+			}
+
+			pUserInfo.bClearMapLoaded				=	true;
+			m_bShowHelp		=	true;
+			
+			// The inventory and gacha buttons get their real handlers only after the clear-map
+			// list has arrived. Until then, Start leaves them with no function.
+			EditButtonLinkFunction( "Btt_inventory", "EH_btn_GoInvenBow", UIButtonMessage.Trigger.OnClick );
+			EditButtonLinkScript  ( "Btt_inventory", this, UIButtonMessage.Trigger.OnClick );
+			EditButtonLinkFunction( "Btt_gacha", "EH_btn_GoShopGacha", UIButtonMessage.Trigger.OnClick );
+			EditButtonLinkScript  ( "Btt_gacha", this, UIButtonMessage.Trigger.OnClick );
+		}
+
+
+
+		//----------------------------------------------------------------------------------------------
+		void ProcessGS_C_EVENT_LIST( GameServer.CGamePacket.GS_C_EVENT_LIST pPacket )
+		{
+			if( pPacket.sError != 0 )
+			{
+				return;
+			}
+			
+			CEventControl kControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+			kControl.SetEventList( pPacket );
+			m_bEventListReceived	=	true;
+		}
+
+		//----------------------------------------------------------------------------------------------
+		void ProcessGS_C_EVENT_SHOP( GameServer.CGamePacket.GS_C_EVENT_SHOP pPacket )
+		{
+			EH_btn_popup_empty();
+
+			if( pPacket.sError != 0 )
+			{
+				return;
+			}
+			
+			CEventShopPopup.sInstance.iState = pPacket.state.n;
+			// The expire time is set from the reply's seconds. The Update timer then hides the
+			// button when it runs out.
+			CEventShopPopup.sInstance.SetExpireDateTime( pPacket.expireSec.n );
+			int iIndex = 0;
+
+			CEventShopPopup.sInstance.lstEventItem.Clear();
+			if( pPacket.items != null )
+			{
+				if( pPacket.items.array != null )
+				{
+					foreach( GameServer.CGamePacket.PackItem package in pPacket.items.array )
+					{
+						CItem sItem = new CItem( package );
+						if( null != sItem )
+						{
+							// Prices are read by the same index as items, so the prices array must
+							// be at least as long as the items array.
+							sItem.iPrice = pPacket.prices.array[ iIndex ].n;
+							CEventShopPopup.sInstance.lstEventItem.Add( sItem );
+						}
+						iIndex++;
+					}
+					// 상점이 열려있다면, 상품을 추가/삭제 해준다.
+					if( CEventShopPopup.sInstance.iState > 0 )
+					{
+						CEventShopPopup.sInstance.ShowEventShopPopup();
+					}
+				}
+			}
+		}
+		// ----------------------------------------------------------------------------------------------
+
+		// Event______________________________________________________
+		
+		public void EH_btn_Event_close()
+		{
+			CNoticeControl pEvent = (CNoticeControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_NOTICE_CONTROL );
+			
+			//NGUI콜백에서 GetUICheckbox 호출하면 false가 들어온다.
+			bool activeToggleState = GetUICheckbox("notice_Checkbox");//팝업창 닫을때의 체크여부
+			
+			//체크시 체크한 시점 저장 이벤트인덱스,날짜 + 이벤트 경로
+			if( true == activeToggleState && (pEvent.iActiveIndex-1) < pEvent.m_lstWebEvent.Count )//현재 이벤트가 진행 중인 이벤트 인지 체크
+			{
+				CSingleton<CGlobalUI>.instance.dicEventSave[ pEvent.m_lstWebEvent[ pEvent.iActiveIndex-1 ].szEventKey ] = System.DateTime.Now.ToString("yyMMdd");
+
+				CFileControl pFileControl = (CFileControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+				pFileControl.SaveFile();
+			}
+			
+			RemovePopupUI( "popup_notice_list" );
+			
+			bool bShow = false;//인덱스 순서대로 이벤트 찾았을떄 없으면 false	
+
+			if( pEvent.iActiveIndex < pEvent.m_lstWebEvent.Count )
+			{
+				// This finds the next event, skipping any that were dismissed today. Events with
+				// no saved date, or a date from another day, are shown. iActiveIndex always moves
+				// one past the last event looked at.
+				for( int i = pEvent.iActiveIndex; i < pEvent.m_lstWebEvent.Count; i++ )
+				{
+					// 닫기를 했는지 오늘 처음 접속했는지를 판단하여 팝업창을 보여줄지를 판단
+					//sEventSave에 딕셔너리가 있는지
+					if( CSingleton<CGlobalUI>.instance.dicEventSave.ContainsKey( pEvent.m_lstWebEvent[ i ].szEventKey ) )
+					{
+						//현재 시간과 서버쪽에서 이벤트 값이 변수에 넣어져 있어야한다.
+						if( DateTime.Now.ToString("yyMMdd") == CSingleton<CGlobalUI>.instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].szEventKey ] )
+						{
+							pEvent.iActiveIndex = i+1;
+							continue;
+						}
+						//닫기를 누르지 않았거나 다른 날일 경우
+						else if( DateTime.Now.ToString("yyMMdd") != CSingleton<CGlobalUI>.instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].szEventKey ] )
+						{
+							pEvent.ShowEventPopup(i);
+							pEvent.iActiveIndex = i+1;
+							bShow = true;
+							break;
+						}
+					}
+					else
+					{
+						pEvent.ShowEventPopup(i);
+						pEvent.iActiveIndex = i+1;
+						bShow = true;
+						break;
+					}
+				}
+			}
+			// When no event is left to show, the web notice opens, and only once.
+			if( (false == bShow) && (pEvent.m_lstWebEvent.Count <= pEvent.iActiveIndex) && (false == pEvent.bCurrentActiveNotice) )
+			{
+				// 모든 이벤트 수령 끝났으면 공지사항 팝업으로
+				pEvent.bCurrentActiveNotice = true;	//이벤트들 전환은 한번만 함
+				pEvent.ActiveInWebNotice();
+			}
+		}
+
+		// Notice______________________________________________________
+
+			
+		public void EH_btn_Notice_close()
+		{
+			RemoveDynamicUI( "popup_notice(Clone)" );
+			RemovePopupUI  (  );
+			
+			// 초기화
+			m_pNoticeControl.DeactivateWebView(  );
+			
+			CSingleton<CGlobalUI>.instance.SetMainUI( this );
+
+			CDailyControl		pControl	= (CDailyControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_DAILY_CONTROL );
+
+			// Type 1 opens the daily popup and type 2 the weekly one. Any other type, including 0
+			// before a daily check reply arrives, opens nothing.
+			if( m_byAttendType == 1 ) // Daily
+			{
+				StartCoroutine( pControl.OpenDailyPopup( m_byAttendDay, m_byAttendCount, 1.0f ) );
+			}
+			else if( m_byAttendType == 2 ) // Weekly
+			{
+				StartCoroutine( pControl.OpenWeeklyPopup( m_byAttendDay, m_byAttendCount, m_bAttendBonus, 1.0f ) );
+			}
+		}
+
+
+		// Notice______________________________________________________
+		
+		public void EH_btn_OpenEventPage()
+		{
+			CMailControl pNoticePanel	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+			pNoticePanel.OpenNoticePopup();
+		}
+		// ----------------------------------------------------------------------------------------------
+	
+		// Mail_______________________________________________________
+		
+		public void EH_btn_mail_item( object objButton)
+		{
+			if( null== GetUIData( ((UnityEngine.GameObject)objButton).name, UIButtonMessage.Trigger.OnClick ) ) return;
+			// The button data holds the mail ID as a boxed long. Null means there is no mail, so
+			// nothing happens.
+			long id = (long)GetUIData( ((UnityEngine.GameObject)objButton).name, UIButtonMessage.Trigger.OnClick );
+			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+			pControl.GetMailItem( id, pControl.m_eTab );
+			
+			CSingleton<CGlobalUI>.instance.AddSelectCardEffect( this, objButton );
+		}
+
+		// 모두받기
+		public void EH_btn_mail_item_all( object objButton)
+		{
+			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+			// An ID of 0 asks for every mail in the current tab.
+			pControl.GetMailItem( 0,  pControl.m_eTab );
+
+			CSingleton<CGlobalUI>.instance.AddSelectCardEffect( this, objButton );
+		}
+
+		void EH_btn_SelectTab_Item()
+		{
+			CMailControl mailCon = (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
+			mailCon.m_eTab = CMailControl.e_Tab.item;
+
+			mailCon.OpenMailPopup();
+		}
+
+		void EH_btn_SelectTab_PresentPoint()
+		{
+			CMailControl mailCon = (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
+			mailCon.m_eTab = CMailControl.e_Tab.presentPoint;
+
+			mailCon.OpenMailPopup();
+		}
+
+		void EH_btn_SelectTab_Coin()
+		{
+			CMailControl mailCon = (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
+			mailCon.m_eTab = CMailControl.e_Tab.coin;			
+
+			mailCon.OpenMailPopup();
+		}
+		// ----------------------------------------------------------------------------------------------
+
+
+		// Daily______________________________________________________
+
+		// daily popup close 공종이벤트 완료시
+		public void EH_btn_daily_close()
+		{
+			CDailyControl		pControl	= (CDailyControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_DAILY_CONTROL );
+			pControl.CloseDailyPopup();
+		}
+		
+		// ----------------------------------------------------------------------------------------------
+
+		// PVP등록
+		void EH_btn_PVP_REG()
+		{
+			
+		}
+			
+
+		// 사용자 정보
+		public void SetCharacterUI()
+		{
+			// Update character exp bar
+			CUnitControl		pUnit	=	(CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+			
+			EditUILabelText( "Lv_count", pUnit.ExpToLevel( CSingleton<CClient>.instance.pUser.pUserInfo.iExp ).ToString());
+			int		iExp		= pUnit.LevelToGainExp( CSingleton<CClient>.instance.pUser.pUserInfo.iExp );
+			int		iLevelExp	= pUnit.LevelNeedExp( pUnit.ExpToLevel( CSingleton<CClient>.instance.pUser.pUserInfo.iExp ) );
+			// fPercent is the experience gained within the current level divided by the experience
+			// that level needs. It is shown floored with a percent sign, and also drives the
+			// progress bar.
+			float	fPercent	= CDefine.CalPercent( iLevelExp, iExp );
+			EditUILabelText( "exp_count", CDefine.FloorPoint( fPercent * 100.0f, 1.0f ) + "%" );
+			EditUISliderValue( "exp_Prog", fPercent);
+
+			// 경험치 변경 체크
+			if ( CSingleton<CClient>.instance.pUser.pUserInfo.iPrevExpStamp != CSingleton<CClient>.instance.pUser.pUserInfo.iExpStamp  )
+			{
+				CSingleton<CClient>.instance.pUser.pUserInfo.iPrevExpStamp = CSingleton<CClient>.instance.pUser.pUserInfo.iExpStamp;
+			}
+		} 
+
+		protected override void EH_btn_GoBack()
+		{
+			UnityEngine.GameObject obj = (UnityEngine.GameObject)UnityEngine.Object.Instantiate( ResourceSwitcher.Load("Prefabs/UI/popup_set_ok_no"));
+			// The popup count is appended to the popup name, so each quit confirmation's buttons
+			// are unique even if several are open.
+			string unique = ( PopupUICount() ).ToString();
+			AddDynamicUI( obj.transform, "Anchor", unique );
+			AddPopupUI( "popup_set_ok_no(Clone)" + unique );
+			ActiveUI     	( "popup_set_ok_no(Clone)" + unique, true, true );
+			EditButtonLinkScript  ( "Btt_popup_set_ok_no_ok" + unique, this, UIButtonMessage.Trigger.OnClick );
+			EditButtonLinkFunction( "Btt_popup_set_ok_no_ok" + unique, "EH_btn_Quit_OK", UIButtonMessage.Trigger.OnClick );
+			EditButtonLinkScript  ( "Btt_popup_set_ok_no_no" + unique, this, UIButtonMessage.Trigger.OnClick );
+			EditButtonLinkFunction( "Btt_popup_set_ok_no_no" + unique, "RemovePopupUI", UIButtonMessage.Trigger.OnClick );															
+			EditUILabelText ( "txt_popup_set_ok_no_contents" + unique, null, "script_exit_game" );
+		}
+
+		// ------------------------------------------------------------------------
+		void EH_btn_TouchGirl()
+		{
+			// 안보일시 보여준다.
+			CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+			CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+			pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.touch) );
+			
+			// 여태까지 보지 못한것 보여준다
+			DisplayState();
+		}
+		// ------------------------------------------------------------------------
+		// capsule
+		private void DisplayState()
+		{
+			// 재실행시 타임갱신
+			m_fStateHideTime = UnityEngine.Time.time + 10.0f;
+			
+			if( false == m_bShowState )
+			{
+				CUser	pUser  =	CSingleton<CClient>.instance.pUser;
+				
+				m_bShowState  = true;
+				
+				// play_playerHP
+				ActiveUI( "play_playerHP", true, true );
+				
+				// playerHP
+				string szHPTitle	= CLocalization.Get( "script_const_player_HP" );
+				string szHP	= "";
+				// The base HP is shown as max HP minus the bonus, followed by " +bonus", so the
+				// two numbers add back up to fMaxHP.
+				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fMaxHP - pUser.pUserInfo.GetMainPlayer().fBonusHP ).ToString() );
+				szHP			+= " +";
+				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fBonusHP ).ToString() );
+				// 표기를 변경
+				EditUILabelText( "playHP", szHPTitle + " : " + szHP );
+				
+				// txt_character_info_attack
+				string szAttackTitle	= CLocalization.Get( "script_const_player_attack_add" );
+				string szAttack	= "";
+				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fAttack ).ToString() );
+				szAttack			+= " +";
+				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fBonusAttack ).ToString() );
+				// 표기를 변경
+				EditUILabelText( "txt_character_info_attack", szAttackTitle + " : " + szAttack );
+
+				// txt_character_info_defence
+				string szDefenceTitle	= CLocalization.Get( "script_const_shield" );
+				string szDefence	= "";
+				szDefence			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fDefence ).ToString() );
+				// 표기를 변경
+				EditUILabelText( "txt_character_info_defence", szDefenceTitle+ " : " + szDefence );
+				
+				// playAim
+				float fAimSpread		= pUser.pUserInfo.GetMainPlayer().fAimSpread;
+				// fAimRate maps the spread onto 0..100 between MIN_AIM_SPREAD and MAX_AIM_SPREAD,
+				// and the label shows the inverse, so a smaller spread reads as higher aim.
+				// Example: with a range of 1 to 5 and a spread of 2, the rate is 25 and the label
+				// shows 75%.
+				float fAimRate		= ( fAimSpread - CPlayerInfo.MIN_AIM_SPREAD ) / ( CPlayerInfo.MAX_AIM_SPREAD - CPlayerInfo.MIN_AIM_SPREAD ) * 100;
+				string szAimTitle	= CLocalization.Get( "script_const_player_AIM" );
+				string szAim	=UnityEngine.Mathf.FloorToInt( 100.0f - fAimRate ).ToString();
+				EditUILabelText( "playAim", szAimTitle + " : " + szAim + "%" );
+				
+				// playCri
+				string szCriTitle	= CLocalization.Get( "script_const_player_CRI" );
+				string szCri	= "";
+				szCri			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fCritical ).ToString() );
+				szCri			+= "%" ;
+				// 표기를 변경
+				EditUILabelText( "playCri", szCriTitle + " + " + szCri );
+
+				// playCriDamage
+				string szCriDamageTitle		= CLocalization.Get( "script_const_player_cri_attack_add" );
+				string szCriDamage	= "";
+				szCriDamage			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fCriticalDamage ).ToString() );
+				// 표기를 변경
+				EditUILabelText( "playCriDamage", szCriDamageTitle + " + " + szCriDamage );
+				
+				// playDamageReduce
+				string szReduceTitle		= CLocalization.Get( "script_const_player_attack_reduce" );
+				string szReduce	= "";
+				szReduce			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fDamageReduce ).ToString() );
+				// 표기를 변경
+				EditUILabelText( "playDamageReduce", szReduceTitle + " + " + szReduce );
+
+				// playResult
+				int	iWin			= pUser.pUserInfo.iPvpWin;
+				int	iLose			= pUser.pUserInfo.iPvpLose;
+				string szResult	= CLocalization.Get( "script_const_player_PVP" );
+				szResult				= szResult.Replace( "%1", iWin.ToString() );
+				szResult				= szResult.Replace( "%2", iLose.ToString() );
+				// 표기
+				EditUILabelText( "playResult", szResult );
+				
+				// playPVP_Rate
+				string szRate	= CLocalization.Get( "script_const_player_PVPRATE" );
+				int	iWinRate			= 0;
+				if( iWin + iLose > 0 )
+				{
+					// Win rate is floored, and it is only computed when at least one match exists,
+					// so a player with no matches shows 0 and no division by zero happens.
+					// Example: 7 wins and 3 losses give 70.
+					iWinRate				= UnityEngine.Mathf.FloorToInt( 100.0f * pUser.pUserInfo.iPvpWin / ( pUser.pUserInfo.iPvpWin + pUser.pUserInfo.iPvpLose ) );
+				}
+				szRate				= szRate.Replace( "%1", iWinRate.ToString() );
+				EditUILabelText( "playPVP_Rate", szRate );
+				
+				//===skill_info				
+				if( pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ) != null)
+				{
+					EditUISprite	( "skill_info_earring" , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ).pInfo.szIcon );
+					ActiveUI		( "txt_skill_info_fire" , false, true );
+					EditUILabelText	( "txt_skill_info_fire_value", CalcItemPartStat(pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fFireDamage ).ToString() ) );
+				}
+				else
+				{
+					
+					ActiveUI		( "skill_info_earring" , false, true );
+					EditUILabelText	( "txt_skill_info_fire_value", string.Empty );
+				}
+				
+				if( pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ) != null )
+				{
+					EditUISprite	( "skill_info_amulet"  , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ).pInfo.szIcon );
+					ActiveUI		( "txt_skill_info_holy", false, true );
+					EditUILabelText	( "txt_skill_info_holy_value"  , CalcItemPartStat(pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fHolyDamage ).ToString() ) );
+				}
+				else
+				{
+					ActiveUI		( "skill_info_amulet"          , false, true );
+					EditUILabelText	( "txt_skill_info_holy"        , "Empty" );
+					EditUILabelText	( "txt_skill_info_holy_value"  , string.Empty );
+				}
+				
+				if(  pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ) != null )
+				{
+					EditUISprite	( "skill_info_rings"  , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ).pInfo.szIcon );
+					ActiveUI		( "txt_skill_info_light", false, true );
+					EditUILabelText	( "txt_skill_info_light_value"  , CalcItemPartStat(pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ) ,-1,-1,-1) +" +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fLightDamage ).ToString() ) );
+				}
+				else
+				{
+					ActiveUI		( "skill_info_rings"  , false, true );
+					EditUILabelText	( "txt_skill_info_light"        , "Empty" );
+					EditUILabelText	( "txt_skill_info_light_value"  , string.Empty );
+				}
+			}
+		}
+		
+		// ----------------------------------------------------------------------------------------------
+		private void UpdateComment()
+		{
+			// The weekly login comment plays first. Both flags are then set, so the plain login
+			// comment branch below only runs when bLoginComment alone is still false.
+			if( false == CSingleton<CGlobalUI>.instance.bLoginWeekComment )
+			{
+				CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+				CSingleton<CGlobalUI>.instance.bLoginWeekComment = true;
+				CSingleton<CGlobalUI>.instance.bLoginComment = true; // 로그인 2개 체크
+				CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+				pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.loginWeek) );
+			}
+			else if( false == CSingleton<CGlobalUI>.instance.bLoginComment )
+			{
+				CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+				CSingleton<CGlobalUI>.instance.bLoginWeekComment = true;
+				CSingleton<CGlobalUI>.instance.bLoginComment = true; // 로그인 2개 체크
+				CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+				pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.login) );
+			}
+			else
+			{
+				UpdateCommentSleep();
+				
+				// comment
+				CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+				// A rotation comment plays when no other comment is in progress and at least 30
+				// seconds have passed since the last one.
+				if( false == pControl.IsProgresComment()
+				    &&
+				    ( CSingleton<CGlobalUI>.instance.fLastCommentTime + 30.0f ) <= UnityEngine.Time.time
+				    )
+				{
+					CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.rotation) );
+				}				
+			}
+
+		}
+		// ------------------------------------------------------------------------
+		private void UpdateCommentSleep()
+		{
+			//	[1] = 180초 엎드림 _대사, 쉬고 있어요
+			//	[2] = 300초 잠시 쉬고 있어요
+			//	[3] = 600초 수면
+			
+			CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+			float fInput = CSingleton<CInput>.instance.GetLastTouchTime();
+			
+			// Idle time since the last touch selects the comment: 180 to under 300 seconds gives
+			// min3, 300 to under 600 gives min5, and more than 600 gives min10. Each one is set
+			// only if it is not already the current comment, so it does not restart every frame.
+			if( ( fInput + 180 ) <= UnityEngine.Time.time  &&  UnityEngine.Time.time  <  ( fInput + 300 )  )
+			{
+				if( pControl.GetCommentInfo( pControl.eCommentIndex ).eType != stCommentInfo.e_Type.min3 )
+				{
+					CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.min3) );
+				}
+			}
+			
+			if( ( fInput + 300 ) <= UnityEngine.Time.time  &&  UnityEngine.Time.time  <  ( fInput + 600 )  )
+			{
+				if( pControl.GetCommentInfo( pControl.eCommentIndex ).eType != stCommentInfo.e_Type.min5 )
+				{
+					CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.min5) );
+				}
+			}
+			
+			if( ( fInput + 600 )  <  UnityEngine.Time.time )
+			{
+				if( pControl.GetCommentInfo( pControl.eCommentIndex ).eType != stCommentInfo.e_Type.min10 )
+				{
+					CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.min10) );
+				}
+			}
+		}
+
+		// ------------------------------------------------------------------------
+		// EGG
+		// ------------------------------------------------------------------------
+		void EH_btn_touch_egg()
+		{
+			// level check
+			CUnitControl	pUnit	=	(CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+			int				iLevel		=	pUnit.ExpToLevel(CSingleton<CClient>.instance.pUser.pUserInfo.iExp );
+
+			// Below level 5 a notice popup is shown. From level 5 on, the egg is removed, the
+			// server is told the egg is open, and the pet appears once the popup's OK runs
+			// DisplayPetDragon.
+			if( iLevel < 5 )
+			{
+				UnityEngine.GameObject obj = (UnityEngine.GameObject)UnityEngine.Object.Instantiate( ResourceSwitcher.Load("Prefabs/UI/popup_egg_ok" ) );
+				string unique = "egg";
+				AddDynamicUI( obj.transform, "Anchor", unique );
+								
+				EditButtonLinkScript  ( "Btt_popup_set_ok" + unique, this, UIButtonMessage.Trigger.OnClick );
+				EditButtonLinkFunction( "Btt_popup_set_ok" + unique, "RemovePopupUI", UIButtonMessage.Trigger.OnClick );
+				
+				AddPopupUI( obj.transform.name );
+			}
+			else
+			{
+				// 달걀 제거
+				RemoveDynamicUI( "egg_touch(Clone)" );
+				UnityEngine.GameObject objEgg = UnityEngine.GameObject.Find( "obj_Egg(Clone)" );
+				if( objEgg != null )
+				{
+					RendererEnableUI( string.Empty, false, objEgg );
+					UnityEngine.Object.Destroy( objEgg );
+				}
+
+				// popup
+				CSingleton<CGlobalUI>.instance.NGUIPopupSetOk( CLocalization.Get( "script_pvp_stage_opened" ), null, "DisplayPetDragon", this );//! DisplayPetDragon - RemovePopupUI
+				
+				// 내부 변수 설정
+				CSingleton<CClient>.instance.pUser.pUserInfo.bEggOpened = true;
+				GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+				pGameClient.SendC_GS_FLAG_EGG();
+			}
+		}
+
+		// leaderboard
+		void EH_btn_ShowLeaderBoard()
+		{
+		}
+		
+		// 펫 맞추기
+		void DisplayPetDragon()
+		{
+			RemovePopupUI();
+			MakeUserPet();
+		}
+
+		// ------------------------------------------------------------------------
+		private void UpdateLobbyMotion()
+		{
+			if( 1 > m_lstUnit.Count )
+			{
+				return;
+			}
+
+			CVisualControl pVisual = (CVisualControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_VISUAL_CONTROL );
+			CAnimatorController.e_State eState = CAnimatorController.e_State.None;
+			float fTime = 0.0f;
+			// An eState of None means the lobby motion has no change this frame. Otherwise the
+			// sub-state time is set before the state itself.
+			pVisual.UpdateLobbyMotion( ref eState, ref fTime );
+			
+			if ( CAnimatorController.e_State.None != eState  )
+			{
+				m_lstUnit[ 0 ].SetAnimSubState( fTime );
+				m_lstUnit[ 0 ].SetAnimState( eState );
+			}
+		}
+}

@@ -1,0 +1,47 @@
+using System;
+using UnityEngine;
+using Valbetix.Game;
+
+/// <summary>
+/// Turns one input type on or off; disabling also calls the UI disable input hook.
+/// </summary>
+public class CMapActActiveInput : CMapAction
+{
+	// Fields
+	private CInput.e_InputType	mInputType;
+	private bool		mbActive2;
+
+	// Method
+	public CMapActActiveInput(bool bActive, CInput.e_InputType eInputType)
+	{
+		this.meAction = e_Action.ActiveInput;
+		this.mbActive2 = bActive;
+		this.mInputType = eInputType;
+	}
+
+	public override void Action(CGameMain gameMain)
+	{
+		if(mbActive2 == false)
+		{
+			CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
+			uiManager.mEvtManager.OnDisableInput();
+		}
+
+		// Types not listed here change nothing beyond that hook.
+		switch(mInputType)
+		{
+		case CInput.e_InputType.move:
+			CSingleton<CInput>.Me.mIsMove = mbActive2;
+			break;
+		case CInput.e_InputType.aim:
+			CSingleton<CInput>.Me.mIsAiming = mbActive2;
+			break;
+		case CInput.e_InputType.snap:
+			CSingleton<CInput>.Me.mIsSnap = mbActive2;
+			break;
+		case CInput.e_InputType.shot:
+			CSingleton<CInput>.Me.mIsShot = mbActive2;
+			break;
+		}
+	}
+}

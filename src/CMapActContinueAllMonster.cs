@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+using Valbetix.Game;
+
+/// <summary>
+/// Resumes all monsters through the map manager on every call this action receives.
+/// </summary>
+public class CMapActContinueAllMonster : CMapAction
+{
+	// Method
+	public CMapActContinueAllMonster()
+	{
+		this.meAction = e_Action.ContinueAllMonster;
+	}
+
+	public override void Action(CGameMain gameMain)
+	{
+		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
+		if(mbActive == false)
+		{
+			mnStartTime = gameMain.GameTime();
+			mbActive = true;
+		}
+
+		mapManager.ContinueAllMonster(true);
+	}
+}

@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+using Valbetix.Game;
+
+/// <summary>
+/// Moves the map to its next step; every call advances one more step.
+/// </summary>
+public class CMapActGotoNextStep : CMapAction
+{
+	// Method
+	public CMapActGotoNextStep()
+	{
+		this.meAction = e_Action.GotoNextStep;
+	}
+
+	public override void Action(CGameMain gameMain)
+	{
+		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
+		if(mbActive == false)
+		{
+			mnStartTime = gameMain.GameTime();
+			mbActive = true;
+		}
+
+		mapManager.GotoNextStep();
+	}
+}

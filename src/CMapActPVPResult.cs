@@ -1,0 +1,54 @@
+using System;
+using UnityEngine;
+using Valbetix.Game;
+
+/// <summary>
+/// Ends a duel and picks the winner by remaining HP percent, then moves to the result state after
+/// one second.
+/// </summary>
+public class CMapActPVPResult : CMapAction
+{
+	// Method
+	public CMapActPVPResult()
+	{
+		this.meAction = e_Action.pvpResult;
+	}
+
+	public override void Action(CGameMain gameMain)
+	{
+		if(mbActive == false)
+		{
+			mbActive = true;
+			mnStartTime = gameMain.GameTime();
+		}
+
+		CSingleton<CClient>.Me.mState.mResultData.mbEnd = true;
+
+		CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+		CUnit unit = unitManager.GetUserUnit();
+		CUnit otherUnit = unitManager.GetOtherUserUnit(CSingleton<CClient>.Me.mClientInfo.mnUserID);
+		
+		// If no other player unit is found, the local player wins.
+		if(otherUnit == null)
+		{
+			CSingleton<CClient>.Me.mState.mResultData.mbVictory = true;
+		}
+		else
+		{
+			float nPercent = CDefine.CalPercent(unit.miObjectData.mstCharacterInfo.mnCurHP, unit.miObjectData.mstCharacterInfo.mnTotHP);
+			float nOtherPercent = CDefine.CalPercent(otherUnit.miObjectData.mstCharacterInfo.mnCurHP, otherUnit.miObjectData.mstCharacterInfo.mnTotHP);
+			
+			if(nPercent > nOtherPercent)
+			{
+				CSingleton<CClient>.Me.mState.mResultData.mbVictory = true;
+			}
+			else if(nPercent < nOtherPercent)
+			{
+				CSingleton<CClient>.Me.mState.mResultData.mbLoser = true;
+			}
+		}
+
+		CSingleton<CState>.Me.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
+		CSingleton<CState>.Me.AddEventStateChangeTime(1.0f, true);
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+using Valbetix.Game;
+
+/// <summary>
+/// Pauses all monsters through the map manager on every call this action receives.
+/// </summary>
+public class CMapActPauseAllMonster : CMapAction
+{
+	// Method
+
+	public CMapActPauseAllMonster()
+	{
+		this.meAction = e_Action.PauseAllMonster;
+	}
+
+	public override void Action(CGameMain gameMain)
+	{
+		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
+		if(mbActive == false)
+		{
+			mnStartTime = gameMain.GameTime();
+			mbActive = true;
+		}
+
+		mapManager.PauseAllMonster(false, true);
+	}
+}

@@ -1,0 +1,51 @@
+using System;
+using UnityEngine;
+using Valbetix.Game;
+
+/// <summary>
+/// Shows the step panel with the given text and plays its animation.
+/// </summary>
+public class CMapActPlayStepMessage : CMapAction
+{
+	// Fields
+	// Text
+	private string			mstrText;
+
+	// Method
+	public CMapActPlayStepMessage(string strText)
+	{
+		this.meAction = e_Action.PlayStepMessage;
+		this.mstrText = strText;
+	}
+
+	public override void Action(CGameMain gameMain)
+	{
+		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
+		Component comp = uiManager.mEvtManager.GetUI("step_set");
+		
+		if(mbActive == false)
+		{
+			mnStartTime = gameMain.GameTime();
+
+			mbActive = true;
+		}
+		
+		if(comp == null)
+		{
+			return;
+		}
+		// Returns when the panel has no Animation, because Play below needs one.
+		if(comp.gameObject.GetComponent<Animation>() == null)
+		{
+			return;
+		}
+		// Reactivated first so the animation can play on a hidden panel.
+		if(comp.gameObject.activeInHierarchy == false)
+		{
+			comp.gameObject.SetActive(true);
+		}
+		
+		uiManager.mEvtManager.EditUILabelText("step_txt", null, mstrText);
+		comp.gameObject.GetComponent<Animation>().Play();
+	}
+}

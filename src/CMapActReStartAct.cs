@@ -1,0 +1,28 @@
+using System;
+using UnityEngine;
+using Valbetix.Game;
+
+/// <summary>
+/// Lets a stopped script run again by clearing its stop flag; unknown keys are ignored.
+/// </summary>
+public class CMapActReStartAct : CMapAction
+{
+	// Fields
+	private int		mnRestart;
+
+	// Method
+	public CMapActReStartAct(int nRestart)
+	{
+		this.meAction = e_Action.ReStartAct;
+		this.mnRestart = nRestart;
+	}
+
+	public override void Action(CGameMain gameMain)
+	{
+		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
+		if(mapManager.mdicScript.ContainsKey(mnRestart))
+		{
+			mapManager.mdicScript[mnRestart].mbStop = false;
+		}
+	}
+}

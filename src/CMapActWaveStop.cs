@@ -1,0 +1,33 @@
+using System;
+using UnityEngine;
+using Valbetix.Game;
+
+/// <summary>
+/// Asks the map manager to stop the wave with the given key on every call; the key matches a wave
+/// invoke key.
+/// </summary>
+public class CMapActWaveStop : CMapAction
+{
+	// Fields
+	// wave정보 키
+	private	int		mnKey;
+
+	// Method
+	public CMapActWaveStop(int nKey)
+	{
+		this.meAction = e_Action.waveStop;
+		this.mnKey = nKey;
+	}
+
+	public override void Action(CGameMain gameMain)
+	{
+		if(mbActive == false)
+		{
+			mbActive = true;
+			mnStartTime = gameMain.GameTime();
+		}
+
+		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
+		mapManager.WaveStop(mnKey);
+	}
+}

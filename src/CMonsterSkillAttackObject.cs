@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Switches the owner's attack target kind to objects and clears its current target.
+/// </summary>
+public class CMonsterSkillAttackObject : CMonsterSkill
+{
+	public CMonsterSkillAttackObject() : base()
+	{
+		
+	}
+
+	public override void Start()
+	{
+		m_Owner.m_MonsterInfo.m_eAttackTarget = CMonsterInfo.e_AttackTarget.Object;
+		m_Owner.m_MonsterInfo.nTargetTID = 0;
+	}
+
+	public override void Update()
+	{
+		OnDestroy();
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Walks to the position of the route named by the configured regen point, then hands the owner to
+/// that route's path action.
+/// </summary>
+public class CMonsterSkillMove : CMonsterSkill
+{
+	private string m_strMapRegenPoint;
+
+	public CMonsterSkillMove() : base()
+	{
+		
+	}
+
+	public override void Start()
+	{
+		CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
+		// The destination is the regen's route, not the regen point itself.
+		stMapRegen mapRegen = pMapManager.GetMapRegen(m_MonsterSkillSet.strMapRegenPoint);
+		m_strMapRegenPoint = mapRegen.strRoute;
+		m_bExcuted = true;
+	}
+
+	public override void Update()
+	{
+		CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
+		CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
+
+		stMapRegen mapRegen = pMapManager.GetMapRegen(m_strMapRegenPoint);
+		m_Owner.SetDestination(mapRegen.vecPosition);
+		m_Owner.Walk(true);
+		
+		if(pAIManager.ArrivalDestination(m_Owner))
+		{
+			pAIManager.PathActionMoveRegenPoint(m_Owner, m_strMapRegenPoint, true);
+			OnDestroy();
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// Advances the owner's skill page and rebuilds its passive skills from it; a page with no skills
+/// wraps back to page 0.
+/// </summary>
+public class CMonsterSkillNextPage : CMonsterSkill
+{
+	public CMonsterSkillNextPage() : base()
+	{
+		
+	}
+
+	public override void Start()
+	{
+		m_Owner.m_MonsterInfo.nPageSkill ++;
+		
+		CCardControl pCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
+		stMonsterSkillSet monsterSkillSet = pCardControl.GetMonsterSkillSet(m_Owner.m_monsterTable.monsterSetID, m_Owner.m_MonsterInfo.nPageSkill);
+		
+		if (monsterSkillSet.nCount == 0)
+		{
+			m_Owner.m_MonsterInfo.nPageSkill = 0;
+		}
+		
+		CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
+		// Must run after the page index is final so the passives come from the wrapped page.
+		pAIManager.CreateMonsterPassiveSkill(m_Owner);
+
+		m_bExcuted = true;
+		m_Owner.Idle(true);
+	}
+
+	public override void Update()
+	{
+		OnDestroy();
+	}
+}

@@ -1,0 +1,159 @@
+using UnityEngine;
+
+/// <summary>
+/// Fires the configured missiles at the nearest living enemy once the owner is in its attack
+/// animation, or arms weapon collision when no missiles are configured; ends when the attack
+/// animation ends.
+/// </summary>
+public class CMonsterSkillThrowStone : CMonsterSkill
+{
+	private bool m_bAttackState;
+	private bool m_bUseBoneSocket;
+
+	public CMonsterSkillThrowStone() : base()
+	{
+		
+	}
+
+	public override void Start()
+	{
+		m_bExcuted = true;
+	}
+
+	public override void Update()
+	{
+		if (!m_bAttackState)
+		{
+			CUnit pTargetUnit = null;
+
+			CUnitManager pUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+			pTargetUnit = pUnitManager.SearchToNearestEnemy(m_Owner, false, false);
+			// With no living target the skill ends before any attack starts.
+			if (pTargetUnit == null || pTargetUnit.m_Status == null || pTargetUnit.m_Status.m_bDie == true)
+			{
+				OnDestroy();
+				return;
+			}
+			
+			if(m_Owner.m_eCurrentAnimState == CAnimatorController.e_State.Attack)
+			{
+				CMissileManager pMissileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
+				CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
+				
+				// Disabling and re-enabling the nav agent in turn appears to reset its movement so
+				// the owner stops where it stands while attacking.
+				m_Owner.NavMeshAgentEnable(false);
+				m_Owner.NavMeshAgentEnable(true);
+				m_bAttackState = true;
+
+				if (m_MonsterSkillSet.arrMissileTIndex != null)
+				{
+					for (int i = 0; i < m_MonsterSkillSet.arrMissileTIndex.Count; i++)
+					{
+						// The bone and delay lists may be shorter than the missile index list;
+						// missing entries fall back to an empty bone and zero delay.
+						string eventBoneSocket;
+						if (i < m_MonsterSkillSet.arrMissileBone.Count)
+						{
+							eventBoneSocket = m_MonsterSkillSet.arrMissileBone[i];
+						}
+						else
+						{
+							eventBoneSocket = string.Empty;
+						}
+						
+						float fTargetDelayTime;
+						if (i < m_MonsterSkillSet.arrMissileDelayTimeForTarget.Count)
+						{
+							fTargetDelayTime = m_MonsterSkillSet.arrMissileDelayTimeForTarget[i];
+						}
+						else
+						{
+							fTargetDelayTime = 0.0f;
+						}
+
+						int index;
+						if (i < m_MonsterSkillSet.arrMissileTIndex.Count)
+						{
+							index = m_MonsterSkillSet.arrMissileTIndex[i];
+						}
+						else
+						{
+							index = 0;
+						}
+
+						stMissileInfo missileInfo = pMissileManager.GetMissileInfo(index);
+						// A missile type of zero marks an entry with no usable missile, so it is
+						// skipped.
+						if (missileInfo.m_nType == 0)
+						{
+							continue;
+						}
+
+						// Delays shrink with attack speed: a 0.6 s delay with a 2.0 buff and
+						// attack anim speed 1.5 becomes 0.6 / 2.0 / 1.5 = 0.2 s.
+						if (m_Owner.m_MonsterInfo.m_BuffInfo.m_bApplyAttackSpeedBuff == true && m_Owner.m_MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff != 0.0f)
+						{
+							fTargetDelayTime /= m_Owner.m_MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff;
+						}
+						fTargetDelayTime /= m_Owner.attackAnimSpeed;
+
+						string boneEffect = missileInfo.m_strBoneEffect;
+						for (int j = 0; j < missileInfo.m_nNumMissilePerTarget; j++)
+						{
+							float fDelayTime = j * missileInfo.m_fDelayTimeForFireMissile;
+
+							int indexleftright = j;
+							if (m_Owner.m_MonsterInfo.m_BuffInfo.m_bApplyAttackSpeedBuff == true && m_Owner.m_MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff != 0.0f)
+							{
+								fDelayTime /= m_Owner.m_MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff;
+							}
+							
+							// Spreads missiles alternately to either side: j = 0,1,2,3,4 gives
+							// multipliers 0, 1, -1, 2, -2 on the x offset.
+							if (j % 2 == 0)
+							{
+								indexleftright = (indexleftright / 2) * -1;
+							}
+							else
+							{
+								indexleftright = (indexleftright / 2) + 1;
+							}
+
+							Vector3 vecPosition = missileInfo.m_v3Position;
+							vecPosition.x *= indexleftright;
+
+							pTriggerManager.CreateTrigger(new CTriggerCreateMissile(Time.time + fTargetDelayTime, m_Owner.m_UnitId, -1, pTargetUnit.uniqueId, index, j, boneEffect, m_SkillData.fAttackType, 0.0f, fDelayTime, 1.0f, eventBoneSocket, pTargetUnit.m_strBoneCenter, vecPosition));
+							// Only the first missile of each entry carries the bone effect.
+							boneEffect = string.Empty;
+						}
+					}
+				}
+				else
+				{
+					// Without missiles the attack is a melee hit through weapon collision, which
+					// is switched off again when the attack animation ends.
+					m_Owner.SetCollisionSkillIndex(CCollisionProcess.e_CollisionPart.WEAPON, m_nMonsterSkillSetIndex);
+					m_Owner.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, true);
+					m_bUseBoneSocket = true;
+				}
+			}
+			else
+			{
+				m_Owner.m_MonsterInfo.nTargetTID = pTargetUnit.m_UnitId;
+				SetSkillAnimation();
+			}
+		}
+
+		// Ends once the attack animation has been left, after missiles are queued or the weapon is
+		// armed.
+		if (m_bAttackState && m_Owner.m_eCurrentAnimState != CAnimatorController.e_State.Attack)
+		{
+			if (m_bUseBoneSocket)
+			{
+				m_Owner.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
+			}
+			OnDestroy();
+		}
+	}
+}

@@ -1,0 +1,112 @@
+/// <summary>
+/// Snapshot of another player's competitive profile. Values are copied when it is built and not
+/// linked to the source.
+/// </summary>
+public class CPVPUser
+{
+	public long UserId;
+
+	public string AccountId = string.Empty;
+
+	public string Name = string.Empty;
+
+	public int Exp;
+
+	public byte Grade;
+
+	public int Rank;
+
+	public int FriendRank;
+
+	public int WinCount;
+
+	public int Rating;
+
+	public int LoseCount;
+
+	public int StreakCount;
+
+	public bool IsVip;
+
+	public byte League;
+
+	public short Character;
+
+	public int ProfileId;
+
+	/// <summary>
+	/// Grade and League are not parameters here and stay 0.
+	/// </summary>
+	public CPVPUser(string accountId, long userId, string name, int exp, int winCount, int rating, int loseCount, int streakCount, bool isVip, short character, int profileId, int rank = 0, int friendRank = 0)
+	{
+		AccountId = accountId;
+		UserId = userId;
+		Name = name;
+		Exp = exp;
+		WinCount = winCount;
+		Rating = rating;
+		LoseCount = loseCount;
+		StreakCount = streakCount;
+		IsVip = isVip;
+		Character = character;
+		ProfileId = profileId;
+		Rank = rank;
+		FriendRank = friendRank;
+	}
+
+	/// <summary>
+	/// Copies from the given user's info, with the account id, user id and character taken from the
+	/// user itself.
+	/// </summary>
+	public CPVPUser(CUser user)
+	{
+		AccountId = user.bfr;
+		UserId = user.bfq;
+		Name = user.ࢶ.Name;
+		Exp = user.ࢶ.Exp;
+		Grade = user.ࢶ.Grade;
+		Rank = user.ࢶ.Rank;
+		FriendRank = user.ࢶ.FriendRank;
+		WinCount = user.ࢶ.WinCount;
+		Rating = user.ࢶ.Rating;
+		LoseCount = user.ࢶ.LoseCount;
+		StreakCount = user.ࢶ.StreakCount;
+		IsVip = user.ࢶ.IsVip;
+		League = user.ࢶ.League;
+		Character = user.bft;
+		ProfileId = user.ࢶ.ProfileId;
+	}
+
+	/// <summary>
+	/// Fills the fields from a server packet. The packet's fields and the class fields do not line
+	/// up by name, so the mapping is kept one to one.
+	/// </summary>
+	public CPVPUser(GameServer.CGamePacket.PackPVPUser packet)
+	{
+		AccountId = packet.btz.str;
+		UserId = packet.ࡄ.n;
+		Name = packet.ࢦ.str;
+		Exp = packet.bua.n;
+		Grade = packet.bub.n;
+		Rank = packet.ࡘ.n;
+		FriendRank = packet.buc.n;
+		WinCount = packet.ࣈ.n;
+		Rating = packet.ࣅ.n;
+		LoseCount = packet.bud.n;
+		StreakCount = packet.ࠋ.n;
+		IsVip = packet.ࢇ.b;
+		League = packet.buf.n;
+		Character = packet.ࡈ.n;
+		ProfileId = packet.ࠑ.n;
+	}
+
+	public void SetRank(int rank)
+	{
+		Rank = rank;
+	}
+
+	public void SetFriendRank(int rank)
+	{
+		FriendRank = rank;
+	}
+}

@@ -1,0 +1,234 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class CPlayerInfo : CUnitInfo
+{
+	/// <summary>
+	/// One equipped skill slot; m_iLeftCount is the remaining uses.
+	/// </summary>
+	public class cEquipSkill
+	{
+		public byte	m_iLeftCount;
+		public byte	m_iSlotNum;
+        public byte m_iSkillIndex;
+        public long m_lItemID;
+		public int	m_iSkillID;
+	}
+
+	public List<cEquipSkill> m_EquipSkillList = new List<cEquipSkill>();
+
+	public CPetInfo	m_PetInfo;
+	public int m_iPotionCount;
+	public int m_iHit;
+	public int m_iDie;
+	public int m_iKnockBack;
+	public int m_iKnockDown;
+	public int m_iBlowUp;
+	public int m_iPushBack;
+	public int m_iTrip;
+	public int m_iTripping;
+	public int m_iBDShield;
+	public int m_iBDShieldHit;
+	/// <summary>
+	/// 255 means no skill is currently in use.
+	/// </summary>
+	public byte m_UseSkillIndex = 255;
+    public float m_fOldLauncingTime;
+    public float m_fReserveValue;
+    /// <summary>
+    /// Starts at the static default of 1.3.
+    /// </summary>
+    public float m_fExpRate = m_fExpPlus;
+
+	public int m_iCurKillPoint;
+	/// <summary>
+	/// Kill points stored per rank type; type 0 is reserved for the total.
+	/// </summary>
+	private Dictionary<int, int> m_KillPoint = new Dictionary<int, int>();
+    public List<CPlayerSkill> m_listPlayerSkill = new List<CPlayerSkill>();
+    
+    public static float m_fExpPlus = 1.3f;
+    public static float m_fBlueCrystalPlus = 0.5f;
+
+    public void ClearHitCount()
+    {
+        m_iHit = 0;
+        m_iDie = 0;
+        m_iKnockBack = 0;
+        m_iKnockDown = 0;
+        m_iBlowUp = 0;
+        m_iPushBack = 0;
+        m_iTrip = 0;
+        m_iTripping = 0;
+        m_isAvoid = false;
+
+        ClearPlayerSKill();
+    }
+
+    public cEquipSkill GetUseEquipSkill()
+    {
+        for (byte i = 0; i < m_EquipSkillList.Count; i++)
+        {
+            cEquipSkill equipSkill = m_EquipSkillList[i];
+
+            if (equipSkill != null && equipSkill.m_iSkillIndex == m_UseSkillIndex)
+            {
+                return equipSkill;
+            }
+        }
+
+        return null;
+    }
+
+    public void ClearPlayerSKill()
+    {
+        CPlayerSkill playerSkill = null;
+
+        // Removes non-null entries one by one and steps past nulls; the following Clear empties
+        // the rest anyway.
+        for (int i = 0; i < m_listPlayerSkill.Count; )
+        {
+            playerSkill = m_listPlayerSkill[i];
+
+            if (playerSkill != null)
+            {
+                m_listPlayerSkill.RemoveAt(i);
+                playerSkill = null;
+            }
+            else
+            {
+                ++i;
+            }
+        }
+
+        m_listPlayerSkill.Clear();
+    }
+
+    public CPlayerSkill GetHavePlayerSkill(int skillId)
+    {
+        CPlayerSkill playerSkill = null;
+
+        for (int i = 0; i < m_listPlayerSkill.Count; i++)
+        {
+            playerSkill = m_listPlayerSkill[i];
+
+            if (playerSkill == null)
+            {
+                continue;
+            }
+
+            if (playerSkill.m_EquipSkillInfo.m_iSkillID == skillId)
+            {
+                return playerSkill;
+            }
+        }
+
+        return null;
+    }
+
+    public CPlayerSkill GetHavePlayerSkill(byte skillIndex)
+    {
+        CPlayerSkill playerSkill = null;
+
+        for (int i = 0; i < m_listPlayerSkill.Count; i++)
+        {
+            playerSkill = m_listPlayerSkill[i];
+
+            if (playerSkill == null)
+            {
+                continue;
+            }
+
+            if (playerSkill.m_EquipSkillInfo.m_iSkillIndex == skillIndex)
+            {
+                return playerSkill;
+            }
+        }
+
+        return null;
+    }
+	public bool IsPossibleActiveSkill(byte skillIndex)
+	{
+		for (byte i = 0; i < m_EquipSkillList.Count; i++)
+		{
+			cEquipSkill equipSkill = m_EquipSkillList[i];
+			
+			if (equipSkill != null && equipSkill.m_iSkillIndex == skillIndex)
+			{
+				// Found slot reports usable only with uses left; a missing slot reports unusable.
+				return equipSkill.m_iLeftCount > 0;
+			}
+		}
+		
+		return false;
+	}
+
+	public cEquipSkill GetEquipSkill(byte skillIndex)
+	{
+		for (byte i = 0; i < m_EquipSkillList.Count; i++)
+		{
+			cEquipSkill equipSkill = m_EquipSkillList[i];
+
+			if (equipSkill != null && equipSkill.m_iSkillIndex == skillIndex)
+			{
+				return equipSkill;
+			}
+		}
+
+		return null;
+	}
+
+    public void RemoveSkillLeaveMaxSkillSlot()
+    {
+        // Keeps at most 3 active skills, destroying the oldest first.
+        while(3 < m_listPlayerSkill.Count ){
+            m_listPlayerSkill[0].OnDestroy();
+            m_listPlayerSkill.RemoveAt(0);
+        }
+
+    }
+    public void AddSkill(CPlayerSkill playerSkill)
+    {
+        m_listPlayerSkill.Add(playerSkill);
+    }
+
+	public void AddKillPoint(int iRankType, int iKillPoint)
+	{
+		// First points for a rank type create its entry; later ones add to it.
+		if (m_KillPoint.ContainsKey(iRankType) == false)
+		{
+			m_KillPoint.Add(iRankType, iKillPoint);
+		}
+		else
+		{
+			m_KillPoint[iRankType] += iKillPoint;
+		}
+	}
+
+	public int GetKillPoint(int iRankType)
+	{
+		// Rank type 0 returns the sum over every type.
+		if (iRankType == 0)
+		{
+			int iCurKillPoint = 0;
+
+			foreach (int iRankKind in m_KillPoint.Keys)
+			{
+				iCurKillPoint += m_KillPoint[iRankKind];
+			}
+
+			return iCurKillPoint;
+		}
+
+		if (m_KillPoint.ContainsKey(iRankType))
+		{
+			return m_KillPoint[iRankType];
+		}
+
+		return 0;
+	}
+	public void ClearKillPoint()
+	{
+		m_KillPoint.Clear();
+	}
+}

@@ -1,0 +1,55 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Damage-over-time skill applied on hit.
+/// </summary>
+public class CPlayerSkillDOT : CPlayerSkill
+{
+   public CPlayerSkillDOT()
+	{
+	}
+
+	public override void Start()
+	{
+    }
+	public override void Update()
+	{
+    }
+
+    public override void HitAfterProcess(Vector3 vHitPoint, float fHitTime, System.Random randomTable)
+    {
+        if (m_TargetUnit == null || m_TargetUnit.m_Model == null || m_OwnerUnit == null || m_OwnerUnit.m_Model == null)
+        {
+            return;
+        }
+        // No DoT is applied if the equipped item is gone.
+        CItem item = m_OwnerUnit.m_UserInfo.m_Item.GetItem(m_EquipSkillInfo.m_lItemID);
+        if (item == null)
+        {
+            return;
+        }
+        CTriggerManager triggermanager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
+        CUnitManager unitmanager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+
+        // Full hit damage scaled by m_fValue2 gives the damage per tick.
+        float fDamage = unitmanager.CalcDamage(m_OwnerUnit,
+            m_TargetUnit,
+            0,
+            CUnitManager.e_CriticalType.none,
+            0,
+            m_stInfo.m_iMissileID,
+            m_stInfo.m_fExplosionRate,
+            item.RuneStat(),
+            1, randomTable) * m_stInfo.m_fValue2;
+
+        // Each tick deals at least 1 damage.
+        if (fDamage < 1)
+        {
+            fDamage = 1;
+        }
+
+        // The DoT lasts m_fValue1 seconds.
+        triggermanager.CreateTrigger(new CTriggerDamage(Time.time, m_stInfo.m_fValue1, m_OwnerUnit.m_Id, m_TargetUnit.m_Id, fDamage));
+    }
+}

@@ -1,0 +1,437 @@
+#region
+
+using System.Collections.Generic;
+using UnityEngine;
+using PVPServer;
+
+#endregion
+
+/// <summary>
+/// Drives one match through its event states (init, intro, playing, result, end) and creates the
+/// players once all loading has finished.
+/// </summary>
+public class CSimulationManager : CManager
+{
+    private bool _ManagerEventInit = false;
+
+    public CSimulationManager( CManager.EManagerID _eManagerID, float _fUpdateTerm ) : base( _eManagerID, _fUpdateTerm )
+    {
+    }
+
+    public override void OnDestroy()
+    {
+    }
+
+    public override void Init()
+    {
+        CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_INIT );
+        CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
+    }
+
+    public override void LoadFromFile()
+    {
+        int nPreMonster = 0;
+        List< int > listPreMoveMonster = new List< int >();
+        List< int > listPreSpawnMonster = new List< int >();
+
+        CMapManager cPreObject = ( CMapManager )Manager( CManager.EManagerID.MI_MAP_MANAGER );
+        cPreObject.LoadPreMonster( ref listPreMoveMonster, ref listPreSpawnMonster, ref nPreMonster );
+        cPreObject.LoadPreSpawnMonster( ref listPreMoveMonster, ref listPreSpawnMonster, ref nPreMonster );
+
+        CMissileManager cPreObject2 = ( CMissileManager )Manager( CManager.EManagerID.MI_MISSILE_MANAGER );
+        cPreObject2.LoadPreMissile( listPreMoveMonster );
+
+        CGameMain cgameMain = ( CGameMain )Manager( CManager.EManagerID.MI_GAME_MAIN );
+        cgameMain.AddManagerLoadComplete();
+    }
+
+    public override void Update()
+    {
+        // In pvp, positions are updated every frame whatever the event state; other modes update
+        // them only while playing or continuing.
+        if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.pvp )
+        {
+            CUnitManager cunitManager = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
+            cunitManager.UpdatePosition();
+        }
+
+        // State work runs only once a requested state change has taken effect, so a pending
+        // transition is never acted on twice.
+        if( CSingleton< CState >.Instance.m_eEventState == CSingleton< CState >.Instance.m_eChangeEventState )
+        {
+            UpdateEventState();
+        }
+    }
+
+    private void UpdateEventState()
+    {
+        switch( CSingleton< CState >.Instance.m_eEventState )
+        {
+            case CState.E_EVENT_STATES.ESTATE_INIT:
+            {
+                //Check Init complete
+                CGameMain cgameMain = ( CGameMain )Manager( CManager.EManagerID.MI_GAME_MAIN );
+                // All four load flags must be set before the game is created. Until then this
+                // state is simply re-checked on the next update.
+                if( true == CSingleton< CClient >.Instance.IsLoadDefaultSettingComplete() &&
+                        true == CSingleton< CClient >.Instance.IsControlLoadComplete() &&
+                        true == CSingleton< CClient >.Instance.IsFileLoadComplete() &&
+                        true == cgameMain.IsManagerLoadComplete()
+                   )
+                {
+                    //Init Game
+                    CreateGame();
+
+                    CUIManager cUIManager = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
+                    // The loading-complete message goes to the pvp server only once; m_bAddProc
+                    // guards against re-sending on every update while waiting.
+                    if( true == CSingleton< CClient >.Instance.m_cGameInfo.NeedPVPNetWork()
+                            && cUIManager.m_cEvent.m_bAddProc == false )
+                    {
+                        cUIManager.m_cEvent.m_bAddProc = true;
+                        CPVPClient client = ( CPVPClient )CSingleton< CNetClient >.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_PVP );
+                        client.SendC_PVP_GAME_COMPLETE_LOADING();
+                    }
+
+                    //Check server process complete
+                    if( false == cUIManager.m_cEvent.m_bAddProcComplete )
+                        break;
+
+                    //Intro Boss
+                    if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.pvp )
+                    {
+                        CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_PVP_INTRODUCE );
+                        CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
+                    }
+                    else
+                    {
+                        // Outside pvp, the intro waits until m_fTimer2 has run down to zero or
+                        // below.
+                        if( CSingletonMono< CGamePlay >.Instance.m_fTimer2 <= 0.0f )
+                        {
+                            CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_INTRO );
+                            CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
+                        }
+                    }
+                }
+            }
+            break;
+            case CState.E_EVENT_STATES.ESTATE_INTRO:
+            {
+                //Hi!
+                CSoundManager csoundManager
+                    = ( CSoundManager )Manager( CManager.EManagerID.MI_SOUND_MANAGER );
+
+                // The motion-sound index is the user's slot number plus one, so slot 0 plays the
+                // sounds for index 1.
+                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() != stMapInfo.e_Type.pvp )
+                    csoundManager.PlayMotionSound( CSingleton< CClient >.Instance.m_cUser.m_cPlayerInfo.m_iSlotNumber + 1, "시작대사" );
+
+                CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_PLAYING );
+                CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
+            }
+            break;
+            case CState.E_EVENT_STATES.ESTATE_BOSS_APPEAR:
+            {
+            }
+            break;
+            case CState.E_EVENT_STATES.ESTATE_PLAYING:
+            {
+                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() != stMapInfo.e_Type.pvp )
+                {
+                    CUnitManager cunitManager
+                        = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
+                    cunitManager.UpdatePosition();
+                }
+
+                break;
+            }
+            case CState.E_EVENT_STATES.ESTATE_RESULT:
+            {
+                // Missiles are cleared only when the match does not need the pvp network.
+                if( false == CSingleton< CClient >.Instance.m_cGameInfo.NeedPVPNetWork() )
+                {
+                    //Remove all missile
+                    CMissileManager cmissileManager
+                        = ( CMissileManager )Manager( CManager.EManagerID.MI_MISSILE_MANAGER );
+                    cmissileManager.ClearMissile();
+                }
+
+                CSoundControl csoundControl
+                    = ( CSoundControl )CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
+
+                CUnitManager cunitManager
+                    = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
+
+                CMapManager cmapManager
+                    = ( CMapManager )Manager( CManager.EManagerID.MI_MAP_MANAGER );
+                CUIManager cuiManager
+                    = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
+
+                // Despite its name, this is the local user's unit. It is read later for rank
+                // points and the motion lock.
+                CUnit NpcUnit = cunitManager.GetUserUnit();
+
+                cunitManager.AllMonsterMotionStop();
+
+                if( true == CSingleton< CClient >.Instance.m_cGameInfo.m_bWin )
+                {
+                    // A locked motion is not overridden by the win or lose animation.
+                    if( false == NpcUnit.m_cMotionState.m_bMotionLock )
+                        NpcUnit.SetAnimState( CAnimatorController.e_State.Win, false, false );
+
+                    csoundControl.Play( "fx_ui_success" );
+                }
+                else
+                {
+                    if( true == CSingleton< CClient >.Instance.m_cGameInfo.m_bLose )
+                    {
+                        // In survival mode a loss still plays the success sound and the UI
+                        // animation, and the motion lock is ignored.
+                        if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.survival )
+                        {
+                            cunitManager.GetUserUnit().SetAnimState( CAnimatorController.e_State.UI, false, false );
+                            csoundControl.Play( "fx_ui_success" );
+                        }
+                        else if( false == NpcUnit.m_cMotionState.m_bMotionLock )
+                        {
+                            cunitManager.GetUserUnit().SetAnimState( CAnimatorController.e_State.Lose, false, false );
+                            csoundControl.Play( "fx_ui_fail" );
+                        }
+
+                        cuiManager.m_cEvent.ResetRankPointUI( ( int )NpcUnit.m_cState.nHitPoint,
+                                                         ( int )NpcUnit.m_cState.nKillPoint,
+                                                         NpcUnit.m_cState.fTime_Play_Min,
+                                                         NpcUnit.m_cState.fTime_Play_Sec,
+                                                         NpcUnit.m_cState.fTime_Play_Sec10,
+                                                         false );
+                    }
+                }
+
+                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.pvp )
+                {
+                    //Result보여주기
+                    CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_END_GAME );
+                    // Pvp moves to the end-game state with a 3.5 second delay. Other modes use a
+                    // 30 second delay while the game-over UI is shown.
+                    CSingleton< CState >.Instance.AddEventStateChangeTime( 3.5f );
+
+                    cuiManager.m_cEvent.ActiveUI( cuiManager.m_strObjPath + "(Clone)boss", false, true );
+                    cuiManager.m_cEvent.ActiveUI( "play_stick_set(Clone)", false, true );
+                    cuiManager.m_cEvent.ActiveUI( "play_pvp_set(Clone)", false, true );
+
+                    cuiManager.m_cEvent.OpenPVPResultUI();
+                }
+                else
+                {
+                    //Result보여주기
+                    CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_END_GAME );
+                    CSingleton< CState >.Instance.AddEventStateChangeTime( 30.0f );
+
+                    cuiManager.m_cEvent.OpenGameOverUI();
+                }
+            }
+            break;
+            case CState.E_EVENT_STATES.ESTATE_END_GAME:
+            {
+                CUIManager cUIManager
+                    = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
+                cUIManager.m_cEvent.StartCoroutine( cUIManager.m_cEvent.GoResult( 0.0f ) );
+
+                // After the result coroutine starts, the state goes to none, so the end-game work
+                // runs only once.
+                CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_NONE );
+                CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
+                break;
+            }
+
+            case CState.E_EVENT_STATES.ESTATE_CONTINUE:
+            {
+                //Work state
+                if( CSingleton< CClient >.Instance.m_cGameInfo.IsMultiRaidGame() )
+                {
+                    CUnitManager cunitManager
+                        = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
+                    cunitManager.UpdatePosition();
+                }
+
+                break;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Builds the match. It runs at most once per manager, and the guard matters because the init
+    /// state can call it on many frames.
+    /// </summary>
+    private void CreateGame()
+    {
+        if( true == _ManagerEventInit )
+            return;
+
+        _ManagerEventInit = true;
+
+        CUserControl cuserControl
+            = ( CUserControl )CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_USER_CONTROL );
+
+        CMapControl cmapControl
+            = ( CMapControl )CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
+
+        //Retrieve map info
+        stMapInfo stM_Info = cmapControl.GetMapInfo( CSingleton< CClient >.Instance.m_cGameInfo.m_nForceStageID );
+
+        //Initialize UI
+        CUIManager cuiManager
+            = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
+        cuiManager.m_cEvent.ActiveUI( "team_hp_bar", false, true );
+
+        //Unit Manage
+        CUnitManager cunitMgr
+            = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
+
+        //Create user unit from players
+        CUser cUser = null;
+        foreach( long key in cuserControl.m_htUsers.Keys )
+        {
+            cUser = cuserControl.m_htUsers[key];
+
+            if( cUser == null )
+                continue;
+
+            //Create player
+            cunitMgr.CreateUser( cUser.m_cPlayerInfo.GetMainPlayer(), cUser.m_uidMember, cUser.m_cPlayerInfo.m_iSlotNumber );
+
+            CUnit cunit = cunitMgr.FindUserUnit( cUser.m_uidMember );
+
+            // When the map's revive count is zero, revives are unlimited (int.MaxValue). Otherwise
+            // the map value is used.
+            if( stM_Info.m_nUserRevive == 0 )
+                cunit.m_cState.nUserRevive = int.MaxValue;
+            else
+                cunit.m_cState.nUserRevive = stM_Info.m_nUserRevive;
+
+
+            //Clear kill score
+            cunit.m_cState.ClearHitCount();
+            cunit.m_cState.ClearKillPoint();
+
+
+            //Registe default skill
+            cunit.m_cState.m_cEquipSkill.Clear();
+
+            CItem csAG = cUser.m_cPlayerInfo.GetItem( cUser.m_cPlayerInfo.m_uidDefAverageGun );
+
+            if( null != csAG )
+            {
+                CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
+                skill.m_uidItem = cUser.m_cPlayerInfo.m_uidDefAverageGun;
+                skill.m_nSkillIndex = csAG.m_cItem.m_nSkillIndex;
+                // The bonus level is added and then cast to byte, so a sum above 255 wraps around.
+                // For example, 250 plus 10 becomes 4.
+                skill.m_nSkillLevel = ( byte )( csAG.m_cItem.m_nSkillLevel + cunit.m_cState.m_nPlusAverageGunLevel );
+                // The level after the bonus is kept as the default, so it can be restored later.
+                skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
+                // Slot 0 holds the average gun, slot 1 the wave gun and slot 2 the utility item. A
+                // missing item leaves its slot empty.
+                skill.m_nSlotNumber = 0;
+
+                cunit.m_cState.m_cEquipSkill.Add( skill );
+            }
+
+            csAG = cUser.m_cPlayerInfo.GetItem( cUser.m_cPlayerInfo.m_uidDefWaveGun );
+
+            if( null != csAG )
+            {
+                CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
+                skill.m_uidItem = cUser.m_cPlayerInfo.m_uidDefWaveGun;
+                skill.m_nSkillIndex = csAG.m_cItem.m_nSkillIndex;
+                skill.m_nSkillLevel = ( byte )( csAG.m_cItem.m_nSkillLevel + cunit.m_cState.m_nPlusWaveGunLevel );
+                skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
+                skill.m_nSlotNumber = 1;
+                cunit.m_cState.m_cEquipSkill.Add( skill );
+            }
+
+            csAG = cUser.m_cPlayerInfo.GetItem( cUser.m_cPlayerInfo.m_uidDefUtill );
+
+            if( null != csAG )
+            {
+                CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
+                skill.m_uidItem = cUser.m_cPlayerInfo.m_uidDefUtill;
+                skill.m_nSkillIndex = csAG.m_cItem.m_nSkillIndex;
+                skill.m_nSkillLevel = ( byte )( csAG.m_cItem.m_nSkillLevel + cunit.m_cState.m_nPlusUtillLevel );
+                skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
+                skill.m_nSlotNumber = 2;
+                cunit.m_cState.m_cEquipSkill.Add( skill );
+            }
+
+            //UI Event
+            if( cUser.m_uidMember != CSingleton< CClient >.Instance.m_cUser.m_uidMember )
+            {
+                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() != stMapInfo.e_Type.pvp )
+                {
+                    cuiManager.m_cEvent.ActiveUI( "team_hp_bar", true, true );
+                    cuiManager.m_cEvent.EditUILabelText( "team_name", cUser.m_cPlayerInfo.m_strUserID, null );
+                }
+                else
+                {
+                    cuiManager.AddBossHP( cunit );
+                }
+            }
+            else
+                cuiManager.InitSkillGageUI( cunit );
+        }
+
+        CCameraManager cCameraManager = ( CCameraManager )Manager( CManager.EManagerID.MI_CAMERA_MANAGER );
+        cCameraManager.m_cIso.cam = cCameraManager.GetCamera( CCameraManager.E_CAMERA.CAMERA_MAIN );
+        // The camera follows the local user unit, so this needs the players created in the loop
+        // above.
+        cCameraManager.m_cIso.targetPoint = cunitMgr.GetUserUnit().m_cVisual.uiSpine.transform;
+
+        cCameraManager.m_cIso.target = ( Transform )GameObject.Find( "CameraTarget" ).GetComponent( typeof( Transform ) );
+        cCameraManager.m_cIso.Start();
+
+        //Clear Mode
+        CSingleton< CClient >.Instance.m_cGameInfo.ClearMode();
+
+        //Clear sound
+        CSoundControl cSoundControl = ( CSoundControl )CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
+        cSoundControl.m_strLastPlayFan = string.Empty;
+
+        if( stM_Info.m_nType != stMapInfo.e_Type.pvp )
+        {
+            //Retrieve first regenerate card info
+            CCardControl cardControl = ( CCardControl )CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_CARD_CONTROL );
+            stCardInfo stCard = cardControl.GetFirstCardInfo();
+
+            CMapManager cMapMgr = ( CMapManager )Manager( CManager.EManagerID.MI_MAP_MANAGER );
+            string strRegenerateType = cMapMgr.GetFirstRegen();
+
+            short terminateUID = 0;
+            // Outside pvp, a monster from the first card is spawned, damaged, killed and removed
+            // straight away. Afterwards the user's hit and kill counters and the damage UI are
+            // reset, so this step leaves no score behind.
+            CUnit terminate = cunitMgr.CreateMonster( 0, 0, stCard.m_iNumber, strRegenerateType, true );
+            CUnit user = cunitMgr.GetUserUnit();
+            cunitMgr.DamageProcess( user, terminate, Vector3.zero, 0, false, CCollisionProcess.e_CollisionPart.BODY, 0.0f, 0.0f, 0, 0, 0.0f, 1.0f, 0, false );
+            cunitMgr.lackProcess( terminate );
+            cunitMgr.DieProcess( user, terminate, false, true );
+
+            // terminateUID stays 0 when no monster was created, and DestroyVisual is still called
+            // with it.
+            if( null != terminate )
+            {
+                terminateUID = terminate.m_uidVisual;
+                cunitMgr.RemoveUnit( terminate.m_uidUnit, true );
+            }
+
+            CVisualManager cVisualMgr = ( CVisualManager )Manager( CManager.EManagerID.MI_START_INIT );
+            cVisualMgr.DestroyVisual( terminateUID );
+            user.m_cState.ClearHitCount();
+            user.m_cState.ClearKillPoint();
+            cuiManager.ClearDamageUI();
+        }
+
+        // The create-complete flag is reset after setup.
+        cunitMgr.m_bCreateComplete = false;
+    }
+}

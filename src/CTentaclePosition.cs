@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class CTentaclePosition : MonoBehaviour
+{
+	private CUnit m_spUnit;
+
+	public CTentaclePosition()
+	{
+	}
+
+	private void Start()
+	{
+	}
+
+	/// <summary>
+	/// Keeps this object on the unit's position each frame until the unit is gone.
+	/// </summary>
+	public void Update()
+	{
+		if (!(m_spUnit != null) || m_spUnit.UnitTransform == null)
+		{
+			return;
+		}
+		base.transform.position = m_spUnit.UnitTransform.Position;
+	}
+
+	public void SetParentUnit(CUnit unit)
+	{
+		m_spUnit = unit;
+	}
+}

@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// Freezes the unit's motion for the trigger's lifetime; when it ends, monsters cast the skill
+/// groups they have queued.
+/// </summary>
+public class CTriggerMotionStop : CTrigger
+{
+    public CTriggerMotionStop(float fDuration, float fTriggerTime, int iSourceUnitId) : base(fDuration, fTriggerTime, iSourceUnitId) { }
+
+    public override void Start()
+    {
+        var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+        CUnit unit = unitManager.GetUnit(iSourceUnitId);
+        if (unit == null)
+            return;
+
+        if (unit.visual == null)
+            return;
+
+        unit.visual.isMotionStop = true;
+
+        if(unit.unitType != CUnit.e_UnitType.Character)
+        {
+            // Clears the monster's do-not-move skill when its motion is stopped.
+            unit.monster.ClearDontMoveSkill();
+        }
+    }
+
+    public override void OnDestroy()
+    {
+        var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+        CUnit unit = unitManager.GetUnit(iSourceUnitId);
+        if (unit == null)
+            return;
+
+        if(unit.visual == null)
+            return;
+
+        unit.visual.isMotionStop = false;
+
+        // 몬스터일 경우 제어 스킬 사용.
+        if (unit.unitType != CUnit.e_UnitType.Character)
+        {
+            var aiManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
+
+            // Every queued skill group is cast, and the list is then cleared so none is cast
+            // twice.
+            for (int i = 0; i < unit.monster.listSkillGroupId.Count; ++i)
+            {
+                aiManager.CreateMonsterSkill(unit, unit.monster.listSkillGroupId[i], true, true, true);
+            }
+
+            unit.monster.listSkillGroupId.Clear();
+        }
+    }
+    public override void Update() { }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Restores the shader on a visual and, on PvP maps, on a character's left-hand item as well.
+/// </summary>
+public class CTriggerRestoreShader : CTrigger
+{
+    short _shVisualSN;
+
+    public CTriggerRestoreShader(float fDuration, float fTriggerTime, int iSourceUnitId, short shVisualSN) : base(fDuration, fTriggerTime, iSourceUnitId)
+    {
+        _shVisualSN = shVisualSN;
+    }
+
+    public override void Start() { }
+    public override void OnDestroy() { }
+    public override void Update()
+    {
+        var visualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
+
+        if (CSingleton<CClient>.it.map.GetMapType() == stMapInfo.e_Type.pvp)
+        {
+            var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+            // On PvP maps the unit is used without a null check, so the source unit must still
+            // exist.
+            var unit = unitManager.GetUnit(iSourceUnitId);
+
+            // 캐릭터고 아이템이 있으면.
+            if (unit.unitType == CUnit.e_UnitType.Character
+                && unit.character != null
+                && unit.character.userData != null)
+            {
+                visualManager.RestoreShader(unit.character.userData.leftItemVisualSN);
+            }
+        }
+
+        // The main visual is always restored, whatever the map type.
+        visualManager.RestoreShader(_shVisualSN);
+    }
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Fades a skinned mesh texture property out, passing the remaining time rather than the elapsed
+/// time to CalPercent.
+/// </summary>
+public class CTriggerSetSkinnedMeshTextureAlphaFadeOut : CTrigger
+{
+    short _shVisualSN;
+    string _strPropertyID;
+
+    public CTriggerSetSkinnedMeshTextureAlphaFadeOut(float fDuration, float fTriggerTime, short shVisualSN, string strPropertyID) : base(fDuration, fTriggerTime)
+    {
+        _shVisualSN = shVisualSN;
+        _strPropertyID = strPropertyID;
+    }
+
+    public override void Start() { }
+    public override void OnDestroy() { }
+    public override void Update()
+    {
+        float fDuration     = endTime - triggerTime;
+        float fTriggerTime  = Time.time - triggerTime;
+
+        // Example: with a 2 second lifetime and 0.5 seconds elapsed, the value passed on is
+        // CalPercent(2, 1.5).
+        float percent = CDefine.CalPercent(fDuration, fDuration - fTriggerTime);
+
+        var visualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
+        visualManager.SetSkinnedMeshTextureAlpha
+            (_shVisualSN
+            , _strPropertyID
+            , percent);
+    }
+}

@@ -1,0 +1,1008 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Player profile, inventory, equipped items, currencies and competitive data. Items may hold null
+/// entries, which some lookups skip and others do not.
+/// </summary>
+public class CUserInfo
+{
+	public enum E_EDIT_TYPE
+	{
+		EDIT_TYPE_ADD,
+		EDIT_TYPE_EDIT,
+		EDIT_TYPE_REMOVE
+	}
+
+	public string Name = "이름없음";
+
+	public int Exp;
+
+	public byte Grade;
+
+	public string Comment = string.Empty;
+
+	public int Cash;
+
+	public int Gold;
+
+	public int Step = 1;
+
+	public int Energy = 5;
+
+	public int Point;
+
+	public int Score;
+
+	public float ScoreRate;
+
+	public int KillCount;
+
+	public int PlayCount;
+
+	public short TutorialStep;
+
+	public List<CItem> Items = new List<CItem>();
+
+	public List<int> ConsumeItemIds = new List<int>();
+
+	public List<CPlayerInfo> Players = new List<CPlayerInfo>();
+
+	public List<CLotteryItem> LotteryItems = new List<CLotteryItem>();
+
+	public long UserNo;
+
+	public short AvatarId;
+
+	public int ProfileId;
+
+	public bool IsVip;
+
+	public int LoginDays;
+
+	public long LastLoginTime;
+
+	public DateTime CreateDate;
+
+	public byte SlotCount = 1;
+
+	public bool IsNewUser = true;
+
+	public CTeamInfo Team = new CTeamInfo();
+
+	public bool IsGuest;
+
+	public bool IsLogin;
+
+	public int Rank;
+
+	public int FriendRank;
+
+	public int WinCount;
+
+	public int Rating = 1500;
+
+	public int LoseCount;
+
+	public int StreakCount;
+
+	public int PvpPoint;
+
+	public byte League;
+
+	public bool IsTutorialDone;
+
+	public bool IsClearMapLoaded;
+
+	public bool IsReviewed;
+
+	public bool IsPurchased;
+
+	public string ReferrerCode = string.Empty;
+
+	public bool IsPushOn;
+
+	public bool IsSoundOn;
+
+	public bool IsRewardReceived;
+
+	public byte Language;
+
+	public long EquipNecklaceId;
+
+	public long EquipRingId;
+
+	public long EquipEarringId;
+
+	public bool IsBlocked;
+
+	public float BonusHp;
+
+	public float BonusAttack;
+
+	public int DailyCount;
+
+	public int WeeklyCount;
+
+	public DateTime LastRewardDate;
+
+	public long ServerTime;
+
+	public int Version;
+
+	public Dictionary<int, stClearMapInfo> ClearMapInfos = new Dictionary<int, stClearMapInfo>();
+
+	public Dictionary<long, CPVPUser> Friends = new Dictionary<long, CPVPUser>();
+
+	public Dictionary<long, CPVPUser> PvpUsers = new Dictionary<long, CPVPUser>();
+
+	public List<CPVPRecord> PvpRecords = new List<CPVPRecord>();
+
+	public byte RetryCount = 3;
+
+	public DateTime LastSyncTime = DateTime.Now;
+
+	public DateTime LastPlayTime = DateTime.Now;
+
+	public void OnDestroy()
+	{
+		ClearItem();
+		Items = null;
+	}
+
+	public void ClearItem()
+	{
+		Items.Clear();
+	}
+
+	public void ClearEquipItem()
+	{
+		// Indexes are gathered first and removed in reverse so that each removal leaves the
+		// earlier indexes valid.
+		List<int> list = new List<int>();
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i] == null || Items[i].bek)
+			{
+				list.Add(i);
+			}
+		}
+		// Removing from the highest index down keeps the lower indexes pointing at the right
+		// items.
+		list.Reverse();
+		foreach (int item in list)
+		{
+			Items.RemoveAt(item);
+		}
+		list.Clear();
+	}
+
+	public void ClearPartItem(CItemInfo.e_Part part)
+	{
+		List<int> list = new List<int>();
+		for (int i = 0; i < Items.Count; i++)
+		{
+			// Null entries are removed along with items of the given part.
+			if (Items[i] == null || Items[i].evc == part)
+			{
+				list.Add(i);
+			}
+		}
+		list.Reverse();
+		foreach (int item in list)
+		{
+			Items.RemoveAt(item);
+		}
+		list.Clear();
+	}
+
+	/// <summary>
+	/// Sums the stack counts of every entry with this item id, so two stacks of 3 and 2 give 5.
+	/// Returns 0 when none match.
+	/// </summary>
+	public int GetItemCount(int itemId)
+	{
+		CItem cItem = null;
+		int num = 0;
+		for (int i = 0; i < Items.Count; i++)
+		{
+			cItem = Items[i];
+			if (cItem != null && cItem.ࡆ == itemId)
+			{
+				num += cItem.ࢷ;
+			}
+		}
+		return num;
+	}
+
+	public CItem FindLastEndTimeItem(int itemId)
+	{
+		CItem cItem = null;
+		CItem cItem2 = null;
+		for (int i = 0; i < Items.Count; i++)
+		{
+			cItem2 = Items[i];
+			// Only time-limited items count. Among them the one with the latest end time wins, and
+			// ties keep the first found.
+			if (cItem2 != null && cItem2.ࡆ == itemId && cItem2.bef.ࢰ == CItemInfo.E_PERIOD_TYPE.PERIOD_TYPE_TIME && (cItem == null || cItem.bei < cItem2.bei))
+			{
+				cItem = cItem2;
+			}
+		}
+		return cItem;
+	}
+
+	public void UpdateEndTimeItem()
+	{
+		CItem cItem = null;
+		int num = 0;
+		// The index only advances when nothing was removed, because a removal shifts the next item
+		// into the current slot.
+		while (num < Items.Count)
+		{
+			cItem = Items[num];
+			if (cItem != null)
+			{
+				if (cItem.bef.ࢰ == CItemInfo.E_PERIOD_TYPE.PERIOD_TYPE_TIME)
+				{
+					// An item expires as soon as its end time is before the local clock.
+					if (cItem.bei < DateTime.Now)
+					{
+						RemoveItem(cItem.ࡈ);
+					}
+					else
+					{
+						num++;
+					}
+				}
+				else
+				{
+					num++;
+				}
+			}
+			else
+			{
+				num++;
+			}
+		}
+	}
+
+	public bool AddItem(CItem item)
+	{
+		return EditItem(E_EDIT_TYPE.EDIT_TYPE_ADD, 0L, 0, item);
+	}
+
+	public bool RemoveItem(long uniqueId)
+	{
+		return EditItem(E_EDIT_TYPE.EDIT_TYPE_REMOVE, uniqueId, 0, null);
+	}
+
+	public bool EditItem(E_EDIT_TYPE editType, int itemId)
+	{
+		return EditItem(editType, 0L, itemId, null);
+	}
+
+	/// <summary>
+	/// ADD appends the item and records it as equipped for its accessory slot. EDIT takes one from
+	/// the first stack with the id and drops the stack at zero. REMOVE deletes the first entry with
+	/// the unique id. Returns false when nothing matched or ADD got null.
+	/// </summary>
+	public bool EditItem(E_EDIT_TYPE editType, long uniqueId, int itemId, CItem item)
+	{
+		switch (editType)
+		{
+		case E_EDIT_TYPE.EDIT_TYPE_ADD:
+			if (item != null)
+			{
+				Items.Add(item);
+				// Only necklace, ring and earring keep a separate equipped id. Other parts rely on
+				// the item's own flag.
+				if (item.bek)
+				{
+					switch (item.evc)
+					{
+					case CItemInfo.e_Part.necklace:
+						EquipNecklaceId = item.ࡈ;
+						break;
+					case CItemInfo.e_Part.ring:
+						EquipRingId = item.ࡈ;
+						break;
+					case CItemInfo.e_Part.earring:
+						EquipEarringId = item.ࡈ;
+						break;
+					}
+				}
+			}
+			break;
+		case E_EDIT_TYPE.EDIT_TYPE_EDIT:
+		{
+			CItem cItem2 = null;
+			for (int num2 = 0; num2 < Items.Count; num2++)
+			{
+				cItem2 = Items[num2];
+				if (cItem2 != null && cItem2.ࡆ == itemId)
+				{
+					cItem2.ࢷ--;
+					// A stack at zero or below is removed, not kept as an empty entry.
+					if (cItem2.ࢷ <= 0)
+					{
+						Items.RemoveAt(num2);
+						cItem2 = null;
+						return true;
+					}
+					return true;
+				}
+			}
+			break;
+		}
+		case E_EDIT_TYPE.EDIT_TYPE_REMOVE:
+		{
+			CItem cItem = null;
+			for (int i = 0; i < Items.Count; i++)
+			{
+				cItem = Items[i];
+				if (cItem != null && cItem.ࡈ == uniqueId)
+				{
+					Items.RemoveAt(i);
+					cItem = null;
+					return true;
+				}
+			}
+			break;
+		}
+		}
+		return false;
+	}
+
+	public bool ExistItem(int itemId)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			// Unlike the count and edit paths, these lookups do not skip null entries.
+			if (Items[i].ࡆ == itemId)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public bool ExistItem(long uniqueId)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].ࡈ == uniqueId)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public CItem GetItem(int itemId)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].ࡆ == itemId)
+			{
+				return Items[i];
+			}
+		}
+		return null;
+	}
+
+	public CItem GetItem(long uniqueId)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].ࡈ == uniqueId)
+			{
+				return Items[i];
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// True when a different copy of the same item id is at max level and can feed a rarity
+	/// upgrade.
+	/// </summary>
+	public bool ExistRarityUpSource(long uniqueId)
+	{
+		CItem item = GetItem(uniqueId);
+		if (item == null)
+		{
+			return false;
+		}
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].ࡈ != item.ࡈ && Items[i].ࡆ == item.ࡆ && Items[i].IsMaxLevel())
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Marks the item equipped, clears the flag on one other equipped item of the same part, then
+	/// rebuilds stats. Only the first such item is cleared, so the part is assumed to hold at most
+	/// one.
+	/// </summary>
+	public void EquipItem(long uniqueId)
+	{
+		CItem item = GetItem(uniqueId);
+		if (item == null)
+		{
+			return;
+		}
+		item.bek = true;
+		switch (item.evc)
+		{
+		case CItemInfo.e_Part.necklace:
+			EquipNecklaceId = item.ࡈ;
+			break;
+		case CItemInfo.e_Part.ring:
+			EquipRingId = item.ࡈ;
+			break;
+		case CItemInfo.e_Part.earring:
+			EquipEarringId = item.ࡈ;
+			break;
+		}
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].ࡈ != uniqueId && Items[i].evc == item.evc && Items[i].bek)
+			{
+				Items[i].bek = false;
+				break;
+			}
+		}
+		ResetStatsPoint();
+	}
+
+	public void UnEquipItem(long uniqueId)
+	{
+		CItem item = GetItem(uniqueId);
+		if (item == null)
+		{
+			return;
+		}
+		item.bek = false;
+		ResetStatsPoint();
+	}
+
+	public bool IsEquipItem(long uniqueId)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].ࡈ == uniqueId && Items[i].bek)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public bool IsEquipItem(int itemId)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].ࡆ == itemId && Items[i].bek)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Sets the equipped flag on every item. Only the three accessory ids given end up equipped, so
+	/// any equipped weapon or armor is cleared.
+	/// </summary>
+	public void EquipRuneSetting(long necklaceId, long ringId, long earringId)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if ((Items[i].evc == CItemInfo.e_Part.necklace && Items[i].ࡈ == necklaceId) || (Items[i].evc == CItemInfo.e_Part.ring && Items[i].ࡈ == ringId) || (Items[i].evc == CItemInfo.e_Part.earring && Items[i].ࡈ == earringId))
+			{
+				Items[i].bek = true;
+			}
+			else
+			{
+				Items[i].bek = false;
+			}
+		}
+	}
+
+	public CItem GetItemParts(CItemInfo.e_Part part)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].evc == part && Items[i].bek)
+			{
+				return Items[i];
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Checks the equipped item of this part. Rarity 6 or lower can be paid with either cash or
+	/// gold, and higher rarity needs cash. Below rarity 12 the upgrade is allowed if affordable.
+	/// From 12 up, the item's level must also be below the player's current chapter.
+	/// </summary>
+	public bool CanUpgradeParts(CItemInfo.e_Part part)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].evc != part || !Items[i].bek)
+			{
+				continue;
+			}
+			CItemControl cItemControl = (CItemControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_START_INIT);
+			CItemPrice itemPrice = cItemControl.GetItemPrice(Items[i].ࣇ, Items[i].ࠒ, Items[i].bej);
+			if (Items[i].ࣇ <= 6)
+			{
+				if (Cash < itemPrice.GetRarityUpCash(Items[i].evc) && Gold < itemPrice.GetRarityUpGold(Items[i].evc))
+				{
+					return false;
+				}
+			}
+			else if (Cash < itemPrice.GetRarityUpCash(Items[i].evc))
+			{
+				return false;
+			}
+			if (Items[i].ࣇ < 12)
+			{
+				return true;
+			}
+			if (Items[i].ࠒ < CSingleton<CClient>.ezd.ࠤ.ࢶ.GetPlayerChapter())
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public bool ExistNewItem(CItemInfo.e_Part part)
+	{
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].evc != part)
+			{
+				continue;
+			}
+			// An item is new when its unique id, as text, appears among the values of the UI's
+			// new-item table.
+			foreach (int key in CSingleton<CGlobalUI>.ezd.eym.Keys)
+			{
+				if (Items[i].ࡈ.ToString().Equals(CSingleton<CGlobalUI>.ezd.eym[key]))
+				{
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	public List<CItem> GetItemList(int itemId)
+	{
+		List<CItem> list = new List<CItem>();
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].ࡆ == itemId)
+			{
+				list.Add(Items[i]);
+			}
+		}
+		return list;
+	}
+
+	public List<CItem> GetItemListParts(CItemInfo.e_Part part)
+	{
+		List<CItem> list = new List<CItem>();
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].evc == part)
+			{
+				list.Add(Items[i]);
+			}
+		}
+		return list;
+	}
+
+	public short GetItemListPartsCount(CItemInfo.e_Part part)
+	{
+		short num = 0;
+		for (int i = 0; i < Items.Count; i++)
+		{
+			if (Items[i].evc == part)
+			{
+				num++;
+			}
+		}
+		return num;
+	}
+
+	public void RemoveItemListParts(CItemInfo.e_Part part)
+	{
+		int num = 0;
+		// The index does not advance after a removal, because the list shifts down.
+		while (num < Items.Count)
+		{
+			if (Items[num].evc == part)
+			{
+				Items.RemoveAt(num);
+			}
+			else
+			{
+				num++;
+			}
+		}
+	}
+
+	public bool ResetStatsPoint()
+	{
+		return ResetStatsPoint(Items, ConsumeItemIds);
+	}
+
+	/// <summary>
+	/// Rebuilds the main player's stats from scratch: level base values, then equipped items in
+	/// sort order, then consumables. The base values must be reset first, because every later step
+	/// adds to them or multiplies them.
+	/// </summary>
+	public bool ResetStatsPoint(List<CItem> items, List<int> consumeItemIds)
+	{
+		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CPlayerInfo mainPlayer = GetMainPlayer();
+		int num = cUnitControl.ExpToLevel(Exp);
+		BonusHp = 0f;
+		BonusAttack = 0f;
+		mainPlayer.bfc = (mainPlayer.bfd = cUnitControl.GetHP(num));
+		mainPlayer.ࡤ = cUnitControl.GetShield(num);
+		mainPlayer.ࡇ = cUnitControl.GetAttack(num);
+		mainPlayer.cww = CPlayerInfo.cwv;
+		mainPlayer.bfb = 1.3f;
+		mainPlayer.bfe = 0f;
+		mainPlayer.bff = 0f;
+		mainPlayer.bfg = false;
+		mainPlayer.bfh = false;
+		mainPlayer.ࡣ = 0;
+		mainPlayer.ࠌ = 0;
+		mainPlayer.bfi = 0f;
+		mainPlayer.cxg = 255;
+		mainPlayer.ࡀ = 0f;
+		mainPlayer.bfk = 0f;
+		mainPlayer.bfj = 0f;
+		mainPlayer.bfl = 0f;
+		mainPlayer.bfm = 0f;
+		mainPlayer.ࡷ = 0f;
+		mainPlayer.ࡆ = 0f;
+		mainPlayer.ࡳ = 0f;
+		mainPlayer.bfn = 0f;
+		mainPlayer.cxh = 0;
+		mainPlayer.cxi = 0;
+		mainPlayer.ࢷ = 0;
+		mainPlayer.cxj = 0f;
+		mainPlayer.cxk = 0f;
+		// Sorts the caller's list in place, so the stored inventory order changes too.
+		items.Sort((CItem left, CItem right) => left.ࡰ - right.ࡰ);
+		for (int i = 0; i < items.Count; i++)
+		{
+			if (!items[i].bek)
+			{
+				continue;
+			}
+			switch (items[i].evc)
+			{
+			case CItemInfo.e_Part.weapon:
+				// A later equipped weapon overwrites the aim speed, so the last weapon in sort
+				// order sets it.
+				mainPlayer.cww = items[i].AimSpeed();
+				mainPlayer.ࡇ += items[i].Attack();
+				break;
+			case CItemInfo.e_Part.armor:
+				mainPlayer.ࡤ += items[i].Deffence();
+				break;
+			}
+			foreach (CItemControl.stOption item in items[i].beg)
+			{
+				ApplyCharAddOptionValue(item.etw, item.etx, items[i].evc);
+			}
+		}
+		// Aim-speed options are percentages subtracted from the aim value. For example, 20 gives a
+		// drop of 0.2, and the result is held at the minimum constant.
+		mainPlayer.cww -= mainPlayer.bfj / 100f;
+		if (mainPlayer.cww < CPlayerInfo.ࡻ)
+		{
+			mainPlayer.cww = CPlayerInfo.ࡻ;
+		}
+		// Bonus HP raises both HP fields only after all options are summed.
+		mainPlayer.bfd += mainPlayer.ࡷ;
+		mainPlayer.bfc += mainPlayer.ࡷ;
+		if (consumeItemIds.Count > 0)
+		{
+			CItemControl cItemControl = (CItemControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_START_INIT);
+			Dictionary<int, CItemInfo> dictionary = cItemControl.ࡅ[CItemInfo.e_Part.consume];
+			CItemInfo cItemInfo = null;
+			for (int j = 0; j < consumeItemIds.Count; j++)
+			{
+				// The dictionary indexer throws when the id is missing, so the null check only
+				// catches entries stored as null.
+				cItemInfo = dictionary[consumeItemIds[j]];
+				if (cItemInfo != null)
+				{
+					// The percentage multipliers run after the equipment bonuses, so they scale
+					// them too. For example, a value of 10 turns an attack of 200 into 220.
+					ApplyCharOptionValue(cItemInfo.bdt, cItemInfo.bdu);
+				}
+			}
+		}
+		return true;
+	}
+
+	private void ApplyCharAddOptionValue(eItemOption option, float value, CItemInfo.e_Part part)
+	{
+		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CPlayerInfo mainPlayer = GetMainPlayer();
+		switch (option)
+		{
+		case eItemOption.damage_up:
+			mainPlayer.ࡀ += value;
+			break;
+		case eItemOption.damage_down:
+			mainPlayer.bfk += value;
+			break;
+		case eItemOption.aim_speed:
+			mainPlayer.bfj += value;
+			break;
+		case eItemOption.critical_damage:
+			mainPlayer.bfl += value;
+			break;
+		case eItemOption.critical_rate:
+			mainPlayer.bfm += value;
+			break;
+		case eItemOption.hp_up:
+			mainPlayer.ࡷ += value;
+			break;
+		case eItemOption.skill_damage_up:
+			// This option goes to a separate field for each accessory part. Other parts ignore it.
+			switch (part)
+			{
+			case CItemInfo.e_Part.earring:
+				mainPlayer.ࡆ += value;
+				break;
+			case CItemInfo.e_Part.ring:
+				mainPlayer.ࡳ += value;
+				break;
+			case CItemInfo.e_Part.necklace:
+				mainPlayer.bfn += value;
+				break;
+			}
+			break;
+		}
+	}
+
+	private void ApplyCharOptionValue(CItemInfo.e_OptionType optionType, float value)
+	{
+		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CPlayerInfo mainPlayer = GetMainPlayer();
+		switch (optionType)
+		{
+		case CItemInfo.e_OptionType.amulet_extra_arrow:
+			// Adding 0.5 before the cast rounds positive values to the nearest whole number, so
+			// 1.6 becomes 2.
+			mainPlayer.cxh += (int)(value + 0.5f);
+			break;
+		case CItemInfo.e_OptionType.ring_extra_arrow:
+			mainPlayer.cxi += (int)(value + 0.5f);
+			break;
+		case CItemInfo.e_OptionType.earring_extra_arrow:
+			mainPlayer.ࢷ += (int)(value + 0.5f);
+			break;
+		case CItemInfo.e_OptionType.char_damage_up:
+			mainPlayer.ࡇ *= (100f + value) / 100f;
+			break;
+		case CItemInfo.e_OptionType.char_armor_up:
+			mainPlayer.ࡤ *= (100f + value) / 100f;
+			break;
+		}
+	}
+
+	public void Init()
+	{
+	}
+
+	public CPlayerInfo GetMainPlayer()
+	{
+		// Expects at least one player. The list is empty by default, so this throws until it is
+		// filled.
+		return Players[0];
+	}
+
+	public CPlayerInfo GetPlayer(int index)
+	{
+		if (index < Players.Count)
+		{
+			return Players[index];
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Resets progress and currencies, then drops items by id range: above 200000, id 0, and
+	/// unequipped items below 200000. The file is saved before the remaining equipped items are
+	/// reset to base item info.
+	/// </summary>
+	public void AdminReset()
+	{
+		Exp = 0;
+		Cash = 0;
+		Gold = 0;
+		Energy = 5;
+		Point = 0;
+		Grade = 0;
+		PlayCount = 0;
+		TutorialStep = 0;
+		Step = 0;
+		WinCount = 0;
+		Rating = 1500;
+		LoseCount = 0;
+		StreakCount = 0;
+		PvpPoint = 0;
+		IsReviewed = false;
+		IsRewardReceived = false;
+		ReferrerCode = string.Empty;
+		IsPurchased = false;
+		CItem cItem = null;
+		int i = 0;
+		while (i < Items.Count)
+		{
+			cItem = Items[i];
+			if (cItem != null)
+			{
+				// Exactly 200000 is kept, as are equipped items below it.
+				if (cItem.ࡆ > 200000 || cItem.ࡆ == 0 || (cItem.ࡆ < 200000 && !cItem.bek))
+				{
+					Items.RemoveAt(i);
+				}
+				else
+				{
+					i++;
+				}
+			}
+			else
+			{
+				i++;
+			}
+		}
+		CSingleton<CGlobalUI>.ezd.ࢺ.Clear();
+		CSingleton<CGlobalUI>.ezd.ࡦ = 0;
+		CFileControl cFileControl = (CFileControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL);
+		cFileControl.SaveFile();
+		CMailControl cMailControl = (CMailControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_MAIL_CONTROL);
+		cMailControl.Clear();
+		CItemControl cItemControl = (CItemControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_START_INIT);
+		for (int j = 0; j < Items.Count; j++)
+		{
+			cItem = Items[j];
+			if (cItem != null)
+			{
+				// Equipped items under 100000 revert to item info 1, and those between 100000 and
+				// 200000 revert to 100001. Id 100000 itself is unchanged.
+				if (cItem.ࡆ < 100000 && cItem.bek)
+				{
+					cItem.bef = cItemControl.GetItemInfo(1);
+				}
+				if (cItem.ࡆ > 100000 && cItem.bek && cItem.ࡆ < 200000)
+				{
+					cItem.bef = cItemControl.GetItemInfo(100001);
+				}
+			}
+		}
+	}
+
+	public bool IsInventoryPart(CItemInfo.e_Part part)
+	{
+		// Parts with enum value 4 or lower count as inventory parts.
+		return (int)part <= 4;
+	}
+
+	public bool IsFullInventory()
+	{
+		return false;
+	}
+
+	public int GetLevel(int exp = 0)
+	{
+		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		// An argument of 0 means use the player's own Exp, so an explicit exp of 0 cannot be
+		// converted.
+		if (exp == 0)
+		{
+			return cUnitControl.ExpToLevel(Exp);
+		}
+		return cUnitControl.ExpToLevel(exp);
+	}
+
+	public CUnitControl.e_Rank GetClearMapRank(int mapId)
+	{
+		if (ClearMapInfos.ContainsKey(mapId))
+		{
+			return ClearMapInfos[mapId].ࠤ;
+		}
+		return CUnitControl.e_Rank.Base;
+	}
+
+	/// <summary>
+	/// Falls back to chapter 1 when no location is found.
+	/// </summary>
+	public int GetPlayerChapter()
+	{
+		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_MAP_CONTROL);
+		int playerLocation = GetPlayerLocation();
+		if (playerLocation > 0)
+		{
+			return cMapControl.GetMapInfo(playerLocation).blf;
+		}
+		return 1;
+	}
+
+	public int GetPlayerLocation()
+	{
+		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_MAP_CONTROL);
+		int result = 0;
+		int num = 0;
+		int num2 = 0;
+		// Picks the map with the highest chapter, then the highest stage within it. Skips maps
+		// whose third field is nonzero, and maps whose prerequisite is set but not cleared.
+		// Returns 0 if none qualify.
+		foreach (int key in cMapControl.ࡃ.Keys)
+		{
+			if (cMapControl.ࡃ[key].bli != 0 || cMapControl.ࡃ[key].blf < num || (cMapControl.ࡃ[key].blf == num && cMapControl.ࡃ[key].blg <= num2) || (cMapControl.ࡃ[key].ࠏ != 0 && (!ClearMapInfos.ContainsKey(cMapControl.ࡃ[key].ࠏ) || !ClearMapInfos[cMapControl.ࡃ[key].ࠏ].ࡇ)))
+			{
+				continue;
+			}
+			result = cMapControl.ࡃ[key].bld;
+			num = cMapControl.ࡃ[key].blf;
+			num2 = cMapControl.ࡃ[key].blg;
+		}
+		return result;
+	}
+
+	public int GetClearMapReward(int mapId)
+	{
+		if (ClearMapInfos.ContainsKey(mapId))
+		{
+			return ClearMapInfos[mapId].biq;
+		}
+		return 0;
+	}
+
+	public void UpdateClearMapInfo(stClearMapInfo info)
+	{
+		if (ClearMapInfos.ContainsKey(info.bip))
+		{
+			ClearMapInfos[info.bip] = info;
+		}
+		else
+		{
+			AddClearMapInfo(info);
+		}
+	}
+
+	/// <summary>
+	/// Dictionary.Add throws on a duplicate id, so use UpdateClearMapInfo when an entry may already
+	/// exist.
+	/// </summary>
+	public void AddClearMapInfo(stClearMapInfo info)
+	{
+		ClearMapInfos.Add(info.bip, info);
+	}
+
+	public void ResetClearMapInfo()
+	{
+		IsClearMapLoaded = false;
+		ClearMapInfos.Clear();
+	}
+}

@@ -1,0 +1,20 @@
+using NetworkLibrary;
+using ChatServer;
+
+namespace ChatServer
+{
+	/// <summary>
+	/// Chat packet type with nothing built in: GetLastObject returns null for every SUP and SUB.
+	/// </summary>
+	public class CChatPacket : Packet
+	{
+		public CChatPacket()
+		{
+		}
+		
+		public override object GetLastObject (int iSUP, int iSUB)
+		{
+			return null;
+		}
+	}
+}
