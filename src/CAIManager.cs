@@ -27,7 +27,7 @@ public class CAIManager : CManager
 	public override void Update()
 	{
 		// Events run only on frames where the state has not just changed.
-		if(CSingleton<CState>._.ePrevState == CSingleton<CState>._.eState)
+		if(CSingleton<CState>.Instance.ePrevState == CSingleton<CState>.Instance.eState)
 		{
 			UpdateEventState();
 		}
@@ -38,7 +38,7 @@ public class CAIManager : CManager
 	// ---------------------------------------------------
 	private void UpdateEventState()
 	{
-		switch (CSingleton<CState>._.eState)
+		switch (CSingleton<CState>.Instance.eState)
 		{
 			case CState.E_EVENT_STATES.ESTATE_INIT:
 				break;
@@ -69,7 +69,7 @@ public class CAIManager : CManager
             _unit.ac.CheckSkillUseNum[i] = 0;
         }
 
-        CCardControl cCardControl = (CCardControl)CSingleton<CClient>._.Control(CControl.EControlID.CI_CARD_CONTROL);
+        CCardControl cCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         stMonsterSkillSet _stMonsterSkillSet = cCardControl.GetMonsterSkillSet(_unit.cCardInfo.nID, _unit.ac.nLevel);
 
         if (_stMonsterSkillSet.arrActive != null)
@@ -122,7 +122,7 @@ public class CAIManager : CManager
     // 몬스터 스킬 생성
     public CMonsterSkill CreateMonsterSkill(CUnit _unit, stMonsterSkill.e_Type _e_Type, bool _bActivation = true, bool _bSkillStart = true, bool _bLinkCheck = true)
     {
-        CCardControl cCardControl = (CCardControl)CSingleton<CClient>._.Control(CControl.EControlID.CI_CARD_CONTROL);
+        CCardControl cCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         stMonsterSkill skill = cCardControl.GetMonsterSkill(_e_Type);
         return CreateMonsterSkill(_unit, skill.nIndex, _bActivation, _bSkillStart, _bLinkCheck);
         
@@ -151,7 +151,7 @@ public class CAIManager : CManager
         if (CheckSkill != null)
             return null;
 
-        CCardControl cCardControl = (CCardControl)CSingleton<CClient>._.Control(CControl.EControlID.CI_CARD_CONTROL);
+        CCardControl cCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         stMonsterSkill _stMonsterSkill = cCardControl.GetMonsterSkill(_nIndex);
 
         // Index 0 means the table has no such skill.
@@ -246,7 +246,7 @@ public class CAIManager : CManager
             return;
 
 		// 스킬 정보 가져오기
-		CSkillControl cSC = (CSkillControl)CSingleton<CClient>._.Control(CControl.EControlID.CI_SKILL_CONTROL);
+		CSkillControl cSC = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
         stSkillInfo cI = cSC.GetSkillInfo(cES.nSkillID);
         // Skill ID 0 means no skill info was found, so nothing is created.
         if (cI.n_SkillID == 0)
@@ -286,7 +286,7 @@ public class CAIManager : CManager
 			//------------------------------------------------
             // 적 스킬이 생성
             //------------------------------------------------
-            if (_unit.neAIType == CSingleton<CClient>._.cEnemyInfo.eAIType)
+            if (_unit.neAIType == CSingleton<CClient>.Instance.cEnemyInfo.eAIType)
             {
                 CUIManager uim = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
                 uim.tri_skillbar.SetColor("skill_bar_fill" + _playerSkill.m_skillInfoEquip.n_SlotIndex + "_" + _playerSkill.m_skillInfoEquip.n_SkillID, Color.red);
@@ -394,7 +394,7 @@ public class CAIManager : CManager
 		}
 
 		// 카드
-        CCardControl cCardControl = (CCardControl)CSingleton<CClient>._.Control(CControl.EControlID.CI_CARD_CONTROL);
+        CCardControl cCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         stMonsterSkillSet _stMonsterSkillSet = cCardControl.GetMonsterSkillSet(_unit.cCardInfo.nID, _unit.ac.nLevel);
 
 		// AIManager
@@ -429,7 +429,7 @@ public class CAIManager : CManager
 				{
 					_unit.ac.ListSkillTimer[i] = 0.0f;
 
-					int nSelectSkill = CSingleton<CRandomTable>._.GetRandom(0, 0, _stMonsterSkillSet.arrActive[i].arrUseSkill.Count);
+					int nSelectSkill = CSingleton<CRandomTable>.Instance.GetRandom(0, 0, _stMonsterSkillSet.arrActive[i].arrUseSkill.Count);
 					cAIManager.CreateMonsterSkill(_unit, _stMonsterSkillSet.arrActive[i].arrUseSkill[nSelectSkill]);
 					// Only one skill is created per frame. Later timers keep their time until the
 					// next call.

@@ -21,20 +21,20 @@ public class CAnimatorUser : CAnimatorController {
     {
         GameObject armorObject = null;
         GameObject weaponObject = null;
-        CUserControl cUserControl = (CUserControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_USER_CONTROL);
+        CUserControl cUserControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
         // The object name is expected to start with the user id followed by 'c'; with no 'c',
         // IndexOf gives -1 and Substring throws, and a non-numeric prefix makes long.Parse throw.
         int separatorIndex = base.transform.name.IndexOf('c');
         string userIdText = base.transform.name.Substring(0, separatorIndex);
         CUser user = cUserControl.GetUser(long.Parse(userIdText));
-        CItemControl cItemControl = (CItemControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_START_INIT);
-        CItemInfo itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.ezd.dfd);
+        CItemControl cItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+        CItemInfo itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.Instance.dfd);
         CItem itemParts;
         string path = string.Empty;
         string armorModel = string.Empty;
         // A preview item from the UI takes priority only for the local player; otherwise a costume
         // armor wins over the equipped armor.
-        if (itemInfo != null && user.bfq == CSingleton<CClient>.ezd.ࠤ.bfq)
+        if (itemInfo != null && user.bfq == CSingleton<CClient>.Instance.ࠤ.bfq)
         {
             armorModel = this.GetPreviewModel(itemInfo);
         }
@@ -78,11 +78,11 @@ public class CAnimatorUser : CAnimatorController {
                     }
             }
         }
-        itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.ezd.ࡢ);
+        itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.Instance.ࡢ);
         string weaponModel = string.Empty;
         // Same priority as armor: local preview first, then costume weapon, then the equipped
         // weapon.
-        if (itemInfo != null && user.bfq == CSingleton<CClient>.ezd.ࠤ.bfq)
+        if (itemInfo != null && user.bfq == CSingleton<CClient>.Instance.ࠤ.bfq)
         {
             weaponModel = this.GetPreviewModel(itemInfo);
         }
@@ -118,8 +118,8 @@ public class CAnimatorUser : CAnimatorController {
         base.cqi.ࢦ.SetDicShader();
         // Both preview ids are cleared once consumed, so the next spawned character falls back to
         // its equipped items.
-        CSingleton<CGlobalUI>.ezd.ࡢ = 0;
-        CSingleton<CGlobalUI>.ezd.dfd = 0;
+        CSingleton<CGlobalUI>.Instance.ࡢ = 0;
+        CSingleton<CGlobalUI>.Instance.dfd = 0;
         // Without an "ikPosition" object the IK anchor stays unset and InitIK is not run here.
         GameObject ikObject = GameObject.Find("ikPosition");
         if (ikObject == null)
@@ -164,7 +164,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             base.cqi.exs.RemoveSkillLeaveMaxSkillSlot();
             havePlayerSkill.ShotEffect();
-            if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+            if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
             {
                 CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                 CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
@@ -179,7 +179,7 @@ public class CAnimatorUser : CAnimatorController {
                 cUIManager.ShootEffect();
                 // Outside pvp the skill ends right after the shot, restoring time scale and
                 // monsters; in pvp BeginSkill is not used, so there is nothing to end.
-                if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp)
+                if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp)
                 {
                     this.EndSkill();
                 }
@@ -200,7 +200,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             return;
         }
-        CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_VISUAL_CONTROL);
+        CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL);
         if (cVisualControl.etj == null)
         {
             return;
@@ -263,7 +263,7 @@ public class CAnimatorUser : CAnimatorController {
                         {
                             CSoundManager cSoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
                             cSoundManager.PlayMotionSound((int)(this.character + 1), "조준", false);
-                            if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+                            if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
                             {
                                 this.BeginShot();
                             }
@@ -279,8 +279,8 @@ public class CAnimatorUser : CAnimatorController {
                             base.cqi.exs.cwx--;
                             if (base.cqi.exs.cwx <= 0)
                             {
-                                CSingleton<CState>.ezd.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
-                                CSingleton<CState>.ezd.AddEventStateChangeTime(1f, true);
+                                CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
+                                CSingleton<CState>.Instance.AddEventStateChangeTime(1f, true);
                             }
                             CSoundManager cSoundManager2 = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
                             cSoundManager2.StopMotionSound((int)(this.character + 1), "조준");
@@ -288,7 +288,7 @@ public class CAnimatorUser : CAnimatorController {
                             // otherwise the held skill runs.
                             if (base.cqi.exs.cxg != 255)
                             {
-                                if (CSingleton<CClient>.ezd.eti.GetMapType() == stMapInfo.e_Type.pvp)
+                                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp)
                                 {
                                     CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
                                     // In pvp with this flag set, the opponent is forced to roll: a
@@ -309,21 +309,21 @@ public class CAnimatorUser : CAnimatorController {
                                     }
                                     this.onShot();
                                 }
-                                else if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+                                else if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
                                 {
                                     this.BeginSkill();
                                 }
                             }
                             else
                             {
-                                if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+                                if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
                                 {
                                     ((CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER)).ShootEffect();
                                     cCameraManager.clu.StartRecoil();
                                 }
                                 // Shots are counted only while playing and before a result is
                                 // pending.
-                                if (CSingleton<CState>.ezd.exf == CState.E_EVENT_STATES.ESTATE_PLAYING && CSingleton<CState>.ezd.exg != CState.E_EVENT_STATES.ESTATE_RESULT)
+                                if (CSingleton<CState>.Instance.exf == CState.E_EVENT_STATES.ESTATE_PLAYING && CSingleton<CState>.Instance.exg != CState.E_EVENT_STATES.ESTATE_RESULT)
                                 {
                                     base.cqi.exs.cxa++;
                                 }
@@ -333,7 +333,7 @@ public class CAnimatorUser : CAnimatorController {
                                 stMissileInfo missileInfo = cMissileManager.GetMissileInfo(10000);
                                 if (0 != missileInfo.ࠆ)
                                 {
-                                    cMissileManager.CreateMissile(base.cqi, null, base.cqi.ࡑ, missileInfo.ࠆ, 0, (base.cqi.exn != CSingleton<CClient>.ezd.ࠤ.bfq) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.cqi.ࣉ, "arrow01", CUnit.e_UnitType.user, default(Vector3));
+                                    cMissileManager.CreateMissile(base.cqi, null, base.cqi.ࡑ, missileInfo.ࠆ, 0, (base.cqi.exn != CSingleton<CClient>.Instance.ࠤ.bfq) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.cqi.ࣉ, "arrow01", CUnit.e_UnitType.user, default(Vector3));
                                 }
                             }
                             break;
@@ -374,7 +374,7 @@ public class CAnimatorUser : CAnimatorController {
                 case CAnimatorController.e_State.AttackReady:
                 case CAnimatorController.e_State.AttackIdle:
                     {
-                        if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+                        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
                         {
                             CCameraManager cCameraManager2 = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                             // Aim time accumulates per frame and is capped at the full-aim time;
@@ -389,10 +389,10 @@ public class CAnimatorUser : CAnimatorController {
                         this.InitIK();
                         // IK follows the aim point only when the pvp link is up or the map needs
                         // no pvp network.
-                        if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq && (PVPServer.CPVPPacket.cjb || !CSingleton<CClient>.ezd.eti.NeedPVPNetWork()))
+                        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq && (PVPServer.CPVPPacket.cjb || !CSingleton<CClient>.Instance.eti.NeedPVPNetWork()))
                         {
-                            base.SetIK(true, true, CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.Vector3());
-                            base.SetLookAt(true, CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.Vector3());
+                            base.SetIK(true, true, CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Vector3());
+                            base.SetLookAt(true, CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Vector3());
                         }
                         break;
                     }
@@ -400,7 +400,7 @@ public class CAnimatorUser : CAnimatorController {
                     {
                         // Outside aiming states, a leftover aim is closed: partial aim without a
                         // skill, or less than full aim with one.
-                        if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq && ((base.cqi.exs.cxg == 255 && base.cqi.ࣉ > 0f) || (base.cqi.exs.cxg != 255 && base.cqi.ࣉ < 1f)))
+                        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq && ((base.cqi.exs.cxg == 255 && base.cqi.ࣉ > 0f) || (base.cqi.exs.cxg != 255 && base.cqi.ࣉ < 1f)))
                         {
                             this.EndShot();
                         }
@@ -423,7 +423,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             percent = 1f;
         }
-        if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq)
+        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
         {
             CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
             CDefine.dso.x = (CDefine.dso.y = 3f - 2f * percent);
@@ -458,13 +458,13 @@ public class CAnimatorUser : CAnimatorController {
     }
     public void CancelAttack()
     {
-        if (base.cqi.exn != CSingleton<CClient>.ezd.ࠤ.bfq)
+        if (base.cqi.exn != CSingleton<CClient>.Instance.ࠤ.bfq)
         {
             return;
         }
         // A skill ends only outside pvp, matching onShot; the shot UI is always closed for the
         // local player.
-        if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp && 255 != base.cqi.exs.cxg)
+        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp && 255 != base.cqi.exs.cxg)
         {
             this.EndSkill();
         }
@@ -484,7 +484,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             return;
         }
-        CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_VISUAL_CONTROL);
+        CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL);
         if (cVisualControl.etj.ezf != CDefine.dry)
         {
             return;
@@ -509,7 +509,7 @@ public class CAnimatorUser : CAnimatorController {
                         // Running moves 3x faster than walking while aiming. In pvp the side not
                         // matching the room id moves along -x, mirroring the two players.
                         float runDistance = base.cqi.eyd * base.cqi.exw.ࢅ * base.cqi.exw.cwh.x * Time.deltaTime * 3f;
-                        if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢦ)
+                        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
                         {
                             base.cqi.exw.ࠀ.x += runDistance;
                         }
@@ -541,7 +541,7 @@ public class CAnimatorUser : CAnimatorController {
                     {
                         float walkDistance = base.cqi.eyd * base.cqi.exw.ࢅ * base.cqi.exw.cwh.x * Time.deltaTime;
                         base.SetSpeed(base.cqi.eyd);
-                        if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢦ)
+                        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
                         {
                             base.cqi.exw.ࠀ.x += walkDistance;
                         }
@@ -558,7 +558,7 @@ public class CAnimatorUser : CAnimatorController {
                             cSoundManager3.PlayMotionSound((int)(this.character + 1), "걷기", true);
                         }
                     }
-                    if (animState != CAnimatorController.e_State.AttackShoot && CSingleton<CClient>.ezd.ࠤ.bfq == base.cqi.exn)
+                    if (animState != CAnimatorController.e_State.AttackShoot && CSingleton<CClient>.Instance.ࠤ.bfq == base.cqi.exn)
                     {
                         CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                         CUnit cUnit = cCameraManager.UpdateAimTarget();
@@ -580,7 +580,7 @@ public class CAnimatorUser : CAnimatorController {
                             if (cVisualManager.GetShaderName(cUnit.exo) != "m4story/outline")
                             {
                                 cVisualManager.ChangeShaderColor(cUnit.exo, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
-                                if (CSingleton<CClient>.ezd.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.exs != null && cUnit.exs.cwu != null)
+                                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.exs != null && cUnit.exs.cwu != null)
                                 {
                                     cVisualManager.ChangeShaderColor(cUnit.exs.cwu.ࢮ, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
                                 }
@@ -599,7 +599,7 @@ public class CAnimatorUser : CAnimatorController {
                     // Rolls move 6.5x the base distance per second, in the same mirrored
                     // direction.
                     float rollDistance = base.cqi.eyd * base.cqi.ࢱ * Time.deltaTime * 6.5f;
-                    if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢦ)
+                    if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
                     {
                         base.cqi.exw.ࠀ.x += rollDistance;
                     }
@@ -610,7 +610,7 @@ public class CAnimatorUser : CAnimatorController {
                     break;
                 }
         }
-        if (CSingleton<CClient>.ezd.ࠤ.bfq == base.cqi.exn && resetOutline)
+        if (CSingleton<CClient>.Instance.ࠤ.bfq == base.cqi.exn && resetOutline)
         {
             this.ResetOutLineMonster();
         }
@@ -658,7 +658,7 @@ public class CAnimatorUser : CAnimatorController {
             cUIManager.UpdateHPBarLabel(base.cqi, 0f);
             // The blood effect updates only when the heal crosses from at or below 30 % to above
             // 30 %.
-            if (base.cqi.exn == CSingleton<CClient>.ezd.ࠤ.bfq && (base.cqi.exs.bfc - base.cqi.exs.bff) / (float)base.cqi.exr.bfd * 100f <= 30f && base.cqi.exs.bfc / (float)base.cqi.exr.bfd * 100f > 30f)
+            if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq && (base.cqi.exs.bfc - base.cqi.exs.bff) / (float)base.cqi.exr.bfd * 100f <= 30f && base.cqi.exs.bfc / (float)base.cqi.exr.bfd * 100f > 30f)
             {
                 cUIManager.UpdateFXBlood(base.cqi);
             }
@@ -670,26 +670,26 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     private void InitIK()
     {
-        if (base.cqi.exn != CSingleton<CClient>.ezd.ࠤ.bfq)
+        if (base.cqi.exn != CSingleton<CClient>.Instance.ࠤ.bfq)
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.Copy(this.ࢨ.position);
-        if (CSingleton<CClient>.ezd.eti.GetMapType() == stMapInfo.e_Type.pvp && base.cqi.exn != CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢦ)
+        CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Copy(this.ࢨ.position);
+        if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && base.cqi.exn != CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
         {
-            CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.ࡒ.f -= 12f;
+            CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.ࡒ.f -= 12f;
         }
         else
         {
-            CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.ࡒ.f += 12f;
+            CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.ࡒ.f += 12f;
         }
         if (this.character == CAnimatorUser.e_Character.man)
         {
-            CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.cka.f -= 1f;
+            CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.cka.f -= 1f;
         }
         else if (this.character == CAnimatorUser.e_Character.woman)
         {
-            CSingleton<CClient>.ezd.ࠤ.ࡏ.bgc.cka.f -= 8f;
+            CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.cka.f -= 8f;
         }
     }
     /// <summary>
@@ -812,7 +812,7 @@ public class CAnimatorUser : CAnimatorController {
             if (cUnit != null)
             {
                 cVisualManager.RestoreShader(cUnit.exo);
-                if (CSingleton<CClient>.ezd.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.exs != null && cUnit.exs.cwu != null)
+                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.exs != null && cUnit.exs.cwu != null)
                 {
                     cVisualManager.RestoreShader(cUnit.exs.cwu.ࢮ);
                 }
@@ -829,7 +829,7 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     public void UnBeatableTimeColor()
     {
-        CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_VISUAL_CONTROL);
+        CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL);
         if (cVisualControl.etj.ezf != CDefine.dry)
         {
             return;

@@ -25,6 +25,6 @@ public class CCameraControl : CControl
 	{
 		// Loads nothing but must still report, or IsControlLoadComplete never becomes true and the
 		// client never connects.
-		CSingleton< CClient >.instance.AddControlLoadComplete();
+		CSingleton< CClient >.Instance.AddControlLoadComplete();
 	}
 }

@@ -50,7 +50,7 @@ public class CClient
 	public void OnDestroy()
 	{
 		// The network clients are shut down before the controls they may call into.
-		CSingleton< CNetClient >. instance.OnDestroy();
+		CSingleton< CNetClient >. Instance.OnDestroy();
 		
 		// Goes over ids 0 to 19, the twenty controls added in the constructor. Adding a control
 		// means raising this bound, and ids must stay contiguous from CI_START_INIT.
@@ -103,29 +103,29 @@ public class CClient
 			m_xControl[ id ].m_xUI	= xUI;
 		}
 		
-		CSystemMessageControl xSysMsg = ( CSystemMessageControl )CSingleton< CClient >. instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
+		CSystemMessageControl xSysMsg = ( CSystemMessageControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
 		xSysMsg. Clear();
 		
 		// 실행시 옵션 활성화
-		COptionControl xOption = ( COptionControl )CSingleton< CClient >. instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+		COptionControl xOption = ( COptionControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
 		xOption.InitVolume();
 		
 		// InitClient 다시 들어올 때, 마지막에 파일 컨트롤에서 로드해준 데이타들을 파일로 저장한다.
-		if ( CSingleton< CGlobalUI >. instance.MainLifeTime != CDefine.HOMEBUTTON )
+		if ( CSingleton< CGlobalUI >. Instance.MainLifeTime != CDefine.HOMEBUTTON )
 		{
 			if ( xUI.nowLifeTime != CDefine.HOMEBUTTON )
 			{
-				CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+				CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 				xFileControl. SaveFile();
 			}
 		}
 
 		string modelPath;
-		if ( CSingleton< CClient >. instance.GameUser != null )
+		if ( CSingleton< CClient >. Instance.GameUser != null )
 		{
 			// Model objects are found by name: a user noData of 5 gives "5c0" and "5c1" here, and
 			// "main_pet5" for the pet.
-			modelPath = CSingleton< CClient >. instance.GameUser. noData + "c" + 0;
+			modelPath = CSingleton< CClient >. Instance.GameUser. noData + "c" + 0;
 			GameObject char1 = GameObject.Find( modelPath );
 			if ( char1 != null )
 			{
@@ -146,7 +146,7 @@ public class CClient
 				}
 			}
 				
-			modelPath = CSingleton< CClient >. instance.GameUser. noData + "c" + 1;
+			modelPath = CSingleton< CClient >. Instance.GameUser. noData + "c" + 1;
 			GameObject char2 = GameObject.Find( modelPath );
 			if ( char2 != null )
 			{
@@ -166,7 +166,7 @@ public class CClient
 			}
 			
 			// main_pet 처리
-			modelPath = "main_pet" + CSingleton< CClient >. instance.GameUser. noData;
+			modelPath = "main_pet" + CSingleton< CClient >. Instance.GameUser. noData;
 			GameObject mainPet = GameObject.Find( modelPath );
 			if ( mainPet != null )
 			{
@@ -203,16 +203,16 @@ public class CClient
 		// control has reported its file load.
 		if( IsLoadDefaultSettingComplete() &&  IsControlLoadComplete() )
 		{			
-			CSingleton< CNetClient >. instance.Init();
-			CSingleton< CNetClient >. instance.Update();
+			CSingleton< CNetClient >. Instance.Init();
+			CSingleton< CNetClient >. Instance.Update();
 			
-			CFileControl xFileCtrl = ( CFileControl )CSingleton< CClient >.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
-			CSingleton< CGlobalUI >. instance.SetMainLifeTime( xFileCtrl. m_xUI );
+			CFileControl xFileCtrl = ( CFileControl )CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			CSingleton< CGlobalUI >. Instance.SetMainLifeTime( xFileCtrl. m_xUI );
 		}
 		
 		
-		CSingleton< CFPS >. instance.Update();
-		CSingleton< CInput >. instance.Update();
+		CSingleton< CFPS >. Instance.Update();
+		CSingleton< CInput >. Instance.Update();
 
 		foreach ( CControl.EControlID id in m_xControl.Keys )
 		{
@@ -224,14 +224,14 @@ public class CClient
 		// right after so the loaded options take effect.
 		if ( IsLoadDefaultSettingComplete() && IsControlLoadComplete() && FileLoadComplete == false )
 		{
-			CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 			
 			// 파일에서 읽어온 데이타를 갱신해준다.
 			xFileControl. LoadFile();
 			
 			// 데이타중 옵션 강제 활성화
 			
-			COptionControl xOption = ( COptionControl )CSingleton< CClient >. instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+			COptionControl xOption = ( COptionControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
 			xOption.SetSound();
 			xOption.SetFX();
 			
@@ -243,15 +243,15 @@ public class CClient
 		if ( IsLoadDefaultSettingComplete() && IsControlLoadComplete() && FileLoadComplete == true && MainUIComplete == false )
 		{
 			// 모든 데이타가 불러와지고 캐릭터 세팅에 관련된 데이타들이 갱신된 이후에 이 과정이 불려짐.
-			CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. instance.Control( CControl.EControlID.CI_FILE_CONTROL );
-			CSingleton< CGlobalUI >. instance.SetMainUI( xFileControl. m_xUI );
+			CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			CSingleton< CGlobalUI >. Instance.SetMainUI( xFileControl. m_xUI );
 			
 			MainUIComplete	= true;
 		}
 		
 		if ( IsLoadDefaultSettingComplete() && IsControlLoadComplete() && FileLoadComplete == true )
 		{
-			CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 			// Returns early while the file control or its UI is missing, so item messages wait
 			// until a UI is bound.
 			if ( xFileControl == null )
@@ -261,7 +261,7 @@ public class CClient
 				return ;
 			
 			// Item 획득 메세지 갱신
-			CSingleton< CGlobalUI >. instance.UpdateGetItemMessage();
+			CSingleton< CGlobalUI >. Instance.UpdateGetItemMessage();
 		}
 	}
 	//--------------------------------------------------
@@ -270,7 +270,7 @@ public class CClient
 		CUserControl xUserControl = ( CUserControl )Control( CControl.EControlID.CI_USER_CONTROL );
 		
 		m_xGameUser						= new CUser();
-		CSingleton< CClient >.instance.GameUser.myInfo.skinModel1	= 0;
+		CSingleton< CClient >.Instance.GameUser.myInfo.skinModel1	= 0;
 		// The user must get its seq before it is added, since names like "5c0" are built from
 		// noData.
 		m_xGameUser.noData				= xUserControl.CreateUserSeq();

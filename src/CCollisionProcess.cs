@@ -239,7 +239,7 @@ public class CCollisionProcess : MonoBehaviour
 		}
 
 		// In pvp, skill hits on units are dropped while this UI flag is set.
-		if (CSingleton<CClient>.ezd.eti.GetMapType() == stMapInfo.e_Type.pvp)
+		if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp)
 		{
 			if (m_nSkillIndex != 0 && cp.m_Unit != null)
 			{

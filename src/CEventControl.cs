@@ -186,7 +186,7 @@ public partial class CEventControl : CControl
 
         LoadComment(xmlDoc);
 
-        CSingleton<CClient>.instance.AddControlLoadComplete();
+        CSingleton<CClient>.Instance.AddControlLoadComplete();
     }
 
     private void LoadComment(XmlDocument xdoc)
@@ -312,7 +312,7 @@ public partial class CEventControl : CControl
     {
         // This path types out the text at once: a pending next line is started, or else the
         // current line is updated until it reports completion.
-        if (CSingleton<CInput>.instance.evx)
+        if (CSingleton<CInput>.Instance.evx)
         {
 			if(false == NextTalk())
             {
@@ -419,16 +419,16 @@ public partial class CEventControl : CControl
 
     public void InitEventUI()
     {
-        m_EventNameSprite = (SpriteText)CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_name");
-        m_EventPicture = (Sprite)CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_pic");
+        m_EventNameSprite = (SpriteText)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_name");
+        m_EventPicture = (Sprite)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_pic");
         for (byte i = 0; i < 5; i++)
         {
-            m_pSelectBtt[i] = (EZUIButton)CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_btt0" + (i + 1));
+            m_pSelectBtt[i] = (EZUIButton)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_btt0" + (i + 1));
         }
         // The whole event panel starts hidden.
-        CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).ActiveUI("event_set", false, true);
+        CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).ActiveUI("event_set", false, true);
 
-        m_EventMessageProcess.m_ClientTalkLabel = (UILabel)CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_txt");
+        m_EventMessageProcess.m_ClientTalkLabel = (UILabel)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_txt");
         m_EventMessageProcess.m_ClientTalkLabel.text = string.Empty;
         m_EventMessageProcess.m_ClientMessageObject = m_EventMessageProcess.m_ClientTalkLabel.transform.parent;
 
@@ -492,7 +492,7 @@ public partial class CEventControl : CControl
 				else
 				{
                     m_EventPicture.gameObject.SetActive(true);
-                    m_EventPicture.SetTexture(CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).GetTexture2D("Texture/" + tempFileName));
+                    m_EventPicture.SetTexture(CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetTexture2D("Texture/" + tempFileName));
 				}
 				
                 m_EventMessageProcess.m_strCurMessage = curEventInfo.talkDic[m_nNowTalkIndex].talk;
@@ -537,7 +537,7 @@ public partial class CEventControl : CControl
 				else
 				{
                     m_EventPicture.gameObject.SetActive(true);
-                    m_EventPicture.SetTexture(CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).GetTexture2D("Texture/" + tempFileName));
+                    m_EventPicture.SetTexture(CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetTexture2D("Texture/" + tempFileName));
 				}
 
                 byte selectNum = 0;
@@ -560,7 +560,7 @@ public partial class CEventControl : CControl
 
                 for (byte nIndex = 0; nIndex < selectNum; nIndex++)
                 {
-                    CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).ActiveUI(m_pSelectBtt[nIndex].name, true, true);
+                    CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).ActiveUI(m_pSelectBtt[nIndex].name, true, true);
                     // Each label is measured through the shared talk label before it is cleared
                     // again, which sizes the button to 1.3 times that width.
                     m_EventMessageProcess.m_ClientTalkLabel.text = m_pSelectBtnText[nIndex];
@@ -686,7 +686,7 @@ public partial class CEventControl : CControl
         m_EventMessageProcess.m_ClientTalkLabel.text = string.Empty;
         for (byte i = 0; i < 5; i++)
         {
-            CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).ActiveUI(m_pSelectBtt[i].name, false, true);
+            CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).ActiveUI(m_pSelectBtt[i].name, false, true);
             m_pSelectBtt[i].width = 0;
             m_pSelectBtnText[i] = string.Empty;
         }
@@ -705,7 +705,7 @@ public partial class CEventControl : CControl
             return false;
         }
         // No comment is shown while the notice-list popup is open.
-        if (CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).IsExistPopUIName("popup_notice_list(Clone)") == true)
+        if (CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).IsExistPopUIName("popup_notice_list(Clone)") == true)
         {
             return false;
         }
@@ -714,12 +714,12 @@ public partial class CEventControl : CControl
 
         // Removes any earlier instance of the same prefab before making a new one, so only one is
         // on screen at a time.
-        CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).RemoveDynamicUI(System.IO.Path.GetFileName(curCommentInfo.m_strPrefabName) + "(Clone)");
+        CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).RemoveDynamicUI(System.IO.Path.GetFileName(curCommentInfo.m_strPrefabName) + "(Clone)");
         GameObject tempCommentBg = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load(curCommentInfo.m_strPrefabName));
-        CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL).AddDynamicUI(tempCommentBg.transform, "Anchor", string.Empty);
+        CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).AddDynamicUI(tempCommentBg.transform, "Anchor", string.Empty);
 
-        ((CInterfaceControl)CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL)).StopCoroutine("DeleteRemoveDynamicUIToString");
-        ((CInterfaceControl)CSingleton<CClient>.instance.Control(EControlID.CI_INTERFACE_CONTROL)).StartCoroutine("DeleteRemoveDynamicUIToString", curCommentInfo.m_fTime + "~" + tempCommentBg.transform.name); //바로 지워지지 않게 딜레이 시간 추가.
+        ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).StopCoroutine("DeleteRemoveDynamicUIToString");
+        ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).StartCoroutine("DeleteRemoveDynamicUIToString", curCommentInfo.m_fTime + "~" + tempCommentBg.transform.name); //바로 지워지지 않게 딜레이 시간 추가.
         
         m_nNowCommentIndex = nIndex;
         m_nOldCommentIndex = nIndex;
@@ -830,7 +830,7 @@ public partial class CEventControl : CControl
 
     private string GetEventPictureToken(CTalkInfo curTalkInfo)
     {
-        CFileControl fileControl = (CFileControl)CSingleton<CClient>.instance.Control(EControlID.CI_FILE_CONTROL);
+        CFileControl fileControl = (CFileControl)CSingleton<CClient>.Instance.Control(EControlID.CI_FILE_CONTROL);
 
         if (curTalkInfo.picToken == string.Empty)
         {

@@ -31,35 +31,35 @@ public class CEventStateManager : CManager
     {
         // The pending state is applied only after FinishTime, so game-state logic runs only while
         // no transition is pending.
-        if (CSingleton<CState>.instance.CurrentState == CSingleton<CState>.instance.NextState)
+        if (CSingleton<CState>.Instance.CurrentState == CSingleton<CState>.Instance.NextState)
         {
             UpdateEventState();
         }
 
         // This check runs after the update, so a state set during UpdateEventState can be applied
         // in the same frame when FinishTime has already passed.
-        if (CSingleton<CState>.instance.CurrentState != CSingleton<CState>.instance.NextState && CSingleton<CState>.instance.FinishTime <= Time.time)
+        if (CSingleton<CState>.Instance.CurrentState != CSingleton<CState>.Instance.NextState && CSingleton<CState>.Instance.FinishTime <= Time.time)
         {
 
             // PreviousState is set to the new state too, so the revert below stays idle until
             // PreviousState is changed again.
-            CSingleton<CState>.instance.CurrentState = CSingleton<CState>.instance.NextState;
-            CSingleton<CState>.instance.PreviousState = CSingleton<CState>.instance.NextState;
-            CSingleton<CState>.instance.BeginTime = Time.time;
+            CSingleton<CState>.Instance.CurrentState = CSingleton<CState>.Instance.NextState;
+            CSingleton<CState>.Instance.PreviousState = CSingleton<CState>.Instance.NextState;
+            CSingleton<CState>.Instance.BeginTime = Time.time;
         }
         // A WaitTime of zero disables the revert; once it fires it is cleared, so it happens once
         // per armed wait.
-        if (CSingleton<CState>.instance.CurrentState != CSingleton<CState>.instance.PreviousState && Time.time >= CSingleton<CState>.instance.WaitTime && CSingleton<CState>.instance.WaitTime > 0.0f)
+        if (CSingleton<CState>.Instance.CurrentState != CSingleton<CState>.Instance.PreviousState && Time.time >= CSingleton<CState>.Instance.WaitTime && CSingleton<CState>.Instance.WaitTime > 0.0f)
         {
-            CSingleton<CState>.instance.WaitTime = 0.0f;
-            CSingleton<CState>.instance.CurrentState = CSingleton<CState>.instance.PreviousState;
-            CSingleton<CState>.instance.NextState = CSingleton<CState>.instance.PreviousState;
+            CSingleton<CState>.Instance.WaitTime = 0.0f;
+            CSingleton<CState>.Instance.CurrentState = CSingleton<CState>.Instance.PreviousState;
+            CSingleton<CState>.Instance.NextState = CSingleton<CState>.Instance.PreviousState;
         }
     }
 
     public void UpdateEventState()
     {
-        switch (CSingleton<CState>.instance.CurrentState)
+        switch (CSingleton<CState>.Instance.CurrentState)
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
                 {

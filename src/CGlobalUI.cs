@@ -226,8 +226,8 @@ public class CGlobalUI
     #region GetItemMessage
     public void UpdateGetItemMessage()
     {
-        CSystemMessageControl messageControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL) as CSystemMessageControl;
-        CItemControl itemControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_START_INIT) as CItemControl;
+        CSystemMessageControl messageControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL) as CSystemMessageControl;
+        CItemControl itemControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT) as CItemControl;
         CItemInfo itemInfo = null;
         int i = 0;
         while (i < this.getItemMessages.Count)
@@ -263,8 +263,8 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠑ = packet.btt.n;
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.btt.n;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
     }
     private void ProcessGS_C_ADMIN_GOLD(CGamePacket.GS_C_ADMIN_GOLD packet)
@@ -274,8 +274,8 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgf = packet.btu.n;
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.btu.n;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
     }
     private void ProcessGS_C_ADMIN_CASH(CGamePacket.GS_C_ADMIN_CASH packet)
@@ -285,8 +285,8 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.btw.n;
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.btw.n;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
     }
     private void ProcessGS_C_TUTORIAL_REWARD(CGamePacket.GS_C_TUTORIAL_REWARD packet)
@@ -296,11 +296,11 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgf = packet.bvv.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.ࢻ.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠑ = packet.bvw.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgl = packet.bvx.n;
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bvv.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࢻ.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bvw.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bvx.n;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
 
         // The item list may be null or empty. Each item is added, marked as new and saved one at a
@@ -312,12 +312,12 @@ public class CGlobalUI
                 CItem item = new CItem(packItem);
                 if (item != null)
                 {
-                    CSingleton<CClient>.ezd.ࠤ.ࢶ.AddItem(item);
+                    CSingleton<CClient>.Instance.ࠤ.ࢶ.AddItem(item);
 
                     // The key is the current Count, which is unique only while the keys stay
                     // 0..Count-1. ClearNewItem renumbers them to keep that true. The file is saved
                     // after each item.
-                    CSingleton<CGlobalUI>.ezd.NewItems.Add(CSingleton<CGlobalUI>.ezd.NewItems.Count, item.ࡈ.ToString());
+                    CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, item.ࡈ.ToString());
                     fileControl.SaveFile();
                 }
             }
@@ -329,8 +329,8 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.AdminReset();
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.AdminReset();
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.etj);
     }
     private void ProcessGS_C_ADMIN_RESETALL(CGamePacket.GS_C_ADMIN_RESETALL packet)
@@ -339,8 +339,8 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.AdminReset();
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.AdminReset();
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.etj);
     }
     private void ProcessGS_C_SERVER_CHECK_INFO(CGamePacket.GS_C_SERVER_CHECK_INFO packet)
@@ -349,7 +349,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSystemMessageControl messageControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)
+        CSystemMessageControl messageControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)
             as CSystemMessageControl;
         // A non-zero value enables the check time; 0 turns it off.
         messageControl.SetServerCheckTime(packet.btx.n != 0, packet.btx.n);
@@ -366,12 +366,12 @@ public class CGlobalUI
         {
             return;
         }
-        CGameClient cGameClient = CSingleton<CNetClient>.ezd.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
+        CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
         // The game connection is dropped first, then the overlap state is recorded so other code
         // can read it. The popup's OK button quits the application.
         cGameClient.Disconnect();
         this.SetVersionAgreement(CommonData.eCheckVersion.eOverlap);
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         NGUIPopupSetOk("동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", null, "ApplicationQuit", fileControl.etj);
     }
     private void ProcessGS_C_PVP_REQ_INVITE_FRIEND(CGamePacket.GS_C_PVP_REQ_INVITE_FRIEND packet)
@@ -380,7 +380,7 @@ public class CGlobalUI
         {
             return;
         }
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // An invite that arrives while an invite or PvE join popup is open is ignored completely,
         // and the stored invite is not overwritten.
         if (!fileControl.etj.GetUI("popup_invite_call(Clone)") && !fileControl.etj.GetUI("popup_PvE_join(Clone)"))
@@ -393,7 +393,7 @@ public class CGlobalUI
             // The invite stays valid for 13 seconds from arrival. popup_invite_call checks this
             // time.
             this.pvpInviteMsg.expireTime = Time.time + 13f;
-            CSystemMessageControl messageControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)
+            CSystemMessageControl messageControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)
                 as CSystemMessageControl;
             messageControl.Add(E_SYS_MESSAGE.dropitem, 5f, "#y" + this.pvpInviteMsg.senderName.Trim() + "#w님에게 게임 초대 메세지가 왔습니다.");
             this.popup_invite_call();
@@ -401,7 +401,7 @@ public class CGlobalUI
     }
     private void ProcessGS_C_PVP_RES_INVITE_FRIEND(CGamePacket.GS_C_PVP_RES_INVITE_FRIEND packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // The waiting popup is closed before the error check, so it never stays open after a
         // reply.
         fileControl.etj.EH_btn_popup_empty();
@@ -442,7 +442,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࣄ = packet.ࢊ.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࣄ = packet.ࢊ.n;
         if (packet.buz.array != null && 0 < packet.buz.array.Length)
         {
             foreach (var pvpUser in packet.buz.array)
@@ -481,7 +481,7 @@ public class CGlobalUI
                 }
 
                 user.ࢶ.ResetStatsPoint();
-                CUserControl cUserControl = (CUserControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_USER_CONTROL);
+                CUserControl cUserControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
                 cUserControl.AddUser(user);
             }
         }
@@ -493,31 +493,31 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢦ = packet.bva.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠑ = packet.bvb.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.bvc.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgf = packet.ࠋ.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bha = packet.bvd.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgh = packet.ࢵ.str;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgi = packet.bve.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgj = CSingleton<CClock>.ezd.ProcessTime();
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ = packet.bva.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bvb.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bvc.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.ࠋ.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bha = packet.bvd.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgh = packet.ࢵ.str;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi = packet.bve.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj = CSingleton<CClock>.Instance.ProcessTime();
         // The list is cleared before refilling so values from an earlier room do not remain. An
         // empty or missing array leaves it empty.
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࡀ.Clear();
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡀ.Clear();
         if (packet.bvf.array != null && packet.bvf.array.Length > 0)
         {
             for (int i = 0; i < packet.bvf.array.Length; i++)
             {
-                CSingleton<CClient>.ezd.ࠤ.ࢶ.ࡀ.Add(packet.bvf.array[i].n);
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡀ.Add(packet.bvf.array[i].n);
             }
         }
 
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
         if (packet.ࡽ.b)
         {
-            CMapControl cMapControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
-            stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.ezd.eti.ࠅ);
+            CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
+            stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.eti.ࠅ);
             // A bld of 0 means no map matched. The handler stops after the player values and main
             // UI were already updated.
             if (mapInfo.bld == 0)
@@ -525,15 +525,15 @@ public class CGlobalUI
                 return;
             }
             CDefine.dry = mapInfo.blh;
-            CSingleton<CClient>.ezd.eti.ࠅ = mapInfo.bld;
-            CSingleton<CClient>.ezd.eti.SetMapType(mapInfo.bli, 0, true);
-            CSingleton<CClient>.ezd.ࠤ.ࢉ = false;
-            CSingleton<CClient>.ezd.ࠤ.bfw = false;
-            CGameMode gameMode = CSingleton<CClient>.ezd.eti;
+            CSingleton<CClient>.Instance.eti.ࠅ = mapInfo.bld;
+            CSingleton<CClient>.Instance.eti.SetMapType(mapInfo.bli, 0, true);
+            CSingleton<CClient>.Instance.ࠤ.ࢉ = false;
+            CSingleton<CClient>.Instance.ࠤ.bfw = false;
+            CGameMode gameMode = CSingleton<CClient>.Instance.eti;
             int turnType;
             // When eyv is false, the turn type is picked at random: Next(2) < 1 is a 50% chance of
             // 0, otherwise 4.
-            if (CSingleton<CClient>.ezd.eti.eyv || CDefine.dsr.Next(2) < 1)
+            if (CSingleton<CClient>.Instance.eti.eyv || CDefine.dsr.Next(2) < 1)
             {
                 turnType = 0;
             }
@@ -542,12 +542,12 @@ public class CGlobalUI
                 turnType = 4;
             }
             gameMode.dup = (CGameMode.e_TurnType)turnType;
-            CSingleton<CClient>.ezd.eti.duq = 0;
+            CSingleton<CClient>.Instance.eti.duq = 0;
 
-            CUnitControl unitControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
-            CUserControl userControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_USER_CONTROL) as CUserControl;
+            CUnitControl unitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
+            CUserControl userControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL) as CUserControl;
             // A bot user built from the player's own data is added before the scene load starts.
-            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.ezd.ࠤ.ࢶ, packet.ࢪ.str));
+            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.ࠤ.ࢶ, packet.ࢪ.str));
 
             fileControl.etj.StartCoroutine(fileControl.etj.LoadScene(CDefine.ࡷ, 0f));
         }
@@ -555,7 +555,7 @@ public class CGlobalUI
         {
             // The old PVP connection is closed before its connection info is replaced, and only
             // then is a new connection opened.
-            CPVPClient pVPClient = CSingleton<CNetClient>.ezd.GetClient(CNetClient.E_CLIENT.CLIENT_PVP) as CPVPClient;
+            CPVPClient pVPClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP) as CPVPClient;
             pVPClient.Disconnect();
             pVPClient.pConnectInfo.strName = packet.bvg.str;
             pVPClient.pConnectInfo.strIP = packet.bvh.str;
@@ -563,7 +563,7 @@ public class CGlobalUI
             CDefine.DebugLog(pVPClient.pConnectInfo.strName);
             CDefine.DebugLog(pVPClient.pConnectInfo.strIP);
             CDefine.DebugLog(pVPClient.pConnectInfo.iPort.ToString());
-            CSingleton<CNetClient>.ezd.ConnectPVPServer();
+            CSingleton<CNetClient>.Instance.ConnectPVPServer();
         }
     }
     private void ProcessGS_C_GET_ITEM_MESSAGE(CGamePacket.GS_C_GET_ITEM_MESSAGE packet)
@@ -582,7 +582,7 @@ public class CGlobalUI
         {
             return;
         }
-        CMapControl cMapControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
+        CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
         stMapInfo mapInfo = cMapControl.GetMapInfo(packet.ࢦ.n);
         // Same rule as room creation: a bld of 0 means no map, and no scene is loaded.
         if (mapInfo.bld == 0)
@@ -590,16 +590,16 @@ public class CGlobalUI
             return;
         }
         CDefine.dry = mapInfo.blh;
-        CSingleton<CClient>.ezd.eti.ࠅ = mapInfo.bld;
-        CSingleton<CClient>.ezd.eti.SetMapType(mapInfo.bli, mapInfo.ࢢ, false);
-        CSingleton<CClient>.ezd.ࠤ.ࢉ = false;
-        CSingleton<CClient>.ezd.ࠤ.bfw = false;
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CSingleton<CClient>.Instance.eti.ࠅ = mapInfo.bld;
+        CSingleton<CClient>.Instance.eti.SetMapType(mapInfo.bli, mapInfo.ࢢ, false);
+        CSingleton<CClient>.Instance.ࠤ.ࢉ = false;
+        CSingleton<CClient>.Instance.ࠤ.bfw = false;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.etj.StartCoroutine(fileControl.etj.LoadScene(CDefine.ࡷ, 0f));
     }
     private void ProcessGS_C_SHOP_CASH(CGamePacket.GS_C_SHOP_CASH packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.etj.EH_btn_popup_empty();
         fileControl.etj.RemovePopupUI();
 
@@ -625,7 +625,7 @@ public class CGlobalUI
                     return;
                 }
                 ///////////결제성공////////////
-                CShopControl coslotControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
+                CShopControl coslotControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
                 stShopPrice sSP1 = coslotControl.GetShopCash(packet.bse.n);
                 // A ࠃ of 0 means no shop entry for this index. The handler stops before any values
                 // or UI change.
@@ -635,15 +635,15 @@ public class CGlobalUI
                 }
 
                 ///////////////Quest
-                CQuestControl cQuestControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
+                CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
                 // The quest progress value is the sum of the two price fields aym and ayn.
                 cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.aym + sSP1.ayn);
 
-                CSingleton<CClient>.ezd.ࠤ.ࢶ.bgl = packet.bsf.n;
-                CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.ࢴ.n;
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bsf.n;
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࢴ.n;
                 SetMainUI(fileControl.etj);
 
-                CEventControl cEventControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
+                CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
 
                 string str = CLocalization.Get("script_format_buy_item_success");
                 str = str.Replace("%1", CLocalization.Get(sSP1.ayj));
@@ -672,7 +672,7 @@ public class CGlobalUI
     }
     private void ProcessGS_C_EVENT_CONTINUE(CGamePacket.GS_C_EVENT_CONTINUE packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.etj.EH_btn_popup_empty();
 
         if (packet.sError != 0)
@@ -680,7 +680,7 @@ public class CGlobalUI
             return;
         }
 
-        CEventControl cEventControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
+        CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         CEventProcess cEvent_item = cEventControl.FindEventItem(packet.ࠔ.n, packet.ࡾ.n);
 
         string str = null;
@@ -703,7 +703,7 @@ public class CGlobalUI
     }
     private void ProcessGS_C_SHOP_GOLD(CGamePacket.GS_C_SHOP_GOLD packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.etj.EH_btn_popup_empty();
         fileControl.etj.RemovePopupUI();
 
@@ -712,18 +712,18 @@ public class CGlobalUI
             return;
         }
 
-        CShopControl cControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
+        CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice sSP = cControl.GetShopGold(packet.bsm.n);
         if (sSP.ࠃ == 0)
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.bsn.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgf = packet.bso.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgl = packet.bsp.n;
-        CSingleton<CGlobalUI>.ezd.SetMainUI(fileControl.etj);
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bsn.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bso.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bsp.n;
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
 
-        CEventControl cEventControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
+        CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.gold_buy))
         {
             CEventProcess cEvent_item = cEventControl.GetEventItem(packet.bsm.n, 0, 0);
@@ -732,11 +732,11 @@ public class CGlobalUI
             // either way.
             if (!cEvent_item.ࢂ)
             {
-                CGameClient cGameClient = CSingleton<CNetClient>.ezd.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
+                CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.ezd.NGUIPopupSetEmpty(str, fileControl.etj);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.etj);
                 int value = 10;
                 fileControl.etj.StartCoroutine("WaitForCloseEmpty", value);
             }
@@ -750,7 +750,7 @@ public class CGlobalUI
     }
     private void ProcessGS_C_SHOP_LIFE(CGamePacket.GS_C_SHOP_LIFE packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.etj.EH_btn_popup_empty();
         fileControl.etj.RemovePopupUI();
 
@@ -759,30 +759,30 @@ public class CGlobalUI
             return;
         }
 
-        CShopControl cControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
+        CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice slotLife = cControl.GetShopLife(packet.bsq.n);
         if (slotLife.ࠃ == 0)
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.ࡔ.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgf = packet.bss.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠑ = packet.bsr.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgl = packet.ࠑ.n;
-        CSingleton<CGlobalUI>.ezd.SetMainUI(fileControl.etj);
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࡔ.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bss.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bsr.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.ࠑ.n;
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
 
-        CEventControl cEventControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
+        CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.life_buy))
         {
             CEventProcess cEvent_item = cEventControl.GetEventItem(packet.bsq.n, 0, 0);
             // Same event-continue flow as the gold purchase, with the same wait value of 10.
             if (!cEvent_item.ࢂ)
             {
-                CGameClient cGameClient = CSingleton<CNetClient>.ezd.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
+                CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.ezd.NGUIPopupSetEmpty(str, fileControl.etj);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.etj);
                 int value = 10;
                 fileControl.etj.StartCoroutine("WaitForCloseEmpty", value);
             }
@@ -796,7 +796,7 @@ public class CGlobalUI
     }
     private void ProcessGS_C_SHOP_PURCHASE(CGamePacket.GS_C_SHOP_PURCHASE packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // The waiting popup is shown before the error check, so it also appears on a failed reply.
         // DelayEH_btn_popup_empty receives 20 to clear it.
         fileControl.etj.EH_btn_popup_empty();
@@ -810,14 +810,14 @@ public class CGlobalUI
             return;
         }
 
-        CShopControl cControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
+        CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice slotCash = cControl.GetShopCash(packet.bsa.n);
         if (slotCash.ࠃ == 0)
         {
             return;
         }
 
-        CGameClient cGameClient = CSingleton<CNetClient>.ezd.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
+        CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
 
         string productId = string.Empty;
         if (packet.ࡴ.array != null && packet.ࡴ.array.Length > 0)
@@ -835,7 +835,7 @@ public class CGlobalUI
     }
     private void ProcessGS_C_OPTION_REVIEW(CGamePacket.GS_C_OPTION_REVIEW packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.etj.RemovePopupUI();
         NGUIPopupSetReview(fileControl.etj);
     }
@@ -846,8 +846,8 @@ public class CGlobalUI
         {
             return;
         }
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.bwb.n;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bwb.n;
         SetMainUI(fileControl.etj);
 
         int sum = 10;
@@ -855,19 +855,19 @@ public class CGlobalUI
         text = CLocalization.Get("script_const_get_reward_item");
         // The "+10" shown here is a fixed number in this method, not a value read from the packet.
         text = text.Replace("%1", CLocalization.Get("script_const_odin") + " +" + sum.ToString());
-        CSingleton<CGlobalUI>.ezd.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.etj);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.etj);
     }
     private void ProcessGS_C_QUEST_REWARD(CGamePacket.GS_C_QUEST_REWARD packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.etj.EH_btn_popup_empty();
 
-        CQuestControl cQuestControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
+        CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
         cQuestControl.SetQuestClear(packet.byn.n, packet.byo.n, packet.ࡌ.n, packet.ࢉ.b, packet.byp.n);
 
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.byq.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgf = packet.byr.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠑ = packet.ࢭ.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.byq.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.byr.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.ࢭ.n;
         SetMainUI(fileControl.etj);
 
         int index = packet.byn.n;
@@ -875,7 +875,7 @@ public class CGlobalUI
     }
     private void ProcessGS_C_SHARE_REWARD(CGamePacket.GS_C_SHARE_REWARD packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.etj.EH_btn_popup_empty();
         fileControl.etj.RemovePopupUI("popup_share_result(Clone)");
         fileControl.etj.RemovePopupUI("popup_share_reward(Clone)");
@@ -891,14 +891,14 @@ public class CGlobalUI
         switch (type)
         {
             case CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_TUTORIALCLEAR:
-                CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠏ = true;
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠏ = true;
                 break;
         }
 
         // Keeps the old bge value so the gain can be shown. Only a positive difference produces
         // the reward popup; otherwise the share flow continues directly.
-        int sum = CSingleton<CClient>.ezd.ࠤ.ࢶ.bge;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.bzu.n;
+        int sum = CSingleton<CClient>.Instance.ࠤ.ࢶ.bge;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bzu.n;
         SetMainUI(fileControl.etj);
 
         int result = packet.bzu.n - sum;
@@ -907,7 +907,7 @@ public class CGlobalUI
             string text = string.Empty;
             text = CLocalization.Get("script_const_get_reward_item");
             text = text.Replace("%1", CLocalization.Get("script_const_odin") + " +" + result.ToString());
-            CSingleton<CGlobalUI>.ezd.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.etj);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.etj);
         }
         else
         {
@@ -916,7 +916,7 @@ public class CGlobalUI
     }
     private void ProcessGS_C_SHOP_ITEM(CGamePacket.GS_C_SHOP_ITEM packet)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.etj.EH_btn_popup_empty();
 
         if (packet.sError != 0)
@@ -930,25 +930,25 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.AddItem(cItem);
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bge = packet.brs.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgf = packet.brt.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bgl = packet.bru.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࡏ = packet.brv.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bhi = packet.ࡃ.n;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࡩ = packet.brw.b;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.bhh = packet.ࠅ.b;
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ࡼ = packet.brx.time;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.AddItem(cItem);
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.brs.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.brt.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bru.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡏ = packet.brv.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhi = packet.ࡃ.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡩ = packet.brw.b;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhh = packet.ࠅ.b;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡼ = packet.brx.time;
 
-        CSingleton<CGlobalUI>.ezd.SetMainUI(fileControl.etj);
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
 
         string text = CLocalization.Get("script_format_buy_item_success");
         text = text.Replace("%1", CLocalization.Get(cItem.evd));
         fileControl.etj.RemovePopupUI("popup_buy_equip_item_Panel(Clone)");
-        CSingleton<CGlobalUI>.ezd.NGUIPopupSetOk(text, null, "RemovePopupUI", fileControl.etj);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "RemovePopupUI", fileControl.etj);
 
         ///////New Item Control//////
-        CSingleton<CGlobalUI>.ezd.NewItems.Add(CSingleton<CGlobalUI>.ezd.NewItems.Count, cItem.ࡈ.ToString());
+        CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, cItem.ࡈ.ToString());
         fileControl.SaveFile();
 
         // Only in the inventory scene is the list rebuilt and the new item equipped. The equip
@@ -960,13 +960,13 @@ public class CGlobalUI
 
             ///////장착상태가 아니면 장착처리...//////
             long cItem_id = cItem.ࡈ;
-            if (!CSingleton<CClient>.ezd.ࠤ.ࢶ.IsEquipItem(cItem_id))
+            if (!CSingleton<CClient>.Instance.ࠤ.ࢶ.IsEquipItem(cItem_id))
             {
-                CGameClient cGameClient = CSingleton<CNetClient>.ezd.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
+                CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
                 cGameClient.SendC_GS_EQUIP_ITEM(cItem_id, 1);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.ezd.NGUIPopupSetEmpty(str, fileControl.etj);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.etj);
                 int value = 10;
                 fileControl.etj.StartCoroutine("WaitForCloseEmpty", value);
             }
@@ -975,7 +975,7 @@ public class CGlobalUI
     #endregion
     private void PurchaseCallback(string statusCode)
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL)
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL)
                     as CFileControl;
         CShopPopupManager.ࡹ.PurchaseCallback(statusCode);
     }
@@ -983,7 +983,7 @@ public class CGlobalUI
     #region System
     public void popup_invite_call()
     {
-        CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         if (fileControl.etj == null)
         {
             return;
@@ -1129,19 +1129,19 @@ public class CGlobalUI
     #region Character
     public void SetMainUI(CUI cUI)
     {
-        CUnitControl cUnitControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
+        CUnitControl cUnitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
 
         // The text has the form "x <ࠑ>/<cap>", where the cap comes from the level derived from ࢫ.
-        cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠑ + "/"
-            + cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢫ)), null);
-        cUI.EditUILabelText("gold_count", cUI.InsertComma(CSingleton<CClient>.ezd.ࠤ.ࢶ.bgf.ToString()), null);
-        cUI.EditUILabelText("cash_count", cUI.InsertComma(CSingleton<CClient>.ezd.ࠤ.ࢶ.bge.ToString()), null);
-        cUI.EditUILabelText("honor_count", cUI.InsertComma(CSingleton<CClient>.ezd.ࠤ.ࢶ.bgl.ToString()), null);
+        cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ + "/"
+            + cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢫ)), null);
+        cUI.EditUILabelText("gold_count", cUI.InsertComma(CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf.ToString()), null);
+        cUI.EditUILabelText("cash_count", cUI.InsertComma(CSingleton<CClient>.Instance.ࠤ.ࢶ.bge.ToString()), null);
+        cUI.EditUILabelText("honor_count", cUI.InsertComma(CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl.ToString()), null);
 
         // Stats are recomputed before the attack and defence values are read.
-        CSingleton<CClient>.ezd.ࠤ.ࢶ.ResetStatsPoint();
-        cUI.EditUILabelText("txt_player_ATT_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.ezd.ࠤ.ࢶ.GetMainPlayer().ࡇ, 0f).ToString()), null);
-        cUI.EditUILabelText("txt_player_DEF_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.ezd.ࠤ.ࢶ.GetMainPlayer().ࡤ, 0f).ToString()), null);
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ResetStatsPoint();
+        cUI.EditUILabelText("txt_player_ATT_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.ࠤ.ࢶ.GetMainPlayer().ࡇ, 0f).ToString()), null);
+        cUI.EditUILabelText("txt_player_DEF_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.ࠤ.ࢶ.GetMainPlayer().ࡤ, 0f).ToString()), null);
     }
     public void AddSelectCardEffect(CUI cUI, object target, string strPositionUI = null)
     {
@@ -1150,7 +1150,7 @@ public class CGlobalUI
             return;
         }
         GameObject effect = UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/FX/Fx_card_select", typeof(GameObject))) as GameObject;
-        COptionControl optionControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_OPTION_CONTROL) as COptionControl;
+        COptionControl optionControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL) as COptionControl;
         // With effects off, the effect is still created but every AudioSource in it, including
         // inactive ones, is muted.
         if (optionControl.eue == COptionControl.E_FX.FX_OFF)
@@ -1185,27 +1185,27 @@ public class CGlobalUI
     }
     public void SetMainLifeTime(CUI cUI)
     {
-        CUnitControl cUnitControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
-        int arrowNumber = cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.ezd.ࠤ.ࢶ.ࢫ));
-        int lifeCount = CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠑ;
+        CUnitControl cUnitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
+        int arrowNumber = cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢫ));
+        int lifeCount = CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ;
         string timeText = string.Empty;
         // The countdown runs only while ࠑ is below the cap from GetArrowNumber. At or above the
         // cap the time label is set to empty.
         if (arrowNumber > lifeCount)
         {
-            int bgi = CSingleton<CClient>.ezd.ࠤ.ࢶ.bgi;
-            long num = CSingleton<CClock>.ezd.ProcessTime();
-            float bgj = CSingleton<CClient>.ezd.ࠤ.ࢶ.bgj;
+            int bgi = CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi;
+            long num = CSingleton<CClock>.Instance.ProcessTime();
+            float bgj = CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj;
             // Seconds remaining = dro minus bgi minus the seconds elapsed since bgj. For example,
             // dro 600, bgi 100 and 200 s elapsed gives 300, shown as "05:00". At zero or below,
             // one is added to ࠑ, bgi is cleared and bgj restarts from now.
             int num2 = CDefine.dro - bgi - (int)(num - bgj);
             if (num2 <= 0)
             {
-                CSingleton<CClient>.ezd.ࠤ.ࢶ.bgi = 0;
-                CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠑ++;
-                CSingleton<CClient>.ezd.ࠤ.ࢶ.bgj = CSingleton<CClock>.ezd.ProcessTime();
-                cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.ezd.ࠤ.ࢶ.ࠑ + "/" + arrowNumber, null);
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi = 0;
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ++;
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj = CSingleton<CClock>.Instance.ProcessTime();
+                cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ + "/" + arrowNumber, null);
             }
             // Minutes and seconds are each padded to two digits. For example, 65 s becomes
             // "01:05".
@@ -1297,7 +1297,7 @@ public class CGlobalUI
     {
         // Fixed position and 0.8 scale for the player's own preview, created on layer 8.
         Vector3 vPos = new Vector3(-0.8f, -0.76f, 0.7f);
-        return CGlobalUI.MakeUserUnit(cUI, CSingleton<CClient>.ezd.ࠤ, vPos, 0.8f, true, bMultiCreate);
+        return CGlobalUI.MakeUserUnit(cUI, CSingleton<CClient>.Instance.ࠤ, vPos, 0.8f, true, bMultiCreate);
     }
     public static CUnit MakeUserUnit(CUI cUI, CUser cUser, Vector3 vPos, float fScale = 1f, bool bLayer = true, bool bMultiCreate = false)
     {
@@ -1382,12 +1382,12 @@ public class CGlobalUI
     {
         // Both possible model names are checked, the "c0" and "c1" suffixes, because either
         // variant may exist.
-        GameObject gameObject = GameObject.Find(CSingleton<CClient>.ezd.ࠤ.bfq.ToString() + "c" + 0);
+        GameObject gameObject = GameObject.Find(CSingleton<CClient>.Instance.ࠤ.bfq.ToString() + "c" + 0);
         if (gameObject != null)
         {
             UnityEngine.Object.Destroy(gameObject);
         }
-        gameObject = GameObject.Find(CSingleton<CClient>.ezd.ࠤ.bfq.ToString() + "c" + 1);
+        gameObject = GameObject.Find(CSingleton<CClient>.Instance.ࠤ.bfq.ToString() + "c" + 1);
         if (gameObject != null)
         {
             UnityEngine.Object.Destroy(gameObject);
@@ -1471,7 +1471,7 @@ public class CGlobalUI
                     this.newItems.Add(i, reIndex[i]);
                 }
 
-                CFileControl fileControl = CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+                CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
                 fileControl.SaveFile();
             }
         }

@@ -86,7 +86,7 @@ public class CInput
 	{
 		m_bTouch = false;
 
-		CFileControl fc = ( CFileControl )CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL);
+		CFileControl fc = ( CFileControl )CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
 		
 		// UI button state is read before the touches so a new touch can be given to a button
 		// pressed this frame.
@@ -323,7 +323,7 @@ public class CInput
 	{
 		get
 		{
-			CEventControl ec = ( CEventControl )CSingleton<CClient>.ezd.Control( CControl.EControlID.CI_EVENT_CONTROL );
+			CEventControl ec = ( CEventControl )CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
 			
 			if (!ec.IsProgresEvent())
 			{

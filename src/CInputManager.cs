@@ -39,7 +39,7 @@ public class CInputManager : CManager
     void UpdateEventState()
     {
         CUIManager uim = (CUIManager)Manager(EManagerID.MI_UI_MANAGER);
-        switch (CSingleton<CState>.instance.CurrentState)
+        switch (CSingleton<CState>.Instance.CurrentState)
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
                 {
@@ -119,22 +119,22 @@ public class CInputManager : CManager
 
                     // Movement is dropped whenever the one-shot move permission is off, even if
                     // the joystick is held.
-                    if (!CSingleton<CInput>.instance.can_move_one_shot)
+                    if (!CSingleton<CInput>.Instance.can_move_one_shot)
                     {
                         m_IsJoystickMove = false;
                     }
 
                     // A dead-zone of 0.1 on x: a smaller input, or a hero that may die in PVP,
                     // decays the force.
-                    if (CSingleton<CClient>.instance.server_.m_pHero.IsPVPEnableDie || Mathf.Abs(m_JoystickDirection.x) < 0.1f || !m_IsJoystickMove)
+                    if (CSingleton<CClient>.Instance.server_.m_pHero.IsPVPEnableDie || Mathf.Abs(m_JoystickDirection.x) < 0.1f || !m_IsJoystickMove)
                     {
                         // Force falls 0.2 per update and is clamped at 0, so from 1 it reaches 0
                         // in five updates.
-                        CSingleton<CClient>.instance.server_.m_pHero.m_fMoveForce -= 0.2f;
+                        CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce -= 0.2f;
                         m_IsLeftMove = false;
-                        if (CSingleton<CClient>.instance.server_.m_pHero.m_fMoveForce < 0)
+                        if (CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce < 0)
                         {
-                            CSingleton<CClient>.instance.server_.m_pHero.m_fMoveForce = 0;
+                            CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce = 0;
                         }
 
 
@@ -143,16 +143,16 @@ public class CInputManager : CManager
                     {
                         // Force rises 0.2 per update and is clamped at 1, so from 0 it reaches
                         // full in five updates.
-                        CSingleton<CClient>.instance.server_.m_pHero.m_fMoveForce += 0.2f;
+                        CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce += 0.2f;
                         m_IsLeftMove = true;
-                        if (CSingleton<CClient>.instance.server_.m_pHero.m_fMoveForce > 1)
+                        if (CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce > 1)
                         {
-                            CSingleton<CClient>.instance.server_.m_pHero.m_fMoveForce = 1;
+                            CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce = 1;
                         }
 
                         // Input against the hero's or unit's facing clears the last-move flag, so
                         // a start edge fires and the direction is set again.
-                        if (m_JoystickDirection.x * CSingleton<CClient>.instance.server_.m_pHero.pvpDirection.direction.x < 0 || m_JoystickDirection.x * AutoUnit.m_Direction < 0)
+                        if (m_JoystickDirection.x * CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.direction.x < 0 || m_JoystickDirection.x * AutoUnit.m_Direction < 0)
                         {
                             LastLeftMove = false;
                         }
@@ -160,10 +160,10 @@ public class CInputManager : CManager
 
                     // The unit's header is written only once the PVP session is set up, or when
                     // this net state needs no PVP network.
-                    if (PVPServer.CPVPPacket.isPVPSessionInit || !CSingleton<CClient>.instance.curNetStateMachine.NeedPVPNetWork())
+                    if (PVPServer.CPVPPacket.isPVPSessionInit || !CSingleton<CClient>.Instance.curNetStateMachine.NeedPVPNetWork())
                     {
-                        AutoUnit.m_Header.dJoyAngle = CSingleton<CClient>.instance.server_.m_pHero.pvpDirection.Vector2();
-                        AutoUnit.m_Header.pow = CSingleton<CClient>.instance.server_.m_pHero.m_fMoveForce;
+                        AutoUnit.m_Header.dJoyAngle = CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.Vector2();
+                        AutoUnit.m_Header.pow = CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce;
                     }
 
 
@@ -172,9 +172,9 @@ public class CInputManager : CManager
                     if ((!LastLeftMove && m_IsLeftMove) || (!LastJoystickMove && m_IsJoystickMove))
                     {
                         if (m_JoystickDirection.x < 0)
-                            CSingleton<CClient>.instance.server_.m_pHero.pvpDirection.direction.x = -1;
+                            CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.direction.x = -1;
                         else
-                            CSingleton<CClient>.instance.server_.m_pHero.pvpDirection.direction.x = (1);
+                            CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.direction.x = (1);
                         uim.evt.EH_btn_OnMove();
                         m_IsLeftMove = true;
                     }
@@ -187,7 +187,7 @@ public class CInputManager : CManager
 
                     // On the way to the result state the unit's direction and force are zeroed,
                     // overriding values written above.
-                    if (CSingleton<CState>.instance.NextState == CState.E_EVENT_STATES.ESTATE_RESULT)
+                    if (CSingleton<CState>.Instance.NextState == CState.E_EVENT_STATES.ESTATE_RESULT)
                     {
                         AutoUnit.m_Header.dJoyAngle = Vector3.zero;
                         AutoUnit.m_Header.pow = 0;

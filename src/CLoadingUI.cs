@@ -21,16 +21,16 @@ public class CLoadingUI : CUI
     private void Awake()
     {
         CDefine.dyz = CDefine.s_Time;
-        CSingleton<CState>.instance.ࢪ = CState.GAME_STATE.GAME_STATE_LOADING;
-        CSingleton<CClient>.instance.Init();
+        CSingleton<CState>.Instance.ࢪ = CState.GAME_STATE.GAME_STATE_LOADING;
+        CSingleton<CClient>.Instance.Init();
         InitUI();
-        CSingleton<CGlobalUI>.instance.ࠤ = Time.time;
+        CSingleton<CGlobalUI>.Instance.ࠤ = Time.time;
     }
 
     // Use this for initialization
     void Start()
     {
-        CSingleton<CGlobalUI>.instance.LoadingNumber(this);
+        CSingleton<CGlobalUI>.Instance.LoadingNumber(this);
 
         GameObject ui = Instantiate(ResourceSwitcher.Load("Prefabs/UI/Loading_Panel")) as GameObject;
 
@@ -39,14 +39,14 @@ public class CLoadingUI : CUI
         progressBar = GetUI("Loading_set_Progress_Bar") as UISlider;
         progressBar.m_fValue = 0.0f;
 
-        CLoadingControl loadingControl = CSingleton<CClient>.instance.Control(CControl.EControlID.CI_LOADING_CONTROL) as CLoadingControl;
-        CSingleton<CGlobalUI>.instance.ࡌ = loadingControl.GetLoadingText();
-        CSingleton<CGlobalUI>.instance.ࠎ = loadingControl.GetLoadingBG();
+        CLoadingControl loadingControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_LOADING_CONTROL) as CLoadingControl;
+        CSingleton<CGlobalUI>.Instance.ࡌ = loadingControl.GetLoadingText();
+        CSingleton<CGlobalUI>.Instance.ࠎ = loadingControl.GetLoadingBG();
 
-        Texture2D bgTexture = ResourceSwitcher.Load(CSingleton<CGlobalUI>.instance.ࠎ, typeof(Texture2D)) as Texture2D;
+        Texture2D bgTexture = ResourceSwitcher.Load(CSingleton<CGlobalUI>.Instance.ࠎ, typeof(Texture2D)) as Texture2D;
         EditUITexture("Loading_set_bg", bgTexture);
         EditUILabelText("Loading_set_txt_hint", string.Empty);
-        CSingleton<CClient>.instance.ࡨ.ࢶ.GetMainPlayer().ClearHitCount();
+        CSingleton<CClient>.Instance.ࡨ.ࢶ.GetMainPlayer().ClearHitCount();
 
         // This starts a load here, and Update starts another one once the download flag turns true
         // in asset-bundle mode.
@@ -56,7 +56,7 @@ public class CLoadingUI : CUI
     // Update is called once per frame
     void Update()
     {
-        CSingleton<CClient>.instance.Update();
+        CSingleton<CClient>.Instance.Update();
         UpdateUI();
 
         if (ResourceSwitcher.m_eMode == ResourceSwitcher.eMode.eAssetbundle)
@@ -125,13 +125,13 @@ public class CLoadingUI : CUI
             // shown as full and lets the ready message go out.
             progressBar.m_fValue = async.progress >= 0.9f ? 1f : async.progress;
             EditUILabelText("Loading_set_txt_loading", "Loading..." + CDefine.FloorPoint(progressBar.m_fValue * 100f, 0).ToString());
-            if (CSingleton<CClient>.instance.ὑ.NeedPVPNetWork() == true)
+            if (CSingleton<CClient>.Instance.ὑ.NeedPVPNetWork() == true)
             {
                 // The flag makes the ready message go out only once, even though progress stays at
                 // 1 on every later frame.
                 if (needSendCompleteLoading && progressBar.m_fValue >= 1.0f)
                 {
-                    PVPServer.CPVPClient pvp_client = (CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP) as PVPServer.CPVPClient);
+                    PVPServer.CPVPClient pvp_client = (CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP) as PVPServer.CPVPClient);
                     pvp_client.SendC_PVP_COMPLETE_LOADING();
                     needSendCompleteLoading = false;
                 }
@@ -159,8 +159,8 @@ public class CLoadingUI : CUI
 
         // The turn type comes from the server's flag, and the counter is reset before the match
         // scene opens.
-        CSingleton<CClient>.instance.ὑ.dup = (rpk.cjd.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
-        CSingleton<CClient>.instance.ὑ.duq = 0;
+        CSingleton<CClient>.Instance.ὑ.dup = (rpk.cjd.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
+        CSingleton<CClient>.Instance.ὑ.duq = 0;
 
         // Activation is allowed only after the server confirms with no error, so in a match the
         // scene never opens on local progress alone.

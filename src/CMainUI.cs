@@ -31,7 +31,7 @@ public class CMainUI : CUI {
 		private bool							m_bEventListReceived				=	false;//< 이벤트 리스팅 체크 
 		
 		// WebView-대기공지
-		private CNoticeControl					m_pNoticeControl		= (CNoticeControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_NOTICE_CONTROL );
+		private CNoticeControl					m_pNoticeControl		= (CNoticeControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_NOTICE_CONTROL );
 
 		// egg
 		private UnityEngine.GameObject			m_objEgg;
@@ -68,7 +68,7 @@ public class CMainUI : CUI {
 			m_iSceneIndex = CDefine.SCENE_MAIN;
 			
 			// Client 초기화
-			CSingleton<CClient>.instance.Init();
+			CSingleton<CClient>.Instance.Init();
 			
 			// UI 초기화
 			InitUI();
@@ -79,24 +79,24 @@ public class CMainUI : CUI {
 		// ----------------------------------------------------------------------------------------------
 		private void Start()
 		{		
-			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
 			if( pGameClient == null )
 				return;
 
 			m_pNoticeControl.init();
-			pGameClient.SendC_GS_MAIN_ENTER( CSingleton<CNetClient>.instance.lSessionKey );
-			CSingleton<CGlobalUI>.instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+			pGameClient.SendC_GS_MAIN_ENTER( CSingleton<CNetClient>.Instance.lSessionKey );
+			CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 			// The waiting popup is closed by the coroutine after 10, unless the entry reply
 			// arrives first and closes it through EH_btn_popup_empty.
 			this.StartCoroutine("WaitForCloseEmpty", 10);
 			
-			CVisualControl pVisual = (CVisualControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_VISUAL_CONTROL );
+			CVisualControl pVisual = (CVisualControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_VISUAL_CONTROL );
 			pVisual.ResetLobbyMotion();
-			CSingleton<CClient>.instance.pMap.SetMapType(stMapInfo.e_Type.normal, 0, false);
+			CSingleton<CClient>.Instance.pMap.SetMapType(stMapInfo.e_Type.normal, 0, false);
 
 
 			// 서버에서 받기 전에 UI 간이로 꾸미기
-			if ( false == CSingleton<CClient>.instance.pUser.pUserInfo.bClearMapLoaded)
+			if ( false == CSingleton<CClient>.Instance.pUser.pUserInfo.bClearMapLoaded)
 			{
 				EditButtonLinkFunction( "Btt_inventory", string.Empty, UIButtonMessage.Trigger.OnClick );
 				EditButtonLinkScript  ( "Btt_inventory", this, UIButtonMessage.Trigger.OnClick );
@@ -106,7 +106,7 @@ public class CMainUI : CUI {
 			}
 			
 			// 사용자 이름 표시
-			string pszName = CSingleton<CNetClient>.instance.szUserName;
+			string pszName = CSingleton<CNetClient>.Instance.szUserName;
 			// An empty or null name hides the name label.
 			if( pszName == string.Empty || pszName == null )
 			{
@@ -138,14 +138,14 @@ public class CMainUI : CUI {
 		private void Update()
 		{
 			// Client Frame Update
-			CSingleton<CClient>.instance.Update();
+			CSingleton<CClient>.Instance.Update();
 
 			// UI Frame Update
 			UpdateUI();
 
 
 			// lottery 시간 체크
-			TimeSpan remainTime = CSingleton<CClient>.instance.pUser.pUserInfo.tLotteryTime.Subtract( System.DateTime.Now );
+			TimeSpan remainTime = CSingleton<CClient>.Instance.pUser.pUserInfo.tLotteryTime.Subtract( System.DateTime.Now );
 			// Days are dropped from this format. For example, 1 day 2 hours left shows as
 			// 02:00:00.
 			string text_time = string.Format("{0:00}:{1:00}:{2:00}", remainTime.Hours, remainTime.Minutes, remainTime.Seconds);
@@ -160,7 +160,7 @@ public class CMainUI : CUI {
 			// Once the lottery time has passed, the free label replaces the countdown. Until then
 			// the countdown uses only Hours, Minutes and Seconds, so any whole days left are not
 			// displayed.
-			if (CSingleton<CClient>.instance.pUser.pUserInfo.tLotteryTime.Ticks < System.DateTime.Now.Ticks)
+			if (CSingleton<CClient>.Instance.pUser.pUserInfo.tLotteryTime.Ticks < System.DateTime.Now.Ticks)
 			{
 				EditUILabelText("Label_date", null, "script_lottery_free");
 				ActiveUI( "on_time", true, true );
@@ -190,9 +190,9 @@ public class CMainUI : CUI {
 			// 정보를 모두 받은 후, Top Help 보기
 			if( m_bShowHelp )
 			{
-				if( CSingleton<CGlobalUI>.instance.bShowTopHelp == false )
+				if( CSingleton<CGlobalUI>.Instance.bShowTopHelp == false )
 				{
-					CSingleton<CGlobalUI>.instance.bShowTopHelp = true;
+					CSingleton<CGlobalUI>.Instance.bShowTopHelp = true;
 					EH_btn_TopHelpPage();
 					return;
 				}
@@ -200,15 +200,15 @@ public class CMainUI : CUI {
 				{
 					// The side help page opens only when Escape or a popup button closes the top
 					// or side help popup, and only once, guarded by bShowSideHelp.
-					if( CSingleton<CInput>.instance.IsPopupButton || Input.GetKeyDown( KeyCode.Escape ) )
+					if( CSingleton<CInput>.Instance.IsPopupButton || Input.GetKeyDown( KeyCode.Escape ) )
 					{
 						if( IsExistPopUIName( "popup_main_top_help_panel(Clone)" ) || IsExistPopUIName( "popup_main_side_help_panel(Clone)" ) ) 
 						{
 							if( ExistProcessEscape() )
 							{
-								if( CSingleton<CGlobalUI>.instance.bShowSideHelp == false )
+								if( CSingleton<CGlobalUI>.Instance.bShowSideHelp == false )
 								{
-									CSingleton<CGlobalUI>.instance.bShowSideHelp = true;
+									CSingleton<CGlobalUI>.Instance.bShowSideHelp = true;
 									EH_btn_SideHelpPage();
 								}
 
@@ -306,12 +306,12 @@ public class CMainUI : CUI {
 			}
 			
 			// 마우스 왼쪽 버튼 이벤트
-			if( CSingleton<CInput>.instance.IsCanScreen() 
+			if( CSingleton<CInput>.Instance.IsCanScreen() 
 			    &&
 			    false == RestPopupUI()
 			   )
 			{
-				UnityEngine.Vector2	vTouchPos	=	CSingleton<CInput>.instance.GetStartPosition();
+				UnityEngine.Vector2	vTouchPos	=	CSingleton<CInput>.Instance.GetStartPosition();
 				
 				// A new raycast happens only when the start touch position changes. The rotate
 				// flag then stays bound for as long as the same touch continues.
@@ -356,7 +356,7 @@ public class CMainUI : CUI {
 					RendererEnableUI( "arrow01", false, UnityEngine.GameObject.Find( "arrow01" ) );
 					
 					// The select animation plays only when iEnterCount is zero.
-					if( CSingleton<CClient>.instance.pUser.pUserInfo.iEnterCount == 0)
+					if( CSingleton<CClient>.Instance.pUser.pUserInfo.iEnterCount == 0)
 					{
 						m_lstUnit[ 0 ].pController.SetAnimState( CAnimatorController.e_State.Select, false, false );
 					}
@@ -384,17 +384,17 @@ public class CMainUI : CUI {
 			ActiveUI("shadow_small", false, true);
 			ActiveUI("shadow_big", true, true);
 
-			CItem	pItem =	CSingleton<CClient>.instance.pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.pet );
+			CItem	pItem =	CSingleton<CClient>.Instance.pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.pet );
 			if( null != pItem )
 			{
 				// main_pet 찾기
-				UnityEngine.GameObject objPet = UnityEngine.GameObject.Find("main_pet"+CSingleton<CClient>.instance.pUser.lUserID);
+				UnityEngine.GameObject objPet = UnityEngine.GameObject.Find("main_pet"+CSingleton<CClient>.Instance.pUser.lUserID);
 				// If the pet changed elsewhere, the old pet object is destroyed and rebuilt. If it
 				// is unchanged and still exists, it is only shown again. Otherwise a new pet is
 				// created. The object name includes the user ID so that Find can locate it later.
-				if( true == CSingleton<CGlobalUI>.instance.bPetChanged )
+				if( true == CSingleton<CGlobalUI>.Instance.bPetChanged )
 				{
-					CSingleton<CGlobalUI>.instance.bPetChanged = false;
+					CSingleton<CGlobalUI>.Instance.bPetChanged = false;
 
 					if( objPet != null )
 					{
@@ -402,7 +402,7 @@ public class CMainUI : CUI {
 						UnityEngine.Object.Destroy(objPet);
 					}
 					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
-					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.instance.pUser.lUserID);
+					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.Instance.pUser.lUserID);
 					//lobby에서만 펫 그대로 남겨두기
 					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
 				}
@@ -413,7 +413,7 @@ public class CMainUI : CUI {
 				else
 				{
 					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
-					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.instance.pUser.lUserID);
+					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.Instance.pUser.lUserID);
 
 					//lobby에서만 펫 그대로 남겨두기
 					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
@@ -458,59 +458,59 @@ public class CMainUI : CUI {
 			}
 			
 			// Main Info
-			CSingleton<CClient>.instance.pUser.pUserInfo.szName         	  = pPacket.name.str;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iExp            = pPacket.exp.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iEnterCount     	  = pPacket.enterCount.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iGold     	  = pPacket.gold.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iCash     	  = pPacket.cash.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iStamina            = pPacket.stamina.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iMaxStamina            = pPacket.maxStamina.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iExpStamp    	  = pPacket.expStamp.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iPresentPoint	      = pPacket.presentPoint.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.szName         	  = pPacket.name.str;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iExp            = pPacket.exp.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iEnterCount     	  = pPacket.enterCount.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iGold     	  = pPacket.gold.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iCash     	  = pPacket.cash.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iStamina            = pPacket.stamina.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iMaxStamina            = pPacket.maxStamina.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iExpStamp    	  = pPacket.expStamp.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iPresentPoint	      = pPacket.presentPoint.n;
 			
-			CSingleton<CClient>.instance.pUser.pUserInfo.szGuildName        	  = pPacket.guildName.str;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iGuildIndex            = pPacket.guildIndex.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.tEnterTime   	  = CSingleton<CClock>.instance.ProcessTime();
+			CSingleton<CClient>.Instance.pUser.pUserInfo.szGuildName        	  = pPacket.guildName.str;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iGuildIndex            = pPacket.guildIndex.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.tEnterTime   	  = CSingleton<CClock>.Instance.ProcessTime();
 
-			CSingleton<CClient>.instance.pUser.pUserInfo.iBossIndex            = pPacket.bossIndex.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.bBossRaid           = pPacket.bossRaid.b;
-			CSingleton<CClient>.instance.pUser.pUserInfo.bEggOpened    = pPacket.eggOpened.b;
-			CSingleton<CClient>.instance.pUser.pUserInfo.bTutorialDone   = pPacket.tutorialDone.b;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iBossIndex            = pPacket.bossIndex.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.bBossRaid           = pPacket.bossRaid.b;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.bEggOpened    = pPacket.eggOpened.b;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.bTutorialDone   = pPacket.tutorialDone.b;
 
-			CSingleton<CClient>.instance.pUser.pUserInfo.bEventFlag1         = pPacket.eventFlag1.b;
-			CSingleton<CClient>.instance.pUser.pUserInfo.bEventFlag2         = pPacket.eventFlag2.b;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iHeart              = pPacket.heart.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.bEventFlag1         = pPacket.eventFlag1.b;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.bEventFlag2         = pPacket.eventFlag2.b;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iHeart              = pPacket.heart.n;
 			
-			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpPoint        = pPacket.pvpPoint.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpRank       = pPacket.pvpRank.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpWin                 = pPacket.pvpWin.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpLose                 = pPacket.pvpLose.n;
-			CSingleton<CClient>.instance.pUser.pUserInfo.szPvpTeam                 = pPacket.pvpTeam.str;
-			CSingleton<CClient>.instance.pUser.pUserInfo.iPvpGrade            = pPacket.pvpGrade.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpPoint        = pPacket.pvpPoint.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpRank       = pPacket.pvpRank.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpWin                 = pPacket.pvpWin.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpLose                 = pPacket.pvpLose.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.szPvpTeam                 = pPacket.pvpTeam.str;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpGrade            = pPacket.pvpGrade.n;
 			
-			CSingleton<CClient>.instance.pUser.pUserInfo.bBattleInvite    = pPacket.battleInvite.b;
-			CSingleton<CClient>.instance.pUser.pUserInfo.tBossRaidEndTime        = pPacket.bossRaidEndTime.time;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.bBattleInvite    = pPacket.battleInvite.b;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.tBossRaidEndTime        = pPacket.bossRaidEndTime.time;
 			// The server sends the seconds remaining, which are turned into a local wall-clock
 			// deadline for the countdown in Update.
 			System.DateTime tTime = System.DateTime.Now.AddSeconds( pPacket.lotteryRemainSec.n );
-			CSingleton<CClient>.instance.pUser.pUserInfo.tLotteryTime = tTime;
-			CSingleton<CClient>.instance.pUser.pUserInfo.bFirstPurchase                = pPacket.firstPurchase.b;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.tLotteryTime = tTime;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.bFirstPurchase                = pPacket.firstPurchase.b;
 
 			// DateTime.Compare returns 1 when the raid end time is later than now, so stage 30 is
 			// set only for a raid that is still running.
-			if ( true == CSingleton<CClient>.instance.pUser.pUserInfo.bBossRaid &&
-			     1 == DateTime.Compare( CSingleton<CClient>.instance.pUser.pUserInfo.tBossRaidEndTime, DateTime.Now ) )
+			if ( true == CSingleton<CClient>.Instance.pUser.pUserInfo.bBossRaid &&
+			     1 == DateTime.Compare( CSingleton<CClient>.Instance.pUser.pUserInfo.tBossRaidEndTime, DateTime.Now ) )
 			{
-				CSingleton<CClient>.instance.pUser.pUserInfo.iBossRaidStage = 30;
+				CSingleton<CClient>.Instance.pUser.pUserInfo.iBossRaidStage = 30;
 			}
 
-			COptionControl optionControl = (COptionControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-			optionControl.eBattleInvite = CSingleton<CClient>.instance.pUser.pUserInfo.bBattleInvite ? COptionControl.e_BattleInvite.ON : COptionControl.e_BattleInvite.OFF;
+			COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+			optionControl.eBattleInvite = CSingleton<CClient>.Instance.pUser.pUserInfo.bBattleInvite ? COptionControl.e_BattleInvite.ON : COptionControl.e_BattleInvite.OFF;
 
 			// Equipped items are cleared, and items are then added only if their UID is not
 			// already held, so entering the screen again does not duplicate the inventory.
-			CSingleton<CClient>.instance.pUser.pUserInfo.ClearEquipItem();
-			CItemControl      pItemControl    = (CItemControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_START_INIT );
+			CSingleton<CClient>.Instance.pUser.pUserInfo.ClearEquipItem();
+			CItemControl      pItemControl    = (CItemControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_START_INIT );
 			
 			CItem pItem     = null;
 
@@ -528,17 +528,17 @@ public class CMainUI : CUI {
 					
 					pItem = new CItem( pPackItem );
 					
-					if( false == CSingleton<CClient>.instance.pUser.pUserInfo.ExistItem( pItem.lUID ) )
+					if( false == CSingleton<CClient>.Instance.pUser.pUserInfo.ExistItem( pItem.lUID ) )
 					{
-						CSingleton<CClient>.instance.pUser.pUserInfo.AddItem( pItem );                        
+						CSingleton<CClient>.Instance.pUser.pUserInfo.AddItem( pItem );                        
 					}
 				}
 			}
 
-			EditUILabelText( "txt_player_name", CSingleton<CNetClient>.instance.szUserName );
+			EditUILabelText( "txt_player_name", CSingleton<CNetClient>.Instance.szUserName );
 			ResetProfileImage("img_player_profile");
 
-			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
 
 			// This starts the request chain. The daily check reply asks for mail, the mail reply
 			// asks for quests, and the quest reply may ask for the clear-map list.
@@ -559,29 +559,29 @@ public class CMainUI : CUI {
 
 
 			// Upgrade 할 수 있는 장비가 있으면 알매직 갱신
-			if( true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.weapon )		||
-                true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.armor )			||
-                true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.necklace )		||
-                true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.ring )			||
-                true == CSingleton<CClient>.instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.earring ) )
+			if( true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.weapon )		||
+                true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.armor )			||
+                true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.necklace )		||
+                true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.ring )			||
+                true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.earring ) )
             {
                 ActiveUI( "upgrade_info_+", true, true );
             }
 
 			// upgrade, enchant, new 아이템 체크
-			foreach( CItem upItem in CSingleton<CClient>.instance.pUser.pUserInfo.lstItem )
+			foreach( CItem upItem in CSingleton<CClient>.Instance.pUser.pUserInfo.lstItem )
 			{
 	    		// The check is against the values of dicNewItem, which hold item UIDs as strings.
-	    		if( false == CSingleton<CGlobalUI>.instance.dicNewItem.ContainsValue( upItem.lUID.ToString() ) )
+	    		if( false == CSingleton<CGlobalUI>.Instance.dicNewItem.ContainsValue( upItem.lUID.ToString() ) )
 				{
-					CSingleton<CGlobalUI>.instance.ClearNewItem( upItem.lUID.ToString() );
+					CSingleton<CGlobalUI>.Instance.ClearNewItem( upItem.lUID.ToString() );
 				}
 			}	
 
-			CFileControl fileCon = (CFileControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			CFileControl fileCon = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 			fileCon.SaveFile();
 
-			if( CSingleton<CGlobalUI>.instance.dicNewItem.Count > 0 )
+			if( CSingleton<CGlobalUI>.Instance.dicNewItem.Count > 0 )
 			{
 				ActiveUI( "new_item", true, true );
 			}
@@ -589,9 +589,9 @@ public class CMainUI : CUI {
 			// The unit, the pet or egg, and m_bLoadComplete are set up at most once, and only when
 			// the default settings, controls and files have all finished loading. If they have
 			// not, this entry packet does not create the unit.
-			if( true == CSingleton<CClient>.instance.IsLoadDefaultSettingComplete() &&
-			    true == CSingleton<CClient>.instance.IsControlLoadComplete() &&
-				true == CSingleton<CClient>.instance.IsFileLoadComplete()  &&
+			if( true == CSingleton<CClient>.Instance.IsLoadDefaultSettingComplete() &&
+			    true == CSingleton<CClient>.Instance.IsControlLoadComplete() &&
+				true == CSingleton<CClient>.Instance.IsFileLoadComplete()  &&
 			    false ==m_bLoadComplete
 			   )
 			{
@@ -600,24 +600,24 @@ public class CMainUI : CUI {
 				// When the unit changed, the previous object, named by user ID plus "c0", is
 				// destroyed before the new one is built. Otherwise MakeUserUnit is called with
 				// false as its last argument.
-				if( CSingleton<CGlobalUI>.instance.bUnitChanged )
+				if( CSingleton<CGlobalUI>.Instance.bUnitChanged )
 				{
-					CSingleton<CGlobalUI>.instance.bUnitChanged = false;
-					UnityEngine.GameObject objlove = UnityEngine.GameObject.Find( CSingleton<CClient>.instance.pUser.lUserID + "c" + 0 );
+					CSingleton<CGlobalUI>.Instance.bUnitChanged = false;
+					UnityEngine.GameObject objlove = UnityEngine.GameObject.Find( CSingleton<CClient>.Instance.pUser.lUserID + "c" + 0 );
 					if( objlove != null )
 					{
 						RendererEnableUI( string.Empty, false, objlove );
 						UnityEngine.Object.Destroy( objlove );
 					}
 
-					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.instance.pUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, true ) );
+					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.Instance.pUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, true ) );
 				}
 				else
 				{
-					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.instance.pUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, false ) );
+					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.Instance.pUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, false ) );
 				}	
 
-				if( CSingleton<CClient>.instance.pUser.pUserInfo.bEggOpened )
+				if( CSingleton<CClient>.Instance.pUser.pUserInfo.bEggOpened )
 				{
 					MakeUserPet();
 				}
@@ -634,8 +634,8 @@ public class CMainUI : CUI {
 					RendererEnableUI( string.Empty, true, m_objEgg );
 					SetLayer        ( m_objEgg.name, 8, true, m_objEgg );
 					
-					CUnitControl	pUnit	=	(CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
-					int		iLevel			=	pUnit.ExpToLevel(CSingleton<CClient>.instance.pUser.pUserInfo.iExp );
+					CUnitControl	pUnit	=	(CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+					int		iLevel			=	pUnit.ExpToLevel(CSingleton<CClient>.Instance.pUser.pUserInfo.iExp );
 
                 	// egg touch
 					UnityEngine.GameObject			      objEggTouch = (UnityEngine.GameObject)UnityEngine.Object.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/egg_touch" ) );
@@ -679,12 +679,12 @@ public class CMainUI : CUI {
 			}
 
 		
-			CSingleton<CClient>.instance.pUser.pUserInfo.iExp = pPacket.exp.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iExp = pPacket.exp.n;
 
 			SetCharacterUI();
 
-			CUnitControl pUnit = (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
-			int level = pUnit.ExpToLevel(CSingleton<CClient>.instance.pUser.pUserInfo.iExp );
+			CUnitControl pUnit = (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+			int level = pUnit.ExpToLevel(CSingleton<CClient>.Instance.pUser.pUserInfo.iExp );
 
 			//! 어드민 레벨 변경
 			EditUILabelText("ChatTextListUILabel", GetUILabelText("ChatTextListUILabel") + '\n' + "레벨 변경 성공 : " + level);
@@ -700,13 +700,13 @@ public class CMainUI : CUI {
 				return;
 			}
 
-			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
 			
 			// 우편함 리스트 가져오기
 			pGameClient.SendC_GS_MAIL_LIST();
 
 			// 사용자 경쟁 랭킹
-			CShopControl	shopControl = (CShopControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SHOP_CONTROL );
+			CShopControl	shopControl = (CShopControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SHOP_CONTROL );
 			shopControl.SetRanker( pPacket.ranker.n );
 
 			// 출석 체크
@@ -727,12 +727,12 @@ public class CMainUI : CUI {
 			{
 				return;
 			}
-			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
 
 			// 퀘스트 리스트 가져오기
 			pGameClient.SendC_GS_QUEST_LIST();
 			
-			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
 
 			pControl.SetMailList( pPacket.mailList.array );
 		}
@@ -747,7 +747,7 @@ public class CMainUI : CUI {
 				return;
 			}
 			
-			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
 			
 			pControl.SetMailItem( pPacket );
 
@@ -763,7 +763,7 @@ public class CMainUI : CUI {
 			}
 
 			// 퀘스트 리스트 정보
-			CSingleton<CGlobalUI>.instance.SetMainUI( this );
+			CSingleton<CGlobalUI>.Instance.SetMainUI( this );
 
 			// 사용자 정보 설정
 			SetCharacterUI();
@@ -771,10 +771,10 @@ public class CMainUI : CUI {
 			// The clear-map list is requested only on the first load. After that, the help can be
 			// shown right away, and the inventory and gacha buttons are linked in
 			// ProcessGS_C_CLEAR_MAP_LIST.
-			if ( false == CSingleton<CClient>.instance.pUser.pUserInfo.bClearMapLoaded )
+			if ( false == CSingleton<CClient>.Instance.pUser.pUserInfo.bClearMapLoaded )
 			{
 				// Clear 리스트 가져오기
-				GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+				GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
 				pGameClient.SendC_GS_CLEAR_MAP_LIST();	
 			}
 			else
@@ -782,17 +782,17 @@ public class CMainUI : CUI {
 				m_bShowHelp = true;
 			}
 
-			CQuestControl pControl = (CQuestControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_QUEST_CONTROL );
+			CQuestControl pControl = (CQuestControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_QUEST_CONTROL );
 			pControl.SetQuestProcess( pPacket );
 			
 			// The new-quest marker shows when at least one quest has been cleared.
 			int count = pControl.QuestClearCount();
 			ActiveUI( "new_quest", (0 < count)?true:false, true );
 			
-			if ( CSingleton<CGlobalUI>.instance.lstDropMessage.Count > 0 )
+			if ( CSingleton<CGlobalUI>.Instance.lstDropMessage.Count > 0 )
 			{
-				CSystemMessageControl systemMessageControl = (CSystemMessageControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
-				foreach ( string message in CSingleton<CGlobalUI>.instance.lstDropMessage )
+				CSystemMessageControl systemMessageControl = (CSystemMessageControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
+				foreach ( string message in CSingleton<CGlobalUI>.Instance.lstDropMessage )
 				{
 					systemMessageControl.Add( E_SYS_MESSAGE.dropitem, 3f, message );
 				}
@@ -800,16 +800,16 @@ public class CMainUI : CUI {
 			
 			// The login prompt appears once, for players at level 7 or above who are not logged
 			// in. The asked flag is saved to file so it is not shown again.
-			if ( false == CSingleton<CGlobalUI>.instance.bGooglePlusAsked )
+			if ( false == CSingleton<CGlobalUI>.Instance.bGooglePlusAsked )
 			{
-				COptionControl optionControl = (COptionControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+				COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
 				if ( false == optionControl.bGoogleLogin	)
 				{
-					CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
-				    int level = unitControl.ExpToLevel( CSingleton<CClient>.instance.pUser.pUserInfo.iExp);
+					CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+				    int level = unitControl.ExpToLevel( CSingleton<CClient>.Instance.pUser.pUserInfo.iExp);
 					if ( 7 <= level )
 					{
-						CFileControl fileControl = (CFileControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+						CFileControl fileControl = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 			
 						UnityEngine.GameObject	obj	=  (UnityEngine.GameObject)UnityEngine.Object.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/popup_set_ok_no" ) );
 						RemovePopupUI();
@@ -822,13 +822,13 @@ public class CMainUI : CUI {
 						EditButtonLinkScript  ( "Btt_popup_set_ok_no_no", this, UIButtonMessage.Trigger.OnClick );															
                     
 						EditUILabelText ( "txt_popup_set_ok_no_contents", null, "script_google_plus_login_required" );
-						CSingleton<CGlobalUI>.instance.bGooglePlusAsked = true;
+						CSingleton<CGlobalUI>.Instance.bGooglePlusAsked = true;
 						fileControl.SaveFile();
 					}
 				}
 			}
 			// Queued drop messages are cleared whether or not they were shown.
-			CSingleton<CGlobalUI>.instance.lstDropMessage.Clear();
+			CSingleton<CGlobalUI>.Instance.lstDropMessage.Clear();
 		}
 
 		// ----------------------------------------------------------------------------------------------
@@ -839,7 +839,7 @@ public class CMainUI : CUI {
 				return;
 			}
 			
-			CUserInfo pUserInfo	= CSingleton<CClient>.instance.pUser.pUserInfo;
+			CUserInfo pUserInfo	= CSingleton<CClient>.Instance.pUser.pUserInfo;
 			// The clear-map data is reset first, so a reply replaces the list rather than adding
 			// to it.
 			pUserInfo.ResetClearMapInfo();
@@ -891,7 +891,7 @@ public class CMainUI : CUI {
 				return;
 			}
 			
-			CEventControl kControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+			CEventControl kControl = (CEventControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
 			kControl.SetEventList( pPacket );
 			m_bEventListReceived	=	true;
 		}
@@ -943,7 +943,7 @@ public class CMainUI : CUI {
 		
 		public void EH_btn_Event_close()
 		{
-			CNoticeControl pEvent = (CNoticeControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_NOTICE_CONTROL );
+			CNoticeControl pEvent = (CNoticeControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_NOTICE_CONTROL );
 			
 			//NGUI콜백에서 GetUICheckbox 호출하면 false가 들어온다.
 			bool activeToggleState = GetUICheckbox("notice_Checkbox");//팝업창 닫을때의 체크여부
@@ -951,9 +951,9 @@ public class CMainUI : CUI {
 			//체크시 체크한 시점 저장 이벤트인덱스,날짜 + 이벤트 경로
 			if( true == activeToggleState && (pEvent.iActiveIndex-1) < pEvent.m_lstWebEvent.Count )//현재 이벤트가 진행 중인 이벤트 인지 체크
 			{
-				CSingleton<CGlobalUI>.instance.dicEventSave[ pEvent.m_lstWebEvent[ pEvent.iActiveIndex-1 ].szEventKey ] = System.DateTime.Now.ToString("yyMMdd");
+				CSingleton<CGlobalUI>.Instance.dicEventSave[ pEvent.m_lstWebEvent[ pEvent.iActiveIndex-1 ].szEventKey ] = System.DateTime.Now.ToString("yyMMdd");
 
-				CFileControl pFileControl = (CFileControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+				CFileControl pFileControl = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 				pFileControl.SaveFile();
 			}
 			
@@ -970,16 +970,16 @@ public class CMainUI : CUI {
 				{
 					// 닫기를 했는지 오늘 처음 접속했는지를 판단하여 팝업창을 보여줄지를 판단
 					//sEventSave에 딕셔너리가 있는지
-					if( CSingleton<CGlobalUI>.instance.dicEventSave.ContainsKey( pEvent.m_lstWebEvent[ i ].szEventKey ) )
+					if( CSingleton<CGlobalUI>.Instance.dicEventSave.ContainsKey( pEvent.m_lstWebEvent[ i ].szEventKey ) )
 					{
 						//현재 시간과 서버쪽에서 이벤트 값이 변수에 넣어져 있어야한다.
-						if( DateTime.Now.ToString("yyMMdd") == CSingleton<CGlobalUI>.instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].szEventKey ] )
+						if( DateTime.Now.ToString("yyMMdd") == CSingleton<CGlobalUI>.Instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].szEventKey ] )
 						{
 							pEvent.iActiveIndex = i+1;
 							continue;
 						}
 						//닫기를 누르지 않았거나 다른 날일 경우
-						else if( DateTime.Now.ToString("yyMMdd") != CSingleton<CGlobalUI>.instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].szEventKey ] )
+						else if( DateTime.Now.ToString("yyMMdd") != CSingleton<CGlobalUI>.Instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].szEventKey ] )
 						{
 							pEvent.ShowEventPopup(i);
 							pEvent.iActiveIndex = i+1;
@@ -1016,9 +1016,9 @@ public class CMainUI : CUI {
 			// 초기화
 			m_pNoticeControl.DeactivateWebView(  );
 			
-			CSingleton<CGlobalUI>.instance.SetMainUI( this );
+			CSingleton<CGlobalUI>.Instance.SetMainUI( this );
 
-			CDailyControl		pControl	= (CDailyControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_DAILY_CONTROL );
+			CDailyControl		pControl	= (CDailyControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_DAILY_CONTROL );
 
 			// Type 1 opens the daily popup and type 2 the weekly one. Any other type, including 0
 			// before a daily check reply arrives, opens nothing.
@@ -1037,7 +1037,7 @@ public class CMainUI : CUI {
 		
 		public void EH_btn_OpenEventPage()
 		{
-			CMailControl pNoticePanel	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+			CMailControl pNoticePanel	= (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
 			pNoticePanel.OpenNoticePopup();
 		}
 		// ----------------------------------------------------------------------------------------------
@@ -1050,25 +1050,25 @@ public class CMainUI : CUI {
 			// The button data holds the mail ID as a boxed long. Null means there is no mail, so
 			// nothing happens.
 			long id = (long)GetUIData( ((UnityEngine.GameObject)objButton).name, UIButtonMessage.Trigger.OnClick );
-			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
 			pControl.GetMailItem( id, pControl.m_eTab );
 			
-			CSingleton<CGlobalUI>.instance.AddSelectCardEffect( this, objButton );
+			CSingleton<CGlobalUI>.Instance.AddSelectCardEffect( this, objButton );
 		}
 
 		// 모두받기
 		public void EH_btn_mail_item_all( object objButton)
 		{
-			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
+			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
 			// An ID of 0 asks for every mail in the current tab.
 			pControl.GetMailItem( 0,  pControl.m_eTab );
 
-			CSingleton<CGlobalUI>.instance.AddSelectCardEffect( this, objButton );
+			CSingleton<CGlobalUI>.Instance.AddSelectCardEffect( this, objButton );
 		}
 
 		void EH_btn_SelectTab_Item()
 		{
-			CMailControl mailCon = (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
+			CMailControl mailCon = (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
 			mailCon.m_eTab = CMailControl.e_Tab.item;
 
 			mailCon.OpenMailPopup();
@@ -1076,7 +1076,7 @@ public class CMainUI : CUI {
 
 		void EH_btn_SelectTab_PresentPoint()
 		{
-			CMailControl mailCon = (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
+			CMailControl mailCon = (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
 			mailCon.m_eTab = CMailControl.e_Tab.presentPoint;
 
 			mailCon.OpenMailPopup();
@@ -1084,7 +1084,7 @@ public class CMainUI : CUI {
 
 		void EH_btn_SelectTab_Coin()
 		{
-			CMailControl mailCon = (CMailControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
+			CMailControl mailCon = (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
 			mailCon.m_eTab = CMailControl.e_Tab.coin;			
 
 			mailCon.OpenMailPopup();
@@ -1097,7 +1097,7 @@ public class CMainUI : CUI {
 		// daily popup close 공종이벤트 완료시
 		public void EH_btn_daily_close()
 		{
-			CDailyControl		pControl	= (CDailyControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_DAILY_CONTROL );
+			CDailyControl		pControl	= (CDailyControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_DAILY_CONTROL );
 			pControl.CloseDailyPopup();
 		}
 		
@@ -1114,11 +1114,11 @@ public class CMainUI : CUI {
 		public void SetCharacterUI()
 		{
 			// Update character exp bar
-			CUnitControl		pUnit	=	(CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+			CUnitControl		pUnit	=	(CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
 			
-			EditUILabelText( "Lv_count", pUnit.ExpToLevel( CSingleton<CClient>.instance.pUser.pUserInfo.iExp ).ToString());
-			int		iExp		= pUnit.LevelToGainExp( CSingleton<CClient>.instance.pUser.pUserInfo.iExp );
-			int		iLevelExp	= pUnit.LevelNeedExp( pUnit.ExpToLevel( CSingleton<CClient>.instance.pUser.pUserInfo.iExp ) );
+			EditUILabelText( "Lv_count", pUnit.ExpToLevel( CSingleton<CClient>.Instance.pUser.pUserInfo.iExp ).ToString());
+			int		iExp		= pUnit.LevelToGainExp( CSingleton<CClient>.Instance.pUser.pUserInfo.iExp );
+			int		iLevelExp	= pUnit.LevelNeedExp( pUnit.ExpToLevel( CSingleton<CClient>.Instance.pUser.pUserInfo.iExp ) );
 			// fPercent is the experience gained within the current level divided by the experience
 			// that level needs. It is shown floored with a percent sign, and also drives the
 			// progress bar.
@@ -1127,9 +1127,9 @@ public class CMainUI : CUI {
 			EditUISliderValue( "exp_Prog", fPercent);
 
 			// 경험치 변경 체크
-			if ( CSingleton<CClient>.instance.pUser.pUserInfo.iPrevExpStamp != CSingleton<CClient>.instance.pUser.pUserInfo.iExpStamp  )
+			if ( CSingleton<CClient>.Instance.pUser.pUserInfo.iPrevExpStamp != CSingleton<CClient>.Instance.pUser.pUserInfo.iExpStamp  )
 			{
-				CSingleton<CClient>.instance.pUser.pUserInfo.iPrevExpStamp = CSingleton<CClient>.instance.pUser.pUserInfo.iExpStamp;
+				CSingleton<CClient>.Instance.pUser.pUserInfo.iPrevExpStamp = CSingleton<CClient>.Instance.pUser.pUserInfo.iExpStamp;
 			}
 		} 
 
@@ -1153,8 +1153,8 @@ public class CMainUI : CUI {
 		void EH_btn_TouchGirl()
 		{
 			// 안보일시 보여준다.
-			CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
-			CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+			CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
+			CEventControl pControl = (CEventControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
 			pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.touch) );
 			
 			// 여태까지 보지 못한것 보여준다
@@ -1169,7 +1169,7 @@ public class CMainUI : CUI {
 			
 			if( false == m_bShowState )
 			{
-				CUser	pUser  =	CSingleton<CClient>.instance.pUser;
+				CUser	pUser  =	CSingleton<CClient>.Instance.pUser;
 				
 				m_bShowState  = true;
 				
@@ -1305,20 +1305,20 @@ public class CMainUI : CUI {
 		{
 			// The weekly login comment plays first. Both flags are then set, so the plain login
 			// comment branch below only runs when bLoginComment alone is still false.
-			if( false == CSingleton<CGlobalUI>.instance.bLoginWeekComment )
+			if( false == CSingleton<CGlobalUI>.Instance.bLoginWeekComment )
 			{
-				CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
-				CSingleton<CGlobalUI>.instance.bLoginWeekComment = true;
-				CSingleton<CGlobalUI>.instance.bLoginComment = true; // 로그인 2개 체크
-				CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+				CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
+				CSingleton<CGlobalUI>.Instance.bLoginWeekComment = true;
+				CSingleton<CGlobalUI>.Instance.bLoginComment = true; // 로그인 2개 체크
+				CEventControl pControl = (CEventControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
 				pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.loginWeek) );
 			}
-			else if( false == CSingleton<CGlobalUI>.instance.bLoginComment )
+			else if( false == CSingleton<CGlobalUI>.Instance.bLoginComment )
 			{
-				CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
-				CSingleton<CGlobalUI>.instance.bLoginWeekComment = true;
-				CSingleton<CGlobalUI>.instance.bLoginComment = true; // 로그인 2개 체크
-				CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+				CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
+				CSingleton<CGlobalUI>.Instance.bLoginWeekComment = true;
+				CSingleton<CGlobalUI>.Instance.bLoginComment = true; // 로그인 2개 체크
+				CEventControl pControl = (CEventControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
 				pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.login) );
 			}
 			else
@@ -1326,15 +1326,15 @@ public class CMainUI : CUI {
 				UpdateCommentSleep();
 				
 				// comment
-				CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+				CEventControl pControl = (CEventControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
 				// A rotation comment plays when no other comment is in progress and at least 30
 				// seconds have passed since the last one.
 				if( false == pControl.IsProgresComment()
 				    &&
-				    ( CSingleton<CGlobalUI>.instance.fLastCommentTime + 30.0f ) <= UnityEngine.Time.time
+				    ( CSingleton<CGlobalUI>.Instance.fLastCommentTime + 30.0f ) <= UnityEngine.Time.time
 				    )
 				{
-					CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+					CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
 					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.rotation) );
 				}				
 			}
@@ -1347,8 +1347,8 @@ public class CMainUI : CUI {
 			//	[2] = 300초 잠시 쉬고 있어요
 			//	[3] = 600초 수면
 			
-			CEventControl pControl = (CEventControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
-			float fInput = CSingleton<CInput>.instance.GetLastTouchTime();
+			CEventControl pControl = (CEventControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_EVENT_CONTROL );
+			float fInput = CSingleton<CInput>.Instance.GetLastTouchTime();
 			
 			// Idle time since the last touch selects the comment: 180 to under 300 seconds gives
 			// min3, 300 to under 600 gives min5, and more than 600 gives min10. Each one is set
@@ -1357,7 +1357,7 @@ public class CMainUI : CUI {
 			{
 				if( pControl.GetCommentInfo( pControl.eCommentIndex ).eType != stCommentInfo.e_Type.min3 )
 				{
-					CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+					CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
 					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.min3) );
 				}
 			}
@@ -1366,7 +1366,7 @@ public class CMainUI : CUI {
 			{
 				if( pControl.GetCommentInfo( pControl.eCommentIndex ).eType != stCommentInfo.e_Type.min5 )
 				{
-					CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+					CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
 					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.min5) );
 				}
 			}
@@ -1375,7 +1375,7 @@ public class CMainUI : CUI {
 			{
 				if( pControl.GetCommentInfo( pControl.eCommentIndex ).eType != stCommentInfo.e_Type.min10 )
 				{
-					CSingleton<CGlobalUI>.instance.fLastCommentTime	=	UnityEngine.Time.time;
+					CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
 					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.min10) );
 				}
 			}
@@ -1387,8 +1387,8 @@ public class CMainUI : CUI {
 		void EH_btn_touch_egg()
 		{
 			// level check
-			CUnitControl	pUnit	=	(CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
-			int				iLevel		=	pUnit.ExpToLevel(CSingleton<CClient>.instance.pUser.pUserInfo.iExp );
+			CUnitControl	pUnit	=	(CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+			int				iLevel		=	pUnit.ExpToLevel(CSingleton<CClient>.Instance.pUser.pUserInfo.iExp );
 
 			// Below level 5 a notice popup is shown. From level 5 on, the egg is removed, the
 			// server is told the egg is open, and the pet appears once the popup's OK runs
@@ -1416,11 +1416,11 @@ public class CMainUI : CUI {
 				}
 
 				// popup
-				CSingleton<CGlobalUI>.instance.NGUIPopupSetOk( CLocalization.Get( "script_pvp_stage_opened" ), null, "DisplayPetDragon", this );//! DisplayPetDragon - RemovePopupUI
+				CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk( CLocalization.Get( "script_pvp_stage_opened" ), null, "DisplayPetDragon", this );//! DisplayPetDragon - RemovePopupUI
 				
 				// 내부 변수 설정
-				CSingleton<CClient>.instance.pUser.pUserInfo.bEggOpened = true;
-				GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+				CSingleton<CClient>.Instance.pUser.pUserInfo.bEggOpened = true;
+				GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
 				pGameClient.SendC_GS_FLAG_EGG();
 			}
 		}
@@ -1445,7 +1445,7 @@ public class CMainUI : CUI {
 				return;
 			}
 
-			CVisualControl pVisual = (CVisualControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_VISUAL_CONTROL );
+			CVisualControl pVisual = (CVisualControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_VISUAL_CONTROL );
 			CAnimatorController.e_State eState = CAnimatorController.e_State.None;
 			float fTime = 0.0f;
 			// An eState of None means the lobby motion has no change this frame. Otherwise the

@@ -31,16 +31,16 @@ public class CMapActActiveInput : CMapAction
 		switch(mInputType)
 		{
 		case CInput.e_InputType.move:
-			CSingleton<CInput>.Me.mIsMove = mbActive2;
+			CSingleton<CInput>.Instance.mIsMove = mbActive2;
 			break;
 		case CInput.e_InputType.aim:
-			CSingleton<CInput>.Me.mIsAiming = mbActive2;
+			CSingleton<CInput>.Instance.mIsAiming = mbActive2;
 			break;
 		case CInput.e_InputType.snap:
-			CSingleton<CInput>.Me.mIsSnap = mbActive2;
+			CSingleton<CInput>.Instance.mIsSnap = mbActive2;
 			break;
 		case CInput.e_InputType.shot:
-			CSingleton<CInput>.Me.mIsShot = mbActive2;
+			CSingleton<CInput>.Instance.mIsShot = mbActive2;
 			break;
 		}
 	}

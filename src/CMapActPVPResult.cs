@@ -22,16 +22,16 @@ public class CMapActPVPResult : CMapAction
 			mnStartTime = gameMain.GameTime();
 		}
 
-		CSingleton<CClient>.Me.mState.mResultData.mbEnd = true;
+		CSingleton<CClient>.Instance.mState.mResultData.mbEnd = true;
 
 		CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 		CUnit unit = unitManager.GetUserUnit();
-		CUnit otherUnit = unitManager.GetOtherUserUnit(CSingleton<CClient>.Me.mClientInfo.mnUserID);
+		CUnit otherUnit = unitManager.GetOtherUserUnit(CSingleton<CClient>.Instance.mClientInfo.mnUserID);
 		
 		// If no other player unit is found, the local player wins.
 		if(otherUnit == null)
 		{
-			CSingleton<CClient>.Me.mState.mResultData.mbVictory = true;
+			CSingleton<CClient>.Instance.mState.mResultData.mbVictory = true;
 		}
 		else
 		{
@@ -40,15 +40,15 @@ public class CMapActPVPResult : CMapAction
 			
 			if(nPercent > nOtherPercent)
 			{
-				CSingleton<CClient>.Me.mState.mResultData.mbVictory = true;
+				CSingleton<CClient>.Instance.mState.mResultData.mbVictory = true;
 			}
 			else if(nPercent < nOtherPercent)
 			{
-				CSingleton<CClient>.Me.mState.mResultData.mbLoser = true;
+				CSingleton<CClient>.Instance.mState.mResultData.mbLoser = true;
 			}
 		}
 
-		CSingleton<CState>.Me.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
-		CSingleton<CState>.Me.AddEventStateChangeTime(1.0f, true);
+		CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
+		CSingleton<CState>.Instance.AddEventStateChangeTime(1.0f, true);
 	}
 }

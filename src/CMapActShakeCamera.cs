@@ -24,7 +24,7 @@ public class CMapActShakeCamera : CMapAction
 		CCameraManager cameraManager = (CCameraManager)gameMain.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
 		// Shake options are set before starting so each shake uses the same settings.
 		cameraManager.SetShakeOption(0.05f, 30.0f);
-		COptionControl optionControl = (COptionControl)CSingleton<CClient>.Me.Control(CControl.EControlID.CI_OPTION_CONTROL);
+		COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 		// The device vibrates only when the vibration option value is zero.
 		if((int)optionControl.meVibe == 0)
 		{

@@ -22,7 +22,7 @@ public class CMapActTutorial : CMapAction
 
 	public override void Action(CGameMain gameMain)
 	{
-		CTutorialControl tutorialControl = (CTutorialControl)CSingleton<CClient>.Me.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
+		CTutorialControl tutorialControl = (CTutorialControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
 		tutorialControl.ActivateTutorial(uiManager.mEvtManager, meType, mnOption);
 	}

@@ -147,7 +147,7 @@ public class CMapActWaveInvoke : CMapAction
 				|| waveInfo.mnMaxSummonCount == 0)
 			{
 				mnWaveCount++;
-				cardControl = (CCardControl)CSingleton<CClient>.Me.Control(CControl.EControlID.CI_CARD_CONTROL);
+				cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
 				List<stMapRegen> lstMapRegen = null;
 			
 				int nCardKey = 0;

@@ -129,7 +129,7 @@ public class CMapActWin : CMapAction
 	{
 		// A win is ignored once the loss flag is set, and a loss once the win flag is set, so only
 		// the first outcome sticks.
-		if ((CSingleton<CClient>.ezd.eti.ࡊ))
+		if ((CSingleton<CClient>.Instance.eti.ࡊ))
 			return;
 
 		// Start time is recorded only on the first call; later calls set the flags again.
@@ -140,8 +140,8 @@ public class CMapActWin : CMapAction
 			bStart = true;
 		}
 
-		CSingleton<CClient>.ezd.eti.ࣅ = true;
-		CSingleton<CClient>.ezd.eti.dui = true;
+		CSingleton<CClient>.Instance.eti.ࣅ = true;
+		CSingleton<CClient>.Instance.eti.dui = true;
 	}
 }
 
@@ -155,7 +155,7 @@ public class CMapActLose : CMapAction
 
 	public override void Action(CGameMain gameMain)
 	{
-		if ((CSingleton<CClient>.ezd.eti.ࣅ))
+		if ((CSingleton<CClient>.Instance.eti.ࣅ))
 			return;
 
 		CMissileManager mm = (CMissileManager)gameMain.Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
@@ -170,18 +170,18 @@ public class CMapActLose : CMapAction
 		}
 
 		// All input is shut off and missiles cleared before switching to the result state.
-		CSingleton<CInput>.ezd.EnableInput = false;
-		CSingleton<CInput>.ezd.EnableMove = false;
-		CSingleton<CInput>.ezd.EnableAttack = false;
-		CSingleton<CInput>.ezd.EnableSkill = false;
+		CSingleton<CInput>.Instance.EnableInput = false;
+		CSingleton<CInput>.Instance.EnableMove = false;
+		CSingleton<CInput>.Instance.EnableAttack = false;
+		CSingleton<CInput>.Instance.EnableSkill = false;
 		ui.evt.OnDisableInput();
 		
 		mm.ClearMissile();
 
-		CSingleton<CClient>.ezd.eti.ࡊ = true;
-		CSingleton<CClient>.ezd.eti.dui = true;
-		CSingleton<CState>.ezd.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
-		CSingleton<CState>.ezd.AddEventStateChangeTime(0f, true);
+		CSingleton<CClient>.Instance.eti.ࡊ = true;
+		CSingleton<CClient>.Instance.eti.dui = true;
+		CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
+		CSingleton<CState>.Instance.AddEventStateChangeTime(0f, true);
 	}
 }
 
@@ -281,10 +281,10 @@ public class CMapActCreateMonster : CMapAction
 
 		if (bCreateMonsters)
 		{
-			CCardControl cc = (CCardControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_CARD_CONTROL);
+			CCardControl cc = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
 
 			// 만들 몬스터 정보를 카드에서 얻는다.
-			int i = CSingleton<CRandomTable>.ezd.GetRandom(15, 0, Cards.Count);
+			int i = CSingleton<CRandomTable>.Instance.GetRandom(15, 0, Cards.Count);
 			
 			stCardInfo c = cc.GetCardInfo(Cards[i]);
 
@@ -295,7 +295,7 @@ public class CMapActCreateMonster : CMapAction
 
 			CMapManager mapmg = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
 
-			i = CSingleton<CRandomTable>.ezd.GetRandom(16, 0, RegenKeys.Count);
+			i = CSingleton<CRandomTable>.Instance.GetRandom(16, 0, RegenKeys.Count);
 
 			List< stMapRegen > lRegen = mapmg.GetlstMapRegen(RegenKeys[i]);
 

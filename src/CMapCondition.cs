@@ -203,7 +203,7 @@ public class CMapConTime : CMapCondition
 		}
 
 		// Also writes the result flag, so each check overwrites the time clear state.
-		CSingleton<CClient>.Me.mState.mResultData.mbTimeClear
+		CSingleton<CClient>.Instance.mState.mResultData.mbTimeClear
 			= mnTime < gameMain.GameTime();
 		return mnTime < gameMain.GameTime();
 	}

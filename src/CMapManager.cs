@@ -196,15 +196,15 @@ public class CMapManager : CManager
     /// </summary>
     public override void LoadFromFile()
     {
-        CControl pMapControl = CSingleton<CClient>.instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+        CControl pMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         CMapControl oMapControl = (CMapControl)pMapControl;
 
-        m_MapInfo = oMapControl.GetMapInfo(CSingleton<CClient>.instance.MapType);
+        m_MapInfo = oMapControl.GetMapInfo(CSingleton<CClient>.Instance.MapType);
         // An unknown map type is only logged. Loading continues with the default map info and its
         // file name.
         if (m_MapInfo.index == 0)
         {
-            CDefine.DebugLog("Error iSelectMap: " + CSingleton<CClient>.instance.MapType);
+            CDefine.DebugLog("Error iSelectMap: " + CSingleton<CClient>.Instance.MapType);
         }
 
         {
@@ -1060,7 +1060,7 @@ public class CMapManager : CManager
     public void LoadPreMonster(ref List<int> lstMID, ref List<int> lstPreMapKey, ref int iCount)
     {
         GameObject modelParent = GameObject.Find("ModelPlayer");
-        CCardControl oCardControl = (CCardControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_CARD_CONTROL);
+        CCardControl oCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         CVisualManager pVisualManager = (CVisualManager)(CManager)Manager(CManager.EManagerID.MI_START_INIT);
         CMapAction pMapAction = null;
 
@@ -1140,7 +1140,7 @@ public class CMapManager : CManager
         }
 
         GameObject modelParent = GameObject.Find("ModelPlayer");
-        CCardControl oCardControl = (CCardControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_CARD_CONTROL);
+        CCardControl oCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         CVisualManager pVisualManager = (CVisualManager)(CManager)Manager(CManager.EManagerID.MI_START_INIT);
         ushort wWaveCount = pWaveInfo.wWaveCount;
         // "keep" preloads every repeat of the wave. "remove" and "dieAll" preload one repeat,
@@ -1192,7 +1192,7 @@ public class CMapManager : CManager
 
                     case stWaveInfo.e_RandomPlace.random:
                         {
-                            iMID = pWaveInfo.lstMID[CSingleton<CRandomTable>.instance.GetRandom(5, 0, pWaveInfo.lstMID.Count)];
+                            iMID = pWaveInfo.lstMID[CSingleton<CRandomTable>.Instance.GetRandom(5, 0, pWaveInfo.lstMID.Count)];
                         }
                         break;
 
@@ -1230,7 +1230,7 @@ public class CMapManager : CManager
     /// </summary>
     public void LoadPreSpawnMonster(ref List<int> lstMID, ref List<int> lstPreMapKey, ref int iCount)
     {
-        CCardControl oCardControl = (CCardControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_CARD_CONTROL);
+        CCardControl oCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         // The loop runs over a copy's length because LoadPreWaveMonster appends to lstMID.
         // Monsters added during this scan are not scanned themselves. lstMID[i] still reads the
         // same ids, since entries are only appended.
@@ -1343,7 +1343,7 @@ public class CMapManager : CManager
     /// </summary>
     public override void Update()
     {
-        if (CSingleton<CClient>.instance.MapType == stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.MapType == stMapInfo.e_Type.pvp)
         {
             CGameMain pGMain = (CGameMain)(CManager)Manager(CManager.EManagerID.MI_GAME_MAIN);
 
@@ -1384,7 +1384,7 @@ public class CMapManager : CManager
         }
 
         // Conditions are evaluated only when the current state equals the next state.
-        if (CSingleton<CState>.instance.currentState == CSingleton<CState>.instance.nextState)
+        if (CSingleton<CState>.Instance.currentState == CSingleton<CState>.Instance.nextState)
         {
             UpdateEventState();
         }
@@ -1578,7 +1578,7 @@ public class CMapManager : CManager
                                     // Action call below, which still runs even when the flags skip
                                     // it.
                                     case CMapAction.e_Action.win:
-                                        if (CSingleton<CClient>.instance.NoReal == false)
+                                        if (CSingleton<CClient>.Instance.NoReal == false)
                                         {
                                             CReplayManager p = (CReplayManager)Manager(CManager.EManagerID.MI_REPLAY_MANAGER);
                                             p.StartFinalShoot(condition.ConditionType, false);
@@ -1587,7 +1587,7 @@ public class CMapManager : CManager
                                         break;
 
                                     case CMapAction.e_Action.lose:
-                                        if (CSingleton<CClient>.instance.SkipLoseCondition == false)
+                                        if (CSingleton<CClient>.Instance.SkipLoseCondition == false)
                                         {
                                             CUIManager pUI = (CUIManager)(CManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
                                             pUI.ShowLoseCondition(condition);
@@ -1617,7 +1617,7 @@ public class CMapManager : CManager
 
     void UpdateEventState()
     {
-        switch (CSingleton<CState>.instance.currentState)
+        switch (CSingleton<CState>.Instance.currentState)
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
                 break;
@@ -1634,7 +1634,7 @@ public class CMapManager : CManager
 
             case CState.E_EVENT_STATES.ESTATE_CONTINUE:
                 // During continue, conditions keep running only in multi-raid games.
-                if (CSingleton<CClient>.instance.IsMultiRaidGame())
+                if (CSingleton<CClient>.Instance.IsMultiRaidGame())
                 {
                     UpdateMapCondition();
                 }

@@ -361,10 +361,10 @@ public class CMissileManager : CManager
     /// </summary>
     public void LoadPreMissile(List<int> playerCardDeckList)
     {
-        CCardControl pCardControl = (CCardControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_CARD_CONTROL);
+        CCardControl pCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         CVisualManager visualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
-        CUserControl pUserControl = (CUserControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_USER_CONTROL);
-        CSkillControl pSkillControl = (CSkillControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_SKILL_CONTROL);
+        CUserControl pUserControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
+        CSkillControl pSkillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
 
         foreach (long userKey in pUserControl.ࡅ.Keys)
         {
@@ -696,7 +696,7 @@ public class CMissileManager : CManager
 
             // Positions are applied only when exf equals exg, and UpdateEventState then does so
             // only in the playing state.
-            if (CSingleton<CState>.ezd.exf == CSingleton<CState>.ezd.exg)
+            if (CSingleton<CState>.Instance.exf == CSingleton<CState>.Instance.exg)
             {
                 UpdateEventState();
             }
@@ -715,7 +715,7 @@ public class CMissileManager : CManager
 
     void UpdateEventState()
     {
-        CState.E_EVENT_STATES eventState = CSingleton<CState>.ezd.exf;
+        CState.E_EVENT_STATES eventState = CSingleton<CState>.Instance.exf;
 
         switch (eventState)
         {
@@ -776,7 +776,7 @@ public class CMissileManager : CManager
 
         // In PVP the generator is seeded from the owner's ࠎ, so the same seed yields the same
         // spread sequence on every client. Outside PVP the shared CDefine.dsr generator is used.
-        if (CSingleton<CClient>.ezd.eti.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.eti.NeedPVPNetWork())
         {
             random = new System.Random(pOwner.ࠎ);
         }
@@ -856,7 +856,7 @@ public class CMissileManager : CManager
 
             cMissile.ewm.dcc.transform.parent = m_ModelMissileRoot.transform;
 
-            COptionControl pOptionControl = (COptionControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_OPTION_CONTROL);
+            COptionControl pOptionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
             // Trails are switched off on low graphics. A pooled visual keeps that state when it is
             // reused.
             if (pOptionControl.eug == COptionControl.E_GRAPHIC.GRAPHIC_LOW)

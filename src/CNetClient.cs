@@ -133,24 +133,24 @@ public class CNetClient
 	//--------------------------------------------------
 	public void Update()
 	{
-		CGameClient xGameClient = ( CGameClient ) CSingleton< CNetClient >. instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
+		CGameClient xGameClient = ( CGameClient ) CSingleton< CNetClient >. Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
 		// Until the game server's IP is known, only the version server is contacted. Once it is
 		// known, the game server is retried each frame unless the version check reported eOverlap.
 		if ( xGameClient. pConnectInfo. strIP == null || xGameClient. pConnectInfo. strIP == string.Empty )
 		{
 			VersionServer. CVersionClient xVersionClient;
-			xVersionClient = ( CVersionClient ) CSingleton< CNetClient >. instance.GetClient( CNetClient.E_CLIENT.CLIENT_VERSION );
+			xVersionClient = ( CVersionClient ) CSingleton< CNetClient >. Instance.GetClient( CNetClient.E_CLIENT.CLIENT_VERSION );
 			if ( xVersionClient. pConnectInfo. strIP != null && xVersionClient. pConnectInfo. strIP != string.Empty )
 			{
-				if ( CSingleton< CGlobalUI >. instance. GetVersionAgreement() == CommonData. eCheckVersion. eNone ||
-					CSingleton< CGlobalUI >. instance. GetVersionAgreement() == CommonData. eCheckVersion. eNotExistsGameServer )
+				if ( CSingleton< CGlobalUI >. Instance. GetVersionAgreement() == CommonData. eCheckVersion. eNone ||
+					CSingleton< CGlobalUI >. Instance. GetVersionAgreement() == CommonData. eCheckVersion. eNotExistsGameServer )
 				{
 					ConnectVersionServer();
 				}
 			}
 		}
 		else if ( xGameClient. pConnectInfo. strIP != null && xGameClient. pConnectInfo. strIP != string.Empty && 
-			CSingleton< CGlobalUI >. instance. GetVersionAgreement() != CommonData. eCheckVersion. eOverlap )
+			CSingleton< CGlobalUI >. Instance. GetVersionAgreement() != CommonData. eCheckVersion. eOverlap )
 		{
 			ConnectGameServer();
 		}
@@ -191,7 +191,7 @@ public class CNetClient
 		Client xClient = GetClient( E_CLIENT.CLIENT_PVP );
 		if ( xClient != null )
 		{
-			xClient.pConnectInfo.lTryConnectTime	= CSingleton< CClock >.instance.ProcessTime();
+			xClient.pConnectInfo.lTryConnectTime	= CSingleton< CClock >.Instance.ProcessTime();
 			xClient.pConnectInfo.socket				= new Socket( AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp );
 			try
 			{
@@ -217,11 +217,11 @@ public class CNetClient
 		// last try. Example: a try at time 10 allows the next one only once ProcessTime passes 11.
 		if ( xClient != null && !xClient.IsAlive() && 
 			 xClient.pConnectInfo != null && 
-			 xClient.pConnectInfo.lTryConnectTime + 1 < CSingleton< CClock >.instance.ProcessTime() )
+			 xClient.pConnectInfo.lTryConnectTime + 1 < CSingleton< CClock >.Instance.ProcessTime() )
 		{
 			// The time is stamped before BeginConnect so a failed attempt still waits before the
 			// next one.
-			xClient.pConnectInfo.lTryConnectTime	= CSingleton< CClock >.instance.ProcessTime();
+			xClient.pConnectInfo.lTryConnectTime	= CSingleton< CClock >.Instance.ProcessTime();
 			xClient.pConnectInfo.socket				= new Socket( AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp );
 
 			try

@@ -192,7 +192,7 @@ public class COptionControl : CControl
     {
         // Nothing is read here, but the client's load counter must still be bumped or the
         // control's load would never count as complete.
-        CSingleton<CClient>.GetInstance().AddControlLoadComplete();
+        CSingleton<CClient>.Instance.AddControlLoadComplete();
     }
 
     /// <summary>
@@ -344,7 +344,7 @@ public class COptionControl : CControl
 
         // The cast assumes the control registered under CI_EVENT_CONTROL is a CEventControl; a
         // different type throws InvalidCastException.
-        CEventControl eventControl = (CEventControl)CSingleton<CClient>.GetInstance().Control(EControlID.CI_EVENT_CONTROL);
+        CEventControl eventControl = (CEventControl)CSingleton<CClient>.Instance.Control(EControlID.CI_EVENT_CONTROL);
         switch (m_eEMessageSpeed)
         {
             case E_MESSAGE_SPEED.MESSAGE_SPEED_SLOW:
@@ -435,7 +435,7 @@ public class COptionControl : CControl
     public void SetSound()
     {
         // Only BGM mute follows this flag; the FX channel is driven by SetFX.
-        CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.GetInstance().Control(EControlID.CI_SOUND_CONTROL);
+        CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control(EControlID.CI_SOUND_CONTROL);
         switch (m_esSound)
         {
             case E_SOUND.SOUND_ON:
@@ -454,7 +454,7 @@ public class COptionControl : CControl
     /// </summary>
     public void SetFX()
     {
-        CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.GetInstance().Control(EControlID.CI_SOUND_CONTROL);
+        CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control(EControlID.CI_SOUND_CONTROL);
         switch (m_efxFx)
         {
             case E_FX.FX_ON:
@@ -544,7 +544,7 @@ public class COptionControl : CControl
             m_esSound = value;
             // Writing ESound also mirrors the state to the global UI flag, so set through the
             // property, not the field, to keep both in step.
-            CSingleton<CGlobalUI>.S.IsSoundOn = m_esSound == E_SOUND.SOUND_ON ? true : false;
+            CSingleton<CGlobalUI>.Instance.IsSoundOn = m_esSound == E_SOUND.SOUND_ON ? true : false;
         }
     }
 
@@ -556,7 +556,7 @@ public class COptionControl : CControl
         {
             m_efxFx = value;
             // Same mirroring as ESound, for the effects flag.
-            CSingleton<CGlobalUI>.S.IsFXOn = m_efxFx == E_FX.FX_ON ? true : false;
+            CSingleton<CGlobalUI>.Instance.IsFXOn = m_efxFx == E_FX.FX_ON ? true : false;
         }
     }
 

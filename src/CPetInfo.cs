@@ -155,9 +155,9 @@ public class CPetInfo
     public void Update()
     {
         // The pet moves only in pvp maps with fewer than 8 users while the game is playing.
-        if (CSingleton<CClient>.instance.m_MapInfo.GetMapType() != stMapInfo.e_Type.pvp
-            || CSingleton<CClient>.instance.m_MapInfo.m_iCurUser >= 8
-            || CSingleton<CState>.instance.m_curEventState != CState.E_EVENT_STATES.ESTATE_PLAYING 
+        if (CSingleton<CClient>.Instance.m_MapInfo.GetMapType() != stMapInfo.e_Type.pvp
+            || CSingleton<CClient>.Instance.m_MapInfo.m_iCurUser >= 8
+            || CSingleton<CState>.Instance.m_curEventState != CState.E_EVENT_STATES.ESTATE_PLAYING 
             || m_CurMoveRegenPath == null)
         {
             m_AnimUpdaterPet.SetAnimState(CAnimatorController.e_State.Walk, false);

@@ -202,7 +202,7 @@ public abstract class CPlayerSkill
 
         // Only the local player's skill buttons are switched to radial fill, per equipped slot
         // count.
-        if (m_OwnerUnit.m_UserIndex == CSingleton<CClient>.instance.m_PlayerData.m_iIndex)
+        if (m_OwnerUnit.m_UserIndex == CSingleton<CClient>.Instance.m_PlayerData.m_iIndex)
         {
             CUIManager uimanager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
 
@@ -210,14 +210,14 @@ public abstract class CPlayerSkill
             uimanager.GUIPlayer.EditUISpriteFillDirection("ui_btt_skill0_color", UISprite.FillDirection.Radial360);
             uimanager.GUIPlayer.EditUISpriteInvert("ui_btt_skill0_color", false);
 
-            if (CSingleton<CClient>.instance.m_PlayerData.CharacterInfo.m_iMaxEquipSkill > 1)
+            if (CSingleton<CClient>.Instance.m_PlayerData.CharacterInfo.m_iMaxEquipSkill > 1)
             {
                 uimanager.GUIPlayer.EditUISpriteType("ui_btt_skill1_color", UISprite.Type.Filled);
                 uimanager.GUIPlayer.EditUISpriteFillDirection("ui_btt_skill1_color", UISprite.FillDirection.Radial360);
                 uimanager.GUIPlayer.EditUISpriteInvert("ui_btt_skill1_color", false);
             }
 
-            if (CSingleton<CClient>.instance.m_PlayerData.CharacterInfo.m_iMaxEquipSkill > 2)
+            if (CSingleton<CClient>.Instance.m_PlayerData.CharacterInfo.m_iMaxEquipSkill > 2)
             {
                 uimanager.GUIPlayer.EditUISpriteType("ui_btt_skill2_color", UISprite.Type.Filled);
                 uimanager.GUIPlayer.EditUISpriteFillDirection("ui_btt_skill2_color", UISprite.FillDirection.Radial360);

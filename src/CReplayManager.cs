@@ -82,15 +82,15 @@ public class CReplayManager : CManager
                 {
                     // Runs for one frame only, then returns to REPLAY_NONE, so the result state is
                     // entered once.
-                    CSingleton<CState>.ezd.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
+                    CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
 
-                    CSingleton<CState>.ezd.AddEventStateChangeTime(0.0f, true);
+                    CSingleton<CState>.Instance.AddEventStateChangeTime(0.0f, true);
 
                     // Outside PVP maps, dui and ࣅ are also set.
-                    if (CSingleton<CClient>.ezd.eti.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp)
                     {
-                        CSingleton<CClient>.ezd.eti.dui = true;
-                        CSingleton<CClient>.ezd.eti.ࣅ = true;
+                        CSingleton<CClient>.Instance.eti.dui = true;
+                        CSingleton<CClient>.Instance.eti.ࣅ = true;
                     }
 
                     konState = E_REPLAY_STATES.REPLAY_NONE;
@@ -195,10 +195,10 @@ public class CReplayManager : CManager
         pCameraManager.ࡅ = 0.0f;
 
         // 무조건 입력을 제한
-        CSingleton<CInput>.ezd.ࡧ = false;
-        CSingleton<CInput>.ezd.evz = false;
-        CSingleton<CInput>.ezd.ewa = false;
-        CSingleton<CInput>.ezd.ewb = false;
+        CSingleton<CInput>.Instance.ࡧ = false;
+        CSingleton<CInput>.Instance.evz = false;
+        CSingleton<CInput>.Instance.ewa = false;
+        CSingleton<CInput>.Instance.ewb = false;
         pUIManager.evt.OnDisableInput();
 
         #region Finisher Shot 없애기

@@ -35,7 +35,7 @@ public class CResultUI : CUI
 	{
 		s_iCurrentUI = CDefine.UI_RESULT;
 				
-		CSingleton<CClient>.instance.Init();
+		CSingleton<CClient>.Instance.Init();
 		
 		InitUI();
 		Init3DUI();
@@ -46,18 +46,18 @@ public class CResultUI : CUI
 	{	
 		// Drop-item messages from the battle would otherwise stay queued on top of the result
 		// screen.
-		CSystemMessageControl	control = (CSystemMessageControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
+		CSystemMessageControl	control = (CSystemMessageControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
 		control.Clear(E_SYS_MESSAGE.dropitem);
 
-		GameServer.CGameClient oGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-		CPlayerInfo playerInfo = CSingleton<CClient>.instance.m_oGame.m_oBattleInfo.GetMainPlayer();
+		GameServer.CGameClient oGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+		CPlayerInfo playerInfo = CSingleton<CClient>.Instance.m_oGame.m_oBattleInfo.GetMainPlayer();
 		// PvP and stage results use different packets and different label sets. Each request is
 		// answered by the matching case in NetworkMessageParser.
-		if ( CSingleton<CClient>.instance.m_oCurrentMap.GetMapType() == stMapInfo.e_Type.pvp )
+		if ( CSingleton<CClient>.Instance.m_oCurrentMap.GetMapType() == stMapInfo.e_Type.pvp )
 		{
-			oGameClient.SendC_GS_PVP_GAME_RESULT(	CSingleton<CClient>.instance.m_oCurrentMap.m_iIndex,
-													CSingleton<CClient>.instance.m_oCurrentMap.m_iDifficulty,
-													CSingleton<CClient>.instance.m_oCurrentMap.m_iMonsterCount,
+			oGameClient.SendC_GS_PVP_GAME_RESULT(	CSingleton<CClient>.Instance.m_oCurrentMap.m_iIndex,
+													CSingleton<CClient>.Instance.m_oCurrentMap.m_iDifficulty,
+													CSingleton<CClient>.Instance.m_oCurrentMap.m_iMonsterCount,
 													playerInfo.m_iKillSeries);
 
 			// The stage-only rows are hidden and the PvP rows shown before the reply arrives, so
@@ -78,19 +78,19 @@ public class CResultUI : CUI
 		}
 		else
 		{
-			oGameClient.SendC_GS_GAME_RESULT(	CSingleton<CClient>.instance.m_oCurrentMap.m_iIndex,
-												CSingleton<CClient>.instance.m_oCurrentMap.m_iDifficulty,
+			oGameClient.SendC_GS_GAME_RESULT(	CSingleton<CClient>.Instance.m_oCurrentMap.m_iIndex,
+												CSingleton<CClient>.Instance.m_oCurrentMap.m_iDifficulty,
 												playerInfo.m_iMissionScore,
 												(int)playerInfo.m_ushAssistCount,
 												(int)playerInfo.m_ushFallCount,
 												playerInfo.m_ushMaxRound,
 												playerInfo.m_ushResultScore,
 												playerInfo.m_ushSkillOpenBox,
-												CSingleton<CClient>.instance.m_oCurrentMap.m_iEndRound);
+												CSingleton<CClient>.Instance.m_oCurrentMap.m_iEndRound);
 		}
 		// A wait popup blocks input until the result packet arrives. Both result handlers close it
 		// first, even on an error reply.
-		CSingleton<CGlobalUI>.instance.NGUIPopupSetEmpty( "script_const_waitting_for_reply", this );
+		CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty( "script_const_waitting_for_reply", this );
 		// Started with 10 as its argument, as a fallback close for the wait popup if no reply
 		// comes.
 		StartCoroutine("WaitForCloseEmpty", 10);
@@ -103,14 +103,14 @@ public class CResultUI : CUI
 	// Update is called once per frame
 	void Update ()
 	{
-		CSingleton<CClient>.instance.Update();
+		CSingleton<CClient>.Instance.Update();
 		
 		UpdateUI();
 		UpdateExpBar();
 
 		// Escape does nothing until the gold animation and the experience bar have both finished,
 		// which is when m_bGoldEffected becomes true.
-		if ( UnityEngine.Input.GetKeyDown(KeyCode.Escape) || CSingleton<CInput>.instance.m_bEscape == true)
+		if ( UnityEngine.Input.GetKeyDown(KeyCode.Escape) || CSingleton<CInput>.Instance.m_bEscape == true)
 		{
 			if ( m_bGoldAnimation == false && m_bGoldEffected == true)
 			{
@@ -138,10 +138,10 @@ public class CResultUI : CUI
 
 	public void FinishRankAni()
 	{
-		COptionControl option = (COptionControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+		COptionControl option = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
 		if (option.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
 		{
-			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
+			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 1.1f);
 		}
 		// Gold reward appears 0.8 s after the rank animation. Its end is reported through
@@ -184,8 +184,8 @@ public class CResultUI : CUI
 			return;
 		}
 
-		COptionControl	optionControl = (COptionControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-		CUserInfo oUserInfo = CSingleton<CClient>.instance.m_oLogin.m_oUserInfo;
+		COptionControl	optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+		CUserInfo oUserInfo = CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo;
 
 		// Kept before the totals are overwritten, so the bar can animate from the old experience
 		// to the new one.
@@ -193,7 +193,7 @@ public class CResultUI : CUI
 
 		if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
 		{
-			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
+			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 1.3f);
 		}
 
@@ -272,7 +272,7 @@ public class CResultUI : CUI
 			ActiveUI( "event_exp_set", false, false );
 		}
 		
-		CUnitControl	unit 					= (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+		CUnitControl	unit 					= (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
 
 		// The level label starts at the old level. UpdateExpBar steps it up during the animation.
 		EditUILabelText("txt_Lv", "Lv. " + unit.ExpToLevel(iSavePrevExp).ToString(), null );
@@ -310,11 +310,11 @@ public class CResultUI : CUI
 		m_iPlayerPrevExp= iSavePrevExp;
 		m_iPlayerExp	= oUserInfo.m_iUserExp;
 		
-		CQuestControl qc = (CQuestControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_QUEST_CONTROL );
-		CFileControl fc = (CFileControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+		CQuestControl qc = (CQuestControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_QUEST_CONTROL );
+		CFileControl fc = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 
 		// The updated totals and match counts are saved right away, before any animation runs.
-		CSingleton<CGlobalUI>.instance.m_bSaveUserInfo = true;
+		CSingleton<CGlobalUI>.Instance.m_bSaveUserInfo = true;
 		fc.SaveFile();
 
 		// 대전 체크.
@@ -331,7 +331,7 @@ public class CResultUI : CUI
 			return;
 		}
 		
-		CUserInfo oUserInfo = CSingleton<CClient>.instance.m_oLogin.m_oUserInfo;
+		CUserInfo oUserInfo = CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo;
 		
 		// Read before UpdateClearMapInfo replaces it. The chapter-clear, prev-rank and
 		// mission-clear checks below all need the rank held before this run.
@@ -344,7 +344,7 @@ public class CResultUI : CUI
 		oUserInfo.m_iUserGold	= rev.m_iTotalGold.n;
 		oUserInfo.m_iPoint		= rev.m_iPoint.n;
 		
-		CMapControl map = (CMapControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAP_CONTROL );
+		CMapControl map = (CMapControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
 		stMapInfo oMapInfo = map.GetMapInfo(rev.m_stMap.m_iMapIdx.n);
 		
 		// 클리어 정보 갱신
@@ -366,7 +366,7 @@ public class CResultUI : CUI
 		// 구역 마지막에 있는 스테이지 인데, 이전에 C랭크 이상 달성 하지 못한적이 있고 이제 달성했다.
 		if ( map.IsZoneLastStage(rev.m_stMap.m_iMapIdx.n) && ePrevRank < CUnitControl.e_Rank.C && stClearMapInfo.m_bFail == true )
 		{
-			CSingleton<CGlobalUI>.instance.m_bChapterClearCheck = true;
+			CSingleton<CGlobalUI>.Instance.m_bChapterClearCheck = true;
 			m_bShowShareRewardChapterClearPopup = true;
 		}
 
@@ -381,22 +381,22 @@ public class CResultUI : CUI
 		// user's clear table; otherwise it is reset to 0.
 		if ( oMapInfo.m_eType == stMapInfo.e_Type.normal )
 		{	// 캠페인에서만 보물 아닌 노말에서만
-			if ( CSingleton<CClient>.instance.m_oLogin.m_oUserInfo.m_dicMapInfoClear.ContainsKey( oMapInfo.m_iZoneIdx + 1 ) == true )
+			if ( CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo.m_dicMapInfoClear.ContainsKey( oMapInfo.m_iZoneIdx + 1 ) == true )
 			{
-				CSingleton<CClient>.instance.m_oCurrentMap.m_iMapInfoSelect = oMapInfo.m_iZoneIdx + 1;
+				CSingleton<CClient>.Instance.m_oCurrentMap.m_iMapInfoSelect = oMapInfo.m_iZoneIdx + 1;
 			}
 			else
 			{
-				CSingleton<CClient>.instance.m_oCurrentMap.m_iMapInfoSelect = 0;
+				CSingleton<CClient>.Instance.m_oCurrentMap.m_iMapInfoSelect = 0;
 			}
 		}
 		
 		// A survival result marks the survival ranking for refresh and saves the file at once.
 		if ( oMapInfo.m_eType == stMapInfo.e_Type.survival )
 		{
-			CSingleton<CGlobalUI>.instance.m_bUpdateSurvivalRankFlag = true;
+			CSingleton<CGlobalUI>.Instance.m_bUpdateSurvivalRankFlag = true;
 			
-			CFileControl fc = (CFileControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			CFileControl fc = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 			fc.SaveFile();
 		}
 		
@@ -532,7 +532,7 @@ public class CResultUI : CUI
 		// Quest checks run on the new rank after the clear info has been stored.
 		QuestCheck((CUnitControl.e_Rank)rev.m_ushRank.n);
 		
-		CUnitControl	unit 					= (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
+		CUnitControl	unit 					= (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
 		
 		EditUILabelText("txt_Lv", "Lv. " + unit.ExpToLevel(iSavePrevExp).ToString(), null );
 	
@@ -588,9 +588,9 @@ public class CResultUI : CUI
 				( ePrevRank < CUnitControl.e_Rank.C) &&
 				stClearMapInfo.m_eRank >= CUnitControl.e_Rank.C )
 		{
-			CSingleton<CGlobalUI>.instance.m_bMissionClearCheck = true;
+			CSingleton<CGlobalUI>.Instance.m_bMissionClearCheck = true;
 
-			CFileControl fc = (CFileControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			CFileControl fc = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 			fc.SaveFile();
 		}
 	}
@@ -606,10 +606,10 @@ public class CResultUI : CUI
 		// With no reward points the rank sprite is shown at once, with no point animation.
 		if ( iRank <= 0)
 		{	// 0이하
-			COptionControl optionControl = (COptionControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+			COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
 			if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
 			{
-				CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
+				CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 				soundControl.Play("ui_button4", 0.3f);
 			}
 			
@@ -677,10 +677,10 @@ public class CResultUI : CUI
 
 	private void PlayRewardPointSound()
 	{
-		COptionControl optionControl = (COptionControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+		COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
 		if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
 		{
-			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
+			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 0f);
 		}
 	}
@@ -691,10 +691,10 @@ public class CResultUI : CUI
 	/// </summary>
 	private void FinishedRewardPointEffect()
 	{
-		COptionControl optionControl = (COptionControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
+		COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
 		if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
 		{
-			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
+			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 0.3f);
 		}
 
@@ -719,7 +719,7 @@ public class CResultUI : CUI
 		if (Time.time < m_fGoldAniFinishedTime)
 			return;
 	
-		CUnitControl	unit 					= (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
+		CUnitControl	unit 					= (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
 
 		int prevLevelStart		= unit.ExpToLevel(m_iPlayerPrevExp);
 		int prevLevelExp		= unit.LevelToGainExp(m_iPlayerPrevExp);
@@ -854,12 +854,12 @@ public class CResultUI : CUI
 	/// </summary>
 	private void QuestCheck(CUnitControl.e_Rank eRank)
 	{
-		CQuestControl qc								= (CQuestControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_QUEST_CONTROL );
-		GameServer.CGameClient oGameClient				= (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-		CMapControl mc									= (CMapControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_MAP_CONTROL );
-		CUnitControl unitC								= (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
-		CSystemMessageControl systemMessageControl		= (CSystemMessageControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
-		CUserInfo oUserInfo								= CSingleton<CClient>.instance.m_oLogin.m_oUserInfo;
+		CQuestControl qc								= (CQuestControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_QUEST_CONTROL );
+		GameServer.CGameClient oGameClient				= (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+		CMapControl mc									= (CMapControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
+		CUnitControl unitC								= (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
+		CSystemMessageControl systemMessageControl		= (CSystemMessageControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
+		CUserInfo oUserInfo								= CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo;
 	
 		// 캐릭터 레벨업 퀘스트 활성화
 		List<CQuestProcess> list = qc.TypeQuestList(E_QUEST_TYPE.character_levelup);
@@ -887,12 +887,12 @@ public class CResultUI : CUI
 		{
 			foreach( CQuestProcess quest in list )
 			{
-				foreach(int monsterKey in CSingleton<CGlobalUI>.instance.m_dicBattleDefeatMonster.Keys )
+				foreach(int monsterKey in CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster.Keys )
 				{
 					if ( quest.iInitTargetSet == monsterKey || quest.iInitTargetSet == 0)
 					{
-						oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, CSingleton<CGlobalUI>.instance.m_dicBattleDefeatMonster[ monsterKey ] );
-						quest.QuestProcess( CSingleton<CGlobalUI>.instance.m_dicBattleDefeatMonster[ monsterKey ] );
+						oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[ monsterKey ] );
+						quest.QuestProcess( CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[ monsterKey ] );
 						if ( quest.iTarget == quest.iProceess )
 						{
 							systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.sQuestUiName );
@@ -903,7 +903,7 @@ public class CResultUI : CUI
 		}
 		// Kill counts are cleared after every result so they are not counted again in a later
 		// battle.
-		CSingleton<CGlobalUI>.instance.m_dicBattleDefeatMonster.Clear();
+		CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster.Clear();
 
 		// The rank-based quests below run only for C or better.
 		if ( eRank < CUnitControl.e_Rank.C)
@@ -1102,7 +1102,7 @@ public class CResultUI : CUI
 		ActiveUI ( "Facebook_event_chapter"  + sPre, false, true );
 
 		// 챕터 보스 활성화
-		int playerChapter = CSingleton<CClient>.instance.m_oLogin.m_oUserInfo.GetPlayerChapter()-1;
+		int playerChapter = CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo.GetPlayerChapter()-1;
 		ActiveUI( "chapter_boss_0"+playerChapter.ToString() + sPre, true , true );
 
 		// 메세지
@@ -1141,7 +1141,7 @@ public class CResultUI : CUI
 		EditButtonLinkFunction( "Btt_facebook_connect"	+ sPre, "EH_btn_ShareImage_Facebook");
 		EditButtonLinkScript( "Btt_facebook_connect"		+ sPre, this);
 
-		CUnitControl unitC = (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+		CUnitControl unitC = (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
 		EditUILabelText( "txt_facebook_request" + sPre, "x" + unitC.GetShareRewardValue(CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_CHAPTERCLEAR));	// 공유 보상 갯수
 		// Button data 2 marks a chapter-clear share, 6 a level-up share and 1 the reward share.
 		SetUIData( "Btt_facebook_connect" + sPre, 2);
@@ -1236,7 +1236,7 @@ public class CResultUI : CUI
 
 		ActiveUI ( "popup_bg_b"	+ sPre, true, true );
 
-		CUnitControl unitC = (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+		CUnitControl unitC = (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
 		EditUILabelText( "txt_facebook_request" + sPre, "x" + unitC.GetShareRewardValue(CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_LEVELUP));	// 공유 보상 갯수
 		SetUIData( "Btt_facebook_connect" + sPre, 6);
 
@@ -1305,7 +1305,7 @@ public class CResultUI : CUI
 		EditButtonLinkFunction( "Btt_popup_share_reward", "EH_btn_ShareImage_Facebook");
 		EditButtonLinkScript( "Btt_popup_share_reward", this);
 
-		CUnitControl unitC = (CUnitControl)CSingleton<CClient>.instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
+		CUnitControl unitC = (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
 		EditUILabelText( "popup_txt_cost_num_share", "x" + unitC.GetShareRewardValue(CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_PVP));	// 공유 보상 갯수
 		SetUIData( "Btt_popup_share_reward", 1);
 

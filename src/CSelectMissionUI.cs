@@ -30,7 +30,7 @@ public class CSelectMissionUI : CUI
     {
         GRAPHIC_QUALITY = CDefine.iGRAPHIC_QUALITY;
 
-        CClient.GetInst().Init();
+        CSingleton<CClient>.Instance.Init();
 
         InitUI();
         Init3DUI();
@@ -47,17 +47,17 @@ public class CSelectMissionUI : CUI
         CanUpgradeNewItem();
 
 		// The PvP button set tweens in only once the initial naming step is done.
-		if( !CGlobalUI.GetInst().init_naming )
+		if( !CSingleton<CGlobalUI>.Instance.init_naming )
 		{
 			SetTweenerEnable("Btt_PvP_set",true);
 		}
 		
-        if (CGlobalUI.GetInst().need_open_survival)
+        if (CSingleton<CGlobalUI>.Instance.need_open_survival)
         {
-            CGlobalUI.GetInst().NGUIPopupSetOk(CLocalization.Get("script_survival_open"), null, "EffectSurvivalButton", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_survival_open"), null, "EffectSurvivalButton", this);
         }
 
-		string name = CNetClient.GetInst().PlayerName;
+		string name = CSingleton<CNetClient>.Instance.PlayerName;
 
 		if( name == string.Empty || name == null )
 		{
@@ -75,11 +75,11 @@ public class CSelectMissionUI : CUI
 	//prepare upgrade item
     void CanUpgradeNewItem()
     {
-        if(CClient.GetInst().GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.weapon) ||
-           CClient.GetInst().GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.armor) ||
-           CClient.GetInst().GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.necklace) ||
-           CClient.GetInst().GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.ring) ||
-           CClient.GetInst().GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.earring) )
+        if(CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.weapon) ||
+           CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.armor) ||
+           CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.necklace) ||
+           CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.ring) ||
+           CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.earring) )
         {
             ActiveUI("upgrade_info_+", true, true);
         }
@@ -88,7 +88,7 @@ public class CSelectMissionUI : CUI
             ActiveUI("upgrade_info_+", false, true);
         }
 
-        if (CGlobalUI.GetInst().enterUIList.Count > 0)
+        if (CSingleton<CGlobalUI>.Instance.enterUIList.Count > 0)
         {
             ActiveUI("new_item", true, true);
         }
@@ -100,7 +100,7 @@ public class CSelectMissionUI : CUI
 
     void LateUpdate()
     {
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
         Vector3 pos = GetUIDraggablePanelLastPos("select_chapter_Panel");
 
@@ -117,7 +117,7 @@ public class CSelectMissionUI : CUI
     // Update is called once per frame
     void Update()
     {
-        CClient.GetInst().Update();
+        CSingleton<CClient>.Instance.Update();
         UpdateUI();
         if (Input.GetKeyDown(KeyCode.Escape))
         {
@@ -217,10 +217,10 @@ public class CSelectMissionUI : CUI
         {
             return;
         }
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
         // 유저정보 설정
-        CUserInfo user = CClient.GetInst().GetMainUserInfo();
+        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
         // The clear list is rebuilt from scratch on every packet, so a stage missing from the
         // packet reads as uncleared afterward.
         user.ResetClearMapInfo();
@@ -277,28 +277,28 @@ public class CSelectMissionUI : CUI
         {
             return;
         }
-        CClient.GetInst().GetMainUserInfo().life = rPacket.life.Value;  // 사용하고 난 lp, 갱신돼면 보여지는 것이니 아무 변경도 안됨
-        CClient.GetInst().GetMainUserInfo().dia = rPacket.dia.Value;    // 현재 남은 보유 다이아
-        CClient.GetInst().GetMainUserInfo().gold = rPacket.gold.Value;  // 현재 남은 보유 gold 현재 남은 lp
-        CClient.GetInst().GetMainUserInfo().now_max_life = rPacket.max_life.Value;
-        CClient.GetInst().GetMainUserInfo().battle_point = rPacket.battle_point.Value;  // 던전도전포인트 채우기
-        CClient.GetInst().GetMainUserInfo().play_key = rPacket.play_key.str;
-        CClient.GetInst().GetMainUserInfo().play_time = rPacket.play_time.Value;    // play_time : 시간
-        CClient.GetInst().GetMainUserInfo().play_server_tick = CClock.GetInst().ProcessTime();
+        CSingleton<CClient>.Instance.GetMainUserInfo().life = rPacket.life.Value;  // 사용하고 난 lp, 갱신돼면 보여지는 것이니 아무 변경도 안됨
+        CSingleton<CClient>.Instance.GetMainUserInfo().dia = rPacket.dia.Value;    // 현재 남은 보유 다이아
+        CSingleton<CClient>.Instance.GetMainUserInfo().gold = rPacket.gold.Value;  // 현재 남은 보유 gold 현재 남은 lp
+        CSingleton<CClient>.Instance.GetMainUserInfo().now_max_life = rPacket.max_life.Value;
+        CSingleton<CClient>.Instance.GetMainUserInfo().battle_point = rPacket.battle_point.Value;  // 던전도전포인트 채우기
+        CSingleton<CClient>.Instance.GetMainUserInfo().play_key = rPacket.play_key.str;
+        CSingleton<CClient>.Instance.GetMainUserInfo().play_time = rPacket.play_time.Value;    // play_time : 시간
+        CSingleton<CClient>.Instance.GetMainUserInfo().play_server_tick = CSingleton<CClock>.Instance.ProcessTime();
 
         // Party members from any earlier start are dropped before the new list is copied in.
-        CClient.GetInst().GetMainUserInfo().clientUserInfo.Clear();
+        CSingleton<CClient>.Instance.GetMainUserInfo().clientUserInfo.Clear();
         if (rPacket.userInfoArray.array != null && rPacket.userInfoArray.array.Length > 0)
         {
             for (int i = 0; i < rPacket.userInfoArray.array.Length; i++)
             {
-                CClient.GetInst().GetMainUserInfo().clientUserInfo.Add(rPacket.userInfoArray.array[i].Value);
+                CSingleton<CClient>.Instance.GetMainUserInfo().clientUserInfo.Add(rPacket.userInfoArray.array[i].Value);
             }
         }
 
         // 시작을 위한 각종 정보 설정
-		CGlobalUI.GetInst().cheersCallBackObj.Clear();
-        CGlobalUI.GetInst().SetMainUI(this);
+		CSingleton<CGlobalUI>.Instance.cheersCallBackObj.Clear();
+        CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         StartCoroutine(LoadScene(CDefine.ProductionLevelName, 0.0f));
     }
     private void ProcessGS_C_PVP_REG(CGamePacket.GS_C_PVP_REG rPacket)
@@ -323,7 +323,7 @@ public class CSelectMissionUI : CUI
 
                 RemovePopupUI(strUIName);
 
-                CGlobalUI.GetInst().NGUIPopupSetOk("PVP 등록에 실패 하였습니다", 0, "RemovePopupUI", this);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("PVP 등록에 실패 하였습니다", 0, "RemovePopupUI", this);
                 break;
 
             case CGamePacket.e_Matching.reg:
@@ -351,7 +351,7 @@ public class CSelectMissionUI : CUI
             RemovePopupUI(strUIName);
         }
 
-        CGlobalUI.GetInst().NGUIPopupSetOk(CLocalization.Get("script_pvp_search_canceled"), 0, "RemovePopupUI", this);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_pvp_search_canceled"), 0, "RemovePopupUI", this);
     }
     #endregion
      
@@ -386,7 +386,7 @@ public class CSelectMissionUI : CUI
         // cancel notice.
         RemovePopupUI(strUIName);
 
-        CGameClient gameClient = (CGameClient)CNetClient.GetInst().GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         gameClient.SendC_GS_PVP_UN_REG();
     }
 	
@@ -438,9 +438,9 @@ public class CSelectMissionUI : CUI
         int iMapID = (int)GetUIData(((GameObject)ui).name);
         iMissionNum = iMapID;
 
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
-        CUserInfo userInfo = CClient.GetInst().GetMainUserInfo();
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GetMainUserInfo();
 
         stMapInfo mapInfo = mapControl.GetMapInfo(iMapID);
         // GetMapInfo returns a struct with iMapID 0 for an unknown map, and the click is ignored
@@ -450,18 +450,18 @@ public class CSelectMissionUI : CUI
             return;
         }
 
-        CUnitControl unitControl = (CUnitControl)CClient.GetInst().Control(CControl.EControlID.CI_UNIT_CONTROL);
+        CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
         int nowLevel = unitControl.ExpToLevel(userInfo.play_exp);
 
         if (nowLevel < mapInfo.iRequrest_level)
         {
-            CGlobalUI.GetInst().NGUIPopupSetOk("레벨이 부족하여 던전에 입장 할 수 없습니다.\n제한 레벨 : " + mapInfo.iRequrest_level + "\n현재 레벨 : " + nowLevel, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("레벨이 부족하여 던전에 입장 할 수 없습니다.\n제한 레벨 : " + mapInfo.iRequrest_level + "\n현재 레벨 : " + nowLevel, 0, "RemovePopupUI", this);
             return;
         }
 
         if (userInfo.battle_point < mapInfo.iMapEnterPoint)
         {
-            CGlobalUI.GetInst().NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.battle_point, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.battle_point, 0, "RemovePopupUI", this);
             return;
         }
 
@@ -480,7 +480,7 @@ public class CSelectMissionUI : CUI
                     && CoolTimetemp.Month == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Month
                     && CoolTimetemp.Day == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Day)
                 {
-                    CGlobalUI.GetInst().NGUIPopupSetOk("오늘은 입장 하실 수 없습니다.", 0, "RemovePopupUI", this);
+                    CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("오늘은 입장 하실 수 없습니다.", 0, "RemovePopupUI", this);
                     return;
                 }
             }
@@ -517,11 +517,11 @@ public class CSelectMissionUI : CUI
     }
     void EH_btn_GoPlayReadyScene()
     {
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         stMapInfo mapInfo = mapControl.GetMapInfo(iMissionNum);
         CDefine.gLevelName = mapInfo.strLevelName;
-        CClient.GetInst().GetMainUserInfo().start_play_game = iMissionNum;
-        CClient.GetInst().GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+        CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game = iMissionNum;
+        CSingleton<CClient>.Instance.GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
 
         InitMissionPopup();
     }
@@ -545,29 +545,29 @@ public class CSelectMissionUI : CUI
         EditButtonLinkFunction("Btt_Close", "EH_btn_Close_ReadyPopup", UIButtonMessage.Trigger.OnClick);
 
         //PVP 소켓끊김.
-        PVPServer.CPVPClient pvpClient = (PVPServer.CPVPClient)CNetClient.GetInst().GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
+        PVPServer.CPVPClient pvpClient = (PVPServer.CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
         pvpClient.Disconnect();
 
         mission_info();
 
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
         SetUIButtonEnabled("Btt_select_normal", false, true);
         SetUIButtonEnabled("Btt_select_hard", false, true);
         ActiveUI("lock_easy_back", false, true);
         ActiveUI("lock_easy", false, true);
 
-        CUnitControl unitControl = (CUnitControl)CClient.GetInst().Control(CControl.EControlID.CI_UNIT_CONTROL);
-        stMapInfo mapInfo = mapControl.GetMapInfo(CClient.GetInst().GetMainUserInfo().start_play_game);
+        CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
         int count = mapInfo.iDropCount;
         int UserPower = unitControl.GetBestRankPoint(true);
         int RankPoint = unitControl.GetRankBonus(CUnitControl.e_Rank.SS);
         int MissionPoint = mapInfo.iMissionReward;
 
-        if (CClient.GetInst().GetMainUserInfo().clearMapInfoDictionary.ContainsKey(mapInfo.iMapID) == true)
+        if (CSingleton<CClient>.Instance.GetMainUserInfo().clearMapInfoDictionary.ContainsKey(mapInfo.iMapID) == true)
         {
             // The sign page flag means the first-clear mission reward has already been given.
-            MissionPoint = (CClient.GetInst().GetMainUserInfo().clearMapInfoDictionary[mapInfo.iMapID].bSignPage == true) ? 0 : mapInfo.iMissionReward;
+            MissionPoint = (CSingleton<CClient>.Instance.GetMainUserInfo().clearMapInfoDictionary[mapInfo.iMapID].bSignPage == true) ? 0 : mapInfo.iMissionReward;
         }
 
         // Expected reward equals (best rank point + SS rank bonus + mission reward) times drop
@@ -607,8 +607,8 @@ public class CSelectMissionUI : CUI
             }
         }
 
-        int fCompleteState = CClient.GetInst().GetMainUserInfo().GetClearMapReward(CClient.GetInst().GetMainUserInfo().start_play_game);
-        CUnitControl.e_Rank eRank = CClient.GetInst().GetMainUserInfo().GetClearMapRank(CClient.GetInst().GetMainUserInfo().start_play_game);
+        int fCompleteState = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapReward(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
+        CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapRank(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
         int iRank = (int)eRank;
         if ((int)eRank >= (int)CUnitControl.e_Rank.C)
         {
@@ -628,7 +628,7 @@ public class CSelectMissionUI : CUI
 
 
         // The wizard room shows no consume-item list, so its cost block is hidden.
-        if (CClient.GetInst().GetMainUserInfo().start_play_game != iWizardRoomNumber)
+        if (CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game != iWizardRoomNumber)
         {
             StartCoroutine(InitConsumeItemScroll(0.0f, string.Empty));
         }
@@ -693,10 +693,10 @@ public class CSelectMissionUI : CUI
 
     private void mission_info()
     {
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
-        CUserInfo userInfo = CClient.GetInst().GetMainUserInfo();
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GetMainUserInfo();
 
-        stMapInfo mapInfo = mapControl.GetMapInfo(CClient.GetInst().GetMainUserInfo().start_play_game);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
         if (mapInfo.iMapID == 0)
         {
             return;
@@ -719,10 +719,10 @@ public class CSelectMissionUI : CUI
         }
 
         ActiveUI("rank_class", false, true);
-        if (userInfo.clearMapInfoDictionary.ContainsKey(CClient.GetInst().GetMainUserInfo().start_play_game) == true)
+        if (userInfo.clearMapInfoDictionary.ContainsKey(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game) == true)
         {
             ActiveUI("rank_class", true, true);
-            switch (userInfo.clearMapInfoDictionary[CClient.GetInst().GetMainUserInfo().start_play_game].iRank)
+            switch (userInfo.clearMapInfoDictionary[CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game].iRank)
             {
                 case CUnitControl.e_Rank.F:
                     EditUISprite("rank_class", "result_rank_F");
@@ -768,23 +768,23 @@ public class CSelectMissionUI : CUI
 		
         // Gold and diamond are checked only when the selected consumables cost some, so a cost of
         // zero never blocks entry.
-        if (iMoney_0 > 0 && CClient.GetInst().GetMainUserInfo().gold < iMoney_0)
+        if (iMoney_0 > 0 && CSingleton<CClient>.Instance.GetMainUserInfo().gold < iMoney_0)
         {
             OpenNeedGoldPopup();
             return;
         }
 
-        if (iMoney_1 > 0 && CClient.GetInst().GetMainUserInfo().dia < iMoney_1)
+        if (iMoney_1 > 0 && CSingleton<CClient>.Instance.GetMainUserInfo().dia < iMoney_1)
         {
             OpenNeedCashPopup();
             return;
         }
 
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
-        stMapInfo mapInfo = mapControl.GetMapInfo(CClient.GetInst().GetMainUserInfo().start_play_game);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
 
-        CUserInfo userInfo = CClient.GetInst().GetMainUserInfo();
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GetMainUserInfo();
         if (mapInfo.iMapID == 0)
         {
             return;
@@ -796,18 +796,18 @@ public class CSelectMissionUI : CUI
             return;
         }
 
-        CUnitControl unitControl = (CUnitControl)CClient.GetInst().Control(CControl.EControlID.CI_UNIT_CONTROL);
+        CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
         int nowLevel = unitControl.ExpToLevel(userInfo.play_exp);
 
         if (nowLevel < mapInfo.iRequrest_level)
         {
-            CGlobalUI.GetInst().NGUIPopupSetOk("레벨이 부족하여 던전에 입장 할 수 없습니다.\n제한 레벨 : " + mapInfo.iRequrest_level + "\n현재 레벨 : " + nowLevel, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("레벨이 부족하여 던전에 입장 할 수 없습니다.\n제한 레벨 : " + mapInfo.iRequrest_level + "\n현재 레벨 : " + nowLevel, 0, "RemovePopupUI", this);
             return;
         }
 
         if (userInfo.battle_point < mapInfo.iMapEnterPoint)
         {
-            CGlobalUI.GetInst().NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.battle_point, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.battle_point, 0, "RemovePopupUI", this);
             return;
         }
 
@@ -825,7 +825,7 @@ public class CSelectMissionUI : CUI
                     && CoolTimetemp.Month == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Month
                     && CoolTimetemp.Day == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Day)
                 {
-                    CGlobalUI.GetInst().NGUIPopupSetOk("오늘은 입장 하실 수 없습니다.", 0, "RemovePopupUI", this);
+                    CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("오늘은 입장 하실 수 없습니다.", 0, "RemovePopupUI", this);
                     return;
                 }
 			}
@@ -866,36 +866,36 @@ public class CSelectMissionUI : CUI
             sLevelName = string.Empty;
 
             CDefine.gLevelName = mapInfo.strLevelName;
-            CClient.GetInst().GetMainUserInfo().start_play_game = mapInfo.iMapID;
-            CClient.GetInst().GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+            CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game = mapInfo.iMapID;
+            CSingleton<CClient>.Instance.GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
 
             if (mapInfo.eType == stMapInfo.e_Type.pve)
             {
                 // party_dungeon_server_dbid remembers the last pve map, which InitChapterPanel and
                 // InitScroll use to reopen on it.
-                CClient.GetInst().GetMainUserInfo().party_dungeon_server_dbid = iMissionNum;
+                CSingleton<CClient>.Instance.GetMainUserInfo().party_dungeon_server_dbid = iMissionNum;
             }
 
-            CUserControl userControl = (CUserControl)CClient.GetInst().Control(CControl.EControlID.CI_USER_CONTROL);
+            CUserControl userControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
             // Other users are dropped before the start request, so the new session begins with
             // only the main user.
-            userControl.RemoveUserExceptMe(CClient.GetInst().GetMainUserInfo().accountDBID);
+            userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GetMainUserInfo().accountDBID);
 
-            if (CClient.GetInst().GetMainUserInfo().NeedPVPNetWork() == true)
+            if (CSingleton<CClient>.Instance.GetMainUserInfo().NeedPVPNetWork() == true)
             {
-                CGameClient gameClient = (CGameClient)CNetClient.GetInst().GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+                CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
                 gameClient.SendC_GS_PVP_REG(slotIndexList, mapInfo.iMapID, 0L);
 
-                CGlobalUI.GetInst().NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
                 // WaitForCloseEmpty gets a 10-unit limit, so a missing reply does not leave the
                 // waiting overlay up forever.
                 StartCoroutine("WaitForCloseEmpty", 10);
             }
             else
             {
-                CGameClient gameClient = (CGameClient)CNetClient.GetInst().GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+                CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
                 gameClient.SendC_GS_GAME_START(mapInfo.iMapID, slotIndexList, false);
-                CGlobalUI.GetInst().NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
                 StartCoroutine("WaitForCloseEmpty", 10);
             }
         }
@@ -916,14 +916,14 @@ public class CSelectMissionUI : CUI
 
         RemovePopupUI("popup_set_ok_no(Clone)");
 
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo mapInfo = mapControl.GetMapInfo(CClient.GetInst().GetMainUserInfo().start_play_game);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
 
-        CGameClient gameClient = (CGameClient)CNetClient.GetInst().GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         gameClient.SendC_GS_GAME_START(mapInfo.iMapID, slotIndexList, false);
-        CUserControl userControl = (CUserControl)CClient.GetInst().Control(CControl.EControlID.CI_USER_CONTROL);
-        userControl.RemoveUserExceptMe(CClient.GetInst().GetMainUserInfo().accountDBID);
-        CGlobalUI.GetInst().NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+        CUserControl userControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
+        userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GetMainUserInfo().accountDBID);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
         StartCoroutine("WaitForCloseEmpty", 10);
     }
     void EH_btn_Growing()
@@ -936,13 +936,13 @@ public class CSelectMissionUI : CUI
     {
         yield return new WaitForSeconds(fTime);
 
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
-        CUserInfo user = CClient.GetInst().GetMainUserInfo();
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
         for (ushort i = 0; i < mapControl.mapZone.Count; i++)
         {
             ActiveUI("select_tab" + mapControl.mapZone[i], false, true);
         }
-        ActiveUI("select_tab" + CGlobalUI.GetInst().iChapter, true, true);
+        ActiveUI("select_tab" + CSingleton<CGlobalUI>.Instance.iChapter, true, true);
         GameObject mission_mission_element = (GameObject)ResourceSwitcher.Load("Prefabs/UI/mission_mission_element");
         GameObject mission_mission_element_element = null;
         foreach (int key in mapControl.mapInfoDictionary.Keys)
@@ -952,7 +952,7 @@ public class CSelectMissionUI : CUI
             // On first entry (iChapter 0) the chapter becomes the zone of the last-iterated map
             // cleared at rank C or better. The result depends on the dictionary's enumeration
             // order, and it falls back to 1 if nothing qualifies.
-            if (CGlobalUI.GetInst().iChapter == 0)
+            if (CSingleton<CGlobalUI>.Instance.iChapter == 0)
             {
                 if (user.clearMapInfoDictionary.ContainsKey(key))
                 {
@@ -961,7 +961,7 @@ public class CSelectMissionUI : CUI
                         iLastClearChapter = mapControl.mapInfoDictionary[key].btZone;
                     }
                 }
-                CGlobalUI.GetInst().iChapter = iLastClearChapter;
+                CSingleton<CGlobalUI>.Instance.iChapter = iLastClearChapter;
             }
         }
         // 잠겨있는 UI를 체크
@@ -986,7 +986,7 @@ public class CSelectMissionUI : CUI
             }
 
             // 챕터가 맞지 않으면 
-            if (mapInfo.btZone != CGlobalUI.GetInst().iChapter)
+            if (mapInfo.btZone != CSingleton<CGlobalUI>.Instance.iChapter)
             {
                 continue;
             }
@@ -1000,8 +1000,8 @@ public class CSelectMissionUI : CUI
                 AddDynamicUI(mission_mission_element_element.transform, "select_mission_grid", key.ToString());
             }
 
-            int fCompleteState = CClient.GetInst().GetMainUserInfo().GetClearMapReward(mapInfo.iMapID);
-            CUnitControl.e_Rank eRank = CClient.GetInst().GetMainUserInfo().GetClearMapRank(mapInfo.iMapID);
+            int fCompleteState = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapReward(mapInfo.iMapID);
+            CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapRank(mapInfo.iMapID);
             int iRank = (int)eRank;
 
             if ((int)eRank >= (int)CUnitControl.e_Rank.C)
@@ -1164,7 +1164,7 @@ public class CSelectMissionUI : CUI
                 {
                     iCheckCountTemp++; // 스크롤에 표현될 전체 체크 수
                     // The lock checkmark is never shown in chapter 99, even for a locked stage.
-                    ActiveUI("Checklock01" + key.ToString(), ((BoolLock == true) && (CGlobalUI.GetInst().iChapter != 99)), true);
+                    ActiveUI("Checklock01" + key.ToString(), ((BoolLock == true) && (CSingleton<CGlobalUI>.Instance.iChapter != 99)), true);
                     ActiveUI("rank_class01" + key.ToString(), false, true);
                     ActiveUI("Checkmark01" + key.ToString(), false, true);
                 }
@@ -1223,7 +1223,7 @@ public class CSelectMissionUI : CUI
         UIGrid missionGrid = (UIGrid)GetUI("select_mission_grid");
         Vector3 missionPanelPos = GetUIDraggablePanelLastPos("select_mission_Panel");
 
-        int iLastPlayMapID = CClient.GetInst().GetMainUserInfo().party_dungeon_server_dbid;
+        int iLastPlayMapID = CSingleton<CClient>.Instance.GetMainUserInfo().party_dungeon_server_dbid;
         stMapInfo lastPlayMapInfo = mapControl.GetMapInfo(iLastPlayMapID);
         // When returning from the chapter of the last dungeon played, the list scrolls so that
         // stage is in view, one cellWidth per stage. The scroll is clamped so it never goes past
@@ -1294,29 +1294,29 @@ public class CSelectMissionUI : CUI
 	
     void EH_btn_GoPVPReady(object ui)
     {
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
         // PvP picks its map from the player's reached chapter, not the one being browsed. Survival
         // checks the browsed chapter against it instead.
-        stMapInfo mapInfo = mapControl.FindPvPMapInfo(CClient.GetInst().GetMainUserInfo().GetPlayerChapter());
-        CClient.GetInst().GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
-        CClient.GetInst().GetMainUserInfo().start_play_game = mapInfo.iMapID;
+        stMapInfo mapInfo = mapControl.FindPvPMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().GetPlayerChapter());
+        CSingleton<CClient>.Instance.GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+        CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game = mapInfo.iMapID;
         CDefine.gLevelName = mapInfo.strLevelName;
         InitMissionPopup();
     }
 
     void EH_btn_GoSurvivalReady(object ui)
     {
-        CUserInfo user = CClient.GetInst().GetMainUserInfo();
+        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
         if (iChapter > user.GetPlayerChapter())
         {
-            CGlobalUI.GetInst().NGUIPopupSetOk(CLocalization.Get("script_chapter_not_opened"), null, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_chapter_not_opened"), null, "RemovePopupUI", this);
             return;
         }
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         stMapInfo mapInfo = mapControl.FindSurvivalMapInfo(iChapter);
-        CClient.GetInst().GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
-        CClient.GetInst().GetMainUserInfo().start_play_game = mapInfo.iMapID;
+        CSingleton<CClient>.Instance.GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+        CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game = mapInfo.iMapID;
         CDefine.gLevelName = mapInfo.strLevelName;
         InitMissionPopup();
     }
@@ -1324,9 +1324,9 @@ public class CSelectMissionUI : CUI
     void EH_btn_GoRewardLottery()
     {
         // The reward draw opens only while some reward remains for the selected map.
-        if (CClient.GetInst().GetMainUserInfo().GetClearMapReward(CClient.GetInst().GetMainUserInfo().start_play_game) > 0)
+        if (CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapReward(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game) > 0)
         {
-            CGlobalUI.GetInst().iRewardType = CGlobalUI.E_REWARD_TYPE.REWARD_MISSION;
+            CSingleton<CGlobalUI>.Instance.iRewardType = CGlobalUI.E_REWARD_TYPE.REWARD_MISSION;
             // 보상뽑기 씬으로 전환
             StartCoroutine(LoadScene(CDefine.LobbyShopPlayLevelName, 0.0f));
         }
@@ -1337,14 +1337,14 @@ public class CSelectMissionUI : CUI
 
     void InitChapterPanel()
     {
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
-        CUserInfo user = CClient.GetInst().GetMainUserInfo();
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
 
         ushort chapter = (ushort)(user.GetPlayerChapter());
 
 		// A recorded last dungeon takes priority, so the screen reopens on that dungeon's chapter
 		// instead of the player's furthest chapter.
-		int play_game = CClient.GetInst().GetMainUserInfo().party_dungeon_server_dbid;
+		int play_game = CSingleton<CClient>.Instance.GetMainUserInfo().party_dungeon_server_dbid;
 		if(play_game > 0)
 		{
 			stMapInfo mapInfo = mapControl.GetMapInfo(play_game);
@@ -1352,7 +1352,7 @@ public class CSelectMissionUI : CUI
 			chapter = mapInfo.btZone;
 		}
 
-        CGlobalUI.GetInst().iChapter = chapter;
+        CSingleton<CGlobalUI>.Instance.iChapter = chapter;
 
         // 인덱스 초기화
         EditUISprite("mission_image_back", "chapter_BG00" + chapter);
@@ -1416,31 +1416,31 @@ public class CSelectMissionUI : CUI
     }
     void InitStagePanel()
     {
-        CUnitControl unitControl = (CUnitControl)CClient.GetInst().Control(CControl.EControlID.CI_UNIT_CONTROL);
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
-        EditUILabelText("Lv_count", unitControl.ExpToLevel(CClient.GetInst().GetMainUserInfo().play_exp).ToString());
+        EditUILabelText("Lv_count", unitControl.ExpToLevel(CSingleton<CClient>.Instance.GetMainUserInfo().play_exp).ToString());
 
-        int totalExp = unitControl.LevelToGainExp(CClient.GetInst().GetMainUserInfo().play_exp);
-        int nowExp = unitControl.LevelNeedExp(unitControl.ExpToLevel(CClient.GetInst().GetMainUserInfo().play_exp));
+        int totalExp = unitControl.LevelToGainExp(CSingleton<CClient>.Instance.GetMainUserInfo().play_exp);
+        int nowExp = unitControl.LevelNeedExp(unitControl.ExpToLevel(CSingleton<CClient>.Instance.GetMainUserInfo().play_exp));
 
         float percent = CDefine.CalPercent(nowExp, totalExp);
 
         EditUILabelText("exp_count", CDefine.FloorPoint(percent * 100.0f, 1.0f) + "%");
         EditUISliderValue("exp_Prog", percent);
 
-        EditUILabelText("txt_player_name", CClient.GetInst().GetMainUserInfo().user_name);
+        EditUILabelText("txt_player_name", CSingleton<CClient>.Instance.GetMainUserInfo().user_name);
         ResetProfileImage("img_player_profile");
 
-        if (CClient.GetInst().GetMainUserInfo().max_life != CClient.GetInst().GetMainUserInfo().now_max_life)
+        if (CSingleton<CClient>.Instance.GetMainUserInfo().max_life != CSingleton<CClient>.Instance.GetMainUserInfo().now_max_life)
         {
-            CClient.GetInst().GetMainUserInfo().max_life = CClient.GetInst().GetMainUserInfo().now_max_life;
+            CSingleton<CClient>.Instance.GetMainUserInfo().max_life = CSingleton<CClient>.Instance.GetMainUserInfo().now_max_life;
         }
 
-        if (CClient.GetInst().GetMainUserInfo().GetPlayerChapter() >= CGlobalUI.GetInst().iChapter)
+        if (CSingleton<CClient>.Instance.GetMainUserInfo().GetPlayerChapter() >= CSingleton<CGlobalUI>.Instance.iChapter)
         {
-            ActiveUI("Btt_PvP", CClient.GetInst().GetMainUserInfo().EnablePVP, true);
-			CUnitControl.e_Rank eRank = CClient.GetInst().GetMainUserInfo().GetClearMapRank(iSurvivalRoomNumber);
+            ActiveUI("Btt_PvP", CSingleton<CClient>.Instance.GetMainUserInfo().EnablePVP, true);
+			CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapRank(iSurvivalRoomNumber);
 			// Survival opens only after the survival room itself has been cleared at rank C or
 			// better. PvP depends on EnablePVP. Both are hidden for chapters the player has not
 			// reached.
@@ -1486,11 +1486,11 @@ public class CSelectMissionUI : CUI
         {
             UICenterOnChild drag_center = ((UICenterOnChild)sender.transform.GetComponentInChildren(typeof(UICenterOnChild)));
             UIDraggablePanel chapter_panel = (UIDraggablePanel)GetUIDraggablePanel("select_chapter_Panel");
-            CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+            CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
             Vector3 pos = GetUIDraggablePanelLastPos("select_chapter_Panel");
 
 
-            if (CGlobalUI.GetInst().iChapter == 1 && pos.x < 0.0f || CGlobalUI.GetInst().iChapter == mapControl.iZoneCnt && pos.x > 0.0f)
+            if (CSingleton<CGlobalUI>.Instance.iChapter == 1 && pos.x < 0.0f || CSingleton<CGlobalUI>.Instance.iChapter == mapControl.iZoneCnt && pos.x > 0.0f)
             {
                 if (drag_center.enabled)
                 {
@@ -1498,7 +1498,7 @@ public class CSelectMissionUI : CUI
                 }
             }
 
-            if (CGlobalUI.GetInst().iChapter == 1 && pos.x >= 0 || CGlobalUI.GetInst().iChapter == mapControl.iZoneCnt && pos.x <= 0)
+            if (CSingleton<CGlobalUI>.Instance.iChapter == 1 && pos.x >= 0 || CSingleton<CGlobalUI>.Instance.iChapter == mapControl.iZoneCnt && pos.x <= 0)
             {
                 bMissionListDragged = false;
                 ActiveUI("select_mission_Panel", true, false);
@@ -1508,8 +1508,8 @@ public class CSelectMissionUI : CUI
     public override void onSpringPanelFinished()
     {
         bMissionListDragged = false;
-        CUserInfo user = CClient.GetInst().GetMainUserInfo();
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
+        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         Vector3 pos = GetUIDraggablePanelLastPos("select_chapter_Panel");
 
         // A spring that ends more than 100 units off centre moves one chapter. Left (negative x)
@@ -1526,7 +1526,7 @@ public class CSelectMissionUI : CUI
 
         // If the chapter did not change, only the arrow buttons and the stage list are restored,
         // and the background and boss images are left untouched.
-        if (CGlobalUI.GetInst().iChapter == iChapter)
+        if (CSingleton<CGlobalUI>.Instance.iChapter == iChapter)
         {
             if (iChapter == 1)
             {
@@ -1637,11 +1637,11 @@ public class CSelectMissionUI : CUI
         mask02.MakePixelPerfect();
 
         // 챕터 바 인덱스 초기화
-        CGlobalUI.GetInst().iChapter = (ushort)iChapter;
-        if (CClient.GetInst().GetMainUserInfo().GetPlayerChapter() >= CGlobalUI.GetInst().iChapter)
+        CSingleton<CGlobalUI>.Instance.iChapter = (ushort)iChapter;
+        if (CSingleton<CClient>.Instance.GetMainUserInfo().GetPlayerChapter() >= CSingleton<CGlobalUI>.Instance.iChapter)
         {
-            ActiveUI("Btt_PvP", CClient.GetInst().GetMainUserInfo().EnablePVP, true);
-			CUnitControl.e_Rank eRank = CClient.GetInst().GetMainUserInfo().GetClearMapRank(iSurvivalRoomNumber);
+            ActiveUI("Btt_PvP", CSingleton<CClient>.Instance.GetMainUserInfo().EnablePVP, true);
+			CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapRank(iSurvivalRoomNumber);
 			ActiveUI("Btt_Survival",  (int)eRank >= (int)CUnitControl.e_Rank.C && true, true);
         }
         else
@@ -1676,13 +1676,13 @@ public class CSelectMissionUI : CUI
     }
     public string GetMissionLevel()
     {
-        CUnitControl unitControl = (CUnitControl)CClient.GetInst().Control(CControl.EControlID.CI_UNIT_CONTROL);
-        float player = unitControl.GetUserCharCoLevel(CClient.GetInst().GetMainUserInfo());
-        float item = unitControl.GetUserItemCoLevel(CClient.GetInst().GetMainUserInfo());
+        CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
+        float player = unitControl.GetUserCharCoLevel(CSingleton<CClient>.Instance.GetMainUserInfo());
+        float item = unitControl.GetUserItemCoLevel(CSingleton<CClient>.Instance.GetMainUserInfo());
         player = unitControl.GetUserTotalCoLevel(player, item);
 
-        CMapControl mapControl = (CMapControl)CClient.GetInst().Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo mapInfo = mapControl.GetMapInfo(CClient.GetInst().GetMainUserInfo().start_play_game);
+        CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
         // The map's required difficulty is compared with the player's combined character and item
         // level. The player's score minus the required score gives the result: more than
         // iAttackPowerReward is easy, less than its negative is hard, and anything between is
@@ -1703,7 +1703,7 @@ public class CSelectMissionUI : CUI
         }
         else
         {
-            if (CClient.GetInst().GetMainUserInfo().GetLevel(0) < mapInfo.iAttackPower)
+            if (CSingleton<CClient>.Instance.GetMainUserInfo().GetLevel(0) < mapInfo.iAttackPower)
             {
                 SetColor("txt_Equipment_require_level", new Color(1.0f, 0.33f, 0.0f), false);
             }
@@ -1771,8 +1771,8 @@ public class CSelectMissionUI : CUI
 		
         // The one-time survival notice is cleared and saved to file, so it does not appear again
         // on the next start.
-        CGlobalUI.GetInst().need_open_survival = false;
-        CFileControl file = (CFileControl)CClient.GetInst().Control(CControl.EControlID.CI_FILE_CONTROL);
+        CSingleton<CGlobalUI>.Instance.need_open_survival = false;
+        CFileControl file = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
         file.SaveFile();
     }
 }

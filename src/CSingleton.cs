@@ -6,7 +6,7 @@ public class CSingleton<T> where T : new()
 {
     private static T instance;
     private CSingleton( ) { }
-    public static T instancePart {
+    public static T Instance {
         get {
             // Created on first read; no locking, so two threads reading first can each create one.
             if (instance == null) {

@@ -8,7 +8,7 @@ public class CSingletonMono<T> : MonoBehaviour where T : MonoBehaviour
 {
     protected static T instance;
 
-    public static T instancePart {
+    public static T Instance {
         get {
             if (instance == null)
             {

@@ -81,7 +81,7 @@ public class CSkillControl : CControl
 
         LoadSkillTable(xmlDoc);
 
-		CSingleton<CClient>.instance.AddControlLoadComplete();
+		CSingleton<CClient>.Instance.AddControlLoadComplete();
 	}
 	
 	/// <summary>

@@ -67,7 +67,7 @@ public class CSystemMessageControl : CControl
     public override void LoadFromFile()
     {
         // Nothing needs to be loaded, but completion must still be reported to the client.
-        CSingleton<CClient>.instance.AddControlLoadComplete();
+        CSingleton<CClient>.Instance.AddControlLoadComplete();
     }
 
     /// <summary>
@@ -149,7 +149,7 @@ public class CSystemMessageControl : CControl
         {
             // This branch is reached once the remaining time is 0 or less. It runs on every Update
             // while m_bServerNotice stays true, so the popup request repeats each frame.
-            CSingleton<CGlobalUI>.instance.NGUIPopupSetOk(CSingleton<CGlobalUI>.instance.GetServerCheckNotice(), null, "ApplicationQuit", m_pUI);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CSingleton<CGlobalUI>.Instance.GetServerCheckNotice(), null, "ApplicationQuit", m_pUI);
         }
     }
 

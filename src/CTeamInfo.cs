@@ -41,7 +41,7 @@ public class CTeamInfo
 
 	public void CalcAverage()
 	{
-		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 		int num = 0;
 		int num2 = 0;
 		int num3 = 0;

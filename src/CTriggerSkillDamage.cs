@@ -31,7 +31,7 @@ public class CTriggerSkillDamage : CTrigger
 
         var uiManager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
         var soundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-        var skillControl = (CSkillControl)CSingleton<CClient>.it.Control(CControl.EControlID.CI_SKILL_CONTROL);
+        var skillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
         var skillInfo = skillControl.GetSkillInfo(_iSkillInfoIndex);
 
         // A skill whose m_iParamFloat2 is zero deals no periodic damage.

@@ -110,10 +110,10 @@ public partial class CUI : MonoBehaviour {
         float fWatingTime = pfTime;
 
         //  네트워크로 기다리는 UI 
-        CGlobalUI globalUI = CSingleton<CGlobalUI>.it;
+        CGlobalUI globalUI = CSingleton<CGlobalUI>.Instance;
         globalUI.NGUIPopupSetEmpty("script_const_checking_notice_message", this);
 
-        CNetClient    netClient = CSingleton<CNetClient>.it;
+        CNetClient    netClient = CSingleton<CNetClient>.Instance;
         CServerClient serverClient = (CServerClient)netClient.GetClient( CNetClient.E_CLIENT.CLIENT_SERVER );
         serverClient.SendC_SERVER_INFO_MESSAGE();
 
@@ -159,10 +159,10 @@ public partial class CUI : MonoBehaviour {
 		float fWatingTime = pfTime;
 
         //  네트워크로 기다리는 UI 
-		CGlobalUI	globalUI	= CSingleton<CGlobalUI>.it;
+		CGlobalUI	globalUI	= CSingleton<CGlobalUI>.Instance;
 		globalUI.NGUIPopupSetEmpty("script_const_checking_app_version", this);
 
-		CNetClient	netClient	= CSingleton<CNetClient>.it;
+		CNetClient	netClient	= CSingleton<CNetClient>.Instance;
 		CServerClient serverClient = (CServerClient)netClient.GetClient( CNetClient.E_CLIENT.CLIENT_SERVER );
 		serverClient.SendC_SERVER_INFO_VERSION();
 
@@ -204,10 +204,10 @@ public partial class CUI : MonoBehaviour {
 		float fWatingTime = pfTime;
 
 		//	네트워크로 기다리는 UI 
-		CGlobalUI	globalUI	= CSingleton<CGlobalUI>.it;
+		CGlobalUI	globalUI	= CSingleton<CGlobalUI>.Instance;
         globalUI.NGUIPopupSetEmpty("script_const_checking_account_duplication", this);
 
-		CNetClient		netClient		= CSingleton<CNetClient>.it;
+		CNetClient		netClient		= CSingleton<CNetClient>.Instance;
 		CServerClient	serverClient	= (CServerClient)netClient.GetClient( CNetClient.E_CLIENT.CLIENT_SERVER );
         serverClient.SendC_SERVER_INFO_ACCOUNT(userData.HashAccountID);
         
@@ -248,10 +248,10 @@ public partial class CUI : MonoBehaviour {
 		float fWatingTime = pfTime;
 
 		//	네트워크로 기다리는 UI 
-		CGlobalUI globalUI = CSingleton<CGlobalUI>.it;
+		CGlobalUI globalUI = CSingleton<CGlobalUI>.Instance;
 		globalUI.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 		
-		CNetClient		netClient		= CSingleton<CNetClient>.it;
+		CNetClient		netClient		= CSingleton<CNetClient>.Instance;
 		CServerClient	serverClient	= (CServerClient) netClient.GetClient( CNetClient.E_CLIENT.CLIENT_SERVER );
 		serverClient.SendC_SERVER_INFO_DISCONNECTED( userData.HashAccountID );
 		
@@ -312,7 +312,7 @@ public partial class CUI : MonoBehaviour {
 
 		string pcMessage = CommonNet.CNetError.GetErrorMessage( eErrorNum );
 
-		CGlobalUI globalUI = CSingleton<CGlobalUI>.it;
+		CGlobalUI globalUI = CSingleton<CGlobalUI>.Instance;
 		globalUI.NGUIPopupSetOk( pcMessage, null, "ReStartGame", this );
 	}
 
@@ -395,7 +395,7 @@ public partial class CUI : MonoBehaviour {
 		// object travels with the OK popup to CheckEventContinue.
 		string pcMessage = "[" + pEventProcess.bcd + "] 이벤트 선물을 편지함으로 가져 옵니다.";
 
-		CGlobalUI globalUI = CSingleton<CGlobalUI>.it;
+		CGlobalUI globalUI = CSingleton<CGlobalUI>.Instance;
 		globalUI.NGUIPopupSetOk(pcMessage, pEventProcess, "CheckEventContinue", this);
 	}
 
@@ -408,10 +408,10 @@ public partial class CUI : MonoBehaviour {
 			return;
 
 		// Sends the continue request and keeps a waiting popup open for up to 10 seconds.
-		CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.it.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+		CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
 		gameClient.SendC_GS_EVENT_CONTINUE(pEventProcess);
 
-		CGlobalUI globalUI = CSingleton<CGlobalUI>.it;
+		CGlobalUI globalUI = CSingleton<CGlobalUI>.Instance;
 		globalUI.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 		StartCoroutine("WaitForCloseEmpty", 10);
 	}
@@ -436,7 +436,7 @@ public partial class CUI : MonoBehaviour {
 
 		RemovePopupUI();
 
-		CGlobalUI globalUI = CSingleton<CGlobalUI>.it;
+		CGlobalUI globalUI = CSingleton<CGlobalUI>.Instance;
 		globalUI.NGUIPopupSetOkNo(CLocalization.Get("script_receipt_file"), null, "CheckReceiptData", "FinishCheckReceiptFile", this);
 	}
 
@@ -469,7 +469,7 @@ public partial class CUI : MonoBehaviour {
 	/// int.Parse throws on anything else, including an absent value.
 	/// </summary>
 	private void SendReceiptData(string pcReceiptData) {
-		CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.it.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+		CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
 
 		bool bWaitResult = false;
 
@@ -497,7 +497,7 @@ public partial class CUI : MonoBehaviour {
 		// bWaitResult is always true at this point, so the waiting popup is always shown and then
 		// closed after 10 seconds.
 		if (bWaitResult) {
-			CGlobalUI globalUI = CSingleton<CGlobalUI>.it;
+			CGlobalUI globalUI = CSingleton<CGlobalUI>.Instance;
 			globalUI.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 			StartCoroutine("WaitForCloseEmpty", 10);
 		}

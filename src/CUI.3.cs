@@ -10,7 +10,7 @@ public partial class CUI : MonoBehaviour
     #region Common Function
     void EH_btn_review_no(object obj)
     {
-        CGameClient game_client = (CGameClient)CSingleton<CNetClient>.I.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        CGameClient game_client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         game_client.SendC_GS_OPTION_REVIEW(false);
 		this.RemovePopupUI();
     }
@@ -38,7 +38,7 @@ public partial class CUI : MonoBehaviour
     /// </summary>
     protected void CalcMoney(ref int material_gold, ref int catalyst_gold, ref int upgrade_gold, ref List<int> select_list, string subfix)
     {
-        CItemControl control = (CItemControl)CSingleton<CClient>.I.Control(CControl.EControlID.CI_START_INIT);
+        CItemControl control = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         Dictionary<int, CItemInfo> list = control.Item[CItemInfo.e_Part.consume];
         CItemInfo item_info = null;
 
@@ -76,7 +76,7 @@ public partial class CUI : MonoBehaviour
     {
         this.RemoveDynamicUI("popup_invite_call(Clone)");
 
-        CSingleton<CGlobalUI>.I.m_stPVPInviteMsg.fTimer = 0;
+        CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.fTimer = 0;
 
         if (this.IsExistPopUIName("popup_PvE_join"))
             return;
@@ -85,10 +85,10 @@ public partial class CUI : MonoBehaviour
         this.AddDynamicUI(copyObj.transform, "Anchor");
         this.AddPopupUI(copyObj.name);
 
-        EditUILabelText("txt_PvE_join_name", CSingleton<CGlobalUI>.I.GetPVPInviteMsg().strRequest.Trim() + " 님의\n함께하기 초대");
+        EditUILabelText("txt_PvE_join_name", CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().strRequest.Trim() + " 님의\n함께하기 초대");
 
-        CMapControl map_control = (CMapControl)CSingleton<CClient>.I.Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo map_info = map_control.GetMapInfo(CSingleton<CGlobalUI>.I.GetPVPInviteMsg().uiMapIndex);
+        CMapControl map_control = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+        stMapInfo map_info = map_control.GetMapInfo(CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().uiMapIndex);
 
         EditButtonLinkScript("Btt_PvE_join_accept", this, UIButtonMessage.Trigger.OnClick);
         EditButtonLinkFunction("Btt_PvE_join_accept", "EH_btn_InvitCallOK");
@@ -121,8 +121,8 @@ public partial class CUI : MonoBehaviour
 
         this.RemovePopupUI("popup_PvE_join");
 
-        CMapControl map_control = (CMapControl)CSingleton<CClient>.I.Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo map_info = map_control.GetMapInfo(CSingleton<CGlobalUI>.I.m_stPVPInviteMsg.uiMapIndex);
+        CMapControl map_control = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+        stMapInfo map_info = map_control.GetMapInfo(CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.uiMapIndex);
 
         // An index of 0 is treated as "map not found"; the invite is dropped silently.
         if (0 == map_info.iIndex)
@@ -133,21 +133,21 @@ public partial class CUI : MonoBehaviour
 
         // The player must have at least the map's iPlayReady energy. If not, the energy popup
         // opens and nothing is sent.
-        if (CSingleton<CClient>.I.stInfo.uiEnergy < map_info.iPlayReady)
+        if (CSingleton<CClient>.Instance.stInfo.uiEnergy < map_info.iPlayReady)
         {
             OpenNeedLifePopup();
 
             return;
         }
 
-        CGameClient game_client = (CGameClient)CSingleton<CNetClient>.I.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-        game_client.SendC_GS_PVP_RES_INVITE_FRIEND(use_consume_item_list, CSingleton<CGlobalUI>.I.m_stPVPInviteMsg.uID, CSingleton<CGlobalUI>.I.m_stPVPInviteMsg.strKey);
+        CGameClient game_client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        game_client.SendC_GS_PVP_RES_INVITE_FRIEND(use_consume_item_list, CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.uID, CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.strKey);
 
-        CSingleton<CGlobalUI>.I.m_stPVPInviteMsg.fTimer = 0;
+        CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.fTimer = 0;
 
         // After sending, a waiting popup is shown and WaitForCloseEmpty is given 10 so the wait
         // does not hang forever if no reply comes.
-        CSingleton<CGlobalUI>.I.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
         StartCoroutine("WaitForCloseEmpty", 10);
     }
 
@@ -899,10 +899,10 @@ public partial class CUI : MonoBehaviour
             }
         }
 
-        CItemControl item_control = (CItemControl)CSingleton<CClient>.I.Control(CControl.EControlID.CI_START_INIT);
+        CItemControl item_control = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 
         // keyvalue의 item 정보 검사 (인벤정보 우선 -> item table info)
-        CItem refrenceItem = CSingleton<CClient>.I.stInfo.GetItem(item_unique_key);
+        CItem refrenceItem = CSingleton<CClient>.Instance.stInfo.GetItem(item_unique_key);
 
         if (refrenceItem == null)
         {
@@ -1007,7 +1007,7 @@ public partial class CUI : MonoBehaviour
     /// </summary>
     public string CalcItemPartStat(CItemInfo _itemInfo, int _iQhantityType = -1, int _iQhantity = -1, int _iRefineLevel = -1)
     {
-        CItemControl item_control = (CItemControl)CSingleton<CClient>.I.Control(CControl.EControlID.CI_START_INIT);
+        CItemControl item_control = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         int iValue = 0;
 
         iValue = item_control.CalcItemPower(_itemInfo, _iQhantityType, _iQhantity, _iRefineLevel);
@@ -1027,7 +1027,7 @@ public partial class CUI : MonoBehaviour
 
     public string CalcItemPartStat(CItem _item, int _iQhantityType = -1, int _iQhantity = -1, int _iRefineLevel = -1)
     {
-        CItemControl item_control = (CItemControl)CSingleton<CClient>.I.Control(CControl.EControlID.CI_START_INIT);
+        CItemControl item_control = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         int iValue = 0;
 
         iValue = item_control.CalcItemPower(_item, _iQhantityType, _iQhantity, _iRefineLevel);

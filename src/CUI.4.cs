@@ -257,16 +257,16 @@ public partial class CUI : MonoBehaviour
     /// <param name="postUrl">페이스북에서 넘겨주는 포스팅한 url 주소, 일반적으로 "" 이다</param>
     public virtual void ShareImageCallback(string result, string postUrl, int shareType)
     {
-        CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Get.Control(CControl.EControlID.CI_UNIT_CONTROL);
+        CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 
         // Only the exact string "TRUE" counts as success. Any other value, including a lowercase
         // "true", brings the buttons back and requests no reward.
         if (result == "TRUE")
         {
-            var gameClient = (CGameClient)CSingleton<CNetClient>.Get.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+            var gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
             gameClient.SendC_GS_SHARE_REWARD(shareType);
 
-            CSingleton<CGlobalUI>.Get.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
             // Runs the coroutine by name with 10 as its argument while the waiting popup is up. A
             // coroutine started by name can be stopped only with StopCoroutine and the same name.
             this.StartCoroutine("WaitForCloseEmpty", 10);
@@ -292,17 +292,17 @@ public partial class CUI : MonoBehaviour
         // Each link of the chain is checked for null before the clear rank is read, so the button
         // is simply hidden while the client, dummy world or data manager is not ready, or while
         // IsBegin is still true.
-        if (CSingleton<CClient>.Get != null && CSingleton<CClient>.Get.m_CDummyWorld != null && CSingleton<CClient>.Get.m_CDummyWorld.DataMgr != null && CSingleton<CClient>.Get.m_CDummyWorld.DataMgr.IsBegin == false)
+        if (CSingleton<CClient>.Instance != null && CSingleton<CClient>.Instance.m_CDummyWorld != null && CSingleton<CClient>.Instance.m_CDummyWorld.DataMgr != null && CSingleton<CClient>.Instance.m_CDummyWorld.DataMgr.IsBegin == false)
         {
             // The share button appears only for a clear rank of 4 or higher on the selected map;
             // every other case leaves visible false.
-            if ((int)CSingleton<CClient>.Get.m_CDummyWorld.DataMgr.GetClearMapRank(CSelectMissionUI.m_iSelectMapIndex) >= 4)
+            if ((int)CSingleton<CClient>.Instance.m_CDummyWorld.DataMgr.GetClearMapRank(CSelectMissionUI.m_iSelectMapIndex) >= 4)
             {
                 visible = true;
                 this.EditButtonLinkScript("Btt_facebook_share_player", this, UIButtonMessage.Trigger.OnClick);
                 this.EditButtonLinkFunction("Btt_facebook_share_player", "ShowTutorialClearShareRewardPopup", UIButtonMessage.Trigger.OnClick);
 
-                CUnitControl uc = (CUnitControl)CSingleton<CClient>.Get.Control(CControl.EControlID.CI_UNIT_CONTROL);
+                CUnitControl uc = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
                 this.EditUILabelText("txt_facebook_request_player", "x" + uc.GetShareRewardValue(CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_TUTORIALCLEAR).ToString() + " FREE");
             }
         }

@@ -198,20 +198,20 @@ public partial class CUI : MonoBehaviour
         Resources.UnloadUnusedAssets();
         System.GC.Collect();
 
-        if (m_strCurUI != CSingleton<CGlobalUI>.instance.m_LoadingUI)
+        if (m_strCurUI != CSingleton<CGlobalUI>.Instance.m_LoadingUI)
         {
-            CSingleton<CClient>.instance.OnDestroy();
+            CSingleton<CClient>.Instance.OnDestroy();
         }
 
     }
 
     protected void InitUI()
     {
-        CSingleton<CGlobalUI>.instance.m_CurGlobal = m_strCurUI;        
-        m_pGameClient = (CGameClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-        m_pPVPClient = (CPVPClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
-        m_pVersionClient = (CVersionClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_VERSION);
-        m_pChatClient = (CChatClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_CHAT);
+        CSingleton<CGlobalUI>.Instance.m_CurGlobal = m_strCurUI;        
+        m_pGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        m_pPVPClient = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
+        m_pVersionClient = (CVersionClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_VERSION);
+        m_pChatClient = (CChatClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_CHAT);
 		Dictionary<string, float> zBuffers = new Dictionary<string, float>();
 
         Time.timeScale = 1.0f;
@@ -285,7 +285,7 @@ public partial class CUI : MonoBehaviour
 
         LoadChatWindow();
 
-        CSingleton<CGlobalUI>.instance.popup_invite_call();
+        CSingleton<CGlobalUI>.Instance.popup_invite_call();
 
         NIAPUnityPlugin.getInstance().onCheckAppEvent += onCheckApp;
     }
@@ -440,10 +440,10 @@ public partial class CUI : MonoBehaviour
 
     public void SetClient()
     {
-        m_pGameClient = (CGameClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-        m_pPVPClient = (CPVPClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
-        m_pVersionClient = (CVersionClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_VERSION);
-        m_pChatClient = (CChatClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_CHAT);
+        m_pGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        m_pPVPClient = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
+        m_pVersionClient = (CVersionClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_VERSION);
+        m_pChatClient = (CChatClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_CHAT);
         CDefine.DebugLog("m_pGameClient : " + m_pGameClient);
     }
 
@@ -660,7 +660,7 @@ public partial class CUI : MonoBehaviour
         {
             m_fShowChatWindowTime = Time.time;
             ActiveUI("ChatTextList", true, true);
-            int nTimeStringLenghth = CSingleton<CClock>.instance.GetTimeString().Length;
+            int nTimeStringLenghth = CSingleton<CClock>.Instance.GetTimeString().Length;
             strContentString = strUILabel.Substring(nTimeStringLenghth, strUILabel.Length - nTimeStringLenghth);
         }        
         else
@@ -671,7 +671,7 @@ public partial class CUI : MonoBehaviour
                 {
                     m_fShowChatWindowTime = Time.time;
                     ActiveUI("ChatTextList", true, true);
-                    int nTimeStringLenghth = CSingleton<CClock>.instance.GetTimeString().Length;
+                    int nTimeStringLenghth = CSingleton<CClock>.Instance.GetTimeString().Length;
                     strContentString = strUILabel.Substring(i + nTimeStringLenghth, strUILabel.Length - (i + nTimeStringLenghth));
                     break;
                 }
@@ -701,7 +701,7 @@ public partial class CUI : MonoBehaviour
             if (str.Length + 1 < strContentString.Length)
             {
                 int number = Int32.Parse(strContentString.Substring(str.Length + 1, strContentString.Length - (str.Length + 1)));
-                CItemControl tem = (CItemControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_START_INIT);
+                CItemControl tem = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 
                 CItemInfo info = tem.GetItemInfo((int)number);
                 if (info != null)
@@ -800,7 +800,7 @@ public partial class CUI : MonoBehaviour
             return;
         }
 
-        CSingleton<CGlobalUI>.instance.NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
+        CSingleton<CGlobalUI>.Instance.NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
         NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
 
         PostPacket.Dispose();
@@ -808,7 +808,7 @@ public partial class CUI : MonoBehaviour
         if (m_pGameClient.ExistsErrorPacket() == true)
         {
             //error
-            CSingleton<CNetClient>.instance.ConnectGameServer();
+            CSingleton<CNetClient>.Instance.ConnectGameServer();
 
             StopCoroutine("WaitForCloseEmpty");
             
@@ -831,7 +831,7 @@ public partial class CUI : MonoBehaviour
 
         if (m_pGameClient.SendC_GS_ErrorPacket() == true)
         {
-            CSingleton<CGlobalUI>.instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
             StartCoroutine("WaitForCloseEmpty", 10);
         }
     }
@@ -853,14 +853,14 @@ public partial class CUI : MonoBehaviour
         }
         if (!string.IsNullOrEmpty(str) && str == "kakaoLogout")
         {
-            CQuestControl tQuestControl = (CQuestControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-            CMailControl tMailControl = (CMailControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_MAIL_CONTROL);
+            CQuestControl tQuestControl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
+            CMailControl tMailControl = (CMailControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAIL_CONTROL);
 
-            CSingleton<CState>.instance.m_eCurState = CState.E_PATCH_STATE.companyLogo;
-            CSingleton<CState>.instance.m_eRepeat = CState.E_PATCH_STATE.companyLogo;
-            CSingleton<CState>.instance.m_fNextStateDelay = 0.0f;
-            CSingleton<CNetClient>.instance.m_bRetry = true;
-            CSingleton<CNetClient>.instance.m_bGoToLogin = false;
+            CSingleton<CState>.Instance.m_eCurState = CState.E_PATCH_STATE.companyLogo;
+            CSingleton<CState>.Instance.m_eRepeat = CState.E_PATCH_STATE.companyLogo;
+            CSingleton<CState>.Instance.m_fNextStateDelay = 0.0f;
+            CSingleton<CNetClient>.Instance.m_bRetry = true;
+            CSingleton<CNetClient>.Instance.m_bGoToLogin = false;
 
             tQuestControl.ResetQuest();
             tMailControl.Clear();
@@ -887,7 +887,7 @@ public partial class CUI : MonoBehaviour
             return;
         }
 
-        CSingleton<CGlobalUI>.instance.NetworkMessageParser((PVPServer.CPVPPacket.SUB)PostPacket.GetSUB(), PostPacket);
+        CSingleton<CGlobalUI>.Instance.NetworkMessageParser((PVPServer.CPVPPacket.SUB)PostPacket.GetSUB(), PostPacket);
         NetworkMessageParser((PVPServer.CPVPPacket.SUB)PostPacket.GetSUB(), PostPacket);
 
         PostPacket.Dispose();
@@ -895,7 +895,7 @@ public partial class CUI : MonoBehaviour
 
     public void UpdateVersionPacket()
     {
-        switch (CSingleton<CGlobalUI>.instance.GetVersionAgreement())
+        switch (CSingleton<CGlobalUI>.Instance.GetVersionAgreement())
         {
             case CommonData.eCheckVersion.eServerChecking:
                 StartCoroutine(PopupServerCheckNotice(0.0f));
@@ -958,12 +958,12 @@ public partial class CUI : MonoBehaviour
 
     public void LoadFromFileControl()
     {
-        foreach (CControl.EControlID key in CSingleton<CClient>.instance.m_dicControl.Keys)
+        foreach (CControl.EControlID key in CSingleton<CClient>.Instance.m_dicControl.Keys)
         {
-            CSingleton<CClient>.instance.m_dicControl[key].LoadFromFile();
+            CSingleton<CClient>.Instance.m_dicControl[key].LoadFromFile();
         }
-        CSingleton<CTableForbiddenNames>.instance.LoadFromFile();
-        CSingleton<CRandomTable>.instance.Init();
+        CSingleton<CTableForbiddenNames>.Instance.LoadFromFile();
+        CSingleton<CRandomTable>.Instance.Init();
     }
 
     public bool AddDynamicUI(Component ui, string strA, string strB)

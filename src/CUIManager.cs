@@ -63,7 +63,7 @@ public class CUIManager : CManager
     {
         get
         {
-            if (CSingleton<CClient>.instance.m_client_battle_info.GetMapType() == stMapInfo.e_Type.pvp)
+            if (CSingleton<CClient>.Instance.m_client_battle_info.GetMapType() == stMapInfo.e_Type.pvp)
                 return "play_PVP_HP";
 
             return "play_bossHP";
@@ -134,13 +134,13 @@ public class CUIManager : CManager
 
         // Event-state work runs only once the state machine has settled, not on a frame where a
         // switch is pending.
-        if (CSingleton<CState>.instance.E_CURRENT_STATE == CSingleton<CState>.instance.E_NEXT_STATE)
+        if (CSingleton<CState>.Instance.E_CURRENT_STATE == CSingleton<CState>.Instance.E_NEXT_STATE)
             UpdateEventState();
     }
 
     void UpdateEventState()
     {
-        switch (CSingleton<CState>.instance.E_CURRENT_STATE)
+        switch (CSingleton<CState>.Instance.E_CURRENT_STATE)
         {
             // Only INTRO does work here; the other states are handled elsewhere per frame.
             case CState.E_EVENT_STATES.ESTATE_INIT:
@@ -154,7 +154,7 @@ public class CUIManager : CManager
                     prefab = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/ui_burf_icon"));
                     evt.AddDynamicUI(prefab.transform, "Anchor");
 
-                    CItemControl itemControl = (CItemControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_START_INIT);
+                    CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 
                     GameObject element = null;
 
@@ -170,7 +170,7 @@ public class CUIManager : CManager
                     }
 
                     prefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/ui_burf_element");
-                    foreach (int idx in CSingleton<CClient>.instance.m_client_character_info.char_info.equip_consume_item)
+                    foreach (int idx in CSingleton<CClient>.Instance.m_client_character_info.char_info.equip_consume_item)
                     {
                         // The dictionary indexer throws if an equipped consumable id is not a key
                         // of consume; the null check only covers keys stored with a null value.
@@ -614,7 +614,7 @@ public class CUIManager : CManager
         float particle_duration = 0f;
         if (ps != null)
         {
-            COptionControl optionControl = (COptionControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
+            COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
             for (int i = 0; i < ps.Length; i++)
             {
                 if (fSize != 0)
@@ -1415,9 +1415,9 @@ public class CUIManager : CManager
         float fill_hp = hp_info.cur_hp;
 
         string team = string.Empty;
-        if(unit.m_teamNum != CSingleton<CClient>.instance.m_client_character_info.team)
+        if(unit.m_teamNum != CSingleton<CClient>.Instance.m_client_character_info.team)
         {
-            if (CSingleton<CClient>.instance.m_client_battle_info.GetMapType() == stMapInfo.e_Type.pvp)
+            if (CSingleton<CClient>.Instance.m_client_battle_info.GetMapType() == stMapInfo.e_Type.pvp)
                 return;
 
             team = "team_";
@@ -1448,10 +1448,10 @@ public class CUIManager : CManager
     /// </summary>
     public void UpdateFXBlood(CUnit unit)
     {
-        if (unit.unit_type == CUnit.e_UnitType.mercenary && unit.m_teamNum == CSingleton<CClient>.instance.m_client_character_info.team)
+        if (unit.unit_type == CUnit.e_UnitType.mercenary && unit.m_teamNum == CSingleton<CClient>.Instance.m_client_character_info.team)
         {
-            if (CSingleton<CState>.instance.E_CURRENT_STATE == CState.E_EVENT_STATES.ESTATE_PLAYING
-                && CSingleton<CState>.instance.E_NEXT_STATE != CState.E_EVENT_STATES.ESTATE_RESULT)
+            if (CSingleton<CState>.Instance.E_CURRENT_STATE == CState.E_EVENT_STATES.ESTATE_PLAYING
+                && CSingleton<CState>.Instance.E_NEXT_STATE != CState.E_EVENT_STATES.ESTATE_RESULT)
             {
                 CSoundManager soundManager = (CSoundManager)Manager(EManagerID.MI_SOUND_MANAGER);
 
@@ -1478,7 +1478,7 @@ public class CUIManager : CManager
     {
         CPlayerInfo player_info;
 
-        if (unit.m_teamNum != CSingleton<CClient>.instance.m_client_character_info.team)
+        if (unit.m_teamNum != CSingleton<CClient>.Instance.m_client_character_info.team)
             return;
         else
             player_info = unit.player_info;
@@ -1505,7 +1505,7 @@ public class CUIManager : CManager
     {
         CPlayerInfo player_info;
 
-        if (unit.m_teamNum != CSingleton<CClient>.instance.m_client_character_info.team)
+        if (unit.m_teamNum != CSingleton<CClient>.Instance.m_client_character_info.team)
             return;
         else
             player_info = unit.player_info;

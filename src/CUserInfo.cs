@@ -539,7 +539,7 @@ public class CUserInfo
 			{
 				continue;
 			}
-			CItemControl cItemControl = (CItemControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_START_INIT);
+			CItemControl cItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 			CItemPrice itemPrice = cItemControl.GetItemPrice(Items[i].ࣇ, Items[i].ࠒ, Items[i].bej);
 			if (Items[i].ࣇ <= 6)
 			{
@@ -556,7 +556,7 @@ public class CUserInfo
 			{
 				return true;
 			}
-			if (Items[i].ࠒ < CSingleton<CClient>.ezd.ࠤ.ࢶ.GetPlayerChapter())
+			if (Items[i].ࠒ < CSingleton<CClient>.Instance.ࠤ.ࢶ.GetPlayerChapter())
 			{
 				return true;
 			}
@@ -574,9 +574,9 @@ public class CUserInfo
 			}
 			// An item is new when its unique id, as text, appears among the values of the UI's
 			// new-item table.
-			foreach (int key in CSingleton<CGlobalUI>.ezd.eym.Keys)
+			foreach (int key in CSingleton<CGlobalUI>.Instance.eym.Keys)
 			{
-				if (Items[i].ࡈ.ToString().Equals(CSingleton<CGlobalUI>.ezd.eym[key]))
+				if (Items[i].ࡈ.ToString().Equals(CSingleton<CGlobalUI>.Instance.eym[key]))
 				{
 					return true;
 				}
@@ -653,7 +653,7 @@ public class CUserInfo
 	/// </summary>
 	public bool ResetStatsPoint(List<CItem> items, List<int> consumeItemIds)
 	{
-		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 		CPlayerInfo mainPlayer = GetMainPlayer();
 		int num = cUnitControl.ExpToLevel(Exp);
 		BonusHp = 0f;
@@ -722,7 +722,7 @@ public class CUserInfo
 		mainPlayer.bfc += mainPlayer.ࡷ;
 		if (consumeItemIds.Count > 0)
 		{
-			CItemControl cItemControl = (CItemControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_START_INIT);
+			CItemControl cItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 			Dictionary<int, CItemInfo> dictionary = cItemControl.ࡅ[CItemInfo.e_Part.consume];
 			CItemInfo cItemInfo = null;
 			for (int j = 0; j < consumeItemIds.Count; j++)
@@ -743,7 +743,7 @@ public class CUserInfo
 
 	private void ApplyCharAddOptionValue(eItemOption option, float value, CItemInfo.e_Part part)
 	{
-		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 		CPlayerInfo mainPlayer = GetMainPlayer();
 		switch (option)
 		{
@@ -785,7 +785,7 @@ public class CUserInfo
 
 	private void ApplyCharOptionValue(CItemInfo.e_OptionType optionType, float value)
 	{
-		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 		CPlayerInfo mainPlayer = GetMainPlayer();
 		switch (optionType)
 		{
@@ -876,13 +876,13 @@ public class CUserInfo
 				i++;
 			}
 		}
-		CSingleton<CGlobalUI>.ezd.ࢺ.Clear();
-		CSingleton<CGlobalUI>.ezd.ࡦ = 0;
-		CFileControl cFileControl = (CFileControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_FILE_CONTROL);
+		CSingleton<CGlobalUI>.Instance.ࢺ.Clear();
+		CSingleton<CGlobalUI>.Instance.ࡦ = 0;
+		CFileControl cFileControl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
 		cFileControl.SaveFile();
-		CMailControl cMailControl = (CMailControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_MAIL_CONTROL);
+		CMailControl cMailControl = (CMailControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAIL_CONTROL);
 		cMailControl.Clear();
-		CItemControl cItemControl = (CItemControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_START_INIT);
+		CItemControl cItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 		for (int j = 0; j < Items.Count; j++)
 		{
 			cItem = Items[j];
@@ -915,7 +915,7 @@ public class CUserInfo
 
 	public int GetLevel(int exp = 0)
 	{
-		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 		// An argument of 0 means use the player's own Exp, so an explicit exp of 0 cannot be
 		// converted.
 		if (exp == 0)
@@ -939,7 +939,7 @@ public class CUserInfo
 	/// </summary>
 	public int GetPlayerChapter()
 	{
-		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_MAP_CONTROL);
+		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 		int playerLocation = GetPlayerLocation();
 		if (playerLocation > 0)
 		{
@@ -950,7 +950,7 @@ public class CUserInfo
 
 	public int GetPlayerLocation()
 	{
-		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.ezd.Control(CControl.EControlID.CI_MAP_CONTROL);
+		CMapControl cMapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 		int result = 0;
 		int num = 0;
 		int num2 = 0;

@@ -119,7 +119,7 @@ public class CVisualControl : CControl
 
 		LoadAnimTable(xml);
 
-		CSingleton<CClient>.instance.AddControlLoadComplete();
+		CSingleton<CClient>.Instance.AddControlLoadComplete();
 	}
 
 	/// <summary>

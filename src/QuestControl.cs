@@ -74,7 +74,7 @@ public class CQuestControl : CControl
 		
 		// Parse fully before reporting load complete, so the client sees a finished quest table.
 		LoadDailyRewardTable(document);
-        CSingleton<CClient>.GetInstance().AddControlLoadComplete();
+        CSingleton<CClient>.Instance.AddControlLoadComplete();
     }
     
     /// <summary>
@@ -387,8 +387,8 @@ public class CQuestControl : CControl
         List<CQuestProcess> qpList = CheckQuestList(a_questType, _nDnStage,a_detailType);
         if(qpList.Count > 0)
         {
-            CGameClient client = (CGameClient)CSingleton<CNetClient>.GetInstance().GetClient (CNetClient.E_CLIENT.CLIENT_GAME);
-            CSystemMessageControl sysMsg = (CSystemMessageControl)CSingleton<CClient>.GetInstance().Control(EControlID.CI_SYSTEM_MESSAGE_CONTROL);
+            CGameClient client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient (CNetClient.E_CLIENT.CLIENT_GAME);
+            CSystemMessageControl sysMsg = (CSystemMessageControl)CSingleton<CClient>.Instance.Control(EControlID.CI_SYSTEM_MESSAGE_CONTROL);
             foreach ( CQuestProcess info in qpList )
             {       
                     // The server message goes out before the local update, one per matching quest;
@@ -415,7 +415,7 @@ public class CQuestControl : CControl
         List<CQuestProcess> qpList = CheckQuestList(E_QUEST_TYPE.hunt_monster, _nDnStage, _nHuntMonster);        
         if(qpList.Count > 0)
         {
-            CSystemMessageControl sysMsg = (CSystemMessageControl)CSingleton<CClient>.GetInstance().Control(EControlID.CI_SYSTEM_MESSAGE_CONTROL);
+            CSystemMessageControl sysMsg = (CSystemMessageControl)CSingleton<CClient>.Instance.Control(EControlID.CI_SYSTEM_MESSAGE_CONTROL);
             foreach( CQuestProcess info in qpList )
             {
                 // Counts kills only in progressTemp and sends nothing; it stops at the target,

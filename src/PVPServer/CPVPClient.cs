@@ -63,7 +63,7 @@ namespace PVPServer
 							// The reply is sent before the timestamp is taken, so the stored time
 							// is set just after the answer leaves.
 							SendC_PVP_KEEP_ALIVE();
-							this.fLastKeepAliveTime = CSingleton < CClock > .ezd.ProcessTime();
+							this.fLastKeepAliveTime = CSingleton < CClock > .Instance.ProcessTime();
 							break;
 						default :
 							// Queued rather than handled here so that the consumer drains it
@@ -157,8 +157,8 @@ namespace PVPServer
 			CPVPPacket.C_PVP_REQ_LOGIN pkpPacket = new CPVPPacket.C_PVP_REQ_LOGIN();
 			// Tag and auth key come from the connect info already held by the CClient singleton,
 			// so that must be filled before crypt setup ends.
-			pkpPacket.dwUserTag.n = CSingleton < CClient > .ezd.pConnectInfo.dwTag;
-			pkpPacket.abAuthKey.n = CSingleton < CClient > .ezd.pConnectInfo.packAuth.authKey;
+			pkpPacket.dwUserTag.n = CSingleton < CClient > .Instance.pConnectInfo.dwTag;
+			pkpPacket.abAuthKey.n = CSingleton < CClient > .Instance.pConnectInfo.packAuth.authKey;
 			SendPacket(pkpPacket);
 		}
 		

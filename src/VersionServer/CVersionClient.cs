@@ -125,7 +125,7 @@ namespace VersionServer
 		/// </summary>
 		private void ProcessVS_C_RES_LOGIN(CVersionPacket.VS_C_RES_LOGIN pkpPacket)
 		{
-			CGameClient game = (CGameClient)CSingleton < CNetClient > .ezd.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+			CGameClient game = (CGameClient)CSingleton < CNetClient > .Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
 			game.pConnectInfo.strName = pkpPacket.abName.str;
 			game.pConnectInfo.strIP = pkpPacket.abIP.str;
 			game.pConnectInfo.iPort = pkpPacket.dwPort.n;
@@ -134,14 +134,14 @@ namespace VersionServer
 			// updated from the packet already in hand.
 			Disconnect();
 			
-			CSingleton < CGlobalUI > .ezd.SetVersionAgreement((CommonData.eCheckVersion)pkpPacket.ucAgreement.n);
+			CSingleton < CGlobalUI > .Instance.SetVersionAgreement((CommonData.eCheckVersion)pkpPacket.ucAgreement.n);
 			// Only a non-empty message is shown as a maintenance notice.
 			if (!String.IsNullOrEmpty(pkpPacket.abMessage.str))
 			{
-				CSingleton < CGlobalUI > .ezd.SetServerCheckNotice( pkpPacket.abMessage.str);
+				CSingleton < CGlobalUI > .Instance.SetServerCheckNotice( pkpPacket.abMessage.str);
 			}
 			
-			CSystemMessageControl	systemMessageControl = ( CSystemMessageControl )CSingleton < CClient > .ezd.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
+			CSystemMessageControl	systemMessageControl = ( CSystemMessageControl )CSingleton < CClient > .Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
 			// A check time of 0 means no scheduled maintenance; any other value turns the check on
 			// with that time.
 			systemMessageControl.SetServerCheckTime( pkpPacket.dwCheckTime.n != 0, pkpPacket.dwCheckTime.n );

@@ -1,0 +1,1 @@
+// Stand-in of the Unity engine: filled by the engine work.
