@@ -652,6 +652,21 @@ public struct stMonsterSkillSet
         public List<int> listActiveSkill;
     }
 
+    public struct stSkillAction
+    {
+        /// <summary>
+        /// Slots of the hit-triggered skills, in the order of skHitSkillIndex: 0 skill hit,
+        /// 1 weak-point hit, 2 normal hit. MAX is the slot count.
+        /// </summary>
+        public enum e_Type
+        {
+            Critical = 0,
+            SuperCritical,
+            Hit,
+            MAX
+        }
+    }
+
 
 
     public int nCreateUseSkillIndex;
