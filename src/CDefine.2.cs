@@ -29,6 +29,13 @@ public class CDefine
 
 	public const float GROUND_UV_TEXTURE_SIZE = 1.5f;
 
+	/// <summary>
+	/// Result labels; CUI names the type, no code names a value.
+	/// </summary>
+	public enum ResultLabel
+	{
+	}
+
 	public const float RED_ZONE_SIZE = 0.2f;
 
 	public const float COLLISION_SIZE = 0.85f;

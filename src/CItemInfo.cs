@@ -107,6 +107,16 @@ public class CItemInfo
 		PERIOD_TYPE_IMMEDIATELY		// 기간 설정 없는 즉발 아이템일 경우.
 	}
 
+	/// <summary>
+	/// Rarity marks compared with m_iRarity. Up to GOLD a rarity-up can be paid with gold; from
+	/// MAX_RARITY no rarity-up is offered.
+	/// </summary>
+	public enum e_Rarity
+	{
+		GOLD = 6,
+		MAX_RARITY = 13
+	}
+
 	public	CItemInfo	Copy()
 	{
 		// A shallow copy, so the clone shares m_lstPeriod with the original.

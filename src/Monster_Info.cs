@@ -29,6 +29,10 @@ public class CMonsterInfo : CUnitInfo {
         anything,       // 둘다 공격.
     }
     //--------------------------------------------------
+    public enum e_RegenState {
+        None = 0,       // 리젠 중 아님.
+    }
+    //--------------------------------------------------
     public int[] m_aRatioOfDrop = new int[3];           // 아이템 드랍 확률,일반 몬스터는 0, 1만 사용, 보스는 3개다 사용.
     public bool[] m_bRatioOfDrop = new bool[3];         // 아이템 드랍 했는지 여부.
     //--------------------------------------------------
