@@ -30,7 +30,7 @@ public class CMonsterInfo : CUnitInfo {
     }
     //--------------------------------------------------
     public enum e_RegenState {
-        None = 0,       // 리젠 중 아님.
+        None = 0,       // not regenerating.
     }
     //--------------------------------------------------
     public int[] m_aRatioOfDrop = new int[3];           // 아이템 드랍 확률,일반 몬스터는 0, 1만 사용, 보스는 3개다 사용.
