@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using NetworkLibrary.Packet;
+using PKS_PACKET = NetworkLibrary.Packet.PKS_PACKET;
 using VersionServer;
 
 /// <summary>
