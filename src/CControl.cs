@@ -43,6 +43,7 @@ public abstract class CControl : CPeriodUpdate
         CI_SYSTEM_MESSAGE_CONTROL,
         CI_LOADING_CONTROL,
         CI_NOTICE_CONTROL,
+        CI_INTERFACE_CONTROL,
         /// <summary>
         /// CI_MAX is a count sentinel and not a real control.
         /// </summary>
