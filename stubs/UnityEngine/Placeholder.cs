@@ -1,1 +1,0 @@
-// Stand-in of the Unity engine: filled by the engine work.
