@@ -274,7 +274,7 @@ public class CCameraManager : CManager
 			return -1f;
 		}
 
-		if (Vector3.Dot(camera.transform.forward, unit.m_infoPos.pos - camera.transform.position) <= 0f)
+		if (Vector3.Dot(camera.transform.forward, unit.v3OffsetOrgBoundCenter - camera.transform.position) <= 0f)
 		{
 			return -1f;
 		}
