@@ -1,7 +1,185 @@
 // Stand-in of the Unity engine: animation data holders (Animation, AnimationState, Animator); nothing moves.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
+    public enum WrapMode
+    {
+        Default = 0,
+        Once = 1,
+        Loop = 2,
+        PingPong = 4,
+        ClampForever = 8
+    }
+
+    // A clip's state; the stand-in has no clips, so a state has length 0 unless the game sets more.
+    public class AnimationState
+    {
+        internal bool m_Playing;
+
+        public string name { get; internal set; }
+        public float length { get; internal set; }
+        public float time { get; set; }
+        public float speed { get; set; } = 1f;
+        public WrapMode wrapMode { get; set; }
+    }
+
     public class Animation : Behaviour
     {
+        internal Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
+        internal string m_Default = "";
+
+        // A state is made for a clip name the first time it is asked for.
+        public AnimationState this[string name]
+        {
+            get
+            {
+                if (!m_States.TryGetValue(name, out AnimationState state))
+                {
+                    state = new AnimationState { name = name };
+                    m_States[name] = state;
+                }
+                return state;
+            }
+        }
+
+        public bool Play() => Play(m_Default);
+
+        public bool Play(string animation)
+        {
+            foreach (AnimationState s in m_States.Values) s.m_Playing = false;
+            AnimationState state = this[animation];
+            state.time = 0f;
+            state.m_Playing = true;
+            return true;
+        }
+
+        public AnimationState PlayQueued(string animation)
+        {
+            bool any = false;
+            foreach (AnimationState s in m_States.Values) any |= IsPlaying(s.name);
+            if (!any) Play(animation);
+            return this[animation];
+        }
+
+        public void Stop(string name) => this[name].m_Playing = false;
+
+        public void Rewind(string name) => this[name].time = 0f;
+
+        public bool IsPlaying(string name)
+        {
+            AnimationState state = this[name];
+            return state.m_Playing && (state.wrapMode == WrapMode.Loop || state.time < state.length);
+        }
+
+        internal override void OnCloned()
+        {
+            Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+            foreach (KeyValuePair<string, AnimationState> kv in m_States)
+                states[kv.Key] = new AnimationState { name = kv.Value.name, length = kv.Value.length, speed = kv.Value.speed, wrapMode = kv.Value.wrapMode };
+            m_States = states;
+        }
+    }
+
+    public enum AnimatorCullingMode
+    {
+        AlwaysAnimate = 0,
+        CullUpdateTransforms = 1,
+        CullCompletely = 2
+    }
+
+    public enum AvatarIKGoal
+    {
+        LeftFoot = 0,
+        RightFoot = 1,
+        LeftHand = 2,
+        RightHand = 3
+    }
+
+    public class Avatar : Object
+    {
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+    }
+
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal int m_Hash;
+        internal float m_NormalizedTime;
+
+        public int tagHash => m_Hash;
+        public int nameHash => m_Hash;
+        public int fullPathHash => m_Hash;
+        public float normalizedTime => m_NormalizedTime;
+    }
+
+    // Keeps the parameters and the state the game plays; there is no state machine to move between states.
+    public class Animator : Behaviour
+    {
+        internal Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        internal Dictionary<string, int> m_Ints = new Dictionary<string, int>();
+        internal Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
+        internal int m_StateHash;
+        internal float m_NormalizedTime;
+        internal float m_LookAtWeight;
+        internal Vector3 m_LookAtPosition;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public Avatar avatar { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
+        public bool applyRootMotion { get; set; }
+        public float speed { get; set; } = 1f;
+
+        public Vector3 rootPosition => transform.position;
+        public Quaternion rootRotation => transform.rotation;
+
+        public static int StringToHash(string name) => (int)Crc32(name);
+
+        static uint Crc32(string s)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(s))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+            }
+            return ~crc;
+        }
+
+        public float GetFloat(string name) => m_Floats.TryGetValue(name, out float v) ? v : 0f;
+        public void SetFloat(string name, float value) => m_Floats[name] = value;
+        public void SetInteger(string name, int value) => m_Ints[name] = value;
+
+        public void SetLayerWeight(int layerIndex, float weight) => m_LayerWeights[layerIndex] = weight;
+
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            m_StateHash = stateNameHash;
+            m_NormalizedTime = normalizedTime;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            new AnimatorStateInfo { m_Hash = m_StateHash, m_NormalizedTime = m_NormalizedTime };
+
+        // No transitions run, so there is never a next state.
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo();
+
+        public void SetLookAtWeight(float weight) => m_LookAtWeight = weight;
+        public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) => m_LookAtWeight = weight;
+
+        public void SetLookAtPosition(Vector3 lookAtPosition) => m_LookAtPosition = lookAtPosition;
+
+        internal override void OnCloned()
+        {
+            m_Floats = new Dictionary<string, float>(m_Floats);
+            m_Ints = new Dictionary<string, int>(m_Ints);
+            m_LayerWeights = new Dictionary<int, float>(m_LayerWeights);
+        }
     }
 }

@@ -12,16 +12,6 @@ namespace UnityEngine
         DontRequireReceiver = 1
     }
 
-    public enum PrimitiveType
-    {
-        Sphere = 0,
-        Capsule = 1,
-        Cylinder = 2,
-        Cube = 3,
-        Plane = 4,
-        Quad = 5
-    }
-
     public class Object
     {
         static int s_NextInstanceID;
@@ -70,6 +60,8 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             EngineHost.ScheduleDestroy(obj, t);
         }
+
+        public static void DestroyObject(Object obj) => Destroy(obj, 0f);
 
         public static void DestroyImmediate(Object obj)
         {
@@ -193,14 +185,6 @@ namespace UnityEngine
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
             return null;
-        }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            GameObject go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            return go;
         }
 
         public Component AddComponent(Type componentType)

@@ -1,8 +1,197 @@
-// Stand-in of the Unity engine: physics data holders (colliders, rigidbodies, rays); nothing collides.
+// Stand-in of the Unity engine: physics and navigation data holders; rays hit nothing, NavMesh sampling fails.
 namespace UnityEngine
 {
+    public struct Ray
+    {
+        Vector3 m_Origin;
+        Vector3 m_Direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            m_Origin = origin;
+            m_Direction = direction.normalized;
+        }
+
+        public Vector3 origin
+        {
+            get => m_Origin;
+            set => m_Origin = value;
+        }
+
+        public Vector3 direction
+        {
+            get => m_Direction;
+            set => m_Direction = value.normalized;
+        }
+
+        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+
+    public struct Plane
+    {
+        Vector3 m_Normal;
+        float m_Distance;
+
+        public Plane(Vector3 a, Vector3 b, Vector3 c)
+        {
+            m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
+            m_Distance = -Vector3.Dot(m_Normal, a);
+        }
+
+        public Vector3 normal
+        {
+            get => m_Normal;
+            set => m_Normal = value;
+        }
+
+        public bool GetSide(Vector3 point) => Vector3.Dot(m_Normal, point) + m_Distance > 0f;
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
+    }
+
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+
+        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return new Bounds(transform.TransformPoint(center), new Vector3(size.x * System.Math.Abs(s.x), size.y * System.Math.Abs(s.y), size.z * System.Math.Abs(s.z)));
+            }
+        }
+    }
+
+    public class CharacterController : Collider
+    {
+    }
+
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezeRotation = 112,
+        FreezeAll = 126
+    }
+
+    public class Rigidbody : Component
+    {
+        public RigidbodyConstraints constraints { get; set; }
+    }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit();
+            return false;
+        }
+    }
+
+    public class NavMeshPath
+    {
+        internal Vector3[] m_Corners = new Vector3[0];
+
+        public Vector3[] corners => m_Corners;
+    }
+
+    // Keeps the destination and settings; the agent itself does not walk (there is no NavMesh).
+    public class NavMeshAgent : Behaviour
+    {
+        internal Vector3 m_Destination;
+        internal bool m_HasPath;
+        internal bool m_Stopped;
+
+        public float speed { get; set; } = 3.5f;
+        public float acceleration { get; set; } = 8f;
+        public float stoppingDistance { get; set; }
+        public bool autoBraking { get; set; } = true;
+        public float baseOffset { get; set; }
+        public float height { get; set; } = 2f;
+        public float radius { get; set; } = 0.5f;
+
+        public Vector3 destination
+        {
+            get => m_Destination;
+            set => SetDestination(value);
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            m_Destination = target;
+            m_HasPath = true;
+            return true;
+        }
+
+        public bool hasPath => m_HasPath;
+        public bool pathPending => false;
+        public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
+
+        public NavMeshPath path
+        {
+            get
+            {
+                NavMeshPath p = new NavMeshPath();
+                if (m_HasPath) p.m_Corners = new[] { transform.position, m_Destination };
+                return p;
+            }
+        }
+
+        public void ResetPath() => m_HasPath = false;
+
+        public bool Warp(Vector3 newPosition)
+        {
+            transform.position = newPosition;
+            return true;
+        }
+
+        public void Move(Vector3 offset) => transform.position += offset;
+
+        public void Stop(bool stopUpdates) => m_Stopped = true;
+        public void Resume() => m_Stopped = false;
     }
 }

@@ -158,6 +158,7 @@ namespace UnityEngine
         }
 
         public Object[] LoadAllAssets() => new Object[0];
+        public Object[] LoadAllAssets(Type type) => new Object[0];
 
         public void Unload(bool unloadAllLoadedObjects) => m_Destroyed = true;
     }
