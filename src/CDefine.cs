@@ -63,15 +63,15 @@ public class CItem
     /// </summary>
     private void InitItem(GameServer.CGamePacket.PackItem _PackItem)
     {
-        this.InitItem(_PackItem.ID.n, _PackItem.Code.n, _PackItem.EnhancePlus.n, _PackItem.Enhance.n, _PackItem.Level.n, _PackItem.SEALED.b, _PackItem.Plus.n, _PackItem.ItemCnt.n);
+        this.InitItem(_PackItem.uidx.n, _PackItem.idx.n, _PackItem.kind.n, _PackItem.level.n, _PackItem.point.n, _PackItem.isInven.b, _PackItem.upPrice.n, _PackItem.kindCount.n);
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        if (_PackItem.Option.array != null && _PackItem.Option.array.Length > 0)
+        if (_PackItem.kill.array != null && _PackItem.kill.array.Length > 0)
         {
-            for (int i = 0; i < _PackItem.Option.array.Length; i++)
+            for (int i = 0; i < _PackItem.kill.array.Length; i++)
             {
-                if (_PackItem.Option.array[i].n != 0)
+                if (_PackItem.kill.array[i].n != 0)
                 {
-                    CItemControl.stOption option = itemControl.GetItemOption(_PackItem.Option.array[i].n);
+                    CItemControl.stOption option = itemControl.GetItemOption(_PackItem.kill.array[i].n);
                     if (option.index != 0)
                     {
                         this.OPTION.Add(option);
@@ -79,7 +79,7 @@ public class CItem
                 }
             }
         }
-        this.INVEN_TYPE = _PackItem.INVEN_TYPE.n;
+        this.INVEN_TYPE = _PackItem.where.n;
     }
 
     private void InitItem(long id, int value, int MobValue, int attackValue, int Value, List<int> TmpOption, bool sealed_item, int limit_date, int cnt, byte inven_type)

@@ -8,6 +8,13 @@ namespace ChatServer
 	/// </summary>
 	public class CChatPacket : Packet
 	{
+		/// <summary>
+		/// Message numbers of the chat link. The catalogue has no messages yet, so there are none.
+		/// </summary>
+		public enum SUB
+		{
+		}
+		
 		public CChatPacket()
 		{
 		}

@@ -1342,27 +1342,27 @@ namespace GameServer
                 if (item == null)
                     return;
 
-                // From here on the item must have non-null itemInfo, kill and itemResistance. Each
-                // is dereferenced without a check.
-                uidx.n = item.uidx;
-                idx.n = item.itemInfo.index;
-                kind.n = item.kind;
-                level.n = item.level;
-                point.n = item.point;
+                // From here on the item must have non-null Info and OPTION. Each is dereferenced
+                // without a check.
+                uidx.n = item.ID;
+                idx.n = item.Info.tableIndex;
+                kind.n = item.ENHANCE_PLUS;
+                level.n = item.ENHANCE;
+                point.n = item.LEVEL;
                 // A new array replaces kill on every call, with one entry per element of
-                // item.kill. An empty item.kill gives a zero-length array.
+                // item.OPTION. An empty item.OPTION gives a zero-length array.
                 List<PInteger> kill_list = new List<PInteger>();
-                for (int i = 0; i < item.kill.Count; i++)
+                for (int i = 0; i < item.OPTION.Count; i++)
                 {
-                    kill_list.Add(new PInteger(item.kill[i].count));
+                    kill_list.Add(new PInteger(item.OPTION[i].option));
                 }
                 kill.array = kill_list.ToArray();
                 
-                // upPrice is filled from itemResistance.sellingPrice.
-                upPrice.n = item.itemResistance.sellingPrice;
-                isInven.b = item.isInven;
-                where.n = item.where;
-                kindCount.n = item.kindCount;
+                // upPrice is filled from the skill code.
+                upPrice.n = item.Skill.CODE;
+                isInven.b = item.SEALED;
+                where.n = item.INVEN_TYPE;
+                kindCount.n = item.Count;
             }
             
             /// <summary>

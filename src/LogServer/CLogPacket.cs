@@ -3,16 +3,12 @@ using NetworkLibrary.PacketType;
 
 using CommonNet;
 
-using CommonValueCS;
 
 using GameServer;
 using CommonData;
-using Server.Common; 
 
-using CodeUtility;
 	
 
-using CVC = CommonValueCS.CVC;
 
 
 namespace LogServer
