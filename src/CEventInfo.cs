@@ -55,46 +55,46 @@ public class CEventProcess
     /// </summary>
     public void SetEventData(GameServer.CGamePacket.PackEvent data)
     {
-        bGroupIndex = data.byGroup.n;
-        iIndex = data.byIndex.n;
-        name = data.sName.str;
-        eventType = (E_EVENT_TYPE)data.eType.n;
-        startValue = data.sValue.n;
-        endType = data.endType.n;
-        endValue = data.endValue.n;
-        endEvent = (E_EVENT_END)data.endEvent.n;
-        isRepeat = data.isRepeat.n;
-        start = data.tStart.time;
-        end = data.tEnd.time;
+        bGroupIndex = data.index.n;
+        iIndex = data.detail.n;
+        name = data.link.str;
+        eventType = (E_EVENT_TYPE)data.btnType.n;
+        startValue = data.start_last_login.n;
+        endType = data.start_level.n;
+        endValue = data.end_level.n;
+        endEvent = (E_EVENT_END)data.start_dan.n;
+        isRepeat = data.end_dan.n;
+        start = data.start_time.time;
+        end = data.end_time.time;
         isEnd = false;
 
         // Only slots with an amount above 0 become rewards. Empty slots leave no entry, so list
         // positions do not match slot numbers.
-        if (data.giveAmount1.n > 0)
+        if (data.current.n > 0)
         {
             stEventReward eventReward;
 
             eventReward = new stEventReward();
-            eventReward.type = (stGachaElement.e_GachaRewardType)data.giveType1.n;
-            eventReward.value = data.giveAmount1.n;
+            eventReward.type = (stGachaElement.e_GachaRewardType)data.weekParameter.n;
+            eventReward.value = data.current.n;
             stReward.Add(eventReward);
         }
-        if (data.giveAmount2.n > 0)
+        if (data.next_time.n > 0)
         {
             stEventReward eventReward;
 
             eventReward = new stEventReward();
-            eventReward.type = (stGachaElement.e_GachaRewardType)data.giveType2.n;
-            eventReward.value = data.giveAmount2.n;
+            eventReward.type = (stGachaElement.e_GachaRewardType)data.isRead.n;
+            eventReward.value = data.next_time.n;
             stReward.Add(eventReward);
         }
-        if (data.giveAmount3.n > 0)
+        if (data.count.n > 0)
         {
             stEventReward eventReward;
 
             eventReward = new stEventReward();
-            eventReward.type = (stGachaElement.e_GachaRewardType)data.giveType3.n;
-            eventReward.value = data.giveAmount3.n;
+            eventReward.type = (stGachaElement.e_GachaRewardType)data.status.n;
+            eventReward.value = data.count.n;
             stReward.Add(eventReward);
         }
     }

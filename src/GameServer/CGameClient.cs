@@ -228,49 +228,49 @@ namespace GameServer
         {
             CGamePacket.C_GS_REQ_LOGIN packet = new CGamePacket.C_GS_REQ_LOGIN();
             packet.strVersion.str = strVersion;
-            packet.cCountry.n = 0;
-            packet.strInfoKey.str = strLoginPw;
-            packet.strLoginID.str = strLoginId;
-            packet.strLoginPW.str = strDeviceKey;
-            packet.cDeviceType.n = (byte)Application.platform;
+            packet.cLanguageType.n = 0;
+            packet.strToken.str = strLoginPw;
+            packet.strUniqeID.str = strLoginId;
+            packet.strDeviceModel.str = strDeviceKey;
+            packet.cLoginType.n = (byte)Application.platform;
 
             SendPacket(packet);
         }
         public void SendC_GS_UPDATE_ID(string LoginId, string strNickName, string DeviceKey)
         {
             CGamePacket.C_GS_UPDATE_ID packet = new CGamePacket.C_GS_UPDATE_ID();
-            packet.strNickName.str = strNickName;
-            packet.strLoginID.str = LoginId;
-            packet.strLoginPW.str = DeviceKey;
+            packet.strUniqeID.str = strNickName;
+            packet.strPass.str = LoginId;
+            packet.strNewPass.str = DeviceKey;
 
             SendPacket(packet);
         }
          void ProcessGS_C_RES_LOGIN(CGamePacket.GS_C_RES_LOGIN receivePacket)
         {
-			CDefine.DebugLog("GS_C_RES_LOGIN Error:" + receivePacket.sError.ToString() + " UserIdx:" + receivePacket.nUserIdx.n.ToString() + "------------------------");
+			CDefine.DebugLog("GS_C_RES_LOGIN Error:" + receivePacket.sError.ToString() + " UserIdx:" + receivePacket.ID.n.ToString() + "------------------------");
             if (receivePacket.sError != 0)
                 return;
 
             CUserControl userCT = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
 
-            userCT.EditUserSeq(CSingleton<CClient>.Instance.m_stPlayer.nUSeq, receivePacket.nUserIdx.n);
+            userCT.EditUserSeq(CSingleton<CClient>.Instance.m_stPlayer.nUSeq, receivePacket.ID.n);
             CSingleton<CClient>.Instance.m_stPlayer.strLoginID = CSingleton<CNetClient>.Instance.m_strLoginId;
 
-            CSingleton<CNetClient>.Instance.m_nUserIdx			= receivePacket.nUserIdx.n;
-            CSingleton<CNetClient>.Instance.m_bIsNickName		= receivePacket.bBanUser.b;
+            CSingleton<CNetClient>.Instance.m_nUserIdx			= receivePacket.ID.n;
+            CSingleton<CNetClient>.Instance.m_bIsNickName		= receivePacket.bCharacter.b;
             CSingleton<CNetClient>.Instance.m_bEvent			= receivePacket.bEvent.b;        //이벤트 기간 (고인물)
             CSingleton<CNetClient>.Instance.m_bPP				= true;
-            CSingleton<CNetClient>.Instance.m_bPush 			= receivePacket.bAlarm.b;        //푸쉬
-            CSingleton<CNetClient>.Instance.m_fTour				= receivePacket.fTour.time;
-            CSingleton<CNetClient>.Instance.m_fInvest			= receivePacket.fInvest.time;
-            CSingleton<CNetClient>.Instance.m_bManager			= receivePacket.bManager.b;      //관리자   
-            CSingleton<CNetClient>.Instance.m_strSharePathURL	= receivePacket.strSharePathURL.str;
-            CSingleton<CClient>.Instance.m_stPlayer.bDisAccountStart 	= receivePacket.bIsDisAccountStart.b;
+            CSingleton<CNetClient>.Instance.m_bPush 			= receivePacket.bTutorial.b;        //푸쉬
+            CSingleton<CNetClient>.Instance.m_fTour				= receivePacket.ApModuleDate.time;
+            CSingleton<CNetClient>.Instance.m_fInvest			= receivePacket.GCMModuleDate.time;
+            CSingleton<CNetClient>.Instance.m_bManager			= receivePacket.bIsIphone5.b;      //관리자   
+            CSingleton<CNetClient>.Instance.m_strSharePathURL	= receivePacket.svrAddr.str;
+            CSingleton<CClient>.Instance.m_stPlayer.bDisAccountStart 	= receivePacket.bIsFenreto.b;
             COptionControl optCT = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
             optCT.m_eAlarm  = CSingleton<CClient>.Instance.m_stPlayer.bDisAccountStart == true ? COptionControl.E_ALARM.E_NEED : COptionControl.E_ALARM.E_NOT_NEED;
 
             if (!CSingleton<CNetClient>.Instance.m_bIsNickName     // 닉네임이 등록 안되어 있거나
-                || CSingleton<CNetClient>.Instance.m_strNickName != receivePacket.strUserNick.str)
+                || CSingleton<CNetClient>.Instance.m_strNickName != receivePacket.serverTime.str)
             {
                 if (string.IsNullOrEmpty(CSingleton<CNetClient>.Instance.m_strNickName))
                     CSingleton<CNetClient>.Instance.m_strNickName = "USR_" + CSingleton<CNetClient>.Instance.m_nUserIdx;
@@ -299,7 +299,7 @@ namespace GameServer
 		public void SendC_GS_MAIN_ENTER(string signinKey)
 		{
             CGamePacket.C_GS_MAIN_ENTER packet = new CGamePacket.C_GS_MAIN_ENTER();
-			packet.strSigninKey.str = signinKey;
+			packet.strDeviceID.str = signinKey;
 			SendPacket(packet);
 		}
 		public void SendC_GS_INVEN_ITEM()
@@ -310,15 +310,15 @@ namespace GameServer
         public void SendC_GS_SELECT_AVATAR(byte menusel)
         {
             CGamePacket.C_GS_SELECT_AVATAR packet = new CGamePacket.C_GS_SELECT_AVATAR();
-            packet.cSlotNo.n = menusel;
+            packet.curAvatarIdx.n = menusel;
             SendPacket(packet);
         }
         public void SendC_GS_SELECT_REWARD(int roomidx, short mapidx, int propIdx)
         {
             CGamePacket.C_GS_SELECT_REWARD packet = new CGamePacket.C_GS_SELECT_REWARD();
-            packet.nRoomIdx.n = roomidx;
-            packet.sMapIdx.n = mapidx;
-            packet.nPropIdx.n = propIdx;
+            packet.itemIdx.n = roomidx;
+            packet.killCount.n = mapidx;
+            packet.itemKind.n = propIdx;
             SendPacket(packet);
         }
         public void SendC_GS_PVP_REWARD()
@@ -329,10 +329,10 @@ namespace GameServer
         public void SendC_GS_PVP_GAME_RESULT(int nRoomIdx, bool bWin, bool bBlackJack, int nAceBonus)
         {
             CGamePacket.C_GS_PVP_GAME_RESULT packet = new CGamePacket.C_GS_PVP_GAME_RESULT();
-            packet.nRoomIdx.n = nRoomIdx;
-            packet.bWin.b = bWin;
-            packet.bBlackjack.b = bBlackJack;
-            packet.nAceBonus.n = nAceBonus;
+            packet.errCode.n = nRoomIdx;
+            packet.is_end.b = bWin;
+            packet.is_forece.b = bBlackJack;
+            packet.kill.n = nAceBonus;
             SendPacket(packet);
         }
         public void SendC_GS_GAME_START(int mapindex, List<int> cardlist, bool opt)
@@ -343,32 +343,32 @@ namespace GameServer
             {
                 cardset.Add(new PInteger(cardlist[i]));
             }
-            packet.nMapIdx.n = mapindex;
-            packet.nCardlist.array = cardset.ToArray();
-            packet.bChairDoubling.b     = opt; //옵션
+            packet.mapIdx.n = mapindex;
+            packet.items.array = cardset.ToArray();
+            packet.bPreview.b     = opt; //옵션
 
             SendPacket(packet);
         }
         public void SendC_GS_GAME_END(bool game_continue = false)
         {
             CGamePacket.C_GS_GAME_END packet = new CGamePacket.C_GS_GAME_END();
-            packet.bContinue.b = game_continue;
+            packet.bPreview.b = game_continue;
             SendPacket(packet);
         }
         public void SendC_GS_GAME_RESULT(int roomidx, bool bwin, bool bblackjack, int dealerAceBonus, int drawCount, int openRevengeCount, int revengeResult, int devilNdevilResult, bool bdevilndevil)
         {
             CGamePacket.C_GS_GAME_RESULT packet = new CGamePacket.C_GS_GAME_RESULT();
 
-            packet.nRoomIdx.n = roomidx;
-            packet.bWin.b = bwin;
-            packet.bBlackJack.b = bblackjack;
-            packet.nDrawCount.n = drawCount;
-            packet.nDealerAceBonus.n = dealerAceBonus;
-            packet.nOpenRevengeCount.n = openRevengeCount;
+            packet.kill.n = roomidx;
+            packet.isWin.b = bwin;
+            packet.is_up.b = bblackjack;
+            packet.score.n = drawCount;
+            packet.defeat.n = dealerAceBonus;
+            packet.lp.n = openRevengeCount;
 
-            packet.nRevengeResult.n = revengeResult;
-            packet.nDevilNdevil.n = devilNdevilResult;
-            packet.bDevilNdevil.b = bdevilndevil;
+            packet.dis.n = revengeResult;
+            packet.enemy.n = devilNdevilResult;
+            packet.pause.b = bdevilndevil;
 
             SendPacket(packet);
 
@@ -376,21 +376,21 @@ namespace GameServer
         public void SendC_GS_EQUIP_ITEM(long menusel, byte eqslot)
         {
             CGamePacket.C_GS_EQUIP_ITEM packet = new CGamePacket.C_GS_EQUIP_ITEM();
-            packet.lItemUSeq.n = menusel;
-            packet.cEquipSlot.n = eqslot;
+            packet.uidx.n = menusel;
+            packet.type.n = eqslot;
             SendPacket(packet);
         }
         public void SendC_GS_UPGRADE_ITEM(long item)
         {
             CGamePacket.C_GS_UPGRADE_ITEM packet = new CGamePacket.C_GS_UPGRADE_ITEM();
-            packet.lItemUSeq.n = item;
+            packet.uidx.n = item;
             SendPacket(packet);
         }
         public void SendC_GS_RARITY_UP_ITEM(long item, bool flag)
         {
             CGamePacket.C_GS_RARITY_UP_ITEM packet = new CGamePacket.C_GS_RARITY_UP_ITEM();
-            packet.lItemUSeq.n = item;
-            packet.bIsRare.b = flag;
+            packet.uidx.n = item;
+            packet.is_all.b = flag;
             
             SendPacket(packet);
         }
@@ -399,7 +399,7 @@ namespace GameServer
             CGamePacket.C_GS_SELL_ITEM packet = new CGamePacket.C_GS_SELL_ITEM();
             List<CGamePacket.PackItem> itemset = new List<CGamePacket.PackItem>();
             itemset.Add(new CGamePacket.PackItem(item));
-            packet.ItemSellCnt.array = itemset.ToArray();
+            packet.itemList.array = itemset.ToArray();
             SendPacket(packet);
         }
         public void SendC_GS_SELL_ITEM(List<CItem> item)
@@ -410,7 +410,7 @@ namespace GameServer
             {
                 itemset.Add(new CGamePacket.PackItem(item[i]));
             }
-            packet.ItemSellCnt.array = itemset.ToArray();
+            packet.itemList.array = itemset.ToArray();
             SendPacket(packet);
         }
         public void SendC_GS_CRAFT_ITEM(List<long> item)
@@ -421,7 +421,7 @@ namespace GameServer
             {
                 itemset.Add(new PLong(item[i]));
             }
-            packet.ItemgenUIdx.array = itemset.ToArray();
+            packet.itemList.array = itemset.ToArray();
             SendPacket(packet);
         }
         public void SendC_GS_GIFT_GACHA()
@@ -432,20 +432,20 @@ namespace GameServer
         public void SendC_GS_SHOP_GACHA(int nPropId)
         {
             CGamePacket.C_GS_SHOP_GACHA packet = new CGamePacket.C_GS_SHOP_GACHA();
-            packet.nPropIdx.n = nPropId;
+            packet.count.n = nPropId;
             SendPacket(packet);
         }
         public void SendC_GS_SHOP_ITEM(int nPropIdx, int nGetTime)
         {
             CGamePacket.C_GS_SHOP_ITEM packet = new CGamePacket.C_GS_SHOP_ITEM();
-            packet.nPropIdx.n = nPropIdx;
-            packet.nGetTime.n = nGetTime;
+            packet.idx.n = nPropIdx;
+            packet.count.n = nGetTime;
             SendPacket(packet);
         }
         public void SendC_GS_SHOP_PURCHASE(int nPropId)
         {
             CGamePacket.C_GS_SHOP_PURCHASE packet = new CGamePacket.C_GS_SHOP_PURCHASE();
-            packet.nPropIdx.n = nPropId;
+            packet.idx.n = nPropId;
             SendPacket(packet);
         }		
         public void SendC_GS_SHOP_CASH(int nPropIdx, string orderId,
@@ -453,22 +453,22 @@ namespace GameServer
                                        string signature, string originalJson)
         {
             CGamePacket.C_GS_SHOP_CASH packet = new CGamePacket.C_GS_SHOP_CASH();
-            packet.nPropIdx.n = nPropIdx;
-            packet.strOrderId.str = orderId;
-            packet.nPayPrice.n = nPayPrice;
-            packet.strPayMethod.str = payMethod;
-            packet.strPayType.str = payType;
-            packet.strPackageName.str = packageName; 
-            packet.strPdtName.str = pdtName;
-            packet.strSignature.str = signature;
-            packet.strOriginalJson.str = originalJson;  
+            packet.idx.n = nPropIdx;
+            packet.signedData.str = orderId;
+            packet.price.n = nPayPrice;
+            packet.receipt.str = payMethod;
+            packet.orderId.str = payType;
+            packet.signature.str = packageName; 
+            packet.productText.str = pdtName;
+            packet.country.str = signature;
+            packet.currency.str = originalJson;  
             SendPacket(packet);
         }
         public void SendC_GS_SHOP_CASH_IPHONE(int nPropIdx, string actionType)
         {
             CGamePacket.C_GS_SHOP_CASH_IPHONE packet = new CGamePacket.C_GS_SHOP_CASH_IPHONE();
-            packet.nPropIdx.n = nPropIdx;
-            packet.strActionType.str = actionType;
+            packet.idx.n = nPropIdx;
+            packet.receipt.str = actionType;
             SendPacket (packet);
 
         }
@@ -477,57 +477,57 @@ namespace GameServer
                                        		 string paymentId, string signature, string productId)
 		{
             CGamePacket.C_GS_SHOP_CASH_NAVER packet = new CGamePacket.C_GS_SHOP_CASH_NAVER();
-			packet.nPropIdx.n = nPropIdx;
-			packet.strOrderId.str = orderId;
-			packet.strChargeAmount.str = chargeAmount;
-			packet.strCode.str = code;
-			packet.strPackageName.str = packageName;
-			packet.strPdtName.str = pdtName;
-			packet.strPaymentId.str = paymentId;
-			packet.strSignature.str = signature;
-			packet.strProductId.str = productId;
+			packet.idx.n = nPropIdx;
+			packet.code.str = orderId;
+			packet.country.str = chargeAmount;
+			packet.orderID.str = code;
+			packet.pid.str = packageName;
+			packet.currency.str = pdtName;
+			packet.totalPrice.str = paymentId;
+			packet.payDate.str = signature;
+			packet.paymentSeq.str = productId;
 			SendPacket(packet);
 		}
         public void SendC_GS_SHOP_GOLD(int nPropId)
         {
             CGamePacket.C_GS_SHOP_GOLD packet = new CGamePacket.C_GS_SHOP_GOLD();
-            packet.nPrice.n = nPropId;
+            packet.idx.n = nPropId;
             SendPacket(packet);
         }
         public void SendC_GS_SHOP_LIFE(int nPropId)
         {
             CGamePacket.C_GS_SHOP_LIFE packet = new CGamePacket.C_GS_SHOP_LIFE();
-            packet.nRechargeTime.n = nPropId;
+            packet.idx.n = nPropId;
             SendPacket(packet);
         }
         public void SendC_GS_ADMIN_LEVEL(short level)
         {
             CGamePacket.C_GS_ADMIN_LEVEL packet = new CGamePacket.C_GS_ADMIN_LEVEL();
-            packet.sLevel.n = level;
+            packet.level.n = level;
             SendPacket(packet);
         }
         public void SendC_GS_ADMIN_ITEM(int propertyid)
         {
             CGamePacket.C_GS_ADMIN_ITEM packet = new CGamePacket.C_GS_ADMIN_ITEM();
-            packet.nPropIdx.n = propertyid;
+            packet.item.n = propertyid;
             SendPacket(packet);
         }
         public void SendC_GS_ADMIN_LIFE(int count)
         {
             CGamePacket.C_GS_ADMIN_LIFE packet = new CGamePacket.C_GS_ADMIN_LIFE();
-            packet.nPrice.n = count;    //라이프 개수로 사용
+            packet.life.n = count;    //라이프 개수로 사용
             SendPacket(packet);
         }
         public void SendC_GS_ADMIN_GOLD(int gold)
         {
             CGamePacket.C_GS_ADMIN_GOLD packet = new CGamePacket.C_GS_ADMIN_GOLD();
-            packet.nGoldCnt.n = gold;
+            packet.gold.n = gold;
             SendPacket(packet);
         }
         public void SendC_GS_ADMIN_CASH(int cash)
         {
             CGamePacket.C_GS_ADMIN_CASH packet = new CGamePacket.C_GS_ADMIN_CASH();
-            packet.nCashCnt.n = cash;
+            packet.count.n = cash;
             SendPacket(packet);
         }
         public void SendC_GS_ADMIN_RESETALL()
@@ -553,9 +553,9 @@ namespace GameServer
         public void SendC_GS_PVP_REQ_INVITE_FRIEND(long useq, short mapIdx, int propIdx)
         {
             CGamePacket.C_GS_PVP_REQ_INVITE_FRIEND packet = new CGamePacket.C_GS_PVP_REQ_INVITE_FRIEND();
-            packet.lUseq.n = useq;
-            packet.sMapIdx.n = mapIdx;
-            packet.nPropIdx.n = propIdx;
+            packet.send.n = useq;
+            packet.index.n = mapIdx;
+            packet.msgIndex.n = propIdx;
             SendPacket(packet);
         }
         public void SendC_GS_PVP_RES_INVITE_FRIEND(List<int> userIdx, long useq, short mapIdx)
@@ -566,9 +566,9 @@ namespace GameServer
             {
                 user.Add(new PInteger(userIdx[i]));
             }
-            packet.nUsers.array = user.ToArray();
-            packet.lReqUseq.n = useq;
-            packet.sMapIdx.n = mapIdx;
+            packet.friend_list.array = user.ToArray();
+            packet.matchUidx.n = useq;
+            packet.requestIndex.n = mapIdx;
             SendPacket(packet);
         }
         public void SendC_GS_PVP_REG(List<int> userIdx, int propIdx, long useq)
@@ -579,9 +579,9 @@ namespace GameServer
             {
                 user.Add(new PInteger(userIdx[i]));
             }
-            packet.nUserIdx.array = user.ToArray();
-            packet.nPropIdx.n = propIdx;
-            packet.lReqUseq.n = useq;
+            packet.list.array = user.ToArray();
+            packet.win.n = propIdx;
+            packet.send.n = useq;
             SendPacket(packet);
         }
         public void SendC_GS_PVP_UN_REG()
@@ -601,19 +601,19 @@ namespace GameServer
             }
 
             CGamePacket.C_GS_TUTORIAL_REWARD packet = new CGamePacket.C_GS_TUTORIAL_REWARD();
-            packet.cReflag.n = reflag;
-            packet.nCashReward.n = cash;
-            packet.nReCashReward.n = rcash;
-            packet.nPCashReward.n = pcash;
-            packet.nEvtTrainReward.n = evt_trail;
-            packet.nSuccessTrain.array = train.ToArray();
+            packet.tutorialReward.n = reflag;
+            packet.gold.n = cash;
+            packet.level.n = rcash;
+            packet.curXp.n = pcash;
+            packet.maxXp.n = evt_trail;
+            packet.items.array = train.ToArray();
             SendPacket(packet);
             
         }
         public void SendC_GS_OPTION_ALARM(COptionControl.E_ALARM alarm)
         {
             CGamePacket.C_GS_OPTION_ALARM packet = new CGamePacket.C_GS_OPTION_ALARM();
-            packet.bAlarm.b = alarm == COptionControl.E_ALARM.E_NEED ? true : false;
+            packet.is_alram.b = alarm == COptionControl.E_ALARM.E_NEED ? true : false;
             SendPacket(packet);
         }
         public void SendC_GS_OPTION_GCMID(string gcmid, int nVersion)
@@ -629,35 +629,35 @@ namespace GameServer
                 strGcmId1 = gcmid;
 
             CGamePacket.C_GS_OPTION_GCMID packet = new CGamePacket.C_GS_OPTION_GCMID();
-            packet.strGcmId1.str = strGcmId1;
-            packet.strGcmId2.str = strGcmId2;
-            packet.nSendVersion.n = nVersion;
+            packet.GCMMessage.str = strGcmId1;
+            packet.GCMSender.str = strGcmId2;
+            packet.GCMExpiredTime.n = nVersion;
             SendPacket(packet);
         }
         public void SendC_GS_OPTION_APNID(string apnid, int nVersion)	//ApnId
         {
             CGamePacket.C_GS_OPTION_APNID packet = new CGamePacket.C_GS_OPTION_APNID();
-            packet.strApnId.str = apnid;
-            packet.nSendVersion.n = nVersion;
+            packet.APMessage.str = apnid;
+            packet.APExpiredTime.n = nVersion;
 
             SendPacket(packet);
         }
         public void SendC_GS_OPTION_BATTLE_INVITE(COptionControl.e_BattleInvite flag)
         {
             CGamePacket.C_GS_OPTION_BATTLE_INVITE packet = new CGamePacket.C_GS_OPTION_BATTLE_INVITE();
-            packet.m_iPush.b = flag == COptionControl.e_BattleInvite.E_RECV ? true : false;
+            packet.isNotify.b = flag == COptionControl.e_BattleInvite.E_RECV ? true : false;
             SendPacket(packet);
         }
         public void SendC_GS_OPTION_PVP_WIN_MENT(string strWinMent)
         {
             CGamePacket.C_GS_OPTION_PVP_WIN_MENT packet = new CGamePacket.C_GS_OPTION_PVP_WIN_MENT();
-            packet.strWinMent.str = strWinMent;
+            packet.winMent.str = strWinMent;
             SendPacket(packet);
         }
         public void SendC_GS_OPTION_REVIEW( bool bIsShowReview )
         {
             CGamePacket.C_GS_OPTION_REVIEW packet = new CGamePacket.C_GS_OPTION_REVIEW();
-            packet.m_bIsShow.b = bIsShowReview;
+            packet.isReview.b = bIsShowReview;
             SendPacket(packet);
         }
         public void SendC_GS_DAILY_CHECK()
@@ -678,15 +678,15 @@ namespace GameServer
         public void SendC_GS_MAIL_ITEM(long mail, byte ngetitem)
         {
             CGamePacket.C_GS_MAIL_ITEM packet = new CGamePacket.C_GS_MAIL_ITEM();
-            packet.nMW_IDX.n = mail;
-            packet.cNGETITEM.n = ngetitem;
+            packet.mail_index.n = mail;
+            packet.isCancel.n = ngetitem;
 
             SendPacket(packet);
         }
         public void SendC_GS_NICKNAME(string str)
         {
             CGamePacket.C_GS_NICKNAME packet = new CGamePacket.C_GS_NICKNAME();
-            packet.strNickName.str = str;
+            packet.nick.str = str;
             SendPacket(packet);
         }  
         public void SendC_GS_CLEAR_MAP_LIST()
@@ -697,7 +697,7 @@ namespace GameServer
         public void SendC_GS_TYPE_ITEM(byte cType)
         {
             CGamePacket.C_GS_TYPE_ITEM packet = new CGamePacket.C_GS_TYPE_ITEM();
-            packet.cType.n = cType;
+            packet.kind.n = cType;
             SendPacket(packet);
         }
         public void SendC_GS_DIS_ACCOUNT_REGIST()
@@ -708,7 +708,7 @@ namespace GameServer
         public void SendC_GS_DIS_ACCOUNT_CANCEL(bool OPT)
         {
             CGamePacket.C_GS_DIS_ACCOUNT_CANCEL packet = new CGamePacket.C_GS_DIS_ACCOUNT_CANCEL();
-            packet.bOptOut.b = OPT;
+            packet.bConfrim.b = OPT;
             SendPacket(packet);
         }
         public void SendC_GS_FRIEND_LIST()
@@ -729,44 +729,44 @@ namespace GameServer
         public void SendC_GS_FRIEND_GIFT(long f_useq)
         {
             CGamePacket.C_GS_FRIEND_GIFT packet = new CGamePacket.C_GS_FRIEND_GIFT();
-            packet.lFriendUseq.n = f_useq;
+            packet.uidx.n = f_useq;
             SendPacket(packet);
         }
         public void SendC_GS_FRIEND_REMOVE(long f_useq)
         {
             CGamePacket.C_GS_FRIEND_REMOVE packet = new CGamePacket.C_GS_FRIEND_REMOVE();
-            packet.lFriendUseq.n = f_useq;
+            packet.uidx.n = f_useq;
             SendPacket(packet);
         }
         public void SendC_GS_FRIEND_INVITE(long targetUseq)
         {
             CGamePacket.C_GS_FRIEND_INVITE packet = new CGamePacket.C_GS_FRIEND_INVITE();
-            packet.lTargetUseq.n = targetUseq;
+            packet.index.n = targetUseq;
             SendPacket(packet);
         }
         public void SendC_GS_FRIEND_INVITE_REQUEST(long useq, bool isOK)
         {
             CGamePacket.C_GS_FRIEND_INVITE_REQUEST packet = new CGamePacket.C_GS_FRIEND_INVITE_REQUEST();
-            packet.lRequestUseq.n = useq;
-            packet.bIsOK.b = isOK;
+            packet.index.n = useq;
+            packet.bConfirm.b = isOK;
             SendPacket(packet);
         }
         public void SendC_GS_FRIEND_INVITE_CANCEL(long f_useq)
         {
             CGamePacket.C_GS_FRIEND_INVITE_CANCEL packet = new CGamePacket.C_GS_FRIEND_INVITE_CANCEL();
-            packet.lFriendUseq.n = f_useq;
+            packet.index.n = f_useq;
             SendPacket(packet);
         }
         public void SendC_GS_FRIEND_SET(string setDesc)
         {
             CGamePacket.C_GS_FRIEND_SET packet = new CGamePacket.C_GS_FRIEND_SET();
-            packet.strDesc.str = setDesc;
+            packet.msg.str = setDesc;
             SendPacket(packet);
         }
         public void SendC_GS_FRIEND_VIEW(long f_useq)
         {
             CGamePacket.C_GS_FRIEND_VIEW packet = new CGamePacket.C_GS_FRIEND_VIEW();
-            packet.lViewFriendUseq.n = f_useq;
+            packet.uidx.n = f_useq;
             SendPacket(packet);
         }
         public void SendC_GS_KAKAO_INVITE_LIST()
@@ -777,7 +777,7 @@ namespace GameServer
         public void SendC_GS_KAKAO_INVITE(string kakao_id)
         {
             CGamePacket.C_GS_KAKAO_INVITE packet = new CGamePacket.C_GS_KAKAO_INVITE();
-            packet.strKakaoID.str = kakao_id;
+            packet.uuid.str = kakao_id;
             SendPacket(packet);
         }
         public void SendC_GS_QUEST_LIST()
@@ -788,21 +788,21 @@ namespace GameServer
         public void SendC_GS_QUEST_PROCESS(int quest_type, int cnt)
         {
             CGamePacket.C_GS_QUEST_PROCESS packet = new CGamePacket.C_GS_QUEST_PROCESS();
-            packet.nQuestType.n = quest_type;
-            packet.nCnt.n = cnt;
+            packet.index.n = quest_type;
+            packet.count.n = cnt;
             SendPacket(packet);
         }
         public void SendC_GS_QUEST_FRIEND(int quest_type, long f_useq)
         {
             CGamePacket.C_GS_QUEST_FRIEND packet = new CGamePacket.C_GS_QUEST_FRIEND();
-            packet.nQuestType.n = quest_type;
-            packet.lFriendUseq.n = f_useq;
+            packet.index.n = quest_type;
+            packet.send.n = f_useq;
             SendPacket(packet);
         }
         public void SendC_GS_QUEST_REWARD(int dayid)
         {
             CGamePacket.C_GS_QUEST_REWARD packet = new CGamePacket.C_GS_QUEST_REWARD();
-            packet.nDayId.n = dayid;
+            packet.index.n = dayid;
             SendPacket(packet);
         }
         public void SendC_GS_EVENT_LIST()
@@ -813,57 +813,57 @@ namespace GameServer
         public void SendC_GS_EVENT_CONTINUE(CEventProcess pEvent)
         {
             CGamePacket.PackEvent pack = new CGamePacket.PackEvent();
-            pack.m_nEventIdx.n       = pEvent.m_nEventIdx;
-            pack.m_nProductIdx.n     = pEvent.m_nProductIdx;
-            pack.m_cProductName.str  = pEvent.m_cProductName;
-            pack.m_cKind.n           = (byte)pEvent.m_eKind;
-            pack.m_nProductCash.n    = pEvent.m_nProductCash;
-            pack.m_nReward.n         = pEvent.m_nReward;
-            pack.m_nRewardAddRate.n  = pEvent.m_nRewardAddRate;
-            pack.m_cProductGameType.n    = (byte)pEvent.m_eProductGameType;
-            pack.m_nMaxPurchaseCount.n   = pEvent.m_nMaxPurchaseCount;
-            pack.m_tEndTime.time         = pEvent.m_tEndTime;
-            pack.m_tLastPurchaseTime.time    = pEvent.m_tLastPurchaseTime;
+            pack.index.n       = pEvent.bGroupIndex;
+            pack.detail.n     = pEvent.iIndex;
+            pack.link.str  = pEvent.name;
+            pack.btnType.n           = (byte)pEvent.eventType;
+            pack.start_last_login.n    = pEvent.startValue;
+            pack.start_level.n         = pEvent.endType;
+            pack.end_level.n  = pEvent.endValue;
+            pack.start_dan.n    = (byte)pEvent.endEvent;
+            pack.end_dan.n   = pEvent.isRepeat;
+            pack.start_time.time         = pEvent.start;
+            pack.end_time.time    = pEvent.end;
 
-            if (pEvent.m_vRewardItemList.Count > 0)
+            if (pEvent.stReward.Count > 0)
             {
-                pack.m_cReward_Item_Kind_1.n          = (byte)pEvent.m_vRewardItemList[0].m_itemKind;
-                pack.m_nReward_Item_Value_1.n            = pEvent.m_vRewardItemList[0].m_value;
+                pack.weekParameter.n          = (byte)pEvent.stReward[0].type;
+                pack.current.n            = pEvent.stReward[0].value;
             }
             else
             {
-                pack.m_cReward_Item_Kind_1.n        = 0;
-                pack.m_nReward_Item_Value_1.n       = 0;
+                pack.weekParameter.n        = 0;
+                pack.current.n       = 0;
             }
-            if (pEvent.m_vRewardItemList.Count > 1)
+            if (pEvent.stReward.Count > 1)
 			{
-				pack.m_cReward_Item_Kind_2.n	        = (byte)pEvent.m_vRewardItemList[1].m_itemKind;
-				pack.m_nReward_Item_Value_2.n			= pEvent.m_vRewardItemList[1].m_value;
+				pack.isRead.n	        = (byte)pEvent.stReward[1].type;
+				pack.next_time.n			= pEvent.stReward[1].value;
 			}
 			else 
 			{
-				pack.m_cReward_Item_Kind_2.n         = 0;
-				pack.m_nReward_Item_Value_2.n        = 0;
+				pack.isRead.n         = 0;
+				pack.next_time.n        = 0;
 			}
-			if (pEvent.m_vRewardItemList.Count > 2)
+			if (pEvent.stReward.Count > 2)
 			{
-				pack.m_cReward_Item_Kind_3.n	        = (byte)pEvent.m_vRewardItemList[2].m_itemKind;
-				pack.m_nReward_Item_Value_3.n			= pEvent.m_vRewardItemList[2].m_value;
+				pack.status.n	        = (byte)pEvent.stReward[2].type;
+				pack.count.n			= pEvent.stReward[2].value;
 			}
 			else 
 			{
-				pack.m_cReward_Item_Kind_3.n         = 0;
-				pack.m_nReward_Item_Value_3.n        = 0;
+				pack.status.n         = 0;
+				pack.count.n        = 0;
 			}
             CGamePacket.C_GS_EVENT_CONTINUE packet = new CGamePacket.C_GS_EVENT_CONTINUE();
-            packet.packEvent.Assign(pack);
+            packet.eventInfo.Assign(pack);
             SendPacket(packet);
         }
         public void SendC_GS_EVENT_COUPON(int eventIdx, int eventSeq)
         {
             CGamePacket.C_GS_EVENT_COUPON packet = new CGamePacket.C_GS_EVENT_COUPON();
-            packet.nEventIdx.n = eventIdx;
-            packet.nEventSeq.n = eventSeq;
+            packet.eventId.n = eventIdx;
+            packet.couponSeq.n = eventSeq;
             SendPacket(packet);
         }
         public void SendC_GS_EVENT_REVIEW()
@@ -879,20 +879,20 @@ namespace GameServer
         public void SendC_GS_PICK_LOTTERY(int pos)
         {
             CGamePacket.C_GS_PICK_LOTTERY packet = new CGamePacket.C_GS_PICK_LOTTERY();
-            packet.nPos.n = pos;
+            packet.lottoNum.n = pos;
             SendPacket(packet);
         }
         public void SendC_GS_GET_LOTTERYBOARD(bool bOpen)
         {
             CGamePacket.C_GS_GET_LOTTERYBOARD packet = new CGamePacket.C_GS_GET_LOTTERYBOARD();
-            packet.bOpen.b = bOpen;
-            packet.bIsStartup.b = true;
+            packet.bronze.b = bOpen;
+            packet.gravel.b = true;
             SendPacket(packet);
         }
         public void SendC_GS_SHARE_REWARD(int reward)
         {
             CGamePacket.C_GS_SHARE_REWARD packet = new CGamePacket.C_GS_SHARE_REWARD();
-            packet.nReward.n = reward;
+            packet.kind.n = reward;
             SendPacket(packet);
         }
         public void SendC_GS_EVENT_SHOP()

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using NetworkLibrary;
 using NetworkLibrary.PacketType;
-using NetworkLibrary.Packet;
+using PKS_PACKET = NetworkLibrary.Packet.PKS_PACKET;
 using PVPServer;
 using GameServer;
 
