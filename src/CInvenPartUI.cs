@@ -129,7 +129,7 @@ public class CInvenPartUI : CUI
         {
             myInfo.m_iLastLevel = myInfo.m_iCurrentLevel;
         }
-        string userName = CSingleton<CNetClient>.Instance.m_sUserName;
+        string userName = CSingleton<CNetClient>.Instance.m_strNickName;
         if (userName == string.Empty || userName == null)
         {
             ActiveUI("txt_player_name", false);

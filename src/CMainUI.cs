@@ -84,7 +84,7 @@ public class CMainUI : CUI {
 				return;
 
 			m_pNoticeControl.init();
-			pGameClient.SendC_GS_MAIN_ENTER( CSingleton<CNetClient>.Instance.lSessionKey );
+			pGameClient.SendC_GS_MAIN_ENTER( CSingleton<CNetClient>.Instance.ID );
 			CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 			// The waiting popup is closed by the coroutine after 10, unless the entry reply
 			// arrives first and closes it through EH_btn_popup_empty.
@@ -106,7 +106,7 @@ public class CMainUI : CUI {
 			}
 			
 			// 사용자 이름 표시
-			string pszName = CSingleton<CNetClient>.Instance.szUserName;
+			string pszName = CSingleton<CNetClient>.Instance.m_strNickName;
 			// An empty or null name hides the name label.
 			if( pszName == string.Empty || pszName == null )
 			{
@@ -535,7 +535,7 @@ public class CMainUI : CUI {
 				}
 			}
 
-			EditUILabelText( "txt_player_name", CSingleton<CNetClient>.Instance.szUserName );
+			EditUILabelText( "txt_player_name", CSingleton<CNetClient>.Instance.m_strNickName );
 			ResetProfileImage("img_player_profile");
 
 			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );

@@ -47,6 +47,26 @@ public class CNetClient
 	bool			m_bLoginStart;
 	bool			m_bLoginEffect;
 	string			m_strTestDate;
+
+	// Login state filled from the game server's replies and the sign-in screens.
+	public string			m_strNickName;
+	public string			GoogleName;
+	public bool				m_bIsNickName;
+	public bool				m_bEvent;
+	public bool				m_bPP;
+	public bool				m_bPush;
+	public System.DateTime	m_fTour;
+	public System.DateTime	m_fInvest;
+	public bool				m_bManager;
+	public string			m_strSharePathURL;
+	public bool				m_bComplete;
+	public bool				m_bIsDis;
+	public System.DateTime	m_tDisTime;
+	public bool				m_bIsBlock;
+	public string			m_sBlockContent;
+	public bool				bIsNetworkConnectFailed;
+	public string			NationCode;
+	public bool				m_bGoToLogin;
 	// 생성자.
 	//--------------------------------------------------
 	public CNetClient()
@@ -98,8 +118,8 @@ public class CNetClient
 		// then never tries to reach it.
 		if ( xDefaultInfo != null )
 		{
-			strIP	= xDefaultInfo.strIP;
-			iPort	= xDefaultInfo.iPort;
+			strIP	= xDefaultInfo.IP;
+			iPort	= xDefaultInfo.port;
 			CDefine. DebugLog ( "---CCNetClinet---versionServer " + strIP + "  " + iPort );
 		}
 		// Game and versus clients start with an empty IP and get their addresses later; only
@@ -111,8 +131,8 @@ public class CNetClient
 		xDefaultInfo = ResourceSwitcher.GetDefaultSetting ( "chat" );
 		if ( xDefaultInfo != null )
 		{
-			strIP	= xDefaultInfo.strIP;
-			iPort	= xDefaultInfo.iPort;
+			strIP	= xDefaultInfo.IP;
+			iPort	= xDefaultInfo.port;
 		}
 		m_ClientList.Add( new CChatClient( new CChatPacket(), strIP, iPort, "chat") );
 		

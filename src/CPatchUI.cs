@@ -363,8 +363,8 @@ public class CPatchUI : CUI
         // 인증 실패시! 게스트 아이디 사용
         if (result.Equals("failed__RESULT_SEP__"))
         {
-            CSingleton<CNetClient>.Instance.m_sNickName = CLocalization.Get("script_name_guest");
-            CSingleton<CNetClient>.Instance.m_sUser_nickname = CSingleton<CNetClient>.Instance.m_sNickName;
+            CSingleton<CNetClient>.Instance.m_strNickName = CLocalization.Get("script_name_guest");
+            CSingleton<CNetClient>.Instance.GoogleName = CSingleton<CNetClient>.Instance.m_strNickName;
 
             onAccountCompleted();
         }
@@ -375,9 +375,9 @@ public class CPatchUI : CUI
             // A valid result has at least a token and a nickname. Extra parts are ignored.
             if (a_result.Length > 1)
             {
-                CSingleton<CNetClient>.Instance.m_sFB_token = a_result[0];
-                CSingleton<CNetClient>.Instance.m_sUser_nickname = a_result[1];
-                CSingleton<CNetClient>.Instance.m_sNickName = CSingleton<CNetClient>.Instance.m_sUser_nickname;
+                CSingleton<CNetClient>.Instance.PW = a_result[0];
+                CSingleton<CNetClient>.Instance.GoogleName = a_result[1];
+                CSingleton<CNetClient>.Instance.m_strNickName = CSingleton<CNetClient>.Instance.GoogleName;
                 
                 AccountManager.m_bSDKLoginDone = true;
                 onAccountCompleted();
@@ -387,8 +387,8 @@ public class CPatchUI : CUI
                 // Unlike the explicit failure above, this path sets the guest name but does not
                 // call onAccountCompleted. The state stays on max and the loading does not move
                 // on.
-                CSingleton<CNetClient>.Instance.m_sNickName = CLocalization.Get("script_name_guest");
-                CSingleton<CNetClient>.Instance.m_sUser_nickname = CSingleton<CNetClient>.Instance.m_sNickName;
+                CSingleton<CNetClient>.Instance.m_strNickName = CLocalization.Get("script_name_guest");
+                CSingleton<CNetClient>.Instance.GoogleName = CSingleton<CNetClient>.Instance.m_strNickName;
             }
         }
     }

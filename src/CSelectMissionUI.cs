@@ -57,7 +57,7 @@ public class CSelectMissionUI : CUI
             CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_survival_open"), null, "EffectSurvivalButton", this);
         }
 
-		string name = CSingleton<CNetClient>.Instance.PlayerName;
+		string name = CSingleton<CNetClient>.Instance.m_strNickName;
 
 		if( name == string.Empty || name == null )
 		{

@@ -103,7 +103,7 @@ public class CTitleUI : CUI
 				m_eState = E_TITLE_STATE.DISACCOUNTWAIT;
 				DisAccountCancelPopup();
 			}
-			else if(CSingleton<CNetClient>.Instance.m_bStart)
+			else if(CSingleton<CNetClient>.Instance.LoginStart)
 			{
 				ActiveUI("txt_state", false, true);
 				ActiveUI("Btt_play", true, true);
@@ -132,7 +132,7 @@ public class CTitleUI : CUI
 	void EH_btn_Login()
 	{
 		// A GUID of zero means no login result yet, so the click is ignored.
-		if(CSingleton<CNetClient>.Instance.m_ulUserGUID != 0)
+		if(CSingleton<CNetClient>.Instance.UserSeq != 0)
 		{
 			if(!CSingleton<CNetClient>.Instance.m_bIsBlock)
 			{
@@ -188,9 +188,9 @@ public class CTitleUI : CUI
 			// The flags are cleared and the state is set back to LOADWAIT so that Update waits for
 			// the fresh login reply before showing Play.
 			CSingleton<CNetClient>.Instance.m_bComplete = false;
-			CSingleton<CNetClient>.Instance.m_bStart = false;
+			CSingleton<CNetClient>.Instance.LoginStart = false;
 			CGameClient gsclient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-			gsclient.SendC_GS_REQ_LOGIN(ResourceSwitcher.GetCurrentVersion(),CSingleton<CNetClient>.Instance.m_cDeviceID,CSingleton<CNetClient>.Instance.m_sNickName,string.Empty);
+			gsclient.SendC_GS_REQ_LOGIN(ResourceSwitcher.GetCurrentVersion(),CSingleton<CNetClient>.Instance.ID,CSingleton<CNetClient>.Instance.m_strNickName,string.Empty);
 			m_eState = E_TITLE_STATE.LOADWAIT;
 		}
 		else
@@ -232,7 +232,7 @@ public class CTitleUI : CUI
 	void DisAccountCancelPopup()
 	{
 		//탈퇴가 인정되는 14일전 탈퇴요청 취소 팝업.
-		if(CSingleton<CNetClient>.Instance.m_tDisTime < CSingleton<CNetClient>.Instance.m_tCurrnetTime.AddDays(14f))
+		if(CSingleton<CNetClient>.Instance.m_tDisTime < CSingleton<CNetClient>.Instance.DateFromServer.AddDays(14f))
 		{
 			CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo("고객님의 계정은 탈퇴 처리 중입니다.\n탈퇴를 취소 하시겠습니까?",null,"EH_btn_DisAccountCancelOK","EH_btn_DisAccountCancelNO",this);
 		}

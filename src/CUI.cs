@@ -859,7 +859,7 @@ public partial class CUI : MonoBehaviour
             CSingleton<CState>.Instance.m_eCurState = CState.E_PATCH_STATE.companyLogo;
             CSingleton<CState>.Instance.m_eRepeat = CState.E_PATCH_STATE.companyLogo;
             CSingleton<CState>.Instance.m_fNextStateDelay = 0.0f;
-            CSingleton<CNetClient>.Instance.m_bRetry = true;
+            CSingleton<CNetClient>.Instance.ReTryConnect = true;
             CSingleton<CNetClient>.Instance.m_bGoToLogin = false;
 
             tQuestControl.ResetQuest();

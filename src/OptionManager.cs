@@ -196,8 +196,8 @@ public class OptionManager : MonoBehaviour
             // authenticated.
             if (GooglePlayGames.PlayGamesPlatform.Instance.localUser.authenticated == false)
             {
-                CSingleton<CNetClient>.Instance.LoginName = CLocalization.Get("script_name_guest");
-                CSingleton<CNetClient>.Instance.GoogleName = CSingleton<CNetClient>.Instance.LoginName;
+                CSingleton<CNetClient>.Instance.m_strNickName = CLocalization.Get("script_name_guest");
+                CSingleton<CNetClient>.Instance.GoogleName = CSingleton<CNetClient>.Instance.m_strNickName;
             }
             EnableGoogleLoginButton(false);
         }
@@ -213,11 +213,11 @@ public class OptionManager : MonoBehaviour
                 // authenticated. The button is enabled either way.
                 if (GooglePlayGames.PlayGamesPlatform.Instance.localUser.authenticated == false)
                 {
-                    CSingleton<CNetClient>.Instance.GoogleID = id_name[0];
+                    CSingleton<CNetClient>.Instance.Account = id_name[0];
                     CSingleton<CNetClient>.Instance.GoogleName = id_name[1];
 
-                    CSingleton<CNetClient>.Instance.LoginName = CSingleton<CNetClient>.Instance.GoogleName;
-                    GameClient.SendC_GS_UPDATE_ID(CSingleton<CNetClient>.Instance.LocalID, CSingleton<CNetClient>.Instance.GoogleID,
+                    CSingleton<CNetClient>.Instance.m_strNickName = CSingleton<CNetClient>.Instance.GoogleName;
+                    GameClient.SendC_GS_UPDATE_ID(CSingleton<CNetClient>.Instance.ID, CSingleton<CNetClient>.Instance.Account,
                         CSingleton<CNetClient>.Instance.GoogleName);
                 }
                 EnableGoogleLoginButton(true);
@@ -226,8 +226,8 @@ public class OptionManager : MonoBehaviour
             {
                 if (GooglePlayGames.PlayGamesPlatform.Instance.localUser.authenticated == false)
                 {
-                    CSingleton<CNetClient>.Instance.LoginName = CLocalization.Get("script_name_guest");
-                    CSingleton<CNetClient>.Instance.GoogleName = CSingleton<CNetClient>.Instance.LoginName;
+                    CSingleton<CNetClient>.Instance.m_strNickName = CLocalization.Get("script_name_guest");
+                    CSingleton<CNetClient>.Instance.GoogleName = CSingleton<CNetClient>.Instance.m_strNickName;
                 }
                 EnableGoogleLoginButton(false);
             }
@@ -238,7 +238,7 @@ public class OptionManager : MonoBehaviour
         CFileControl fileControl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
         if (fileControl.FileUI != null)
         {
-            fileControl.FileUI.EditUILabelText("txt_player_name", CSingleton<CNetClient>.Instance.LoginName, null);
+            fileControl.FileUI.EditUILabelText("txt_player_name", CSingleton<CNetClient>.Instance.m_strNickName, null);
             fileControl.FileUI.ResetProfileImage("img_player_profile");
         }
     }

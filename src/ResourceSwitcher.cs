@@ -381,9 +381,9 @@ public static class ResourceSwitcher
 	{
 		if(!AccountManager.m_bAutoLogin)
 		{
-			CSingleton<CNetClient>.Instance.loginToken = string.Empty;
+			CSingleton<CNetClient>.Instance.PW = string.Empty;
 		}
-		CSingleton<CNetClient>.Instance.deviceID = SystemInfo.deviceUniqueIdentifier;
+		CSingleton<CNetClient>.Instance.ID = SystemInfo.deviceUniqueIdentifier;
 		// Each default is added only when absent, so repeated calls keep the first values.
 		if(!m_DefaultSettingList.ContainsKey("patch"))
 		{

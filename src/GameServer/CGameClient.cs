@@ -156,8 +156,8 @@ namespace GameServer
         public override void OnInitCryptCallBack()
         {
             SendC_GS_REQ_LOGIN(ResourceSwitcher.GetCurrentVersion()
-                                             , CSingleton<CNetClient>.Instance.m_strLoginId
-                                             , CSingleton<CNetClient>.Instance.m_strLoginPw
+                                             , CSingleton<CNetClient>.Instance.ID
+                                             , CSingleton<CNetClient>.Instance.PW
                                              , string.Empty);
         }
 
@@ -253,10 +253,10 @@ namespace GameServer
 
             CUserControl userCT = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
 
-            userCT.EditUserSeq(CSingleton<CClient>.Instance.m_stPlayer.nUSeq, receivePacket.ID.n);
-            CSingleton<CClient>.Instance.m_stPlayer.strLoginID = CSingleton<CNetClient>.Instance.m_strLoginId;
+            userCT.EditUserSeq(CSingleton<CClient>.Instance.GameUser.nUSeq, receivePacket.ID.n);
+            CSingleton<CClient>.Instance.GameUser.strLoginID = CSingleton<CNetClient>.Instance.ID;
 
-            CSingleton<CNetClient>.Instance.m_nUserIdx			= receivePacket.ID.n;
+            CSingleton<CNetClient>.Instance.UserSeq			= receivePacket.ID.n;
             CSingleton<CNetClient>.Instance.m_bIsNickName		= receivePacket.bCharacter.b;
             CSingleton<CNetClient>.Instance.m_bEvent			= receivePacket.bEvent.b;        //이벤트 기간 (고인물)
             CSingleton<CNetClient>.Instance.m_bPP				= true;
@@ -265,22 +265,22 @@ namespace GameServer
             CSingleton<CNetClient>.Instance.m_fInvest			= receivePacket.GCMModuleDate.time;
             CSingleton<CNetClient>.Instance.m_bManager			= receivePacket.bIsIphone5.b;      //관리자   
             CSingleton<CNetClient>.Instance.m_strSharePathURL	= receivePacket.svrAddr.str;
-            CSingleton<CClient>.Instance.m_stPlayer.bDisAccountStart 	= receivePacket.bIsFenreto.b;
+            CSingleton<CClient>.Instance.GameUser.bDisAccountStart 	= receivePacket.bIsFenreto.b;
             COptionControl optCT = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-            optCT.m_eAlarm  = CSingleton<CClient>.Instance.m_stPlayer.bDisAccountStart == true ? COptionControl.E_ALARM.E_NEED : COptionControl.E_ALARM.E_NOT_NEED;
+            optCT.EAlarm  = CSingleton<CClient>.Instance.GameUser.bDisAccountStart == true ? COptionControl.E_ALARM.ALARM_ON : COptionControl.E_ALARM.ALARM_OFF;
 
             if (!CSingleton<CNetClient>.Instance.m_bIsNickName     // 닉네임이 등록 안되어 있거나
                 || CSingleton<CNetClient>.Instance.m_strNickName != receivePacket.serverTime.str)
             {
                 if (string.IsNullOrEmpty(CSingleton<CNetClient>.Instance.m_strNickName))
-                    CSingleton<CNetClient>.Instance.m_strNickName = "USR_" + CSingleton<CNetClient>.Instance.m_nUserIdx;
+                    CSingleton<CNetClient>.Instance.m_strNickName = "USR_" + CSingleton<CNetClient>.Instance.UserSeq;
                 // 닉네임 등록 
                 SendC_GS_NICKNAME(CSingleton<CNetClient>.Instance.m_strNickName);
             }
 
 
 			// 로컬 푸쉬 초기화
-            PushManager.m_bFirstPushInitialize = true;
+            PushManager.ReqRegistration = true;
         }
         private void ProcessGS_C_NICKNAME(CGamePacket.GS_C_NICKNAME receivePacket)
         {
@@ -613,7 +613,7 @@ namespace GameServer
         public void SendC_GS_OPTION_ALARM(COptionControl.E_ALARM alarm)
         {
             CGamePacket.C_GS_OPTION_ALARM packet = new CGamePacket.C_GS_OPTION_ALARM();
-            packet.is_alram.b = alarm == COptionControl.E_ALARM.E_NEED ? true : false;
+            packet.is_alram.b = alarm == COptionControl.E_ALARM.ALARM_ON ? true : false;
             SendPacket(packet);
         }
         public void SendC_GS_OPTION_GCMID(string gcmid, int nVersion)
@@ -645,7 +645,7 @@ namespace GameServer
         public void SendC_GS_OPTION_BATTLE_INVITE(COptionControl.e_BattleInvite flag)
         {
             CGamePacket.C_GS_OPTION_BATTLE_INVITE packet = new CGamePacket.C_GS_OPTION_BATTLE_INVITE();
-            packet.isNotify.b = flag == COptionControl.e_BattleInvite.E_RECV ? true : false;
+            packet.isNotify.b = flag == COptionControl.e_BattleInvite.on ? true : false;
             SendPacket(packet);
         }
         public void SendC_GS_OPTION_PVP_WIN_MENT(string strWinMent)

@@ -157,8 +157,8 @@ namespace PVPServer
 			CPVPPacket.C_PVP_REQ_LOGIN pkpPacket = new CPVPPacket.C_PVP_REQ_LOGIN();
 			// Tag and auth key come from the connect info already held by the CClient singleton,
 			// so that must be filled before crypt setup ends.
-			pkpPacket.dwUserTag.n = CSingleton < CClient > .Instance.pConnectInfo.dwTag;
-			pkpPacket.abAuthKey.n = CSingleton < CClient > .Instance.pConnectInfo.packAuth.authKey;
+			pkpPacket.userID.n = CSingleton < CClient > .Instance.pConnectInfo.dwTag;
+			pkpPacket.authKey.n = CSingleton < CClient > .Instance.pConnectInfo.packAuth.authKey;
 			SendPacket(pkpPacket);
 		}
 		
@@ -183,8 +183,8 @@ namespace PVPServer
 		public void SendC_PVP_SYNK_START_DEFENSE(int iStartAdderss, int iStartFace)
 		{
 			CPVPPacket.C_PVP_SYNK_START_DEFENSE pkpPacket = new CPVPPacket.C_PVP_SYNK_START_DEFENSE();
-			pkpPacket.dwStartAddress.n = iStartAdderss;
-			pkpPacket.dwStartFace.n = iStartFace;
+			pkpPacket.gamePosUserID.n = iStartAdderss;
+			pkpPacket.gameRoomUserID.n = iStartFace;
 			SendPacket(pkpPacket);
 		}
 		
@@ -197,7 +197,7 @@ namespace PVPServer
 		public void SendC_PVP_SYNK_SKILL_READY(byte ucSkillID)
 		{
 			CPVPPacket.C_PVP_SYNK_SKILL_READY pkpPacket = new CPVPPacket.C_PVP_SYNK_SKILL_READY();
-			pkpPacket.ucSkillID.n = ucSkillID;
+			pkpPacket.skillState.n = ucSkillID;
 			SendPacket(pkpPacket);
 		}
 		
@@ -210,37 +210,37 @@ namespace PVPServer
 		public void SendC_PVP_SYNK_ATTACK_SHOOT(Vector3 vPath, int iTargetUnitIndex, float fSpellRange, CUnit.e_UnitType eTargetUnitType, long biShootTime, bool bIsContinue)
 		{
 			CPVPPacket.C_PVP_SYNK_ATTACK_SHOOT pkpPacket = new CPVPPacket.C_PVP_SYNK_ATTACK_SHOOT();
-			pkpPacket.vPath.Copy(vPath);
-			pkpPacket.biShootTime.n = biShootTime;
-			pkpPacket.iTargetUnitIndex.n = iTargetUnitIndex;
-			pkpPacket.fSpellRange.f = fSpellRange;
+			pkpPacket.position.Copy(vPath);
+			pkpPacket.target.n = biShootTime;
+			pkpPacket.angle.n = iTargetUnitIndex;
+			pkpPacket.exhausting_hp.f = fSpellRange;
 			// The enum is narrowed to one byte, so unit type values must fit in 0 to 255.
-			pkpPacket.eTargetUnitType.n = (byte)eTargetUnitType;
-			pkpPacket.bIsContinue.b = bIsContinue;
+			pkpPacket.type.n = (byte)eTargetUnitType;
+			pkpPacket.is_range.b = bIsContinue;
 			SendPacket(pkpPacket);
 		}
 		
 		public void SendC_PVP_SYNK_DAMAGE(CPVPPacket.PackDamage damage)
 		{
 			CPVPPacket.C_PVP_SYNK_DAMAGE pkpPacket = new CPVPPacket.C_PVP_SYNK_DAMAGE();
-			pkpPacket.acDamage.Assign(damage);
+			pkpPacket.packDamage.Assign(damage);
 			SendPacket(pkpPacket);
 		}
 		
 		public void SendC_PVP_SYNK_CREATE_MONSTER(int iMonsterCardIndex, byte ucFace, int iMonsterUnitIndex, string strMonsterModelPath)
 		{
 			CPVPPacket.C_PVP_SYNK_CREATE_MONSTER pkpPacket = new CPVPPacket.C_PVP_SYNK_CREATE_MONSTER();
-			pkpPacket.dwMonsterCardIndex.n = iMonsterCardIndex;
-			pkpPacket.ucFace.n = ucFace;
-			pkpPacket.dwMonsterUnitIndex.n = iMonsterUnitIndex;
-			pkpPacket.abMonsterModelPath.str = strMonsterModelPath;
+			pkpPacket.index.n = iMonsterCardIndex;
+			pkpPacket.isLeft.n = ucFace;
+			pkpPacket.type.n = iMonsterUnitIndex;
+			pkpPacket.name.str = strMonsterModelPath;
 			SendPacket(pkpPacket);
 		}
 		
 		public void SendC_PVP_SYNK_REMOVE_UNIT(int iUnitIndex)
 		{
 			CPVPPacket.C_PVP_SYNK_REMOVE_UNIT pkpPacket = new CPVPPacket.C_PVP_SYNK_REMOVE_UNIT();
-			pkpPacket.dwUnitIndex.n = iUnitIndex;
+			pkpPacket.runtimeIndex.n = iUnitIndex;
 			SendPacket(pkpPacket);
 		}
 	}

@@ -45,7 +45,7 @@ namespace VersionServer
 			
 			// Only VS_C_RES_LOGIN is handled; any other packet is ignored and nothing is queued.
 			switch (supID){
-			case CVersionPacket.SUP.VS_:
+			case CVersionPacket.SUP.VS_C:
 				switch (subID){
 					case CVersionPacket.SUB.VS_C_RES_LOGIN :
 						ProcessVS_C_RES_LOGIN((CVersionPacket.VS_C_RES_LOGIN)pkpPacket);
@@ -113,9 +113,9 @@ namespace VersionServer
 		
 		public void SendC_VS_REQ_LOGIN(){
 			CVersionPacket.C_VS_REQ_LOGIN pkpPacket = new CVersionPacket.C_VS_REQ_LOGIN();
-			pkpPacket.abAppVersion.str = ResourceSwitcher.GetCurrentVersion();
+			pkpPacket.clientVersion.str = ResourceSwitcher.GetCurrentVersion();
 			// The platform is narrowed to one byte.
-			pkpPacket.ucPlatForm.n = (byte)Application.platform;
+			pkpPacket.platform.n = (byte)Application.platform;
 			SendPacket(pkpPacket);
 		}
 		
@@ -126,27 +126,27 @@ namespace VersionServer
 		private void ProcessVS_C_RES_LOGIN(CVersionPacket.VS_C_RES_LOGIN pkpPacket)
 		{
 			CGameClient game = (CGameClient)CSingleton < CNetClient > .Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-			game.pConnectInfo.strName = pkpPacket.abName.str;
-			game.pConnectInfo.strIP = pkpPacket.abIP.str;
-			game.pConnectInfo.iPort = pkpPacket.dwPort.n;
+			game.pConnectInfo.strName = pkpPacket.serverAddress.str;
+			game.pConnectInfo.strIP = pkpPacket.latestVersion.str;
+			game.pConnectInfo.iPort = pkpPacket.serverPort.n;
 			
 			// The reply is the only message expected, so the link is closed before the UI is
 			// updated from the packet already in hand.
 			Disconnect();
 			
-			CSingleton < CGlobalUI > .Instance.SetVersionAgreement((CommonData.eCheckVersion)pkpPacket.ucAgreement.n);
+			CSingleton < CGlobalUI > .Instance.SetVersionAgreement((CommonData.eCheckVersion)pkpPacket.result.n);
 			// Only a non-empty message is shown as a maintenance notice.
-			if (!String.IsNullOrEmpty(pkpPacket.abMessage.str))
+			if (!String.IsNullOrEmpty(pkpPacket.patchAddress.str))
 			{
-				CSingleton < CGlobalUI > .Instance.SetServerCheckNotice( pkpPacket.abMessage.str);
+				CSingleton < CGlobalUI > .Instance.SetServerCheckNotice( pkpPacket.patchAddress.str);
 			}
 			
 			CSystemMessageControl	systemMessageControl = ( CSystemMessageControl )CSingleton < CClient > .Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
 			// A check time of 0 means no scheduled maintenance; any other value turns the check on
 			// with that time.
-			systemMessageControl.SetServerCheckTime( pkpPacket.dwCheckTime.n != 0, pkpPacket.dwCheckTime.n );
+			systemMessageControl.SetServerCheckTime( pkpPacket.patchSize.n != 0, pkpPacket.patchSize.n );
 			
-			CDefine.DebugLog("-------------ProcessVS_C_RES_LOGIN eAgreement  " + (CommonData.eCheckVersion)pkpPacket.ucAgreement.n + ":" + game.pConnectInfo.strIP + ":" + game.pConnectInfo.iPort );
+			CDefine.DebugLog("-------------ProcessVS_C_RES_LOGIN eAgreement  " + (CommonData.eCheckVersion)pkpPacket.result.n + ":" + game.pConnectInfo.strIP + ":" + game.pConnectInfo.iPort );
 		}
 	}
 }
