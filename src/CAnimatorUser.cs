@@ -389,7 +389,7 @@ public class CAnimatorUser : CAnimatorController {
                         this.InitIK();
                         // IK follows the aim point only when the pvp link is up or the map needs
                         // no pvp network.
-                        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq && (PVPServer.CPVPPacket.cjb || !CSingleton<CClient>.Instance.eti.NeedPVPNetWork()))
+                        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq && (PVPServer.CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.eti.NeedPVPNetWork()))
                         {
                             base.SetIK(true, true, CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Vector3());
                             base.SetLookAt(true, CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Vector3());

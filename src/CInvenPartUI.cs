@@ -328,7 +328,7 @@ public class CInvenPartUI : CUI
     {
         EH_btn_popup_empty();
 
-        if (p.sError != (byte)CGamePacket.ErrorCode.None)
+        if (p.sError != (byte)CommonNet.ErrorNum.None)
         {
             return;
         }
@@ -434,7 +434,7 @@ public class CInvenPartUI : CUI
     {
         EH_btn_popup_empty();
 
-        if (p.sError != (byte)CGamePacket.ErrorCode.None)
+        if (p.sError != (byte)CommonNet.ErrorNum.None)
         {
             return;
         }
@@ -478,7 +478,7 @@ public class CInvenPartUI : CUI
     void ProcessGS_C_SELL_ITEM(GameServer.CGamePacket.GS_C_SELL_ITEM p)
     {
         EH_btn_popup_empty();
-        if (p.sError != (byte)CGamePacket.ErrorCode.None)
+        if (p.sError != (byte)CommonNet.ErrorNum.None)
         {
             return;
         }
@@ -506,7 +506,7 @@ public class CInvenPartUI : CUI
     {
         EH_btn_popup_empty();
         RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.POPUP_KEY);
-        if (p.sError != (byte)CGamePacket.ErrorCode.None)
+        if (p.sError != (byte)CommonNet.ErrorNum.None)
         {
             return;
         }
@@ -533,7 +533,7 @@ public class CInvenPartUI : CUI
     void ProcessGS_C_RARITY_UP_ITEM(GameServer.CGamePacket.GS_C_RARITY_UP_ITEM p)
     {
         EH_btn_popup_empty();
-        if (p.sError != (byte)CGamePacket.ErrorCode.None)
+        if (p.sError != (byte)CommonNet.ErrorNum.None)
         {
             return;
         }

@@ -9,7 +9,7 @@ namespace PVPServer
         /// <summary>
         /// Public static and mutable, so every instance and thread sees the same value.
         /// </summary>
-        public static bool cjb = true;
+        public static bool isNetSyncDataCheck = true;
         /// <summary>
         /// Direction groups. The first part of each name is the sender and the second is the
         /// receiver: C is the client, PVP the battle server and GS the game server. The values are

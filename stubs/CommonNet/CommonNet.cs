@@ -8,6 +8,7 @@ namespace CommonNet
 	/// </summary>
 	public enum ErrorNum
 	{
+		None = 0,
 		network_time_out = 1,
 		FAIL_DB_CONNECTION_GAME = 2,
 		FAIL_SHOP_CASH_TIMEOUT = 3,
