@@ -1065,9 +1065,9 @@ public class CInputSynk
         this.Time = 0f;
         this.Button.Copy(SkillID);
         float num = 0f;
-        this.Pos_Rot_Cam.m_Pos.f = num;
-        this.Pos_Rot_Cam.m_Rot.f = num;
-        this.Pos_Rot_Cam.m_Cam.f = num;
+        this.Pos_Rot_Cam.x.f = num;
+        this.Pos_Rot_Cam.y.f = num;
+        this.Pos_Rot_Cam.z.f = num;
     }
 
     public void Copy(CInputSynk _RECV)

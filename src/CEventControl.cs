@@ -900,12 +900,12 @@ public partial class CEventControl : CControl
         // Each packet replaces the whole list, while m_EventKeyList keeps its old keys;
         // GetEventItem then throws on a key that no longer exists.
         m_EventItemList.Clear();
-        if (eventList.eventItemList.array != null && eventList.eventItemList.array.Length > 0)
+        if (eventList.eventList.array != null && eventList.eventList.array.Length > 0)
         {
-            for (int idx = 0; idx < eventList.eventItemList.array.Length; ++idx)
+            for (int idx = 0; idx < eventList.eventList.array.Length; ++idx)
             {
                 CEventProcess eventitem = new CEventProcess();
-                eventitem.SetEventData(eventList.eventItemList.array[idx]);
+                eventitem.SetEventData(eventList.eventList.array[idx]);
                 if (!m_EventItemList.ContainsKey(eventitem.eventKey))
                 {
                     stEventList tempItem;

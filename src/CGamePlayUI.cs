@@ -747,7 +747,7 @@ public class CGamePlayUI : CUI
         }
 
         // Seeds the shared random table from the server, so both clients roll the same values.
-        CSingleton<CRandomTable>.Instance.SetRandomSeed(ansPacket.nRandomSeed.n);
+        CSingleton<CRandomTable>.Instance.SetRandomSeed(ansPacket.myID.n);
         m_bNetworkLoading = true;
     }
 
@@ -769,8 +769,8 @@ public class CGamePlayUI : CUI
             netPVP.SendC_PVP_SYNK_START_ATTACK();
 
             // The dodge window is stored so IsAvoidArea uses the opponent's choice.
-            nBotAttackStep = ansPacket.nAttackStep.n;
-            nBotFinalAvoidStep = ansPacket.nSelectStep.n;
+            nBotAttackStep = ansPacket.gamePosUserID.n;
+            nBotFinalAvoidStep = ansPacket.gameRoomUserID.n;
 
             BeginPvPAttackTurn();
         }
@@ -800,14 +800,14 @@ public class CGamePlayUI : CUI
         }
 
         CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit unitUser = mgrUnit.FindUserUnit(ansPacket.nPlayerID.n);
+        CUnit unitUser = mgrUnit.FindUserUnit(ansPacket.userID.n);
         if (unitUser != null)
         {
             // Only socket slots 0 to 2 exist. Any other index is ignored.
-            if (ansPacket.nSkillID.n < 3)
+            if (ansPacket.skillState.n < 3)
             {
                 CAIManager mgrAI = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
-                mgrAI.CreatePlayerSkill(unitUser, ansPacket.nSkillID.n);
+                mgrAI.CreatePlayerSkill(unitUser, ansPacket.skillState.n);
             }
         }
     }
@@ -820,7 +820,7 @@ public class CGamePlayUI : CUI
         }
 
         CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit unitAttack = mgrUnit.FindUserUnit(ansPacket.nPlayerID.n);
+        CUnit unitAttack = mgrUnit.FindUserUnit(ansPacket.userID.n);
         if (unitAttack != null)
         {
             unitAttack.AttackReady();
@@ -835,35 +835,35 @@ public class CGamePlayUI : CUI
         }
 
         CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit unitAttack = mgrUnit.FindUserUnit(ansPacket.nAttackID.n);
+        CUnit unitAttack = mgrUnit.FindUserUnit(ansPacket.userID.n);
         if (unitAttack == null)
         {
             return;
         }
 
         // Only shots aimed at a user unit are replayed here. Other target types are dropped.
-        switch ((CUnit.e_UnitType)ansPacket.nTargetType.n)
+        switch ((CUnit.e_UnitType)ansPacket.type.n)
         {
             case CUnit.e_UnitType.user:
                 {
-                    CUnit unitTarget = mgrUnit.FindUserUnit(ansPacket.nUserID.n);
+                    CUnit unitTarget = mgrUnit.FindUserUnit(ansPacket.target.n);
                     if (unitTarget == null)
                     {
                         return;
                     }
 
                     // nEffectSkill marks a skill shot, which keeps a direct target on the unit.
-                    if (ansPacket.nEffectSkill.b)
+                    if (ansPacket.is_range.b)
                     {
                         unitAttack.m_UnitTarget = unitTarget;
                     }
                     // The packet carries the aim as an offset from the target unit. The sender
                     // builds that offset in EH_btn_OnRelease_Attack0.
-                    unitAttack.m_vTargetPos = unitTarget.m_vTransform.position + ansPacket.vTargetPos.Vector3();
+                    unitAttack.m_vTargetPos = unitTarget.m_vTransform.position + ansPacket.position.Vector3();
                     // The sender's seed and charge are used here, so the replayed shot takes the
                     // same path it did on the sender's side.
-                    unitAttack.m_nSeed = ansPacket.nRandomSeed.n;
-                    unitAttack.m_fAttackTimer = ansPacket.fChargeTime.f;
+                    unitAttack.m_nSeed = ansPacket.angle.n;
+                    unitAttack.m_fAttackTimer = ansPacket.exhausting_hp.f;
 
                     unitAttack.AttackShoot();
                 }
@@ -906,10 +906,10 @@ public class CGamePlayUI : CUI
 
         // The seed is set before CreateMonster, so monster creation rolls the same values as on
         // the other client.
-        CSingleton<CRandomTable>.Instance.SetRandomSeed(ansPacket.nSeed.n);
+        CSingleton<CRandomTable>.Instance.SetRandomSeed(ansPacket.runtimeIndex.n);
 
         CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit unitMonster = mgrUnit.CreateMonster(ansPacket.nActionKey.n, ansPacket.nUnitKind.n, ansPacket.nChildDefence.n, ansPacket.szWaySet.str, true);
+        CUnit unitMonster = mgrUnit.CreateMonster(ansPacket.isLeft.n, ansPacket.index.n, ansPacket.type.n, ansPacket.name.str, true);
 
         if (unitMonster == null)
         {
@@ -917,7 +917,7 @@ public class CGamePlayUI : CUI
         }
 
         CMapManager mgrMap = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
-        CMapAction mapAction = mgrMap.GetMapAction(ansPacket.nActionKey.n);
+        CMapAction mapAction = mgrMap.GetMapAction(ansPacket.isLeft.n);
 
         // The new unit's key is recorded on its map action. Other action types keep nothing.
         switch (mapAction.m_eActionType)
@@ -931,7 +931,7 @@ public class CGamePlayUI : CUI
             case CMapAction.e_Action.waveInvoke:
                 {
                     CMapActWaveInvoke actWaveInvoke = (CMapActWaveInvoke)mapAction;
-                    actWaveInvoke.SetSaveUnit(unitMonster.m_nKey, ansPacket.nUnitKind.n);
+                    actWaveInvoke.SetSaveUnit(unitMonster.m_nKey, ansPacket.index.n);
                 }
                 break;
         }
@@ -946,11 +946,11 @@ public class CGamePlayUI : CUI
 
         // The seed is reset before removal, so any random rolls during removal stay in step across
         // clients.
-        CSingleton<CRandomTable>.Instance.SetRandomSeed(ansPacket.nRandomSeed.n);
+        CSingleton<CRandomTable>.Instance.SetRandomSeed(ansPacket.userID.n);
 
         CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-        mgrUnit.RemoveUnit(ansPacket.nTargetKey.n, true);
+        mgrUnit.RemoveUnit(ansPacket.runtimeIndex.n, true);
     }
 
     /// <summary>

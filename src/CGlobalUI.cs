@@ -263,7 +263,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.btt.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.life.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
     }
@@ -274,7 +274,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.btu.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.gold.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
     }
@@ -285,7 +285,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.btw.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.cash.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
     }
@@ -296,18 +296,18 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bvv.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࢻ.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bvw.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bvx.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.tutorialReward.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.level.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.gold.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.curXp.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
 
         // The item list may be null or empty. Each item is added, marked as new and saved one at a
         // time.
-        if (packet.ࢨ != null && packet.ࢨ.array != null && packet.ࢨ.array.Length > 0)
+        if (packet.items != null && packet.items.array != null && packet.items.array.Length > 0)
         {
-            foreach (var packItem in packet.ࢨ.array)
+            foreach (var packItem in packet.items.array)
             {
                 CItem item = new CItem(packItem);
                 if (item != null)
@@ -352,12 +352,12 @@ public class CGlobalUI
         CSystemMessageControl messageControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)
             as CSystemMessageControl;
         // A non-zero value enables the check time; 0 turns it off.
-        messageControl.SetServerCheckTime(packet.btx.n != 0, packet.btx.n);
+        messageControl.SetServerCheckTime(packet.onlyAdmin.n != 0, packet.onlyAdmin.n);
         // An empty notice keeps the previous text, which at start is the default set in the
         // constructor.
-        if (!string.IsNullOrEmpty(packet.bty.str))
+        if (!string.IsNullOrEmpty(packet.strCheckMessage.str))
         {
-            this.SetServerCheckNotice(packet.bty.str);
+            this.SetServerCheckNotice(packet.strCheckMessage.str);
         }
     }
     private void ProcessGS_C_OVERLAP_USER(CGamePacket.GS_C_OVERLAP_USER packet)
@@ -385,11 +385,11 @@ public class CGlobalUI
         // and the stored invite is not overwritten.
         if (!fileControl.etj.GetUI("popup_invite_call(Clone)") && !fileControl.etj.GetUI("popup_PvE_join(Clone)"))
         {
-            this.pvpInviteMsg.senderId = packet.ࡔ.n;
-            this.pvpInviteMsg.senderServer = packet.ࢺ.n;
-            this.pvpInviteMsg.senderName = packet.buv.str;
-            this.pvpInviteMsg.senderText = packet.ࠏ.str;
-            this.pvpInviteMsg.roomNo = packet.ࢤ.n;
+            this.pvpInviteMsg.senderId = packet.send.n;
+            this.pvpInviteMsg.senderServer = packet.index.n;
+            this.pvpInviteMsg.senderName = packet.msg.str;
+            this.pvpInviteMsg.senderText = packet.nick.str;
+            this.pvpInviteMsg.roomNo = packet.enemyMsgIndex.n;
             // The invite stays valid for 13 seconds from arrival. popup_invite_call checks this
             // time.
             this.pvpInviteMsg.expireTime = Time.time + 13f;
@@ -413,7 +413,7 @@ public class CGlobalUI
         }
 
         string text;
-        switch (packet.bux.n)
+        switch (packet.matchUidx.n)
         {
             // Result 0 shows no popup. Results 1 to 3 each show a message, and any other value is
             // ignored.
@@ -442,10 +442,10 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࣄ = packet.ࢊ.n;
-        if (packet.buz.array != null && 0 < packet.buz.array.Length)
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࣄ = packet.code.n;
+        if (packet.pvpUserList.array != null && 0 < packet.pvpUserList.array.Length)
         {
-            foreach (var pvpUser in packet.buz.array)
+            foreach (var pvpUser in packet.pvpUserList.array)
             {
                 CUser user = new CUser();
                 user.bfr = pvpUser.btz.str;
@@ -493,28 +493,28 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ = packet.bva.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bvb.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bvc.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.ࠋ.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bha = packet.bvd.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgh = packet.ࢵ.str;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi = packet.bve.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ = packet.uidx.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.island.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.batteryComp.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.batteryType.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bha = packet.rivalComp.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgh = packet.name.str;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi = packet.code.n;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj = CSingleton<CClock>.Instance.ProcessTime();
         // The list is cleared before refilling so values from an earlier room do not remain. An
         // empty or missing array leaves it empty.
         CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡀ.Clear();
-        if (packet.bvf.array != null && packet.bvf.array.Length > 0)
+        if (packet.items.array != null && packet.items.array.Length > 0)
         {
-            for (int i = 0; i < packet.bvf.array.Length; i++)
+            for (int i = 0; i < packet.items.array.Length; i++)
             {
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡀ.Add(packet.bvf.array[i].n);
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡀ.Add(packet.items.array[i].n);
             }
         }
 
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.etj);
-        if (packet.ࡽ.b)
+        if (packet.isFriend.b)
         {
             CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
             stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.eti.ࠅ);
@@ -547,7 +547,7 @@ public class CGlobalUI
             CUnitControl unitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
             CUserControl userControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL) as CUserControl;
             // A bot user built from the player's own data is added before the scene load starts.
-            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.ࠤ.ࢶ, packet.ࢪ.str));
+            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.ࠤ.ࢶ, packet.invite.str));
 
             fileControl.etj.StartCoroutine(fileControl.etj.LoadScene(CDefine.ࡷ, 0f));
         }
@@ -557,9 +557,9 @@ public class CGlobalUI
             // then is a new connection opened.
             CPVPClient pVPClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP) as CPVPClient;
             pVPClient.Disconnect();
-            pVPClient.pConnectInfo.strName = packet.bvg.str;
-            pVPClient.pConnectInfo.strIP = packet.bvh.str;
-            pVPClient.pConnectInfo.iPort = packet.bvi.n;
+            pVPClient.pConnectInfo.strName = packet.img.str;
+            pVPClient.pConnectInfo.strIP = packet.pattern.str;
+            pVPClient.pConnectInfo.iPort = packet.country.n;
             CDefine.DebugLog(pVPClient.pConnectInfo.strName);
             CDefine.DebugLog(pVPClient.pConnectInfo.strIP);
             CDefine.DebugLog(pVPClient.pConnectInfo.iPort.ToString());
@@ -573,7 +573,7 @@ public class CGlobalUI
         {
             return;
         }
-        this.getItemMessages.Add(new CGlobalUI.stGetItemMessage(packet.ࢴ.str, packet.ࠓ.n, Time.time));
+        this.getItemMessages.Add(new CGlobalUI.stGetItemMessage(packet.ment.str, packet.state.n, Time.time));
     }
     private void ProcessPVP_C_RES_LOGIN(CPVPPacket.PVP_C_RES_LOGIN packet)
     {
@@ -583,7 +583,7 @@ public class CGlobalUI
             return;
         }
         CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
-        stMapInfo mapInfo = cMapControl.GetMapInfo(packet.ࢦ.n);
+        stMapInfo mapInfo = cMapControl.GetMapInfo(packet.result.n);
         // Same rule as room creation: a bld of 0 means no map, and no scene is loaded.
         if (mapInfo.bld == 0)
         {
@@ -612,12 +612,12 @@ public class CGlobalUI
             case CommonNet.ErrorNum.FAIL_SHOP_CASH_TIMEOUT:
                 {
                     string timeoutText = CLocalization.Get("script_shop_cash_timeout");
-                    NGUIPopupSetOkNo(timeoutText, packet.bsg.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.etj);
+                    NGUIPopupSetOkNo(timeoutText, packet.goodId.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.etj);
                 }
                 return;
 
             default:
-                ReceiptFile.Delete(packet.bsg.str);
+                ReceiptFile.Delete(packet.goodId.str);
                 if (packet.sError != 0)
                 {
                     string text = CLocalization.Get("script_shop_cash_completed");
@@ -626,7 +626,7 @@ public class CGlobalUI
                 }
                 ///////////결제성공////////////
                 CShopControl coslotControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-                stShopPrice sSP1 = coslotControl.GetShopCash(packet.bse.n);
+                stShopPrice sSP1 = coslotControl.GetShopCash(packet.pkgIdx.n);
                 // A ࠃ of 0 means no shop entry for this index. The handler stops before any values
                 // or UI change.
                 if (sSP1.ࠃ == 0)
@@ -639,8 +639,8 @@ public class CGlobalUI
                 // The quest progress value is the sum of the two price fields aym and ayn.
                 cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.aym + sSP1.ayn);
 
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bsf.n;
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࢴ.n;
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.errCode.n;
+                CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.wallet.n;
                 SetMainUI(fileControl.etj);
 
                 CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
@@ -655,7 +655,7 @@ public class CGlobalUI
                 object param = null;
                 if (cEventControl.CheckEventEnable(E_EVENT_TYPE.cash_buy))
                 {
-                    CEventProcess event_item = cEventControl.GetEventItem(packet.bse.n, 0, 0);
+                    CEventProcess event_item = cEventControl.GetEventItem(packet.pkgIdx.n, 0, 0);
                     if (!event_item.ࢂ)
                     {
                         targetMethod = "PopupEventContinue";
@@ -681,13 +681,13 @@ public class CGlobalUI
         }
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
-        CEventProcess cEvent_item = cEventControl.FindEventItem(packet.ࠔ.n, packet.ࡾ.n);
+        CEventProcess cEvent_item = cEventControl.FindEventItem(packet.playCount.n, packet.nextTime.n);
 
         string str = null;
 
-        if (packet.bzh.b)
+        if (packet.isMail.b)
         {
-            cEventControl.ClearEventItem(packet.ࠔ.n);
+            cEventControl.ClearEventItem(packet.playCount.n);
         }
 
         if (cEvent_item != null)
@@ -713,20 +713,20 @@ public class CGlobalUI
         }
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-        stShopPrice sSP = cControl.GetShopGold(packet.bsm.n);
+        stShopPrice sSP = cControl.GetShopGold(packet.gold.n);
         if (sSP.ࠃ == 0)
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bsn.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bso.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bsp.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.cash.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.pkgIdx.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.errCode.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.gold_buy))
         {
-            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.bsm.n, 0, 0);
+            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.gold.n, 0, 0);
             // For an event item not yet done, the event request is sent and a waiting popup is
             // shown. The coroutine receives 10 to close it. The success popup below is still shown
             // either way.
@@ -760,21 +760,21 @@ public class CGlobalUI
         }
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-        stShopPrice slotLife = cControl.GetShopLife(packet.bsq.n);
+        stShopPrice slotLife = cControl.GetShopLife(packet.battery.n);
         if (slotLife.ࠃ == 0)
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࡔ.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bss.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bsr.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.ࠑ.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.cash.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.pkgIdx.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.buildTime.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.errCode.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.life_buy))
         {
-            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.bsq.n, 0, 0);
+            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.battery.n, 0, 0);
             // Same event-continue flow as the gold purchase, with the same wait value of 10.
             if (!cEvent_item.ࢂ)
             {
@@ -811,7 +811,7 @@ public class CGlobalUI
         }
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-        stShopPrice slotCash = cControl.GetShopCash(packet.bsa.n);
+        stShopPrice slotCash = cControl.GetShopCash(packet.errCode.n);
         if (slotCash.ࠃ == 0)
         {
             return;
@@ -820,18 +820,18 @@ public class CGlobalUI
         CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
 
         string productId = string.Empty;
-        if (packet.ࡴ.array != null && packet.ࡴ.array.Length > 0)
+        if (packet.mailList.array != null && packet.mailList.array.Length > 0)
         {
-            for (int i = 0; i < packet.ࡴ.array.Length; i++)
+            for (int i = 0; i < packet.mailList.array.Length; i++)
             {
                 // Every string in the array is joined without a separator to form the product id.
                 // An empty or missing array gives an empty id.
-                productId += packet.ࡴ.array[i].str;
+                productId += packet.mailList.array[i].str;
             }
         }
 
         // The result arrives later in PurchaseCallback. The packet's guid is passed as a string.
-        BillingManager.ࠈ.Purchase(packet.bsa.n, productId, packet.bsb.guid.ToString(), new Action<string>(this.PurchaseCallback));
+        BillingManager.ࠈ.Purchase(packet.errCode.n, productId, packet.guid.guid.ToString(), new Action<string>(this.PurchaseCallback));
     }
     private void ProcessGS_C_OPTION_REVIEW(CGamePacket.GS_C_OPTION_REVIEW packet)
     {
@@ -847,7 +847,7 @@ public class CGlobalUI
             return;
         }
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bwb.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.isReview.n;
         SetMainUI(fileControl.etj);
 
         int sum = 10;
@@ -863,14 +863,14 @@ public class CGlobalUI
         fileControl.etj.EH_btn_popup_empty();
 
         CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
-        cQuestControl.SetQuestClear(packet.byn.n, packet.byo.n, packet.ࡌ.n, packet.ࢉ.b, packet.byp.n);
+        cQuestControl.SetQuestClear(packet.index.n, packet.xp.n, packet.success.n, packet.is_mail.b, packet.level.n);
 
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.byq.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.byr.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.ࢭ.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ex.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.curXp.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.maxXp.n;
         SetMainUI(fileControl.etj);
 
-        int index = packet.byn.n;
+        int index = packet.index.n;
         CQuestPopup.ࢨ.ShowQuestRewardPopup(index);
     }
     private void ProcessGS_C_SHARE_REWARD(CGamePacket.GS_C_SHARE_REWARD packet)
@@ -898,10 +898,10 @@ public class CGlobalUI
         // Keeps the old bge value so the gain can be shown. Only a positive difference produces
         // the reward popup; otherwise the share flow continues directly.
         int sum = CSingleton<CClient>.Instance.ࠤ.ࢶ.bge;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bzu.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.state.n;
         SetMainUI(fileControl.etj);
 
-        int result = packet.bzu.n - sum;
+        int result = packet.state.n - sum;
         if (result > 0)
         {
             string text = string.Empty;
@@ -925,20 +925,20 @@ public class CGlobalUI
         }
 
         // The null check after new never succeeds, because a constructor never returns null.
-        CItem cItem = new CItem(packet.bry);
+        CItem cItem = new CItem(packet.item);
         if (cItem == null)
         {
             return;
         }
         CSingleton<CClient>.Instance.ࠤ.ࢶ.AddItem(cItem);
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.brs.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.brt.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bru.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡏ = packet.brv.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhi = packet.ࡃ.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡩ = packet.brw.b;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhh = packet.ࠅ.b;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡼ = packet.brx.time;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.gold.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.itemIdx.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.price.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡏ = packet.isKeep.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhi = packet.isPlus.n;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡩ = packet.isPurchase.b;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhh = packet.isNew.b;
+        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡼ = packet.time.time;
 
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
 

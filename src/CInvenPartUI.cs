@@ -345,7 +345,7 @@ public class CInvenPartUI : CUI
         ActiveUI("seleted_tab_dragon", false);
         SetListMode(m_eListMode, false);
 
-        m_eSelectPart = (CItemInfo.e_Part)p.bnItemType.Value;
+        m_eSelectPart = (CItemInfo.e_Part)p.type.n;
         switch (m_eSelectPart)
         {
             case CItemInfo.e_Part.weapon:
@@ -405,18 +405,18 @@ public class CInvenPartUI : CUI
         // Items of the chosen part are dropped before the reply is merged, so the server list
         // replaces them instead of adding duplicates.
         myInfo.RemoveItemListParts(m_eSelectPart);
-        if (p.pkItemList.array != null && p.pkItemList.array.Length > 0)
+        if (p.itemList.array != null && p.itemList.array.Length > 0)
         {
             int array_num = 0;
-            foreach (CGamePacket.PackItem it in p.pkItemList.array)
+            foreach (CGamePacket.PackItem it in p.itemList.array)
             {
                 CItem cItem = new CItem(it);
                 // Rate counts are read from the second list by position. They are trusted only
                 // when both lists have the same length; otherwise no item from this reply is
                 // added.
-                if (p.pkItemList.array.Length == p.pkItemList2.array.Length)
+                if (p.itemList.array.Length == p.bitNum.array.Length)
                 {
-                    cItem.m_iRateCount = p.pkItemList2.array[array_num].Value;
+                    cItem.m_iRateCount = p.bitNum.array[array_num].n;
                     myInfo.AddItem(cItem);
                 }
                 array_num++;
@@ -444,16 +444,16 @@ public class CInvenPartUI : CUI
         string previewKey = string.Empty;
 
         CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
-        CItem checkItem = myInfo.GetItem(p.nItemKey1.Value);
+        CItem checkItem = myInfo.GetItem(p.uidx.n);
         if (checkItem != null)
         {
             if (!checkItem.m_bEquip)
             {
-                myInfo.EquipItem(p.nItemKey1.Value);
+                myInfo.EquipItem(p.uidx.n);
             }
             else
             {
-                myInfo.UnEquipItem(p.nItemKey1.Value);
+                myInfo.UnEquipItem(p.uidx.n);
             }
 
             if (((m_eSelectPart == CItemInfo.e_Part.weapon) || (m_eSelectPart == CItemInfo.e_Part.armor)))
@@ -485,16 +485,16 @@ public class CInvenPartUI : CUI
         CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
         // The gained amount is the new total minus the old one. For example, 1,200 before and
         // 1,750 after shows 550 gold.
-        int addCount = p.pkCount.Value - myInfo.m_iGold;
-        myInfo.m_iGold = p.pkCount.Value;
+        int addCount = p.price.n - myInfo.m_iGold;
+        myInfo.m_iGold = p.price.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("Sell your equipment and has obtained a " + InsertComma(addCount.ToString()) + "gold.", 0, "RemovePopupUI", this);
 
-        if (p.MCIC.array != null)
+        if (p.itemList.array != null)
         {
-            for (int i = 0; i < p.MCIC.array.Length; i++)
+            for (int i = 0; i < p.itemList.array.Length; i++)
             {
-                myInfo.RemoveItem(p.MCIC.array[i].nItemIndex.Value);
+                myInfo.RemoveItem(p.itemList.array[i].uidx.n);
             }
         }
 
@@ -515,9 +515,9 @@ public class CInvenPartUI : CUI
         fc.SaveFile();
 
         DestroyTweenType("Btt_inven_rarity_Set", typeof(TweenScale));
-        CItem cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(p.m_cItem.nItemIndex.Value);
-        cItem.Copy(p.m_cItem);
-        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iGold = p.m_iGold.Value;
+        CItem cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(p.item.uidx.n);
+        cItem.Copy(p.item);
+        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iGold = p.price.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         foreach (int key in m_listInvenItem.Keys)
         {
@@ -544,13 +544,13 @@ public class CInvenPartUI : CUI
         fc.SaveFile();
 
         DestroyTweenType("Btt_inven_rarity_Set", typeof(TweenScale));
-        CItem cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(p.m_cItem.nItemIndex.Value);
-        cItem.Copy(p.m_cItem);
-        cItem.m_iRateCount = p.m_iRateCount.Value;
-        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iCash = p.m_iCash.Value;
-        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iGold = p.m_iGold.Value;
+        CItem cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(p.item.uidx.n);
+        cItem.Copy(p.item);
+        cItem.m_iRateCount = p.price.n;
+        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iCash = p.up_pay.n;
+        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iGold = p.is_status.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
-        EndRarityUp(cItem, p.m_bSuccess.value);
+        EndRarityUp(cItem, p.is_upgrade.b);
     }
 
     #region UI_Control

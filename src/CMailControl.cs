@@ -57,9 +57,9 @@ public class CMailControl : CControl
 		// _nIndex counts only gacha items (categories 10, 11 and 20), so it is their position
 		// among gacha items, not among all received items.
 		int _nIndex = 0;
-		if (packet.m_aItems.array != null)
+		if (packet.item_list.array != null)
 		{
-			foreach (CGamePacket.PackItem t in packet.m_aItems.array)
+			foreach (CGamePacket.PackItem t in packet.item_list.array)
 			{
 				CItem _citem = new CItem(t);	
 				if (_citem != null)
@@ -91,11 +91,11 @@ public class CMailControl : CControl
 		}
 
 		// 재화 정보 갱신
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nGold = packet.m_nGold.n;
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nCash = packet.m_nCash.n;
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nCash2 = packet.m_nCash2.n;
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nCrystal = packet.m_nCrystal.n;
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nLife = packet.m_nLife.n;
+		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nGold = packet.errCode.n;
+		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nCash = packet.level.n;
+		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nCash2 = packet.ex.n;
+		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nCrystal = packet.curXp.n;
+		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nLife = packet.maxXp.n;
 						
 		CSingleton<CGlobalUI>.Instance.SetMainUI(etj);		
 		
@@ -103,14 +103,14 @@ public class CMailControl : CControl
 		CollectReceiveMailItemShowMessage(packet);
 		
 		//일단 우편 수신확인을 한 내용은 즉시 제거함.
-		if (packet.m_aMailSeqs.array != null && 0 < packet.m_aMailSeqs.array.Length)
+		if (packet.mail_indexList.array != null && 0 < packet.mail_indexList.array.Length)
 		{
-			for (int i = 0; i < packet.m_aMailSeqs.array.Length; ++i)
+			for (int i = 0; i < packet.mail_indexList.array.Length; ++i)
 			{
 				// This removal has to come after CollectReceiveMailItemShowMessage, which looks
 				// each claimed sequence up in m_dicMailList to total the rewards; removing first
 				// would leave it nothing to report.
-				m_dicMailList.Remove(packet.m_aMailSeqs.array[i].n);
+				m_dicMailList.Remove(packet.mail_indexList.array[i].n);
 			}
 		}
 		etj.EditUILabelText("txt_num_event", m_dicMailList.Count.ToString());
@@ -128,13 +128,13 @@ public class CMailControl : CControl
 		Dictionary<eContentType, int> dicReceiveMailItemInfo = new Dictionary<eContentType, int>();
 		
 		// 선물 정보 종류 수집
-		if (packet.m_aMailSeqs.array != null && 0 < packet.m_aMailSeqs.array.Length)
+		if (packet.mail_indexList.array != null && 0 < packet.mail_indexList.array.Length)
 		{
-			for (int i = 0; i < packet.m_aMailSeqs.array.Length; ++i)
+			for (int i = 0; i < packet.mail_indexList.array.Length; ++i)
 			{
-				if (m_dicMailList.ContainsKey(packet.m_aMailSeqs.array[i].n))	// 선물 리스트
+				if (m_dicMailList.ContainsKey(packet.mail_indexList.array[i].n))	// 선물 리스트
 				{
-					stMailInfo itemTmp = m_dicMailList[packet.m_aMailSeqs.array[i].n];
+					stMailInfo itemTmp = m_dicMailList[packet.mail_indexList.array[i].n];
 					
 					if (!dicReceiveMailItemInfo.ContainsKey(itemTmp.m_eMailItemType))		// 수집
 						dicReceiveMailItemInfo.Add(itemTmp.m_eMailItemType, 0);

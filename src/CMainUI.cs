@@ -679,7 +679,7 @@ public class CMainUI : CUI {
 			}
 
 		
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iExp = pPacket.exp.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iExp = pPacket.result.n;
 
 			SetCharacterUI();
 
@@ -844,20 +844,20 @@ public class CMainUI : CUI {
 			// to it.
 			pUserInfo.ResetClearMapInfo();
 			
-			if( pPacket.clearMaps.array != null )
+			if( pPacket.clear_map_list.array != null )
 			{
-				if( pPacket.clearMaps.array.Length > 0 )
+				if( pPacket.clear_map_list.array.Length > 0 )
 				{
-					for( int i = 0; i < pPacket.clearMaps.array.Length; ++i )
+					for( int i = 0; i < pPacket.clear_map_list.array.Length; ++i )
 					{
 						stClearMapInfo sItem;
 						sItem				=	new stClearMapInfo();
-						sItem.iMapIndex 		= 	pPacket.clearMaps.array[i].mapIndex.n;
-						sItem.eRank			= (CUnitControl.e_Rank)pPacket.clearMaps.array[i].rank.n;
-						sItem.iScore		=	pPacket.clearMaps.array[i].score.n;
-						sItem.iClearCount			=	pPacket.clearMaps.array[i].clearCount.n;
-						sItem.tClearTime		=	pPacket.clearMaps.array[i].clearTime.time;
-						sItem.iBestTime			=	pPacket.clearMaps.array[i].bestTime.n;
+						sItem.iMapIndex 		= 	pPacket.clear_map_list.array[i].idx.n;
+						sItem.eRank			= (CUnitControl.e_Rank)pPacket.clear_map_list.array[i].star.n;
+						sItem.iScore		=	pPacket.clear_map_list.array[i].score.n;
+						sItem.iClearCount			=	pPacket.clear_map_list.array[i].full.n;
+						sItem.tClearTime		=	pPacket.clear_map_list.array[i].time.time;
+						sItem.iBestTime			=	pPacket.clear_map_list.array[i].boss.n;
 
 						// Ranks at Level_4 or above count as perfect clears.
 						if( (int)(sItem.eRank) >= (int)CUnitControl.e_Rank.Level_4  )

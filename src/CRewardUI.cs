@@ -534,18 +534,18 @@ public class CRewardUI : CUI
         EditUILabelText("Label_pick_00", null, "script_pick_it");
         EditButtonLinkFunction("Btt_pick", "EH_btn_RewardStart", UIButtonMessage.Trigger.OnClick);
 
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_ucLife = kResult.ucLeftLife.Value;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iCash = kResult.iCash.Value;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iGold = kResult.iGold.Value;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iPointCount = kResult.iPointCount.Value;
+        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_ucLife = kResult.battery.n;
+        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iCash = kResult.curhave.n;
+        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iGold = kResult.hit.n;
+        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iPointCount = kResult.itemIdx.n;
 
         m_bLotteryBoardSlot = true;
 
-        m_sSelectCard = kResult.sResult.Value;
+        m_sSelectCard = kResult.itemCount.n;
 		m_iRemainCount--;
 
-        m_eSelected = (eContentType)kResult.iSelectedType.Value;
-		m_SelectedValue = kResult.iSelectedCount.Value;
+        m_eSelected = (eContentType)kResult.itemUidx.n;
+		m_SelectedValue = kResult.lottoKind.n;
 
         // The states before this pick are kept because RewardResultPopup and RewardStart_Finished
         // need them. A card that was already picked yields "Boom!" instead of "Win!!".
@@ -611,7 +611,7 @@ public class CRewardUI : CUI
 			DisablePickSlot();
 		}
 
-        Int64 i64NewItemId = kResult.i64ItemId.Value; //해당 아이템의 DB Id를 부여함.
+        Int64 i64NewItemId = kResult.isEvent.n; //해당 아이템의 DB Id를 부여함.
         if (0 <= m_sSelectCard && i64NewItemId > 0)
         {
             if (m_dicLotteryBoard[m_sSelectCard] != null && m_dicLotteryBoard[m_sSelectCard].m_kItem != null)

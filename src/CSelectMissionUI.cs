@@ -225,16 +225,16 @@ public class CSelectMissionUI : CUI
         // packet reads as uncleared afterward.
         user.ResetClearMapInfo();
 
-        if (rPacket.clearMapInfoArray.array != null && rPacket.clearMapInfoArray.array.Length > 0)
+        if (rPacket.clear_map_list.array != null && rPacket.clear_map_list.array.Length > 0)
         {
-            for (int i = 0; i < rPacket.clearMapInfoArray.array.Length; i++)
+            for (int i = 0; i < rPacket.clear_map_list.array.Length; i++)
             {
                 stClearMapInfo info = new stClearMapInfo();
-                info.iMapID = rPacket.clearMapInfoArray.array[i].iMapID.Value;
-                info.iRank = (CUnitControl.e_Rank)rPacket.clearMapInfoArray.array[i].iRank.Value;
-                info.iReward = rPacket.clearMapInfoArray.array[i].iReward.Value;
-                info.iAccounID = rPacket.clearMapInfoArray.array[i].iAccountDBID.Value;
-                info.dtClearTime = rPacket.clearMapInfoArray.array[i].tClearTime.time;
+                info.iMapID = rPacket.clear_map_list.array[i].idx.n;
+                info.iRank = (CUnitControl.e_Rank)rPacket.clear_map_list.array[i].star.n;
+                info.iReward = rPacket.clear_map_list.array[i].full.n;
+                info.iAccounID = rPacket.clear_map_list.array[i].score.n;
+                info.dtClearTime = rPacket.clear_map_list.array[i].time.time;
                 // A clear at rank C or better sets bSignPage. That flag removes the first-clear
                 // mission reward from the expected-reward estimate, and C or better is also the
                 // threshold that unlocks the next stage.
@@ -277,22 +277,22 @@ public class CSelectMissionUI : CUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GetMainUserInfo().life = rPacket.life.Value;  // 사용하고 난 lp, 갱신돼면 보여지는 것이니 아무 변경도 안됨
-        CSingleton<CClient>.Instance.GetMainUserInfo().dia = rPacket.dia.Value;    // 현재 남은 보유 다이아
-        CSingleton<CClient>.Instance.GetMainUserInfo().gold = rPacket.gold.Value;  // 현재 남은 보유 gold 현재 남은 lp
-        CSingleton<CClient>.Instance.GetMainUserInfo().now_max_life = rPacket.max_life.Value;
-        CSingleton<CClient>.Instance.GetMainUserInfo().battle_point = rPacket.battle_point.Value;  // 던전도전포인트 채우기
-        CSingleton<CClient>.Instance.GetMainUserInfo().play_key = rPacket.play_key.str;
-        CSingleton<CClient>.Instance.GetMainUserInfo().play_time = rPacket.play_time.Value;    // play_time : 시간
+        CSingleton<CClient>.Instance.GetMainUserInfo().life = rPacket.err_code.n;  // 사용하고 난 lp, 갱신돼면 보여지는 것이니 아무 변경도 안됨
+        CSingleton<CClient>.Instance.GetMainUserInfo().dia = rPacket.next_reward_time.n;    // 현재 남은 보유 다이아
+        CSingleton<CClient>.Instance.GetMainUserInfo().gold = rPacket.battery.n;  // 현재 남은 보유 gold 현재 남은 lp
+        CSingleton<CClient>.Instance.GetMainUserInfo().now_max_life = rPacket.level.n;
+        CSingleton<CClient>.Instance.GetMainUserInfo().battle_point = rPacket.curExp.n;  // 던전도전포인트 채우기
+        CSingleton<CClient>.Instance.GetMainUserInfo().play_key = rPacket.leftTime.str;
+        CSingleton<CClient>.Instance.GetMainUserInfo().play_time = rPacket.itemBuildTime.n;    // play_time : 시간
         CSingleton<CClient>.Instance.GetMainUserInfo().play_server_tick = CSingleton<CClock>.Instance.ProcessTime();
 
         // Party members from any earlier start are dropped before the new list is copied in.
         CSingleton<CClient>.Instance.GetMainUserInfo().clientUserInfo.Clear();
-        if (rPacket.userInfoArray.array != null && rPacket.userInfoArray.array.Length > 0)
+        if (rPacket.history.array != null && rPacket.history.array.Length > 0)
         {
-            for (int i = 0; i < rPacket.userInfoArray.array.Length; i++)
+            for (int i = 0; i < rPacket.history.array.Length; i++)
             {
-                CSingleton<CClient>.Instance.GetMainUserInfo().clientUserInfo.Add(rPacket.userInfoArray.array[i].Value);
+                CSingleton<CClient>.Instance.GetMainUserInfo().clientUserInfo.Add(rPacket.history.array[i].n);
             }
         }
 
@@ -315,7 +315,7 @@ public class CSelectMissionUI : CUI
 
         string strUIName;
 
-        switch ((CGamePacket.e_Matching)rPacket.matching.Value)
+        switch ((CGamePacket.e_Matching)rPacket.errCode.n)
         {
             case CGamePacket.e_Matching.fail:
 

@@ -270,11 +270,11 @@ public class CQuestControl : CControl
     public void SetQuestProcess( CGamePacket.GS_C_QUEST_LIST _packetList)
     {
         // 현재 진행중인 Quest 갱신.
-        if(_packetList.arrQuestinfo.array != null)
+        if(_packetList.questList.array != null)
         {
             // Inner linear search is O(quests x packet entries). A packet entry whose index is not
             // in the table is ignored.
-            foreach(CGamePacket.PackQuest a in _packetList.arrQuestinfo.array)
+            foreach(CGamePacket.PackQuest a in _packetList.questList.array)
             {
                 // 하나씩 적용.
                 foreach( int index in m_dicQuestProcess.Keys )
