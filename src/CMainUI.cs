@@ -707,15 +707,15 @@ public class CMainUI : CUI {
 
 			// 사용자 경쟁 랭킹
 			CShopControl	shopControl = (CShopControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SHOP_CONTROL );
-			shopControl.SetRanker( pPacket.ranker.n );
+			shopControl.SetRanker( pPacket.serverTime.n );
 
 			// 출석 체크
-			if( false == pPacket.alreadyChecked.b )
+			if( false == pPacket.result.b )
 			{
-				m_byAttendType	= pPacket.attendType.n;
-				m_byAttendDay	= pPacket.attendDay.n;
-				m_byAttendCount	= pPacket.attendCount.n;
-				m_bAttendBonus	= pPacket.attendBonus.b;
+				m_byAttendType	= pPacket.daySeq.n;
+				m_byAttendDay	= pPacket.monthSeq.n;
+				m_byAttendCount	= pPacket.status.n;
+				m_bAttendBonus	= pPacket.event_type.b;
 			}			
 		}
 		// ----------------------------------------------------------------------------------------------
@@ -906,25 +906,25 @@ public class CMainUI : CUI {
 				return;
 			}
 			
-			CEventShopPopup.sInstance.iState = pPacket.state.n;
+			CEventShopPopup.sInstance.iState = pPacket.eventFailIdx.n;
 			// The expire time is set from the reply's seconds. The Update timer then hides the
 			// button when it runs out.
-			CEventShopPopup.sInstance.SetExpireDateTime( pPacket.expireSec.n );
+			CEventShopPopup.sInstance.SetExpireDateTime( pPacket.getNum.n );
 			int iIndex = 0;
 
 			CEventShopPopup.sInstance.lstEventItem.Clear();
-			if( pPacket.items != null )
+			if( pPacket.eggs != null )
 			{
-				if( pPacket.items.array != null )
+				if( pPacket.eggs.array != null )
 				{
-					foreach( GameServer.CGamePacket.PackItem package in pPacket.items.array )
+					foreach( GameServer.CGamePacket.PackItem package in pPacket.eggs.array )
 					{
 						CItem sItem = new CItem( package );
 						if( null != sItem )
 						{
 							// Prices are read by the same index as items, so the prices array must
 							// be at least as long as the items array.
-							sItem.iPrice = pPacket.prices.array[ iIndex ].n;
+							sItem.iPrice = pPacket.count.array[ iIndex ].n;
 							CEventShopPopup.sInstance.lstEventItem.Add( sItem );
 						}
 						iIndex++;
