@@ -564,7 +564,7 @@ public partial class CEventControl : CControl
                     // Each label is measured through the shared talk label before it is cleared
                     // again, which sizes the button to 1.3 times that width.
                     m_EventMessageProcess.m_ClientTalkLabel.text = m_pSelectBtnText[nIndex];
-                    m_pSelectBtt[nIndex].width = m_EventMessageProcess.m_ClientTalkLabel.erp * 1.3f;
+                    m_pSelectBtt[nIndex].width = m_EventMessageProcess.m_ClientTalkLabel.printedSize.x * 1.3f;
                     m_pSelectBtt[nIndex].height = 25f;
                     m_pSelectBtt[nIndex].Text = m_pSelectBtnText[nIndex];
                     m_pSelectBtt[nIndex].SetTexture(m_pSelectBtt[nIndex].GetTexture());

@@ -2678,7 +2678,7 @@ public class CInvenPartUI : CUI
     int GetCurrentComponentIndex()
     {
         UIDraggablePanel dragPanel = this.GetUIDraggablePanel("select_inven_Panel");
-        Vector4 dragPanelClip = dragPanel.panel.clipRange;
+        Vector4 dragPanelClip = dragPanel.panel.baseClipRegion;
         Transform dragPanelTrans = dragPanel.panel.cachedTransform;
 
         Vector3 localPosition = dragPanelTrans.localPosition;

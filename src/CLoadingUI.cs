@@ -37,7 +37,7 @@ public class CLoadingUI : CUI
         AddDynamicUI(ui.transform, "Anchor", string.Empty);
 
         progressBar = GetUI("Loading_set_Progress_Bar") as UISlider;
-        progressBar.m_fValue = 0.0f;
+        progressBar.value = 0.0f;
 
         CLoadingControl loadingControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_LOADING_CONTROL) as CLoadingControl;
         CSingleton<CGlobalUI>.Instance.ࡌ = loadingControl.GetLoadingText();
@@ -123,13 +123,13 @@ public class CLoadingUI : CUI
         {
             // Unity stops load progress at 0.9 while scene activation is held back, so 0.9 is
             // shown as full and lets the ready message go out.
-            progressBar.m_fValue = async.progress >= 0.9f ? 1f : async.progress;
-            EditUILabelText("Loading_set_txt_loading", "Loading..." + CDefine.FloorPoint(progressBar.m_fValue * 100f, 0).ToString());
+            progressBar.value = async.progress >= 0.9f ? 1f : async.progress;
+            EditUILabelText("Loading_set_txt_loading", "Loading..." + CDefine.FloorPoint(progressBar.value * 100f, 0).ToString());
             if (CSingleton<CClient>.Instance.ὑ.NeedPVPNetWork() == true)
             {
                 // The flag makes the ready message go out only once, even though progress stays at
                 // 1 on every later frame.
-                if (needSendCompleteLoading && progressBar.m_fValue >= 1.0f)
+                if (needSendCompleteLoading && progressBar.value >= 1.0f)
                 {
                     PVPServer.CPVPClient pvp_client = (CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP) as PVPServer.CPVPClient);
                     pvp_client.SendC_PVP_COMPLETE_LOADING();

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Turns one input type on or off; disabling also calls the UI disable input hook.

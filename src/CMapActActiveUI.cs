@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Turns a UI element on or off by key; mbOtherStop is passed on as the third argument.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Resumes all monsters through the map manager on every call this action receives.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Resumes every listed timer condition that is neither ignored nor of another type.

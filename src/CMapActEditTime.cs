@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Adds time to the listed timer conditions, clamped between mnMaxTime and the constant less time

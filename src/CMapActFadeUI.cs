@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Fades a UI element by key with no start delay over mfTime seconds.

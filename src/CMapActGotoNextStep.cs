@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Moves the map to its next step; every call advances one more step.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Ends a duel and picks the winner by remaining HP percent, then moves to the result state after

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 public class CMapActPlaySound : CMapAction
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Lets a stopped script run again by clearing its stop flag; unknown keys are ignored.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Resets the game camera to the given angles, always passing 30 as the third argument.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Makes every monster whose map item unit key is in the list cast each listed skill, on every

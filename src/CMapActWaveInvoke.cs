@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Spawns waves from the wave info under mnKey, checking once per second and summoning when the

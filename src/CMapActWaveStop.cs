@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Asks the map manager to stop the wave with the given key on every call; the key matches a wave

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Valbetix.Game;
 
 /// <summary>
 /// Base for a map script condition; the map manager reads mnGotoScript, mlstNextScript and

@@ -506,7 +506,7 @@ public class CPatchUI : CUI
             {
                 UITweener tweener = (UITweener)aCom[j];
 
-                fLastCellDelay = tweener.fDelay;
+                fLastCellDelay = tweener.delay;
             }
         }
         StartCoroutine(LoopingLoadImage(fLastCellDelay));

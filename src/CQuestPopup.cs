@@ -343,7 +343,7 @@ public class CQuestPopup : MonoBehaviour
                     if(cTypeCheck == typeof(UISlider))
                     {
                         UISlider cTSlider = (UISlider)cUISlider[i];
-                        cTSlider.sliderValue = fClearNum;
+                        cTSlider.value = fClearNum;
                     }
                 }
             }

@@ -134,7 +134,7 @@ public class CSelectMissionUI : CUI
             UIPanel missionPanel = (UIPanel)GetUI("select_mission_Panel");
             Vector3 localPos = GetUIDraggablePanelLastPos("select_mission_Panel");
 
-            if (localPos.x < -missionPanel.finalClipRegion.z / 2)
+            if (localPos.x < -missionPanel.baseClipRegion.z / 2)
             {
                 ActiveUI("mission_Frontarrow", true, true);
             }
@@ -146,7 +146,7 @@ public class CSelectMissionUI : CUI
             UIGrid mapGrid = (UIGrid)GetUI("select_mission_grid");
             // The back arrow shows while the panel has not yet scrolled to the last grid cell,
             // which sits (childCount - 1) * cellWidth past the first.
-            if (localPos.x > missionPanel.finalClipRegion.z - ((mapGrid.transform.childCount - 1) * mapGrid.cellWidth) - missionPanel.finalClipRegion.z / 2)
+            if (localPos.x > missionPanel.baseClipRegion.z - ((mapGrid.transform.childCount - 1) * mapGrid.cellWidth) - missionPanel.baseClipRegion.z / 2)
             {
                 ActiveUI("mission_Backarrow", true, true);
             }
