@@ -2677,7 +2677,7 @@ public class CInvenPartUI : CUI
     }
     int GetCurrentComponentIndex()
     {
-        UIDraggablePanel dragPanel = this.GetUIDraggablePanel("select_inven_Panel");
+        UIDraggablePanel dragPanel = (UIDraggablePanel)this.GetUIDraggablePanel("select_inven_Panel");
         Vector4 dragPanelClip = dragPanel.panel.baseClipRegion;
         Transform dragPanelTrans = dragPanel.panel.cachedTransform;
 

@@ -42,12 +42,16 @@ public class UIRoot : MonoBehaviour
         s_roots.Remove(this);
     }
 
-    // Sends funcName to every object under every active UI root.
+    // Sends funcName to every active object under every active UI root.
     public static void Broadcast(string funcName)
     {
         UIRoot[] roots = s_roots.ToArray();
         for (int i = 0; i < roots.Length; ++i)
-            roots[i].BroadcastMessage(funcName, SendMessageOptions.DontRequireReceiver);
+        {
+            Transform[] objects = roots[i].GetComponentsInChildren<Transform>();
+            for (int j = 0; j < objects.Length; ++j)
+                objects[j].gameObject.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
+        }
     }
 }
 

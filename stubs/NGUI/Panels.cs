@@ -1,4 +1,5 @@
 // Stand-in for NGUI's panels (UIPanel, UIDraggablePanel, SpringPanel, UICenterOnChild, UIGrid): a panel keeps its clip region and alpha; dragging and springing move its position.
+using System;
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour
@@ -78,7 +79,7 @@ public class SpringPanel : MonoBehaviour
     void Update()
     {
         Vector3 before = transform.localPosition;
-        Vector3 after = Vector3.Lerp(before, mTarget, 1f - Mathf.Exp(-mStrength * Time.unscaledDeltaTime));
+        Vector3 after = Vector3.Lerp(before, mTarget, 1f - (float)Math.Exp(-mStrength * Time.unscaledDeltaTime));
         bool arrived = (after - mTarget).sqrMagnitude < 0.0001f;
         if (arrived)
             after = mTarget;
