@@ -84,7 +84,7 @@ public class CMainUI : CUI {
 				return;
 
 			m_pNoticeControl.init();
-			pGameClient.SendC_GS_MAIN_ENTER( CSingleton<CNetClient>.Instance.lSessionKey );
+			pGameClient.SendC_GS_MAIN_ENTER( CSingleton<CNetClient>.Instance.ID );
 			CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 			// The waiting popup is closed by the coroutine after 10, unless the entry reply
 			// arrives first and closes it through EH_btn_popup_empty.
@@ -106,7 +106,7 @@ public class CMainUI : CUI {
 			}
 			
 			// 사용자 이름 표시
-			string pszName = CSingleton<CNetClient>.Instance.szUserName;
+			string pszName = CSingleton<CNetClient>.Instance.m_strNickName;
 			// An empty or null name hides the name label.
 			if( pszName == string.Empty || pszName == null )
 			{
@@ -535,7 +535,7 @@ public class CMainUI : CUI {
 				}
 			}
 
-			EditUILabelText( "txt_player_name", CSingleton<CNetClient>.Instance.szUserName );
+			EditUILabelText( "txt_player_name", CSingleton<CNetClient>.Instance.m_strNickName );
 			ResetProfileImage("img_player_profile");
 
 			GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
@@ -679,7 +679,7 @@ public class CMainUI : CUI {
 			}
 
 		
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iExp = pPacket.exp.n;
+			CSingleton<CClient>.Instance.pUser.pUserInfo.iExp = pPacket.result.n;
 
 			SetCharacterUI();
 
@@ -707,15 +707,15 @@ public class CMainUI : CUI {
 
 			// 사용자 경쟁 랭킹
 			CShopControl	shopControl = (CShopControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SHOP_CONTROL );
-			shopControl.SetRanker( pPacket.ranker.n );
+			shopControl.SetRanker( pPacket.serverTime.n );
 
 			// 출석 체크
-			if( false == pPacket.alreadyChecked.b )
+			if( false == pPacket.result.b )
 			{
-				m_byAttendType	= pPacket.attendType.n;
-				m_byAttendDay	= pPacket.attendDay.n;
-				m_byAttendCount	= pPacket.attendCount.n;
-				m_bAttendBonus	= pPacket.attendBonus.b;
+				m_byAttendType	= pPacket.daySeq.n;
+				m_byAttendDay	= pPacket.monthSeq.n;
+				m_byAttendCount	= pPacket.status.n;
+				m_bAttendBonus	= pPacket.event_type.b;
 			}			
 		}
 		// ----------------------------------------------------------------------------------------------
@@ -844,20 +844,20 @@ public class CMainUI : CUI {
 			// to it.
 			pUserInfo.ResetClearMapInfo();
 			
-			if( pPacket.clearMaps.array != null )
+			if( pPacket.clear_map_list.array != null )
 			{
-				if( pPacket.clearMaps.array.Length > 0 )
+				if( pPacket.clear_map_list.array.Length > 0 )
 				{
-					for( int i = 0; i < pPacket.clearMaps.array.Length; ++i )
+					for( int i = 0; i < pPacket.clear_map_list.array.Length; ++i )
 					{
 						stClearMapInfo sItem;
 						sItem				=	new stClearMapInfo();
-						sItem.iMapIndex 		= 	pPacket.clearMaps.array[i].mapIndex.n;
-						sItem.eRank			= (CUnitControl.e_Rank)pPacket.clearMaps.array[i].rank.n;
-						sItem.iScore		=	pPacket.clearMaps.array[i].score.n;
-						sItem.iClearCount			=	pPacket.clearMaps.array[i].clearCount.n;
-						sItem.tClearTime		=	pPacket.clearMaps.array[i].clearTime.time;
-						sItem.iBestTime			=	pPacket.clearMaps.array[i].bestTime.n;
+						sItem.iMapIndex 		= 	pPacket.clear_map_list.array[i].idx.n;
+						sItem.eRank			= (CUnitControl.e_Rank)pPacket.clear_map_list.array[i].star.n;
+						sItem.iScore		=	pPacket.clear_map_list.array[i].score.n;
+						sItem.iClearCount			=	pPacket.clear_map_list.array[i].full.n;
+						sItem.tClearTime		=	pPacket.clear_map_list.array[i].time.time;
+						sItem.iBestTime			=	pPacket.clear_map_list.array[i].boss.n;
 
 						// Ranks at Level_4 or above count as perfect clears.
 						if( (int)(sItem.eRank) >= (int)CUnitControl.e_Rank.Level_4  )
@@ -906,25 +906,25 @@ public class CMainUI : CUI {
 				return;
 			}
 			
-			CEventShopPopup.sInstance.iState = pPacket.state.n;
+			CEventShopPopup.sInstance.iState = pPacket.eventFailIdx.n;
 			// The expire time is set from the reply's seconds. The Update timer then hides the
 			// button when it runs out.
-			CEventShopPopup.sInstance.SetExpireDateTime( pPacket.expireSec.n );
+			CEventShopPopup.sInstance.SetExpireDateTime( pPacket.getNum.n );
 			int iIndex = 0;
 
 			CEventShopPopup.sInstance.lstEventItem.Clear();
-			if( pPacket.items != null )
+			if( pPacket.eggs != null )
 			{
-				if( pPacket.items.array != null )
+				if( pPacket.eggs.array != null )
 				{
-					foreach( GameServer.CGamePacket.PackItem package in pPacket.items.array )
+					foreach( GameServer.CGamePacket.PackItem package in pPacket.eggs.array )
 					{
 						CItem sItem = new CItem( package );
 						if( null != sItem )
 						{
 							// Prices are read by the same index as items, so the prices array must
 							// be at least as long as the items array.
-							sItem.iPrice = pPacket.prices.array[ iIndex ].n;
+							sItem.iPrice = pPacket.count.array[ iIndex ].n;
 							CEventShopPopup.sInstance.lstEventItem.Add( sItem );
 						}
 						iIndex++;
