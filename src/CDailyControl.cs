@@ -43,9 +43,9 @@ public class CDailyControl : CControl
 
         XmlDocument xmlDoc = new XmlDocument();
 
-        string path = ResourceSwitcher.xmlPath + xmlName;
+        string path = ResourceSwitcher.StreamingAssetFilePath + xmlName;
 
-        if (ResourceSwitcher.resourceLoadType == ResourceSwitcher.EResourceLoadType.Local)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             //스트리밍 에셋에서 가져오기
             Stream stream = CDefine.LoadStreamingAsset(path);
@@ -57,7 +57,7 @@ public class CDailyControl : CControl
         {
             // The update file name comes from the update info, while the decryption key is built
             // from the bundled name, so both sides have to agree on xmlName.
-            path = ResourceSwitcher.xmlUpdatePath + ResourceSwitcher.GetXmlUpdateInfo(xmlName).name;
+            path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(xmlName).completeName;
 
             Stream stream = new MemoryStream(CEncryptor.DecryptToByte(path, "zemi" + Path.GetFileName(xmlName)));
 
@@ -238,11 +238,11 @@ public class CDailyControl : CControl
             // Daily 팝업창 생성.
             GameObject temp = ( GameObject ) GameObject.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/popup_Daily" ) );
 
-            etl.AddDynamicUI( temp.transform, "Anchor" );
-            etl.AddPopupUI( temp.transform.name );
+            UI.AddDynamicUI( temp.transform, "Anchor" );
+            UI.AddPopupUI( temp.transform.name );
             
             // 팝업 닫기 버튼 링크하기.
-            etl.EditButtonLinkScript( "Btt_daily_close", etl, UIButtonMessage.Trigger.OnClick );
+            UI.EditButtonLinkScript( "Btt_daily_close", UI, UIButtonMessage.Trigger.OnClick );
 
 			//무기
 			GameObject weapon = (GameObject)ResourceSwitcher.Load("Atlas/weapon_set", typeof (GameObject));
@@ -273,98 +273,98 @@ public class CDailyControl : CControl
                 
                 // The amount is always written first; the types below that hide the label make
                 // this text invisible.
-                etl.EditUILabelText( itemText, _l[i].grantValue.ToString() );
+                UI.EditUILabelText( itemText, _l[i].grantValue.ToString() );
                 
                 switch(_l[i].rewardType)
                 {
                     case stGachaElement.e_GachaRewardType.life:
-                        etl.EditUISprite( itemSpName, "brench" );
-                        etl.EditScale( itemSpName, new Vector3(32.0f, 32.0f, 1));
+                        UI.EditUISprite( itemSpName, "brench" );
+                        UI.EditScale( itemSpName, new Vector3(32.0f, 32.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.exp:
-                        etl.EditUISprite( itemSpName, "EXP" );
-                        etl.EditScale( itemSpName, new Vector3(36.0f, 36.0f, 1));
+                        UI.EditUISprite( itemSpName, "EXP" );
+                        UI.EditScale( itemSpName, new Vector3(36.0f, 36.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.coin:
-                        etl.EditUISprite( itemSpName, "image_cash" );
-                        etl.EditScale( itemSpName, new Vector3(34.0f, 34.0f, 1));
+                        UI.EditUISprite( itemSpName, "image_cash" );
+                        UI.EditScale( itemSpName, new Vector3(34.0f, 34.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.cash:
-                        etl.EditUISprite( itemSpName, "image_cash03" );
+                        UI.EditUISprite( itemSpName, "image_cash03" );
                         // 보상내역 위치 보정
-                        etl.EditScale( itemSpName, new Vector3(45.0f, 45.0f, 1 ) );
+                        UI.EditScale( itemSpName, new Vector3(45.0f, 45.0f, 1 ) );
                         // Types that hide the amount label move the icon to this fixed position so
                         // it fills the slot on its own.
-                        etl.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-                        etl.ActiveUI( itemText, false );
+                        UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+                        UI.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.presentPoint:
-                        etl.EditUISprite( itemSpName, "AP" );
-                        etl.EditScale( itemSpName, new Vector3(26.0f, 36.0f, 1));
+                        UI.EditUISprite( itemSpName, "AP" );
+                        UI.EditScale( itemSpName, new Vector3(26.0f, 36.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.bluePrint:
-                        etl.EditUISprite( itemSpName, "paper" );
-                        etl.EditScale( itemSpName, new Vector3(36.0f, 36.0f, 1));
+                        UI.EditUISprite( itemSpName, "paper" );
+                        UI.EditScale( itemSpName, new Vector3(36.0f, 36.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.couponNormal:
-                        etl.EditUISprite( itemSpName, "itempack_coin" );
-                        etl.EditScale( itemSpName, new Vector3(32.0f, 42.0f, 1));
+                        UI.EditUISprite( itemSpName, "itempack_coin" );
+                        UI.EditScale( itemSpName, new Vector3(32.0f, 42.0f, 1));
                         // 보상내역 위치 보정
-                        etl.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-                        etl.ActiveUI( itemText, false );
+                        UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+                        UI.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.couponPremium:
-                        etl.EditUISprite( itemSpName, "itempack_cash" );
-                        etl.EditScale( itemSpName, new Vector3(32.0f, 42.0f, 1));
+                        UI.EditUISprite( itemSpName, "itempack_cash" );
+                        UI.EditScale( itemSpName, new Vector3(32.0f, 42.0f, 1));
                         // 보상내역 위치 보정
-                        etl.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-                        etl.ActiveUI( itemText, false );
+                        UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+                        UI.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.weapon:
-						etl.EditUISpriteAtlas(itemSpName, weaponItems);
+						UI.EditUISpriteAtlas(itemSpName, weaponItems);
 					
 						// For equipment, grantValue is an item id rather than an amount, and the
 						// icon comes from that item's detail image on the matching atlas.
 						CItemInfo equipInfo = pItemControl.GetItemInfo(_l[i].grantValue);
-						etl.EditUISprite(itemSpName, equipInfo.sDetailImg);
+						UI.EditUISprite(itemSpName, equipInfo.resName);
 						// 보상내역 위치 보정
-						etl.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
-						etl.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-						etl.ActiveUI( itemText, false );
+						UI.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
+						UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+						UI.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.armor:
-						etl.EditUISpriteAtlas(itemSpName, armorItems);
+						UI.EditUISpriteAtlas(itemSpName, armorItems);
 						
 						CItemInfo arInfo = pItemControl.GetItemInfo(_l[i].grantValue);
-						etl.EditUISprite(itemSpName, arInfo.sDetailImg);
+						UI.EditUISprite(itemSpName, arInfo.resName);
 						// 보상내역 위치 보정
-						etl.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
-						etl.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-						etl.ActiveUI( itemText, false );
+						UI.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
+						UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+						UI.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.necklace:
                     // Necklaces, rings and earrings share the rune atlas.
                     case stGachaElement.e_GachaRewardType.ring:
                     case stGachaElement.e_GachaRewardType.earring:
-						etl.EditUISpriteAtlas(itemSpName, runeItems);
+						UI.EditUISpriteAtlas(itemSpName, runeItems);
 						
 						CItemInfo equip = pItemControl.GetItemInfo(_l[i].grantValue);
-						etl.EditUISprite(itemSpName, equip.sDetailImg);
+						UI.EditUISprite(itemSpName, equip.resName);
 						// 보상내역 위치 보정
-						etl.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
-						etl.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-						etl.ActiveUI( itemText, false );
+						UI.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
+						UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+						UI.ActiveUI( itemText, false );
                         break;
                 }
 
                 /// 보상내역 강조 Effect
                 if (_count > i)
                 {
-                    etl.ActiveUI( markTsfName, true );
+                    UI.ActiveUI( markTsfName, true );
                 }
                 else if(_count == i)
                 {
-                    etl.AddImpactUI( markTsfName, 0.2f, 1.0f, 3.0f, 2, true , false);
+                    UI.AddImpactUI( markTsfName, 0.2f, 1.0f, 3.0f, 2, true , false);
                 }
             }
         }
@@ -384,11 +384,11 @@ public class CDailyControl : CControl
 
             ///    UI 데이터 만들기
 			GameObject tempGO = ( GameObject ) GameObject.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/popup_Daily02" ) );
-            etl.AddDynamicUI(tempGO.transform, "Anchor");
-            etl.AddPopupUI(tempGO.transform.name);
+            UI.AddDynamicUI(tempGO.transform, "Anchor");
+            UI.AddPopupUI(tempGO.transform.name);
 
             /// 팝업 닫기 버튼 링크
-            etl.EditButtonLinkScript("Btt_daily_close", etl, UIButtonMessage.Trigger.OnClick);
+            UI.EditButtonLinkScript("Btt_daily_close", UI, UIButtonMessage.Trigger.OnClick);
 
             ///    기본 보상 및 누적 보상
             stGachaElement.e_GachaRewardType _rewardType;
@@ -427,7 +427,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "brench";
-                            etl.EditScale("reward_item" + pi, new Vector3(57.0f, 63.0f, 1));
+                            UI.EditScale("reward_item" + pi, new Vector3(57.0f, 63.0f, 1));
                         }
                         else
                         {
@@ -439,7 +439,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "coin";
-                            etl.EditScale("reward_item" + pi, new Vector3(78.0f, 102.0f, 1));
+                            UI.EditScale("reward_item" + pi, new Vector3(78.0f, 102.0f, 1));
                         }
                         else
                         {
@@ -451,7 +451,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "cash";
-                            etl.EditScale("reward_item" + pi, new Vector3(78.0f, 102.0f, 1));
+                            UI.EditScale("reward_item" + pi, new Vector3(78.0f, 102.0f, 1));
                         }
                         else
                         {
@@ -463,12 +463,12 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "AP";
-                            etl.EditScale("reward_item" + pi, new Vector3(56.0f, 80.0f, 1));
+                            UI.EditScale("reward_item" + pi, new Vector3(56.0f, 80.0f, 1));
                         }
                         else
                         {
                             _imageName = "AP";
-                            etl.EditScale("reward_item" + pi, new Vector3(26.0f, 36.0f, 1));
+                            UI.EditScale("reward_item" + pi, new Vector3(26.0f, 36.0f, 1));
                         }
                         _description = _grantValue + " 명예포인트";
                         break;
@@ -476,7 +476,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "itempack_coin";
-                            etl.EditScale("reward_item" + pi, new Vector3(76.0f, 101.0f, 1));
+                            UI.EditScale("reward_item" + pi, new Vector3(76.0f, 101.0f, 1));
                         }
                         else
                         {
@@ -488,7 +488,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "itempack_cash";
-                            etl.EditScale("reward_item" + pi, new Vector3(76.0f, 101.0f, 1));
+                            UI.EditScale("reward_item" + pi, new Vector3(76.0f, 101.0f, 1));
                         }
                         else
                         {
@@ -500,14 +500,14 @@ public class CDailyControl : CControl
 
                 // Reward types not handled above keep the prefab sprite and show the "없음" label.
                 if (_imageName != string.Empty)
-                    etl.EditUISprite("reward_item" + pi, _imageName);
-                etl.EditUILabelText("reward_num" + pi, _description);
-                etl.ActiveUI("mark_" + pi, _bChk, true);
+                    UI.EditUISprite("reward_item" + pi, _imageName);
+                UI.EditUILabelText("reward_num" + pi, _description);
+                UI.ActiveUI("mark_" + pi, _bChk, true);
             }
 
             // The card effect targets the mark for slot _count, the slot for the reward being
             // claimed now.
-            CSingleton<CGlobalUI>.Instance.AddSelectCardEffect( etl, 1, "mark_" + _count );
+            CSingleton<CGlobalUI>.Instance.AddSelectCardEffect( UI, 1, "mark_" + _count );
         }
 
         yield break;
@@ -519,15 +519,15 @@ public class CDailyControl : CControl
 		// opened; the names are Unity's default "(Clone)" instance names.
 		if (bDailyReward)
 		{
-			etl.RemoveDynamicUI("popup_Daily(Clone)");
+			UI.RemoveDynamicUI("popup_Daily(Clone)");
 		}
 		else
 		{
-			etl.RemoveDynamicUI("popup_Daily02(Clone)");
+			UI.RemoveDynamicUI("popup_Daily02(Clone)");
 		}
 		
         // Called for both popup kinds after the popup's object is removed.
-        etl.RemovePopupUI();
+        UI.RemovePopupUI();
     }
 
     //----------------------

@@ -25,11 +25,11 @@ public class CRandomTable
         // No resolver, so external entities and DTDs in the file are never fetched.
         doc.XmlResolver = null;
 
-        string strPath = ResourceSwitcher.OutXmlStreamingPath() + strCSVName;
+        string strPath = ResourceSwitcher.StreamingAssetFilePath + strCSVName;
 
-        // In Full mode the table is read from streaming assets; otherwise from the updated,
+        // In Resources mode the table is read from streaming assets; otherwise from the updated,
         // encrypted copy.
-        if (ResourceSwitcher.sm_eUpdateMode == ERROR_UPDATE.Full)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             Stream stream = CDefine.LoadStreamingAsset(strPath);
 
@@ -37,7 +37,7 @@ public class CRandomTable
         }
         else
         {
-            strPath = ResourceSwitcher.OutXmlPath() + ResourceSwitcher.GetXmlUpdateInfo(strCSVName).strPath;
+            strPath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(strCSVName).completeName;
 
             Stream stream = new MemoryStream(CEncryptor.DecryptToByte(strPath, "zemi" + Path.GetFileName(strCSVName)));
 
@@ -51,7 +51,7 @@ public class CRandomTable
     {
         // The seed moves every 10 seconds only while no PVP connection is needed; during PVP it
         // stays on the value the server set.
-        if (CClient.Instance.NetWork.NeedPVPNetWork() == false)
+        if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() == false)
         {
             if (m_fTime + 10.0f < Time.time)
             {
@@ -107,15 +107,15 @@ public class CRandomTable
 
         int nRandom = 0;
 
-        // Reads from the seed index plus the offset. With 100 entries, seed 90 and offset 15, the
-        // read index is (100 - 90) + 15 = 25.
+        // Reads from the seed index plus the offset, wrapping past the end. With 100 entries, seed
+        // 90 and offset 15, the read index is (90 + 15) - 100 = 5.
         if (m_nRandomIndex + a_nSeedIndex < m_nRandomTable.Count)
         {
             nRandom = m_nRandomTable[m_nRandomIndex + a_nSeedIndex];
         }
         else
         {
-            nRandom = m_nRandomTable[(m_nRandomTable.Count - m_nRandomIndex) + a_nSeedIndex];
+            nRandom = m_nRandomTable[(m_nRandomIndex + a_nSeedIndex) - m_nRandomTable.Count];
         }      
 
         // The result is in [nMin, nMax); nMax itself is never returned.
@@ -150,7 +150,7 @@ public class CRandomTable
         }
         else
         {
-            nRandom = m_nRandomTable[(m_nRandomTable.Count - m_nRandomIndex) + a_nSeedIndex];
+            nRandom = m_nRandomTable[(m_nRandomIndex + a_nSeedIndex) - m_nRandomTable.Count];
         }
 
         // Table values are scaled by 0.01 before the modulo, so 250 becomes 2.5.
@@ -172,7 +172,7 @@ public class CRandomTable
     public int CreateSeed()
     {
         // The new index is drawn in [0, Count); an empty table always gives 0.
-        m_nRandomIndex = CDefine.sr.Next(0, m_nRandomTable.Count);
+        m_nRandomIndex = CDefine.RANDOM.Next(0, m_nRandomTable.Count);
         return m_nRandomIndex;
     }
 

@@ -62,9 +62,9 @@ public class CSkillControl : CControl
 	{
         string fileName = "item_table.xml";
         XmlDocument xmlDoc = new XmlDocument();
-        string fullPath = ResourceSwitcher.XMLPath + fileName;
+        string fullPath = ResourceSwitcher.StreamingAssetFilePath + fileName;
 
-        if (ResourceSwitcher.ResourceLoadMode == ResourceSwitcher.EResourceLoadMode.ContentPacking)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             // Packed builds read the plain file from streaming assets. Otherwise the updated copy
             // is decrypted, with a key that ends in the table's file name.
@@ -74,7 +74,7 @@ public class CSkillControl : CControl
         else
         {
             // The on-disk name comes from the update info, so it can differ from item_table.xml.
-            fullPath = ResourceSwitcher.XMLUpdatePath + ResourceSwitcher.GetXmlUpdateInfo(fileName).fileName;
+            fullPath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(fileName).completeName;
             Stream sr = new MemoryStream(CEncryptor.DecryptToByte(fullPath, "<ENCRYPTION_KEY_PREFIX>" + Path.GetFileName(fileName)));
             xmlDoc.Load(sr);
         }
@@ -115,7 +115,7 @@ public class CSkillControl : CControl
                         if (attrColl[tempStr].Value == string.Empty) continue;
 
                         // 부위별로 생성
-                        for (CItemInfo.e_Part i32PartIndex = CItemInfo.e_Part.necklace; i32PartIndex <= CItemInfo.e_Part.bow; ++i32PartIndex)
+                        for (CItemInfo.e_Part i32PartIndex = CItemInfo.e_Part.necklace; i32PartIndex <= CItemInfo.e_Part.earring; ++i32PartIndex)
                         {
                             stSkillInfo info = new stSkillInfo();
 
