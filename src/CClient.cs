@@ -83,7 +83,7 @@ public class CClient
 			foreach ( CControl.EControlID id in m_xControl.Keys )
 			{
 				// Every control gets the full table so it can look up the others.
-				m_xControl[ id ].m_xControlList	= m_xControl;
+				m_xControl[ id ].Controls	= m_xControl;
 				m_xControl[ id ].Init();
 			}
 			
@@ -100,7 +100,7 @@ public class CClient
 		// found last time.
 		foreach ( CControl.EControlID id in m_xControl.Keys )
 		{
-			m_xControl[ id ].m_xUI	= xUI;
+			m_xControl[ id ].UI	= xUI;
 		}
 		
 		CSystemMessageControl xSysMsg = ( CSystemMessageControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
@@ -123,9 +123,9 @@ public class CClient
 		string modelPath;
 		if ( CSingleton< CClient >. Instance.GameUser != null )
 		{
-			// Model objects are found by name: a user noData of 5 gives "5c0" and "5c1" here, and
+			// Model objects are found by name: a user llUserPCID of 5 gives "5c0" and "5c1" here, and
 			// "main_pet5" for the pet.
-			modelPath = CSingleton< CClient >. Instance.GameUser. noData + "c" + 0;
+			modelPath = CSingleton< CClient >. Instance.GameUser. llUserPCID + "c" + 0;
 			GameObject char1 = GameObject.Find( modelPath );
 			if ( char1 != null )
 			{
@@ -146,7 +146,7 @@ public class CClient
 				}
 			}
 				
-			modelPath = CSingleton< CClient >. Instance.GameUser. noData + "c" + 1;
+			modelPath = CSingleton< CClient >. Instance.GameUser. llUserPCID + "c" + 1;
 			GameObject char2 = GameObject.Find( modelPath );
 			if ( char2 != null )
 			{
@@ -166,7 +166,7 @@ public class CClient
 			}
 			
 			// main_pet 처리
-			modelPath = "main_pet" + CSingleton< CClient >. Instance.GameUser. noData;
+			modelPath = "main_pet" + CSingleton< CClient >. Instance.GameUser. llUserPCID;
 			GameObject mainPet = GameObject.Find( modelPath );
 			if ( mainPet != null )
 			{
@@ -207,7 +207,7 @@ public class CClient
 			CSingleton< CNetClient >. Instance.Update();
 			
 			CFileControl xFileCtrl = ( CFileControl )CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
-			CSingleton< CGlobalUI >. Instance.SetMainLifeTime( xFileCtrl. m_xUI );
+			CSingleton< CGlobalUI >. Instance.SetMainLifeTime( xFileCtrl. UI );
 		}
 		
 		
@@ -244,7 +244,7 @@ public class CClient
 		{
 			// 모든 데이타가 불러와지고 캐릭터 세팅에 관련된 데이타들이 갱신된 이후에 이 과정이 불려짐.
 			CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
-			CSingleton< CGlobalUI >. Instance.SetMainUI( xFileControl. m_xUI );
+			CSingleton< CGlobalUI >. Instance.SetMainUI( xFileControl. UI );
 			
 			MainUIComplete	= true;
 		}
@@ -257,7 +257,7 @@ public class CClient
 			if ( xFileControl == null )
 				return ;
 			
-			if ( xFileControl.m_xUI == null )
+			if ( xFileControl.UI == null )
 				return ;
 			
 			// Item 획득 메세지 갱신
@@ -270,10 +270,10 @@ public class CClient
 		CUserControl xUserControl = ( CUserControl )Control( CControl.EControlID.CI_USER_CONTROL );
 		
 		m_xGameUser						= new CUser();
-		CSingleton< CClient >.Instance.GameUser.myInfo.skinModel1	= 0;
+		CSingleton< CClient >.Instance.GameUser.User_Info.AvatarId	= 0;
 		// The user must get its seq before it is added, since names like "5c0" are built from
-		// noData.
-		m_xGameUser.noData				= xUserControl.CreateUserSeq();
+		// llUserPCID.
+		m_xGameUser.llUserPCID				= xUserControl.CreateUserSeq();
 		xUserControl.AddUser( m_xGameUser );
 	}
 	

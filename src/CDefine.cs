@@ -1033,6 +1033,22 @@ public class CUser
     public void OnDestroy()
     {
     }
+
+    /// <summary>
+    /// Key of this user in CUserControl's user table: a local seq from CreateUserSeq until
+    /// EditUserSeq swaps in the server's id.
+    /// </summary>
+    public long llUserPCID;
+
+    public string szUID = string.Empty;
+
+    public bool bIsDisconnect;
+
+    /// <summary>
+    /// Last time this user was refreshed; RemoveUserDisconnect drops connected users idle for more
+    /// than 1800 seconds after it.
+    /// </summary>
+    public DateTime updateTick = DateTime.Now;
 }
 public class CInputSynk
 {
