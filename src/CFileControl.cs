@@ -121,7 +121,7 @@ public class CFileControl : CControl
                         
                         bool b = bool.Parse(attr[_find].Value);
                         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-                        oC.bgm = b ? COptionControl.E_SOUND.SOUND_ON : COptionControl.E_SOUND.SOUND_OFF;
+                        oC.ESound = b ? COptionControl.E_SOUND.SOUND_ON : COptionControl.E_SOUND.SOUND_OFF;
                     }
                 _find = "SFX";
                 if (attr[_find] != null)
@@ -129,7 +129,7 @@ public class CFileControl : CControl
                     {
                         bool b = bool.Parse(attr[_find].Value);
                         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-                        oC.sfx = b ? COptionControl.E_FX.FX_ON : COptionControl.E_FX.FX_OFF;
+                        oC.EFx = b ? COptionControl.E_FX.FX_ON : COptionControl.E_FX.FX_OFF;
                     }
                 _find = "LANGUAGE";
                 if (attr[_find] != null)
@@ -137,7 +137,7 @@ public class CFileControl : CControl
                     {
                         string s = attr[_find].Value;
                         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-                        oC.language = s;
+                        oC.Language = s;
                     }
                 _find = "VIBRATE";
                 if (attr[_find] != null)
@@ -145,7 +145,7 @@ public class CFileControl : CControl
                     {
                         bool b = bool.Parse(attr[_find].Value);
                         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-                        oC.vibrate = b ? COptionControl.E_VIBRATE.VIBRATE_ON : COptionControl.E_VIBRATE.VIBRATE_OFF;
+                        oC.EVibrate = b ? COptionControl.E_VIBRATE.VIBRATE_ON : COptionControl.E_VIBRATE.VIBRATE_OFF;
                     }
                 _find = "GOOGLE";
                 if (attr[_find] != null)
@@ -211,13 +211,13 @@ public class CFileControl : CControl
         xmlRoot.AppendChild(xmlElem);
 
         xmlElem = xmlDoc.CreateElement("option");
-        xmlElem.SetAttribute("BGM", CSingleton<CGlobalUI>.Instance.bgm.ToString());
-        xmlElem.SetAttribute("SFX", CSingleton<CGlobalUI>.Instance.sfx.ToString());
+        xmlElem.SetAttribute("BGM", CSingleton<CGlobalUI>.Instance.IsSoundOn.ToString());
+        xmlElem.SetAttribute("SFX", CSingleton<CGlobalUI>.Instance.IsFXOn.ToString());
         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-        xmlElem.SetAttribute("LANGUAGE", oC.language);
+        xmlElem.SetAttribute("LANGUAGE", oC.Language);
         // The literal "True" and "False" match what bool.ToString writes for the other flags, so
         // LoadFile can parse all of them the same way.
-        xmlElem.SetAttribute("VIBRATE", (oC.vibrate == COptionControl.E_VIBRATE.VIBRATE_ON ? "True" : "False"));
+        xmlElem.SetAttribute("VIBRATE", (oC.EVibrate == COptionControl.E_VIBRATE.VIBRATE_ON ? "True" : "False"));
         xmlElem.SetAttribute("GOOGLE", (oC.isAchievementShowed ? "True" : "False"));
         xmlElem.SetAttribute("FACEBOOK", (oC.isFacebookShowed ? "True" : "False"));
         xmlRoot.AppendChild(xmlElem);

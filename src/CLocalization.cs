@@ -25,13 +25,13 @@ public class CLocalization : MonoBehaviour
 	public static void Initialize()
 	{
 		COptionControl o = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-		if( o.CurrLanguage == string.Empty )
+		if( o.Language == string.Empty )
 		{
 			Load( Application.systemLanguage.ToString() );
 		}
 		else
 		{
-			Load( o.CurrLanguage );
+			Load( o.Language );
 		}
 	}
 

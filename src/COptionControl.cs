@@ -652,4 +652,22 @@ public class COptionControl : CControl
         get { return TutorialVoiceNumber; }
         set { TutorialVoiceNumber = value; }
     }
+
+    /// <summary>
+    /// Saved language name, such as "English"; empty until chosen, and CLocalization then uses the
+    /// system language.
+    /// </summary>
+    public string Language = string.Empty;
+
+    /// <summary>
+    /// Sign-in state of Google and Facebook, as the options popup shows it.
+    /// </summary>
+    public bool isGoogleLogin = false;
+    public bool isFacebookLogin = false;
+
+    /// <summary>
+    /// Saved as GOOGLE and FACEBOOK in save.xml.
+    /// </summary>
+    public bool isAchievementShowed = false;
+    public bool isFacebookShowed = false;
 }

@@ -98,7 +98,7 @@ public class OptionManager : MonoBehaviour
         mCUI.EditButtonLinkScript("Btt_google_signin", this, UIButtonMessage.Trigger.OnClick);
         mCUI.EditButtonLinkFunction("Btt_google_signin", "EH_BTN_GOOGLE_SIGNIN", UIButtonMessage.Trigger.OnClick);
 
-        if (OptionControl.MuteState == COptionControl.E_SOUND.SOUND_ON)
+        if (OptionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
         {
             mCUI.SetUISpriteColor("Background_music", ON_COLOR);
             mCUI.EditUILabelText("txt_music", "ON", null);
@@ -112,7 +112,7 @@ public class OptionManager : MonoBehaviour
         mCUI.EditButtonLinkFunction("Btt_music", "EH_BTN_MUSIC", UIButtonMessage.Trigger.OnClick);
         mCUI.EditUILabelText("txt_option_music", null, "script_option_music");
 
-        if (OptionControl.MuteFX == COptionControl.E_FX.FX_ON)
+        if (OptionControl.EFx == COptionControl.E_FX.FX_ON)
         {
             mCUI.SetUISpriteColor("Background_SFX", ON_COLOR);
             mCUI.EditUILabelText("txt_SFX", "ON", null);
@@ -140,7 +140,7 @@ public class OptionManager : MonoBehaviour
         mCUI.EditButtonLinkFunction("Btt_facebook", "EH_BTN_FACEBOOK", UIButtonMessage.Trigger.OnClick);
         mCUI.EditUILabelText("txt_option_Facebook", null, "script_txt_facebook_login");
 
-        if (OptionControl.MuteVibrate == COptionControl.E_VIBRATE.VIBRATE_ON)
+        if (OptionControl.EVibrate == COptionControl.E_VIBRATE.VIBRATE_ON)
         {
             mCUI.SetUISpriteColor("Background_vibration", ON_COLOR);
             mCUI.EditUILabelText("Label_vibration", "ON", null);    
@@ -236,10 +236,10 @@ public class OptionManager : MonoBehaviour
         // Refreshes the name and profile image on the file screen when it exists, for success and
         // failure alike.
         CFileControl fileControl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
-        if (fileControl.FileUI != null)
+        if (fileControl.UI != null)
         {
-            fileControl.FileUI.EditUILabelText("txt_player_name", CSingleton<CNetClient>.Instance.LoginName, null);
-            fileControl.FileUI.ResetProfileImage("img_player_profile");
+            fileControl.UI.EditUILabelText("txt_player_name", CSingleton<CNetClient>.Instance.LoginName, null);
+            fileControl.UI.ResetProfileImage("img_player_profile");
         }
     }
 
@@ -247,16 +247,16 @@ public class OptionManager : MonoBehaviour
     {
         COptionControl OptionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
         // The label and colour follow the new state, matching what ShowOptionPopup draws.
-        if (OptionControl.MuteState == COptionControl.E_SOUND.SOUND_ON)
+        if (OptionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
         {
-            OptionControl.MuteState = COptionControl.E_SOUND.SOUND_OFF;
+            OptionControl.ESound = COptionControl.E_SOUND.SOUND_OFF;
             OptionControl.SetSound();
             mCUI.SetUISpriteColor("Background_music", OFF_COLOR);
             mCUI.EditUILabelText("txt_music", "OFF", null);
         }
         else
         {
-            OptionControl.MuteState = COptionControl.E_SOUND.SOUND_ON;
+            OptionControl.ESound = COptionControl.E_SOUND.SOUND_ON;
             OptionControl.SetSound();
             mCUI.SetUISpriteColor("Background_music", ON_COLOR);
             mCUI.EditUILabelText("txt_music", "ON", null);
@@ -266,9 +266,9 @@ public class OptionManager : MonoBehaviour
     private void EH_BTN_SFX()
     {
         COptionControl OptionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-        if (OptionControl.MuteFX == COptionControl.E_FX.FX_ON)
+        if (OptionControl.EFx == COptionControl.E_FX.FX_ON)
         {
-            OptionControl.MuteFX = COptionControl.E_FX.FX_OFF;
+            OptionControl.EFx = COptionControl.E_FX.FX_OFF;
             OptionControl.SetFX();
 
             mCUI.SetUISpriteColor("Background_SFX", OFF_COLOR);
@@ -276,7 +276,7 @@ public class OptionManager : MonoBehaviour
         }
         else
         {
-            OptionControl.MuteFX = COptionControl.E_FX.FX_ON;
+            OptionControl.EFx = COptionControl.E_FX.FX_ON;
             OptionControl.SetFX();
 
             mCUI.SetUISpriteColor("Background_SFX", ON_COLOR);
@@ -329,15 +329,15 @@ public class OptionManager : MonoBehaviour
         COptionControl OptionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
         // Only the stored flag changes here. Nothing is applied at once, and it is saved when the
         // popup closes.
-        if (OptionControl.MuteVibrate == COptionControl.E_VIBRATE.VIBRATE_ON)
+        if (OptionControl.EVibrate == COptionControl.E_VIBRATE.VIBRATE_ON)
         {
-            OptionControl.MuteVibrate = COptionControl.E_VIBRATE.VIBRATE_OFF;
+            OptionControl.EVibrate = COptionControl.E_VIBRATE.VIBRATE_OFF;
             mCUI.SetUISpriteColor("Background_vibration", OFF_COLOR);
             mCUI.EditUILabelText("Label_vibration", "OFF", null);
         }
         else
         {
-            OptionControl.MuteVibrate = COptionControl.E_VIBRATE.VIBRATE_ON;
+            OptionControl.EVibrate = COptionControl.E_VIBRATE.VIBRATE_ON;
             mCUI.SetUISpriteColor("Background_vibration", ON_COLOR);
             mCUI.EditUILabelText("Label_vibration", "ON", null);
         }
@@ -350,6 +350,28 @@ public class OptionManager : MonoBehaviour
     private void EH_BTN_CLOSE()
     {
         mCUI.RemovePopupUI();
+        CFileControl fileControl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
+        fileControl.SaveFile();
+    }
+
+    /// <summary>
+    /// Applies the language picked in the popup's list: stores it, reloads the texts and saves the
+    /// file. Picking the language already in use changes nothing.
+    /// </summary>
+    private void EH_BTN_LANGUAGE()
+    {
+        COptionControl OptionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
+        GameObject popupObject = GameObject.Find("popup_option(Clone)");
+        if (popupObject == null)
+            return;
+
+        UIPopupList languageList = (UIPopupList)popupObject.transform.GetComponentInChildren(typeof(UIPopupList));
+        if (languageList == null || string.IsNullOrEmpty(languageList.value) || languageList.value == OptionControl.Language)
+            return;
+
+        OptionControl.Language = languageList.value;
+        CLocalization.Load(OptionControl.Language);
+
         CFileControl fileControl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
         fileControl.SaveFile();
     }
