@@ -51,10 +51,10 @@ public class CMailControl : CControl
 	// 선물 받기 정보	
 	public void SetMailItem(CGamePacket.GS_C_MAIL_ITEM packet)
 	{
-		etj.m_fGachaItemTime = 0.0f;
-		etj.m_lstGachaItem.Clear();
+		UI.m_fGachaItemTime = 0.0f;
+		UI.m_lstGachaItem.Clear();
 		
-		// _nIndex counts only gacha items (categories 10, 11 and 20), so it is their position
+		// _nIndex counts only gacha items (use types 10, 11 and 20), so it is their position
 		// among gacha items, not among all received items.
 		int _nIndex = 0;
 		if (packet.m_aItems.array != null)
@@ -64,25 +64,25 @@ public class CMailControl : CControl
 				CItem _citem = new CItem(t);	
 				if (_citem != null)
 				{
-					CSingleton<CClient>.Instance.GamePlayer.CharInfo.AddItem(_citem);
-					CSingleton<CGlobalUI>.Instance.m_dicItemLog.Add(CSingleton<CGlobalUI>.Instance.m_dicItemLog.Count, _citem.Index.ToString());
+					CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(_citem);
+					CSingleton<CGlobalUI>.Instance.m_dicItemLog.Add(CSingleton<CGlobalUI>.Instance.m_dicItemLog.Count, _citem.ID.ToString());
 					CFileControl _cFileControl = (CFileControl)CSingleton<CClient>.Instance.Control(EControlID.CI_FILE_CONTROL);		// 파일 컨트롤
 					// The file is saved once per received item, right after it is added to the
 					// inventory and the log.
 					_cFileControl.SaveFile();
-					if (_citem.ItemCategory == 10 ||
-						_citem.ItemCategory == 11 ||
-						_citem.ItemCategory == 20)
+					if (_citem.Info.itemUseType == 10 ||
+						_citem.Info.itemUseType == 11 ||
+						_citem.Info.itemUseType == 20)
 					{
-						etj.m_lstGachaItem.Add(new CUI.cShopGachaItem(_citem, _nIndex));
-						// The prefab is chosen by the first gacha item alone: category 10 opens
+						UI.m_lstGachaItem.Add(new CUI.cShopGachaItem(_citem, _nIndex));
+						// The prefab is chosen by the first gacha item alone: use type 10 opens
 						// the regular gacha popup, 11 or 20 the cash one.
 						if (_nIndex == 0)
 						{
-							if (_citem.ItemCategory == 10)
-								etj.m_strGachaPrefab = "Prefabs/UI/popup_gacha_open";
+							if (_citem.Info.itemUseType == 10)
+								UI.m_strGachaPrefab = "Prefabs/UI/popup_gacha_open";
 							else
-								etj.m_strGachaPrefab = "Prefabs/UI/popup_cash_gacha_open";										
+								UI.m_strGachaPrefab = "Prefabs/UI/popup_cash_gacha_open";										
 						}
 						_nIndex++;
 					}
@@ -91,13 +91,13 @@ public class CMailControl : CControl
 		}
 
 		// 재화 정보 갱신
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nGold = packet.m_nGold.n;
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nCash = packet.m_nCash.n;
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nCash2 = packet.m_nCash2.n;
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nCrystal = packet.m_nCrystal.n;
-		CSingleton<CClient>.Instance.GamePlayer.CharInfo.m_nLife = packet.m_nLife.n;
+		CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.m_nGold.n;
+		CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.m_nCash.n;
+		CSingleton<CClient>.Instance.GameUser.User_Info.Cash2 = packet.m_nCash2.n;
+		CSingleton<CClient>.Instance.GameUser.User_Info.Crystal = packet.m_nCrystal.n;
+		CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.m_nLife.n;
 						
-		CSingleton<CGlobalUI>.Instance.SetMainUI(etj);		
+		CSingleton<CGlobalUI>.Instance.SetMainUI(UI);		
 		
 		// 받은 선물 정보 확인
 		CollectReceiveMailItemShowMessage(packet);
@@ -113,10 +113,10 @@ public class CMailControl : CControl
 				m_dicMailList.Remove(packet.m_aMailSeqs.array[i].n);
 			}
 		}
-		etj.EditUILabelText("txt_num_event", m_dicMailList.Count.ToString());
+		UI.EditUILabelText("txt_num_event", m_dicMailList.Count.ToString());
 		// objName still holds the suffix of the popup being closed here; OpenMailPopup assigns a
 		// new one, so this removal must stay before that call.
-		etj.RemovePopupUI("popup_event(Clone)" + objName);
+		UI.RemovePopupUI("popup_event(Clone)" + objName);
 		OpenMailPopup();		
 	}
 	
@@ -156,18 +156,18 @@ public class CMailControl : CControl
 			switch (key)
 			{
 				case eContentType.life:
-					message = string.Concat("#y행동력#w을 ", "#u", etj.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#w개 받았습니다.");
+					message = string.Concat("#y행동력#w을 ", "#u", UI.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#w개 받았습니다.");
 				break;
 				case eContentType.gold:
-					message = string.Concat("#u", etj.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#y골드#w를 받았습니다.");
+					message = string.Concat("#u", UI.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#y골드#w를 받았습니다.");
 				break;
 				case eContentType.cash:
-					message = string.Concat("#u", etj.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#y오딘#w을 받았습니다.");
+					message = string.Concat("#u", UI.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#y오딘#w을 받았습니다.");
 				break;
 				case eContentType.weapon:
 				case eContentType.armor:
 				case eContentType.skill:
-					message = string.Concat("#y장비#w를 ", "#u", etj.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#w개 받았습니다.");					
+					message = string.Concat("#y장비#w를 ", "#u", UI.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#w개 받았습니다.");					
 				break;				
 			}
 			
@@ -252,9 +252,9 @@ public class CMailControl : CControl
 				}
 			}
 		}
-		etj.EditUILabelText("txt_num_event", m_dicMailList.Count.ToString());
+		UI.EditUILabelText("txt_num_event", m_dicMailList.Count.ToString());
 		
-		etj.ActiveUI("new_mail", bNewMail);	// 우편 체크 여부
+		UI.ActiveUI("new_mail", bNewMail);	// 우편 체크 여부
 		if (bNewMail)
 		{
 			// 새로은 우편
@@ -267,29 +267,29 @@ public class CMailControl : CControl
 	// MailPopup 생성
 	public void OpenMailPopup()
 	{					
-		etj.RemovePopupUI("popup_event(Clone)");
+		UI.RemovePopupUI("popup_event(Clone)");
 
 		GameObject popup = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_event"));
 			
 		// The suffix is the current popup count, which makes the names of this popup's buttons,
 		// grid and panel differ from those of any earlier instance.
-		objName = etj.PopupUICount().ToString();
-		etj.AddDynamicUI(popup.transform, "Anchor", objName);
-		etj.AddPopupUI("popup_event(Clone)" + objName);
+		objName = UI.PopupUICount().ToString();
+		UI.AddDynamicUI(popup.transform, "Anchor", objName);
+		UI.AddPopupUI("popup_event(Clone)" + objName);
 		
 		// 팝업창 닫기 버튼
-		etj.EditButtonLinkScript("Btt_event_close" + objName, etj, UIButtonMessage.Trigger.OnClick);
-		etj.EditButtonLinkFunction("Btt_event_close" + objName, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkScript("Btt_event_close" + objName, UI, UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkFunction("Btt_event_close" + objName, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
 		
 		// 우편 아이템 획득 버튼
-		etj.EditButtonLinkScript("Btt_tab_0" + objName, etj, UIButtonMessage.Trigger.OnClick);
-		etj.EditButtonLinkFunction("Btt_tab_0" + objName, "EH_btn_SelectTab_Item", UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkScript("Btt_tab_0" + objName, UI, UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkFunction("Btt_tab_0" + objName, "EH_btn_SelectTab_Item", UIButtonMessage.Trigger.OnClick);
 		// 우편 선물하기 획득 버튼
-		etj.EditButtonLinkScript("Btt_tab_1" + objName, etj, UIButtonMessage.Trigger.OnClick);
-		etj.EditButtonLinkFunction("Btt_tab_1" + objName, "EH_btn_SelectTab_PresentPoint", UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkScript("Btt_tab_1" + objName, UI, UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkFunction("Btt_tab_1" + objName, "EH_btn_SelectTab_PresentPoint", UIButtonMessage.Trigger.OnClick);
 		// 오딘 현금 획득 버튼
-		etj.EditButtonLinkScript("Btt_tab_2" + objName, etj, UIButtonMessage.Trigger.OnClick);
-		etj.EditButtonLinkFunction("Btt_tab_2" + objName, "EH_btn_SelectTab_Coin", UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkScript("Btt_tab_2" + objName, UI, UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkFunction("Btt_tab_2" + objName, "EH_btn_SelectTab_Coin", UIButtonMessage.Trigger.OnClick);
 					
 		// Mail 목록 Packet 요구
 		if (0 < m_dicMailList.Count)
@@ -300,7 +300,7 @@ public class CMailControl : CControl
 		
 		// 새 메일
 		m_nNewMailCount = 0; 
-		etj.ActiveUI("new_mail", false);
+		UI.ActiveUI("new_mail", false);
 		
 		InitScroll();
 	}	
@@ -309,17 +309,17 @@ public class CMailControl : CControl
 	public void OpenNoticePopup()
 	{		
 		
-		etj.RemovePopupUI("popup_event(Clone)");
+		UI.RemovePopupUI("popup_event(Clone)");
 
 		GameObject popup = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_event"));
 			
-		objName = etj.PopupUICount().ToString();
-		etj.AddDynamicUI(popup.transform, "Anchor", objName);
-		etj.AddPopupUI("popup_event(Clone)" + objName);
+		objName = UI.PopupUICount().ToString();
+		UI.AddDynamicUI(popup.transform, "Anchor", objName);
+		UI.AddPopupUI("popup_event(Clone)" + objName);
 		
 		// 팝업창 닫기 버튼
-		etj.EditButtonLinkScript("Btt_event_close" + objName, etj, UIButtonMessage.Trigger.OnClick);
-		etj.EditButtonLinkFunction("Btt_event_close" + objName, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkScript("Btt_event_close" + objName, UI, UIButtonMessage.Trigger.OnClick);
+		UI.EditButtonLinkFunction("Btt_event_close" + objName, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
 	
 		
 		// listgrid는 생성하고 그안에 리스트를 채움
@@ -338,26 +338,26 @@ public class CMailControl : CControl
 	{
 		//알림버튼 그냥 리스트만 보여주기는 함
 		foreach (long _key in m_dicMailList.Keys)
-			etj.RemoveDynamicUI("mail_element(Clone)" + _key);
+			UI.RemoveDynamicUI("mail_element(Clone)" + _key);
 			
 		GameObject pItem_prefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/mail_element");
 		GameObject item = null;
 
 		foreach (long _key in m_dicMailList.Keys)
 		{
-			if (etj.GetUI("mail_element(Clone)" + _key) == null)
+			if (UI.GetUI("mail_element(Clone)" + _key) == null)
 			{
 				item = UnityEngine.Object.Instantiate(pItem_prefab) as GameObject;
-				etj.AddDynamicUI(item.transform, "buddy_list_grid" + objName, _key.ToString());
+				UI.AddDynamicUI(item.transform, "buddy_list_grid" + objName, _key.ToString());
 			}
 			
 			System.DateTime _time = m_dicMailList[_key].m_timeRemainter;
-			etj.EditUILabelText("txt_time" + _key, _time.ToString("d"));
-			etj.EditUILabelText("txt_Contents_01" + _key, m_dicMailList[_key].m_mainMessage);
+			UI.EditUILabelText("txt_time" + _key, _time.ToString("d"));
+			UI.EditUILabelText("txt_Contents_01" + _key, m_dicMailList[_key].m_mainMessage);
 		}
 		
 		// UIString Grid Setting
-		etj.SetUIGridRepositionNow("buddy_list_grid" + objName);
+		UI.SetUIGridRepositionNow("buddy_list_grid" + objName);
 		
 	}
 	
@@ -399,28 +399,28 @@ public class CMailControl : CControl
 		switch(m_eCheckTab)
 		{
 		case e_Tab.item:
-			etj.ActiveUI("select_tab_0" + objName, true);
-			etj.ActiveUI("select_tab_1" + objName, false);
-			etj.ActiveUI("select_tab_2" + objName, false);
-			etj.ActiveUI("mark_tab_0" + objName, false);
-			etj.ActiveUI("mark_tab_1" + objName, (0 < dicMailPointList.Count));
-			etj.ActiveUI("mark_tab_2" + objName, (0 < dicMailCoinList.Count));
+			UI.ActiveUI("select_tab_0" + objName, true);
+			UI.ActiveUI("select_tab_1" + objName, false);
+			UI.ActiveUI("select_tab_2" + objName, false);
+			UI.ActiveUI("mark_tab_0" + objName, false);
+			UI.ActiveUI("mark_tab_1" + objName, (0 < dicMailPointList.Count));
+			UI.ActiveUI("mark_tab_2" + objName, (0 < dicMailCoinList.Count));
 			break;
 		case e_Tab.presentPoint:			
-			etj.ActiveUI("select_tab_0" + objName, false);
-			etj.ActiveUI("select_tab_1" + objName, true);
-			etj.ActiveUI("select_tab_2" + objName, false);
-			etj.ActiveUI("mark_tab_0" + objName, (0 < dicMailItemList.Count));
-			etj.ActiveUI("mark_tab_1" + objName, false);	
-			etj.ActiveUI("mark_tab_2" + objName, (0 < dicMailCoinList.Count));
+			UI.ActiveUI("select_tab_0" + objName, false);
+			UI.ActiveUI("select_tab_1" + objName, true);
+			UI.ActiveUI("select_tab_2" + objName, false);
+			UI.ActiveUI("mark_tab_0" + objName, (0 < dicMailItemList.Count));
+			UI.ActiveUI("mark_tab_1" + objName, false);	
+			UI.ActiveUI("mark_tab_2" + objName, (0 < dicMailCoinList.Count));
 			break;
 		case e_Tab.coin:
-			etj.ActiveUI("select_tab_0" + objName, false);
-			etj.ActiveUI("select_tab_1" + objName, false);
-			etj.ActiveUI("select_tab_2" + objName, true);
-			etj.ActiveUI("mark_tab_0" + objName, (0 < dicMailItemList.Count));
-			etj.ActiveUI("mark_tab_1" + objName, (0 < dicMailPointList.Count));
-			etj.ActiveUI("mark_tab_2" + objName, false);	
+			UI.ActiveUI("select_tab_0" + objName, false);
+			UI.ActiveUI("select_tab_1" + objName, false);
+			UI.ActiveUI("select_tab_2" + objName, true);
+			UI.ActiveUI("mark_tab_0" + objName, (0 < dicMailItemList.Count));
+			UI.ActiveUI("mark_tab_1" + objName, (0 < dicMailPointList.Count));
+			UI.ActiveUI("mark_tab_2" + objName, false);	
 			break;
 		}
 		
@@ -433,8 +433,8 @@ public class CMailControl : CControl
 		bool _bEnableBtnAllOk = (0 < dicMailList.Count);
 		int _nCheckAccquireMailItem = 0;
 
-		etj.ActiveUI("popup_empty" + objName, !_bEnableBtnAllOk, false);
-		etj.SetUIButtonEnabled("Btt_all_ok_gift" + objName, _bEnableBtnAllOk);
+		UI.ActiveUI("popup_empty" + objName, !_bEnableBtnAllOk, false);
+		UI.SetUIButtonEnabled("Btt_all_ok_gift" + objName, _bEnableBtnAllOk);
 		
 		GameObject pItem_prefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/mail_element");
 		GameObject item = null;		
@@ -455,33 +455,33 @@ public class CMailControl : CControl
 		// previously selected tab do not stay in the grid.
 		foreach (long _key in m_dicMailList.Keys)
 		{
-			etj.RemoveDynamicUI("mail_element(Clone)" + _key);
+			UI.RemoveDynamicUI("mail_element(Clone)" + _key);
 		}
 		
 		if (_bEnableBtnAllOk)
 		{
 			// Callback 함수(모두 획득하기 버튼)
-			etj.EditButtonLinkScript("Btt_all_ok_gift" + objName, etj, UIButtonMessage.Trigger.OnClick);
-			etj.EditButtonLinkFunction("Btt_all_ok_gift" + objName, "EH_btn_mail_item_all", UIButtonMessage.Trigger.OnClick);
+			UI.EditButtonLinkScript("Btt_all_ok_gift" + objName, UI, UIButtonMessage.Trigger.OnClick);
+			UI.EditButtonLinkFunction("Btt_all_ok_gift" + objName, "EH_btn_mail_item_all", UIButtonMessage.Trigger.OnClick);
 			
 			Vector3 _newPos;
 			foreach (long _key in dicMailList.Keys)	// 리스트
 			{
 				//아직 활성화 되지 않았으면 기준 객체(X)
-				if (etj.GetUI("mail_element(Clone)" + _key) == null)
+				if (UI.GetUI("mail_element(Clone)" + _key) == null)
 				{
 					item = UnityEngine.Object.Instantiate(pItem_prefab) as GameObject;
-					etj.AddDynamicUI(item.transform, "buddy_list_grid" + objName, _key.ToString());
-					_newPos = etj.GetLocalPosition("mail_element(Clone)" + _key);
+					UI.AddDynamicUI(item.transform, "buddy_list_grid" + objName, _key.ToString());
+					_newPos = UI.GetLocalPosition("mail_element(Clone)" + _key);
 					_newPos.z = -17.0f;
-					etj.SetLocalPosition("mail_element(Clone)" + _key, _newPos);
+					UI.SetLocalPosition("mail_element(Clone)" + _key, _newPos);
 					
-					etj.EditUILabelTextMessageProcess("txt_reward_01" + _key, dicMailList[_key].m_mainMessage, 410.0f);
+					UI.EditUILabelTextMessageProcess("txt_reward_01" + _key, dicMailList[_key].m_mainMessage, 410.0f);
 			
 					//우편버튼
-					etj.EditButtonLinkScript("Btt_ok_gift" + _key, etj, UIButtonMessage.Trigger.OnClick);
-					etj.EditButtonLinkFunction("Btt_ok_gift" + _key, "EH_btn_mail_item", UIButtonMessage.Trigger.OnClick);
-					etj.SetUIData("Btt_ok_gift" + _key, _key, UIButtonMessage.Trigger.OnClick);
+					UI.EditButtonLinkScript("Btt_ok_gift" + _key, UI, UIButtonMessage.Trigger.OnClick);
+					UI.EditButtonLinkFunction("Btt_ok_gift" + _key, "EH_btn_mail_item", UIButtonMessage.Trigger.OnClick);
+					UI.SetUIData("Btt_ok_gift" + _key, _key, UIButtonMessage.Trigger.OnClick);
 					
 					// 남은시간
 					stMailInfo _cMailInfo = dicMailList[_key];
@@ -492,20 +492,20 @@ public class CMailControl : CControl
 					TimeSpan _ts = new TimeSpan(_lCheckTime);	
 					
 					if (0 < _ts.Days)
-						etj.EditUILabelText("txt_time" + _key, _ts.Days + "일 남음");
+						UI.EditUILabelText("txt_time" + _key, _ts.Days + "일 남음");
 					else if (0 < _ts.Hours)
-						etj.EditUILabelText("txt_time" + _key, _ts.Hours + "시간 남음");
+						UI.EditUILabelText("txt_time" + _key, _ts.Hours + "시간 남음");
 					else
-						etj.EditUILabelText("txt_time" + _key, _ts.Minutes + "분 남음");						
+						UI.EditUILabelText("txt_time" + _key, _ts.Minutes + "분 남음");						
 									
 					// 획득 가능시 버튼 활성화
-					if (CSingleton<CClient>.Instance.GamePlayer.CharInfo.IsFullInventory())
+					if (CSingleton<CClient>.Instance.GameUser.User_Info.IsFullInventory())
 					{
 						if (dicMailList[_key].m_eMailItemType == eContentType.weapon ||
 							dicMailList[_key].m_eMailItemType == eContentType.armor ||
 							dicMailList[_key].m_eMailItemType == eContentType.skill)
 						{
-							etj.SetUIButtonEnabled("Btt_ok_gift" + _key, CheckMailPartInven(dicMailList[_key].m_nItemIndex));
+							UI.SetUIButtonEnabled("Btt_ok_gift" + _key, CheckMailPartInven(dicMailList[_key].m_nItemIndex));
 							_nCheckAccquireMailItem++;
 						}
 					}
@@ -516,75 +516,75 @@ public class CMailControl : CControl
 					// 기타 값 이미지들 입힘
 					// 행동력
 					case eContentType.life:
-						etj.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
-						etj.EditUISprite("item_icon" + _key, "brench");
+						UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
+						UI.EditUISprite("item_icon" + _key, "brench");
 						break;
 					// 골드
 					case eContentType.gold:
-						etj.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
-						etj.EditUISprite("item_icon" + _key, "image_cash");
+						UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
+						UI.EditUISprite("item_icon" + _key, "image_cash");
 						break;
 					// 오딘
 					case eContentType.cash:
-						etj.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
-						etj.EditUISprite("item_icon" + _key, "image_cash03");
+						UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
+						UI.EditUISprite("item_icon" + _key, "image_cash03");
 						break;
 					// 여기까지
 					default:
 						CItem _cPartItemTmp = new CItem(dicMailList[_key]);		
 			
-						etj.EditButtonLinkScript("item_icon" + _key, etj, UIButtonMessage.Trigger.OnLongPress);
-						etj.EditButtonLinkFunction("item_icon" + _key, "SetItemInfomation", UIButtonMessage.Trigger.OnLongPress);
-						etj.SetUIData("item_icon" + _key, _cPartItemTmp.ItemIndex, UIButtonMessage.Trigger.OnLongPress);
+						UI.EditButtonLinkScript("item_icon" + _key, UI, UIButtonMessage.Trigger.OnLongPress);
+						UI.EditButtonLinkFunction("item_icon" + _key, "SetItemInfomation", UIButtonMessage.Trigger.OnLongPress);
+						UI.SetUIData("item_icon" + _key, _cPartItemTmp.Code, UIButtonMessage.Trigger.OnLongPress);
 						
 						switch(dicMailList[_key].m_eMailItemType)
 						{
 						case eContentType.weapon:
-							etj.EditUISpriteAtlas("item_icon" + _key, _uiAtlasWeapon);
+							UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasWeapon);
 							
-							etj.ActiveUI("item_color" + _key, false);
-							etj.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.m_iconKey), false);
-							etj.EditUISprite("item_icon" + _key, _cPartItemTmp.m_iconKey);
+							UI.ActiveUI("item_color" + _key, false);
+							UI.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.Info.resName), false);
+							UI.EditUISprite("item_icon" + _key, _cPartItemTmp.Info.resName);
 							
-							etj.ActiveUI("rarity_num" + _key, true, false);
-							// m_nEnhance is used directly as the index into the star image array,
+							UI.ActiveUI("rarity_num" + _key, true, false);
+							// ENHANCE is used directly as the index into the star image array,
 							// so it must be within that array's range.
-							etj.EditUISprite("rarity_num" + _key, CDefine.m_strItemStarImg[_cPartItemTmp.m_nEnhance]);
+							UI.EditUISprite("rarity_num" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
 							
 							break;
 						case eContentType.armor:
-							etj.EditUISpriteAtlas("item_icon" + _key, _uiAtlasArmor);
+							UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasArmor);
 							
-							etj.ActiveUI("item_color" + _key, false);
-							etj.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.m_iconKey), false);
-							etj.EditUISprite("item_icon" + _key, _cPartItemTmp.m_iconKey);						
+							UI.ActiveUI("item_color" + _key, false);
+							UI.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.Info.resName), false);
+							UI.EditUISprite("item_icon" + _key, _cPartItemTmp.Info.resName);						
 							
-							etj.ActiveUI("rarity_num" + _key, true, false);
-							etj.EditUISprite("rarity_num" + _key, CDefine.m_strItemStarImg[_cPartItemTmp.m_nEnhance]);
+							UI.ActiveUI("rarity_num" + _key, true, false);
+							UI.EditUISprite("rarity_num" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
 							break;
 						case eContentType.skill:
-							etj.EditUISpriteAtlas("item_icon" + _key, _uiAtlasRune);
+							UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasRune);
 							
-							etj.ActiveUI("item_color" + _key, true, false);
-							etj.EditUISprite("item_color" + _key, _cPartItemTmp.m_Part.m_GradeIndex);
-							etj.EditUISpriteAtlas("item_color" + _key, _uiAtlasRune);
-							switch(_cPartItemTmp.m_ePartKind)
+							UI.ActiveUI("item_color" + _key, true, false);
+							UI.EditUISprite("item_color" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
+							UI.EditUISpriteAtlas("item_color" + _key, _uiAtlasRune);
+							switch(_cPartItemTmp.Part)
 							{
 							case CItemInfo.e_Part.necklace:
-								etj.EditUISprite("item_color" + _key, "rune_color_01");
+								UI.EditUISprite("item_color" + _key, "rune_color_01");
 								break;
 							case CItemInfo.e_Part.ring:
-								etj.EditUISprite("item_color" + _key, "rune_color_02");
+								UI.EditUISprite("item_color" + _key, "rune_color_02");
 								break;
 							case CItemInfo.e_Part.earring:
-								etj.EditUISprite("item_color" + _key, "rune_color_03");
+								UI.EditUISprite("item_color" + _key, "rune_color_03");
 								break;
 							}
-							etj.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.m_iconKey), false);
-							etj.EditUISprite("item_icon" + _key, _cPartItemTmp.m_iconKey);						
+							UI.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.Info.resName), false);
+							UI.EditUISprite("item_icon" + _key, _cPartItemTmp.Info.resName);						
 							
-							etj.ActiveUI("rarity_num" + _key, true, false);
-							etj.EditUISprite("rarity_num" + _key, CDefine.m_strItemStarImg[_cPartItemTmp.m_nEnhance]);
+							UI.ActiveUI("rarity_num" + _key, true, false);
+							UI.EditUISprite("rarity_num" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
 							break;
 						}
 						break;
@@ -593,19 +593,19 @@ public class CMailControl : CControl
 			}
 			
 			// 리스트 목록 갱신
-			etj.SetUIGridRepositionNow("buddy_list_grid" + objName);
-			etj.StartCoroutine(etj.UIDraggablePanelRestrictWithinBoundsForce("event_list_Panel" + objName, 0.0f));			
+			UI.SetUIGridRepositionNow("buddy_list_grid" + objName);
+			UI.StartCoroutine(UI.UIDraggablePanelRestrictWithinBoundsForce("event_list_Panel" + objName, 0.0f));			
 		}
 		
 		// The warning is shown for the item tab with a full inventory, since claiming all does not
 		// itself report a full bag for these items.
 		if (m_eCheckTab == e_Tab.item &&
 			0 < dicMailList.Count &&
-			CSingleton<CClient>.Instance.GamePlayer.CharInfo.IsFullInventory())
+			CSingleton<CClient>.Instance.GameUser.User_Info.IsFullInventory())
 		{
 			// '모두 획득'에서는 기사,검,보석, 아이템일 경우 가방이 꽉 찾다는 메시지를 띄우지 않기 때문에 {가방 이 꽉 찾다}라는 메시지를 띄움.
 			if (_nCheckAccquireMailItem == dicMailList.Count)
-				etj.SetUIButtonEnabled("Btt_all_ok_gift" + objName, false);
+				UI.SetUIButtonEnabled("Btt_all_ok_gift" + objName, false);
 			CSystemMessageControl _cSystemMessage = (CSystemMessageControl)CSingleton<CClient>.Instance.Control(EControlID.CI_SYSTEM_MESSAGE_CONTROL);
 			_cSystemMessage.Add(E_SYS_MESSAGE.notification, 3.0f, "보관함 슬롯이 부족하여 일부 아이템을 획득할 수 없습니다.");
 		}
@@ -622,20 +622,20 @@ public class CMailControl : CControl
 		switch (_info.m_eMailItemType)
 		{
 			case eContentType.life:
-					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: " , "#y행동력#w을 ", "#u", etj.InsertComma(_info.m_cnt.ToString()), "#w개 받았습니다.");
+					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: " , "#y행동력#w을 ", "#u", UI.InsertComma(_info.m_cnt.ToString()), "#w개 받았습니다.");
 					break;
 			case eContentType.gold:
-					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#u", etj.InsertComma(_info.m_cnt.ToString()), "#y골드#w를 받았습니다.");
+					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#u", UI.InsertComma(_info.m_cnt.ToString()), "#y골드#w를 받았습니다.");
 					break;
 			case eContentType.cash:
-					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#u", etj.InsertComma(_info.m_cnt.ToString()), "#y오딘#w을 받았습니다.");
+					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#u", UI.InsertComma(_info.m_cnt.ToString()), "#y오딘#w을 받았습니다.");
 					break;
 			case eContentType.weapon:
 			case eContentType.armor:
 			case eContentType.skill:
 				// 아이템 정보 따옴...
 				CItemControl _cItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(EControlID.CI_START_INIT);
-				_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#y", _cItemControl.GetItemInfo(_info.m_nItemIndex).m_strName, "#w을(를) 받았습니다.");
+				_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#y", _cItemControl.GetItemInfo(_info.m_nItemIndex).name, "#w을(를) 받았습니다.");
 				break;				
 
 		}	
@@ -652,7 +652,7 @@ public class CMailControl : CControl
 		CItemInfo _cItemTmp = _cItemControl.GetItemInfo(index);
 		if(_cItemTmp != null)
 		{
-			if(CSingleton<CClient>.Instance.GamePlayer.CharInfo.IsInventoryPart(_cItemTmp.m_ePartKind))
+			if(CSingleton<CClient>.Instance.GameUser.User_Info.IsInventoryPart(_cItemTmp.partType))
 				return  true;
 		}
 		return false;
