@@ -149,7 +149,7 @@ public class CSystemMessageControl : CControl
         {
             // This branch is reached once the remaining time is 0 or less. It runs on every Update
             // while m_bServerNotice stays true, so the popup request repeats each frame.
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CSingleton<CGlobalUI>.Instance.GetServerCheckNotice(), null, "ApplicationQuit", m_pUI);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CSingleton<CGlobalUI>.Instance.GetServerCheckNotice(), null, "ApplicationQuit", UI);
         }
     }
 
@@ -163,15 +163,15 @@ public class CSystemMessageControl : CControl
     {
         //메세지 생성
         CSystemMessage pMessage = new CSystemMessage();
-        // The stored text is the localized result, not the raw argument. The countdown strings are
-        // built dynamically and are passed through this lookup too.
-        pMessage.strMessage = CLocalization.Get(_strMessage);
+        // The stored text is the localized result when the argument is a key; texts built
+        // dynamically, such as the countdown strings, have no entry and are kept as given.
+        pMessage.strMessage = CLocalization.Get(_strMessage) ?? _strMessage;
         pMessage.fDisplayTime = _fDisplayTime;
         pMessage.eSysMessage = _eSysMessage;
         // The running count gives each message a unique suffix for its UI object names, such as
         // "ui_item_message(Clone)" + iIndex. The count is never reset, even by Clear.
         pMessage.iIndex = m_iMessageCnt;
-        pMessage.pUI = m_pUI;
+        pMessage.pUI = UI;
 
         //key값이 없으면
         if (!m_dicSystemMessage.ContainsKey(_eSysMessage))
