@@ -92,7 +92,7 @@ public class BillingManager : MonoBehaviour
 			}
 		}
 	
-		CShopPopupManager.Instance.ActiveCashShopPopup(fileControl.m_eCashShopType);
+		CShopPopupManager.Instance.ActiveCashShopPopup(fileControl.UI);
 	}
 
 	// called by BillingPlugin.java
@@ -135,7 +135,7 @@ public class BillingManager : MonoBehaviour
 			return;
 
 		m_PurchaseCallback = PurchaseCallback;
-		string developerPayload = itemDescription + "/" + showCash.sSku + "/" + CSingleton<CClient>.Instance.m_PacketControl.m_sPlayerKey + "/" + CSingleton<CNetClient>.Instance.m_ulUserGUID.ToString();
+		string developerPayload = itemDescription + "/" + showCash.sSku + "/" + CSingleton<CNetClient>.Instance.Account + "/" + CSingleton<CNetClient>.Instance.UserSeq.ToString();
 		string itemID = showCash.sSku;
 	
 		// 개발중

@@ -1082,5 +1082,11 @@ public static class ResourceSwitcher
 		eResources,
 		eAssetbundle,
 	}
+
+	/// <summary>
+	/// Which product ids purchases use, as a BillingManager.GOOGLE_IAP_PRODUCT_ID value: 0 is the
+	/// real shop SKU; the others swap in the store's static test ids.
+	/// </summary>
+	public static int iapProductMode = 0;
 	
 }
