@@ -336,4 +336,8 @@ public class CClient
 	{		
 		return ( FileLoadComplete == true );
 	}
+	//--------------------------------------------------
+	// Index of the update server in use; the web notice pages take it plus one as their app code.
+	// Nothing assigns it, so it stays 0 (app code 1).
+	public int UpdateServer = 0;
 }

@@ -143,7 +143,7 @@ public class CNoticeControl : CControl
 
         // The app code sent is the update server value plus one, the same as in the notice and
         // event requests.
-        ActivateWebView(@"http://notice.example/mobile/notice/notice_list?appCode=" + (CSingleton<CClient>.Instance.m_Res.UpdateServer+1));
+        ActivateWebView(@"http://notice.example/mobile/notice/notice_list?appCode=" + (CSingleton<CClient>.Instance.UpdateServer+1));
 
         ShowWebView();
     }
@@ -159,14 +159,14 @@ public class CNoticeControl : CControl
     }
     private void SetWebNotice()
     {
-        WWW reqWWW = new WWW(@"http://notice.example/app/news/notice/notice_pop?Topcnt=10&appCode=" + (CSingleton<CClient>.Instance.m_Res.UpdateServer+1));
+        WWW reqWWW = new WWW(@"http://notice.example/app/news/notice/notice_pop?Topcnt=10&appCode=" + (CSingleton<CClient>.Instance.UpdateServer+1));
 
         UI.StartCoroutine(RequestNotice(reqWWW));
     }
 
     private void SetWebEvent()
     {
-        WWW reqWWW = new WWW(@"http://notice.example/app/news/event/event_pop?appCode=" + (CSingleton<CClient>.Instance.m_Res.UpdateServer+1));
+        WWW reqWWW = new WWW(@"http://notice.example/app/news/event/event_pop?appCode=" + (CSingleton<CClient>.Instance.UpdateServer+1));
 
         UI.StartCoroutine(RequestEvent(reqWWW));
     }

@@ -154,10 +154,10 @@ public class CPetInfo
 
     public void Update()
     {
-        // The pet moves only in pvp maps with fewer than 8 users while the game is playing.
-        if (CSingleton<CClient>.Instance.m_MapInfo.GetMapType() != stMapInfo.e_Type.pvp
-            || CSingleton<CClient>.Instance.m_MapInfo.m_iCurUser >= 8
-            || CSingleton<CState>.Instance.m_curEventState != CState.E_EVENT_STATES.ESTATE_PLAYING 
+        // The pet moves only in pvp maps before the 8th turn while the game is playing.
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp
+            || CSingleton<CClient>.Instance.GameMode.m_nTurnCount >= 8
+            || CSingleton<CState>.Instance.curState != CState.E_EVENT_STATES.ESTATE_PLAYING 
             || m_CurMoveRegenPath == null)
         {
             m_AnimUpdaterPet.SetAnimState(CAnimatorController.e_State.Walk, false);
