@@ -783,4 +783,11 @@ public class CDefine
 	public static void DebugLogWarning(object message, UnityEngine.Object context)
 	{
 	}
+
+	/// <summary>
+	/// Seconds left until the free lottery and until the arrows are full again; PushManager sets
+	/// its local alarms from them when the app pauses or quits.
+	/// </summary>
+	public static long m_LottoRemainTime = 0;
+	public static long m_ArrowRemainTime = 0;
 }

@@ -58,7 +58,7 @@ public class PushManager : MonoBehaviour {
 	    AndroidJavaClass _JavaClass = new AndroidJavaClass( "com.bramerex.m4story.GCMHandler" );
 	    // The Java side reports back by calling the named methods on the GameObject "PushManager",
 	    // which is why Instance creates it under that name.
-	    _JavaClass.CallStatic( "requestPushService", AndroidManager.Instance.mainActivity, "PushManager", "RegistrationSucceed", "RegistrationError" );
+	    _JavaClass.CallStatic( "requestPushService", AndroidManager.Instance.CurrentActivity, "PushManager", "RegistrationSucceed", "RegistrationError" );
 	}
 	 
 	public void RegistrationError(string error) {
@@ -83,15 +83,15 @@ public class PushManager : MonoBehaviour {
 
     public void SetAlarm(string message, long sec) {
         // Seconds are converted to milliseconds for the Java call. For example, 90 becomes 90000.
-        AndroidManager.Instance.mainActivity.Call( "SetAlarm", message, (sec*1000) );
+        AndroidManager.Instance.CurrentActivity.Call( "SetAlarm", message, (sec*1000) );
     }
 
     public void CancelAlarm() {
-        AndroidManager.Instance.mainActivity.Call( "CancelAlarm" );
+        AndroidManager.Instance.CurrentActivity.Call( "CancelAlarm" );
     }
 
 	public void SaveSetting(string title, string frompush) {
 		AndroidJavaClass javaClass = new AndroidJavaClass("com.bramerex.common.GCMHandler");
-		javaClass.CallStatic("saveSetting", AndroidManager.Instance.mainActivity, title, frompush);
+		javaClass.CallStatic("saveSetting", AndroidManager.Instance.CurrentActivity, title, frompush);
 	}
 }

@@ -280,7 +280,7 @@ namespace GameServer
 
 
 			// 로컬 푸쉬 초기화
-            PushManager.m_bFirstPushInitialize = true;
+            PushManager.ReqRegistration = true;
         }
         private void ProcessGS_C_NICKNAME(CGamePacket.GS_C_NICKNAME receivePacket)
         {
