@@ -27,7 +27,7 @@ public class CItemManager : CManager
     public override void Update()
     {
         // Every state case is empty, so this manager does nothing per state yet.
-        switch (CSingleton<CState>.Instance.CurrentState)
+        switch (CSingleton<CState>.Instance.curState)
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
                 {

@@ -27,13 +27,13 @@ public class CStunStartPosition : MonoBehaviour
 				Vector3 zero = Vector3.zero;
 				zero.y = m_spUnit.GetHeight() + 1f;
 				zero.z = 0f - m_spUnit.GetHeight() / 3f;
-				base.transform.localPosition = m_spUnit.Visual.Root.transform.position + zero;
+				base.transform.localPosition = m_spUnit.Visual.cGameObj.transform.position + zero;
 			}
-			else if (m_spUnit.Visual.Bones.ContainsKey(m_strBoneName))
+			else if (m_spUnit.Visual.bipSockets.ContainsKey(m_strBoneName))
 			{
 				Vector3 zero2 = Vector3.zero;
 				zero2.y = m_spUnit.GetHeight() / 5f;
-				base.transform.localPosition = m_spUnit.Visual.Bones[m_strBoneName].position + zero2;
+				base.transform.localPosition = m_spUnit.Visual.bipSockets[m_strBoneName].position + zero2;
 			}
 		}
 	}

@@ -17,11 +17,11 @@ public class CTentaclePosition : MonoBehaviour
 	/// </summary>
 	public void Update()
 	{
-		if (!(m_spUnit != null) || m_spUnit.UnitTransform == null)
+		if (!(m_spUnit != null) || m_spUnit.Move == null)
 		{
 			return;
 		}
-		base.transform.position = m_spUnit.UnitTransform.Position;
+		base.transform.position = m_spUnit.Move.m_Position;
 	}
 
 	public void SetParentUnit(CUnit unit)
