@@ -340,6 +340,11 @@ public class CItem
         }
         return 0;
     }
+
+    /// <summary>
+    /// True while the item is worn; CUserInfo keeps at most one equipped item per part.
+    /// </summary>
+    public bool m_bEquip;
 }
 public class CMessageProcess
 {

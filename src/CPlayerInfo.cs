@@ -50,6 +50,44 @@ public class CPlayerInfo : CUnitInfo
     public static float m_fExpPlus = 1.3f;
     public static float m_fBlueCrystalPlus = 0.5f;
 
+    /// <summary>
+    /// Aim spread: the equipped weapon's aim value less the aim-speed options, never below
+    /// MIN_AIM_SPREAD; smaller aims faster. MAX_AIM_SPREAD is the value without a weapon.
+    /// </summary>
+    public float fAimSpread = MAX_AIM_SPREAD;
+    public static float MIN_AIM_SPREAD = 0.5f;
+    public static float MAX_AIM_SPREAD = 1.0f;
+
+    /// <summary>
+    /// While true the player is dodging; ClearHitCount ends it.
+    /// </summary>
+    public bool m_isAvoid;
+
+    /// <summary>
+    /// Sums of the equipped items' options, rebuilt by CUserInfo.ResetStatsPoint. The aim-speed
+    /// option is a percentage taken off fAimSpread.
+    /// </summary>
+    public float m_fDamageUp;
+    public float m_fDamageDown;
+    public float m_fAimSpeedUp;
+    public float m_fCriticalDamage;
+    public float m_fCritChance;
+    public float m_fHpUp;
+
+    /// <summary>
+    /// Skill damage added per accessory part, in percent.
+    /// </summary>
+    public float m_NecklaceAdd;
+    public float m_RingAdd;
+    public float m_EarringAdd;
+
+    /// <summary>
+    /// Extra arrows given by the necklace, ring and earring options.
+    /// </summary>
+    public int m_iNecklaceArrow;
+    public int m_iRingArrow;
+    public int m_iEarringArrow;
+
     public void ClearHitCount()
     {
         m_iHit = 0;

@@ -144,6 +144,13 @@ public class CUserInfo
 
 	public DateTime LastPlayTime = DateTime.Now;
 
+	/// <summary>
+	/// The second paid currency and the crystals, as the mail reward reply reports them.
+	/// </summary>
+	public int Cash2;
+
+	public int Crystal;
+
 	public void OnDestroy()
 	{
 		ClearItem();
@@ -162,7 +169,7 @@ public class CUserInfo
 		List<int> list = new List<int>();
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i] == null || Items[i].bek)
+			if (Items[i] == null || Items[i].m_bEquip)
 			{
 				list.Add(i);
 			}
@@ -183,7 +190,7 @@ public class CUserInfo
 		for (int i = 0; i < Items.Count; i++)
 		{
 			// Null entries are removed along with items of the given part.
-			if (Items[i] == null || Items[i].evc == part)
+			if (Items[i] == null || Items[i].Part == part)
 			{
 				list.Add(i);
 			}
@@ -207,9 +214,9 @@ public class CUserInfo
 		for (int i = 0; i < Items.Count; i++)
 		{
 			cItem = Items[i];
-			if (cItem != null && cItem.ࡆ == itemId)
+			if (cItem != null && cItem.Code == itemId)
 			{
-				num += cItem.ࢷ;
+				num += cItem.Count;
 			}
 		}
 		return num;
@@ -224,7 +231,7 @@ public class CUserInfo
 			cItem2 = Items[i];
 			// Only time-limited items count. Among them the one with the latest end time wins, and
 			// ties keep the first found.
-			if (cItem2 != null && cItem2.ࡆ == itemId && cItem2.bef.ࢰ == CItemInfo.E_PERIOD_TYPE.PERIOD_TYPE_TIME && (cItem == null || cItem.bei < cItem2.bei))
+			if (cItem2 != null && cItem2.Code == itemId && cItem2.Info.periodType == CItemInfo.E_PERIOD_TYPE.PERIOD_TYPE_TIME && (cItem == null || cItem.END_DATE < cItem2.END_DATE))
 			{
 				cItem = cItem2;
 			}
@@ -243,12 +250,12 @@ public class CUserInfo
 			cItem = Items[num];
 			if (cItem != null)
 			{
-				if (cItem.bef.ࢰ == CItemInfo.E_PERIOD_TYPE.PERIOD_TYPE_TIME)
+				if (cItem.Info.periodType == CItemInfo.E_PERIOD_TYPE.PERIOD_TYPE_TIME)
 				{
 					// An item expires as soon as its end time is before the local clock.
-					if (cItem.bei < DateTime.Now)
+					if (cItem.END_DATE < DateTime.Now)
 					{
-						RemoveItem(cItem.ࡈ);
+						RemoveItem(cItem.ID);
 					}
 					else
 					{
@@ -297,18 +304,18 @@ public class CUserInfo
 				Items.Add(item);
 				// Only necklace, ring and earring keep a separate equipped id. Other parts rely on
 				// the item's own flag.
-				if (item.bek)
+				if (item.m_bEquip)
 				{
-					switch (item.evc)
+					switch (item.Part)
 					{
 					case CItemInfo.e_Part.necklace:
-						EquipNecklaceId = item.ࡈ;
+						EquipNecklaceId = item.ID;
 						break;
 					case CItemInfo.e_Part.ring:
-						EquipRingId = item.ࡈ;
+						EquipRingId = item.ID;
 						break;
 					case CItemInfo.e_Part.earring:
-						EquipEarringId = item.ࡈ;
+						EquipEarringId = item.ID;
 						break;
 					}
 				}
@@ -320,11 +327,11 @@ public class CUserInfo
 			for (int num2 = 0; num2 < Items.Count; num2++)
 			{
 				cItem2 = Items[num2];
-				if (cItem2 != null && cItem2.ࡆ == itemId)
+				if (cItem2 != null && cItem2.Code == itemId)
 				{
-					cItem2.ࢷ--;
+					cItem2.Count--;
 					// A stack at zero or below is removed, not kept as an empty entry.
-					if (cItem2.ࢷ <= 0)
+					if (cItem2.Count <= 0)
 					{
 						Items.RemoveAt(num2);
 						cItem2 = null;
@@ -341,7 +348,7 @@ public class CUserInfo
 			for (int i = 0; i < Items.Count; i++)
 			{
 				cItem = Items[i];
-				if (cItem != null && cItem.ࡈ == uniqueId)
+				if (cItem != null && cItem.ID == uniqueId)
 				{
 					Items.RemoveAt(i);
 					cItem = null;
@@ -359,7 +366,7 @@ public class CUserInfo
 		for (int i = 0; i < Items.Count; i++)
 		{
 			// Unlike the count and edit paths, these lookups do not skip null entries.
-			if (Items[i].ࡆ == itemId)
+			if (Items[i].Code == itemId)
 			{
 				return true;
 			}
@@ -371,7 +378,7 @@ public class CUserInfo
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].ࡈ == uniqueId)
+			if (Items[i].ID == uniqueId)
 			{
 				return true;
 			}
@@ -383,7 +390,7 @@ public class CUserInfo
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].ࡆ == itemId)
+			if (Items[i].Code == itemId)
 			{
 				return Items[i];
 			}
@@ -395,7 +402,7 @@ public class CUserInfo
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].ࡈ == uniqueId)
+			if (Items[i].ID == uniqueId)
 			{
 				return Items[i];
 			}
@@ -416,7 +423,7 @@ public class CUserInfo
 		}
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].ࡈ != item.ࡈ && Items[i].ࡆ == item.ࡆ && Items[i].IsMaxLevel())
+			if (Items[i].ID != item.ID && Items[i].Code == item.Code && Items[i].IsMaxLevel())
 			{
 				return true;
 			}
@@ -436,24 +443,24 @@ public class CUserInfo
 		{
 			return;
 		}
-		item.bek = true;
-		switch (item.evc)
+		item.m_bEquip = true;
+		switch (item.Part)
 		{
 		case CItemInfo.e_Part.necklace:
-			EquipNecklaceId = item.ࡈ;
+			EquipNecklaceId = item.ID;
 			break;
 		case CItemInfo.e_Part.ring:
-			EquipRingId = item.ࡈ;
+			EquipRingId = item.ID;
 			break;
 		case CItemInfo.e_Part.earring:
-			EquipEarringId = item.ࡈ;
+			EquipEarringId = item.ID;
 			break;
 		}
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].ࡈ != uniqueId && Items[i].evc == item.evc && Items[i].bek)
+			if (Items[i].ID != uniqueId && Items[i].Part == item.Part && Items[i].m_bEquip)
 			{
-				Items[i].bek = false;
+				Items[i].m_bEquip = false;
 				break;
 			}
 		}
@@ -467,7 +474,7 @@ public class CUserInfo
 		{
 			return;
 		}
-		item.bek = false;
+		item.m_bEquip = false;
 		ResetStatsPoint();
 	}
 
@@ -475,7 +482,7 @@ public class CUserInfo
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].ࡈ == uniqueId && Items[i].bek)
+			if (Items[i].ID == uniqueId && Items[i].m_bEquip)
 			{
 				return true;
 			}
@@ -487,7 +494,7 @@ public class CUserInfo
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].ࡆ == itemId && Items[i].bek)
+			if (Items[i].Code == itemId && Items[i].m_bEquip)
 			{
 				return true;
 			}
@@ -503,13 +510,13 @@ public class CUserInfo
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if ((Items[i].evc == CItemInfo.e_Part.necklace && Items[i].ࡈ == necklaceId) || (Items[i].evc == CItemInfo.e_Part.ring && Items[i].ࡈ == ringId) || (Items[i].evc == CItemInfo.e_Part.earring && Items[i].ࡈ == earringId))
+			if ((Items[i].Part == CItemInfo.e_Part.necklace && Items[i].ID == necklaceId) || (Items[i].Part == CItemInfo.e_Part.ring && Items[i].ID == ringId) || (Items[i].Part == CItemInfo.e_Part.earring && Items[i].ID == earringId))
 			{
-				Items[i].bek = true;
+				Items[i].m_bEquip = true;
 			}
 			else
 			{
-				Items[i].bek = false;
+				Items[i].m_bEquip = false;
 			}
 		}
 	}
@@ -518,7 +525,7 @@ public class CUserInfo
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].evc == part && Items[i].bek)
+			if (Items[i].Part == part && Items[i].m_bEquip)
 			{
 				return Items[i];
 			}
@@ -535,28 +542,28 @@ public class CUserInfo
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].evc != part || !Items[i].bek)
+			if (Items[i].Part != part || !Items[i].m_bEquip)
 			{
 				continue;
 			}
 			CItemControl cItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-			CItemPrice itemPrice = cItemControl.GetItemPrice(Items[i].ࣇ, Items[i].ࠒ, Items[i].bej);
-			if (Items[i].ࣇ <= 6)
+			CItemPrice itemPrice = cItemControl.GetItemPrice(Items[i].ENHANCE_PLUS, Items[i].ENHANCE, Items[i].LEVEL);
+			if (Items[i].ENHANCE_PLUS <= 6)
 			{
-				if (Cash < itemPrice.GetRarityUpCash(Items[i].evc) && Gold < itemPrice.GetRarityUpGold(Items[i].evc))
+				if (Cash < itemPrice.GetRarityUpCash(Items[i].Part) && Gold < itemPrice.GetRarityUpGold(Items[i].Part))
 				{
 					return false;
 				}
 			}
-			else if (Cash < itemPrice.GetRarityUpCash(Items[i].evc))
+			else if (Cash < itemPrice.GetRarityUpCash(Items[i].Part))
 			{
 				return false;
 			}
-			if (Items[i].ࣇ < 12)
+			if (Items[i].ENHANCE_PLUS < 12)
 			{
 				return true;
 			}
-			if (Items[i].ࠒ < CSingleton<CClient>.Instance.ࠤ.ࢶ.GetPlayerChapter())
+			if (Items[i].ENHANCE < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
 			{
 				return true;
 			}
@@ -568,15 +575,15 @@ public class CUserInfo
 	{
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].evc != part)
+			if (Items[i].Part != part)
 			{
 				continue;
 			}
 			// An item is new when its unique id, as text, appears among the values of the UI's
 			// new-item table.
-			foreach (int key in CSingleton<CGlobalUI>.Instance.eym.Keys)
+			foreach (int key in CSingleton<CGlobalUI>.Instance.NewItems.Keys)
 			{
-				if (Items[i].ࡈ.ToString().Equals(CSingleton<CGlobalUI>.Instance.eym[key]))
+				if (Items[i].ID.ToString().Equals(CSingleton<CGlobalUI>.Instance.NewItems[key]))
 				{
 					return true;
 				}
@@ -590,7 +597,7 @@ public class CUserInfo
 		List<CItem> list = new List<CItem>();
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].ࡆ == itemId)
+			if (Items[i].Code == itemId)
 			{
 				list.Add(Items[i]);
 			}
@@ -603,7 +610,7 @@ public class CUserInfo
 		List<CItem> list = new List<CItem>();
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].evc == part)
+			if (Items[i].Part == part)
 			{
 				list.Add(Items[i]);
 			}
@@ -616,7 +623,7 @@ public class CUserInfo
 		short num = 0;
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i].evc == part)
+			if (Items[i].Part == part)
 			{
 				num++;
 			}
@@ -630,7 +637,7 @@ public class CUserInfo
 		// The index does not advance after a removal, because the list shifts down.
 		while (num < Items.Count)
 		{
-			if (Items[num].evc == part)
+			if (Items[num].Part == part)
 			{
 				Items.RemoveAt(num);
 			}
@@ -658,72 +665,72 @@ public class CUserInfo
 		int num = cUnitControl.ExpToLevel(Exp);
 		BonusHp = 0f;
 		BonusAttack = 0f;
-		mainPlayer.bfc = (mainPlayer.bfd = cUnitControl.GetHP(num));
-		mainPlayer.ࡤ = cUnitControl.GetShield(num);
-		mainPlayer.ࡇ = cUnitControl.GetAttack(num);
-		mainPlayer.cww = CPlayerInfo.cwv;
-		mainPlayer.bfb = 1.3f;
-		mainPlayer.bfe = 0f;
-		mainPlayer.bff = 0f;
-		mainPlayer.bfg = false;
-		mainPlayer.bfh = false;
-		mainPlayer.ࡣ = 0;
-		mainPlayer.ࠌ = 0;
-		mainPlayer.bfi = 0f;
-		mainPlayer.cxg = 255;
-		mainPlayer.ࡀ = 0f;
-		mainPlayer.bfk = 0f;
-		mainPlayer.bfj = 0f;
-		mainPlayer.bfl = 0f;
-		mainPlayer.bfm = 0f;
-		mainPlayer.ࡷ = 0f;
-		mainPlayer.ࡆ = 0f;
-		mainPlayer.ࡳ = 0f;
-		mainPlayer.bfn = 0f;
-		mainPlayer.cxh = 0;
-		mainPlayer.cxi = 0;
-		mainPlayer.ࢷ = 0;
-		mainPlayer.cxj = 0f;
+		mainPlayer.CUR_HP = (mainPlayer.MaxHP = cUnitControl.GetHP(num));
+		mainPlayer.DEF = cUnitControl.GetShield(num);
+		mainPlayer.ATK = cUnitControl.GetAttack(num);
+		mainPlayer.fAimSpread = CPlayerInfo.MAX_AIM_SPREAD;
+		mainPlayer.m_fExpRate = 1.3f;
+		mainPlayer.m_fOldLauncingTime = 0f;
+		mainPlayer.HP_R = 0f;
+		mainPlayer.m_bHit = false;
+		mainPlayer.m_bDie = false;
+		mainPlayer.m_iBDShield = 0;
+		mainPlayer.m_iBDShieldHit = 0;
+		mainPlayer.m_fUnbeatableTime = 0f;
+		mainPlayer.m_UseSkillIndex = 255;
+		mainPlayer.m_fDamageUp = 0f;
+		mainPlayer.m_fDamageDown = 0f;
+		mainPlayer.m_fAimSpeedUp = 0f;
+		mainPlayer.m_fCriticalDamage = 0f;
+		mainPlayer.m_fCritChance = 0f;
+		mainPlayer.m_fHpUp = 0f;
+		mainPlayer.m_EarringAdd = 0f;
+		mainPlayer.m_RingAdd = 0f;
+		mainPlayer.m_NecklaceAdd = 0f;
+		mainPlayer.m_iNecklaceArrow = 0;
+		mainPlayer.m_iRingArrow = 0;
+		mainPlayer.m_iEarringArrow = 0;
+		mainPlayer.m_fReserveValue = 0f;
 		mainPlayer.cxk = 0f;
 		// Sorts the caller's list in place, so the stored inventory order changes too.
-		items.Sort((CItem left, CItem right) => left.ࡰ - right.ࡰ);
+		items.Sort((CItem left, CItem right) => left.Grid - right.Grid);
 		for (int i = 0; i < items.Count; i++)
 		{
-			if (!items[i].bek)
+			if (!items[i].m_bEquip)
 			{
 				continue;
 			}
-			switch (items[i].evc)
+			switch (items[i].Part)
 			{
 			case CItemInfo.e_Part.weapon:
 				// A later equipped weapon overwrites the aim speed, so the last weapon in sort
 				// order sets it.
-				mainPlayer.cww = items[i].AimSpeed();
-				mainPlayer.ࡇ += items[i].Attack();
+				mainPlayer.fAimSpread = items[i].AimSpeed();
+				mainPlayer.ATK += items[i].Attack();
 				break;
 			case CItemInfo.e_Part.armor:
-				mainPlayer.ࡤ += items[i].Deffence();
+				mainPlayer.DEF += items[i].Deffence();
 				break;
 			}
-			foreach (CItemControl.stOption item in items[i].beg)
+			foreach (CItemControl.stOption item in items[i].OPTION)
 			{
-				ApplyCharAddOptionValue(item.etw, item.etx, items[i].evc);
+				ApplyCharAddOptionValue(item.eOption, item.fValue, items[i].Part);
 			}
 		}
 		// Aim-speed options are percentages subtracted from the aim value. For example, 20 gives a
 		// drop of 0.2, and the result is held at the minimum constant.
-		mainPlayer.cww -= mainPlayer.bfj / 100f;
-		if (mainPlayer.cww < CPlayerInfo.ࡻ)
+		mainPlayer.fAimSpread -= mainPlayer.m_fAimSpeedUp / 100f;
+		if (mainPlayer.fAimSpread < CPlayerInfo.MIN_AIM_SPREAD)
 		{
-			mainPlayer.cww = CPlayerInfo.ࡻ;
+			mainPlayer.fAimSpread = CPlayerInfo.MIN_AIM_SPREAD;
 		}
 		// Bonus HP raises both HP fields only after all options are summed.
-		mainPlayer.bfd += mainPlayer.ࡷ;
-		mainPlayer.bfc += mainPlayer.ࡷ;
+		mainPlayer.MaxHP += mainPlayer.m_fHpUp;
+		mainPlayer.CUR_HP += mainPlayer.m_fHpUp;
 		if (consumeItemIds.Count > 0)
 		{
 			CItemControl cItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-			Dictionary<int, CItemInfo> dictionary = cItemControl.ࡅ[CItemInfo.e_Part.consume];
+			Dictionary<int, CItemInfo> dictionary = cItemControl.p_ddItemList[CItemInfo.e_Part.consume];
 			CItemInfo cItemInfo = null;
 			for (int j = 0; j < consumeItemIds.Count; j++)
 			{
@@ -734,7 +741,7 @@ public class CUserInfo
 				{
 					// The percentage multipliers run after the equipment bonuses, so they scale
 					// them too. For example, a value of 10 turns an attack of 200 into 220.
-					ApplyCharOptionValue(cItemInfo.bdt, cItemInfo.bdu);
+					ApplyCharOptionValue(cItemInfo.itemOptionType, cItemInfo.itemOptionValue);
 				}
 			}
 		}
@@ -748,35 +755,35 @@ public class CUserInfo
 		switch (option)
 		{
 		case eItemOption.damage_up:
-			mainPlayer.ࡀ += value;
+			mainPlayer.m_fDamageUp += value;
 			break;
 		case eItemOption.damage_down:
-			mainPlayer.bfk += value;
+			mainPlayer.m_fDamageDown += value;
 			break;
 		case eItemOption.aim_speed:
-			mainPlayer.bfj += value;
+			mainPlayer.m_fAimSpeedUp += value;
 			break;
 		case eItemOption.critical_damage:
-			mainPlayer.bfl += value;
+			mainPlayer.m_fCriticalDamage += value;
 			break;
 		case eItemOption.critical_rate:
-			mainPlayer.bfm += value;
+			mainPlayer.m_fCritChance += value;
 			break;
 		case eItemOption.hp_up:
-			mainPlayer.ࡷ += value;
+			mainPlayer.m_fHpUp += value;
 			break;
 		case eItemOption.skill_damage_up:
 			// This option goes to a separate field for each accessory part. Other parts ignore it.
 			switch (part)
 			{
 			case CItemInfo.e_Part.earring:
-				mainPlayer.ࡆ += value;
+				mainPlayer.m_EarringAdd += value;
 				break;
 			case CItemInfo.e_Part.ring:
-				mainPlayer.ࡳ += value;
+				mainPlayer.m_RingAdd += value;
 				break;
 			case CItemInfo.e_Part.necklace:
-				mainPlayer.bfn += value;
+				mainPlayer.m_NecklaceAdd += value;
 				break;
 			}
 			break;
@@ -792,19 +799,19 @@ public class CUserInfo
 		case CItemInfo.e_OptionType.amulet_extra_arrow:
 			// Adding 0.5 before the cast rounds positive values to the nearest whole number, so
 			// 1.6 becomes 2.
-			mainPlayer.cxh += (int)(value + 0.5f);
+			mainPlayer.m_iNecklaceArrow += (int)(value + 0.5f);
 			break;
 		case CItemInfo.e_OptionType.ring_extra_arrow:
-			mainPlayer.cxi += (int)(value + 0.5f);
+			mainPlayer.m_iRingArrow += (int)(value + 0.5f);
 			break;
 		case CItemInfo.e_OptionType.earring_extra_arrow:
-			mainPlayer.ࢷ += (int)(value + 0.5f);
+			mainPlayer.m_iEarringArrow += (int)(value + 0.5f);
 			break;
 		case CItemInfo.e_OptionType.char_damage_up:
-			mainPlayer.ࡇ *= (100f + value) / 100f;
+			mainPlayer.ATK *= (100f + value) / 100f;
 			break;
 		case CItemInfo.e_OptionType.char_armor_up:
-			mainPlayer.ࡤ *= (100f + value) / 100f;
+			mainPlayer.DEF *= (100f + value) / 100f;
 			break;
 		}
 	}
@@ -862,7 +869,7 @@ public class CUserInfo
 			if (cItem != null)
 			{
 				// Exactly 200000 is kept, as are equipped items below it.
-				if (cItem.ࡆ > 200000 || cItem.ࡆ == 0 || (cItem.ࡆ < 200000 && !cItem.bek))
+				if (cItem.Code > 200000 || cItem.Code == 0 || (cItem.Code < 200000 && !cItem.m_bEquip))
 				{
 					Items.RemoveAt(i);
 				}
@@ -890,13 +897,13 @@ public class CUserInfo
 			{
 				// Equipped items under 100000 revert to item info 1, and those between 100000 and
 				// 200000 revert to 100001. Id 100000 itself is unchanged.
-				if (cItem.ࡆ < 100000 && cItem.bek)
+				if (cItem.Code < 100000 && cItem.m_bEquip)
 				{
-					cItem.bef = cItemControl.GetItemInfo(1);
+					cItem.Info = cItemControl.GetItemInfo(1);
 				}
-				if (cItem.ࡆ > 100000 && cItem.bek && cItem.ࡆ < 200000)
+				if (cItem.Code > 100000 && cItem.m_bEquip && cItem.Code < 200000)
 				{
-					cItem.bef = cItemControl.GetItemInfo(100001);
+					cItem.Info = cItemControl.GetItemInfo(100001);
 				}
 			}
 		}
@@ -929,7 +936,7 @@ public class CUserInfo
 	{
 		if (ClearMapInfos.ContainsKey(mapId))
 		{
-			return ClearMapInfos[mapId].ࠤ;
+			return ClearMapInfos[mapId].m_eRank;
 		}
 		return CUnitControl.e_Rank.Base;
 	}
@@ -943,7 +950,7 @@ public class CUserInfo
 		int playerLocation = GetPlayerLocation();
 		if (playerLocation > 0)
 		{
-			return cMapControl.GetMapInfo(playerLocation).blf;
+			return cMapControl.GetMapInfo(playerLocation).us_ZoneNum;
 		}
 		return 1;
 	}
@@ -955,17 +962,17 @@ public class CUserInfo
 		int num = 0;
 		int num2 = 0;
 		// Picks the map with the highest chapter, then the highest stage within it. Skips maps
-		// whose third field is nonzero, and maps whose prerequisite is set but not cleared.
+		// that are not of the normal type, and maps whose prerequisite is set but not cleared.
 		// Returns 0 if none qualify.
-		foreach (int key in cMapControl.ࡃ.Keys)
+		foreach (int key in cMapControl.Dic_MapInfo.Keys)
 		{
-			if (cMapControl.ࡃ[key].bli != 0 || cMapControl.ࡃ[key].blf < num || (cMapControl.ࡃ[key].blf == num && cMapControl.ࡃ[key].blg <= num2) || (cMapControl.ࡃ[key].ࠏ != 0 && (!ClearMapInfos.ContainsKey(cMapControl.ࡃ[key].ࠏ) || !ClearMapInfos[cMapControl.ࡃ[key].ࠏ].ࡇ)))
+			if (cMapControl.Dic_MapInfo[key].en_MapType != 0 || cMapControl.Dic_MapInfo[key].us_ZoneNum < num || (cMapControl.Dic_MapInfo[key].us_ZoneNum == num && cMapControl.Dic_MapInfo[key].us_StageNum <= num2) || (cMapControl.Dic_MapInfo[key].i_IdxCondition != 0 && (!ClearMapInfos.ContainsKey(cMapControl.Dic_MapInfo[key].i_IdxCondition) || ClearMapInfos[cMapControl.Dic_MapInfo[key].i_IdxCondition].m_bFail)))
 			{
 				continue;
 			}
-			result = cMapControl.ࡃ[key].bld;
-			num = cMapControl.ࡃ[key].blf;
-			num2 = cMapControl.ࡃ[key].blg;
+			result = cMapControl.Dic_MapInfo[key].i_MapIdx;
+			num = cMapControl.Dic_MapInfo[key].us_ZoneNum;
+			num2 = cMapControl.Dic_MapInfo[key].us_StageNum;
 		}
 		return result;
 	}
@@ -974,16 +981,16 @@ public class CUserInfo
 	{
 		if (ClearMapInfos.ContainsKey(mapId))
 		{
-			return ClearMapInfos[mapId].biq;
+			return ClearMapInfos[mapId].m_iClearMapReward;
 		}
 		return 0;
 	}
 
 	public void UpdateClearMapInfo(stClearMapInfo info)
 	{
-		if (ClearMapInfos.ContainsKey(info.bip))
+		if (ClearMapInfos.ContainsKey(info.m_iMapIdx))
 		{
-			ClearMapInfos[info.bip] = info;
+			ClearMapInfos[info.m_iMapIdx] = info;
 		}
 		else
 		{
@@ -997,7 +1004,7 @@ public class CUserInfo
 	/// </summary>
 	public void AddClearMapInfo(stClearMapInfo info)
 	{
-		ClearMapInfos.Add(info.bip, info);
+		ClearMapInfos.Add(info.m_iMapIdx, info);
 	}
 
 	public void ResetClearMapInfo()
