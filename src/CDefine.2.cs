@@ -790,4 +790,12 @@ public class CDefine
 	/// </summary>
 	public static long m_LottoRemainTime = 0;
 	public static long m_ArrowRemainTime = 0;
+
+	/// <summary>
+	/// Life-time marks of a screen, compared with CGlobalUI.MainLifeTime and CUI.nowLifeTime (0 is
+	/// the ordinary state): HOMEBUTTON when the app comes back from the home button, INGAME while
+	/// the game scene runs.
+	/// </summary>
+	public const int HOMEBUTTON = 1;
+	public const int INGAME = 2;
 }

@@ -77,7 +77,7 @@ public class CFileControl : CControl
         // FormatException, which stops the load and leaves every later setting unchanged.
         if (attr[_find] != null)
             if (!attr[_find].Value.Equals(string.Empty))
-                CSingleton<CGlobalUI>.Instance.accountTerm = bool.Parse(attr[_find].Value);
+                CSingleton<CGlobalUI>.Instance.bIsTermsAcceptedValue = bool.Parse(attr[_find].Value);
         _find = "PLAYPVP";
         if (attr[_find] != null)
             if (!attr[_find].Value.Equals(string.Empty))
@@ -172,7 +172,7 @@ public class CFileControl : CControl
             {
                 // The list is replaced, not merged. It is cleared only when a "newitem" element
                 // exists, so a file without one keeps the current list.
-                CSingleton<CGlobalUI>.Instance.itemNew.Clear();
+                CSingleton<CGlobalUI>.Instance.NewItems.Clear();
                 // Only attribute names ID0 up to ID(count-1) are looked up. For example, with
                 // three attributes, the names checked are ID0, ID1 and ID2.
                 for (int i = 0; i < attr.Count; i++)
@@ -181,7 +181,7 @@ public class CFileControl : CControl
                     // entries that have a value.
                     if (attr["ID" + i.ToString()] != null)
                         if (!attr["ID" + i.ToString()].Value.Equals(string.Empty) && !attr["ID" + i.ToString()].Value.Equals("0"))
-                            CSingleton<CGlobalUI>.Instance.itemNew.Add(i, attr["ID" + i.ToString()].Value);
+                            CSingleton<CGlobalUI>.Instance.NewItems.Add(i, attr["ID" + i.ToString()].Value);
                 }
             }
         }
@@ -200,7 +200,7 @@ public class CFileControl : CControl
         XmlElement xmlRoot = xmlDoc.CreateElement("root");
 
         XmlElement xmlElem = xmlDoc.CreateElement("save");
-        xmlElem.SetAttribute("AccountTerm", CSingleton<CGlobalUI>.Instance.accountTerm.ToString());
+        xmlElem.SetAttribute("AccountTerm", CSingleton<CGlobalUI>.Instance.bIsTermsAcceptedValue.ToString());
         xmlElem.SetAttribute("PLAYPVP", CSingleton<CGlobalUI>.Instance.playPvp.ToString());
         xmlElem.SetAttribute("PLAYSURVIVAL", CSingleton<CGlobalUI>.Instance.playSurvival.ToString());
         xmlElem.SetAttribute("LOGINMSG", CSingleton<CGlobalUI>.Instance.loginMessage.ToString());
@@ -225,8 +225,8 @@ public class CFileControl : CControl
         xmlElem = xmlDoc.CreateElement("newitem");
         // Each key becomes an attribute named "ID" followed by the key, for example key 5 becomes
         // ID5. LoadFile reads these names back.
-        foreach (int i in CSingleton<CGlobalUI>.Instance.itemNew.Keys)
-            xmlElem.SetAttribute("ID"+i.ToString(), CSingleton<CGlobalUI>.Instance.itemNew[i]);
+        foreach (int i in CSingleton<CGlobalUI>.Instance.NewItems.Keys)
+            xmlElem.SetAttribute("ID"+i.ToString(), CSingleton<CGlobalUI>.Instance.NewItems[i]);
         xmlRoot.AppendChild(xmlElem);
 
         xmlDoc.AppendChild(xmlRoot);

@@ -65,7 +65,7 @@ public class CMailControl : CControl
 				if (_citem != null)
 				{
 					CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(_citem);
-					CSingleton<CGlobalUI>.Instance.m_dicItemLog.Add(CSingleton<CGlobalUI>.Instance.m_dicItemLog.Count, _citem.ID.ToString());
+					CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, _citem.ID.ToString());
 					CFileControl _cFileControl = (CFileControl)CSingleton<CClient>.Instance.Control(EControlID.CI_FILE_CONTROL);		// 파일 컨트롤
 					// The file is saved once per received item, right after it is added to the
 					// inventory and the log.
