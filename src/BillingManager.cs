@@ -112,11 +112,11 @@ public class BillingManager : MonoBehaviour
 	{
 		CShopControl shopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
 
-		//shopControl.m_dicShopCashData에서 sSku를 검색해서 전부 더함.
+		//shopControl.dicShopCash에서 sSku를 검색해서 전부 더함.
 		string skus = string.Empty;
-		foreach(int key in shopControl.m_dicShopCashData.Keys)
+		foreach(int key in shopControl.dicShopCash.Keys)
 		{
-			skus += shopControl.m_dicShopCashData[key].sSku + ",";
+			skus += shopControl.dicShopCash[key].m_strPriceCodeAndroid + ",";
 		}
 
 		skus = skus.TrimEnd(',');
@@ -131,12 +131,12 @@ public class BillingManager : MonoBehaviour
 		CShopControl shopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
 		stShopPrice showCash = shopControl.GetShopCash(safe16Value);
 	
-		if(showCash.nPrice == 0 )
+		if(showCash.m_iPriceMoney == 0 )
 			return;
 
 		m_PurchaseCallback = PurchaseCallback;
-		string developerPayload = itemDescription + "/" + showCash.sSku + "/" + CSingleton<CNetClient>.Instance.Account + "/" + CSingleton<CNetClient>.Instance.UserSeq.ToString();
-		string itemID = showCash.sSku;
+		string developerPayload = itemDescription + "/" + showCash.m_strPriceCodeAndroid + "/" + CSingleton<CNetClient>.Instance.Account + "/" + CSingleton<CNetClient>.Instance.UserSeq.ToString();
+		string itemID = showCash.m_strPriceCodeAndroid;
 	
 		// 개발중
 		if ((GOOGLE_IAP_PRODUCT_ID)ResourceSwitcher.iapProductMode != GOOGLE_IAP_PRODUCT_ID.RETAIL)

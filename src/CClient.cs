@@ -316,7 +316,7 @@ public class CClient
 	{
 		bool isTrue = true;
 		// Compares to true, so the check stays false until the download sets the flag.
-		return ( ResourceSwitcher.DownloadLoadSucceed == isTrue );		
+		return ( ResourceSwitcher.bVersionFinished == isTrue );		
 	}
 	//--------------------------------------------------
 	public bool IsControlLoadComplete()

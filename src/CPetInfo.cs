@@ -132,7 +132,7 @@ public class CPetInfo
     {
         if (m_AnimUpdaterPet != null)
         {
-            m_AnimUpdaterPet.ResetAnimSpeed(m_AnimUpdaterPet.m_curState);
+            m_AnimUpdaterPet.ResetAnimSpeed(m_AnimUpdaterPet.AnimState);
         }
     }
 
@@ -177,7 +177,7 @@ public class CPetInfo
 
         // Each leg lasts its m_fPathTime; on expiry the pet moves to the next point without adding
         // this frame's movement.
-        if (m_fMoveSpeedPassTime >= m_CurMoveRegenPath[m_iCurPathIndex].m_fPathTime)
+        if (m_fMoveSpeedPassTime >= m_CurMoveRegenPath[m_iCurPathIndex].fActionTime)
         {
             m_fMoveSpeedPassTime = 0;
             m_iCurPathIndex++;
@@ -214,7 +214,7 @@ public class CPetInfo
         // A zero or negative leg time yields no motion instead of a division by zero.
         if (m_CurMoveRegenPath == null || 
             m_CurMoveRegenPath.Count <= m_iCurPathIndex ||
-            m_CurMoveRegenPath[m_iCurPathIndex].m_fPathTime <= 0)
+            m_CurMoveRegenPath[m_iCurPathIndex].fActionTime <= 0)
         {
             m_MoveDirection2D = Vector2.zero;
             m_vMoveVelocity = Vector3.zero;
@@ -222,7 +222,7 @@ public class CPetInfo
         }
         else
         {
-            m_vMoveVelocity = (m_CurMoveRegenPath[m_iCurPathIndex].m_v3Position - m_PositionCalc) / m_CurMoveRegenPath[m_iCurPathIndex].m_fPathTime;
+            m_vMoveVelocity = (m_CurMoveRegenPath[m_iCurPathIndex].vecPosition - m_PositionCalc) / m_CurMoveRegenPath[m_iCurPathIndex].fActionTime;
 
             if (m_bReturn)
             {
@@ -230,8 +230,8 @@ public class CPetInfo
                 m_vMoveVelocity.z = 0;
             }
 
-            m_MoveDirection2D.x = m_CurMoveRegenPath[m_iCurPathIndex].m_v3Position.x - m_PositionCalc.x;
-            m_MoveDirection2D.y = m_CurMoveRegenPath[m_iCurPathIndex].m_v3Position.z - m_PositionCalc.z;
+            m_MoveDirection2D.x = m_CurMoveRegenPath[m_iCurPathIndex].vecPosition.x - m_PositionCalc.x;
+            m_MoveDirection2D.y = m_CurMoveRegenPath[m_iCurPathIndex].vecPosition.z - m_PositionCalc.z;
             // Horizontal speed uses only x and z, with the 2D direction normalised when length is
             // non-zero.
             m_fMoveSpeed = m_MoveDirection2D.magnitude;
@@ -239,7 +239,7 @@ public class CPetInfo
             if (m_fMoveSpeed > 0)
             {
                 m_MoveDirection2D /= m_fMoveSpeed;
-                m_fMoveSpeed /= m_CurMoveRegenPath[m_iCurPathIndex].m_fPathTime;
+                m_fMoveSpeed /= m_CurMoveRegenPath[m_iCurPathIndex].fActionTime;
             }
         }
     }
@@ -253,7 +253,7 @@ public class CPetInfo
 
         // The animation chosen for each path action is a fixed mapping; the return flag swaps run
         // and jump for two actions.
-        switch (m_CurMoveRegenPath[m_iCurPathIndex].m_ePathAction)
+        switch (m_CurMoveRegenPath[m_iCurPathIndex].eActionType)
         {
             case stMapRegen.e_PathAction.moveAIChange:
                 m_AnimUpdaterPet.SetAnimState(m_bReturn ? CAnimatorController.e_State.Run : CAnimatorController.e_State.Jump, false);

@@ -328,4 +328,9 @@ public class CReplayManager : CManager
         get { return kopTimeScale; }
         set { kopTimeScale = value; }
     }
+
+    /// <summary>
+    /// The replay command in force; normal during ordinary play. The pet moves only then.
+    /// </summary>
+    public CReplayData.eCommand m_Command = CReplayData.eCommand.normal;
 }

@@ -184,7 +184,7 @@ public class OptionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Expects "id" and "name" joined by AUTH_SEPARATOR. Fewer than two parts counts as failure,
+    /// Expects "id" and "name" joined by AUTH_RESULT_SEPERATOR. Fewer than two parts counts as failure,
     /// and extra parts are ignored.
     /// </summary>
     public void AuthAccountCallback(string aAccountInfo)
@@ -203,7 +203,7 @@ public class OptionManager : MonoBehaviour
         }
         else
         {
-            string[] id_name = aAccountInfo.Split(AccountManager.AUTH_SEPARATOR, StringSplitOptions.None);
+            string[] id_name = aAccountInfo.Split(AccountManager.AUTH_RESULT_SEPERATOR, StringSplitOptions.None);
 
             if (id_name.Length > 1)
             {
