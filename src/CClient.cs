@@ -340,4 +340,8 @@ public class CClient
 	// Index of the update server in use; the web notice pages take it plus one as their app code.
 	// Nothing assigns it, so it stays 0 (app code 1).
 	public int UpdateServer = 0;
+	//--------------------------------------------------
+	// Other users taking part in the current battle session; a bot game with none runs as a local
+	// game. Nothing assigns it, so it stays 0.
+	public int BattleUserCount = 0;
 }

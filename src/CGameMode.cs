@@ -127,9 +127,9 @@ public class CGameMode
 				{
 					if( m_IsBotGame )
 					{
-						// A bot game counts as local when the active session reports no battle
+						// A bot game counts as local when the client counts no other battle
 						// users.
-						this.m_IsLocalGame = CSingleton<CClient>.Instance.activeSession.battleInfo.battleUserCount <= 0;
+						this.m_IsLocalGame = CSingleton<CClient>.Instance.BattleUserCount <= 0;
 						this.m_IsNetworkMode = false;
 					}
 					else
