@@ -73,7 +73,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     if (!engine && !f.IsPublic) continue;
                     if (!engine && !Serializable(f.FieldType)) continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
@@ -88,7 +88,7 @@ namespace UnityEngine
             if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             if (t.Assembly == typeof(Object).Assembly && t.IsValueType) return true;
-            return !t.IsAbstract && !t.IsInterface && !t.IsGenericType && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t);
+            return !t.IsAbstract && !t.IsInterface && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
         }
 
         static readonly MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -111,13 +111,16 @@ namespace UnityEngine
                 foreach (object item in (IList)value) list.Add(CopyValue(item, map, depth + 1));
                 return list;
             }
-            if (t.IsValueType || !t.IsSerializable || t.Assembly == typeof(Object).Assembly || typeof(Delegate).IsAssignableFrom(t)) return value;
-            object clone = s_MemberwiseClone.Invoke(value, null);
+            if (t.IsValueType || !t.IsDefined(typeof(SerializableAttribute), false) || t.Assembly == typeof(Object).Assembly || typeof(Delegate).IsAssignableFrom(t)) return value;
+            // a fresh instance keeps its own defaults in the fields the engine would not copy
+            object clone = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true)
+                : s_MemberwiseClone.Invoke(value, null);
             for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
             {
                 foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic || !Serializable(f.FieldType)) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !f.IsPublic || !Serializable(f.FieldType)) continue;
                     f.SetValue(clone, CopyValue(f.GetValue(value), map, depth + 1));
                 }
             }

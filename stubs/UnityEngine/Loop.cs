@@ -197,6 +197,7 @@ namespace UnityEngine
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
             Random.seed = 0;
+            Resources.Clear();
             Input.Reset();
             Application.Reset();
             Screen.Reset();

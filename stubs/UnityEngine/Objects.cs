@@ -468,20 +468,17 @@ namespace UnityEngine
 
         internal static bool Has(MonoBehaviour target, string name) => Find(target.GetType(), name).Length > 0;
 
+        // A value goes to a one-parameter method that takes it; otherwise the parameterless method is called.
         static MethodInfo Pick(MethodInfo[] methods, object value)
         {
             MethodInfo none = null;
             foreach (MethodInfo m in methods)
             {
                 ParameterInfo[] ps = m.GetParameters();
-                if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType || Nullable.GetUnderlyingType(ps[0].ParameterType) != null : ps[0].ParameterType.IsInstanceOfType(value)))
-                    return m;
+                if (ps.Length == 1 && value != null && ps[0].ParameterType.IsInstanceOfType(value)) return m;
                 if (ps.Length == 0) none = m;
             }
-            if (none != null) return none;
-            foreach (MethodInfo m in methods)
-                if (m.GetParameters().Length == 1 && value == null) return m;
-            return null;
+            return none;
         }
 
         // Calls the method and returns what it returned; exceptions are logged as the engine does.
@@ -494,8 +491,7 @@ namespace UnityEngine
 
         static object Invoke(MonoBehaviour target, MethodInfo m, object value)
         {
-            ParameterInfo[] ps = m.GetParameters();
-            object[] args = ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
+            object[] args = m.GetParameters().Length == 0 ? null : new[] { value };
             try
             {
                 return m.Invoke(target, args);
