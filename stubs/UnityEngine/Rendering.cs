@@ -214,6 +214,17 @@ namespace UnityEngine
             return new Ray(transform.position, transform.rotation * dir);
         }
 
+        // A world point in screen pixels (origin bottom-left); z is the distance in front of the camera.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float w = Screen.width, h = Screen.height;
+            float tan = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            if (Mathf.Abs(local.z) < 1E-06f) return new Vector3(w * 0.5f, h * 0.5f, local.z);
+            float nx = local.x / (local.z * tan * (w / h)), ny = local.y / (local.z * tan);
+            return new Vector3((nx + 1f) * 0.5f * w, (ny + 1f) * 0.5f * h, local.z);
+        }
+
         // The first enabled camera tagged MainCamera among the active objects.
         public static Camera main
         {
