@@ -42,7 +42,7 @@ public abstract class CMonsterSkill {
     public virtual void OnDestroy() {
         //--------------------------------------------------
         // 스킬 정보의 모션 속도 초기화.
-        m_clsSelf.CMonInfo.m_SkillMotionSpeed.Clear();
+        m_clsSelf.MonsterInfo.m_SkillMotionSpeed.Clear();
         m_clsSelf.SetCollisionSkillIndex(CCollisionProcess.e_CollisionPart.WEAPON, 0);
         //--------------------------------------------------
         if(0f != m_stMonsterSkill.fDelay) {
@@ -64,7 +64,7 @@ public abstract class CMonsterSkill {
             case (int)stMonsterSkill.e_SuperArmor.none:
                 break;
             case (int)stMonsterSkill.e_SuperArmor.superArmor:
-                CMonsterSkill clsSuperArmorSkill = m_clsSelf.CMonInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.superArmor);                
+                CMonsterSkill clsSuperArmorSkill = m_clsSelf.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.superArmor);                
                 if(null != (clsSuperArmorSkill)) {
                     if(true == clsSuperArmorSkill.m_bIsPassive) {
                         clsSuperArmorSkill.OnDestroy();
@@ -72,13 +72,13 @@ public abstract class CMonsterSkill {
                 }
                 break;
             case (int)stMonsterSkill.e_SuperArmor.superArmorAttackImmune:
-                CMonsterSkill clsSuperArmorSkill2 = m_clsSelf.CMonInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.superArmor);
+                CMonsterSkill clsSuperArmorSkill2 = m_clsSelf.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.superArmor);
                 if(null != (clsSuperArmorSkill2)) {
                     if(true == clsSuperArmorSkill2.m_bIsPassive) {
                         clsSuperArmorSkill2.OnDestroy();
                     }
                 }                
-                clsSuperArmorSkill2 = m_clsSelf.CMonInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.optionImmune);
+                clsSuperArmorSkill2 = m_clsSelf.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.optionImmune);
                 if(null != (clsSuperArmorSkill2)) {
                     if(true == clsSuperArmorSkill2.m_bIsPassive) {
                         clsSuperArmorSkill2.OnDestroy();
@@ -86,13 +86,13 @@ public abstract class CMonsterSkill {
                 }
                 break;
             case (int)stMonsterSkill.e_SuperArmor.superArmorStunImmune:
-                CMonsterSkill clsSuperArmorSkill3 = m_clsSelf.CMonInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.superArmor);
+                CMonsterSkill clsSuperArmorSkill3 = m_clsSelf.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.superArmor);
                 if(null != (clsSuperArmorSkill3)) {
                     if(true == clsSuperArmorSkill3.m_bIsPassive) {
                         clsSuperArmorSkill3.OnDestroy();
                     }
                 }                
-                clsSuperArmorSkill3 = m_clsSelf.CMonInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.stunOptionImmune);              
+                clsSuperArmorSkill3 = m_clsSelf.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.stunOptionImmune);              
                 if(null != (clsSuperArmorSkill3)) {
                     if(true == clsSuperArmorSkill3.m_bIsPassive) {
                         clsSuperArmorSkill3.OnDestroy();
@@ -101,7 +101,7 @@ public abstract class CMonsterSkill {
                 break;
         }
         //--------------------------------------------------
-        m_clsSelf.CMonInfo.m_lstMonsterSkill.Remove(this);
+        m_clsSelf.MonsterInfo.m_lstMonsterSkill.Remove(this);
     }
 
     //------------------------------------------------------------------------------------
@@ -117,7 +117,7 @@ public abstract class CMonsterSkill {
 			m_clsSelf.SetAnimState(animType, true, false);
 
 
-            CMonsterInfo info = m_clsSelf.CMonInfo;
+            CMonsterInfo info = m_clsSelf.MonsterInfo;
 
             // The last character of the animation name must be a digit: a name ending in "3"
             // selects sub-state 2. Any other final character makes float.Parse throw.
@@ -190,7 +190,7 @@ public abstract class CMonsterSkill {
                 if (clsTemp.OBJECT.DEATH_STATE) continue;           // 사망 체크.
                 if (clsTemp.eUnitKind == CUnit.e_UnitKind.PLAYER) continue; // 유닛 종류 체크.
                 if (clsTemp.ID == m_clsSelf.ID) continue;               // 몬스터 체크.
-                CMonsterSkill skill = clsTemp.CMonInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.linkImmune);// 링크 체크.
+                CMonsterSkill skill = clsTemp.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.linkImmune);// 링크 체크.
                 if (null != (skill)) continue;
                 if (CDefine.GetDistance2D(m_clsSelf.MOVE.pos, clsTemp.MOVE.pos) <= (m_stMonsterSkill.nLinkRange / 2f))
                 {

@@ -21,9 +21,9 @@ public class CMonsterSkillAttackEscapeAndDisappear : CMonsterSkill
 
 	public override void Update()
 	{
-		if(m_Owner.GetCurrentAnimState() == CAnimatorController.e_State.Attack)
+		if(m_clsSelf.GetCurrentAnimState() == CAnimatorController.e_State.Attack)
 		{
-			m_bExcuted = true;
+			m_bDontMove = true;
 			m_bAttackState = true;
 		}
 
@@ -31,12 +31,12 @@ public class CMonsterSkillAttackEscapeAndDisappear : CMonsterSkill
 		// never attacks never flees.
 		if(!m_bArriveDestination && m_bAttackState)
 		{
-			CAnimatorController.e_State attackState = m_Owner.GetCurrentAnimState();
+			CAnimatorController.e_State attackState = m_clsSelf.GetCurrentAnimState();
 			if(attackState != CAnimatorController.e_State.Attack)
 			{    
 				m_bArriveDestination = true;
 				CSoundManager pSoundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-				pSoundManager.PlayMotionSound(m_Owner.m_monsterTable.TID, "도망", false);
+				pSoundManager.PlayMotionSound(m_clsSelf.m_monsterTable.TID, "도망", false);
 			}
 		}
 
@@ -44,22 +44,22 @@ public class CMonsterSkillAttackEscapeAndDisappear : CMonsterSkill
 		{
 			CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 			CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
-			stMapRegen mapRegen = pMapManager.GetMapRegen(m_MonsterSkillSet.strMapRegenPoint);
+			stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strMapRegenPoint);
 			
 			// Forces the run animation to three times speed while fleeing.
-			m_Owner.animSpeed = 3.0f;
-			m_Owner.ResetAnimSpeed(CAnimatorController.e_State.Run);
+			m_clsSelf.animSpeed = 3.0f;
+			m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
 			
-			m_Owner.m_MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.run;
-			m_Owner.SetDestination(mapRegen.vecPosition);
-			m_Owner.Walk(true);
+			m_clsSelf.MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.run;
+			m_clsSelf.SetDestination(mapRegen.vecPosition);
+			m_clsSelf.Walk(true);
 	
 			// Removal is queued through a trigger at the current time rather than done here, and
 			// the skill ends in the same frame.
-			if(pAIManager.ArrivalDestination(m_Owner))
+			if(pAIManager.ArrivalDestination(m_clsSelf))
 			{
 				CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-				pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time,0,m_Owner.m_UnitId));
+				pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time,0,m_clsSelf.m_UnitId));
 				//도망
 				OnDestroy();
 			}

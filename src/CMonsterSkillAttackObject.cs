@@ -12,8 +12,8 @@ public class CMonsterSkillAttackObject : CMonsterSkill
 
 	public override void Start()
 	{
-		m_Owner.m_MonsterInfo.m_eAttackTarget = CMonsterInfo.e_AttackTarget.Object;
-		m_Owner.m_MonsterInfo.nTargetTID = 0;
+		m_clsSelf.MonsterInfo.m_eAttackTarget = CMonsterInfo.e_AttackTarget.Object;
+		m_clsSelf.MonsterInfo.nTargetTID = 0;
 	}
 
 	public override void Update()

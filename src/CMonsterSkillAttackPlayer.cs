@@ -13,8 +13,8 @@ public class CMonsterSkillAttackPlayer : CMonsterSkill
 
 	public override void Start()
 	{
-		m_Owner.m_MonsterInfo.m_eAttackTarget = CMonsterInfo.e_AttackTarget.player;
-		m_Owner.m_MonsterInfo.nTargetTID = 0;
+		m_clsSelf.MonsterInfo.m_eAttackTarget = CMonsterInfo.e_AttackTarget.player;
+		m_clsSelf.MonsterInfo.nTargetTID = 0;
 	}
 
 	public override void Update()

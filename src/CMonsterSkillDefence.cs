@@ -17,19 +17,19 @@ public class CMonsterSkillDefence : CMonsterSkill
 
 	public override void Start()
 	{
-		m_Owner.SetAnimState(CAnimatorController.e_State.mon_defence_start, true, false);
+		m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_defence_start, true, false);
 
-		m_bExcuted = true;
+		m_bDontMove = true;
 	}
 
 	public override void Update()
 	{
 		if (m_bStartMotion && m_fStartMotionTime != 0.0f && m_bEndMotion == false)
 		{
-			CAnimatorController.e_State curState = m_Owner.GetCurrentAnimState();
-			if (CAnimatorController.HitDieMotion(curState) && m_Owner.m_MonsterInfo.m_fKnockbackTime == 0.0f)
+			CAnimatorController.e_State curState = m_clsSelf.GetCurrentAnimState();
+			if (CAnimatorController.HitDieMotion(curState) && m_clsSelf.MonsterInfo.m_fKnockbackTime == 0.0f)
 			{
-				m_Owner.SetAnimState(CAnimatorController.e_State.mon_defence_start, true, false);
+				m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_defence_start, true, false);
 			}
 		}
 
@@ -37,17 +37,17 @@ public class CMonsterSkillDefence : CMonsterSkill
 		{
 			if(m_bStartMotion == false)
 			{
-				CAnimatorController.e_State next = m_Owner.GetNextAnimState();
+				CAnimatorController.e_State next = m_clsSelf.GetNextAnimState();
 				// Keeps requesting each motion every frame until the animator reports it as the
 				// next state.
 				if(next == CAnimatorController.e_State.mon_defence_start)
 				{
 					// vecPos is computed but not passed on; only the start flag matters
 					// afterwards.
-					Vector3 vecPos = m_Owner.m_Property.m_vecPosition;
+					Vector3 vecPos = m_clsSelf.m_Property.m_vecPosition;
 					vecPos.z--;
 					CUnitManager pUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-					CUnit target = pUnitManager.SearchToNearestEnemy(m_Owner, false, true);
+					CUnit target = pUnitManager.SearchToNearestEnemy(m_clsSelf, false, true);
 					if (target != null && target.m_Status != null && target.m_Status.m_bDie == false)
 					{
 						vecPos = target.m_Property.m_vecPosition;
@@ -56,39 +56,39 @@ public class CMonsterSkillDefence : CMonsterSkill
 				}
 				else
 				{
-					m_Owner.SetAnimState(CAnimatorController.e_State.mon_defence_start, true, false);
+					m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_defence_start, true, false);
 				}
 			}
 			else
 			{
-				CAnimatorController.e_State next = m_Owner.GetNextAnimState();
+				CAnimatorController.e_State next = m_clsSelf.GetNextAnimState();
 				if(next == CAnimatorController.e_State.mon_defence_mid)
 				{
 					m_fStartMotionTime = Time.time;
 				}
 				else
 				{
-					m_Owner.SetAnimState(CAnimatorController.e_State.mon_defence_mid, true, false);
+					m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_defence_mid, true, false);
 				}
 			}
 		}
 
-		if(m_bEndMotion == false && m_fStartMotionTime != 0.0f && m_fStartMotionTime + m_MonsterSkillSet.fHoldTime < Time.time)
+		if(m_bEndMotion == false && m_fStartMotionTime != 0.0f && m_fStartMotionTime + m_stMonsterSkill.fHoldTime < Time.time)
 		{
-			CAnimatorController.e_State next = m_Owner.GetNextAnimState();
+			CAnimatorController.e_State next = m_clsSelf.GetNextAnimState();
 			if(next == CAnimatorController.e_State.mon_defence_end)
 			{
 				m_bEndMotion = true;
 			}
 			else
 			{
-				m_Owner.SetAnimState(CAnimatorController.e_State.mon_defence_end, true, false);
+				m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_defence_end, true, false);
 			}
 		}
 
 		if(m_bEndMotion)
 		{
-			CAnimatorController.e_State next = m_Owner.GetNextAnimState();
+			CAnimatorController.e_State next = m_clsSelf.GetNextAnimState();
 			if(next != CAnimatorController.e_State.mon_defence_end && next != CAnimatorController.e_State.None)
 			{
 				OnDestroy();

@@ -17,8 +17,8 @@ public class CMonsterSkillDelay : CMonsterSkill
 	public override void Start()
 	{
 		m_fElapsedTime = Time.time;
-		m_bExcuted = true;
-		m_Owner.Idle(true);
+		m_bDontMove = true;
+		m_clsSelf.Idle(true);
 	}
 
 	public override void Update()

@@ -13,8 +13,8 @@ public class CMonsterSkillDisappear : CMonsterSkill
 	public override void Start()
 	{
 		CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-		pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time,0,m_Owner.m_UnitId));
-		m_bExcuted = true;
+		pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time,0,m_clsSelf.m_UnitId));
+		m_bDontMove = true;
 	}
 
 	public override void Update()

@@ -17,19 +17,19 @@ public class CMonsterSkillEscape : CMonsterSkill
 	public override void Start()
 	{
 		CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
-		stMapRegen mapRegen = pMapManager.GetMapRegen(m_MonsterSkillSet.strMapRegenPoint);
+		stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strMapRegenPoint);
 		m_strMapRegenPoint = mapRegen.strRoute;
-		m_bExcuted = true;
+		m_bDontMove = true;
 	}
 
 	public override void Update()
 	{
 		if(m_bArriveDestination == false)
 		{
-			if(m_Owner.m_eCurrentAnimState != CAnimatorController.e_State.Hit)
+			if(m_clsSelf.m_eCurrentAnimState != CAnimatorController.e_State.Hit)
 			{
 				CSoundManager pSoundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-				pSoundManager.PlayMotionSound(m_Owner.m_monsterTable.TID, "도망", false);
+				pSoundManager.PlayMotionSound(m_clsSelf.m_monsterTable.TID, "도망", false);
 				m_bArriveDestination = true;
 			}
 		}
@@ -41,21 +41,21 @@ public class CMonsterSkillEscape : CMonsterSkill
 			
 			stMapRegen mapRegen = pMapManager.GetMapRegen(m_strMapRegenPoint);
 
-			if(m_Owner.animSpeed <= 3.0f)
+			if(m_clsSelf.animSpeed <= 3.0f)
 			{
-				m_Owner.animSpeed = 3.0f;
-				m_Owner.ResetAnimSpeed(CAnimatorController.e_State.Run);
+				m_clsSelf.animSpeed = 3.0f;
+				m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
 			}
 
-			m_Owner.m_MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.run;;
-			m_Owner.SetDestination(mapRegen.vecPosition);
-			m_Owner.Walk(true);
+			m_clsSelf.MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.run;;
+			m_clsSelf.SetDestination(mapRegen.vecPosition);
+			m_clsSelf.Walk(true);
 
-			if(pAIManager.ArrivalDestination(m_Owner))
+			if(pAIManager.ArrivalDestination(m_clsSelf))
 			{
-				pAIManager.PathActionMoveRegenPoint(m_Owner, m_strMapRegenPoint, false);
+				pAIManager.PathActionMoveRegenPoint(m_clsSelf, m_strMapRegenPoint, false);
 				// Restores normal animation speed that the flight raised.
-				m_Owner.animSpeed = 1.0f;
+				m_clsSelf.animSpeed = 1.0f;
 				OnDestroy();
 			}
 		}

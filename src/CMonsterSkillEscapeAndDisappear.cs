@@ -15,17 +15,17 @@ public class CMonsterSkillEscapeAndDisappear : CMonsterSkill
 
 	public override void Start()
 	{
-		m_bExcuted = true;
+		m_bDontMove = true;
 	}
 
 	public override void Update()
 	{
 		if (m_bArriveDestination == false)
 		{
-			if (m_Owner.m_eCurrentAnimState != CAnimatorController.e_State.Hit)
+			if (m_clsSelf.m_eCurrentAnimState != CAnimatorController.e_State.Hit)
 			{
 				CSoundManager pSoundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-				pSoundManager.PlayMotionSound(m_Owner.m_monsterTable.TID, "도망", false);
+				pSoundManager.PlayMotionSound(m_clsSelf.m_monsterTable.TID, "도망", false);
 				m_bArriveDestination = true;
 			}
 		}
@@ -35,24 +35,24 @@ public class CMonsterSkillEscapeAndDisappear : CMonsterSkill
 			CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 			CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 
-			stMapRegen mapRegen = pMapManager.GetMapRegen(m_MonsterSkillSet.strMapRegenPoint);
+			stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strMapRegenPoint);
 			
 			// Raises the animation speed to 3 only when it is at or below 3, so a faster buffed
 			// speed is kept.
-			if (m_Owner.animSpeed <= 3.0f)
+			if (m_clsSelf.animSpeed <= 3.0f)
 			{
-				m_Owner.animSpeed = 3.0f;
-				m_Owner.ResetAnimSpeed(CAnimatorController.e_State.Run);
+				m_clsSelf.animSpeed = 3.0f;
+				m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
 			}
 			
-			m_Owner.m_MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.run; ;
-			m_Owner.SetDestination(mapRegen.vecPosition);
-			m_Owner.Walk(true);
+			m_clsSelf.MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.run; ;
+			m_clsSelf.SetDestination(mapRegen.vecPosition);
+			m_clsSelf.Walk(true);
 
-			if (pAIManager.ArrivalDestination(m_Owner))
+			if (pAIManager.ArrivalDestination(m_clsSelf))
 			{
 				CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-				pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time, 0, m_Owner.m_UnitId));
+				pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time, 0, m_clsSelf.m_UnitId));
 				OnDestroy();
 			}
 		}

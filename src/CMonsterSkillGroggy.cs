@@ -15,20 +15,20 @@ public class CMonsterSkillGroggy : CMonsterSkill
 
 	public override void Start()
 	{
-		m_bExcuted = true;
-		m_Owner.SetAnimState(CAnimatorController.e_State.mon_groggy, true, false);
+		m_bDontMove = true;
+		m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_groggy, true, false);
 		CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 		
-		pTriggerManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0, m_Owner.m_UnitId, "Prefabs/FX/FX_Star", m_MonsterSkillSet.fDurationTime, string.Empty, 1.0f));
+		pTriggerManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0, m_clsSelf.m_UnitId, "Prefabs/FX/FX_Star", m_stMonsterSkill.fDurationTime, string.Empty, 1.0f));
 
 		m_fElapsedTime = Time.time;
 	}
 
 	public override void Update()
 	{
-		if(m_fElapsedTime + m_MonsterSkillSet.fDurationTime < Time.time)
+		if(m_fElapsedTime + m_stMonsterSkill.fDurationTime < Time.time)
 		{
-			m_Owner.SetAnimState(CAnimatorController.e_State.Idle, true, false);
+			m_clsSelf.SetAnimState(CAnimatorController.e_State.Idle, true, false);
 			OnDestroy();
 		}
 	}

@@ -27,27 +27,27 @@ public class CMonsterSkillJump : CMonsterSkill
         CMapManager mapmanager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
         // The regen point is looked up by the numeric value here, but only its name is kept;
         // BeginJump looks it up again by name.
-        stMapRegen curMapRegen = mapmanager.GetMapRegen(m_stInfo.m_fValue1);
+        stMapRegen curMapRegen = mapmanager.GetMapRegen(m_stMonsterSkill.m_fValue1);
 
-        m_Owner.SetAnimState(CAnimatorController.e_State.mon_jump_start, true);
-        m_bStart = true;
+        m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_jump_start, true);
+        m_bDontMove = true;
 
         // Drops any pending move trigger so it cannot move the owner while the jump is in
         // progress.
-        triggermanager.RemoveTrigger(m_Owner.m_Id, typeof(CTriggerMove));
+        triggermanager.RemoveTrigger(m_clsSelf.m_Id, typeof(CTriggerMove));
 
         m_strRegenPosition = curMapRegen.m_strName;
     }
 
     public override void Update()
     {
-        switch (m_Owner.m_curState)
+        switch (m_clsSelf.m_curState)
         {
             case CAnimatorController.e_State.mon_jump_start:
                 if (m_bPlaySound == false)
                 {
                     CSoundManager sm = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-                    sm.PlayMotionSound(m_Owner.m_monster_template.sound_file_name, "점프시작", false);
+                    sm.PlayMotionSound(m_clsSelf.m_monster_template.sound_file_name, "점프시작", false);
                     m_bPlaySound = true;
                 }
                 break;
@@ -58,7 +58,7 @@ public class CMonsterSkillJump : CMonsterSkill
                 {
                     // The nav agent is switched off so it does not fight the scripted arc
                     // position.
-                    m_Owner.NavMeshAgentActivate(false);
+                    m_clsSelf.NavMeshAgentActivate(false);
                     BeginJump();
                 }
                 break;
@@ -67,7 +67,7 @@ public class CMonsterSkillJump : CMonsterSkill
             default:
                 if (m_StartTime == 0)
                 {
-                    m_Owner.SetAnimState(CAnimatorController.e_State.mon_jump_start, true);
+                    m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_jump_start, true);
                 }
                 break;
         }
@@ -78,10 +78,10 @@ public class CMonsterSkillJump : CMonsterSkill
         {
             // Mode 2 keeps the weapon collider live during the whole flight, so contact damage
             // applies mid-air.
-            if (m_stInfo.m_iValue == 2)
+            if (m_stMonsterSkill.m_iValue == 2)
             {
-                m_Owner.SetCollisionSkillIndex(CCollisionProcess.e_CollisionPart.WEAPON, m_iSkillEffectIndex);
-                m_Owner.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, true);
+                m_clsSelf.SetCollisionSkillIndex(CCollisionProcess.e_CollisionPart.WEAPON, m_nIndex);
+                m_clsSelf.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, true);
             }
 
             if (Time.time <= m_JumpTime)
@@ -90,22 +90,22 @@ public class CMonsterSkillJump : CMonsterSkill
 
                 // Horizontal motion is linear; vertical follows v*t - a*t*t/2, which returns to
                 // the start height at m_JumpTime because a = 2v/T.
-                m_Owner.m_Visual.m_particle.transform.position = m_OldPosition + (m_JumpSpeed * PassTime * m_Direction) + ((m_DirectionJumpSpeed * PassTime) - 0.5f * m_Acceleration * PassTime * PassTime) * Vector3.up;
+                m_clsSelf.m_Visual.m_particle.transform.position = m_OldPosition + (m_JumpSpeed * PassTime * m_Direction) + ((m_DirectionJumpSpeed * PassTime) - 0.5f * m_Acceleration * PassTime * PassTime) * Vector3.up;
             }
 
             // A zero duration sets m_JumpTime to the start time, so landing happens on the very
             // next frame.
             if (m_JumpTime < Time.time)
             {
-                m_Owner.SetAnimState(CAnimatorController.e_State.mon_jump_end, true); 
-                m_Owner.NavMeshAgentActivate(true);
+                m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_jump_end, true); 
+                m_clsSelf.NavMeshAgentActivate(true);
                 m_bCollision = true;
 
                 CAIManager aimanager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 
-                aimanager.PathActionMoveRegenPoint(m_Owner, m_strRegenPosition, false);
+                aimanager.PathActionMoveRegenPoint(m_clsSelf, m_strRegenPosition, false);
 
-                if (m_stInfo.m_iValue1 != 0)
+                if (m_stMonsterSkill.m_iValue1 != 0)
                 {
                     CTriggerManager triggermanager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 
@@ -114,11 +114,11 @@ public class CMonsterSkillJump : CMonsterSkill
                 }
 
                 CSoundManager sm = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-                sm.PlayMotionSound(m_Owner.m_monster_template.sound_file_name, "점프끝", false);
+                sm.PlayMotionSound(m_clsSelf.m_monster_template.sound_file_name, "점프끝", false);
 
                 // Mode 1 damages every attackable unit on the map once at landing, with no range
                 // check.
-                if (m_stInfo.m_iValue == 1)
+                if (m_stMonsterSkill.m_iValue == 1)
                 {
                     CUnitManager unitmanager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
@@ -126,26 +126,26 @@ public class CMonsterSkillJump : CMonsterSkill
                     {
                         CUnit unit = unitmanager.m_UnitList[i];
 
-                        if (unitmanager.AttackAble(m_Owner, unit, false, true) == false)
+                        if (unitmanager.AttackAble(m_clsSelf, unit, false, true) == false)
                         {
                             continue;
                         }
 
                         // The damage scale comes from m_fValue0 of the skill info.
-                        float fDamage = unitmanager.CalcDamage(m_Owner, unit, 0, CUnitManager.e_CriticalType.none, 0, 0, m_stInfo.m_fValue0, 0, 1, null);
+                        float fDamage = unitmanager.CalcDamage(m_clsSelf, unit, 0, CUnitManager.e_CriticalType.none, 0, 0, m_stMonsterSkill.m_fValue0, 0, 1, null);
 
-                        unitmanager.DamageProcess(m_Owner, unit, unit.m_Move.m_Position + new Vector3(0, unit.GetHeight() / 2, 0), fDamage, false, CCollisionProcess.e_CollisionPart.BODY, 0, 0, 0, 0, 0, 1, 0, false);
+                        unitmanager.DamageProcess(m_clsSelf, unit, unit.m_Move.m_Position + new Vector3(0, unit.GetHeight() / 2, 0), fDamage, false, CCollisionProcess.e_CollisionPart.BODY, 0, 0, 0, 0, 0, 1, 0, false);
                     }
                 }
-                else if (m_stInfo.m_iValue == 2)
+                else if (m_stMonsterSkill.m_iValue == 2)
                 {
-                    m_Owner.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
+                    m_clsSelf.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
                 } 
             }
         }
 
         // The skill ends once the landing animation has moved on to another state.
-        if (m_bCollision == true && m_Owner.m_curState != CAnimatorController.e_State.mon_jump_end)
+        if (m_bCollision == true && m_clsSelf.m_curState != CAnimatorController.e_State.mon_jump_end)
         {
             OnDestroy();
         }
@@ -157,15 +157,15 @@ public class CMonsterSkillJump : CMonsterSkill
         stMapRegen curMapRegen = mapmanager.GetMapRegen(m_strRegenPosition);
         
         // Height is dropped so the arc is computed only on the ground plane.
-        m_Direction = curMapRegen.m_v3Position - m_Owner.m_Move.m_Position;
+        m_Direction = curMapRegen.m_v3Position - m_clsSelf.m_Move.m_Position;
         m_Direction.y = 0;
-        m_OldPosition = m_Owner.m_Move.m_Position;
+        m_OldPosition = m_clsSelf.m_Move.m_Position;
 
         m_StartTime = Time.time;
 
-        if (m_stInfo.m_fValue8 > 0)
+        if (m_stMonsterSkill.m_fValue8 > 0)
         {
-            m_JumpTime = m_StartTime + m_stInfo.m_fValue8;
+            m_JumpTime = m_StartTime + m_stMonsterSkill.m_fValue8;
 
             if (m_Direction != Vector3.zero)
             {
@@ -173,12 +173,12 @@ public class CMonsterSkillJump : CMonsterSkill
                 // of 5 units/s.
                 m_JumpSpeed = m_Direction.magnitude;
                 m_Direction /= m_JumpSpeed;
-                m_JumpSpeed /= m_stInfo.m_fValue8;
+                m_JumpSpeed /= m_stMonsterSkill.m_fValue8;
             }
 
             if (m_JumpSpeed > 0)
             {
-                m_DirectionJumpSpeed = m_stInfo.m_fValue9;
+                m_DirectionJumpSpeed = m_stMonsterSkill.m_fValue9;
                 
                 // The launch angle is capped at 60 degrees so the tangent does not grow unbounded.
                 if (m_DirectionJumpSpeed > 60)
@@ -198,7 +198,7 @@ public class CMonsterSkillJump : CMonsterSkill
             }
 
             // Chosen so the height is zero again at t = duration: 2v/T.
-            m_Acceleration = 2 * m_DirectionJumpSpeed / m_stInfo.m_fValue8;
+            m_Acceleration = 2 * m_DirectionJumpSpeed / m_stMonsterSkill.m_fValue8;
         }
         else
         {

@@ -17,9 +17,9 @@ public class CMonsterSkillMove : CMonsterSkill
 	{
 		CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 		// The destination is the regen's route, not the regen point itself.
-		stMapRegen mapRegen = pMapManager.GetMapRegen(m_MonsterSkillSet.strMapRegenPoint);
+		stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strMapRegenPoint);
 		m_strMapRegenPoint = mapRegen.strRoute;
-		m_bExcuted = true;
+		m_bDontMove = true;
 	}
 
 	public override void Update()
@@ -28,12 +28,12 @@ public class CMonsterSkillMove : CMonsterSkill
 		CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 
 		stMapRegen mapRegen = pMapManager.GetMapRegen(m_strMapRegenPoint);
-		m_Owner.SetDestination(mapRegen.vecPosition);
-		m_Owner.Walk(true);
+		m_clsSelf.SetDestination(mapRegen.vecPosition);
+		m_clsSelf.Walk(true);
 		
-		if(pAIManager.ArrivalDestination(m_Owner))
+		if(pAIManager.ArrivalDestination(m_clsSelf))
 		{
-			pAIManager.PathActionMoveRegenPoint(m_Owner, m_strMapRegenPoint, true);
+			pAIManager.PathActionMoveRegenPoint(m_clsSelf, m_strMapRegenPoint, true);
 			OnDestroy();
 		}
 	}

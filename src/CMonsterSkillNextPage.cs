@@ -13,22 +13,22 @@ public class CMonsterSkillNextPage : CMonsterSkill
 
 	public override void Start()
 	{
-		m_Owner.m_MonsterInfo.nPageSkill ++;
+		m_clsSelf.MonsterInfo.nPageSkill ++;
 		
 		CCardControl pCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-		stMonsterSkillSet monsterSkillSet = pCardControl.GetMonsterSkillSet(m_Owner.m_monsterTable.monsterSetID, m_Owner.m_MonsterInfo.nPageSkill);
+		stMonsterSkillSet monsterSkillSet = pCardControl.GetMonsterSkillSet(m_clsSelf.m_monsterTable.monsterSetID, m_clsSelf.MonsterInfo.nPageSkill);
 		
 		if (monsterSkillSet.nCount == 0)
 		{
-			m_Owner.m_MonsterInfo.nPageSkill = 0;
+			m_clsSelf.MonsterInfo.nPageSkill = 0;
 		}
 		
 		CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 		// Must run after the page index is final so the passives come from the wrapped page.
-		pAIManager.CreateMonsterPassiveSkill(m_Owner);
+		pAIManager.CreateMonsterPassiveSkill(m_clsSelf);
 
-		m_bExcuted = true;
-		m_Owner.Idle(true);
+		m_bDontMove = true;
+		m_clsSelf.Idle(true);
 	}
 
 	public override void Update()

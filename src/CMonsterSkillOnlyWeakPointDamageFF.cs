@@ -8,7 +8,7 @@ public class CMonsterSkillOnlyWeakPointDamageFF : CMonsterSkill
 	public override void Start()
 	{
         // Ends the active weak-point-only skill if present, then removes itself in the same Start.
-        CMonsterSkill OnSkill = m_Owner.m_MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.onlyWeakpointDamageOn);
+        CMonsterSkill OnSkill = m_clsSelf.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.onlyWeakpointDamageOn);
 
         if (OnSkill != null) 
         {

@@ -28,7 +28,7 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 		if(m_bAttackState == false)
 		{
 			CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
-			CUnit pTargetUnit = pAIManager.CalcFollowTargetIndex(m_Owner, false);
+			CUnit pTargetUnit = pAIManager.CalcFollowTargetIndex(m_clsSelf, false);
 			if(pTargetUnit == null)
 				return;
 			
@@ -39,7 +39,7 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 	
 			// Only the z difference is compared, and only when the owner is ahead of the target by
 			// more than the attack range does it keep waiting.
-			if(m_Owner.m_monsterTable.m_fAttackRange < m_Owner.m_Property.m_vecPosition.z - pTargetUnit.m_Property.m_vecPosition.z)
+			if(m_clsSelf.m_monsterTable.m_fAttackRange < m_clsSelf.m_Property.m_vecPosition.z - pTargetUnit.m_Property.m_vecPosition.z)
 				return;
 		}
 
@@ -49,11 +49,11 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 		// Entered once; from here on the countdown runs even if the target dies or moves away.
 		if(m_bAttackState == false)
 		{
-			m_bExcuted = true;
-			m_Owner.Idle(true);
+			m_bDontMove = true;
+			m_clsSelf.Idle(true);
 			m_bAttackState = true;
 			m_fElapsedTime = Time.time;
-			pVisualManager.ChangeShaderColor(m_Owner.m_nSkinnedMeshIndex, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.red);
+			pVisualManager.ChangeShaderColor(m_clsSelf.m_nSkinnedMeshIndex, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.red);
 		}
 
 		if(m_bAttackState == true)
@@ -84,7 +84,7 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 			{
 				innerColor.g = (m_fFlashTime - (m_fPlayTime - m_fFlashTime)) / m_fFlashTime;
 			}
-			pVisualManager.ChangeShaderColor(m_Owner.m_nSkinnedMeshIndex, "m4story/outline", "_Color", outColor, "_OutlineColor", innerColor);
+			pVisualManager.ChangeShaderColor(m_clsSelf.m_nSkinnedMeshIndex, "m4story/outline", "_Color", outColor, "_OutlineColor", innerColor);
 			
 			// Counts 3 for the first 0.5 s, 2 until 1.0 s, then 1; the text is only refreshed when
 			// the number changes.
@@ -101,7 +101,7 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 			if(m_nPreNumberIndex != nNumberIndex)
 			{
 				m_nPreNumberIndex = nNumberIndex;
-				pUIManager.Count3DText("Prefabs/UI/UISprite_txt_set", m_Owner, "slow", nNumberIndex);
+				pUIManager.Count3DText("Prefabs/UI/UISprite_txt_set", m_clsSelf, "slow", nNumberIndex);
 			}
 
 			if(m_bFlash == false)
@@ -112,23 +112,23 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 					m_bFlash = true;
 					//자폭.
 					CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-					pTriggerManager.CreateTrigger(new CTriggerAddRemoveCount(Time.time,0,m_Owner.m_UnitId));
+					pTriggerManager.CreateTrigger(new CTriggerAddRemoveCount(Time.time,0,m_clsSelf.m_UnitId));
 
 					CUnitManager pUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 					// The owner is put through death before the explosion missiles are created, so
 					// the missiles still read the owner at this point.
-					pUnitManager.DieProcess(null, m_Owner, false, false);
+					pUnitManager.DieProcess(null, m_clsSelf, false, false);
 
 		#region ATTACK
 
 					CMissileManager pMissileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
 					// With no missile list the monster dies without an explosion.
-					if(m_MonsterSkillSet.arrMissileTIndex == null)
+					if(m_stMonsterSkill.arrMissileTIndex == null)
 					{
 						return;
 					}
 
-					stMissileInfo missileInfo = pMissileManager.GetMissileInfo(m_MonsterSkillSet.arrMissileTIndex[0]);
+					stMissileInfo missileInfo = pMissileManager.GetMissileInfo(m_stMonsterSkill.arrMissileTIndex[0]);
 					if(missileInfo.m_nType == 0)
 					{
 						return;
@@ -136,7 +136,7 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 					
 					for (int j = 0; j < missileInfo.m_nNumMissilePerTarget; j++)
 					{
-						pMissileManager.CreateMissile(m_Owner, null, Vector3.zero, missileInfo.m_nType, j, missileInfo.m_strBoneEffect, m_SkillData.fAttackType, 0.0f, Time.time, 1.0f, string.Empty, CUnit.e_UnitType.user, Vector3.zero);
+						pMissileManager.CreateMissile(m_clsSelf, null, Vector3.zero, missileInfo.m_nType, j, missileInfo.m_strBoneEffect, m_stMonsterSkill.fAttackType, 0.0f, Time.time, 1.0f, string.Empty, CUnit.e_UnitType.user, Vector3.zero);
 					}
 		#endregion
 				}

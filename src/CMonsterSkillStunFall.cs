@@ -19,10 +19,10 @@ public class CMonsterSkillStunFall : CMonsterSkill
 
 	public override void Start()
 	{
-		m_vecOriPosition = m_Owner.m_Property.m_vecPosition;
-		m_Owner.SetAnimState(CAnimatorController.e_State.mon_fall_start, true, false);
+		m_vecOriPosition = m_clsSelf.m_Property.m_vecPosition;
+		m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_fall_start, true, false);
 
-		m_bExcuted = true;
+		m_bDontMove = true;
 	}
 
 	public override void Update()
@@ -31,15 +31,15 @@ public class CMonsterSkillStunFall : CMonsterSkill
 		{
 			if(m_bFallPointCheck == false)
 			{
-				CAnimatorController.e_State next = m_Owner.GetNextAnimState();
+				CAnimatorController.e_State next = m_clsSelf.GetNextAnimState();
 				if(next == CAnimatorController.e_State.mon_fall_start)
 				{
 					m_bFallPointCheck = true;
 				}
 				else
 				{
-					m_Owner.SetAnimState(CAnimatorController.e_State.mon_fall_start, true, false);
-					CAnimatorController.e_State currentState = m_Owner.GetCurrentAnimState();
+					m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_fall_start, true, false);
+					CAnimatorController.e_State currentState = m_clsSelf.GetCurrentAnimState();
 					if(currentState == CAnimatorController.e_State.mon_fall_mid)
 					{
 						m_fFallingTime = Time.time;
@@ -50,16 +50,16 @@ public class CMonsterSkillStunFall : CMonsterSkill
 			{	
 				// The owner counts as on the nav mesh only if the nearest sample within 100 units
 				// is under 0.1 units away horizontally.
-				if (NavMesh.SamplePosition(m_Owner.m_Visual.m_objVisual.transform.position, out CDefine.m_NavMeshHit, 100.0f, -1))
+				if (NavMesh.SamplePosition(m_clsSelf.m_Visual.m_objVisual.transform.position, out CDefine.m_NavMeshHit, 100.0f, -1))
 				{
-					if(CDefine.GetDistance2D(m_Owner.m_Visual.m_objVisual.transform.position, CDefine.m_NavMeshHit.position) < 0.1f)
+					if(CDefine.GetDistance2D(m_clsSelf.m_Visual.m_objVisual.transform.position, CDefine.m_NavMeshHit.position) < 0.1f)
 					{
 						// Once any frame finds no nav mesh underneath, the temporary regen point
 						// stops being updated.
 						if(m_bFallEndable == false)
 						{
-							m_Owner.m_MonsterInfo.m_bTemporaryRegen = true;
-							m_Owner.m_MonsterInfo.m_vecTempStartPosition = CDefine.m_NavMeshHit.position;
+							m_clsSelf.MonsterInfo.m_bTemporaryRegen = true;
+							m_clsSelf.MonsterInfo.m_vecTempStartPosition = CDefine.m_NavMeshHit.position;
 						}
 					}
 					else
@@ -72,39 +72,39 @@ public class CMonsterSkillStunFall : CMonsterSkill
 					m_bFallEndable = true;
 				}
 
-				CAnimatorController.e_State next = m_Owner.GetNextAnimState();
+				CAnimatorController.e_State next = m_clsSelf.GetNextAnimState();
 				if(next == CAnimatorController.e_State.mon_fall_mid)
 				{
 					m_fFallingTime = Time.time;
 					// The nav agent is off during the fall so it does not pin the owner to the
 					// mesh.
-					m_Owner.NavMeshAgentEnable(false);
+					m_clsSelf.NavMeshAgentEnable(false);
 				}
 			}
 		}
 
-		if(m_bTeleport == false && m_fFallingTime != 0.0f && m_fFallingTime + m_MonsterSkillSet.fDurationTime < Time.time)
+		if(m_bTeleport == false && m_fFallingTime != 0.0f && m_fFallingTime + m_stMonsterSkill.fDurationTime < Time.time)
 		{
-			m_Owner.SetAnimState(CAnimatorController.e_State.mon_fall_end, true, false);
+			m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_fall_end, true, false);
 			m_bTeleport = true;
 		}
 
 		if(m_bTeleport)
 		{
-			CAnimatorController.e_State next = m_Owner.GetNextAnimState();
+			CAnimatorController.e_State next = m_clsSelf.GetNextAnimState();
 			// None is excluded so the skill waits until a real following state is queued.
 			if(next != CAnimatorController.e_State.mon_fall_end && next != CAnimatorController.e_State.None)
 			{
-				m_Owner.NavMeshAgentEnable(true);
+				m_clsSelf.NavMeshAgentEnable(true);
 				
 				// The walk back to the original position applies only when the owner is not
 				// already regenerating.
-				if(m_Owner.m_MonsterInfo.m_eRegenState == CMonsterInfo.e_RegenState.None)
+				if(m_clsSelf.MonsterInfo.m_eRegenState == CMonsterInfo.e_RegenState.None)
 				{
-					m_Owner.SetDestination(m_vecOriPosition);
+					m_clsSelf.SetDestination(m_vecOriPosition);
 				}
 				
-				m_Owner.Walk(true);
+				m_clsSelf.Walk(true);
 				OnDestroy();
 			}
 		}

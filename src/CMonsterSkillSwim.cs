@@ -12,10 +12,10 @@ public class CMonsterSkillSwim : CMonsterSkill
 
 	public override void Start()
 	{
-		m_Owner.m_MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.swim;
-		if (m_SkillData.arrHomerunDistance != null)
+		m_clsSelf.MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.swim;
+		if (m_stMonsterSkill.arrHomerunDistance != null)
 		{
-			m_Owner.m_MonsterInfo.m_fSwimDistance = m_SkillData.arrHomerunDistance[0];
+			m_clsSelf.MonsterInfo.m_fSwimDistance = m_stMonsterSkill.arrHomerunDistance[0];
 		}
 	}
 

@@ -19,10 +19,10 @@ public class CMonsterSkillTeleport : CMonsterSkill
 	public override void Start()
 	{
 		CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
-		stMapRegen mapRegen = pMapManager.GetMapRegen(m_MonsterSkillSet.strMapRegenPoint);
+		stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strMapRegenPoint);
 		
-		m_Owner.SetAnimState(CAnimatorController.e_State.mon_teleport_start, true, false);
-		m_bExcuted = true;
+		m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_teleport_start, true, false);
+		m_bDontMove = true;
 
 		m_strTeleportEnd = mapRegen.strRoute;
 	}
@@ -33,7 +33,7 @@ public class CMonsterSkillTeleport : CMonsterSkill
 		// it is recorded.
 		if(m_fStartTime == 0.0f)
 		{
-			CAnimatorController.e_State current = m_Owner.m_eCurrentAnimState;
+			CAnimatorController.e_State current = m_clsSelf.m_eCurrentAnimState;
 
 			if(m_bStartMotion == false)
 			{
@@ -42,13 +42,13 @@ public class CMonsterSkillTeleport : CMonsterSkill
 					m_bStartMotion = true;
 					CSoundManager pSoundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
 					pSoundManager.Play("fx_skill_teleport", false);
-					m_Owner.EnableCollision(CCollisionProcess.e_CollisionPart.BODY, false);	
+					m_clsSelf.EnableCollision(CCollisionProcess.e_CollisionPart.BODY, false);	
 
 					CVisualManager pVisualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
 					CVisual visual = pVisualManager.AddNotUseVisual("Prefabs/FX/FX_strong_shoot", false, Vector3.zero, default(Quaternion));
 					if (visual != null)
 					{
-						visual.m_objVisual.transform.position = m_Owner.m_Property.m_vecPosition;
+						visual.m_objVisual.transform.position = m_clsSelf.m_Property.m_vecPosition;
 						ParticleSystem[] particles = visual.m_objVisual.GetComponentsInChildren<ParticleSystem>(true);
 						float fMaxDelayTime = 0.0f;
 						if (particles != null)
@@ -81,32 +81,32 @@ public class CMonsterSkillTeleport : CMonsterSkill
 				}
 				else
 				{
-					m_Owner.SetAnimState(CAnimatorController.e_State.mon_teleport_start, true, false);
+					m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_teleport_start, true, false);
 				}
 			}
 			else
 			{	
 				if(current == CAnimatorController.e_State.Idle)
 				{
-					m_Owner.m_Visual.Enable(false, true);
+					m_clsSelf.m_Visual.Enable(false, true);
 					m_fStartTime = Time.time;
 				}
 			}
 		}
 
 		// Runs once, after the owner has been hidden for fHoldTime.
-		if(m_bEndMotion == false && m_fStartTime != 0.0f && m_fStartTime + m_MonsterSkillSet.fHoldTime < Time.time)
+		if(m_bEndMotion == false && m_fStartTime != 0.0f && m_fStartTime + m_stMonsterSkill.fHoldTime < Time.time)
 		{
 			CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 			stMapRegen mapRegen = pMapManager.GetMapRegen(m_strTeleportEnd);
 			
-			m_Owner.m_MonsterInfo.m_vecStartPosition = mapRegen.vecStartPosition;
-			m_Owner.m_MonsterInfo.m_vecTempStartPosition = mapRegen.vecPosition;
+			m_clsSelf.MonsterInfo.m_vecStartPosition = mapRegen.vecStartPosition;
+			m_clsSelf.MonsterInfo.m_vecTempStartPosition = mapRegen.vecPosition;
 			// The temporary regen flag makes the owner use the new positions as its start rather
 			// than its original spawn.
-			m_Owner.m_MonsterInfo.m_bTemporaryRegen = true;
-			m_Owner.SetAnimState(CAnimatorController.e_State.mon_teleport_end, true, false);
-			m_Owner.m_Visual.Enable(true, true);
+			m_clsSelf.MonsterInfo.m_bTemporaryRegen = true;
+			m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_teleport_end, true, false);
+			m_clsSelf.m_Visual.Enable(true, true);
 			m_bEndMotion = true;
 			CSoundManager pSoundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
 			pSoundManager.Play("fx_skill_teleport", false);
@@ -115,7 +115,7 @@ public class CMonsterSkillTeleport : CMonsterSkill
 			CVisual visual = pVisualManager.AddNotUseVisual("Prefabs/FX/FX_strong_shoot", false, Vector3.zero, default(Quaternion));
 			if (visual != null)
 			{
-				visual.m_objVisual.transform.position = m_Owner.m_MonsterInfo.m_vecTempStartPosition;
+				visual.m_objVisual.transform.position = m_clsSelf.MonsterInfo.m_vecTempStartPosition;
 				ParticleSystem[] particles = visual.m_objVisual.GetComponentsInChildren<ParticleSystem>(true);
 				float fMaxDelayTime = 0.0f;
 				if (particles != null)
@@ -145,12 +145,12 @@ public class CMonsterSkillTeleport : CMonsterSkill
 
 		// Ends once the next state has moved past the teleport end motion; collision returns only
 		// here.
-		if(m_bEndMotion && m_Owner.m_eNextAnimState != CAnimatorController.e_State.mon_teleport_end)
+		if(m_bEndMotion && m_clsSelf.m_eNextAnimState != CAnimatorController.e_State.mon_teleport_end)
 		{
 			CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 
-			m_Owner.EnableCollision(CCollisionProcess.e_CollisionPart.BODY, true);
-			pAIManager.PathActionMoveRegenPoint(m_Owner, m_strTeleportEnd, false);
+			m_clsSelf.EnableCollision(CCollisionProcess.e_CollisionPart.BODY, true);
+			pAIManager.PathActionMoveRegenPoint(m_clsSelf, m_strTeleportEnd, false);
 			OnDestroy();
 		}
 	}

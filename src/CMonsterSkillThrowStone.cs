@@ -17,7 +17,7 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 
 	public override void Start()
 	{
-		m_bExcuted = true;
+		m_bDontMove = true;
 	}
 
 	public override void Update()
@@ -27,7 +27,7 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 			CUnit pTargetUnit = null;
 
 			CUnitManager pUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-			pTargetUnit = pUnitManager.SearchToNearestEnemy(m_Owner, false, false);
+			pTargetUnit = pUnitManager.SearchToNearestEnemy(m_clsSelf, false, false);
 			// With no living target the skill ends before any attack starts.
 			if (pTargetUnit == null || pTargetUnit.m_Status == null || pTargetUnit.m_Status.m_bDie == true)
 			{
@@ -35,27 +35,27 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 				return;
 			}
 			
-			if(m_Owner.m_eCurrentAnimState == CAnimatorController.e_State.Attack)
+			if(m_clsSelf.m_eCurrentAnimState == CAnimatorController.e_State.Attack)
 			{
 				CMissileManager pMissileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
 				CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 				
 				// Disabling and re-enabling the nav agent in turn appears to reset its movement so
 				// the owner stops where it stands while attacking.
-				m_Owner.NavMeshAgentEnable(false);
-				m_Owner.NavMeshAgentEnable(true);
+				m_clsSelf.NavMeshAgentEnable(false);
+				m_clsSelf.NavMeshAgentEnable(true);
 				m_bAttackState = true;
 
-				if (m_MonsterSkillSet.arrMissileTIndex != null)
+				if (m_stMonsterSkill.arrMissileTIndex != null)
 				{
-					for (int i = 0; i < m_MonsterSkillSet.arrMissileTIndex.Count; i++)
+					for (int i = 0; i < m_stMonsterSkill.arrMissileTIndex.Count; i++)
 					{
 						// The bone and delay lists may be shorter than the missile index list;
 						// missing entries fall back to an empty bone and zero delay.
 						string eventBoneSocket;
-						if (i < m_MonsterSkillSet.arrMissileBone.Count)
+						if (i < m_stMonsterSkill.arrMissileBone.Count)
 						{
-							eventBoneSocket = m_MonsterSkillSet.arrMissileBone[i];
+							eventBoneSocket = m_stMonsterSkill.arrMissileBone[i];
 						}
 						else
 						{
@@ -63,9 +63,9 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 						}
 						
 						float fTargetDelayTime;
-						if (i < m_MonsterSkillSet.arrMissileDelayTimeForTarget.Count)
+						if (i < m_stMonsterSkill.arrMissileDelayTimeForTarget.Count)
 						{
-							fTargetDelayTime = m_MonsterSkillSet.arrMissileDelayTimeForTarget[i];
+							fTargetDelayTime = m_stMonsterSkill.arrMissileDelayTimeForTarget[i];
 						}
 						else
 						{
@@ -73,9 +73,9 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 						}
 
 						int index;
-						if (i < m_MonsterSkillSet.arrMissileTIndex.Count)
+						if (i < m_stMonsterSkill.arrMissileTIndex.Count)
 						{
-							index = m_MonsterSkillSet.arrMissileTIndex[i];
+							index = m_stMonsterSkill.arrMissileTIndex[i];
 						}
 						else
 						{
@@ -92,11 +92,11 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 
 						// Delays shrink with attack speed: a 0.6 s delay with a 2.0 buff and
 						// attack anim speed 1.5 becomes 0.6 / 2.0 / 1.5 = 0.2 s.
-						if (m_Owner.m_MonsterInfo.m_BuffInfo.m_bApplyAttackSpeedBuff == true && m_Owner.m_MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff != 0.0f)
+						if (m_clsSelf.MonsterInfo.m_BuffInfo.m_bApplyAttackSpeedBuff == true && m_clsSelf.MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff != 0.0f)
 						{
-							fTargetDelayTime /= m_Owner.m_MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff;
+							fTargetDelayTime /= m_clsSelf.MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff;
 						}
-						fTargetDelayTime /= m_Owner.attackAnimSpeed;
+						fTargetDelayTime /= m_clsSelf.attackAnimSpeed;
 
 						string boneEffect = missileInfo.m_strBoneEffect;
 						for (int j = 0; j < missileInfo.m_nNumMissilePerTarget; j++)
@@ -104,9 +104,9 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 							float fDelayTime = j * missileInfo.m_fDelayTimeForFireMissile;
 
 							int indexleftright = j;
-							if (m_Owner.m_MonsterInfo.m_BuffInfo.m_bApplyAttackSpeedBuff == true && m_Owner.m_MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff != 0.0f)
+							if (m_clsSelf.MonsterInfo.m_BuffInfo.m_bApplyAttackSpeedBuff == true && m_clsSelf.MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff != 0.0f)
 							{
-								fDelayTime /= m_Owner.m_MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff;
+								fDelayTime /= m_clsSelf.MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff;
 							}
 							
 							// Spreads missiles alternately to either side: j = 0,1,2,3,4 gives
@@ -123,7 +123,7 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 							Vector3 vecPosition = missileInfo.m_v3Position;
 							vecPosition.x *= indexleftright;
 
-							pTriggerManager.CreateTrigger(new CTriggerCreateMissile(Time.time + fTargetDelayTime, m_Owner.m_UnitId, -1, pTargetUnit.uniqueId, index, j, boneEffect, m_SkillData.fAttackType, 0.0f, fDelayTime, 1.0f, eventBoneSocket, pTargetUnit.m_strBoneCenter, vecPosition));
+							pTriggerManager.CreateTrigger(new CTriggerCreateMissile(Time.time + fTargetDelayTime, m_clsSelf.m_UnitId, -1, pTargetUnit.uniqueId, index, j, boneEffect, m_stMonsterSkill.fAttackType, 0.0f, fDelayTime, 1.0f, eventBoneSocket, pTargetUnit.m_strBoneCenter, vecPosition));
 							// Only the first missile of each entry carries the bone effect.
 							boneEffect = string.Empty;
 						}
@@ -133,25 +133,25 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 				{
 					// Without missiles the attack is a melee hit through weapon collision, which
 					// is switched off again when the attack animation ends.
-					m_Owner.SetCollisionSkillIndex(CCollisionProcess.e_CollisionPart.WEAPON, m_nMonsterSkillSetIndex);
-					m_Owner.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, true);
+					m_clsSelf.SetCollisionSkillIndex(CCollisionProcess.e_CollisionPart.WEAPON, m_nIndex);
+					m_clsSelf.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, true);
 					m_bUseBoneSocket = true;
 				}
 			}
 			else
 			{
-				m_Owner.m_MonsterInfo.nTargetTID = pTargetUnit.m_UnitId;
+				m_clsSelf.MonsterInfo.nTargetTID = pTargetUnit.m_UnitId;
 				SetSkillAnimation();
 			}
 		}
 
 		// Ends once the attack animation has been left, after missiles are queued or the weapon is
 		// armed.
-		if (m_bAttackState && m_Owner.m_eCurrentAnimState != CAnimatorController.e_State.Attack)
+		if (m_bAttackState && m_clsSelf.m_eCurrentAnimState != CAnimatorController.e_State.Attack)
 		{
 			if (m_bUseBoneSocket)
 			{
-				m_Owner.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
+				m_clsSelf.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
 			}
 			OnDestroy();
 		}

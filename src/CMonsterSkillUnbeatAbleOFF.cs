@@ -8,7 +8,7 @@ public class CMonsterSkillUnbeatAbleOFF : CMonsterSkill
     public override void Start()
     {
         // Ends any active invulnerability skill, then removes itself at once.
-        CMonsterSkill OnSkill = m_Owner.m_MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.unbeatableOn);
+        CMonsterSkill OnSkill = m_clsSelf.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.unbeatableOn);
 
         if (OnSkill != null)
         {

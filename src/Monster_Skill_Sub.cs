@@ -30,10 +30,10 @@ public class CMonsterSkillWalkRunChange : CMonsterSkill {
             m_fElapsedTime = 0f;
             switch(m_eWalkState) {
                 case CMonsterInfo.e_WalkState.walk:
-                    m_clsSelf.CMonInfo.m_eWalkState = (m_eWalkState = CMonsterInfo.e_WalkState.run);
+                    m_clsSelf.MonsterInfo.m_eWalkState = (m_eWalkState = CMonsterInfo.e_WalkState.run);
                     break;
                 case CMonsterInfo.e_WalkState.run:
-                    m_clsSelf.CMonInfo.m_eWalkState = (m_eWalkState = CMonsterInfo.e_WalkState.walk);
+                    m_clsSelf.MonsterInfo.m_eWalkState = (m_eWalkState = CMonsterInfo.e_WalkState.walk);
                     break;
             }
         }
@@ -66,7 +66,7 @@ public class CMonsterSkillWalkRunChangeRandom : CMonsterSkill {
         if(MONSTERSKILL.fRunTime < m_fElapsedTime) {
             // The random result is cast straight to e_WalkState, so the range passed to GetRandom
             // decides which states can be picked.
-            m_clsSelf.CMonInfo.m_eWalkState = (CMonsterInfo.e_WalkState)(CSingleton<CRandomTable>.Instance.GetRandom(47, 0, 2));
+            m_clsSelf.MonsterInfo.m_eWalkState = (CMonsterInfo.e_WalkState)(CSingleton<CRandomTable>.Instance.GetRandom(47, 0, 2));
             m_fElapsedTime = 0f;
         }
     }
@@ -101,7 +101,7 @@ public class CMonsterSkillRushBase : CMonsterSkill {
 
         m_bDontMove = true;
         // The walk state is saved so OnDestroy can restore it after the rush forces run.
-        m_eRushSave = m_clsSelf.CMonInfo.m_eWalkState;
+        m_eRushSave = m_clsSelf.MonsterInfo.m_eWalkState;
 
         if (false == string.IsNullOrEmpty(m_stMonsterSkill.regenName)) {
             CMapManager clsMap = Manager(CManager.EManagerID.MI_MAP_MANAGER) as CMapManager;
@@ -115,7 +115,7 @@ public class CMonsterSkillRushBase : CMonsterSkill {
     //------------------------------------------------------------------------------------
     public override void OnDestroy()
     {
-        m_clsSelf.CMonInfo.m_eWalkState = m_eRushSave;        
+        m_clsSelf.MonsterInfo.m_eWalkState = m_eRushSave;        
         base.OnDestroy();
     }
 
@@ -132,7 +132,7 @@ public class CMonsterSkillRushBase : CMonsterSkill {
                 clsTarget = (Manager(CManager.EManagerID.MI_UNIT_MANAGER) as CUnitManager).SearchToNearestEnemy(m_clsSelf, false, false);
                 if(null == (clsTarget))             return null;                // 타겟이 없으면 넘어감...        
                 else if(null == (clsTarget.OBJECT)) return null;                // 타겟 오브젝트가 없으면 넘어감...                
-                m_clsSelf.CMonInfo.m_nAttackTargetID = clsTarget.ID;
+                m_clsSelf.MonsterInfo.m_nAttackTargetID = clsTarget.ID;
                 if(clsTarget.MOVE.pos.z + 1.0f < m_clsSelf.MOVE.pos.z) {
                     m_vRushTarget = clsTarget.MOVE.pos;
                     m_vRushTarget.z -= m_fRushOffset;
@@ -149,7 +149,7 @@ public class CMonsterSkillRushBase : CMonsterSkill {
         }
         //--------------------------------------------------
         // 돌진할 플레그 체크.
-        m_clsSelf.CMonInfo.m_eWalkState = CMonsterInfo.e_WalkState.run;
+        m_clsSelf.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.run;
         m_clsSelf.SetDestination(m_vRushTarget);
         m_clsSelf.Walk(true);    
         return clsTarget;
@@ -180,7 +180,7 @@ public class CMonsterSkillRushAttack : CMonsterSkillRushBase {
         UpdateDestination();
         // The weapon switches on once this unit's z drops below the target z plus the attack
         // offset, with the rush offset added back for player targets.
-        float checkTargetPostion = (m_vRushTarget.z + m_clsSelf.CMonInfo.m_stMonster.fAttackOffsetRange);
+        float checkTargetPostion = (m_vRushTarget.z + m_clsSelf.MonsterInfo.m_stMonster.fAttackOffsetRange);
         if(stMonsterSkill.e_MovingTarget.Player == (stMonsterSkill.e_MovingTarget)(m_stMonsterSkill.searchType)) {
             checkTargetPostion += m_fRushOffset;
         }
@@ -355,7 +355,7 @@ public class CMonsterSkillRushReturn : CMonsterSkillRush {
             CAIManager clsAI = Manager(CManager.EManagerID.MI_AI_MANAGER) as CAIManager;
             // The destination is set again every frame until arrival, and then the skill is
             // destroyed.
-            m_clsSelf.CMonInfo.m_eWalkState = CMonsterInfo.e_WalkState.run;            
+            m_clsSelf.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.run;            
             m_clsSelf.SetDestination(m_vStartPostion);
             m_clsSelf.Walk(true);
             //--------------------------------------------------
@@ -535,7 +535,7 @@ public class CMonsterSkillRun : CMonsterSkill {
 
     //------------------------------------------------------------------------------------
     public override void Start() {
-        m_clsSelf.CMonInfo.m_eWalkState = CMonsterInfo.e_WalkState.run;
+        m_clsSelf.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.run;
         return;
     }
 
@@ -559,7 +559,7 @@ public class CMonsterSkillWalk : CMonsterSkill {
 
     //------------------------------------------------------------------------------------
     public override void Start() {
-        m_clsSelf.CMonInfo.m_eWalkState = CMonsterInfo.e_WalkState.walk;
+        m_clsSelf.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.walk;
         return;
     }
 
