@@ -56,64 +56,64 @@ public class CAIManager : CManager
 	// 몬스터 패시브 스킬
 	public void CreateMonsterPassiveSkill(CUnit _unit)
 	{
-        _unit.ac.ClearPassiveMonsterSkill();
+        _unit.MonsterInfo.ClearPassiveMonsterSkill();
 
         // 타이머 시간 초기화
-        _unit.ac.ListSkillTimer.Clear();
-        _unit.ac.ListMustAttackTimer.Clear();
+        _unit.MonsterInfo.m_lstMonsterSkillTime.Clear();
+        _unit.MonsterInfo.m_lstMonsterSkillEnable.Clear();
 
         // depend_other_skill_card 용
         for (byte i = 0; i < 3; i++)
         {
-            _unit.ac.CheckSkillUseType[i] = false;
-            _unit.ac.CheckSkillUseNum[i] = 0;
+            _unit.MonsterInfo.CheckSkillUseType[i] = false;
+            _unit.MonsterInfo.CheckSkillUseNum[i] = 0;
         }
 
         CCardControl cCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet _stMonsterSkillSet = cCardControl.GetMonsterSkillSet(_unit.cCardInfo.nID, _unit.ac.nLevel);
+        stMonsterSkillSet _stMonsterSkillSet = cCardControl.GetMonsterSkillSet(_unit.ExcelInfo.nIndex, _unit.MonsterInfo.nPageSkill);
 
-        if (_stMonsterSkillSet.arrActive != null)
+        if (_stMonsterSkillSet.listActiveSkill != null)
         {
             //  일반 스킬 타이머
-            for (int i = 0; i < _stMonsterSkillSet.arrActive.Count; i++)
+            for (int i = 0; i < _stMonsterSkillSet.listActiveSkill.Count; i++)
             {
                 // One timer is added per active skill entry, starting at 0. UpdateSkillCoolTime
                 // relies on this one-to-one order.
-                _unit.ac.ListSkillTimer.Add(0.0f);
+                _unit.MonsterInfo.m_lstMonsterSkillTime.Add(0.0f);
             }
         }
         
-        if(_stMonsterSkillSet.arrPassive != null)
+        if(_stMonsterSkillSet.listPassiveSkill != null)
         {
 			// 패시브 스킬은 생성시 바로 생성한다.
-            for (int i = 0; i < _stMonsterSkillSet.arrPassive.Count; i++)
+            for (int i = 0; i < _stMonsterSkillSet.listPassiveSkill.Count; i++)
             {
-                CreateMonsterSkill(_unit, _stMonsterSkillSet.arrPassive[i], false, true, true);
+                CreateMonsterSkill(_unit, _stMonsterSkillSet.listPassiveSkill[i], false, true, true);
             }
 
         }
 
-        if (_stMonsterSkillSet.arrMustAttack != null)
+        if (_stMonsterSkillSet.listHPSkill != null)
         {
             //  반드시 사용 공격 스킬 타이머
-            for (int i = 0; i < _stMonsterSkillSet.arrMustAttack.Count; i++)
+            for (int i = 0; i < _stMonsterSkillSet.listHPSkill.Count; i++)
             {
                 // Each must-attack entry starts unused and is marked true once its HP threshold
                 // has fired.
-                _unit.ac.ListMustAttackTimer.Add(false);
+                _unit.MonsterInfo.m_lstMonsterSkillEnable.Add(false);
             }
         }
    
         // 처음 시작 특수 스킬 처리
-        if(_unit.ac.arrMapRegen.Count > 0)
+        if(_unit.MonsterInfo.m_MoveAI.Count > 0)
         {
             // When the first route step is a skill action and the unit has no monster animator,
             // the skill is made at once, without waiting for UpdatePathAction.
-            if (_unit.ac.arrMapRegen[0].nPathAction == stMapRegen.e_PathAction.skill)
+            if (_unit.MonsterInfo.m_MoveAI[0].eActionType == stMapRegen.e_PathAction.skill)
             {
                 if (_unit.GetAnimatorMonster() == null)
                 {
-                    CreateMonsterSkill(_unit, _unit.ac.arrMapRegen[0].nSkillIndex, true, true, true);
+                    CreateMonsterSkill(_unit, _unit.MonsterInfo.m_MoveAI[0].iMonsterSkillIndex, true, true, true);
                 }
             }
         }
@@ -124,7 +124,7 @@ public class CAIManager : CManager
     {
         CCardControl cCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         stMonsterSkill skill = cCardControl.GetMonsterSkill(_e_Type);
-        return CreateMonsterSkill(_unit, skill.nIndex, _bActivation, _bSkillStart, _bLinkCheck);
+        return CreateMonsterSkill(_unit, skill.nSkillIndex, _bActivation, _bSkillStart, _bLinkCheck);
         
     }
 
@@ -134,20 +134,20 @@ public class CAIManager : CManager
         if (_unit == null)
             return null;
 
-        if (_unit._unit_state == null)
+        if (_unit.UnitInfo == null)
             return null;
 
         // 죽었다면
-		if (_unit._unit_state.bBanish)
+		if (_unit.UnitInfo.m_bDie)
             return null;
 
         // 스킬쓸수없는 상태인가
-        if (_bLinkCheck && _unit._unit_state.bDisabled)
+        if (_bLinkCheck && _unit.UnitInfo.m_bMotionStop)
             return null;
 
         // A unit never holds two live skills with the same index. A duplicate request returns
         // null.
-        CMonsterSkill CheckSkill = _unit.ac.GetHaveMonsterSkill(_nIndex);
+        CMonsterSkill CheckSkill = _unit.MonsterInfo.GetHaveMonsterSkill(_nIndex);
         if (CheckSkill != null)
             return null;
 
@@ -155,12 +155,12 @@ public class CAIManager : CManager
         stMonsterSkill _stMonsterSkill = cCardControl.GetMonsterSkill(_nIndex);
 
         // Index 0 means the table has no such skill.
-        if (_stMonsterSkill.nIndex == 0)
+        if (_stMonsterSkill.nSkillIndex == 0)
             return null;
 
         CMonsterSkill _MonsterSkill = null;
 
-        switch (_stMonsterSkill.nType)
+        switch (_stMonsterSkill.eType)
         {
             case stMonsterSkill.e_Type.none: break;
             case stMonsterSkill.e_Type.walkRunChange: _MonsterSkill = new CMonsterSkillWalkRunChange(); break;
@@ -213,9 +213,9 @@ public class CAIManager : CManager
             // SetData has to run before the skill is added to the list, so the list never holds an
             // uninitialised skill.
             _MonsterSkill.SetData(_unit, _nIndex, _stMonsterSkill, _bActivation);
-            _MonsterSkill.nAIUID = this._nAIUID;
+            _MonsterSkill.LIST_MANAGER = this.ManagerList;
 
-            _unit.ac.ListMonsterSkill.Add(_MonsterSkill);
+            _unit.MonsterInfo.m_lstMonsterSkill.Add(_MonsterSkill);
 
             // 슈퍼아머 FSM EventAttack() 보다 높은 Update이다. 밑으로 옮길시 스킬이 2번 생성
             _MonsterSkill.StartProcessSuperArmor();
@@ -275,7 +275,7 @@ public class CAIManager : CManager
         if (_playerSkill != null)
         {
             _playerSkill.SetData(_unit, cI, cES);
-            _playerSkill.nAIUID = this._nAIUID;
+            _playerSkill.m_manager = this.ManagerList;
 
             _unit.GetAnimatorUser().SetAimPercent(1.0f);
             _unit.pc.AddSkill(_playerSkill);
@@ -303,15 +303,15 @@ public class CAIManager : CManager
         if (_unit == null)
             return;
 
-        if (_unit._unit_state == null)
+        if (_unit.UnitInfo == null)
             return;
 
 		// 죽었다면
-		if (_unit._unit_state.bBanish)
+		if (_unit.UnitInfo.m_bDie)
             return;
 
         // 스턴상태
-        if (_unit._unit_state.bDisabled)
+        if (_unit.UnitInfo.m_bMotionStop)
             return;
 
         CPlayerSkill cSkill = null;
@@ -335,25 +335,25 @@ public class CAIManager : CManager
         if (_unit == null)
             return;
 
-        if (_unit._unit_state == null)
+        if (_unit.UnitInfo == null)
             return;
 
         // 스턴상태
-        if (_unit._unit_state.bDisabled)
+        if (_unit.UnitInfo.m_bMotionStop)
             return;
 
 		// 이동 불가능하다면.
-		if(_unit.ac.CheckNotMove)
+		if(_unit.UnitInfo.m_bMotionStop)
 			return;
 
-        for (int i = 0; i < _unit.ac.ListMonsterSkill.Count; i++)
+        for (int i = 0; i < _unit.MonsterInfo.m_lstMonsterSkill.Count; i++)
         {
             // 죽지 않았다면
-            if (_unit._unit_state.bBanish == false)
+            if (_unit.UnitInfo.m_bDie == false)
             {
-                if (_unit.ac.ListMonsterSkill[i] != null)
+                if (_unit.MonsterInfo.m_lstMonsterSkill[i] != null)
                 {
-                    _unit.ac.ListMonsterSkill[i].Update();
+                    _unit.MonsterInfo.m_lstMonsterSkill[i].Update();
                 }
             }
         }
@@ -365,37 +365,37 @@ public class CAIManager : CManager
         if (_unit == null)
             return;
 
-        if (_unit._unit_state == null)
+        if (_unit.UnitInfo == null)
             return;
 
 		// 죽었다면
-		if (_unit._unit_state.bBanish)
+		if (_unit.UnitInfo.m_bDie)
             return;
 
         // 스턴상태
-        if (_unit._unit_state.bDisabled)
+        if (_unit.UnitInfo.m_bMotionStop)
             return;
 
 		// 이동 불가능하다면.
-		if(_unit.ac.CheckNotMove)
+		if(_unit.UnitInfo.m_bMotionStop)
 			return;
 
-		if (_unit.ac.ExistsDontMoveSkill())
+		if (_unit.MonsterInfo.ExistsDontMoveSkill())
 			return;
 
 		// 정지 행동 중이라면 스킬을 시전하지 않는다.
-		if(_unit.ac.nMonsterStateCycle < _unit.ac.arrMapRegen.Count)
+		if(_unit.MonsterInfo.m_iCurrentPathLoopCount < _unit.MonsterInfo.m_MoveAI.Count)
 		{
-			stMapRegen cPathAction = _unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle];
+			stMapRegen cPathAction = _unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount];
 			// A stop action whose timer is still running blocks skill casting. A timer of exactly
 			// 0 means the stop has not begun or has just reset.
-			if(cPathAction.nPathAction == stMapRegen.e_PathAction.stop && _unit.ac.fMonsterStateTimer != 0.0f)
+			if(cPathAction.eActionType == stMapRegen.e_PathAction.stop && _unit.MonsterInfo.fMonsterStateTimer != 0.0f)
 				return;
 		}
 
 		// 카드
         CCardControl cCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet _stMonsterSkillSet = cCardControl.GetMonsterSkillSet(_unit.cCardInfo.nID, _unit.ac.nLevel);
+        stMonsterSkillSet _stMonsterSkillSet = cCardControl.GetMonsterSkillSet(_unit.ExcelInfo.nIndex, _unit.MonsterInfo.nPageSkill);
 
 		// AIManager
         CAIManager cAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
@@ -404,12 +404,12 @@ public class CAIManager : CManager
 		bool isCheckSkillUseType = false;
 		
         //  일반 스킬 타이머
-        for (int i = 0; i < _unit.ac.ListSkillTimer.Count; i++)
+        for (int i = 0; i < _unit.MonsterInfo.m_lstMonsterSkillTime.Count; i++)
         {
 			// 조건 스킬 중 사용하지 않을 스킬만 검사
-			for(int j=0;j<_stMonsterSkillSet.arrActive[i].arrUseSkill.Count;j++)
+			for(int j=0;j<_stMonsterSkillSet.listActiveSkill[i].listActiveSkill.Count;j++)
 			{
-				if(_unit.ac.GetHaveMonsterSkill( _stMonsterSkillSet.arrActive[i].arrUseSkill[j] ) != null)
+				if(_unit.MonsterInfo.GetHaveMonsterSkill( _stMonsterSkillSet.listActiveSkill[i].listActiveSkill[j] ) != null)
 				{
 					isCheckSkillUseType = true;
 					break;
@@ -420,17 +420,17 @@ public class CAIManager : CManager
 		// 조건 스킬 생성일 경우 타이머 작동하지 않음.
 		if(isCheckSkillUseType == false)
 		{
-			for (int i = 0; i < _unit.ac.ListSkillTimer.Count; i++)
+			for (int i = 0; i < _unit.MonsterInfo.m_lstMonsterSkillTime.Count; i++)
 			{
-                _unit.ac.ListSkillTimer[i] += Time.deltaTime;
+                _unit.MonsterInfo.m_lstMonsterSkillTime[i] += Time.deltaTime;
                 // The timer has to pass nTime strictly. The timer is then reset and one candidate
                 // is chosen at random.
-                if (_stMonsterSkillSet.arrActive[i].nTime < _unit.ac.ListSkillTimer[i])
+                if (_stMonsterSkillSet.listActiveSkill[i].fCycle < _unit.MonsterInfo.m_lstMonsterSkillTime[i])
 				{
-					_unit.ac.ListSkillTimer[i] = 0.0f;
+					_unit.MonsterInfo.m_lstMonsterSkillTime[i] = 0.0f;
 
-					int nSelectSkill = CSingleton<CRandomTable>.Instance.GetRandom(0, 0, _stMonsterSkillSet.arrActive[i].arrUseSkill.Count);
-					cAIManager.CreateMonsterSkill(_unit, _stMonsterSkillSet.arrActive[i].arrUseSkill[nSelectSkill]);
+					int nSelectSkill = CSingleton<CRandomTable>.Instance.GetRandom(0, 0, _stMonsterSkillSet.listActiveSkill[i].listActiveSkill.Count);
+					cAIManager.CreateMonsterSkill(_unit, _stMonsterSkillSet.listActiveSkill[i].listActiveSkill[nSelectSkill]);
 					// Only one skill is created per frame. Later timers keep their time until the
 					// next call.
 					return;
@@ -439,18 +439,18 @@ public class CAIManager : CManager
 		}
 
         //  반드시 사용 공격 스킬 타이머
-        for (int i = 0; i < _unit.ac.ListMustAttackTimer.Count; i++)
+        for (int i = 0; i < _unit.MonsterInfo.m_lstMonsterSkillEnable.Count; i++)
         {
             // 사용이 아직 안됬다면
-            if (_unit.ac.ListMustAttackTimer[i] == false)
+            if (_unit.MonsterInfo.m_lstMonsterSkillEnable[i] == false)
             {
                 //현재 체력 확율
-                if (CDefine.CalPercent(_unit.ac.fNowHP, _unit.ac.fMaxHP) * 100.0f <= _stMonsterSkillSet.arrMustAttack[i].nPercent)
+                if (CDefine.CalPercent(_unit.UnitInfo.m_fHP, _unit.ExcelInfo.fMaxHP) * 100.0f <= _stMonsterSkillSet.listHPSkill[i].hp)
                 {
 					// The flag is set before creation, so each must-attack entry fires at most
 					// once per spawn, even if creation returns null.
-					_unit.ac.ListMustAttackTimer[i] = true;
-					int nSkillindex = _stMonsterSkillSet.arrMustAttack[i].nIndex;
+					_unit.MonsterInfo.m_lstMonsterSkillEnable[i] = true;
+					int nSkillindex = _stMonsterSkillSet.listHPSkill[i].nIndex;
 
 					cAIManager.CreateMonsterSkill(_unit, nSkillindex, true, true);
 					return;
@@ -461,11 +461,11 @@ public class CAIManager : CManager
     // 경로이동이 멈출시 다시 타겟 방향으로 처리한다.
     private void ResetDestination(CUnit _unit)
     {
-        if (_unit == null || _unit._NavMeshAgent == null || _unit.NavMeshAgentEnable() == false)
+        if (_unit == null || _unit.NavMeshAgentController == null || _unit.NavMeshAgentEnable() == false)
             return;
 
         // An agent that is moving along an AI route and still has a path is left alone.
-        if (_unit.eMoveAI != stMapRegen.e_MoveAI.none && _unit._NavMeshAgent.hasPath)
+        if (_unit.MonsterInfo.m_eMoveAI != stMapRegen.e_MoveAI.none && _unit.NavMeshAgentController.hasPath)
         {
             return;
         }
@@ -478,7 +478,7 @@ public class CAIManager : CManager
         }
         // The agent destination is cleared before it is set again, so the agent recomputes a path
         // to the same point.
-        _unit._NavMeshAgent.destination = Vector3.zero;
+        _unit.NavMeshAgentController.destination = Vector3.zero;
         _unit.SetDestination(vec);
 
         // 몬스터 패턴 확인
@@ -491,14 +491,14 @@ public class CAIManager : CManager
     // 경로 스킬 진행중인지 확인
 	private bool IsDoingSkill(CUnit _unit)
 	{
-		if(_unit == null || _unit.neTeamType != CUnit.e_UnitType.monster || _unit.ac == null)
+		if(_unit == null || _unit.UnitType != CUnit.e_UnitType.monster || _unit.MonsterInfo == null)
 			return false;
 
 		// This assumes nMonsterStateCycle is within arrMapRegen. Callers check that bound first.
-		if(_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].nPathAction != stMapRegen.e_PathAction.skill)
+		if(_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].eActionType != stMapRegen.e_PathAction.skill)
 			return false;
 
-		return _unit.ac.eDoPathActionSkill == CMonsterInfo.e_DoPathActionSkill.doing;
+		return _unit.MonsterInfo.m_eDoPathActionSkill == CMonsterInfo.e_DoPathActionSkill.doing;
 	}
 
 	// 몬스터 패턴
@@ -507,30 +507,30 @@ public class CAIManager : CManager
         if (_unit == null)
             return;
 
-        if (_unit._unit_state == null)
+        if (_unit.UnitInfo == null)
             return;
 
-        if (_unit._unit_state.bBanish)
+        if (_unit.UnitInfo.m_bDie)
             return;
 
-        if (_unit._unit_state.bDisabled)
+        if (_unit.UnitInfo.m_bMotionStop)
             return;
 
         // 행동이 중지 시.
-        if (_unit.ac.eStop == CMonsterInfo.e_SearchRangeType.complete)
+        if (_unit.MonsterInfo.m_eSearchRangeType == CMonsterInfo.e_SearchRangeType.complete)
             return;
 
 		// 이동 불가능하다면.
-		if(_unit.ac.CheckNotMove)
+		if(_unit.UnitInfo.m_bMotionStop)
 			return;
 
-		if (_unit.ac.ExistsDontMoveSkill())
+		if (_unit.MonsterInfo.ExistsDontMoveSkill())
 			return;
 
-		if(_unit.ac.arrMapRegen.Count <= _unit.ac.nMonsterStateCycle)
+		if(_unit.MonsterInfo.m_MoveAI.Count <= _unit.MonsterInfo.m_iCurrentPathLoopCount)
 			return;
 
-		switch(_unit.ac.eMoveAI)
+		switch(_unit.MonsterInfo.m_eMoveAI)
 		{
 			case stMapRegen.e_MoveAI.none:
 			case stMapRegen.e_MoveAI.moveDown:
@@ -550,39 +550,39 @@ public class CAIManager : CManager
 				break;
 		}
 
-        switch (_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].nPathAction)
+        switch (_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].eActionType)
         {
             case stMapRegen.e_PathAction.none:
-				_unit.ac.fMonsterStateTimer = 0.0f;
+				_unit.MonsterInfo.fMonsterStateTimer = 0.0f;
                 break;
 
             case stMapRegen.e_PathAction.stop:
 				// Each timed action runs until its timer passes fResetTime. The timer then returns
 				// to 0, and that ends the action so UpdatePath can move to the next point.
-				if (_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].fResetTime < _unit.ac.fMonsterStateTimer)
+				if (_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].fActionTime < _unit.MonsterInfo.fMonsterStateTimer)
 				{
-					_unit.ac.fMonsterStateTimer = 0.0f;
+					_unit.MonsterInfo.fMonsterStateTimer = 0.0f;
 				}
 				else
 				{
-					_unit.ac.fMonsterStateTimer += Time.deltaTime;
+					_unit.MonsterInfo.fMonsterStateTimer += Time.deltaTime;
 					_unit.Idle();
 				}
                 break;
 
             // 일반 공격이지만 적당히 가까이 갈때 공격만 해주시면 됩니다.
             case stMapRegen.e_PathAction.attack:
-				if (_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].fResetTime < _unit.ac.fMonsterStateTimer)
+				if (_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].fActionTime < _unit.MonsterInfo.fMonsterStateTimer)
 				{
-					_unit.ac.fMonsterStateTimer = 0.0f;
+					_unit.MonsterInfo.fMonsterStateTimer = 0.0f;
 				}
 				else
 				{
 					// On the first frame of an attack action the attack timer is set to full, so
 					// the first swing can happen at once.
-					if (_unit.ac.fMonsterStateTimer == 0.0f)
+					if (_unit.MonsterInfo.fMonsterStateTimer == 0.0f)
 					{
-						_unit.ac.fAttackTimer = _unit.cCardInfo.fAttackSpeed;
+						_unit.MonsterInfo.m_fActionTime = _unit.ExcelInfo.fAtkSpeed;
 					}
 
 					if (TryAttack(_unit))
@@ -593,7 +593,7 @@ public class CAIManager : CManager
 					{
 						_unit.Idle();
 					}
-					_unit.ac.fMonsterStateTimer += Time.deltaTime;
+					_unit.MonsterInfo.fMonsterStateTimer += Time.deltaTime;
 				}
                 break;
 
@@ -601,53 +601,53 @@ public class CAIManager : CManager
                 CTriggerManager cTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
                 // A trigger removes the unit instead of removing it here, so the removal is
                 // counted through the trigger system.
-                cTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time, 0.0f, _unit._nUID));
+                cTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time, 0.0f, _unit.iUnitID));
                 break;
 
 			case stMapRegen.e_PathAction.skill:
-				if (_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].fResetTime < _unit.ac.fMonsterStateTimer)
+				if (_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].fActionTime < _unit.MonsterInfo.fMonsterStateTimer)
 				{
-					_unit.ac.fMonsterStateTimer = 0.0f;
+					_unit.MonsterInfo.fMonsterStateTimer = 0.0f;
 				}
 				else
 				{
 					// A path skill is created only once per action. The doing flag is cleared when
 					// the route moves on.
-					if (_unit.ac.eDoPathActionSkill != CMonsterInfo.e_DoPathActionSkill.doing)
+					if (_unit.MonsterInfo.m_eDoPathActionSkill != CMonsterInfo.e_DoPathActionSkill.doing)
 					{
-						CreateMonsterSkill(_unit, _unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].nSkillIndex);
-						_unit.ac.eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.doing;
+						CreateMonsterSkill(_unit, _unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].iMonsterSkillIndex);
+						_unit.MonsterInfo.m_eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.doing;
 					}
 					else
 					{
 						_unit.Idle();
 					}
 
-					_unit.ac.fMonsterStateTimer += Time.deltaTime;
+					_unit.MonsterInfo.fMonsterStateTimer += Time.deltaTime;
 				}
 				break;
 
 			// 옵션 변경하는 녀석은 리셋 시간 필요없습니다.
 			case stMapRegen.e_PathAction.moveAIChange:
 				// Changing the move AI takes effect at once and needs no reset time.
-				_unit.ac.fMonsterStateTimer = 0.0f;
-				_unit.ac.eMoveAI = _unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].nMoveAI;
+				_unit.MonsterInfo.fMonsterStateTimer = 0.0f;
+				_unit.MonsterInfo.m_eMoveAI = _unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].eTraceAI;
 				break;
 
 			// 지정한 위치로 이동
 			case stMapRegen.e_PathAction.moveRegenPoint:
-				_unit.ac.fMonsterStateTimer = 0.0f;
-				PathActionMoveRegenPoint(_unit, _unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].strPointName, true);
+				_unit.MonsterInfo.fMonsterStateTimer = 0.0f;
+				PathActionMoveRegenPoint(_unit, _unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].sReRegenIndex, true);
 				break;
 
 			case stMapRegen.e_PathAction.etc:
-				_unit.ac.fMonsterStateTimer = 0.0f;
+				_unit.MonsterInfo.fMonsterStateTimer = 0.0f;
 				break;
 		}
 
         // A timer of 0 means no timed action is running, so the unit either idles at the end of
         // its route or walks on.
-        if (_unit.ac.fMonsterStateTimer == 0.0f)
+        if (_unit.MonsterInfo.fMonsterStateTimer == 0.0f)
         {
 
             // 몬스터 패턴 확인
@@ -664,21 +664,21 @@ public class CAIManager : CManager
 		if (_unit == null)
 			return;
 
-		_unit.ac.fMonsterStateTimer = 0.0f;
+		_unit.MonsterInfo.fMonsterStateTimer = 0.0f;
 
 		// 맵매니저에서 MapRegenPoint 가져오기
 		CMapManager cMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 		List<stMapRegen> arrRegen = cMapManager.GetlstMapRegen(name);
 
 		// 진행중인것들은 없는걸로 한다.
-		_unit.ac.SetMoveAI(arrRegen);
+		_unit.MonsterInfo.SetMoveAI(arrRegen);
 		// The new route starts from its first point with no skill running. This assumes the named
 		// regen list has at least one entry.
-		_unit.ac.nMonsterStateCycle = 0;
-		_unit.ac.eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
-		_unit.ac.bRoutesEnd = false;
+		_unit.MonsterInfo.m_iCurrentPathLoopCount = 0;
+		_unit.MonsterInfo.m_eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
+		_unit.MonsterInfo.bRoutesEnd = false;
 		// 맨앞으로 보낸다.
-		_unit.SetDestination(_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].vegenPt);
+		_unit.SetDestination(_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].vecPosition);
 
 		// 변경 후 움직이고 있지 않다면, 밑에 if문탈수 있게 Idle해준다.
 		if(_bMove == false && DoneMoveState(_unit))
@@ -698,20 +698,20 @@ public class CAIManager : CManager
         if (_unit == null)
             return;
 
-        if (_unit._unit_state == null)
+        if (_unit.UnitInfo == null)
             return;
 
-        if (_unit._unit_state.bBanish)
+        if (_unit.UnitInfo.m_bDie)
             return;
 
-        if (_unit._unit_state.bDisabled)
+        if (_unit.UnitInfo.m_bMotionStop)
             return;
 
 		// 이동 불가능하다면.
-		if(_unit.ac.CheckNotMove)
+		if(_unit.UnitInfo.m_bMotionStop)
 			return;
 
-        if(_unit.ac.arrMapRegen.Count <= _unit.ac.nMonsterStateCycle)
+        if(_unit.MonsterInfo.m_MoveAI.Count <= _unit.MonsterInfo.m_iCurrentPathLoopCount)
             return;
 
 		// 목적지에 도착하지 않았다면
@@ -719,18 +719,18 @@ public class CAIManager : CManager
 			return;
 
 		// A running timed action holds the unit at its current point.
-		if (_unit.ac.fMonsterStateTimer != 0.0f)
+		if (_unit.MonsterInfo.fMonsterStateTimer != 0.0f)
 			return;
 
 		// 행동이 중지 시.
-		if(_unit.ac.eStop == CMonsterInfo.e_SearchRangeType.complete)
+		if(_unit.MonsterInfo.m_eSearchRangeType == CMonsterInfo.e_SearchRangeType.complete)
 			return;
 
 		// 이동 불가능하다면.
-		if(_unit.ac.ExistsDontMoveSkill())
+		if(_unit.MonsterInfo.ExistsDontMoveSkill())
 			return;
 
-		switch (_unit.ac.eMoveAI)
+		switch (_unit.MonsterInfo.m_eMoveAI)
 		{
 			case stMapRegen.e_MoveAI.none:
 			break;
@@ -742,38 +742,38 @@ public class CAIManager : CManager
 			if(unit == null)
 				return;
 
-			if(unit._unit_state == null)
+			if(unit.UnitInfo == null)
 				return;
 
-			if(unit._unit_state.bBanish)
+			if(unit.UnitInfo.m_bDie)
 				return;
 
 			// The destination is only set again when the target's position has changed, so the
 			// agent does not recompute its path every frame.
-			if(_unit.GetDestination() != unit._unit_transform._vec3Pos)
+			if(_unit.GetDestination() != unit.Move.m_Position)
 			{
-				_unit.SetDestination(unit._unit_transform._vec3Pos);
+				_unit.SetDestination(unit.Move.m_Position);
 			}
 			break;
 
 			// 목표를 찾지 못하면 정한 연속 이동을 실시한다 (다음 번째 포인트로..)
 			case stMapRegen.e_MoveAI.path:
-			if (0 < _unit.ac.arrMapRegen.Count)
+			if (0 < _unit.MonsterInfo.m_MoveAI.Count)
 			{
-				if(_unit.ac.bRoutesEnd == false)
+				if(_unit.MonsterInfo.bRoutesEnd == false)
 				{
 					// Path mode moves on one point at a time. Stepping past the last point sets
 					// bRoutesEnd and keeps the cycle equal to Count, which the bound checks above
 					// then stop on.
-					_unit.ac.nMonsterStateCycle++;
-					_unit.ac.eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
-					if (_unit.ac.arrMapRegen.Count <= _unit.ac.nMonsterStateCycle)
+					_unit.MonsterInfo.m_iCurrentPathLoopCount++;
+					_unit.MonsterInfo.m_eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
+					if (_unit.MonsterInfo.m_MoveAI.Count <= _unit.MonsterInfo.m_iCurrentPathLoopCount)
 					{
-						_unit.ac.bRoutesEnd = true;
+						_unit.MonsterInfo.bRoutesEnd = true;
 					}
 					else
 					{
-						_unit.SetDestination(_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].vegenPt);
+						_unit.SetDestination(_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].vecPosition);
 					}
 				}
 			}
@@ -781,17 +781,17 @@ public class CAIManager : CManager
 
 			// 정해진 포인트를 이동한다 ( 공식.. + 1 % max )
 			case stMapRegen.e_MoveAI.patrol:
-			if (0 < _unit.ac.arrMapRegen.Count)
+			if (0 < _unit.MonsterInfo.m_MoveAI.Count)
 			{
-				_unit.ac.eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
+				_unit.MonsterInfo.m_eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
 				// Patrol wraps to 0 after the last point, so for three points the order is 0, 1,
 				// 2, 0.
-				_unit.ac.nMonsterStateCycle++;
-				if (_unit.ac.arrMapRegen.Count <= _unit.ac.nMonsterStateCycle)
+				_unit.MonsterInfo.m_iCurrentPathLoopCount++;
+				if (_unit.MonsterInfo.m_MoveAI.Count <= _unit.MonsterInfo.m_iCurrentPathLoopCount)
 				{
-					_unit.ac.nMonsterStateCycle = 0;
+					_unit.MonsterInfo.m_iCurrentPathLoopCount = 0;
 				}
-				_unit.SetDestination(_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].vegenPt);
+				_unit.SetDestination(_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].vecPosition);
 			}
 			break;
 
@@ -799,27 +799,27 @@ public class CAIManager : CManager
 			case stMapRegen.e_MoveAI.roaming:
             // The random radius runs from 0 up to just under fatkRange in steps of 1/10000. The
             // angle runs from -180 up to just under 180 degrees in steps of 0.01.
-            float vecRange = _unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].fatkRange * CDefine.dsr.Next(10000)/10000.0f;
+            float vecRange = _unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].fMeterRandom * CDefine.dsr.Next(10000)/10000.0f;
             float vecDegree = CDefine.dsr.Next(36000)/100.0f - 180f;
             Vector3 vec3 =  Quaternion.Euler(0.0f,vecDegree,0.0f) * Vector3.forward * vecRange;
-			_unit.SetDestination(vec3 + (_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].vegenPt));
+			_unit.SetDestination(vec3 + (_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].vecPosition));
 			break;
 
 			// 맵 포인트를 랜덤하게 이동( 현재 포인트는 배제 )
 			case stMapRegen.e_MoveAI.reTarget:
 			// At least two points are needed, or the loop below could never pick an index that
 			// differs from the current one.
-			if (1 < _unit.ac.arrMapRegen.Count)
+			if (1 < _unit.MonsterInfo.m_MoveAI.Count)
 			{
-				_unit.ac.nMonsterSaveStateCycle = _unit.ac.nMonsterStateCycle;
+				_unit.MonsterInfo.nMonsterSaveStateCycle = _unit.MonsterInfo.m_iCurrentPathLoopCount;
 				// Next with an upper bound excludes the bound, so the index stays within range.
-				_unit.ac.nMonsterStateCycle = CDefine.dsr.Next(0, _unit.ac.arrMapRegen.Count);// +1 포함 X
-				_unit.ac.eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
-				while (_unit.ac.nMonsterSaveStateCycle == _unit.ac.nMonsterStateCycle)
+				_unit.MonsterInfo.m_iCurrentPathLoopCount = CDefine.dsr.Next(0, _unit.MonsterInfo.m_MoveAI.Count);// +1 포함 X
+				_unit.MonsterInfo.m_eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
+				while (_unit.MonsterInfo.nMonsterSaveStateCycle == _unit.MonsterInfo.m_iCurrentPathLoopCount)
 				{
-					_unit.ac.nMonsterStateCycle = CDefine.dsr.Next(0, _unit.ac.arrMapRegen.Count);
+					_unit.MonsterInfo.m_iCurrentPathLoopCount = CDefine.dsr.Next(0, _unit.MonsterInfo.m_MoveAI.Count);
 				}
-				_unit.SetDestination(_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].vegenPt);
+				_unit.SetDestination(_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].vecPosition);
 			}
 			break;
 		}
@@ -831,27 +831,27 @@ public class CAIManager : CManager
         if (_unit == null)
             return;
 
-        if (_unit._unit_state == null)
+        if (_unit.UnitInfo == null)
             return;
 
-        if (_unit._unit_state.bBanish)
+        if (_unit.UnitInfo.m_bDie)
             return;
 
-        if (_unit._unit_state.bDisabled)
+        if (_unit.UnitInfo.m_bMotionStop)
             return;
 
         // 이동 불가능하다면.
-        if (_unit.ac.CheckNotMove)
+        if (_unit.UnitInfo.m_bMotionStop)
             return;
 
-		if (_unit.ac.ExistsDontMoveSkill())
+		if (_unit.MonsterInfo.ExistsDontMoveSkill())
 			return;
 
-		if (_unit.ac.fMonsterStateTimer != 0.0f)
+		if (_unit.MonsterInfo.fMonsterStateTimer != 0.0f)
 			return;
 
 		// A check time of 0 turns off target search and attacks for this unit.
-		if (_unit.cCardInfo.fFindTargetCheckTime == 0.0f)
+		if (_unit.ExcelInfo.fAtkAICheckTime == 0.0f)
 			return;
 		
 		// 사정거리보다 멀다면, 공격가능한지 체크
@@ -861,10 +861,10 @@ public class CAIManager : CManager
 			return;
 		}
 
-		if (_unit.ac._AICheckTimer < _unit.cCardInfo.fFindTargetCheckTime)
+		if (_unit.MonsterInfo.m_fMonsterWalkTime < _unit.ExcelInfo.fAtkAICheckTime)
 			return;
 
-		_unit.ac._AICheckTimer = 0.0f;
+		_unit.MonsterInfo.m_fMonsterWalkTime = 0.0f;
 		
 		// 타겟 살피기(멀다면 가까워지기)
         GoTargetUser(_unit);
@@ -882,8 +882,8 @@ public class CAIManager : CManager
 
 		// Arrival uses a square box of half-width stoppingDistance on x and z and ignores height.
 		// This is not a circle.
-		if (_unit._unit_transform._vec3Pos.x >= vec.x - stopDestance && _unit._unit_transform._vec3Pos.x <= vec.x + stopDestance &&
-			_unit._unit_transform._vec3Pos.z >= vec.z - stopDestance && _unit._unit_transform._vec3Pos.z <= vec.z + stopDestance)
+		if (_unit.Move.m_Position.x >= vec.x - stopDestance && _unit.Move.m_Position.x <= vec.x + stopDestance &&
+			_unit.Move.m_Position.z >= vec.z - stopDestance && _unit.Move.m_Position.z <= vec.z + stopDestance)
 		{
 			return true;
 		}
@@ -896,30 +896,30 @@ public class CAIManager : CManager
 	{
 		// Both timers are cleared before the target checks, so the attack cooldown restarts and
 		// the attack animation plays even when no missile is made.
-		_unit.ac.fDefeatPlayerTimer = 0.0f;
-		_unit.ac.fAttackTimer = 0.0f;
+		_unit.MonsterInfo.m_fActionRestartTime = 0.0f;
+		_unit.MonsterInfo.m_fActionTime = 0.0f;
 		_unit.SetAnimState(CAnimatorController.e_State.Attack);
 
 		CUnitManager unitmgr = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-		CUnit target = unitmgr.GetUnit(_unit.ac.nMonsterFollowUID);
+		CUnit target = unitmgr.GetUnit(_unit.MonsterInfo.m_nAttackTargetID);
 
 		if(target == null)
 			return;
 		
-		if(target._unit_state == null)
+		if(target.UnitInfo == null)
 			return;
 		
-		if(target._unit_state.bBanish)
+		if(target.UnitInfo.m_bDie)
 			return;
 
 		CMissileManager mgr = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
-		stMissileInfo cMissileInfo = mgr.GetMissileInfo(_unit.cCardInfo.nMissileCrtrl);
+		stMissileInfo cMissileInfo = mgr.GetMissileInfo(_unit.ExcelInfo.nAtkMissileIndex);
 
 		// A missile code of 0 means the lookup found no entry, so nothing is fired.
-		if (cMissileInfo.nMissileCode == 0)
+		if (cMissileInfo.ࠆ == 0)
 			return;
 
-		for (int i = 0; i < cMissileInfo.nshotCount; ++i)
+		for (int i = 0; i < cMissileInfo.ࣄ; ++i)
 		{
 			int nNew = i;
 
@@ -935,22 +935,22 @@ public class CAIManager : CManager
 				nNew = nNew / 2 + 1;
 			}
 
-			Vector3 vPrepos = cMissileInfo.preposition;
+			Vector3 vPrepos = cMissileInfo.dcs;
 			// Only the x part of the preposition is scaled by the offset, so shots spread sideways
 			// while y and z stay as configured.
 			vPrepos.x *= nNew;
 
 			// Each shot lands fHitTiming after now plus i times fshotInterval. With a hit timing
 			// of 0.3 and an interval of 0.1, the third shot (i = 2) is due 0.5 seconds from now.
-			mgr.CreateMissile(_unit, null, target._vec3HitPos, cMissileInfo.nMissileCode, i, cMissileInfo.fMissileSpeed, 0, 0.0f,
-				Time.time + _unit.cCardInfo.fHitTiming + (i * cMissileInfo.fshotInterval), 1.0f, _unit.cCardInfo.attitude, target.neTeamType, vPrepos);
+			mgr.CreateMissile(_unit, null, target.v3OffsetOrgBoundCenter, cMissileInfo.ࠆ, i, cMissileInfo.ࢫ, 0, 0.0f,
+				Time.time + _unit.ExcelInfo.fAtkShootFXDelay + (i * cMissileInfo.dcx), 1.0f, _unit.ExcelInfo.strAtkShootPointName, target.UnitType, vPrepos);
 		}
 	}
 
 	// 공격 기다렸다가 공격
 	private void AttackWalk(CUnit _unit)
 	{
-		if (_unit.ac.fMonsterStateTimer != 0.0f)
+		if (_unit.MonsterInfo.fMonsterStateTimer != 0.0f)
 			return;
 
 		// 공격가능하다면 공격
@@ -968,10 +968,10 @@ public class CAIManager : CManager
 	// 경로이동 확인
 	private bool DoneMoveState(CUnit _unit)
 	{
-		if(_unit.ac.eMoveAI == stMapRegen.e_MoveAI.none)
+		if(_unit.MonsterInfo.m_eMoveAI == stMapRegen.e_MoveAI.none)
 			return true;
 		
-		if (_unit.ac.eMoveAI == stMapRegen.e_MoveAI.path && _unit.ac.bRoutesEnd == true)
+		if (_unit.MonsterInfo.m_eMoveAI == stMapRegen.e_MoveAI.path && _unit.MonsterInfo.bRoutesEnd == true)
 			return true;
 		
 		return false;
@@ -980,7 +980,7 @@ public class CAIManager : CManager
     // 타겟 위치 방향으로 가기-----------------------------
 	public void GoTargetUser(CUnit _unit)
 	{
-		if (_unit.cCardInfo.eAttackType == stCardInfo.e_AttackType.none)
+		if (_unit.ExcelInfo.eAttackType == stCardInfo.e_AttackType.none)
 		{
 			// 경로이동 확인
 			if(DoneMoveState(_unit))
@@ -992,53 +992,53 @@ public class CAIManager : CManager
 		}
 
 		bool bTarget = false;
-		_unit.ac.eStop = CMonsterInfo.e_SearchRangeType.none;
+		_unit.MonsterInfo.m_eSearchRangeType = CMonsterInfo.e_SearchRangeType.none;
 
 		CUnit fol = CalcFollowTargetIndex(_unit, true);
 
 		if (fol != null)
 		{
-            if (_unit._unit_state.bBanish == false)
+            if (_unit.UnitInfo.m_bDie == false)
             {
                 // When the target is outside fatkRange, the unit moves to a point fatkRange away
                 // from it.
-                if (_unit.cCardInfo.fatkRange <
-				CDefine.GetDistance2D(_unit._unit_transform._vec3Pos, fol._unit_transform._vec3Pos))
+                if (_unit.ExcelInfo.fAtkRange <
+				CDefine.GetDistance2D(_unit.Move.m_Position, fol.Move.m_Position))
                 {
 					// 목적지 계산
-					float ang = 360.0f - CDefine.CalDegree(_unit._unit_transform._vec3Pos.x, _unit._unit_transform._vec3Pos.z, fol._unit_transform._vec3Pos.x, fol._unit_transform._vec3Pos.z);
+					float ang = 360.0f - CDefine.CalDegree(_unit.Move.m_Position.x, _unit.Move.m_Position.z, fol.Move.m_Position.x, fol.Move.m_Position.z);
 					float fAng = ang * Mathf.Deg2Rad;
 
-					Vector3 vec = _unit._unit_transform._vec3Pos;
-					if (_unit.ac.cCardInfo.eAttackType == stCardInfo.e_AttackType.melee)
+					Vector3 vec = _unit.Move.m_Position;
+					if (_unit.ExcelInfo.eAttackType == stCardInfo.e_AttackType.melee)
 					{
-						vec.x = fol._unit_transform._vec3Pos.x;
+						vec.x = fol.Move.m_Position.x;
 						// Melee units approach along z and stop 0.1 inside their range, so the
 						// next range check passes.
-						vec.z = fol._unit_transform._vec3Pos.z + (_unit.cCardInfo.fatkRange) - 0.1f;
+						vec.z = fol.Move.m_Position.z + (_unit.ExcelInfo.fAtkRange) - 0.1f;
 					}
 					else
 					{
-						vec.x = fol._unit_transform._vec3Pos.x - (-_unit.cCardInfo.fatkRange * Mathf.Cos(fAng)); 
-						vec.z = fol._unit_transform._vec3Pos.z + (-_unit.cCardInfo.fatkRange * Mathf.Sin(fAng));
+						vec.x = fol.Move.m_Position.x - (-_unit.ExcelInfo.fAtkRange * Mathf.Cos(fAng)); 
+						vec.z = fol.Move.m_Position.z + (-_unit.ExcelInfo.fAtkRange * Mathf.Sin(fAng));
 					}
 
 					// 경로이동이 없을 경우 Idle()만 한다.
-					if (_unit.ac.eMoveAI == stMapRegen.e_MoveAI.none)
+					if (_unit.MonsterInfo.m_eMoveAI == stMapRegen.e_MoveAI.none)
 					{
 						_unit.Idle();
 					}
 					else
 					{
 						// 경로 백업(네비메쉬 끝났으면 되돌려 놓는다.)
-						if (_unit.ac.vec3MoveAICashePos == Vector3.zero)
+						if (_unit.MonsterInfo.m_vPositionToRun == Vector3.zero)
 						{
-							_unit.ac.vec3MoveAICashePos = _unit.GetDestination();
+							_unit.MonsterInfo.m_vPositionToRun = _unit.GetDestination();
 						}
 						
 						// Setting complete blocks UpdatePathAction and UpdatePath while the unit
 						// is chasing or holding on a target.
-						_unit.ac.eStop = CMonsterInfo.e_SearchRangeType.complete;
+						_unit.MonsterInfo.m_eSearchRangeType = CMonsterInfo.e_SearchRangeType.complete;
 						_unit.SetDestination(vec);
 						_unit.Walk();
 					}
@@ -1048,10 +1048,10 @@ public class CAIManager : CManager
                 }
                 else
                 {
-					switch(_unit.ac.cCardInfo.eAttackAI)
+					switch(_unit.ExcelInfo.eAtkAI)
 					{
 						case stCardInfo.e_AttackAI.normal:
-							_unit.ac.eStop = CMonsterInfo.e_SearchRangeType.complete;
+							_unit.MonsterInfo.m_eSearchRangeType = CMonsterInfo.e_SearchRangeType.complete;
 							bTarget = true;
 							_unit.Idle();
 							break;
@@ -1074,10 +1074,10 @@ public class CAIManager : CManager
 			else
 			{
 				// 경로를 기억했다면 걷는다 끝(1틱을 더갈수 있으니 체크하자)
-				if(_unit.ac.vec3MoveAICashePos != Vector3.zero)
+				if(_unit.MonsterInfo.m_vPositionToRun != Vector3.zero)
 				{
-					_unit.SetDestination(_unit.ac.vec3MoveAICashePos);
-					_unit.ac.vec3MoveAICashePos = Vector3.zero;
+					_unit.SetDestination(_unit.MonsterInfo.m_vPositionToRun);
+					_unit.MonsterInfo.m_vPositionToRun = Vector3.zero;
 				}
 				_unit.Walk();
 			}
@@ -1090,34 +1090,34 @@ public class CAIManager : CManager
         if(_unit == null)
             return false;
 
-        if(_unit._unit_state == null)
+        if(_unit.UnitInfo == null)
             return false;
 
-        if(_unit._unit_state.bBanish)
+        if(_unit.UnitInfo.m_bDie)
             return false;
 
-		if (_unit.cCardInfo.eAttackType == stCardInfo.e_AttackType.none)
+		if (_unit.ExcelInfo.eAttackType == stCardInfo.e_AttackType.none)
 			return false;
 
-		if (_unit.cCardInfo.fAttackSpeed == 0.0f)
+		if (_unit.ExcelInfo.fAtkSpeed == 0.0f)
 			return false;
 		
 		// The attack timer must reach fAttackSpeed before another attack. A speed of 0 means the
 		// unit never attacks.
-		if (_unit.ac.fAttackTimer < _unit.cCardInfo.fAttackSpeed)
+		if (_unit.MonsterInfo.m_fActionTime < _unit.ExcelInfo.fAtkSpeed)
 			return false;
 
         CUnit cFollowUnit = CalcFollowTargetIndex(_unit);
 		if(cFollowUnit == null)
 			return false;
 
-        if(cFollowUnit._unit_state == null)
+        if(cFollowUnit.UnitInfo == null)
             return false;
 
-		if (cFollowUnit._unit_state.bBanish)
+		if (cFollowUnit.UnitInfo.m_bDie)
 			return false;
 
-        if (_unit.cCardInfo.fatkRange < CDefine.GetDistance2D(cFollowUnit._unit_transform._vec3Pos, _unit._unit_transform._vec3Pos))
+        if (_unit.ExcelInfo.fAtkRange < CDefine.GetDistance2D(cFollowUnit.Move.m_Position, _unit.Move.m_Position))
             return false;
 
         return true;
@@ -1127,13 +1127,13 @@ public class CAIManager : CManager
     public CUnit CalcFollowTargetIndex(CUnit _unit, bool include_enemyunit = true)
     {
         CUnitManager unitmgr = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit unit = unitmgr.GetUnit(_unit.ac.nMonsterFollowUID);
+        CUnit unit = unitmgr.GetUnit(_unit.MonsterInfo.m_nAttackTargetID);
 
         // The current follow target is kept while it is alive. Otherwise a new one is searched by
         // attack target type.
-        if (unit == null || unit._unit_state.bBanish)
+        if (unit == null || unit.UnitInfo.m_bDie)
         {
-			switch(_unit.ac.eAttackTarget)
+			switch(_unit.MonsterInfo.m_eAttackTarget)
 			{
 				case CMonsterInfo.e_AttackTarget.none: 
 				case CMonsterInfo.e_AttackTarget.anything: unit = unitmgr.SearchToNearestEnemy(_unit, include_enemyunit, true); break;
@@ -1141,10 +1141,10 @@ public class CAIManager : CManager
 				// Object attackers fall back in order: object, then mercenary, then user.
 				case CMonsterInfo.e_AttackTarget.Object:
 					unit = unitmgr.SearchToNearestEnemy(_unit, CUnit.e_UnitType.Object, include_enemyunit); 
-					if(unit == null || unit._unit_state.bBanish)
+					if(unit == null || unit.UnitInfo.m_bDie)
 					{
 						unit = unitmgr.SearchToNearestEnemy(_unit, CUnit.e_UnitType.mercenary, include_enemyunit);
-						if(unit == null || unit._unit_state.bBanish)
+						if(unit == null || unit.UnitInfo.m_bDie)
 						{
 							unit = unitmgr.SearchToNearestEnemy(_unit, CUnit.e_UnitType.user, include_enemyunit);
 						}
@@ -1153,19 +1153,19 @@ public class CAIManager : CManager
 			}
         }
 
-        if (unit != null && unit._unit_state.bBanish == false)
+        if (unit != null && unit.UnitInfo.m_bDie == false)
         {
-            _unit.ac.nMonsterFollowUID = unit._nUID;
+            _unit.MonsterInfo.m_nAttackTargetID = unit.iUnitID;
         }
         else
         {
-            _unit.ac.nMonsterFollowUID = 0;
+            _unit.MonsterInfo.m_nAttackTargetID = 0;
         }
 
         // Units with no attack type never keep a follow UID, but the found unit is still returned.
-        if (_unit.cCardInfo.eAttackType == stCardInfo.e_AttackType.none)
+        if (_unit.ExcelInfo.eAttackType == stCardInfo.e_AttackType.none)
         {
-            _unit.ac.nMonsterFollowUID = 0;
+            _unit.MonsterInfo.m_nAttackTargetID = 0;
         }
 
         return unit;

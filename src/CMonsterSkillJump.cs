@@ -36,7 +36,7 @@ public class CMonsterSkillJump : CMonsterSkill
         // progress.
         triggermanager.RemoveTrigger(m_clsSelf.m_Id, typeof(CTriggerMove));
 
-        m_strRegenPosition = curMapRegen.m_strName;
+        m_strRegenPosition = curMapRegen.iIndex;
     }
 
     public override void Update()
@@ -157,7 +157,7 @@ public class CMonsterSkillJump : CMonsterSkill
         stMapRegen curMapRegen = mapmanager.GetMapRegen(m_strRegenPosition);
         
         // Height is dropped so the arc is computed only on the ground plane.
-        m_Direction = curMapRegen.m_v3Position - m_clsSelf.m_Move.m_Position;
+        m_Direction = curMapRegen.vecPosition - m_clsSelf.m_Move.m_Position;
         m_Direction.y = 0;
         m_OldPosition = m_clsSelf.m_Move.m_Position;
 

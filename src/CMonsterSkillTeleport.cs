@@ -24,7 +24,7 @@ public class CMonsterSkillTeleport : CMonsterSkill
 		m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_teleport_start, true, false);
 		m_bDontMove = true;
 
-		m_strTeleportEnd = mapRegen.strRoute;
+		m_strTeleportEnd = mapRegen.iIndex;
 	}
 
 	public override void Update()

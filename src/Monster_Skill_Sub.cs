@@ -106,7 +106,7 @@ public class CMonsterSkillRushBase : CMonsterSkill {
         if (false == string.IsNullOrEmpty(m_stMonsterSkill.regenName)) {
             CMapManager clsMap = Manager(CManager.EManagerID.MI_MAP_MANAGER) as CMapManager;
             stMapRegen MapRegen = clsMap.GetMapRegen(m_stMonsterSkill.regenName);
-            m_sRushMapName = MapRegen.sMapName;
+            m_sRushMapName = MapRegen.iIndex;
         }
 
         //--------------------------------------------------
@@ -143,7 +143,7 @@ public class CMonsterSkillRushBase : CMonsterSkill {
                     CMapManager clsMap = Manager(CManager.EManagerID.MI_MAP_MANAGER) as CMapManager;
                     // 맵 매니저에서 돌진할 위치를 얻어 옴.
                     stMapRegen MapRegen = clsMap.GetMapRegen(m_sRushMapName);
-                    m_vRushTarget = MapRegen.vPosition;
+                    m_vRushTarget = MapRegen.vecPosition;
                 }
                 break;
         }
