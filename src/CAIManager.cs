@@ -27,7 +27,7 @@ public class CAIManager : CManager
 	public override void Update()
 	{
 		// Events run only on frames where the state has not just changed.
-		if(CSingleton<CState>.Instance.ePrevState == CSingleton<CState>.Instance.eState)
+		if(CSingleton<CState>.Instance.prevState == CSingleton<CState>.Instance.curState)
 		{
 			UpdateEventState();
 		}
@@ -38,7 +38,7 @@ public class CAIManager : CManager
 	// ---------------------------------------------------
 	private void UpdateEventState()
 	{
-		switch (CSingleton<CState>.Instance.eState)
+		switch (CSingleton<CState>.Instance.curState)
 		{
 			case CState.E_EVENT_STATES.ESTATE_INIT:
 				break;
@@ -445,7 +445,7 @@ public class CAIManager : CManager
             if (_unit.MonsterInfo.m_lstMonsterSkillEnable[i] == false)
             {
                 //현재 체력 확율
-                if (CDefine.CalPercent(_unit.UnitInfo.m_fHP, _unit.ExcelInfo.fMaxHP) * 100.0f <= _stMonsterSkillSet.listHPSkill[i].hp)
+                if (CDefine.CalPercent(_unit.ExcelInfo.fMaxHP, _unit.UnitInfo.m_fHP) * 100.0f <= _stMonsterSkillSet.listHPSkill[i].hp)
                 {
 					// The flag is set before creation, so each must-attack entry fires at most
 					// once per spawn, even if creation returns null.
@@ -799,8 +799,8 @@ public class CAIManager : CManager
 			case stMapRegen.e_MoveAI.roaming:
             // The random radius runs from 0 up to just under fatkRange in steps of 1/10000. The
             // angle runs from -180 up to just under 180 degrees in steps of 0.01.
-            float vecRange = _unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].fMeterRandom * CDefine.dsr.Next(10000)/10000.0f;
-            float vecDegree = CDefine.dsr.Next(36000)/100.0f - 180f;
+            float vecRange = _unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].fMeterRandom * CDefine.RANDOM.Next(10000)/10000.0f;
+            float vecDegree = CDefine.RANDOM.Next(36000)/100.0f - 180f;
             Vector3 vec3 =  Quaternion.Euler(0.0f,vecDegree,0.0f) * Vector3.forward * vecRange;
 			_unit.SetDestination(vec3 + (_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].vecPosition));
 			break;
@@ -813,11 +813,11 @@ public class CAIManager : CManager
 			{
 				_unit.MonsterInfo.nMonsterSaveStateCycle = _unit.MonsterInfo.m_iCurrentPathLoopCount;
 				// Next with an upper bound excludes the bound, so the index stays within range.
-				_unit.MonsterInfo.m_iCurrentPathLoopCount = CDefine.dsr.Next(0, _unit.MonsterInfo.m_MoveAI.Count);// +1 포함 X
+				_unit.MonsterInfo.m_iCurrentPathLoopCount = CDefine.RANDOM.Next(0, _unit.MonsterInfo.m_MoveAI.Count);// +1 포함 X
 				_unit.MonsterInfo.m_eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
 				while (_unit.MonsterInfo.nMonsterSaveStateCycle == _unit.MonsterInfo.m_iCurrentPathLoopCount)
 				{
-					_unit.MonsterInfo.m_iCurrentPathLoopCount = CDefine.dsr.Next(0, _unit.MonsterInfo.m_MoveAI.Count);
+					_unit.MonsterInfo.m_iCurrentPathLoopCount = CDefine.RANDOM.Next(0, _unit.MonsterInfo.m_MoveAI.Count);
 				}
 				_unit.SetDestination(_unit.MonsterInfo.m_MoveAI[_unit.MonsterInfo.m_iCurrentPathLoopCount].vecPosition);
 			}

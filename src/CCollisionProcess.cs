@@ -83,12 +83,12 @@ public class CCollisionProcess : MonoBehaviour
 
 		// Travel since the last frame; zero means the missile has not moved, so there is nothing
 		// to cast.
-		Vector3 v = m_Missile.ࣉ.ࠀ - m_Missile.ࣉ.ࠤ;
+		Vector3 v = m_Missile.MOVE.m_Position - m_Missile.MOVE.m_OldPosition;
 
 		if (v == Vector3.zero)
 			return;
 
-		Ray ray = new Ray(m_Missile.ࣉ.ࠤ, v);
+		Ray ray = new Ray(m_Missile.MOVE.m_OldPosition, v);
 
 		// The own collider is switched off for the cast so the ray cannot hit the missile itself;
 		// it must be switched back on right after.
@@ -107,28 +107,28 @@ public class CCollisionProcess : MonoBehaviour
 		}
 		else
 		{
-			if (m_Missile.ewn.dcr != stMissileInfo.e_Destroy.impossibleImmuneWall)
+			if (m_Missile.MISSILEINFO.dcr != stMissileInfo.e_Destroy.impossibleImmuneWall)
 			{
-				if (NavMesh.SamplePosition(m_Missile.ࣉ.ࠀ, out CDefine.dss, 100.0f, -1))
+				if (NavMesh.SamplePosition(m_Missile.MOVE.m_Position, out CDefine.NAVMESH_HIT, 100.0f, -1))
 				{
 					// At or below the sampled navmesh height counts as hitting the ground: the
 					// missile bursts at the midpoint of its last step and removes itself.
-					if (m_Missile.ࣉ.ࠀ.y <= CDefine.dss.position.y)
+					if (m_Missile.MOVE.m_Position.y <= CDefine.NAVMESH_HIT.position.y)
 					{
 						CMissileManager mm = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
 						CSoundManager sm = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
 						CUIManager ui = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
 
-						v = (float)0.5 * (m_Missile.ࣉ.ࠤ + m_Missile.ࣉ.ࠀ);
+						v = (float)0.5 * (m_Missile.MOVE.m_OldPosition + m_Missile.MOVE.m_Position);
 
-						ui.AddMissileBoom(m_Missile.ewn.dcu, v, m_Missile.ewn.dcv);
-						sm.AddPlay(m_Missile.ewn.dct);
-						mm.RemoveMissile(m_Missile.ࢉ);
+						ui.AddMissileBoom(m_Missile.MISSILEINFO.dcu, v, m_Missile.MISSILEINFO.dcv);
+						sm.AddPlay(m_Missile.MISSILEINFO.dct);
+						mm.RemoveMissile(m_Missile.MISSILEINDEX);
 
 						if (m_Unit != null)
 						{
 							// 데미지 처리
-							m_Unit.DamageAfterProcess(null, v, m_nSkillIndex, m_Missile.ࡓ);
+							m_Unit.DamageAfterProcess(null, v, m_nSkillIndex, m_Missile.ADDDAMAGERATE);
 						}
 					}
 				}
@@ -186,17 +186,17 @@ public class CCollisionProcess : MonoBehaviour
 			if (m_Missile != null)
 			{
 				// Missiles of the immune-wall kind pass through walls and ground untouched.
-				if (m_Missile.ewn.dcr != stMissileInfo.e_Destroy.impossibleImmuneWall)
+				if (m_Missile.MISSILEINFO.dcr != stMissileInfo.e_Destroy.impossibleImmuneWall)
 				{
-					ui.AddMissileBoom(m_Missile.ewn.dcu, point, m_Missile.ewn.dcv);
-					sm.AddPlay(m_Missile.ewn.dct);
-					mm.RemoveMissile(m_Missile.ࢉ);
+					ui.AddMissileBoom(m_Missile.MISSILEINFO.dcu, point, m_Missile.MISSILEINFO.dcv);
+					sm.AddPlay(m_Missile.MISSILEINFO.dct);
+					mm.RemoveMissile(m_Missile.MISSILEINDEX);
 					EnableCollider(false);
 
 					if (m_Unit != null)
 					{
 						// 데미지 처리
-						m_Unit.DamageAfterProcess(null, point, m_nSkillIndex, m_Missile.ࡓ);
+						m_Unit.DamageAfterProcess(null, point, m_nSkillIndex, m_Missile.ADDDAMAGERATE);
 					}
 				}
 			}
@@ -212,7 +212,7 @@ public class CCollisionProcess : MonoBehaviour
 
 		if (cp.m_Missile != null)
 		{
-			if (m_dicHitMissile.ContainsKey(cp.m_Missile.ࢉ))
+			if (m_dicHitMissile.ContainsKey(cp.m_Missile.MISSILEINDEX))
 			{
 				return;
 			}
@@ -220,7 +220,7 @@ public class CCollisionProcess : MonoBehaviour
 
 		if (cp.m_Unit != null)
 		{
-			if (m_dicHitUnit.ContainsKey(cp.m_Unit.ࡧ))
+			if (m_dicHitUnit.ContainsKey(cp.m_Unit.iUnitID))
 			{
 				return;
 			}
@@ -229,7 +229,7 @@ public class CCollisionProcess : MonoBehaviour
 		if (m_Unit != null && cp.m_Unit != null)
 		{
 			// A unit never damages itself through its own parts.
-			if (m_Unit.ࡧ == cp.m_Unit.ࡧ)
+			if (m_Unit.iUnitID == cp.m_Unit.iUnitID)
 				return;
 
 			if (!um.AttackAble(m_Unit, cp.m_Unit, true, true))
@@ -239,11 +239,11 @@ public class CCollisionProcess : MonoBehaviour
 		}
 
 		// In pvp, skill hits on units are dropped while this UI flag is set.
-		if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp)
+		if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 		{
 			if (m_nSkillIndex != 0 && cp.m_Unit != null)
 			{
-				if (ui.evt.ࢫ)
+				if (ui.evt.AvoidArea)
 				{
 					return;
 				}
@@ -256,44 +256,44 @@ public class CCollisionProcess : MonoBehaviour
 		
 		if (m_Missile != null)
 		{
-			wingLevel = m_Missile.ewn.ࠆ;
+			wingLevel = m_Missile.MISSILEINFO.ࠆ;
 
-			dtime = m_Missile.ࡓ;
-			ratio = m_Missile.ࡥ;
+			dtime = m_Missile.ADDDAMAGERATE;
+			ratio = m_Missile.SPEED;
 
-			ui.AddMissileBoom(m_Missile.ewn.dcu, point, m_Missile.ewn.dcv);
-			sm.AddPlay(m_Missile.ewn.dct);
+			ui.AddMissileBoom(m_Missile.MISSILEINFO.dcu, point, m_Missile.MISSILEINFO.dcv);
+			sm.AddPlay(m_Missile.MISSILEINFO.dct);
 
 			// Only the normal destroy kind disappears on contact; other kinds keep flying and rely
 			// on the hit lists to avoid repeat hits.
-			if (m_Missile.ewn.dcr == stMissileInfo.e_Destroy.normal)
+			if (m_Missile.MISSILEINFO.dcr == stMissileInfo.e_Destroy.normal)
 			{
-				mm.RemoveMissile(m_Missile.ࢉ);
+				mm.RemoveMissile(m_Missile.MISSILEINDEX);
 			}
 		}
 
 
 		if (cp.m_Missile != null)
 		{
-			ui.AddMissileBoom(cp.m_Missile.ewn.dcu, point, cp.m_Missile.ewn.dcv);
-			sm.AddPlay(cp.m_Missile.ewn.dct);
+			ui.AddMissileBoom(cp.m_Missile.MISSILEINFO.dcu, point, cp.m_Missile.MISSILEINFO.dcv);
+			sm.AddPlay(cp.m_Missile.MISSILEINFO.dct);
 
-			if (cp.m_Missile.ewn.dcr == stMissileInfo.e_Destroy.normal)
+			if (cp.m_Missile.MISSILEINFO.dcr == stMissileInfo.e_Destroy.normal)
 			{
-				mm.RemoveMissile(cp.m_Missile.ࢉ);
+				mm.RemoveMissile(cp.m_Missile.MISSILEINDEX);
 			}
 			else
 			{
 				// Dictionary.Add throws on a duplicate key, so the ContainsKey check above must
 				// stay before this.
-				m_dicHitMissile.Add(cp.m_Missile.ࢉ, cp.m_Missile.ࢉ);
+				m_dicHitMissile.Add(cp.m_Missile.MISSILEINDEX, cp.m_Missile.MISSILEINDEX);
 			}
 			// Missile against missile never deals damage.
 			return;
 		}
 		else if (cp.m_Unit != null)
 		{
-			m_dicHitUnit.Add(cp.m_Unit.ࡧ, cp.m_Unit.ࡧ);
+			m_dicHitUnit.Add(cp.m_Unit.iUnitID, cp.m_Unit.iUnitID);
 		}
 
 		if (m_Unit == null || cp.m_Unit == null)
@@ -327,9 +327,9 @@ public class CCollisionProcess : MonoBehaviour
 	/// </summary>
 	CManager Manager(CManager.EManagerID n)
 	{
-		if (CSingletonMono<CGamePlay>.ࡓ == null)
+		if (CSingletonMono<CGamePlay>.Instance == null)
 			return null;
 
-		return CSingletonMono<CGamePlay>.ࡓ.Manager(n);
+		return CSingletonMono<CGamePlay>.Instance.Manager(n);
 	}
 }

@@ -23,6 +23,10 @@ public abstract class CMissile {
     protected Vector3           m_vEnd = Vector3.zero;                  // 미사일 끝나는 위치.
     protected Vector3           m_vCurRot = Vector3.zero;               // 미사일 회전.
     protected Vector3           m_vDir = Vector3.zero;                  // 미사일 방향.
+    protected short             m_nVisualID = 0;                        // 미사일 VISUAL 번호.
+    protected GameObject        m_goDangerMark = null;                  // 위험 표시.
+    protected float             m_fAddDamageRate = 0;                   // 추가 데미지 비율.
+    protected string            m_strShotSound = string.Empty;          // 발사 사운드.
     public    bool              IsAttacked = false;
 
     public    string            strDebug = string.Empty;
@@ -44,13 +48,17 @@ public abstract class CMissile {
     public CUnit OWNER { get { return m_clsOwner; } set { m_clsOwner = value; } }
     public CUnit TARGET_UNIT { get { return m_clsTargetUnit; } set { m_clsTargetUnit = value; } }
     public GameObject TARGET { get { return m_goTarget; } set { m_goTarget = value; } }
+    public short VISUALID { get { return m_nVisualID; } set { m_nVisualID = value; } }
+    public GameObject DANGERMARK { get { return m_goDangerMark; } set { m_goDangerMark = value; } }
+    public float ADDDAMAGERATE { get { return m_fAddDamageRate; } set { m_fAddDamageRate = value; } }
+    public string SHOTSOUND { get { return m_strShotSound; } set { m_strShotSound = value; } }
 #endregion
     //-------------------------------------------------------------------------------
     public virtual void InitMissile() {
         // Direction and range are measured from START to END, so both must be assigned before this
         // call; prevPos and pos both start at START so the first frame's movement delta is zero.
         m_vDir = (END - START);
-        MOVE.prevPos = MOVE.pos = START;
+        MOVE.m_OldPosition = MOVE.m_Position = START;
 
         m_fRange = m_vDir.magnitude;
         // A zero-length shot (START equals END) keeps m_vDir at zero rather than dividing by zero,
@@ -65,7 +73,7 @@ public abstract class CMissile {
         // An explicit duration in the info wins; otherwise the duration is range over speed, e.g.
         // range 12 at speed 4 gives 3 seconds. With no duration and speed zero or below, the
         // info's own duration (zero or negative) is used.
-        m_fDuration = (0 < m_stInfo.m_fDuration || m_stInfo.m_fSpeed <= 0 ? m_stInfo.m_fDuration : (m_fRange / m_stInfo.m_fSpeed));
+        m_fDuration = (0 < m_stInfo.dda || m_stInfo.dcz <= 0 ? m_stInfo.dda : (m_fRange / m_stInfo.dcz));
         m_fEndTime = m_fStartTime + m_fDuration;
     }
 
@@ -75,15 +83,15 @@ public abstract class CMissile {
     //-------------------------------------------------------------------------------
     public void Update() {
         UpdateForward();
-        MOVE.prevPos = MOVE.pos;
+        MOVE.m_OldPosition = MOVE.m_Position;
         // Position is always an offset from m_vStart, so a subclass's CalcPosition returns
         // displacement, not a world position.
-        MOVE.pos = m_vStart + CalcPosition();
+        MOVE.m_Position = m_vStart + CalcPosition();
 
         if (0f < m_fRange) {
-            m_vCurRot = MOVE.pos - MOVE.prevPos;
+            m_vCurRot = MOVE.m_Position - MOVE.m_OldPosition;
             if (m_vCurRot != Vector3.zero) {
-                MOVE.rotAngle = Quaternion.LookRotation(m_vCurRot).eulerAngles;
+                MOVE.CurRotEuler = Quaternion.LookRotation(m_vCurRot).eulerAngles;
                 m_vCurRot.Normalize();
             }
         }
@@ -92,13 +100,13 @@ public abstract class CMissile {
         // has turned a full 360 degrees by the end of its duration. This runs after the
         // LookRotation angle is set, so the spin is layered on top of the heading.
         if (0f < m_fDuration)
-            MOVE.rotAngle += m_stInfo.m_fRotCoefficient * 360f * (Time.time - m_fStartTime) / m_fDuration;
+            MOVE.CurRotEuler += m_stInfo.ࠄ * 360f * (Time.time - m_fStartTime) / m_fDuration;
     }
 
     //-------------------------------------------------------------------------------
     protected void UpdateForward() {
         if (null == m_clsTargetUnit)                        return;
-        if (null == m_clsTargetUnit.OBJECT) {
+        if (null == m_clsTargetUnit.UnitInfo) {
             m_clsTargetUnit = null;
             return;
         }
@@ -106,7 +114,7 @@ public abstract class CMissile {
         // direction to compare against.
         if (m_vCurRot == Vector3.zero)                      return;
 
-        Vector3 tempDir = m_clsTargetUnit.POSITION - MOVE.pos;
+        Vector3 tempDir = m_clsTargetUnit.Move.m_Position - MOVE.m_Position;
         if (tempDir == Vector3.zero)                        return;
 
         if (Vector3.Dot(m_vCurRot, tempDir.normalized) < 0.5f) {
@@ -114,13 +122,13 @@ public abstract class CMissile {
             return;
         }
         
-        tempDir = m_clsTargetUnit.POSITION - START;
+        tempDir = m_clsTargetUnit.Move.m_Position - START;
         if (tempDir == Vector3.zero) {
             m_clsTargetUnit = null;
             return;
         }
 
-        m_vEnd = m_clsTargetUnit.POSITION;
+        m_vEnd = m_clsTargetUnit.Move.m_Position;
         m_fRange = tempDir.magnitude;
         m_vDir = tempDir / m_fRange;
     }

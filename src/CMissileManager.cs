@@ -11,7 +11,7 @@ using UnityEngine;
 public class CMissileManager : CManager
 {
     /// <summary>
-    /// Extra seconds a projectile stays in the list after its ewk time before LateUpdate removes
+    /// Extra seconds a projectile stays in the list after its ENDTIME before LateUpdate removes
     /// it.
     /// </summary>
     private const float kfMISSILE_REMOVE_DELAY = 0.5f;
@@ -25,7 +25,7 @@ public class CMissileManager : CManager
     private stMissileInfo m_EmptyMissileInfo;
     private GameObject m_ModelMissileRoot;
     /// <summary>
-    /// Counter for ࢉ ids. It only grows, so ids stay unique for the lifetime of this manager even
+    /// Counter for MISSILEINDEX ids. It only grows, so ids stay unique for the lifetime of this manager even
     /// after projectiles are removed.
     /// </summary>
     private int m_iMissileIdentification;
@@ -45,7 +45,7 @@ public class CMissileManager : CManager
     }
 
     /// <summary>
-    /// Removes every projectile at once. ewq is destroyed here, while the single removals below go
+    /// Removes every projectile at once. DANGERMARK is destroyed here, while the single removals below go
     /// through RemoveDynamicUI instead. Visuals are destroyed rather than returned to the pool.
     /// </summary>
     public void ClearMissile()
@@ -63,14 +63,14 @@ public class CMissileManager : CManager
                 continue;
             }
 
-            Object.Destroy(pMissile.ewq);
-            pMissile.ewq = null;
+            Object.Destroy(pMissile.DANGERMARK);
+            pMissile.DANGERMARK = null;
 
             // The visual manager may already be gone during teardown, so only the destroy call is
             // guarded.
             if (pVisualManager != null)
             {
-                pVisualManager.DestroyVisual(pMissile.ewl);
+                pVisualManager.DestroyVisual(pMissile.VISUALID);
             }
 
             m_MissileList[i] = null;
@@ -366,9 +366,9 @@ public class CMissileManager : CManager
         CUserControl pUserControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
         CSkillControl pSkillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
 
-        foreach (long userKey in pUserControl.ࡅ.Keys)
+        foreach (long userKey in pUserControl._UserSlotDic.Keys)
         {
-            CUser user = pUserControl.ࡅ[userKey];
+            CUser user = pUserControl._UserSlotDic[userKey];
             if (user == null)
             {
                 continue;
@@ -388,30 +388,30 @@ public class CMissileManager : CManager
                 switch (slot)
                 {
                     case 0:
-                        itemId = user.ࢶ.bhj;
+                        itemId = user.User_Info.EquipNecklaceId;
                         break;
                     case 1:
-                        itemId = user.ࢶ.ࢣ;
+                        itemId = user.User_Info.EquipRingId;
                         break;
                     case 2:
-                        itemId = user.ࢶ.ࢄ;
+                        itemId = user.User_Info.EquipEarringId;
                         break;
                 }
 
                 // A slot whose item id does not resolve to an item preloads nothing beyond the
                 // shared FX.
-                CItem item = user.ࢶ.GetItem(itemId);
+                CItem item = user.User_Info.GetItem(itemId);
                 if (item != null)
                 {
-                    stSkillInfo userSkillInfo = pSkillControl.GetSkillInfo(item.beh.ࢧ);
-                    userMissileInfo = GetMissileInfo(userSkillInfo.ࠚ);
+                    stSkillInfo userSkillInfo = pSkillControl.GetSkillInfo(item.Skill._S_iIndex);
+                    userMissileInfo = GetMissileInfo(userSkillInfo._S_iMissile);
                     visualManager.PreLoadVisual(userMissileInfo.ࡠ, m_ModelMissileRoot, false);
                     visualManager.PreLoadVisual(userMissileInfo.dcu, m_ModelMissileRoot, false);
                     visualManager.PreLoadVisual(userMissileInfo.dcu, m_ModelMissileRoot, false);
                     visualManager.PreLoadVisual(userMissileInfo.dcu, m_ModelMissileRoot, false);
-                    visualManager.PreLoadVisual(userSkillInfo.ࠈ, m_ModelMissileRoot, false);
-                    visualManager.PreLoadVisual(userSkillInfo.bmb, m_ModelMissileRoot, false);
-                    visualManager.PreLoadVisual(userSkillInfo.bmc, m_ModelMissileRoot, false);
+                    visualManager.PreLoadVisual(userSkillInfo._S_sStartEffect, m_ModelMissileRoot, false);
+                    visualManager.PreLoadVisual(userSkillInfo._S_sShotEffect, m_ModelMissileRoot, false);
+                    visualManager.PreLoadVisual(userSkillInfo._S_sArrowEffect, m_ModelMissileRoot, false);
                 }
             }
         }
@@ -423,13 +423,13 @@ public class CMissileManager : CManager
 
             // 카드 미사일
             stCardInfo cardInfo = pCardControl.GetCardInfo(playerCardDeckList[i]);
-            // Cards whose bjy is 0 have no monster skill set and are skipped entirely.
-            if (cardInfo.bjy == 0)
+            // Cards whose nIndex is 0 have no monster skill set and are skipped entirely.
+            if (cardInfo.nIndex == 0)
             {
                 continue;
             }
 
-            stMissileInfo missileInfo = GetMissileInfo(cardInfo.ࢬ);
+            stMissileInfo missileInfo = GetMissileInfo(cardInfo.nAtkMissileIndex);
 
             visualManager.PreLoadVisual(missileInfo.ࡠ, m_ModelMissileRoot, false);
             visualManager.PreLoadVisual(missileInfo.dcu, m_ModelMissileRoot, false);
@@ -437,22 +437,22 @@ public class CMissileManager : CManager
             // Only skill set 0 is scanned.
             for (int skillIndex = 0; skillIndex < 1; skillIndex++)
             {
-                stMonsterSkillSet skillSet = pCardControl.GetMonsterSkillSet(cardInfo.bjy, skillIndex);
-                // A skill set with ࡵ == 0 ends the scan for this card.
-                if (skillSet.ࡵ == 0)
+                stMonsterSkillSet skillSet = pCardControl.GetMonsterSkillSet(cardInfo.nIndex, skillIndex);
+                // A skill set with nMonIndex == 0 ends the scan for this card.
+                if (skillSet.nMonIndex == 0)
                 {
                     break;
                 }
 
                 stMonsterSkill skillInfo;
-                if (skillSet.asf != null)
+                if (skillSet.listActiveSkill != null)
                 {
-                    for (int i2 = 0; i2 < skillSet.asf.Count; i2++)
+                    for (int i2 = 0; i2 < skillSet.listActiveSkill.Count; i2++)
                     {
-                        for (int j = 0; j < skillSet.asf[i2].asi.Count; j++)
+                        for (int j = 0; j < skillSet.listActiveSkill[i2].listActiveSkill.Count; j++)
                         {
-                            skillInfo = pCardControl.GetMonsterSkill(skillSet.asf[i2].asi[j]);
-                            if (skillInfo.ࡤ == 0)
+                            skillInfo = pCardControl.GetMonsterSkill(skillSet.listActiveSkill[i2].listActiveSkill[j]);
+                            if (skillInfo.nSkillIndex == 0)
                             {
                                 continue;
                             }
@@ -460,13 +460,13 @@ public class CMissileManager : CManager
                             // Only throwStone skills launch projectiles. Every id they list is
                             // preloaded, and ids missing from the table come back with ࠆ == 0 and
                             // are skipped.
-                            if (skillInfo.aro == stMonsterSkill.e_Type.throwStone)
+                            if (skillInfo.eType == stMonsterSkill.e_Type.throwStone)
                             {
-                                if (skillInfo.arv != null)
+                                if (skillInfo.listAtkMissileIndex != null)
                                 {
-                                    for (int k = 0; k < skillInfo.arv.Count; k++)
+                                    for (int k = 0; k < skillInfo.listAtkMissileIndex.Count; k++)
                                     {
-                                        missileInfo = GetMissileInfo(skillInfo.arv[k]);
+                                        missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[k]);
                                         if (missileInfo.ࠆ == 0)
                                         {
                                             continue;
@@ -480,23 +480,23 @@ public class CMissileManager : CManager
                     }
                 }
 
-                if (skillSet.asg != null)
+                if (skillSet.listHPSkill != null)
                 {
-                    for (int i2 = 0; i2 < skillSet.asg.Count; i2++)
+                    for (int i2 = 0; i2 < skillSet.listHPSkill.Count; i2++)
                     {
-                        skillInfo = pCardControl.GetMonsterSkill(skillSet.asg[i2].ࡎ);
-                        if (skillInfo.ࡤ == 0)
+                        skillInfo = pCardControl.GetMonsterSkill(skillSet.listHPSkill[i2].nIndex);
+                        if (skillInfo.nSkillIndex == 0)
                         {
                             continue;
                         }
 
-                        if (skillInfo.aro == stMonsterSkill.e_Type.throwStone)
+                        if (skillInfo.eType == stMonsterSkill.e_Type.throwStone)
                         {
-                            if (skillInfo.arv != null)
+                            if (skillInfo.listAtkMissileIndex != null)
                             {
-                                for (int j = 0; j < skillInfo.arv.Count; j++)
+                                for (int j = 0; j < skillInfo.listAtkMissileIndex.Count; j++)
                                 {
-                                    missileInfo = GetMissileInfo(skillInfo.arv[j]);
+                                    missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[j]);
                                     if (missileInfo.ࠆ == 0)
                                     {
                                         continue;
@@ -509,22 +509,22 @@ public class CMissileManager : CManager
                     }
                 }
 
-                skillInfo = pCardControl.GetMonsterSkill(skillSet.ࣆ);
-                if (skillInfo.ࡤ == 0)
+                skillInfo = pCardControl.GetMonsterSkill(skillSet.nCreateUseSkillIndex);
+                if (skillInfo.nSkillIndex == 0)
                 {
                     // This continue, and the two after it, end the whole skill-set pass rather
-                    // than just this skill. An empty ࣆ, ࡋ or ࡔ therefore also skips the ash
+                    // than just this skill. An empty nCreateUseSkillIndex, nHitUseSkillIndex or nDieUseSkillIndex therefore also skips the skHitSkillIndex
                     // entries below.
                     continue;
                 }
 
-                if (skillInfo.aro == stMonsterSkill.e_Type.throwStone)
+                if (skillInfo.eType == stMonsterSkill.e_Type.throwStone)
                 {
-                    if (skillInfo.arv != null)
+                    if (skillInfo.listAtkMissileIndex != null)
                     {
-                        for (int j = 0; j < skillInfo.arv.Count; j++)
+                        for (int j = 0; j < skillInfo.listAtkMissileIndex.Count; j++)
                         {
-                            missileInfo = GetMissileInfo(skillInfo.arv[j]);
+                            missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[j]);
                             if (missileInfo.ࠆ == 0)
                             {
                                 continue;
@@ -535,19 +535,19 @@ public class CMissileManager : CManager
                     }
                 }
 
-                skillInfo = pCardControl.GetMonsterSkill(skillSet.ࡋ);
-                if (skillInfo.ࡤ == 0)
+                skillInfo = pCardControl.GetMonsterSkill(skillSet.nHitUseSkillIndex);
+                if (skillInfo.nSkillIndex == 0)
                 {
                     continue;
                 }
 
-                if (skillInfo.aro == stMonsterSkill.e_Type.throwStone)
+                if (skillInfo.eType == stMonsterSkill.e_Type.throwStone)
                 {
-                    if (skillInfo.arv != null)
+                    if (skillInfo.listAtkMissileIndex != null)
                     {
-                        for (int j = 0; j < skillInfo.arv.Count; j++)
+                        for (int j = 0; j < skillInfo.listAtkMissileIndex.Count; j++)
                         {
-                            missileInfo = GetMissileInfo(skillInfo.arv[j]);
+                            missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[j]);
                             if (missileInfo.ࠆ == 0)
                             {
                                 continue;
@@ -558,19 +558,19 @@ public class CMissileManager : CManager
                     }
                 }
 
-                skillInfo = pCardControl.GetMonsterSkill(skillSet.ࡔ);
-                if (skillInfo.ࡤ == 0)
+                skillInfo = pCardControl.GetMonsterSkill(skillSet.nDieUseSkillIndex);
+                if (skillInfo.nSkillIndex == 0)
                 {
                     continue;
                 }
 
-                if (skillInfo.aro == stMonsterSkill.e_Type.throwStone)
+                if (skillInfo.eType == stMonsterSkill.e_Type.throwStone)
                 {
-                    if (skillInfo.arv != null)
+                    if (skillInfo.listAtkMissileIndex != null)
                     {
-                        for (int j = 0; j < skillInfo.arv.Count; j++)
+                        for (int j = 0; j < skillInfo.listAtkMissileIndex.Count; j++)
                         {
-                            missileInfo = GetMissileInfo(skillInfo.arv[j]);
+                            missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[j]);
                             if (missileInfo.ࠆ == 0)
                             {
                                 continue;
@@ -583,20 +583,20 @@ public class CMissileManager : CManager
 
                 for (int j = 0; j < 3; j++)
                 {
-                    // Assumes ash holds at least three entries.
-                    skillInfo = pCardControl.GetMonsterSkill(skillSet.ash[j].ࢺ);
-                    if (skillInfo.ࡤ == 0)
+                    // Assumes skHitSkillIndex holds at least three entries.
+                    skillInfo = pCardControl.GetMonsterSkill(skillSet.skHitSkillIndex[j].nSkillIndex);
+                    if (skillInfo.nSkillIndex == 0)
                     {
                         continue;
                     }
 
-                    if (skillInfo.aro == stMonsterSkill.e_Type.throwStone)
+                    if (skillInfo.eType == stMonsterSkill.e_Type.throwStone)
                     {
-                        if (skillInfo.arv != null)
+                        if (skillInfo.listAtkMissileIndex != null)
                         {
-                            for (int k = 0; k < skillInfo.arv.Count; k++)
+                            for (int k = 0; k < skillInfo.listAtkMissileIndex.Count; k++)
                             {
-                                missileInfo = GetMissileInfo(skillInfo.arv[k]);
+                                missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[k]);
                                 if (missileInfo.ࠆ == 0)
                                 {
                                     continue;
@@ -636,7 +636,7 @@ public class CMissileManager : CManager
     }
 
     /// <summary>
-    /// Runs after every projectile has updated. It removes those whose ewk is more than
+    /// Runs after every projectile has updated. It removes those whose ENDTIME is more than
     /// kfMISSILE_REMOVE_DELAY in the past.
     /// </summary>
     public override void LateUpdate()
@@ -650,17 +650,17 @@ public class CMissileManager : CManager
         {
             pMissile = m_MissileList[i];
 
-            // Example: with ewk = 10.0, the projectile is removed on the first frame where
+            // Example: with ENDTIME = 10.0, the projectile is removed on the first frame where
             // Time.time is greater than 10.5.
-            if (pMissile.ewk + kfMISSILE_REMOVE_DELAY < Time.time)
+            if (pMissile.ENDTIME + kfMISSILE_REMOVE_DELAY < Time.time)
             {
-                if (pMissile.ewq != null)
+                if (pMissile.DANGERMARK != null)
                 {
                     CUIManager pUIManager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
-                    pUIManager.evt.RemoveDynamicUI(pMissile.ewq.name);
-                    pMissile.ewq = null;
+                    pUIManager.evt.RemoveDynamicUI(pMissile.DANGERMARK.name);
+                    pMissile.DANGERMARK = null;
                 }
-                pVisualManager.SetUseVisual(pMissile.ewl, false);
+                pVisualManager.SetUseVisual(pMissile.VISUALID, false);
                 // RemoveAt shifts the next element into slot i, so i only advances when nothing
                 // was removed.
                 m_MissileList.RemoveAt(i);
@@ -680,15 +680,15 @@ public class CMissileManager : CManager
             CSoundManager pSoundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
             for (int i = 0; i < m_MissileList.Count; i++)
             {
-                // ࠑ is an absolute launch time. Until it passes, the projectile neither moves nor
+                // STARTTIME is an absolute launch time. Until it passes, the projectile neither moves nor
                 // makes a sound.
-                if (m_MissileList[i].ࠑ < Time.time)
+                if (m_MissileList[i].STARTTIME < Time.time)
                 {
-                    // ࢫ latches true, so the launch sound plays exactly once per projectile.
-                    if (m_MissileList[i].ࢫ == false)
+                    // IsAttacked latches true, so the launch sound plays exactly once per projectile.
+                    if (m_MissileList[i].IsAttacked == false)
                     {
-                        pSoundManager.AddPlay(m_MissileList[i].ctv);
-                        m_MissileList[i].ࢫ = true;
+                        pSoundManager.AddPlay(m_MissileList[i].SHOTSOUND);
+                        m_MissileList[i].IsAttacked = true;
                     }
                     m_MissileList[i].Update();
                 }
@@ -707,8 +707,8 @@ public class CMissileManager : CManager
             // example, a launch due in 0.3 s is still due 0.3 s after the pause ends.
             foreach (CMissile cMissile in m_MissileList)
             {
-                cMissile.ࠑ += Time.deltaTime;
-                cMissile.ewk += Time.deltaTime;
+                cMissile.STARTTIME += Time.deltaTime;
+                cMissile.ENDTIME += Time.deltaTime;
             }
         }
     }
@@ -763,7 +763,7 @@ public class CMissileManager : CManager
         float fStartDelay,
         float fSpeedScale = 1.0f,
         string strShootPosition = "",
-        CUnit.e_UnitType eTargetObjType = CUnit.e_UnitType.e_Player,
+        CUnit.e_UnitType eTargetObjType = CUnit.e_UnitType.user,
         Vector3 vector3TargetRotation = default(Vector3))
     {
         stMissileInfo missileInfo = GetMissileInfo(iMissileIndex);
@@ -774,15 +774,15 @@ public class CMissileManager : CManager
 
         System.Random random;
 
-        // In PVP the generator is seeded from the owner's ࠎ, so the same seed yields the same
-        // spread sequence on every client. Outside PVP the shared CDefine.dsr generator is used.
-        if (CSingleton<CClient>.Instance.eti.NeedPVPNetWork())
+        // In PVP the generator is seeded from the owner's lUnitServerIndex, so the same seed yields the same
+        // spread sequence on every client. Outside PVP the shared CDefine.RANDOM generator is used.
+        if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
-            random = new System.Random(pOwner.ࠎ);
+            random = new System.Random((int)pOwner.lUnitServerIndex);
         }
         else
         {
-            random = CDefine.dsr;
+            random = CDefine.RANDOM;
         }
 
         CMissile cMissile = null;
@@ -810,15 +810,15 @@ public class CMissileManager : CManager
         if (cMissile != null)
         {
             Vector3 vector3ShootPosition;
-            // Falls back to the owner's eyb when no named shoot point is given or the name is not
+            // Falls back to the owner's v3OffsetOrgBoundCenter when no named shoot point is given or the name is not
             // among the owner's points.
-            if (string.IsNullOrEmpty(strShootPosition) == true || pOwner.ࢦ.dce.ContainsKey(strShootPosition) == false)
+            if (string.IsNullOrEmpty(strShootPosition) == true || pOwner.Visual.bipSockets.ContainsKey(strShootPosition) == false)
             {
-                vector3ShootPosition = pOwner.eyb;
+                vector3ShootPosition = pOwner.v3OffsetOrgBoundCenter;
             }
             else
             {
-                vector3ShootPosition = pOwner.ࢦ.dce[strShootPosition].position;
+                vector3ShootPosition = pOwner.Visual.bipSockets[strShootPosition].position;
             }
 
             Vector3 vector3TemporaryTargetPosition = vector3ShootPosition;
@@ -828,70 +828,70 @@ public class CMissileManager : CManager
             // Next(200) - 100 gives -100..99, so x and z each move by -1.00..0.99 units. An ࢧ
             // below 0.02 rounds constant down to 0, and Next(0) then always returns 0, so no
             // spread is applied.
-            if (eTargetObjType == CUnit.e_UnitType.e_Player && missileInfo.ࢧ != 0)
+            if (eTargetObjType == CUnit.e_UnitType.user && missileInfo.ࢧ != 0)
             {
                 int constant = (int)(50 * missileInfo.ࢧ);
                 vector3TempTargetPosition.x += (random.Next(2 * constant) - constant) / 100f;
                 vector3TempTargetPosition.z += (random.Next(2 * constant) - constant) / 100f;
             }
 
-            cMissile.ewn = missileInfo;
-            cMissile.ewp = pTarget;
-            cMissile.ࣁ = pOwner;
-            cMissile.ࠑ = fStartDelay == 0 ? Time.time : fStartDelay;
-            cMissile.ࡓ = fDamawgeDelay;
-            cMissile.ࡥ = fSpeedScale;
-            cMissile.ctv = strTargetEndPosition;
-            cMissile.ewo = vector3TemporaryTargetPosition;
-            cMissile.ࢍ = vector3TempTargetPosition;
+            cMissile.MISSILEINFO = missileInfo;
+            cMissile.TARGET_UNIT = pTarget;
+            cMissile.OWNER = pOwner;
+            cMissile.STARTTIME = fStartDelay == 0 ? Time.time : fStartDelay;
+            cMissile.ADDDAMAGERATE = fDamawgeDelay;
+            cMissile.SPEED = fSpeedScale;
+            cMissile.SHOTSOUND = strTargetEndPosition;
+            cMissile.START = vector3TemporaryTargetPosition;
+            cMissile.END = vector3TempTargetPosition;
 
-            // InitMissile runs before the visual exists, so it must not touch ewm or ewl.
+            // InitMissile runs before the visual exists, so it must not touch VISUAL or VISUALID.
             cMissile.InitMissile();
 
             CVisualManager pVisualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
-            // The visual comes from the pool. Its ࡇ becomes ewl, the handle used later to return
+            // The visual comes from the pool. Its IDVisual becomes VISUALID, the handle used later to return
             // it with SetUseVisual(false).
-            cMissile.ewm = pVisualManager.AddNotUseVisual(cMissile.ewn.ࡠ, false, default(Vector3), default(Quaternion));
-            cMissile.ewl = cMissile.ewm.ࡇ;
+            cMissile.VISUAL = pVisualManager.AddNotUseVisual(cMissile.MISSILEINFO.ࡠ, false, default(Vector3), default(Quaternion));
+            cMissile.VISUALID = cMissile.VISUAL.IDVisual;
 
-            cMissile.ewm.dcc.transform.parent = m_ModelMissileRoot.transform;
+            cMissile.VISUAL.cGameObj.transform.parent = m_ModelMissileRoot.transform;
 
             COptionControl pOptionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
             // Trails are switched off on low graphics. A pooled visual keeps that state when it is
             // reused.
-            if (pOptionControl.eug == COptionControl.E_GRAPHIC.GRAPHIC_LOW)
+            if (pOptionControl.EGraphic == COptionControl.E_GRAPHIC.GRAPHIC_LOW)
             {
-                TrailRenderer trailRenderer = cMissile.ewm.dcc.GetComponent<TrailRenderer>();
+                TrailRenderer trailRenderer = cMissile.VISUAL.cGameObj.GetComponent<TrailRenderer>();
                 if (trailRenderer != null)
                 {
                     trailRenderer.enabled = false;
                 }
             }
 
-            cMissile.ewm.dcc.transform.position = cMissile.ewo;
-            cMissile.ewm.dcc.transform.localScale = cMissile.ewm.dcj;
-            // Scale 0 means the table gave no size, so the prefab's base scale dcj is kept.
-            if (cMissile.ewn.ࡈ != 0)
+            cMissile.VISUAL.cGameObj.transform.position = cMissile.START;
+            cMissile.VISUAL.cGameObj.transform.localScale = cMissile.VISUAL.originalScale;
+            // Scale 0 means the table gave no size, so the prefab's base scale originalScale is kept.
+            if (cMissile.MISSILEINFO.ࡈ != 0)
             {
-                cMissile.ewm.dcc.transform.localScale = cMissile.ewm.dcj * cMissile.ewn.ࡈ;
+                cMissile.VISUAL.cGameObj.transform.localScale = cMissile.VISUAL.originalScale * cMissile.MISSILEINFO.ࡈ;
 
-                ParticleSystem[] effectObjectValues = cMissile.ewm.dcc.GetComponentsInChildren<ParticleSystem>(true);
+                ParticleSystem[] effectObjectValues = cMissile.VISUAL.cGameObj.GetComponentsInChildren<ParticleSystem>(true);
                 if (effectObjectValues != null)
                 {
                     for (int k = 0; k < effectObjectValues.Length; k++)
                     {
                         // Particle sizes are scaled by the ratio of the new size to the size last
-                        // applied to this pooled visual, which is stored in ࢎ. That keeps reuse
+                        // applied to this pooled visual, which is stored in switchScale. That keeps reuse
                         // from compounding. For example, a previous size of 2 and a new size of 3
                         // turn base*2 into base*3.
-                        effectObjectValues[k].startSize *= cMissile.ewn.ࡈ;
-                        effectObjectValues[k].startSize /= cMissile.ewm.ࢎ;
+                        effectObjectValues[k].startSize *= cMissile.MISSILEINFO.ࡈ;
+                        effectObjectValues[k].startSize /= cMissile.VISUAL.switchScale;
                     }
-                    cMissile.ewm.ࢎ = cMissile.ewn.ࡈ;
+                    cMissile.VISUAL.switchScale = cMissile.MISSILEINFO.ࡈ;
                 }
             }
             CCollisionProcess[] collisionProcesses =
-                cMissile.ewm.dcc.GetComponentsInChildren<CCollisionProcess>(true);
+                cMissile.VISUAL.cGameObj.GetComponentsInChildren<CCollisionProcess>(true);
 
             foreach (CCollisionProcess process in collisionProcesses)
             {
@@ -899,21 +899,21 @@ public class CMissileManager : CManager
             }
 
             // Only projectiles fired by non-player units get a danger mark. It is keyed by the
-            // projectile's ࢉ.
-            if (pOwner.exy != CUnit.e_UnitType.e_Player)
+            // projectile's MISSILEINDEX.
+            if (pOwner.UnitType != CUnit.e_UnitType.user)
             {
                 CUIManager pUIManager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
-                cMissile.ewq = pUIManager.CreateAttachDangerMark(null, cMissile, cMissile.ࢉ.ToString());
+                cMissile.DANGERMARK = pUIManager.CreateAttachDangerMark(null, cMissile, cMissile.MISSILEINDEX.ToString());
             }
         }
     }
 
     /// <summary>
-    /// Assigns the next ࢉ and registers the projectile. This must run before any lookup by id.
+    /// Assigns the next MISSILEINDEX and registers the projectile. This must run before any lookup by id.
     /// </summary>
     CMissile CreateMissile(CMissile pMissile)
     {
-        pMissile.ࢉ = m_iMissileIdentification++;
+        pMissile.MISSILEINDEX = m_iMissileIdentification++;
 
         m_MissileList.Add(pMissile);
 
@@ -934,16 +934,16 @@ public class CMissileManager : CManager
         {
             pMissile = m_MissileList[i];
 
-            if (m_MissileList[i].ࢉ == identifiation)
+            if (m_MissileList[i].MISSILEINDEX == identifiation)
             {
-                if (pMissile.ewq != null)
+                if (pMissile.DANGERMARK != null)
                 {
                     CUIManager pUIManager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
-                    pUIManager.evt.RemoveDynamicUI(pMissile.ewq.name);
-                    pMissile.ewq = null;
+                    pUIManager.evt.RemoveDynamicUI(pMissile.DANGERMARK.name);
+                    pMissile.DANGERMARK = null;
                 }
 
-                pVisualManager.SetUseVisual(pMissile.ewl, false);
+                pVisualManager.SetUseVisual(pMissile.VISUALID, false);
 
                 m_MissileList.RemoveAt(i);
                 pMissile = null;
@@ -965,16 +965,16 @@ public class CMissileManager : CManager
         {
             pMissile = m_MissileList[i];
 
-            if (m_MissileList[i].GetType() == type && m_MissileList[i].ࢉ == identifiation)
+            if (m_MissileList[i].GetType() == type && m_MissileList[i].MISSILEINDEX == identifiation)
             {
-                if (pMissile.ewq != null)
+                if (pMissile.DANGERMARK != null)
                 {
                     CUIManager pUIManager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
-                    pUIManager.evt.RemoveDynamicUI(pMissile.ewq.name);
-                    pMissile.ewq = null;
+                    pUIManager.evt.RemoveDynamicUI(pMissile.DANGERMARK.name);
+                    pMissile.DANGERMARK = null;
                 }
 
-                pVisualManager.SetUseVisual(pMissile.ewl, false);
+                pVisualManager.SetUseVisual(pMissile.VISUALID, false);
 
                 m_MissileList.RemoveAt(i);
                 pMissile = null;
@@ -997,16 +997,16 @@ public class CMissileManager : CManager
         {
             pMissile = m_MissileList[i];
 
-            if (pMissile.ࣁ.ࡧ == pOwner.ࡧ && Time.time <= pMissile.ࠑ)
+            if (pMissile.OWNER.ࡧ == pOwner.ࡧ && Time.time <= pMissile.STARTTIME)
             {
-                if (pMissile.ewq != null)
+                if (pMissile.DANGERMARK != null)
                 {
                     CUIManager pUIManager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
-                    pUIManager.evt.RemoveDynamicUI(pMissile.ewq.name);
-                    pMissile.ewq = null;
+                    pUIManager.evt.RemoveDynamicUI(pMissile.DANGERMARK.name);
+                    pMissile.DANGERMARK = null;
                 }
 
-                pVisualManager.SetUseVisual(pMissile.ewl, false);
+                pVisualManager.SetUseVisual(pMissile.VISUALID, false);
 
                 m_MissileList.RemoveAt(i);
                 pMissile = null;
@@ -1031,16 +1031,16 @@ public class CMissileManager : CManager
             pMissile = m_MissileList[i];
 
             // Skips a projectile whose visual has not been assigned yet.
-            if (pMissile.ewm == null)
+            if (pMissile.VISUAL == null)
             {
                 continue;
             }
 
-            pVisualManager.SetPosition(pMissile.ewl, pMissile.ࣉ.ࠀ);
-            pVisualManager.ResetRotation(pMissile.ewl);
-            pVisualManager.SetRotation(pMissile.ewl, pMissile.ࣉ.cwg);
+            pVisualManager.SetPosition(pMissile.VISUALID, pMissile.MOVE.m_Position);
+            pVisualManager.ResetRotation(pMissile.VISUALID);
+            pVisualManager.SetRotation(pMissile.VISUALID, pMissile.MOVE.CurRotEuler);
 
-            pUIManager.UpdatePositionToDangerMark(pMissile.ewq, pMissile.ࣉ.ࠀ, pMissile.ewm);
+            pUIManager.UpdatePositionToDangerMark(pMissile.DANGERMARK, pMissile.MOVE.m_Position, pMissile.VISUAL);
         }
     }
 }

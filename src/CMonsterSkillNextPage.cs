@@ -18,7 +18,7 @@ public class CMonsterSkillNextPage : CMonsterSkill
 		CCardControl pCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
 		stMonsterSkillSet monsterSkillSet = pCardControl.GetMonsterSkillSet(m_clsSelf.m_monsterTable.monsterSetID, m_clsSelf.MonsterInfo.nPageSkill);
 		
-		if (monsterSkillSet.nCount == 0)
+		if (monsterSkillSet.nMonIndex == 0)
 		{
 			m_clsSelf.MonsterInfo.nPageSkill = 0;
 		}

@@ -50,16 +50,16 @@ public class CMonsterSkillStunFall : CMonsterSkill
 			{	
 				// The owner counts as on the nav mesh only if the nearest sample within 100 units
 				// is under 0.1 units away horizontally.
-				if (NavMesh.SamplePosition(m_clsSelf.m_Visual.m_objVisual.transform.position, out CDefine.m_NavMeshHit, 100.0f, -1))
+				if (NavMesh.SamplePosition(m_clsSelf.m_Visual.m_objVisual.transform.position, out CDefine.NAVMESH_HIT, 100.0f, -1))
 				{
-					if(CDefine.GetDistance2D(m_clsSelf.m_Visual.m_objVisual.transform.position, CDefine.m_NavMeshHit.position) < 0.1f)
+					if(CDefine.GetDistance2D(m_clsSelf.m_Visual.m_objVisual.transform.position, CDefine.NAVMESH_HIT.position) < 0.1f)
 					{
 						// Once any frame finds no nav mesh underneath, the temporary regen point
 						// stops being updated.
 						if(m_bFallEndable == false)
 						{
 							m_clsSelf.MonsterInfo.m_bTemporaryRegen = true;
-							m_clsSelf.MonsterInfo.m_vecTempStartPosition = CDefine.m_NavMeshHit.position;
+							m_clsSelf.MonsterInfo.m_vecTempStartPosition = CDefine.NAVMESH_HIT.position;
 						}
 					}
 					else
