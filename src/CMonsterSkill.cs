@@ -45,22 +45,22 @@ public abstract class CMonsterSkill {
         m_clsSelf.MonsterInfo.m_SkillMotionSpeed.Clear();
         m_clsSelf.SetCollisionSkillIndex(CCollisionProcess.e_CollisionPart.WEAPON, 0);
         //--------------------------------------------------
-        if(0f != m_stMonsterSkill.fDelay) {
+        if(0f != m_stMonsterSkill.bCoolTime) {
             CAIManager clsAI = Manager(CManager.EManagerID.MI_AI_MANAGER) as CAIManager;
             CMonsterSkillDelay clsMonsterSkillDelay = clsAI.CreateMonsterSkill(m_clsSelf, stMonsterSkill.e_Type.delay, true, true, true) as CMonsterSkillDelay;
             if(null != (clsMonsterSkillDelay))            
-                clsMonsterSkillDelay.SetDelay(m_stMonsterSkill.fDelay);
+                clsMonsterSkillDelay.SetDelay(m_stMonsterSkill.bCoolTime);
             //--------------------------------------------------
             CTriggerManager clsTrigger = Manager(CManager.EManagerID.MI_TRIGGER_MANAGER) as CTriggerManager;
-            if(0 != (m_stMonsterSkill.nTriggerNum))            
-                clsTrigger.CreateTrigger(new CTriggerCreateMonsterSkill(Time.time + m_stMonsterSkill.fDelay, 0f, m_clsSelf.ID, m_stMonsterSkill.nTriggerNum, true, true));            
+            if(0 != (m_stMonsterSkill.nChildIndex))            
+                clsTrigger.CreateTrigger(new CTriggerCreateMonsterSkill(Time.time + m_stMonsterSkill.bCoolTime, 0f, m_clsSelf.iUnitID, m_stMonsterSkill.nChildIndex, true, true));            
         }
-        else if(0 != (m_stMonsterSkill.nTriggerNum)) {
+        else if(0 != (m_stMonsterSkill.nChildIndex)) {
             CTriggerManager clsTrigger = Manager(CManager.EManagerID.MI_TRIGGER_MANAGER) as CTriggerManager;
-            clsTrigger.CreateTrigger(new CTriggerCreateMonsterSkill(Time.time, 0f, m_clsSelf.ID, m_stMonsterSkill.nTriggerNum, true, true));            
+            clsTrigger.CreateTrigger(new CTriggerCreateMonsterSkill(Time.time, 0f, m_clsSelf.iUnitID, m_stMonsterSkill.nChildIndex, true, true));            
         }
         //--------------------------------------------------
-        switch(m_stMonsterSkill.nSuperArmorType) {
+        switch(m_stMonsterSkill.bAtkSuperArmor) {
             case (int)stMonsterSkill.e_SuperArmor.none:
                 break;
             case (int)stMonsterSkill.e_SuperArmor.superArmor:
@@ -111,9 +111,9 @@ public abstract class CMonsterSkill {
 
     //--------------------------------------------------
     public void SetSkillAnimation() {
-		if(null != m_stMonsterSkill.animName && m_stMonsterSkill.animName != string.Empty) {
+		if(null != m_stMonsterSkill.strAniName && m_stMonsterSkill.strAniName != string.Empty) {
 			CVisualControl clsVisual = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL) as CVisualControl;
-			CAnimatorController.e_State animType = clsVisual.GetAnimAtString(m_stMonsterSkill.animName);
+			CAnimatorController.e_State animType = clsVisual.GetAnimAtString(m_stMonsterSkill.strAniName);
 			m_clsSelf.SetAnimState(animType, true, false);
 
 
@@ -121,17 +121,17 @@ public abstract class CMonsterSkill {
 
             // The last character of the animation name must be a digit: a name ending in "3"
             // selects sub-state 2. Any other final character makes float.Parse throw.
-            float fIndex = (float.Parse(m_stMonsterSkill.animName.Substring(m_stMonsterSkill.animName.Length - 1, 1)) - 1.0f);
+            float fIndex = (float.Parse(m_stMonsterSkill.strAniName.Substring(m_stMonsterSkill.strAniName.Length - 1, 1)) - 1.0f);
             m_clsSelf.SetAnimSubState(fIndex);
 
             #region 스킬 모션 처리.
             // 모션 체인지 처리.
-            if (m_stMonsterSkill.animSpeedTime != 0)
+            if (m_stMonsterSkill.fAniSpeed != 0)
             {
                 info.m_SkillMotionSpeed.mSkillAni = true;
                 info.m_SkillMotionSpeed.mAniEnum = animType;
                 info.m_SkillMotionSpeed.mAniSpeed = fIndex;
-                info.m_SkillMotionSpeed.mPlayAniTime = m_stMonsterSkill.animSpeedTime;
+                info.m_SkillMotionSpeed.mPlayAniTime = m_stMonsterSkill.fAniSpeed;
             }
             #endregion
         }
@@ -147,7 +147,7 @@ public abstract class CMonsterSkill {
 
     //--------------------------------------------------------------------------------
     public void StartProcessSuperArmor() {
-        switch (m_stMonsterSkill.nSuperArmorType) {
+        switch (m_stMonsterSkill.bAtkSuperArmor) {
             case (int)stMonsterSkill.e_SuperArmor.none:
                 break;
             case (int)stMonsterSkill.e_SuperArmor.superArmor:
@@ -174,37 +174,37 @@ public abstract class CMonsterSkill {
         // nLinkRange is a diameter, so only units within half of it, measured in 2D, are linked.
         // Players, this unit itself, dead or deleted units, and units that have the linkImmune
         // skill are skipped.
-        if (0 != m_stMonsterSkill.nLinkRange)
+        if (0 != m_stMonsterSkill.fLinkRange)
         {
             CAIManager clsAI = Manager(CManager.EManagerID.MI_AI_MANAGER) as CAIManager;                   // 인공지능 매니저.
             CUnitManager clsUnitMgr = Manager(CManager.EManagerID.MI_UNIT_MANAGER) as CUnitManager;        // 유닛 매니저.
             CTriggerManager clsTrigger = Manager(CManager.EManagerID.MI_TRIGGER_MANAGER) as CTriggerManager;// 트리거 매니저.
             CUnit clsTemp = null;
             // 유닛.
-            for (int i = 0; i < clsUnitMgr.LIST_UNIT.Count; i++)
+            for (int i = 0; i < clsUnitMgr.duListUser.Count; i++)
             {
-                clsTemp = clsUnitMgr.LIST_UNIT[i];
+                clsTemp = clsUnitMgr.duListUser[i];
                 if (null == clsTemp) continue;
-                if (null == clsTemp.OBJECT) continue;               // 오브젝트 체크.
-                if (clsTemp.OBJECT.CONTENTS_DELETE) continue;       // 제거 체크.
-                if (clsTemp.OBJECT.DEATH_STATE) continue;           // 사망 체크.
-                if (clsTemp.eUnitKind == CUnit.e_UnitKind.PLAYER) continue; // 유닛 종류 체크.
-                if (clsTemp.ID == m_clsSelf.ID) continue;               // 몬스터 체크.
+                if (null == clsTemp.UnitInfo) continue;               // 오브젝트 체크.
+                if (clsTemp.Visual == null) continue;       // 제거 체크.
+                if (clsTemp.UnitInfo.m_bDie) continue;           // 사망 체크.
+                if (clsTemp.UnitType == CUnit.e_UnitType.user) continue; // 유닛 종류 체크.
+                if (clsTemp.iUnitID == m_clsSelf.iUnitID) continue;               // 몬스터 체크.
                 CMonsterSkill skill = clsTemp.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.linkImmune);// 링크 체크.
                 if (null != (skill)) continue;
-                if (CDefine.GetDistance2D(m_clsSelf.MOVE.pos, clsTemp.MOVE.pos) <= (m_stMonsterSkill.nLinkRange / 2f))
+                if (CDefine.GetDistance2D(m_clsSelf.Move.m_Position, clsTemp.Move.m_Position) <= (m_stMonsterSkill.fLinkRange / 2f))
                 {
                     // With a link delay, the ally goes idle now and gets the same skill later
                     // through a trigger. Otherwise the skill is created on the ally right away.
-                    if (0 != m_stMonsterSkill.nLinkDelayTime)
+                    if (0 != m_stMonsterSkill.fLinkDelay)
                     {
                         clsTemp.Idle(true);
-                        clsTrigger.CreateTrigger(new CTriggerCreateMonsterSkill(Time.time + m_stMonsterSkill.nLinkDelayTime,
-                        0f, clsTemp.ID, m_stMonsterSkill.nIndex, true, false));
+                        clsTrigger.CreateTrigger(new CTriggerCreateMonsterSkill(Time.time + m_stMonsterSkill.fLinkDelay,
+                        0f, clsTemp.iUnitID, m_stMonsterSkill.nSkillIndex, true, false));
                     }
                     else
                     {
-                        clsAI.CreateMonsterSkill(clsTemp, m_stMonsterSkill.nIndex, true, false, true);
+                        clsAI.CreateMonsterSkill(clsTemp, m_stMonsterSkill.nSkillIndex, true, false, true);
                     }
                 }
             }

@@ -36,7 +36,7 @@ public class CMonsterSkillAttackEscapeAndDisappear : CMonsterSkill
 			{    
 				m_bArriveDestination = true;
 				CSoundManager pSoundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-				pSoundManager.PlayMotionSound(m_clsSelf.m_monsterTable.TID, "도망", false);
+				pSoundManager.PlayMotionSound(m_clsSelf.ExcelInfo.nIndex, "도망", false);
 			}
 		}
 
@@ -44,13 +44,13 @@ public class CMonsterSkillAttackEscapeAndDisappear : CMonsterSkill
 		{
 			CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 			CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
-			stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strMapRegenPoint);
+			stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strRegenIndex);
 			
 			// Forces the run animation to three times speed while fleeing.
-			m_clsSelf.animSpeed = 3.0f;
+			m_clsSelf.fAnimMagnificationAccel = 3.0f;
 			m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
 			
-			m_clsSelf.MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.run;
+			m_clsSelf.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.run;
 			m_clsSelf.SetDestination(mapRegen.vecPosition);
 			m_clsSelf.Walk(true);
 	
@@ -59,7 +59,7 @@ public class CMonsterSkillAttackEscapeAndDisappear : CMonsterSkill
 			if(pAIManager.ArrivalDestination(m_clsSelf))
 			{
 				CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-				pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time,0,m_clsSelf.m_UnitId));
+				pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time,0,m_clsSelf.iUnitID));
 				//도망
 				OnDestroy();
 			}

@@ -13,7 +13,7 @@ public class CMonsterSkillAttackObject : CMonsterSkill
 	public override void Start()
 	{
 		m_clsSelf.MonsterInfo.m_eAttackTarget = CMonsterInfo.e_AttackTarget.Object;
-		m_clsSelf.MonsterInfo.nTargetTID = 0;
+		m_clsSelf.MonsterInfo.m_nAttackTargetID = 0;
 	}
 
 	public override void Update()

@@ -14,7 +14,7 @@ public class CMonsterSkillAttackPlayer : CMonsterSkill
 	public override void Start()
 	{
 		m_clsSelf.MonsterInfo.m_eAttackTarget = CMonsterInfo.e_AttackTarget.player;
-		m_clsSelf.MonsterInfo.nTargetTID = 0;
+		m_clsSelf.MonsterInfo.m_nAttackTargetID = 0;
 	}
 
 	public override void Update()

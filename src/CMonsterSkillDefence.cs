@@ -44,7 +44,7 @@ public class CMonsterSkillDefence : CMonsterSkill
 				{
 					// vecPos is computed but not passed on; only the start flag matters
 					// afterwards.
-					Vector3 vecPos = m_clsSelf.m_Property.m_vecPosition;
+					Vector3 vecPos = m_clsSelf.Move.m_Position;
 					vecPos.z--;
 					CUnitManager pUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 					CUnit target = pUnitManager.SearchToNearestEnemy(m_clsSelf, false, true);
@@ -73,7 +73,7 @@ public class CMonsterSkillDefence : CMonsterSkill
 			}
 		}
 
-		if(m_bEndMotion == false && m_fStartMotionTime != 0.0f && m_fStartMotionTime + m_stMonsterSkill.fHoldTime < Time.time)
+		if(m_bEndMotion == false && m_fStartMotionTime != 0.0f && m_fStartMotionTime + m_stMonsterSkill.fTime < Time.time)
 		{
 			CAnimatorController.e_State next = m_clsSelf.GetNextAnimState();
 			if(next == CAnimatorController.e_State.mon_defence_end)

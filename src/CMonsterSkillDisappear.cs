@@ -13,7 +13,7 @@ public class CMonsterSkillDisappear : CMonsterSkill
 	public override void Start()
 	{
 		CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-		pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time,0,m_clsSelf.m_UnitId));
+		pTriggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time,0,m_clsSelf.iUnitID));
 		m_bDontMove = true;
 	}
 

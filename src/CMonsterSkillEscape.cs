@@ -17,7 +17,7 @@ public class CMonsterSkillEscape : CMonsterSkill
 	public override void Start()
 	{
 		CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
-		stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strMapRegenPoint);
+		stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strRegenIndex);
 		m_strMapRegenPoint = mapRegen.iIndex;
 		m_bDontMove = true;
 	}
@@ -26,10 +26,10 @@ public class CMonsterSkillEscape : CMonsterSkill
 	{
 		if(m_bArriveDestination == false)
 		{
-			if(m_clsSelf.m_eCurrentAnimState != CAnimatorController.e_State.Hit)
+			if(m_clsSelf.GetCurrentAnimState() != CAnimatorController.e_State.Hit)
 			{
 				CSoundManager pSoundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-				pSoundManager.PlayMotionSound(m_clsSelf.m_monsterTable.TID, "도망", false);
+				pSoundManager.PlayMotionSound(m_clsSelf.ExcelInfo.nIndex, "도망", false);
 				m_bArriveDestination = true;
 			}
 		}
@@ -41,13 +41,13 @@ public class CMonsterSkillEscape : CMonsterSkill
 			
 			stMapRegen mapRegen = pMapManager.GetMapRegen(m_strMapRegenPoint);
 
-			if(m_clsSelf.animSpeed <= 3.0f)
+			if(m_clsSelf.fAnimMagnificationAccel <= 3.0f)
 			{
-				m_clsSelf.animSpeed = 3.0f;
+				m_clsSelf.fAnimMagnificationAccel = 3.0f;
 				m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
 			}
 
-			m_clsSelf.MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.run;;
+			m_clsSelf.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.run;;
 			m_clsSelf.SetDestination(mapRegen.vecPosition);
 			m_clsSelf.Walk(true);
 
@@ -55,7 +55,7 @@ public class CMonsterSkillEscape : CMonsterSkill
 			{
 				pAIManager.PathActionMoveRegenPoint(m_clsSelf, m_strMapRegenPoint, false);
 				// Restores normal animation speed that the flight raised.
-				m_clsSelf.animSpeed = 1.0f;
+				m_clsSelf.fAnimMagnificationAccel = 1.0f;
 				OnDestroy();
 			}
 		}

@@ -15,19 +15,19 @@ public class CMonsterSkillExplosion : CMonsterSkill
 	{
 		#region ATTACK
 		CMissileManager pMissileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
-		if(m_stMonsterSkill.arrMissileTIndex == null)
+		if(m_stMonsterSkill.listAtkMissileIndex == null)
 		{
 			return;
 		}
 
-		stMissileInfo missileInfo = pMissileManager.GetMissileInfo(m_stMonsterSkill.arrMissileTIndex[0]);
-		if(missileInfo.m_nType == 0)
+		stMissileInfo missileInfo = pMissileManager.GetMissileInfo(m_stMonsterSkill.listAtkMissileIndex[0]);
+		if(missileInfo.ࠆ == 0)
 		{
 			return;
 		}
-		for (int j = 0; j < missileInfo.m_nNumMissilePerTarget; j++)
+		for (int j = 0; j < missileInfo.ࣄ; j++)
 		{
-			pMissileManager.CreateMissile(m_clsSelf, null, Vector3.zero, missileInfo.m_nType, j, missileInfo.m_strBoneEffect, m_stMonsterSkill.fAttackType, 0.0f, Time.time, 1.0f, string.Empty, CUnit.e_UnitType.user, Vector3.zero);
+			pMissileManager.CreateMissile(m_clsSelf, null, Vector3.zero, missileInfo.ࠆ, j, missileInfo.ࢫ, m_stMonsterSkill.nSkillIndex, 0.0f, Time.time, 1.0f, string.Empty, CUnit.e_UnitType.user, Vector3.zero);
 		}
 		#endregion
 	}

@@ -12,7 +12,7 @@ public class CMonsterSkillFly : CMonsterSkill
 
 	public override void Start()
 	{
-		m_clsSelf.MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.fly;
+		m_clsSelf.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.fly;
 	}
 
 	public override void Update()

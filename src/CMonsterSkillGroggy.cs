@@ -19,14 +19,14 @@ public class CMonsterSkillGroggy : CMonsterSkill
 		m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_groggy, true, false);
 		CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 		
-		pTriggerManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0, m_clsSelf.m_UnitId, "Prefabs/FX/FX_Star", m_stMonsterSkill.fDurationTime, string.Empty, 1.0f));
+		pTriggerManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0, m_clsSelf.iUnitID, "Prefabs/FX/FX_Star", m_stMonsterSkill.fTime, string.Empty, 1.0f));
 
 		m_fElapsedTime = Time.time;
 	}
 
 	public override void Update()
 	{
-		if(m_fElapsedTime + m_stMonsterSkill.fDurationTime < Time.time)
+		if(m_fElapsedTime + m_stMonsterSkill.fTime < Time.time)
 		{
 			m_clsSelf.SetAnimState(CAnimatorController.e_State.Idle, true, false);
 			OnDestroy();

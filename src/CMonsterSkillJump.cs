@@ -27,27 +27,27 @@ public class CMonsterSkillJump : CMonsterSkill
         CMapManager mapmanager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
         // The regen point is looked up by the numeric value here, but only its name is kept;
         // BeginJump looks it up again by name.
-        stMapRegen curMapRegen = mapmanager.GetMapRegen(m_stMonsterSkill.m_fValue1);
+        stMapRegen curMapRegen = mapmanager.GetMapRegen(m_stMonsterSkill.strRegenIndex);
 
         m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_jump_start, true);
         m_bDontMove = true;
 
         // Drops any pending move trigger so it cannot move the owner while the jump is in
         // progress.
-        triggermanager.RemoveTrigger(m_clsSelf.m_Id, typeof(CTriggerMove));
+        triggermanager.RemoveTrigger(m_clsSelf.iUnitID, typeof(CTriggerMove));
 
         m_strRegenPosition = curMapRegen.iIndex;
     }
 
     public override void Update()
     {
-        switch (m_clsSelf.m_curState)
+        switch (m_clsSelf.GetCurrentAnimState())
         {
             case CAnimatorController.e_State.mon_jump_start:
                 if (m_bPlaySound == false)
                 {
                     CSoundManager sm = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-                    sm.PlayMotionSound(m_clsSelf.m_monster_template.sound_file_name, "점프시작", false);
+                    sm.PlayMotionSound(m_clsSelf.ExcelInfo.nIndex, "점프시작", false);
                     m_bPlaySound = true;
                 }
                 break;
@@ -78,7 +78,7 @@ public class CMonsterSkillJump : CMonsterSkill
         {
             // Mode 2 keeps the weapon collider live during the whole flight, so contact damage
             // applies mid-air.
-            if (m_stMonsterSkill.m_iValue == 2)
+            if (m_stMonsterSkill.bJumpAttck == 2)
             {
                 m_clsSelf.SetCollisionSkillIndex(CCollisionProcess.e_CollisionPart.WEAPON, m_nIndex);
                 m_clsSelf.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, true);
@@ -90,7 +90,7 @@ public class CMonsterSkillJump : CMonsterSkill
 
                 // Horizontal motion is linear; vertical follows v*t - a*t*t/2, which returns to
                 // the start height at m_JumpTime because a = 2v/T.
-                m_clsSelf.m_Visual.m_particle.transform.position = m_OldPosition + (m_JumpSpeed * PassTime * m_Direction) + ((m_DirectionJumpSpeed * PassTime) - 0.5f * m_Acceleration * PassTime * PassTime) * Vector3.up;
+                m_clsSelf.Visual.cGameObj.transform.position = m_OldPosition + (m_JumpSpeed * PassTime * m_Direction) + ((m_DirectionJumpSpeed * PassTime) - 0.5f * m_Acceleration * PassTime * PassTime) * Vector3.up;
             }
 
             // A zero duration sets m_JumpTime to the start time, so landing happens on the very
@@ -105,7 +105,7 @@ public class CMonsterSkillJump : CMonsterSkill
 
                 aimanager.PathActionMoveRegenPoint(m_clsSelf, m_strRegenPosition, false);
 
-                if (m_stMonsterSkill.m_iValue1 != 0)
+                if (m_stMonsterSkill.nJumpCamera != 0)
                 {
                     CTriggerManager triggermanager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 
@@ -114,17 +114,17 @@ public class CMonsterSkillJump : CMonsterSkill
                 }
 
                 CSoundManager sm = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-                sm.PlayMotionSound(m_clsSelf.m_monster_template.sound_file_name, "점프끝", false);
+                sm.PlayMotionSound(m_clsSelf.ExcelInfo.nIndex, "점프끝", false);
 
                 // Mode 1 damages every attackable unit on the map once at landing, with no range
                 // check.
-                if (m_stMonsterSkill.m_iValue == 1)
+                if (m_stMonsterSkill.bJumpAttck == 1)
                 {
                     CUnitManager unitmanager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-                    for (int i = 0; i < unitmanager.m_UnitList.Count; i++)
+                    for (int i = 0; i < unitmanager.duListUser.Count; i++)
                     {
-                        CUnit unit = unitmanager.m_UnitList[i];
+                        CUnit unit = unitmanager.duListUser[i];
 
                         if (unitmanager.AttackAble(m_clsSelf, unit, false, true) == false)
                         {
@@ -132,12 +132,12 @@ public class CMonsterSkillJump : CMonsterSkill
                         }
 
                         // The damage scale comes from m_fValue0 of the skill info.
-                        float fDamage = unitmanager.CalcDamage(m_clsSelf, unit, 0, CUnitManager.e_CriticalType.none, 0, 0, m_stMonsterSkill.m_fValue0, 0, 1, null);
+                        float fDamage = unitmanager.CalcDamage(m_clsSelf, unit, 0, CUnitManager.e_CriticalType.none, 0, 0, m_stMonsterSkill.fDamagePercent, 0, 1, null);
 
-                        unitmanager.DamageProcess(m_clsSelf, unit, unit.m_Move.m_Position + new Vector3(0, unit.GetHeight() / 2, 0), fDamage, false, CCollisionProcess.e_CollisionPart.BODY, 0, 0, 0, 0, 0, 1, 0, false);
+                        unitmanager.DamageProcess(m_clsSelf, unit, unit.Move.m_Position + new Vector3(0, unit.GetHeight() / 2, 0), fDamage, false, CCollisionProcess.e_CollisionPart.BODY, 0, 0, 0, 0, 0, 1, 0, false);
                     }
                 }
-                else if (m_stMonsterSkill.m_iValue == 2)
+                else if (m_stMonsterSkill.bJumpAttck == 2)
                 {
                     m_clsSelf.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
                 } 
@@ -145,7 +145,7 @@ public class CMonsterSkillJump : CMonsterSkill
         }
 
         // The skill ends once the landing animation has moved on to another state.
-        if (m_bCollision == true && m_clsSelf.m_curState != CAnimatorController.e_State.mon_jump_end)
+        if (m_bCollision == true && m_clsSelf.GetCurrentAnimState() != CAnimatorController.e_State.mon_jump_end)
         {
             OnDestroy();
         }
@@ -157,15 +157,15 @@ public class CMonsterSkillJump : CMonsterSkill
         stMapRegen curMapRegen = mapmanager.GetMapRegen(m_strRegenPosition);
         
         // Height is dropped so the arc is computed only on the ground plane.
-        m_Direction = curMapRegen.vecPosition - m_clsSelf.m_Move.m_Position;
+        m_Direction = curMapRegen.vecPosition - m_clsSelf.Move.m_Position;
         m_Direction.y = 0;
-        m_OldPosition = m_clsSelf.m_Move.m_Position;
+        m_OldPosition = m_clsSelf.Move.m_Position;
 
         m_StartTime = Time.time;
 
-        if (m_stMonsterSkill.m_fValue8 > 0)
+        if (m_stMonsterSkill.fTime > 0)
         {
-            m_JumpTime = m_StartTime + m_stMonsterSkill.m_fValue8;
+            m_JumpTime = m_StartTime + m_stMonsterSkill.fTime;
 
             if (m_Direction != Vector3.zero)
             {
@@ -173,12 +173,12 @@ public class CMonsterSkillJump : CMonsterSkill
                 // of 5 units/s.
                 m_JumpSpeed = m_Direction.magnitude;
                 m_Direction /= m_JumpSpeed;
-                m_JumpSpeed /= m_stMonsterSkill.m_fValue8;
+                m_JumpSpeed /= m_stMonsterSkill.fTime;
             }
 
             if (m_JumpSpeed > 0)
             {
-                m_DirectionJumpSpeed = m_stMonsterSkill.m_fValue9;
+                m_DirectionJumpSpeed = m_stMonsterSkill.fJumpAngle;
                 
                 // The launch angle is capped at 60 degrees so the tangent does not grow unbounded.
                 if (m_DirectionJumpSpeed > 60)
@@ -198,7 +198,7 @@ public class CMonsterSkillJump : CMonsterSkill
             }
 
             // Chosen so the height is zero again at t = duration: 2v/T.
-            m_Acceleration = 2 * m_DirectionJumpSpeed / m_stMonsterSkill.m_fValue8;
+            m_Acceleration = 2 * m_DirectionJumpSpeed / m_stMonsterSkill.fTime;
         }
         else
         {

@@ -17,7 +17,7 @@ public class CMonsterSkillMove : CMonsterSkill
 	{
 		CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 		// The destination is the regen's route, not the regen point itself.
-		stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strMapRegenPoint);
+		stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strRegenIndex);
 		m_strMapRegenPoint = mapRegen.iIndex;
 		m_bDontMove = true;
 	}

@@ -16,7 +16,7 @@ public class CMonsterSkillNextPage : CMonsterSkill
 		m_clsSelf.MonsterInfo.nPageSkill ++;
 		
 		CCardControl pCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-		stMonsterSkillSet monsterSkillSet = pCardControl.GetMonsterSkillSet(m_clsSelf.m_monsterTable.monsterSetID, m_clsSelf.MonsterInfo.nPageSkill);
+		stMonsterSkillSet monsterSkillSet = pCardControl.GetMonsterSkillSet(m_clsSelf.ExcelInfo.nIndex, m_clsSelf.MonsterInfo.nPageSkill);
 		
 		if (monsterSkillSet.nMonIndex == 0)
 		{

@@ -22,7 +22,7 @@ public class CMonsterSkillQuestTarget : CMonsterSkill
 		CVisualManager pVisualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
 		// While the outline shader is already applied, the pulse pauses, and the timer does not
 		// advance.
-		if(pVisualManager.GetShaderName(m_clsSelf.m_nSkinnedMeshIndex) == "m4story/outline")
+		if(pVisualManager.GetShaderName(m_clsSelf.iModelShaderLayer) == "m4story/outline")
 		{
 			return;
 		}
@@ -58,6 +58,6 @@ public class CMonsterSkillQuestTarget : CMonsterSkill
 			innerColor.a = 1.0f - innerColor.a;
 		}
 
-		pVisualManager.ChangeShaderColor(m_clsSelf.m_nSkinnedMeshIndex, "m4story/outline", "_Color", outColor, "_OutlineColor", innerColor);
+		pVisualManager.ChangeShaderColor(m_clsSelf.iModelShaderLayer, "m4story/outline", "_Color", outColor, "_OutlineColor", innerColor);
 	}
 }

@@ -32,14 +32,14 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 			if(pTargetUnit == null)
 				return;
 			
-			if(pTargetUnit.m_Status == null)
+			if(pTargetUnit.UnitInfo == null)
 				return;
-			if(pTargetUnit.m_Status.m_bDie == true)
+			if(pTargetUnit.UnitInfo.m_bDie == true)
 				return;
 	
 			// Only the z difference is compared, and only when the owner is ahead of the target by
 			// more than the attack range does it keep waiting.
-			if(m_clsSelf.m_monsterTable.m_fAttackRange < m_clsSelf.m_Property.m_vecPosition.z - pTargetUnit.m_Property.m_vecPosition.z)
+			if(m_clsSelf.ExcelInfo.fAtkRange < m_clsSelf.Move.m_Position.z - pTargetUnit.Move.m_Position.z)
 				return;
 		}
 
@@ -53,7 +53,7 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 			m_clsSelf.Idle(true);
 			m_bAttackState = true;
 			m_fElapsedTime = Time.time;
-			pVisualManager.ChangeShaderColor(m_clsSelf.m_nSkinnedMeshIndex, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.red);
+			pVisualManager.ChangeShaderColor(m_clsSelf.iModelShaderLayer, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.red);
 		}
 
 		if(m_bAttackState == true)
@@ -84,7 +84,7 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 			{
 				innerColor.g = (m_fFlashTime - (m_fPlayTime - m_fFlashTime)) / m_fFlashTime;
 			}
-			pVisualManager.ChangeShaderColor(m_clsSelf.m_nSkinnedMeshIndex, "m4story/outline", "_Color", outColor, "_OutlineColor", innerColor);
+			pVisualManager.ChangeShaderColor(m_clsSelf.iModelShaderLayer, "m4story/outline", "_Color", outColor, "_OutlineColor", innerColor);
 			
 			// Counts 3 for the first 0.5 s, 2 until 1.0 s, then 1; the text is only refreshed when
 			// the number changes.
@@ -112,7 +112,7 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 					m_bFlash = true;
 					//자폭.
 					CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-					pTriggerManager.CreateTrigger(new CTriggerAddRemoveCount(Time.time,0,m_clsSelf.m_UnitId));
+					pTriggerManager.CreateTrigger(new CTriggerAddRemoveCount(Time.time,0,m_clsSelf.iUnitID));
 
 					CUnitManager pUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 					// The owner is put through death before the explosion missiles are created, so
@@ -123,20 +123,20 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 
 					CMissileManager pMissileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
 					// With no missile list the monster dies without an explosion.
-					if(m_stMonsterSkill.arrMissileTIndex == null)
+					if(m_stMonsterSkill.listAtkMissileIndex == null)
 					{
 						return;
 					}
 
-					stMissileInfo missileInfo = pMissileManager.GetMissileInfo(m_stMonsterSkill.arrMissileTIndex[0]);
-					if(missileInfo.m_nType == 0)
+					stMissileInfo missileInfo = pMissileManager.GetMissileInfo(m_stMonsterSkill.listAtkMissileIndex[0]);
+					if(missileInfo.ࠆ == 0)
 					{
 						return;
 					}
 					
-					for (int j = 0; j < missileInfo.m_nNumMissilePerTarget; j++)
+					for (int j = 0; j < missileInfo.ࣄ; j++)
 					{
-						pMissileManager.CreateMissile(m_clsSelf, null, Vector3.zero, missileInfo.m_nType, j, missileInfo.m_strBoneEffect, m_stMonsterSkill.fAttackType, 0.0f, Time.time, 1.0f, string.Empty, CUnit.e_UnitType.user, Vector3.zero);
+						pMissileManager.CreateMissile(m_clsSelf, null, Vector3.zero, missileInfo.ࠆ, j, missileInfo.ࢫ, m_stMonsterSkill.nSkillIndex, 0.0f, Time.time, 1.0f, string.Empty, CUnit.e_UnitType.user, Vector3.zero);
 					}
 		#endregion
 				}

@@ -19,7 +19,7 @@ public class CMonsterSkillStunFall : CMonsterSkill
 
 	public override void Start()
 	{
-		m_vecOriPosition = m_clsSelf.m_Property.m_vecPosition;
+		m_vecOriPosition = m_clsSelf.Move.m_Position;
 		m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_fall_start, true, false);
 
 		m_bDontMove = true;
@@ -50,9 +50,9 @@ public class CMonsterSkillStunFall : CMonsterSkill
 			{	
 				// The owner counts as on the nav mesh only if the nearest sample within 100 units
 				// is under 0.1 units away horizontally.
-				if (NavMesh.SamplePosition(m_clsSelf.m_Visual.m_objVisual.transform.position, out CDefine.NAVMESH_HIT, 100.0f, -1))
+				if (NavMesh.SamplePosition(m_clsSelf.Visual.cGameObj.transform.position, out CDefine.NAVMESH_HIT, 100.0f, -1))
 				{
-					if(CDefine.GetDistance2D(m_clsSelf.m_Visual.m_objVisual.transform.position, CDefine.NAVMESH_HIT.position) < 0.1f)
+					if(CDefine.GetDistance2D(m_clsSelf.Visual.cGameObj.transform.position, CDefine.NAVMESH_HIT.position) < 0.1f)
 					{
 						// Once any frame finds no nav mesh underneath, the temporary regen point
 						// stops being updated.
@@ -83,7 +83,7 @@ public class CMonsterSkillStunFall : CMonsterSkill
 			}
 		}
 
-		if(m_bTeleport == false && m_fFallingTime != 0.0f && m_fFallingTime + m_stMonsterSkill.fDurationTime < Time.time)
+		if(m_bTeleport == false && m_fFallingTime != 0.0f && m_fFallingTime + m_stMonsterSkill.fTime < Time.time)
 		{
 			m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_fall_end, true, false);
 			m_bTeleport = true;

@@ -12,10 +12,10 @@ public class CMonsterSkillSwim : CMonsterSkill
 
 	public override void Start()
 	{
-		m_clsSelf.MonsterInfo.m_eWalkStateAppliedByBuff = CMonsterInfo.e_WalkState.swim;
-		if (m_stMonsterSkill.arrHomerunDistance != null)
+		m_clsSelf.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.swim;
+		if (m_stMonsterSkill.listSwimHeight != null)
 		{
-			m_clsSelf.MonsterInfo.m_fSwimDistance = m_stMonsterSkill.arrHomerunDistance[0];
+			m_clsSelf.MonsterInfo.m_fSwimDistance = m_stMonsterSkill.listSwimHeight[0];
 		}
 	}
 

@@ -19,7 +19,7 @@ public class CMonsterSkillTeleport : CMonsterSkill
 	public override void Start()
 	{
 		CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
-		stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strMapRegenPoint);
+		stMapRegen mapRegen = pMapManager.GetMapRegen(m_stMonsterSkill.strRegenIndex);
 		
 		m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_teleport_start, true, false);
 		m_bDontMove = true;
@@ -33,7 +33,7 @@ public class CMonsterSkillTeleport : CMonsterSkill
 		// it is recorded.
 		if(m_fStartTime == 0.0f)
 		{
-			CAnimatorController.e_State current = m_clsSelf.m_eCurrentAnimState;
+			CAnimatorController.e_State current = m_clsSelf.GetCurrentAnimState();
 
 			if(m_bStartMotion == false)
 			{
@@ -48,8 +48,8 @@ public class CMonsterSkillTeleport : CMonsterSkill
 					CVisual visual = pVisualManager.AddNotUseVisual("Prefabs/FX/FX_strong_shoot", false, Vector3.zero, default(Quaternion));
 					if (visual != null)
 					{
-						visual.m_objVisual.transform.position = m_clsSelf.m_Property.m_vecPosition;
-						ParticleSystem[] particles = visual.m_objVisual.GetComponentsInChildren<ParticleSystem>(true);
+						visual.cGameObj.transform.position = m_clsSelf.Move.m_Position;
+						ParticleSystem[] particles = visual.cGameObj.GetComponentsInChildren<ParticleSystem>(true);
 						float fMaxDelayTime = 0.0f;
 						if (particles != null)
 						{
@@ -57,7 +57,7 @@ public class CMonsterSkillTeleport : CMonsterSkill
 							{
 								// Scales each particle to five times its unscaled size and records
 								// the new ratio so a reused visual is not scaled twice.
-								particles[p].startSize /= visual.m_fOriginRatio;
+								particles[p].startSize /= visual.switchScale;
 								particles[p].startSize *= 5.0f;
 
 								// Only the first particle system sets the lifetime; the visual is
@@ -68,7 +68,7 @@ public class CMonsterSkillTeleport : CMonsterSkill
 								}
 							}
 							
-							visual.m_fOriginRatio = 5.0f;
+							visual.switchScale = 5.0f;
 						}
 						if (fMaxDelayTime == 0.0f)
 						{
@@ -76,7 +76,7 @@ public class CMonsterSkillTeleport : CMonsterSkill
 						}
 
 						CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-						pTriggerManager.CreateTrigger(new CTriggerDestroyVisual(Time.time + fMaxDelayTime, 0, visual.m_nIndex));
+						pTriggerManager.CreateTrigger(new CTriggerDestroyVisual(Time.time + fMaxDelayTime, 0, visual.IDVisual));
 					}
 				}
 				else
@@ -88,25 +88,25 @@ public class CMonsterSkillTeleport : CMonsterSkill
 			{	
 				if(current == CAnimatorController.e_State.Idle)
 				{
-					m_clsSelf.m_Visual.Enable(false, true);
+					m_clsSelf.Visual.Enable(false);
 					m_fStartTime = Time.time;
 				}
 			}
 		}
 
 		// Runs once, after the owner has been hidden for fHoldTime.
-		if(m_bEndMotion == false && m_fStartTime != 0.0f && m_fStartTime + m_stMonsterSkill.fHoldTime < Time.time)
+		if(m_bEndMotion == false && m_fStartTime != 0.0f && m_fStartTime + m_stMonsterSkill.fTime < Time.time)
 		{
 			CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 			stMapRegen mapRegen = pMapManager.GetMapRegen(m_strTeleportEnd);
 			
-			m_clsSelf.MonsterInfo.m_vecStartPosition = mapRegen.vecStartPosition;
+			m_clsSelf.MonsterInfo.m_vSpawnPosition = mapRegen.vecPosition;
 			m_clsSelf.MonsterInfo.m_vecTempStartPosition = mapRegen.vecPosition;
 			// The temporary regen flag makes the owner use the new positions as its start rather
 			// than its original spawn.
 			m_clsSelf.MonsterInfo.m_bTemporaryRegen = true;
 			m_clsSelf.SetAnimState(CAnimatorController.e_State.mon_teleport_end, true, false);
-			m_clsSelf.m_Visual.Enable(true, true);
+			m_clsSelf.Visual.Enable(true);
 			m_bEndMotion = true;
 			CSoundManager pSoundManager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
 			pSoundManager.Play("fx_skill_teleport", false);
@@ -115,14 +115,14 @@ public class CMonsterSkillTeleport : CMonsterSkill
 			CVisual visual = pVisualManager.AddNotUseVisual("Prefabs/FX/FX_strong_shoot", false, Vector3.zero, default(Quaternion));
 			if (visual != null)
 			{
-				visual.m_objVisual.transform.position = m_clsSelf.MonsterInfo.m_vecTempStartPosition;
-				ParticleSystem[] particles = visual.m_objVisual.GetComponentsInChildren<ParticleSystem>(true);
+				visual.cGameObj.transform.position = m_clsSelf.MonsterInfo.m_vecTempStartPosition;
+				ParticleSystem[] particles = visual.cGameObj.GetComponentsInChildren<ParticleSystem>(true);
 				float fMaxDelayTime = 0.0f;
 				if (particles != null)
 				{
 					for (int p = 0; p < particles.Length; p++)
 					{
-						particles[p].startSize /= visual.m_fOriginRatio;
+						particles[p].startSize /= visual.switchScale;
 						particles[p].startSize *= 5.0f;
 						
 						if (fMaxDelayTime == 0.0f)
@@ -131,7 +131,7 @@ public class CMonsterSkillTeleport : CMonsterSkill
 						}
 					}
 					
-					visual.m_fOriginRatio = 5.0f;
+					visual.switchScale = 5.0f;
 				}
 				if (fMaxDelayTime == 0.0f)
 				{
@@ -139,13 +139,13 @@ public class CMonsterSkillTeleport : CMonsterSkill
 				}
 				
 				CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-				pTriggerManager.CreateTrigger(new CTriggerDestroyVisual(Time.time + fMaxDelayTime, 0, visual.m_nIndex));
+				pTriggerManager.CreateTrigger(new CTriggerDestroyVisual(Time.time + fMaxDelayTime, 0, visual.IDVisual));
 			}
 		}
 
 		// Ends once the next state has moved past the teleport end motion; collision returns only
 		// here.
-		if(m_bEndMotion && m_clsSelf.m_eNextAnimState != CAnimatorController.e_State.mon_teleport_end)
+		if(m_bEndMotion && m_clsSelf.GetNextAnimState() != CAnimatorController.e_State.mon_teleport_end)
 		{
 			CAIManager pAIManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 

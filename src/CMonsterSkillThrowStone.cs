@@ -29,13 +29,13 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 			CUnitManager pUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 			pTargetUnit = pUnitManager.SearchToNearestEnemy(m_clsSelf, false, false);
 			// With no living target the skill ends before any attack starts.
-			if (pTargetUnit == null || pTargetUnit.m_Status == null || pTargetUnit.m_Status.m_bDie == true)
+			if (pTargetUnit == null || pTargetUnit.UnitInfo == null || pTargetUnit.UnitInfo.m_bDie == true)
 			{
 				OnDestroy();
 				return;
 			}
 			
-			if(m_clsSelf.m_eCurrentAnimState == CAnimatorController.e_State.Attack)
+			if(m_clsSelf.GetCurrentAnimState() == CAnimatorController.e_State.Attack)
 			{
 				CMissileManager pMissileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
 				CTriggerManager pTriggerManager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
@@ -46,16 +46,16 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 				m_clsSelf.NavMeshAgentEnable(true);
 				m_bAttackState = true;
 
-				if (m_stMonsterSkill.arrMissileTIndex != null)
+				if (m_stMonsterSkill.listAtkMissileIndex != null)
 				{
-					for (int i = 0; i < m_stMonsterSkill.arrMissileTIndex.Count; i++)
+					for (int i = 0; i < m_stMonsterSkill.listAtkMissileIndex.Count; i++)
 					{
 						// The bone and delay lists may be shorter than the missile index list;
 						// missing entries fall back to an empty bone and zero delay.
 						string eventBoneSocket;
-						if (i < m_stMonsterSkill.arrMissileBone.Count)
+						if (i < m_stMonsterSkill.listAtkShootPointName.Count)
 						{
-							eventBoneSocket = m_stMonsterSkill.arrMissileBone[i];
+							eventBoneSocket = m_stMonsterSkill.listAtkShootPointName[i];
 						}
 						else
 						{
@@ -63,9 +63,9 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 						}
 						
 						float fTargetDelayTime;
-						if (i < m_stMonsterSkill.arrMissileDelayTimeForTarget.Count)
+						if (i < m_stMonsterSkill.listCoolTime.Count)
 						{
-							fTargetDelayTime = m_stMonsterSkill.arrMissileDelayTimeForTarget[i];
+							fTargetDelayTime = m_stMonsterSkill.listCoolTime[i];
 						}
 						else
 						{
@@ -73,9 +73,9 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 						}
 
 						int index;
-						if (i < m_stMonsterSkill.arrMissileTIndex.Count)
+						if (i < m_stMonsterSkill.listAtkMissileIndex.Count)
 						{
-							index = m_stMonsterSkill.arrMissileTIndex[i];
+							index = m_stMonsterSkill.listAtkMissileIndex[i];
 						}
 						else
 						{
@@ -85,7 +85,7 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 						stMissileInfo missileInfo = pMissileManager.GetMissileInfo(index);
 						// A missile type of zero marks an entry with no usable missile, so it is
 						// skipped.
-						if (missileInfo.m_nType == 0)
+						if (missileInfo.ࠆ == 0)
 						{
 							continue;
 						}
@@ -96,12 +96,12 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 						{
 							fTargetDelayTime /= m_clsSelf.MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff;
 						}
-						fTargetDelayTime /= m_clsSelf.attackAnimSpeed;
+						fTargetDelayTime /= m_clsSelf.fAnimMagnificationAccel;
 
-						string boneEffect = missileInfo.m_strBoneEffect;
-						for (int j = 0; j < missileInfo.m_nNumMissilePerTarget; j++)
+						string boneEffect = missileInfo.ࢫ;
+						for (int j = 0; j < missileInfo.ࣄ; j++)
 						{
-							float fDelayTime = j * missileInfo.m_fDelayTimeForFireMissile;
+							float fDelayTime = j * missileInfo.dcx;
 
 							int indexleftright = j;
 							if (m_clsSelf.MonsterInfo.m_BuffInfo.m_bApplyAttackSpeedBuff == true && m_clsSelf.MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff != 0.0f)
@@ -120,10 +120,10 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 								indexleftright = (indexleftright / 2) + 1;
 							}
 
-							Vector3 vecPosition = missileInfo.m_v3Position;
+							Vector3 vecPosition = missileInfo.dcs;
 							vecPosition.x *= indexleftright;
 
-							pTriggerManager.CreateTrigger(new CTriggerCreateMissile(Time.time + fTargetDelayTime, m_clsSelf.m_UnitId, -1, pTargetUnit.uniqueId, index, j, boneEffect, m_stMonsterSkill.fAttackType, 0.0f, fDelayTime, 1.0f, eventBoneSocket, pTargetUnit.m_strBoneCenter, vecPosition));
+							pTriggerManager.CreateTrigger(new CTriggerCreateMissile(Time.time + fTargetDelayTime, m_clsSelf.iUnitID, -1, pTargetUnit.v3OffsetOrgBoundCenter, index, j, boneEffect, m_stMonsterSkill.nSkillIndex, 0.0f, fDelayTime, 1.0f, eventBoneSocket, pTargetUnit.UnitType, vecPosition));
 							// Only the first missile of each entry carries the bone effect.
 							boneEffect = string.Empty;
 						}
@@ -140,14 +140,14 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 			}
 			else
 			{
-				m_clsSelf.MonsterInfo.nTargetTID = pTargetUnit.m_UnitId;
+				m_clsSelf.MonsterInfo.m_nAttackTargetID = pTargetUnit.iUnitID;
 				SetSkillAnimation();
 			}
 		}
 
 		// Ends once the attack animation has been left, after missiles are queued or the weapon is
 		// armed.
-		if (m_bAttackState && m_clsSelf.m_eCurrentAnimState != CAnimatorController.e_State.Attack)
+		if (m_bAttackState && m_clsSelf.GetCurrentAnimState() != CAnimatorController.e_State.Attack)
 		{
 			if (m_bUseBoneSocket)
 			{

@@ -14,7 +14,7 @@ public class CMonsterSkillWaveStop : CMonsterSkill
 	{
 		CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 		// A null wave list would throw here; an empty list stops nothing.
-		foreach(int waveIndex in m_stMonsterSkill.arrWaveIndex)
+		foreach(int waveIndex in m_stMonsterSkill.listSummonWaveIndex)
 		{
 			pMapManager.WaveStop(waveIndex);
 		}

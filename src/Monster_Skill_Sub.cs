@@ -26,7 +26,7 @@ public class CMonsterSkillWalkRunChange : CMonsterSkill {
         // 시간 업데이트.
         m_fElapsedTime += Time.deltaTime;
         //--------------------------------------------------
-        if(MONSTERSKILL.fRunTime < m_fElapsedTime) {
+        if(MONSTERSKILL.fTime < m_fElapsedTime) {
             m_fElapsedTime = 0f;
             switch(m_eWalkState) {
                 case CMonsterInfo.e_WalkState.walk:
@@ -63,7 +63,7 @@ public class CMonsterSkillWalkRunChangeRandom : CMonsterSkill {
         // 시간 업데이트.
         m_fElapsedTime += Time.deltaTime;
         //--------------------------------------------------
-        if(MONSTERSKILL.fRunTime < m_fElapsedTime) {
+        if(MONSTERSKILL.fTime < m_fElapsedTime) {
             // The random result is cast straight to e_WalkState, so the range passed to GetRandom
             // decides which states can be picked.
             m_clsSelf.MonsterInfo.m_eWalkState = (CMonsterInfo.e_WalkState)(CSingleton<CRandomTable>.Instance.GetRandom(47, 0, 2));
@@ -103,9 +103,9 @@ public class CMonsterSkillRushBase : CMonsterSkill {
         // The walk state is saved so OnDestroy can restore it after the rush forces run.
         m_eRushSave = m_clsSelf.MonsterInfo.m_eWalkState;
 
-        if (false == string.IsNullOrEmpty(m_stMonsterSkill.regenName)) {
+        if (false == string.IsNullOrEmpty(m_stMonsterSkill.strRegenIndex)) {
             CMapManager clsMap = Manager(CManager.EManagerID.MI_MAP_MANAGER) as CMapManager;
-            stMapRegen MapRegen = clsMap.GetMapRegen(m_stMonsterSkill.regenName);
+            stMapRegen MapRegen = clsMap.GetMapRegen(m_stMonsterSkill.strRegenIndex);
             m_sRushMapName = MapRegen.iIndex;
         }
 
@@ -127,13 +127,13 @@ public class CMonsterSkillRushBase : CMonsterSkill {
     //------------------------------------------------------------------------------------
     protected virtual CUnit UpdateDestination() {
         CUnit clsTarget = null;
-        switch(m_stMonsterSkill.searchType) {
+        switch(m_stMonsterSkill.bAtkDashTracking) {
             case 0:
                 clsTarget = (Manager(CManager.EManagerID.MI_UNIT_MANAGER) as CUnitManager).SearchToNearestEnemy(m_clsSelf, false, false);
                 if(null == (clsTarget))             return null;                // 타겟이 없으면 넘어감...        
                 else if(null == (clsTarget.OBJECT)) return null;                // 타겟 오브젝트가 없으면 넘어감...                
                 m_clsSelf.MonsterInfo.m_nAttackTargetID = clsTarget.ID;
-                if(clsTarget.MOVE.pos.z + 1.0f < m_clsSelf.MOVE.pos.z) {
+                if(clsTarget.MOVE.pos.z + 1.0f < m_clsSelf.Move.m_Position.z) {
                     m_vRushTarget = clsTarget.MOVE.pos;
                     m_vRushTarget.z -= m_fRushOffset;
                 }
@@ -180,17 +180,17 @@ public class CMonsterSkillRushAttack : CMonsterSkillRushBase {
         UpdateDestination();
         // The weapon switches on once this unit's z drops below the target z plus the attack
         // offset, with the rush offset added back for player targets.
-        float checkTargetPostion = (m_vRushTarget.z + m_clsSelf.MonsterInfo.m_stMonster.fAttackOffsetRange);
-        if(stMonsterSkill.e_MovingTarget.Player == (stMonsterSkill.e_MovingTarget)(m_stMonsterSkill.searchType)) {
+        float checkTargetPostion = (m_vRushTarget.z + m_clsSelf.ExcelInfo.fAtkRange);
+        if(stMonsterSkill.e_MovingTarget.Player == (stMonsterSkill.e_MovingTarget)(m_stMonsterSkill.bAtkDashTracking)) {
             checkTargetPostion += m_fRushOffset;
         }
 
 
         if(false == m_bEnableWeapon) {
-            if(m_clsSelf.MOVE.pos.z < checkTargetPostion) {
+            if(m_clsSelf.Move.m_Position.z < checkTargetPostion) {
                 //--------------------------------------------------
                 // 속도 변경.
-                m_clsSelf.SPEED = 1f;
+                m_clsSelf.fMagnificationAccel = 1f;
                 m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
                 //--------------------------------------------------
                 // 애니메이션 설정.
@@ -203,18 +203,18 @@ public class CMonsterSkillRushAttack : CMonsterSkillRushBase {
             else {
                 //--------------------------------------------------
                 // 속도 변경.
-                m_clsSelf.SPEED = (0f == m_stMonsterSkill.fRushSpeed ? 1f : m_stMonsterSkill.fRushSpeed);
+                m_clsSelf.fMagnificationAccel = (0f == m_stMonsterSkill.fOptionValue ? 1f : m_stMonsterSkill.fOptionValue);
                 m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
             }
         }
         //--------------------------------------------------
-        switch(m_clsSelf.ActionState) {
+        switch(m_clsSelf.GetCurrentAnimState()) {
             case CAnimatorController.e_State.Attack:
                 m_bAttack = true;
                 break;
         }
         //--------------------------------------------------
-        if(true == m_bAttack && CAnimatorController.e_State.Attack != m_clsSelf.ActionState) {
+        if(true == m_bAttack && CAnimatorController.e_State.Attack != m_clsSelf.GetCurrentAnimState()) {
             OnFinishRush();
         }
     }
@@ -254,7 +254,7 @@ public class CMonsterSkillRushAttackEndDisappear : CMonsterSkillRushAttack {
         if(true == m_bFinishRush) {
             //--------------------------------------------------
             CTriggerManager clsTrigger = Manager(CManager.EManagerID.MI_TRIGGER_MANAGER) as CTriggerManager;
-            clsTrigger.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time, 0f, m_clsSelf.ID));
+            clsTrigger.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time, 0f, m_clsSelf.iUnitID));
             OnDestroy();
         }
     }
@@ -282,21 +282,21 @@ public class CMonsterSkillRush : CMonsterSkillRushBase {
     public override void Update() {
         //--------------------------------------------------
         // 속도 변경.                
-        m_clsSelf.SPEED = (0f == m_stMonsterSkill.fRushSpeed ? 1f : m_stMonsterSkill.fRushSpeed);
+        m_clsSelf.fMagnificationAccel = (0f == m_stMonsterSkill.fOptionValue ? 1f : m_stMonsterSkill.fOptionValue);
         m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
         UpdateDestination();
         if(false == m_bEnableWeapon) {
             EnableWeapon();
         }
         //--------------------------------------------------
-        switch(m_stMonsterSkill.searchType) {
+        switch(m_stMonsterSkill.bAtkDashTracking) {
             case 0:
                 // Finishes once this unit is more than 2 units below the offset target in z,
                 // meaning it has passed the enemy.
-                if(m_clsSelf.MOVE.pos.z + 2.0f < m_vRushTarget.z + m_fRushOffset) {
+                if(m_clsSelf.Move.m_Position.z + 2.0f < m_vRushTarget.z + m_fRushOffset) {
                     //--------------------------------------------------
                     // 속도 변경.                
-                    m_clsSelf.SPEED = 1f;
+                    m_clsSelf.fMagnificationAccel = 1f;
                     m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
                     OnFinishRush();
                 }
@@ -306,7 +306,7 @@ public class CMonsterSkillRush : CMonsterSkillRushBase {
                 if(true == clsAI.ArrivalDestination(m_clsSelf)) {
                     //--------------------------------------------------
                     // 속도 변경.                
-                    m_clsSelf.SPEED = 1f;
+                    m_clsSelf.fMagnificationAccel = 1f;
                     m_clsSelf.ResetAnimSpeed(CAnimatorController.e_State.Run);
                     OnFinishRush();
                 }
@@ -342,7 +342,7 @@ public class CMonsterSkillRushReturn : CMonsterSkillRush {
     //------------------------------------------------------------------------------------
     public override void Start() {
         // Captured before base.Start so that the return trip goes back to where the rush began.
-        m_vStartPostion = m_clsSelf.MOVE.pos;
+        m_vStartPostion = m_clsSelf.Move.m_Position;
         base.Start();
     }
 
@@ -394,7 +394,7 @@ public class CMonsterSkillRushEndDisappear : CMonsterSkillRush {
         if (true == m_bFinishRush)
         { 
             CTriggerManager clsTrigger = Manager(CManager.EManagerID.MI_TRIGGER_MANAGER) as CTriggerManager;// 트리거 매니저.
-            clsTrigger.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time, 0f, m_clsSelf.ID));
+            clsTrigger.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time, 0f, m_clsSelf.iUnitID));
             OnDestroy();
         }
     }
@@ -467,12 +467,12 @@ public class CMonsterSkillWaveInvoke : CMonsterSkill {
     public override void Start()
     {
         CVisualControl clsVisual = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL) as CVisualControl;
-        m_eAnimationEnum = clsVisual.GetAnimAtString(m_stMonsterSkill.animName);
+        m_eAnimationEnum = clsVisual.GetAnimAtString(m_stMonsterSkill.strAniName);
         SetSkillAnimation();
         m_bDontMove = true;
-        if (null != m_stMonsterSkill.listTriggerNum)
+        if (null != m_stMonsterSkill.listSummonWaveIndex)
         {
-            foreach (int key in m_stMonsterSkill.listTriggerNum)
+            foreach (int key in m_stMonsterSkill.listSummonWaveIndex)
             {
                 CMapActWaveInvoke clsWaveInvoke = new CMapActWaveInvoke(key);
                 clsWaveInvoke.Action(Manager(CManager.EManagerID.MI_GAME_MAIN) as CGameMain);
@@ -482,7 +482,7 @@ public class CMonsterSkillWaveInvoke : CMonsterSkill {
 
     //------------------------------------------------------------------------------------
     public override void Update() {
-        CAnimatorController.e_State animType = m_clsSelf.ActionState;
+        CAnimatorController.e_State animType = m_clsSelf.GetCurrentAnimState();
         // Keeps requesting the skill animation until the action state matches it, then ends the
         // skill once the state falls back to None.
         if(false == m_bAnimStart) {
