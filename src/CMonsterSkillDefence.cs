@@ -48,9 +48,9 @@ public class CMonsterSkillDefence : CMonsterSkill
 					vecPos.z--;
 					CUnitManager pUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 					CUnit target = pUnitManager.SearchToNearestEnemy(m_clsSelf, false, true);
-					if (target != null && target.m_Status != null && target.m_Status.m_bDie == false)
+					if (target != null && target.UnitInfo != null && target.UnitInfo.m_bDie == false)
 					{
-						vecPos = target.m_Property.m_vecPosition;
+						vecPos = target.Move.m_Position;
 					}
 					m_bStartMotion = true;
 				}

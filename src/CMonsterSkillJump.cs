@@ -131,8 +131,8 @@ public class CMonsterSkillJump : CMonsterSkill
                             continue;
                         }
 
-                        // The damage scale comes from m_fValue0 of the skill info.
-                        float fDamage = unitmanager.CalcDamage(m_clsSelf, unit, 0, CUnitManager.e_CriticalType.none, 0, 0, m_stMonsterSkill.fDamagePercent, 0, 1, null);
+                        // The damage scale is the skill's fDamagePercent, which CalcDamage looks up by its index.
+                        float fDamage = unitmanager.CalcDamage(m_clsSelf, unit, 0, CUnitManager.e_CriticalType.none, 0, 0, m_stMonsterSkill.nSkillIndex, 0, 1, null);
 
                         unitmanager.DamageProcess(m_clsSelf, unit, unit.Move.m_Position + new Vector3(0, unit.GetHeight() / 2, 0), fDamage, false, CCollisionProcess.e_CollisionPart.BODY, 0, 0, 0, 0, 0, 1, 0, false);
                     }

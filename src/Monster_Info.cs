@@ -160,7 +160,7 @@ public class CMonsterInfo : CUnitInfo {
 		while(i < m_lstMonsterSkill.Count) {
 			skill = m_lstMonsterSkill[i];
 			if(skill.DONTMOVE) {
-				m_DeleteSkillList.Add(skill.MONSTERSKILL.nIndex);
+				m_DeleteSkillList.Add(skill.MONSTERSKILL.nSkillIndex);
 				m_lstMonsterSkill.RemoveAt(i);
 				continue;
 			}
@@ -182,6 +182,18 @@ public class CMonsterInfo : CUnitInfo {
     public float m_fActionRestartTime = 0.0f;
     public float m_fMonsterSkillCheckTime = 0.0f;
     public float m_fMonsterWalkTime = 0.0f;             // 타겟 탐색 후 시간.
+    //--------------------------------------------------
+    // State the monster skills read and write.
+    public class cBuffInfo {
+        public bool m_bApplyAttackSpeedBuff = false;    // 공격 속도 버프 적용 여부.
+        public float m_fAttackSpeedBuff = 0.0f;         // 공격 속도 버프 배율.
+    }
+    public cBuffInfo m_BuffInfo = new cBuffInfo();
+    public float m_fSwimDistance = 0.0f;                // 수영 높이.
+    public float m_fKnockbackTime = 0.0f;               // 넉백 진행 시간, 0 이면 넉백 중 아님.
+    public bool m_bTemporaryRegen = false;              // 임시 리젠 위치 사용.
+    public Vector3 m_vecTempStartPosition = Vector3.zero;
+    public e_RegenState m_eRegenState = e_RegenState.None;
 }
 
 public struct stAddSkillMotionSpeed {

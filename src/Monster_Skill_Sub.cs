@@ -131,10 +131,10 @@ public class CMonsterSkillRushBase : CMonsterSkill {
             case 0:
                 clsTarget = (Manager(CManager.EManagerID.MI_UNIT_MANAGER) as CUnitManager).SearchToNearestEnemy(m_clsSelf, false, false);
                 if(null == (clsTarget))             return null;                // 타겟이 없으면 넘어감...        
-                else if(null == (clsTarget.OBJECT)) return null;                // 타겟 오브젝트가 없으면 넘어감...                
-                m_clsSelf.MonsterInfo.m_nAttackTargetID = clsTarget.ID;
-                if(clsTarget.MOVE.pos.z + 1.0f < m_clsSelf.Move.m_Position.z) {
-                    m_vRushTarget = clsTarget.MOVE.pos;
+                else if(null == (clsTarget.UnitInfo)) return null;                // 타겟 오브젝트가 없으면 넘어감...                
+                m_clsSelf.MonsterInfo.m_nAttackTargetID = clsTarget.iUnitID;
+                if(clsTarget.Move.m_Position.z + 1.0f < m_clsSelf.Move.m_Position.z) {
+                    m_vRushTarget = clsTarget.Move.m_Position;
                     m_vRushTarget.z -= m_fRushOffset;
                 }
                 break;
