@@ -694,9 +694,9 @@ public class CMissileManager : CManager
                 }
             }
 
-            // Positions are applied only when exf equals exg, and UpdateEventState then does so
+            // Positions are applied only when curState equals prevState, and UpdateEventState then does so
             // only in the playing state.
-            if (CSingleton<CState>.Instance.exf == CSingleton<CState>.Instance.exg)
+            if (CSingleton<CState>.Instance.curState == CSingleton<CState>.Instance.prevState)
             {
                 UpdateEventState();
             }
@@ -715,7 +715,7 @@ public class CMissileManager : CManager
 
     void UpdateEventState()
     {
-        CState.E_EVENT_STATES eventState = CSingleton<CState>.Instance.exf;
+        CState.E_EVENT_STATES eventState = CSingleton<CState>.Instance.curState;
 
         switch (eventState)
         {
@@ -997,7 +997,7 @@ public class CMissileManager : CManager
         {
             pMissile = m_MissileList[i];
 
-            if (pMissile.OWNER.ࡧ == pOwner.ࡧ && Time.time <= pMissile.STARTTIME)
+            if (pMissile.OWNER.iUnitID == pOwner.iUnitID && Time.time <= pMissile.STARTTIME)
             {
                 if (pMissile.DANGERMARK != null)
                 {

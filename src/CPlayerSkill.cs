@@ -50,7 +50,7 @@ public abstract class CPlayerSkill
     {
 		// Multi-target skills handle extra targets at launch in ShootNormalMissile, so splash here
 		// applies only to single-target skills.
-		if (m_stInfo.m_iSubTargetNum > 1)
+		if (m_stInfo._S_iArrowCount > 1)
 		{
 			return;
 		}
@@ -66,7 +66,7 @@ public abstract class CPlayerSkill
 		
 		foreach (CUnit hitUnit in subTarget)
         {
-			unitmanager.DamageProcess(m_OwnerUnit, hitUnit, hitUnit.m_vCenterPosition, 0, false, CCollisionProcess.e_CollisionPart.BODY, 0, 0, m_stInfo.m_iMissileID, m_stInfo.m_fExplosionRate, fExplosionRate, 1, 0, false);
+			unitmanager.DamageProcess(m_OwnerUnit, hitUnit, hitUnit.v3OffsetOrgBoundCenter, 0, false, CCollisionProcess.e_CollisionPart.BODY, 0, 0, m_stInfo._S_iMissile, m_stInfo._S_iIndex, fExplosionRate, 1, 0, false);
         }
     }
      
@@ -124,18 +124,18 @@ public abstract class CPlayerSkill
 	{
 		CVisualManager visualmanager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
 
-		CVisual shotEffectVisual = visualmanager.AddNotUseVisual(m_stInfo.m_ShotEffectName, false);
+		CVisual shotEffectVisual = visualmanager.AddNotUseVisual(m_stInfo._S_sShotEffect, false);
 		
 		if (shotEffectVisual != null)
 		{
 			CTriggerManager triggermanager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 
-			ParticleSystem particle = (ParticleSystem)shotEffectVisual.m_particle.GetComponent(typeof(ParticleSystem));
+			ParticleSystem particle = (ParticleSystem)shotEffectVisual.cGameObj.GetComponent(typeof(ParticleSystem));
 
 			float fParticleLifsTime = 0;
 
-			shotEffectVisual.m_particle.transform.position = m_OwnerUnit.m_Move.m_Position;
-			shotEffectVisual.m_particle.transform.LookAt(m_OwnerUnit.m_TargetPosition);
+			shotEffectVisual.cGameObj.transform.position = m_OwnerUnit.Move.m_Position;
+			shotEffectVisual.cGameObj.transform.LookAt(m_OwnerUnit.v3PlayersVec);
 			
 			if (particle != null)
 			{
@@ -148,24 +148,24 @@ public abstract class CPlayerSkill
 				fParticleLifsTime = 2;
 			}
 			
-			triggermanager.CreateTrigger(new CTriggerSetUseVisual(Time.time + fParticleLifsTime, 0, shotEffectVisual.m_ID, false));
+			triggermanager.CreateTrigger(new CTriggerSetUseVisual(Time.time + fParticleLifsTime, 0, shotEffectVisual.IDVisual, false));
 		}
 	}
     public void StartEffect()
     {
         CVisualManager visualmanager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
-        CVisual startEffectVisual = visualmanager.AddNotUseVisual(m_stInfo.m_StartEffectName, false);
+        CVisual startEffectVisual = visualmanager.AddNotUseVisual(m_stInfo._S_sStartEffect, false);
 
         // Every activation grants exactly one shot.
         m_iShotCount = 1;
 
 		if (startEffectVisual != null)
 		{
-            visualmanager.Attach(m_OwnerUnit.m_VisualID, startEffectVisual.m_ID, m_OwnerUnit.m_Visual.m_particle.name);
+            visualmanager.Attach(m_OwnerUnit.iModelShaderLayer, startEffectVisual.IDVisual, m_OwnerUnit.Visual.cGameObj.name);
 
 			CTriggerManager triggermanager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 
-			ParticleSystem particle = (ParticleSystem)startEffectVisual.m_particle.GetComponent(typeof(ParticleSystem));
+			ParticleSystem particle = (ParticleSystem)startEffectVisual.cGameObj.GetComponent(typeof(ParticleSystem));
 
 			float fParticleLifsTime = 0;
 
@@ -179,49 +179,49 @@ public abstract class CPlayerSkill
 				fParticleLifsTime = 2;
 			}
 
-			triggermanager.CreateTrigger(new CTriggerSetUseVisual(Time.time + fParticleLifsTime, 0, startEffectVisual.m_ID, false));
+			triggermanager.CreateTrigger(new CTriggerSetUseVisual(Time.time + fParticleLifsTime, 0, startEffectVisual.IDVisual, false));
 		}
 
         CSoundManager soundmanager = (CSoundManager)Manager(CManager.EManagerID.MI_SOUND_MANAGER);
-        soundmanager.Play(m_stInfo.m_StartSound, false);
+        soundmanager.Play(m_stInfo._S_sStartSound, false);
 
-        startEffectVisual = visualmanager.AddNotUseVisual(m_stInfo.m_ShotEffect, false);
+        startEffectVisual = visualmanager.AddNotUseVisual(m_stInfo._S_sArrowEffect, false);
 
         if (startEffectVisual != null)
         {
             // The attached arrow effect's collider is switched off so it cannot register hits
             // itself.
-            if (startEffectVisual.m_particle.GetComponent<Collider>() != null)
+            if (startEffectVisual.cGameObj.GetComponent<Collider>() != null)
             {
-                startEffectVisual.m_particle.GetComponent<Collider>().enabled = false;
+                startEffectVisual.cGameObj.GetComponent<Collider>().enabled = false;
             }
-            visualmanager.Attach(m_OwnerUnit.m_VisualID, startEffectVisual.m_ID, "Shot_Effect");
+            visualmanager.Attach(m_OwnerUnit.iModelShaderLayer, startEffectVisual.IDVisual, "Shot_Effect");
 
-            m_ArrowEffectActiveIndex = startEffectVisual.m_ID;
+            m_ArrowEffectActiveIndex = startEffectVisual.IDVisual;
         }
 
         // Only the local player's skill buttons are switched to radial fill, per equipped slot
         // count.
-        if (m_OwnerUnit.m_UserIndex == CSingleton<CClient>.Instance.m_PlayerData.m_iIndex)
+        if (m_OwnerUnit.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             CUIManager uimanager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
 
-            uimanager.GUIPlayer.EditUISpriteType("ui_btt_skill0_color", UISprite.Type.Filled);
-            uimanager.GUIPlayer.EditUISpriteFillDirection("ui_btt_skill0_color", UISprite.FillDirection.Radial360);
-            uimanager.GUIPlayer.EditUISpriteInvert("ui_btt_skill0_color", false);
+            uimanager.evt.EditUISpriteType("ui_btt_skill0_color", UISprite.Type.Filled);
+            uimanager.evt.EditUISpriteFillDirection("ui_btt_skill0_color", UISprite.FillDirection.Radial360);
+            uimanager.evt.EditUISpriteInvert("ui_btt_skill0_color", false);
 
-            if (CSingleton<CClient>.Instance.m_PlayerData.CharacterInfo.m_iMaxEquipSkill > 1)
+            if (m_OwnerUnit.PlayerInfo.m_EquipSkillList.Count > 1)
             {
-                uimanager.GUIPlayer.EditUISpriteType("ui_btt_skill1_color", UISprite.Type.Filled);
-                uimanager.GUIPlayer.EditUISpriteFillDirection("ui_btt_skill1_color", UISprite.FillDirection.Radial360);
-                uimanager.GUIPlayer.EditUISpriteInvert("ui_btt_skill1_color", false);
+                uimanager.evt.EditUISpriteType("ui_btt_skill1_color", UISprite.Type.Filled);
+                uimanager.evt.EditUISpriteFillDirection("ui_btt_skill1_color", UISprite.FillDirection.Radial360);
+                uimanager.evt.EditUISpriteInvert("ui_btt_skill1_color", false);
             }
 
-            if (CSingleton<CClient>.Instance.m_PlayerData.CharacterInfo.m_iMaxEquipSkill > 2)
+            if (m_OwnerUnit.PlayerInfo.m_EquipSkillList.Count > 2)
             {
-                uimanager.GUIPlayer.EditUISpriteType("ui_btt_skill2_color", UISprite.Type.Filled);
-                uimanager.GUIPlayer.EditUISpriteFillDirection("ui_btt_skill2_color", UISprite.FillDirection.Radial360);
-                uimanager.GUIPlayer.EditUISpriteInvert("ui_btt_skill2_color", false);
+                uimanager.evt.EditUISpriteType("ui_btt_skill2_color", UISprite.Type.Filled);
+                uimanager.evt.EditUISpriteFillDirection("ui_btt_skill2_color", UISprite.FillDirection.Radial360);
+                uimanager.evt.EditUISpriteInvert("ui_btt_skill2_color", false);
             }
         }
     }
@@ -239,16 +239,16 @@ public abstract class CPlayerSkill
     {
         CMissileManager missilemanager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
 
-        stMissileInfo stMissile = missilemanager.GetMissileInfo(m_stInfo.m_iMissileID);
+        stMissileInfo stMissile = missilemanager.GetMissileInfo(m_stInfo._S_iMissile);
 
         // Missile id 0 means the missile info was not found, so nothing is fired.
-        if (stMissile.m_iID == 0)
+        if (stMissile.ࠆ == 0)
         {
             return;
         }
 
         // No missile is fired if the equipped item is gone.
-        CItem item = m_OwnerUnit.m_UserInfo.m_Item.GetItem(m_EquipSkillInfo.m_lItemID);
+        CItem item = m_OwnerUnit.cUser.User_Info.GetItem(m_EquipSkillInfo.m_lItemID);
         if (item == null)
         {
             return;
@@ -256,29 +256,29 @@ public abstract class CPlayerSkill
         float fAddDamagerate = item.RuneStat();
 
         // Jewellery bonuses are added only for user-controlled units.
-        if (m_OwnerUnit.m_ePlayerState == CUnit.e_PlayerState.user)
+        if (m_OwnerUnit.UnitType == CUnit.e_UnitType.user)
         {
-            if (item.m_eItemPart == CItemInfo.e_Part.earring && m_OwnerUnit.m_PlayerInfo.m_EarringAdd > 0)
+            if (item.Info.partType == CItemInfo.e_Part.earring && m_OwnerUnit.PlayerInfo.m_EarringAdd > 0)
             {
-                fAddDamagerate += m_OwnerUnit.m_PlayerInfo.m_EarringAdd;
+                fAddDamagerate += m_OwnerUnit.PlayerInfo.m_EarringAdd;
             }
-            if (item.m_eItemPart == CItemInfo.e_Part.ring && m_OwnerUnit.m_PlayerInfo.m_RingAdd > 0)
+            if (item.Info.partType == CItemInfo.e_Part.ring && m_OwnerUnit.PlayerInfo.m_RingAdd > 0)
             {
-                fAddDamagerate += m_OwnerUnit.m_PlayerInfo.m_RingAdd;
+                fAddDamagerate += m_OwnerUnit.PlayerInfo.m_RingAdd;
             }
-            if (item.m_eItemPart == CItemInfo.e_Part.necklace && m_OwnerUnit.m_PlayerInfo.m_NecklaceAdd > 0)
+            if (item.Info.partType == CItemInfo.e_Part.necklace && m_OwnerUnit.PlayerInfo.m_NecklaceAdd > 0)
             {
-                fAddDamagerate += m_OwnerUnit.m_PlayerInfo.m_NecklaceAdd;
+                fAddDamagerate += m_OwnerUnit.PlayerInfo.m_NecklaceAdd;
             }
         }
 
-        missilemanager.CreateMissile(m_OwnerUnit, m_OwnerUnit.m_TargetUnit, m_OwnerUnit.m_TargetPosition, m_stInfo.m_iMissileID, 0, stMissile.m_DefaultEffect, m_stInfo.m_fExplosionRate, fAddDamagerate, Time.time, 1, "arrow01", CUnit.e_UnitType.user, Vector3.zero);
+        missilemanager.CreateMissile(m_OwnerUnit, m_OwnerUnit.cOtherAttackUnit, m_OwnerUnit.v3PlayersVec, m_stInfo._S_iMissile, 0, stMissile.ࢫ, m_stInfo._S_iIndex, fAddDamagerate, Time.time, 1, "arrow01", CUnit.e_UnitType.user, Vector3.zero);
     
-		if (m_stInfo.m_iSubTargetNum > 1 && m_OwnerUnit.m_TargetUnit != null)
+		if (m_stInfo._S_iArrowCount > 1 && m_OwnerUnit.cOtherAttackUnit != null)
 		{
 			CUnitManager unitmanager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 			
-            List <CUnit> subTarget = unitmanager.GetSkillSubTarget(m_OwnerUnit, m_OwnerUnit.m_TargetUnit, m_OwnerUnit.m_TargetUnit.m_Move.m_Position, m_stInfo);
+            List <CUnit> subTarget = unitmanager.GetSkillSubTarget(m_OwnerUnit, m_OwnerUnit.cOtherAttackUnit, m_OwnerUnit.cOtherAttackUnit.Move.m_Position, m_stInfo);
 
 			if (subTarget == null)
 			{
@@ -287,7 +287,7 @@ public abstract class CPlayerSkill
 			
 			// The main target takes one missile, so extras are the sub-target count minus one,
 			// limited to the targets found.
-			int iShotNum = m_stInfo.m_iSubTargetNum - 1;
+			int iShotNum = m_stInfo._S_iArrowCount - 1;
 			
 			if (iShotNum > subTarget.Count)
 			{
@@ -297,7 +297,7 @@ public abstract class CPlayerSkill
 			for (int i = 0; i < iShotNum; i++)
 			{
 				// Example: 3 sub targets gives 2 extra missiles with indices 2 and 1.
-				missilemanager.CreateMissile(m_OwnerUnit, subTarget[i], subTarget[i].m_vCenterPosition, m_stInfo.m_iMissileID, m_stInfo.m_iSubTargetNum - 1 - i, null, m_stInfo.m_fExplosionRate, fAddDamagerate, Time.time, 1, "arrow01", CUnit.e_UnitType.user, Vector3.zero);
+				missilemanager.CreateMissile(m_OwnerUnit, subTarget[i], subTarget[i].v3OffsetOrgBoundCenter, m_stInfo._S_iMissile, m_stInfo._S_iArrowCount - 1 - i, null, m_stInfo._S_iIndex, fAddDamagerate, Time.time, 1, "arrow01", CUnit.e_UnitType.user, Vector3.zero);
 			}
 		}
     }
@@ -325,7 +325,7 @@ public abstract class CPlayerSkill
             }
 
             // Clears the in-use skill so another can be chosen.
-            m_OwnerUnit.m_PlayerInfo.m_UseSkillIndex = 255;
+            m_OwnerUnit.PlayerInfo.m_UseSkillIndex = 255;
         }
     }
 
@@ -345,7 +345,7 @@ public abstract class CPlayerSkill
             vManager.SetUseVisual(m_ArrowEffectActiveIndex, false);
             m_ArrowEffectActiveIndex = 0;
             
-            m_OwnerUnit.m_PlayerInfo.m_UseSkillIndex = 255;
+            m_OwnerUnit.PlayerInfo.m_UseSkillIndex = 255;
         }
     }
 

@@ -19,12 +19,12 @@ public class CPlayerSkillDOT : CPlayerSkill
 
     public override void HitAfterProcess(Vector3 vHitPoint, float fHitTime, System.Random randomTable)
     {
-        if (m_TargetUnit == null || m_TargetUnit.m_Model == null || m_OwnerUnit == null || m_OwnerUnit.m_Model == null)
+        if (m_TargetUnit == null || m_TargetUnit.Visual == null || m_OwnerUnit == null || m_OwnerUnit.Visual == null)
         {
             return;
         }
         // No DoT is applied if the equipped item is gone.
-        CItem item = m_OwnerUnit.m_UserInfo.m_Item.GetItem(m_EquipSkillInfo.m_lItemID);
+        CItem item = m_OwnerUnit.cUser.User_Info.GetItem(m_EquipSkillInfo.m_lItemID);
         if (item == null)
         {
             return;
@@ -38,10 +38,10 @@ public class CPlayerSkillDOT : CPlayerSkill
             0,
             CUnitManager.e_CriticalType.none,
             0,
-            m_stInfo.m_iMissileID,
-            m_stInfo.m_fExplosionRate,
+            m_stInfo._S_iMissile,
+            m_stInfo._S_iIndex,
             item.RuneStat(),
-            1, randomTable) * m_stInfo.m_fValue2;
+            1, randomTable) * m_stInfo._S_fAttr;
 
         // Each tick deals at least 1 damage.
         if (fDamage < 1)
@@ -50,6 +50,6 @@ public class CPlayerSkillDOT : CPlayerSkill
         }
 
         // The DoT lasts m_fValue1 seconds.
-        triggermanager.CreateTrigger(new CTriggerDamage(Time.time, m_stInfo.m_fValue1, m_OwnerUnit.m_Id, m_TargetUnit.m_Id, fDamage));
+        triggermanager.CreateTrigger(new CTriggerDamage(Time.time, m_stInfo._S_fDuration, m_OwnerUnit.iUnitID, m_TargetUnit.iUnitID, fDamage));
     }
 }

@@ -24,8 +24,8 @@ public class CPlayerSkillDOWN : CPlayerSkill
 
 	public override bool Shoot()
 	{
-		myPosition = _spUnit.UnitTransform.Position;
-		targetPosition = _spUnit.ShootPosition;
+		myPosition = m_OwnerUnit.Move.m_Position;
+		targetPosition = m_OwnerUnit.v3PlayersVec;
 		// Both positions are flattened to the ground plane so the knock-down direction has no
 		// vertical part.
 		myPosition.y = 0f;
@@ -35,7 +35,7 @@ public class CPlayerSkillDOWN : CPlayerSkill
 
 	public override void HitAfterProcess(Vector3 hitPos, float pullStrength, System.Random r)
 	{
-		if (_skillTarget == null || _skillTarget.Info == null || _spUnit == null || _spUnit.Info == null)
+		if (m_TargetUnit == null || m_TargetUnit.Visual == null || m_OwnerUnit == null || m_OwnerUnit.Visual == null)
 		{
 			return;
 		}
@@ -54,6 +54,6 @@ public class CPlayerSkillDOWN : CPlayerSkill
 		// Forward plus one unit sideways gives a 45-degree push, e.g. forward (0,0,1) with side
 		// (1,0,0) becomes (0.71,0,0.71) after normalizing.
 		vector = vector2 + normal;
-		_skillTarget.KnockDown(_skillData.PullSpeed * vector.normalized, 1f, 0.7f);
+		m_TargetUnit.KnockDown(m_stInfo._S_fAttr * vector.normalized, 1f, 0.7f);
 	}
 }

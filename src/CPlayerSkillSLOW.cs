@@ -19,7 +19,7 @@ public class CPlayerSkillSLOW : CPlayerSkill
 
     public override void HitAfterProcess(Vector3 vHitPoint, float fHitTime, System.Random randomTable)
     {
-        if (m_TargetUnit == null || m_TargetUnit.m_Model == null || m_OwnerUnit == null || m_OwnerUnit.m_Model == null)
+        if (m_TargetUnit == null || m_TargetUnit.Visual == null || m_OwnerUnit == null || m_OwnerUnit.Visual == null)
         {
             return;
         }
@@ -31,7 +31,7 @@ public class CPlayerSkillSLOW : CPlayerSkill
         Color ColorMeterial = Color.white;
 
         // A positive m_fValue4 selects the alternative colour set.
-        if (m_stInfo.m_fValue4 > 0)
+        if (m_stInfo._S_fRange > 0)
         {
             ColorOutline = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             ColorMeterial = new Color(0.17f, 0.03f, 0.32f, 1.0f);
@@ -42,15 +42,15 @@ public class CPlayerSkillSLOW : CPlayerSkill
             ColorMeterial = new Color(0.3f, 0.33f, 1.0f, 1.0f);
         } 
 
-        triggermanager.CreateTrigger(new CTriggerChangeShaderColor(Time.time, m_stInfo.m_fValue1, m_TargetUnit.m_Id, m_TargetUnit.m_VisualID, "m4story/outline", "_Color", ColorMeterial, "_OutlineColor", ColorOutline));
+        triggermanager.CreateTrigger(new CTriggerChangeShaderColor(Time.time, m_stInfo._S_fDuration, m_TargetUnit.iUnitID, m_TargetUnit.iModelShaderLayer, "m4story/outline", "_Color", ColorMeterial, "_OutlineColor", ColorOutline));
 
         // The shader is restored exactly when the colour change ends.
-        triggermanager.CreateTrigger(new CTriggerRestoreShader(Time.time + m_stInfo.m_fValue1, 0, m_TargetUnit.m_Id, m_TargetUnit.m_VisualID));
+        triggermanager.CreateTrigger(new CTriggerRestoreShader(Time.time + m_stInfo._S_fDuration, 0, m_TargetUnit.iUnitID, m_TargetUnit.iModelShaderLayer));
 
         // Animation speed is scaled by m_fValue2 for m_fValue1 seconds.
-        triggermanager.CreateTrigger(new CTriggerAnimSpeed(Time.time, m_stInfo.m_fValue1, m_TargetUnit.m_Id, m_stInfo.m_fValue2));
+        triggermanager.CreateTrigger(new CTriggerAnimSpeed(Time.time, m_stInfo._S_fDuration, m_TargetUnit.iUnitID, m_stInfo._S_fAttr));
 
         // The label is offset from the unit centre by its height along back.
-        uimanager.Add3DText("Prefabs/UI/UISprite_txt_set", m_TargetUnit.m_vCenterPosition + (m_TargetUnit.m_C3DHeight * (Vector3.back)), "slow", false);
+        uimanager.Add3DText("Prefabs/UI/UISprite_txt_set", m_TargetUnit.v3OffsetOrgBoundCenter + (m_TargetUnit.GetHeight() * (Vector3.back)), "slow", false);
     }
 }
