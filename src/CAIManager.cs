@@ -239,24 +239,24 @@ public class CAIManager : CManager
     public void CreatePlayerSkill(CUnit _unit, byte _n_slot)
     {
         // 아이템 슬롯
-        _unit.pc.SelectEquipSkillIndex = _n_slot;
+        _unit.PlayerInfo.m_UseSkillIndex = _n_slot;
 
-        CPlayerInfo.cEquipSkill cES = _unit.pc.GetUseEquipSkill();
+        CPlayerInfo.cEquipSkill cES = _unit.PlayerInfo.GetUseEquipSkill();
         if (cES == null)
             return;
 
 		// 스킬 정보 가져오기
 		CSkillControl cSC = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
-        stSkillInfo cI = cSC.GetSkillInfo(cES.nSkillID);
+        stSkillInfo cI = cSC.GetSkillInfo(cES.m_iSkillID);
         // Skill ID 0 means no skill info was found, so nothing is created.
-        if (cI.n_SkillID == 0)
+        if (cI._S_iIndex == 0)
             return;
 
-        CPlayerSkill _playerSkill = _unit.pc.GetHavePlayerSkill(_unit.pc.SelectEquipSkillIndex);
+        CPlayerSkill _playerSkill = _unit.PlayerInfo.GetHavePlayerSkill(_unit.PlayerInfo.m_UseSkillIndex);
 
         if (_playerSkill == null)
         {
-            switch (cI.e_SkillType)
+            switch (cI._S_eSkillType)
             {
                 case stSkillInfo.e_SkillType.down:
                     _playerSkill = new CPlayerSkillDOWN();
@@ -278,7 +278,7 @@ public class CAIManager : CManager
             _playerSkill.m_manager = this.ManagerList;
 
             _unit.GetAnimatorUser().SetAimPercent(1.0f);
-            _unit.pc.AddSkill(_playerSkill);
+            _unit.PlayerInfo.AddSkill(_playerSkill);
 
             _playerSkill.StartEffect();
             _playerSkill.Start();
@@ -286,10 +286,10 @@ public class CAIManager : CManager
 			//------------------------------------------------
             // 적 스킬이 생성
             //------------------------------------------------
-            if (_unit.neAIType == CSingleton<CClient>.Instance.cEnemyInfo.eAIType)
+            if (_unit.lUnitServerIndex == CSingleton<CClient>.Instance.GameMode.m_lTargetUserID)
             {
                 CUIManager uim = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
-                uim.tri_skillbar.SetColor("skill_bar_fill" + _playerSkill.m_skillInfoEquip.n_SlotIndex + "_" + _playerSkill.m_skillInfoEquip.n_SkillID, Color.red);
+                uim.evt.SetColor("skill_bar_fill" + _playerSkill.m_EquipSkillInfo.m_iSlotNum + "_" + _playerSkill.m_EquipSkillInfo.m_iSkillID, Color.red);
             }
 
         }
@@ -317,9 +317,9 @@ public class CAIManager : CManager
         CPlayerSkill cSkill = null;
         // Null entries in the skill list are skipped. Each skill first places its arrow trail and
         // then updates.
-        for (int i = 0; i < _unit.pc.ListSkill.Count; i++)
+        for (int i = 0; i < _unit.PlayerInfo.m_listPlayerSkill.Count; i++)
         {
-            cSkill = _unit.pc.ListSkill[i];
+            cSkill = _unit.PlayerInfo.m_listPlayerSkill[i];
             if (cSkill == null)
                 continue;
 
