@@ -65,8 +65,8 @@ public class CAIManager : CManager
         // depend_other_skill_card 용
         for (byte i = 0; i < 3; i++)
         {
-            _unit.MonsterInfo.CheckSkillUseType[i] = false;
-            _unit.MonsterInfo.CheckSkillUseNum[i] = 0;
+            _unit.MonsterInfo.m_bSkillActions[i] = false;
+            _unit.MonsterInfo.m_nSkillActionCounters[i] = 0;
         }
 
         CCardControl cCardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);

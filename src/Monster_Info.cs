@@ -169,19 +169,10 @@ public class CMonsterInfo : CUnitInfo {
 	}
 
     //--------------------------------------------------
-    // Route and attack state of CAIManager.
-    public int nPageSkill = 0;                          // 스킬 세트 페이지.
+    // Route state of CAIManager.
     public float fMonsterStateTimer = 0.0f;             // 현재 경로 행동(정지/공격/스킬) 경과 시간.
     public int nMonsterSaveStateCycle = 0;              // reTarget 이전 경로 인덱스.
     public bool bRoutesEnd = false;                     // path 경로 끝 도달.
-    public bool[] CheckSkillUseType = new bool[3];      // depend_other_skill_card 용.
-    public int[] CheckSkillUseNum = new int[3];
-    //--------------------------------------------------
-    // Timers CUnit.UpdatePosition advances every AI tick.
-    public float m_fActionTime = 0.0f;                  // 마지막 공격 후 시간.
-    public float m_fActionRestartTime = 0.0f;
-    public float m_fMonsterSkillCheckTime = 0.0f;
-    public float m_fMonsterWalkTime = 0.0f;             // 타겟 탐색 후 시간.
     //--------------------------------------------------
     // State the monster skills read and write.
     public class cBuffInfo {
