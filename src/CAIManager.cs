@@ -445,7 +445,7 @@ public class CAIManager : CManager
             if (_unit.MonsterInfo.m_lstMonsterSkillEnable[i] == false)
             {
                 //현재 체력 확율
-                if (CDefine.CalPercent(_unit.ExcelInfo.fMaxHP, _unit.UnitInfo.m_fHP) * 100.0f <= _stMonsterSkillSet.listHPSkill[i].hp)
+                if (CDefine.CalPercent(_unit.UnitInfo.MaxHP, _unit.UnitInfo.CUR_HP) * 100.0f <= _stMonsterSkillSet.listHPSkill[i].hp)
                 {
 					// The flag is set before creation, so each must-attack entry fires at most
 					// once per spawn, even if creation returns null.
