@@ -171,7 +171,7 @@ public abstract class CMonsterSkill {
     //--------------------------------------------------------------------------------
     public void StartProcessLinkRange() {
         #region 링크 처리.
-        // nLinkRange is a diameter, so only units within half of it, measured in 2D, are linked.
+        // fLinkRange is a diameter, so only units within half of it, measured in 2D, are linked.
         // Players, this unit itself, dead or deleted units, and units that have the linkImmune
         // skill are skipped.
         if (0 != m_stMonsterSkill.fLinkRange)

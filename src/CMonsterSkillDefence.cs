@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays defence start and mid motions, holds for fHoldTime, then plays the end motion; a hit
+/// Plays defence start and mid motions, holds for the skill time (fTime), then plays the end motion; a hit
 /// during the hold restarts the defence motion unless knockback is running.
 /// </summary>
 public class CMonsterSkillDefence : CMonsterSkill

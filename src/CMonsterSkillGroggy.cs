@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the groggy animation and stun stars for fDurationTime seconds, then returns the owner to
+/// Plays the groggy animation and stun stars for fTime seconds, then returns the owner to
 /// idle.
 /// </summary>
 public class CMonsterSkillGroggy : CMonsterSkill

@@ -25,7 +25,7 @@ public class CMonsterSkillJump : CMonsterSkill
     {
         CTriggerManager triggermanager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
         CMapManager mapmanager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
-        // The regen point is looked up by the numeric value here, but only its name is kept;
+        // The regen point is looked up by the skill's regen index here, but only its name is kept;
         // BeginJump looks it up again by name.
         stMapRegen curMapRegen = mapmanager.GetMapRegen(m_stMonsterSkill.strRegenIndex);
 

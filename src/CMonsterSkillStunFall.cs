@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Plays a fall motion, marks the ground below as a temporary regen point, holds in the mid fall
-/// for fDurationTime, then gets up and walks back to where it started.
+/// for fTime, then gets up and walks back to where it started.
 /// </summary>
 public class CMonsterSkillStunFall : CMonsterSkill
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the teleport start motion with body collision off, hides the owner for fHoldTime after it
+/// Plays the teleport start motion with body collision off, hides the owner for the skill time (fTime) after it
 /// reaches idle, then reappears at the route's position and rejoins that route.
 /// </summary>
 public class CMonsterSkillTeleport : CMonsterSkill

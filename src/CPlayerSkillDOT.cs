@@ -32,7 +32,7 @@ public class CPlayerSkillDOT : CPlayerSkill
         CTriggerManager triggermanager = (CTriggerManager)Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
         CUnitManager unitmanager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-        // Full hit damage scaled by m_fValue2 gives the damage per tick.
+        // Full hit damage scaled by _S_fAttr gives the damage per tick.
         float fDamage = unitmanager.CalcDamage(m_OwnerUnit,
             m_TargetUnit,
             0,
@@ -49,7 +49,7 @@ public class CPlayerSkillDOT : CPlayerSkill
             fDamage = 1;
         }
 
-        // The DoT lasts m_fValue1 seconds.
+        // The DoT lasts _S_fDuration seconds.
         triggermanager.CreateTrigger(new CTriggerDamage(Time.time, m_stInfo._S_fDuration, m_OwnerUnit.iUnitID, m_TargetUnit.iUnitID, fDamage));
     }
 }

@@ -30,7 +30,7 @@ public class CPlayerSkillSLOW : CPlayerSkill
         Color ColorOutline = Color.blue;
         Color ColorMeterial = Color.white;
 
-        // A positive m_fValue4 selects the alternative colour set.
+        // A positive _S_fRange selects the alternative colour set.
         if (m_stInfo._S_fRange > 0)
         {
             ColorOutline = new Color(1.0f, 1.0f, 1.0f, 1.0f);
@@ -47,7 +47,7 @@ public class CPlayerSkillSLOW : CPlayerSkill
         // The shader is restored exactly when the colour change ends.
         triggermanager.CreateTrigger(new CTriggerRestoreShader(Time.time + m_stInfo._S_fDuration, 0, m_TargetUnit.iUnitID, m_TargetUnit.iModelShaderLayer));
 
-        // Animation speed is scaled by m_fValue2 for m_fValue1 seconds.
+        // Animation speed is scaled by _S_fAttr for _S_fDuration seconds.
         triggermanager.CreateTrigger(new CTriggerAnimSpeed(Time.time, m_stInfo._S_fDuration, m_TargetUnit.iUnitID, m_stInfo._S_fAttr));
 
         // The label is offset from the unit centre by its height along back.
