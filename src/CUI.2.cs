@@ -9,51 +9,51 @@ public partial class CUI : MonoBehaviour {
 
 	//	UI를 삭제해 줘야 하는데, 스크립트로 생성된 놈들은 수동으로 해줘야 한다.
 	public bool RemoveDynamicUI( string pcName ) {
-		//	ui가져와서 dyl 에 갖고 있는지 확인, 갖고 있으면 정보 삭제
+		//	ui가져와서 m_UIList 에 갖고 있는지 확인, 갖고 있으면 정보 삭제
 		if (SetUI(pcName) == false)
 			return false;
 
 		// GetComponentsInChildren is called with true, so inactive children are visited too. The
 		// list includes the root itself, which is why each branch compares against the cached
 		// component before destroying anything.
-		Component[] childrens = dyf.GetComponentsInChildren<Component>(true);
+		Component[] childrens = m_TargetUi.GetComponentsInChildren<Component>(true);
 		for (int i = 0; i < childrens.Length; ++i) {
-			if (dyf != childrens[i]) {
-				if (dyl.ContainsKey(childrens[i].name)) {
-					dyl.Remove(childrens[i].name);
+			if (m_TargetUi != childrens[i]) {
+				if (m_UIList.ContainsKey(childrens[i].name)) {
+					m_UIList.Remove(childrens[i].name);
 					GameObject.Destroy(childrens[i].gameObject);
 				}
 			}
 
 			// These entries are only dropped from the dictionary. No GameObject is destroyed for
 			// them.
-			if( dyy.ContainsKey( childrens[i].name ) )
-				dyy.Remove( childrens[i].name );
+			if( m_OriginalUIInfoList.ContainsKey( childrens[i].name ) )
+				m_OriginalUIInfoList.Remove( childrens[i].name );
 
-			if (dyg != childrens[i]) {
-				if (ࢬ.ContainsKey(childrens[i].name)) {
-					ࢬ.Remove(childrens[i].name);
+			if (m_pUIButton != childrens[i]) {
+				if (m_UIButtonList.ContainsKey(childrens[i].name)) {
+					m_UIButtonList.Remove(childrens[i].name);
 					GameObject.Destroy(childrens[i].gameObject);
 				}
 			}
 
-			if (dyh != childrens[i]) {
-				if (ࡳ.ContainsKey(childrens[i].name)) {
-					ࡳ.Remove(childrens[i].name);
+			if (m_pUIJoystick != childrens[i]) {
+				if (m_UIJoystickList.ContainsKey(childrens[i].name)) {
+					m_UIJoystickList.Remove(childrens[i].name);
 					GameObject.Destroy(childrens[i].gameObject);
 				}
 			}
 
-			if (dyi != childrens[i]) {
-				if (ࢊ.ContainsKey(childrens[i].name)) {
-					ࢊ.Remove(childrens[i].name);
+			if (m_pUIDraggablePanel != childrens[i]) {
+				if (m_UIDraggablePanelList.ContainsKey(childrens[i].name)) {
+					m_UIDraggablePanelList.Remove(childrens[i].name);
 					GameObject.Destroy(childrens[i].gameObject);
 				}
 			}
 
-			if (dyj != childrens[i]) {
-				if (ࢱ.ContainsKey(childrens[i].name)) {
-					ࢱ.Remove(childrens[i].name);
+			if (m_pUIButtonMessage != childrens[i]) {
+				if (m_UIButtonMessageList.ContainsKey(childrens[i].name)) {
+					m_UIButtonMessageList.Remove(childrens[i].name);
 					GameObject.Destroy(childrens[i].gameObject);
 				}
 			}
@@ -61,42 +61,42 @@ public partial class CUI : MonoBehaviour {
 
 		// The root is handled after its children, so the loop above never destroys the object it
 		// is still walking.
-		if (dyl.ContainsKey(pcName)) {
-			dyl.Remove(pcName);
-			GameObject.Destroy(dyf.gameObject);
+		if (m_UIList.ContainsKey(pcName)) {
+			m_UIList.Remove(pcName);
+			GameObject.Destroy(m_TargetUi.gameObject);
 		}
 
-		if( dyy.ContainsKey( pcName ) )
-			dyy.Remove( pcName );
+		if( m_OriginalUIInfoList.ContainsKey( pcName ) )
+			m_OriginalUIInfoList.Remove( pcName );
 
-		if (ࢬ.ContainsKey(pcName)) {
-			ࢬ.Remove(pcName);
-			GameObject.Destroy(dyg.gameObject);
+		if (m_UIButtonList.ContainsKey(pcName)) {
+			m_UIButtonList.Remove(pcName);
+			GameObject.Destroy(m_pUIButton.gameObject);
 		}
 
-		if (ࡳ.ContainsKey(pcName)) {
-			ࡳ.Remove(pcName);
-			GameObject.Destroy(dyh.gameObject);
+		if (m_UIJoystickList.ContainsKey(pcName)) {
+			m_UIJoystickList.Remove(pcName);
+			GameObject.Destroy(m_pUIJoystick.gameObject);
 		}
 
-		if (ࢊ.ContainsKey(pcName)) {
-			ࢊ.Remove(pcName);
-			GameObject.Destroy(dyi.gameObject);
+		if (m_UIDraggablePanelList.ContainsKey(pcName)) {
+			m_UIDraggablePanelList.Remove(pcName);
+			GameObject.Destroy(m_pUIDraggablePanel.gameObject);
 		}
 
-		if (ࢱ.ContainsKey(pcName)) {
-			ࢱ.Remove(pcName);
-			GameObject.Destroy(dyj.gameObject);
+		if (m_UIButtonMessageList.ContainsKey(pcName)) {
+			m_UIButtonMessageList.Remove(pcName);
+			GameObject.Destroy(m_pUIButtonMessage.gameObject);
 		}
 
 		// Every cached lookup is cleared. Otherwise the next Set call with the same name would
 		// return a component that was just destroyed.
-		dyf = null;
-		dyg = null;
-		dyh = null;
-		dyi = null;
-		dyj = null;
-		dyk = null;
+		m_TargetUi = null;
+		m_pUIButton = null;
+		m_pUIJoystick = null;
+		m_pUIDraggablePanel = null;
+		m_pUIButtonMessage = null;
+		m_pAnimation = null;
 
 		return true;
 	}
@@ -510,28 +510,28 @@ public partial class CUI : MonoBehaviour {
 	public Texture2D GetTexture2D(string pcName) {
 		// Textures are cached by name after the first load. A load that returns null is cached as
 		// null too, so later calls return null without loading again.
-		if (!dyx.ContainsKey(pcName)) {
-			dyx.Add(pcName, (Texture2D)ResourceSwitcher.Load(pcName));
+		if (!m_texture2DList.ContainsKey(pcName)) {
+			m_texture2DList.Add(pcName, (Texture2D)ResourceSwitcher.Load(pcName));
 			
 		}
-		return dyx[pcName];
+		return m_texture2DList[pcName];
 	}
 
 	public void ClearTexture2D() {
 		// Keys are copied first because a Dictionary cannot be changed while it is being
 		// enumerated.
 		List<string> tmpList = new List<string>();
-		foreach (string key in dyx.Keys) {
+		foreach (string key in m_texture2DList.Keys) {
 			tmpList.Add(key);
 		}
 
 		for (int i = 0; i < tmpList.Count; ++i) {
-			dyx[tmpList[i]] = null;
+			m_texture2DList[tmpList[i]] = null;
 			
 			
-			dyx.Remove(tmpList[i]);
+			m_texture2DList.Remove(tmpList[i]);
 		}
-		dyx.Clear();
+		m_texture2DList.Clear();
         tmpList.Clear();
         tmpList = null;
 	}
@@ -541,19 +541,19 @@ public partial class CUI : MonoBehaviour {
 	//
 	///////////////////////////////////////////////////////////////////////////////////
 	public void ClearOriginalUIInfo() {
-		// Keys are copied first because dyy cannot be changed while it is being enumerated.
+		// Keys are copied first because m_OriginalUIInfoList cannot be changed while it is being enumerated.
 		List<string> tmpList = new List<string>();
-		foreach( string key in dyy.Keys ) {
+		foreach( string key in m_OriginalUIInfoList.Keys ) {
 			tmpList.Add( key );
 		}
 
 		for( int i=0; i<tmpList.Count; ++i ) {
-			dyy[ tmpList[i] ] = null;
+			m_OriginalUIInfoList[ tmpList[i] ] = null;
 			
 			
-			dyy.Remove( tmpList[i] );
+			m_OriginalUIInfoList.Remove( tmpList[i] );
 		}
-		dyy.Clear();
+		m_OriginalUIInfoList.Clear();
         tmpList.Clear();
         tmpList = null;
 	}
@@ -600,8 +600,8 @@ public partial class CUI : MonoBehaviour {
 	/// place and returns false.
 	/// </summary>
 	public bool AddUI(Component component) {
-		if (!dyl.ContainsKey(component.name)) {
-			dyl.Add(component.name, component);
+		if (!m_UIList.ContainsKey(component.name)) {
+			m_UIList.Add(component.name, component);
 			return true;
 		}
 		return false;
@@ -609,31 +609,31 @@ public partial class CUI : MonoBehaviour {
 
 	public Component GetUI(string pcName) {
 		if (SetUI(pcName))
-			return dyl[pcName];
+			return m_UIList[pcName];
 		return null;
 	}
 
 	public Component GetUIButton(string pcName) {
 		if (SetUIButton(pcName))
-			return ࢬ[pcName];
+			return m_UIButtonList[pcName];
 		return null;
 	}
 
 	public Component GetUIJoystick(string pcName) {
 		if (SetUIJoystick(pcName))
-			return ࡳ[pcName];
+			return m_UIJoystickList[pcName];
 		return null;
 	}
 
 	public Component GetUIDraggablePanel(string pcName) {
 		if (SetUIDraggablePanel(pcName))
-			return ࢊ[pcName];
+			return m_UIDraggablePanelList[pcName];
 		return null;
 	}
 
 	public Component GetUIButtonMessage(string pcName, UIButtonMessage.Trigger eTrigger = UIButtonMessage.Trigger.OnClick) {
 		if (SetUIButtonMessage(pcName, eTrigger))
-			return ࢱ[pcName][eTrigger];
+			return m_UIButtonMessageList[pcName][eTrigger];
 		return null;
 	}
 
@@ -643,7 +643,7 @@ public partial class CUI : MonoBehaviour {
 	/// </summary>
 	public Component GetSubUI(string ptName, string pcName, Type type) {
 		if (SetUI(ptName)) {
-			Component[] childrens = dyl[ptName].GetComponentsInChildren<Component>(true);
+			Component[] childrens = m_UIList[ptName].GetComponentsInChildren<Component>(true);
 			for (int i = 0; i < childrens.Length; ++i) {
 				if (childrens[i].name == pcName && childrens[i].GetType() == type)
 					return childrens[i];
@@ -682,55 +682,55 @@ public partial class CUI : MonoBehaviour {
 	//
 	///////////////////////////////////////////////////////////////////////////////////
 	private bool SetUI(string pcName) {
-		if (dyl == null)
+		if (m_UIList == null)
 			return false;
 
-		if (dyf != null && dyf.name == pcName)
+		if (m_TargetUi != null && m_TargetUi.name == pcName)
 			return true;
 
-		dyf = null;
+		m_TargetUi = null;
 
-		if (dyl.ContainsKey(pcName)) {
-			dyf = dyl[pcName];
+		if (m_UIList.ContainsKey(pcName)) {
+			m_TargetUi = m_UIList[pcName];
 			return true;
 		}
 		return false;
 	}
 
 	private bool SetUIButton(string pcName) {
-		if (dyg != null && dyg.name == pcName)
+		if (m_pUIButton != null && m_pUIButton.name == pcName)
 			return true;
 
-		dyg = null;
+		m_pUIButton = null;
 
-		if (ࢬ.ContainsKey(pcName)) {
-			dyg = ࢬ[pcName];
+		if (m_UIButtonList.ContainsKey(pcName)) {
+			m_pUIButton = m_UIButtonList[pcName];
 			return true;
 		}
 		return false;
 	}
 
 	private bool SetUIJoystick(string pcName) {
-		if (dyh != null && dyh.name == pcName)
+		if (m_pUIJoystick != null && m_pUIJoystick.name == pcName)
 			return true;
 
-		dyh = null;
+		m_pUIJoystick = null;
 
-		if (ࡳ.ContainsKey(pcName)) {
-			dyh = ࡳ[pcName];
+		if (m_UIJoystickList.ContainsKey(pcName)) {
+			m_pUIJoystick = m_UIJoystickList[pcName];
 			return true;
 		}
 		return false;
 	}
 
 	private bool SetUIDraggablePanel(string pcName) {
-		if (dyi != null && dyi.name == pcName)
+		if (m_pUIDraggablePanel != null && m_pUIDraggablePanel.name == pcName)
 			return true;
 
-		dyi = null;
+		m_pUIDraggablePanel = null;
 
-		if (ࢊ.ContainsKey(pcName)) {
-			dyi = ࢊ[pcName];
+		if (m_UIDraggablePanelList.ContainsKey(pcName)) {
+			m_pUIDraggablePanel = m_UIDraggablePanelList[pcName];
 			return true;
 		}
 		return false;
@@ -740,14 +740,14 @@ public partial class CUI : MonoBehaviour {
 	/// Entries are keyed by name and then by trigger. The cache is used only when both match.
 	/// </summary>
 	private bool SetUIButtonMessage(string pcName, UIButtonMessage.Trigger eTrigger = UIButtonMessage.Trigger.OnClick) {
-		if (dyj != null && dyj.name == pcName && dyj.trigger == eTrigger)
+		if (m_pUIButtonMessage != null && m_pUIButtonMessage.name == pcName && m_pUIButtonMessage.trigger == eTrigger)
 			return true;
 
-		dyj = null;
+		m_pUIButtonMessage = null;
 
-		if (ࢱ.ContainsKey(pcName)) {
-			if (ࢱ[pcName].ContainsKey(eTrigger)) {
-				dyj = ࢱ[pcName][eTrigger];
+		if (m_UIButtonMessageList.ContainsKey(pcName)) {
+			if (m_UIButtonMessageList[pcName].ContainsKey(eTrigger)) {
+				m_pUIButtonMessage = m_UIButtonMessageList[pcName][eTrigger];
 				return true;
 			}
 		}
@@ -755,19 +755,19 @@ public partial class CUI : MonoBehaviour {
 	}
 
 	private Animation GetAnimation(string pcName) {
-		if (dym.ContainsKey(pcName))
-			return dym[pcName];
+		if (m_animationList.ContainsKey(pcName))
+			return m_animationList[pcName];
 		return null;
 	}
 
 	private bool SetAnimation(string pcName) {
-		if (dyk != null && dyk.name == pcName)
+		if (m_pAnimation != null && m_pAnimation.name == pcName)
 			return true;
 
-		dyk = null;
+		m_pAnimation = null;
 
-		if (dym.ContainsKey(pcName)) {
-			dyk = dym[pcName];
+		if (m_animationList.ContainsKey(pcName)) {
+			m_pAnimation = m_animationList[pcName];
 			return true;
 		}
 		return false;
@@ -777,23 +777,23 @@ public partial class CUI : MonoBehaviour {
 		if (!SetAnimation(pcName))
 			return;
 
-		// Each play is also recorded in ࢇ, so repeated calls add repeated entries.
-		dyk.Play(pcAnimationName);
-		ࢇ.Add(new CAnimationUI(pcName, pcAnimationName));
+		// Each play is also recorded in m_lstAnimation, so repeated calls add repeated entries.
+		m_pAnimation.Play(pcAnimationName);
+		m_lstAnimation.Add(new CAnimationUI(pcName, pcAnimationName));
 	}
 
 	public void AnimationStop(string pcName, string pcAnimationName) {
 		if (!SetAnimation(pcName))
 			return;
 
-		dyk.Stop(pcAnimationName);
+		m_pAnimation.Stop(pcAnimationName);
 	}
 
 	public bool AnimationIsPlaying(string pcName, string pcAnimationName) {
 		if (!SetAnimation(pcName))
 			return false;
 
-		return dyk.IsPlaying(pcAnimationName);
+		return m_pAnimation.IsPlaying(pcAnimationName);
 	}
 
 	public float AnimationLength(string pcName, string pcAnimationName) {
@@ -801,21 +801,21 @@ public partial class CUI : MonoBehaviour {
 			return 0.0f;
 
 		// The clip is looked up by name. An unknown clip name gives a null state here.
-		return dyk[pcAnimationName].length;
+		return m_pAnimation[pcAnimationName].length;
 	}
 
 	public float AnimationTime(string pcName, string pcAnimationName) {
 		if (!SetAnimation(pcName))
 			return 0.0f;
 
-		return dyk[pcAnimationName].time;
+		return m_pAnimation[pcAnimationName].time;
 	}
 
 	public void AnimationTime(string pcName, string pcAnimationName, float pfTime) {
 		if (!SetAnimation(pcName))
 			return;
 
-		dyk[pcAnimationName].time = pfTime;
+		m_pAnimation[pcAnimationName].time = pfTime;
 	}
 
 	/// <summary>
@@ -883,7 +883,7 @@ public partial class CUI : MonoBehaviour {
 	/// Start and end are absolute times from Time.time. Example: with a delay of 1 and a time of 2
 	/// at time 10, the rotation runs from 11 to 13. Without pbForce, an existing rotation for the
 	/// name is replaced. With pbForce, a second entry is added under the name plus the shared
-	/// counter dyw.
+	/// counter m_iRotatingUICount.
 	/// </summary>
 	public bool AddRotatingUI(string pcName, float pfRotatingDelay, float pfRotatingTime, bool pbRotatingForward, bool pbRotatingToX, bool pbRotatingToY, bool pbRotatingToZ, bool pbIgnoreImpact, bool pbForce) {
 		if (!SetUI(pcName))
@@ -891,7 +891,7 @@ public partial class CUI : MonoBehaviour {
 
 		CRotatingUI sRotatingUI = new CRotatingUI();
 
-		sRotatingUI.m_t						= dyf;
+		sRotatingUI.m_t						= m_TargetUi;
 		sRotatingUI.m_rotating_start_time	= Time.time + pfRotatingDelay;
 		sRotatingUI.m_rotating_end_time		= Time.time + pfRotatingDelay + pfRotatingTime;
 		sRotatingUI.m_rotating_forward		= pbRotatingForward;
@@ -904,16 +904,16 @@ public partial class CUI : MonoBehaviour {
 		sRotatingUI.m_original_angle		= sRotatingUI.m_t.transform.localEulerAngles;
 
 		if (!pbForce) {
-			if (ࠃ.ContainsKey(dyf.name)) {
-				ࠃ[dyf.name] = null;
-				ࠃ.Remove(dyf.name);
+			if (m_RotatingUIList.ContainsKey(m_TargetUi.name)) {
+				m_RotatingUIList[m_TargetUi.name] = null;
+				m_RotatingUIList.Remove(m_TargetUi.name);
 			}
 		}
 
-		if (!ࠃ.ContainsKey(dyf.name))
-			ࠃ.Add(dyf.name, sRotatingUI);
+		if (!m_RotatingUIList.ContainsKey(m_TargetUi.name))
+			m_RotatingUIList.Add(m_TargetUi.name, sRotatingUI);
 		else
-			ࠃ.Add(dyf.name + dyw++, sRotatingUI);
+			m_RotatingUIList.Add(m_TargetUi.name + m_iRotatingUICount++, sRotatingUI);
 		return true;
 	}
 
@@ -930,7 +930,7 @@ public partial class CUI : MonoBehaviour {
 
 		CRotatingUI sRotatingUI = new CRotatingUI();
 
-		sRotatingUI.m_t						= dyf;
+		sRotatingUI.m_t						= m_TargetUi;
 		sRotatingUI.m_rotating_start_time	= Time.time + pfRotatingDelay;
 		sRotatingUI.m_rotating_end_time		= Time.time + pfRotatingDelay + pfRotatingTime;
 		sRotatingUI.m_rotating_tx			= pnRotatingTX;
@@ -943,68 +943,68 @@ public partial class CUI : MonoBehaviour {
 		sRotatingUI.m_original_angle		= sRotatingUI.m_t.transform.localEulerAngles;
 
 		if (!pbForce) {
-			if (ࠃ.ContainsKey(dyf.name)) {
-				ࠃ[dyf.name] = null;
-				ࠃ.Remove(dyf.name);
+			if (m_RotatingUIList.ContainsKey(m_TargetUi.name)) {
+				m_RotatingUIList[m_TargetUi.name] = null;
+				m_RotatingUIList.Remove(m_TargetUi.name);
 			}
 		}
 
-		if (!ࠃ.ContainsKey(dyf.name))
-			ࠃ.Add(dyf.name, sRotatingUI);
+		if (!m_RotatingUIList.ContainsKey(m_TargetUi.name))
+			m_RotatingUIList.Add(m_TargetUi.name, sRotatingUI);
 		else
-			ࠃ.Add(dyf.name + dyw++, sRotatingUI);
+			m_RotatingUIList.Add(m_TargetUi.name + m_iRotatingUICount++, sRotatingUI);
 		return true;
 	}
 
 	/// <summary>
-	/// Removes entries stored under the name plus a numeric suffix from 0 to dyw.
+	/// Removes entries stored under the name plus a numeric suffix from 0 to m_iRotatingUICount.
 	/// </summary>
 	public void DeleteRotatingUI(string pcName) {
 		if (!SetUI(pcName))
 			return;
 
-		for (int i = 0; i <= dyw; ++i) {
-			if (ࠃ.ContainsKey(dyf.name + i)) {
-				ࠃ[dyf.name + i] = null;
-				ࠃ.Remove(dyf.name + i);
+		for (int i = 0; i <= m_iRotatingUICount; ++i) {
+			if (m_RotatingUIList.ContainsKey(m_TargetUi.name + i)) {
+				m_RotatingUIList[m_TargetUi.name + i] = null;
+				m_RotatingUIList.Remove(m_TargetUi.name + i);
 			}
 		}
 	}
 
 	public void ClearRotatingUI() {
 		List<string> tmpList = new List<string>();
-		foreach(string key in ࠃ.Keys) {
+		foreach(string key in m_RotatingUIList.Keys) {
 			tmpList.Add(key);
 		}
 
 		for( int i=0; i<tmpList.Count; ++i ) {
-			ࠃ[tmpList[i]] = null;
+			m_RotatingUIList[tmpList[i]] = null;
 			
 			
-			ࠃ.Remove(tmpList[i]);
+			m_RotatingUIList.Remove(tmpList[i]);
 		}
-		ࠃ.Clear();
+		m_RotatingUIList.Clear();
 		tmpList.Clear();
 		tmpList = null;
 
 		// The pending-removal list is also emptied, so stale keys are not removed on the next
 		// update.
-		for( int i = 0; i < dyq.Count; ++i ) {
-			dyq[i] = null;
+		for( int i = 0; i < m_lstRotatingTrigger.Count; ++i ) {
+			m_lstRotatingTrigger[i] = null;
 		}
-		dyq.Clear();
+		m_lstRotatingTrigger.Clear();
 	}
 
 	private void UpdateRotatingUI() {
 		CRotatingUI rotating;
 
-		// Finished or dead entries are collected in dyq and removed after the loop, because the
+		// Finished or dead entries are collected in m_lstRotatingTrigger and removed after the loop, because the
 		// dictionary cannot change during enumeration.
-		foreach( string key in ࠃ.Keys ) {
-			rotating = ࠃ[key];
+		foreach( string key in m_RotatingUIList.Keys ) {
+			rotating = m_RotatingUIList[key];
 
 			if (rotating == null || rotating.m_t == null) {
-				dyq.Add(key);
+				m_lstRotatingTrigger.Add(key);
 				continue;
 			}
 
@@ -1013,7 +1013,7 @@ public partial class CUI : MonoBehaviour {
 			if (rotating.m_rotating_end_time < Time.time) {
 				rotating.m_t.transform.localEulerAngles = rotating.m_original_angle;
 
-				dyq.Add(key);
+				m_lstRotatingTrigger.Add(key);
 			}
 			else if (rotating.m_rotating_start_time <= Time.time) {
 				if (!rotating.m_rotating_forward) {
@@ -1113,11 +1113,11 @@ public partial class CUI : MonoBehaviour {
 			}
 		}
 
-		for( int i=0; i<dyq.Count; ++i ) {
-			ࠃ[ dyq[i] ] = null;
-			ࠃ.Remove(dyq[i]);
+		for( int i=0; i<m_lstRotatingTrigger.Count; ++i ) {
+			m_RotatingUIList[ m_lstRotatingTrigger[i] ] = null;
+			m_RotatingUIList.Remove(m_lstRotatingTrigger[i]);
 		}
-		dyq.Clear();
+		m_lstRotatingTrigger.Clear();
 	}
 
 	public bool AddMovingUI(string pcName, float pfMovingDelay, float pfMovingTime, E_MOVING_UI_POSITION eMovingPosition, Vector3 vecPositionPx) {
@@ -1133,7 +1133,7 @@ public partial class CUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Timing works like AddRotatingUI. Duplicates under pbForce use the separate counter ࠆ.
+	/// Timing works like AddRotatingUI. Duplicates under pbForce use the separate counter m_iMovingUICount.
 	/// </summary>
 	public bool AddMovingUI(string pcName, float pfMovingDelay, float pfMovingTime, E_MOVING_UI_POSITION eMovingPosition, float pfMovingPx, bool pbMoveBackPosition, bool pbIgnoreImpact, bool pbForce, Vector3 vecPositionPx) {
 		if (!SetUI(pcName))
@@ -1141,7 +1141,7 @@ public partial class CUI : MonoBehaviour {
 
 		CMovingUI sMovingUI = new CMovingUI();
 
-		sMovingUI.m_t						= dyf;		// dyf 에 대해서, SetUI( pcName )
+		sMovingUI.m_t						= m_TargetUi;		// m_TargetUi 에 대해서, SetUI( pcName )
 
 		sMovingUI.m_moving_start_time		= Time.time + pfMovingDelay;					// pfMovingDelay 가 지나면, Moving이 시작한다.
 		sMovingUI.m_moving_end_time			= Time.time + pfMovingDelay + pfMovingTime;		//	시간이 얼마나 걸릴 것인가를 계산함
@@ -1156,16 +1156,16 @@ public partial class CUI : MonoBehaviour {
 		sMovingUI.m_position_px				= vecPositionPx;
 
 		if (!pbForce) {
-			if (dyp.ContainsKey(dyf.name)) {
-				dyp[dyf.name] = null;
-				dyp.Remove(dyf.name);
+			if (m_MovingUIList.ContainsKey(m_TargetUi.name)) {
+				m_MovingUIList[m_TargetUi.name] = null;
+				m_MovingUIList.Remove(m_TargetUi.name);
 			}
 		}
 
-		if (!dyp.ContainsKey(dyf.name))
-			dyp.Add(dyf.name, sMovingUI);
+		if (!m_MovingUIList.ContainsKey(m_TargetUi.name))
+			m_MovingUIList.Add(m_TargetUi.name, sMovingUI);
 		else
-			dyp.Add(dyf.name + ࠆ++, sMovingUI);
+			m_MovingUIList.Add(m_TargetUi.name + m_iMovingUICount++, sMovingUI);
 
 		Vector3 position;
 
@@ -1187,7 +1187,7 @@ public partial class CUI : MonoBehaviour {
 			case E_MOVING_UI_POSITION.E_TOP_RIGHT:		position.y += pfMovingPx; position.x += pfMovingPx;	break;
 			}
 
-			dyf.transform.localPosition = position;
+			m_TargetUi.transform.localPosition = position;
 		}
 
 		return true;

@@ -276,6 +276,7 @@ public partial class CUI : MonoBehaviour
 	public void AddPopupUI(string _strPopupName)
 	{
 		this.m_lstPopupUI.Add(_strPopupName);
+		this.m_strPopupName = _strPopupName;
 	}
 
 	public bool RestPopupUI()
@@ -439,39 +440,39 @@ public partial class CUI : MonoBehaviour
         if (!string.IsNullOrEmpty(_strKey))
         {
             string str = CLocalization.Get(_strKey);
-            this.AddLocalizeComp(this.m_goComponent, _strKey);
+            this.AddLocalizeComp(this.m_TargetUi, _strKey);
 
             if (null != str)
                 _strText = str;
         }
         else
         {
-            this.RemoveLocalizeComp(this.m_goComponent);
+            this.RemoveLocalizeComp(this.m_TargetUi);
         }
 
         if (_strText != null)
-            ((UILabel)this.m_goComponent).text = _strText;
+            ((UILabel)this.m_TargetUi).text = _strText;
     }
 
     public string GetUILabelText(string _strObjName)
     {
         if (false == this.SetUI(_strObjName)) return string.Empty;
 
-        return ((UILabel)this.m_goComponent).text;
+        return ((UILabel)this.m_TargetUi).text;
     }
 
     public void SetUILabelFont(string _strObjName, UIFont font)
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UILabel)this.m_goComponent).font = font;
+        ((UILabel)this.m_TargetUi).font = font;
     }
 
     public UIFont GetUILabelFont(string _strObjName)
     {
         if (false == this.SetUI(_strObjName)) return null;
 
-        return ((UILabel)this.m_goComponent).font; 
+        return ((UILabel)this.m_TargetUi).font; 
     }
 
     // ------ textGet ------
@@ -479,7 +480,7 @@ public partial class CUI : MonoBehaviour
     {
         if (false == this.SetUI(_strObjName)) return string.Empty;
 
-        return ((UILabel)this.m_goComponent).text;
+        return ((UILabel)this.m_TargetUi).text;
     }
 
     // ------ getLabelWidth ------
@@ -487,7 +488,7 @@ public partial class CUI : MonoBehaviour
     {
         if (false == this.SetUI(_strObjName)) return 0.0f;
 
-        return ((UILabel)this.m_goComponent).printedSize.x;
+        return ((UILabel)this.m_TargetUi).printedSize.x;
     }
     
     // ------ getLabelHeight ------
@@ -495,7 +496,7 @@ public partial class CUI : MonoBehaviour
     {
         if (false == this.SetUI(_strObjName)) return 0.0f;
 
-        return ((UILabel)this.m_goComponent).printedSize.y;
+        return ((UILabel)this.m_TargetUi).printedSize.y;
     }
 
     // ------ UI SpriteColor ------
@@ -503,14 +504,14 @@ public partial class CUI : MonoBehaviour
     {
         if (false == this.SetUI(_strName)) return Color.white;
 
-        return ((UIWidget)this.m_goComponent).color;
+        return ((UIWidget)this.m_TargetUi).color;
     }
 
     public void SetUISpriteColor(string _strName, Color color)
     {
         if (false == this.SetUI(_strName)) return;
 
-        ((UIWidget)this.m_goComponent).color = color;
+        ((UIWidget)this.m_TargetUi).color = color;
     }
 
     // ------ CheckBox ------
@@ -520,14 +521,14 @@ public partial class CUI : MonoBehaviour
         // it shown or hidden to match the new state.
         if (false == this.SetUI(_strObjName)) return;
 
-        UICheckbox component = (UICheckbox)this.m_goComponent;
+        UICheckbox component = (UICheckbox)this.m_TargetUi;
 
         if(component.checkSprite != null)
         {
             COriginalUIInfo uiInfo = this.GetOriginalUIInfo(component.checkSprite.name);
 
             if (uiInfo != null)
-                uiInfo.m_color.a = (_bCheck == true ? 1.0f : 0.0f);
+                uiInfo.m_Color.a = (_bCheck == true ? 1.0f : 0.0f);
         }
 
         component.isChecked = _bCheck;
@@ -537,14 +538,14 @@ public partial class CUI : MonoBehaviour
     {
         if (false == this.SetUI(_strObjName)) return false;
 
-        return ((UICheckbox)this.m_goComponent).isChecked;
+        return ((UICheckbox)this.m_TargetUi).isChecked;
     }
 
     public void SetUICheckboxTweenTime(string _strObjName, float _fTweenTime)
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UICheckbox)this.m_goComponent).checkSpriteTweenTime = _fTweenTime;
+        ((UICheckbox)this.m_TargetUi).checkSpriteTweenTime = _fTweenTime;
     }
 
     // ------ UI Sprite  ------
@@ -552,49 +553,49 @@ public partial class CUI : MonoBehaviour
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UISprite)this.m_goComponent).atlas = ptrUIAtlas;
+        ((UISprite)this.m_TargetUi).atlas = ptrUIAtlas;
     }
 
     public void EditUISprite(string _strObjName, string _strValue)
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UISprite)this.m_goComponent).spriteName = _strValue;
+        ((UISprite)this.m_TargetUi).spriteName = _strValue;
     }
 
     public void EditUISpriteType(string _strObjName, UISprite.Type _type)
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UISprite)this.m_goComponent).type = _type;
+        ((UISprite)this.m_TargetUi).type = _type;
     }
 
     public void EditUISpriteFillDirection(string _strObjName, UISprite.FillDirection _FillDirection)
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UISprite)this.m_goComponent).fillDirection = _FillDirection;
+        ((UISprite)this.m_TargetUi).fillDirection = _FillDirection;
     }
 
     public void EditUISpriteInvert(string _strObjName, bool _bInvert)
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UISprite)this.m_goComponent).invert = _bInvert;
+        ((UISprite)this.m_TargetUi).invert = _bInvert;
     }
 
     public void EditUISpriteFillAmount(string _strObjName, float _fValue)
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UISprite)this.m_goComponent).fillAmount = _fValue;
+        ((UISprite)this.m_TargetUi).fillAmount = _fValue;
     }
 
     public string GetUISpriteName(string _strObjName)
     {
         if (false == this.SetUI(_strObjName)) return string.Empty;
 
-        return ((UISprite)this.m_goComponent).spriteName;
+        return ((UISprite)this.m_TargetUi).spriteName;
     }
     
     // ------ UI Panel ------
@@ -602,21 +603,21 @@ public partial class CUI : MonoBehaviour
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UIPanel)this.m_goComponent).alpha = _fValue;
+        ((UIPanel)this.m_TargetUi).alpha = _fValue;
     }
 
-    public void SetUIGridRepositionNow(string _strObjName, bool _bNow)
+    public void SetUIGridRepositionNow(string _strObjName, bool _bNow = true)
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UIGrid)this.m_goComponent).repositionNow = _bNow;
+        ((UIGrid)this.m_TargetUi).repositionNow = _bNow;
     }
 
     public bool GetSpringPanelEnable(string _strObjName)
     {
         if (false == this.SetUI(_strObjName)) return false;
 
-        SpringPanel component = (SpringPanel)((UIPanel)this.m_goComponent).GetComponent(typeof(SpringPanel));
+        SpringPanel component = (SpringPanel)((UIPanel)this.m_TargetUi).GetComponent(typeof(SpringPanel));
 
         if (component == null)
             return false;
@@ -630,35 +631,35 @@ public partial class CUI : MonoBehaviour
         if (null == t2DTexture) return;
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UITexture)this.m_goComponent).mainTexture = t2DTexture;
+        ((UITexture)this.m_TargetUi).mainTexture = t2DTexture;
     }
 
 	public void EditUITexture(string _strObjName, string _strPath)
 	{
 		if (false == this.SetUI(_strObjName)) return;
 
-        ((UITexture)this.m_goComponent).mainTexture = (Texture2D)ResourceSwitcher.Load(_strPath, typeof(Texture2D));
+        ((UITexture)this.m_TargetUi).mainTexture = (Texture2D)ResourceSwitcher.Load(_strPath, typeof(Texture2D));
 	}
 
 	public Vector2 GetUIJoystickPosition(string _strObjName)
 	{
 		if (false == this.SetUIJoystick(_strObjName)) return Vector2.zero;
 
-		return this.m_comUIJoystick.position;
+		return this.m_pUIJoystick.position;
 	}
 
 	public int GetUIJoystickTabCount(string _strObjName)
 	{
 		if (false == this.SetUIJoystick(_strObjName)) return 0;
 
-		return this.m_comUIJoystick.tapCount;
+		return this.m_pUIJoystick.tapCount;
 	}
 
 	public bool GetUIButtonPressed(string _strObjName)
 	{// UI_Check
 		if (false == this.SetUIButton(_strObjName)) return false;
 
-		return this.m_comUIButton.isPressed;
+		return this.m_pUIButton.isPressed;
 	}
 
 	/// <summary>
@@ -669,11 +670,11 @@ public partial class CUI : MonoBehaviour
 	{// UI_Check
 		if (false == this.SetUIButton(_strObjName)) return;
 
-		this.m_comUIButton.enabled_user = _bState;
+		this.m_pUIButton.enabled_user = _bState;
 
 		if (_bAllContainer)
 		{
-			Component[] components = this.m_comUIButton.GetComponentsInChildren<Component>(true);
+			Component[] components = this.m_pUIButton.GetComponentsInChildren<Component>(true);
 
 			for (int i = 0; i < components.Length; i++)
 			{
@@ -688,7 +689,7 @@ public partial class CUI : MonoBehaviour
         }
         else
         {
-            this.SetColor(_strObjName, this.m_comUIButton.grayColor, _bAllContainer);
+            this.SetColor(_strObjName, this.m_pUIButton.grayColor, _bAllContainer);
         }
 	}
 
@@ -697,8 +698,8 @@ public partial class CUI : MonoBehaviour
         // UI_Check
         if (false == this.SetUIButton(_strObjName)) return;
 
-        this.m_comUIButton.enabled_user = false;
-        this.m_comUIButton.UpdateColor(false, true);
+        this.m_pUIButton.enabled_user = false;
+        this.m_pUIButton.UpdateColor(false, true);
     }
 
     /// <summary>
@@ -711,14 +712,14 @@ public partial class CUI : MonoBehaviour
 
         if (false == this.SetUIDraggablePanel(_strObjName)) return;
 
-        this.m_comUIDraggablePanel.MoveAbsoluteUser(_vecPos);
+        this.m_pUIDraggablePanel.MoveAbsoluteUser(_vecPos);
     }
 
     public Vector3 GetUIDraggablePanelLastPos(string _strObjName)
     {
         if (false == this.SetUIDraggablePanel(_strObjName)) return Vector3.zero;
 
-        return this.m_comUIDraggablePanel.LastPos;
+        return this.m_pUIDraggablePanel.LastPos;
     }
 
     public IEnumerator UIDraggablePanelRestrictWithinBoundsForce(string _strObjName, float _fMsgTime)
@@ -733,7 +734,7 @@ public partial class CUI : MonoBehaviour
     {
         if (false == this.SetUI(_strObjName)) return;
 
-        ((UISlider)this.m_goComponent).value = value;
+        ((UISlider)this.m_TargetUi).value = value;
     }
 
     #endregion

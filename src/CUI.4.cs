@@ -194,7 +194,7 @@ public partial class CUI : MonoBehaviour
             shareRewardType = (int)shareData;
 
         string filePath = System.IO.Path.Combine(Application.persistentDataPath, "temp_screen_shot.png");
-        StartCoroutine(ShareImage(filePath, (CUnitControl.E_SHARE_REWARD_TYPE)shareRewardType));
+        StartCoroutine(ShowShareImage(filePath, (CUnitControl.E_SHARE_REWARD_TYPE)shareRewardType));
     }
 
     protected virtual void EH_btn_ShareImage_Facebook(object sender)
@@ -463,12 +463,12 @@ public partial class CUI : MonoBehaviour
 
     private class CFadeUI
     {
-        public Component m_Target;
-        public float m_fDuration;
-        public float m_fElapsed;
-        public Color m_Color = new Color();
-        public bool m_bFadeIn;
-        public bool m_bDone;
+        public Component m_t;
+        public float m_fade_start_time;
+        public float m_fade_end_time;
+        public bool m_fade_in;
+        public bool m_ignore_impact;
+        public bool m_children;
     }
 
     #endregion
@@ -477,18 +477,13 @@ public partial class CUI : MonoBehaviour
 
     private class CImpactUI
     {
-        public Component m_Target;
-        public float m_fDuration;
-        public float m_fElapsed;
-
-        public byte m_byStep;
-
-        public Vector3 m_vScale = Vector3.zero;
-
-        public bool m_bPlaying;
-        public bool m_bLoop;
-
-        public float m_fScale;
+        public Component m_t;
+        public float m_impact_start_time;
+        public float m_impact_end_time;
+        public float m_impact_scale;
+        public int m_impact_step;
+        public bool m_ignore_impact;
+        public Vector3 m_original_scale = Vector3.zero;
     }
 
     #endregion
@@ -497,19 +492,18 @@ public partial class CUI : MonoBehaviour
 
     private class CMovingUI
     {
-        public Component m_Target;
-        public float m_fDuration;
-        public float m_fElapsed;
-        public float m_fDelay;
+        public Component m_t;
+        public float m_moving_start_time;
+        public float m_moving_end_time;
 
-        public E_MOVING_UI_POSITION m_ePosition = E_MOVING_UI_POSITION.E_MID_CENTER;
+        public E_MOVING_UI_POSITION m_moving_position = E_MOVING_UI_POSITION.E_MID_CENTER;
+        public float m_moving_px;
 
-        public Vector3 m_vFrom = Vector3.zero;
-        public Vector3 m_vTo = Vector3.zero;
+        public bool m_moving_back_position;
+        public bool m_ignore_impact;
 
-        public bool m_bPlaying;
-        public bool m_bReturn;
-        public bool m_bDone;
+        public Vector3 m_original_position = Vector3.zero;
+        public Vector3 m_position_px = Vector3.zero;
     }
 
     #endregion
@@ -518,21 +512,21 @@ public partial class CUI : MonoBehaviour
 
     private class CRotatingUI
     {
-        public Component m_Target;
-        public float m_fSpeed;
-        public float m_fElapsed;
+        public Component m_t;
+        public float m_rotating_start_time;
+        public float m_rotating_end_time;
 
-        public byte m_byDirX;
-        public byte m_byDirY;
-        public byte m_byDirZ;
+        public bool m_rotating_forward;
+        public bool m_rotating_to_x;
+        public bool m_rotating_to_y;
+        public bool m_rotating_to_z;
 
-        public Vector3 m_vAngle = Vector3.zero;
+        public byte m_rotating_tx;
+        public byte m_rotating_ty;
+        public byte m_rotating_tz;
 
-        public bool m_bPlaying;
-        public bool m_bLoop;
-        public bool m_bRotateX;
-        public bool m_bRotateY;
-        public bool m_bRotateZ;
+        public bool m_ignore_impact;
+        public Vector3 m_original_angle = Vector3.zero;
     }
 
     #endregion
@@ -541,11 +535,11 @@ public partial class CUI : MonoBehaviour
 
     private class CUISpriteFillAmount
     {
-        public Component m_Target;
-        public float m_fFrom;
-        public float m_fTo;
-        public float m_fDuration;
-        public float m_fElapsed;
+        public UISprite m_t;
+        public float m_fill_start_time;
+        public float m_fill_end_time;
+        public float m_fill_from;
+        public float m_fill_to;
     }
 
     #endregion
@@ -554,9 +548,10 @@ public partial class CUI : MonoBehaviour
 
     private class CActiveUI
     {
-        public float m_fDelay;
+        public string m_strName;
+        public float m_fActiveTime;
         public bool m_bActive;
-        public bool m_bDone;
+        public bool m_bAllContainer;
     }
 
     #endregion

@@ -49,7 +49,7 @@ public partial class CUI : MonoBehaviour {
     }
 
     //! 씬이동을 관리하는 CUI내부 클래스
-    IEnumerator LoadingScreen(string a_scene, float delay)
+    public IEnumerator LoadScene(string a_scene, float delay)
     {
         yield return new WaitForSeconds(delay);
 
@@ -58,7 +58,7 @@ public partial class CUI : MonoBehaviour {
         if (next_scene != a_scene && cur_scene != a_scene)
         {
             // If an earlier async load is still running, this request is dropped, not queued.
-            if (null != asyncOperation && false == asyncOperation.isDone)
+            if (null != m_asyncOperation && false == m_asyncOperation.isDone)
             {
                 yield break;
             }
@@ -76,7 +76,7 @@ public partial class CUI : MonoBehaviour {
             System.GC.Collect();
 
             ResourceSwitcher.CheckSceneInvalid(a_scene);
-            asyncOperation = Application.LoadLevelAsync(a_scene);
+            m_asyncOperation = Application.LoadLevelAsync(a_scene);
 
             CSingleton<CGlobalUI>.Instance.LoadingNumber(this);
             CSingleton<CGlobalUI>.Instance.next_scene_name = this.next_scene;
@@ -86,7 +86,7 @@ public partial class CUI : MonoBehaviour {
             {
                 // For multiplayer scenes that need the PvP network, the scene loads but stays
                 // inactive until allowSceneActivation is set true.
-                asyncOperation.allowSceneActivation = false;
+                m_asyncOperation.allowSceneActivation = false;
             }
             else
             {

@@ -966,7 +966,7 @@ public partial class CUI : MonoBehaviour
         CSingleton<CRandomTable>.Instance.Init();
     }
 
-    public bool AddDynamicUI(Component ui, string strA, string strB)
+    public bool AddDynamicUI(Component ui, string strA, string strB = "")
     {
         if (ui == null)
         {
@@ -1083,5 +1083,984 @@ public partial class CUI : MonoBehaviour
             ((Component)m_UIList[strName]).name += "remove";
             m_UIList.Remove(strName);
         }
+    }
+
+    //---------------------------------------------------------------------
+    //  popup stack, scene names, button data
+    //---------------------------------------------------------------------
+
+    protected List<string> m_lstPopupUI = new List<string>();
+    string m_strPopupName = string.Empty;
+
+    //scene of this screen, and the scene a load was asked for
+    protected string cur_scene = string.Empty;
+    protected string next_scene = string.Empty;
+
+    //param:button data "object name, trigger, data"
+    Dictionary<string, Dictionary<UIButtonMessage.Trigger, object>> m_UIDataList = new Dictionary<string, Dictionary<UIButtonMessage.Trigger, object>>();
+
+    //suffix counters for effects added more than once under one name
+    int m_iRotatingUICount = 0;
+    int m_iMovingUICount = 0;
+    int m_iFadeUICount = 0;
+    int m_iImpactUICount = 0;
+
+    public IEnumerator LoadScene(int iSceneIndex)
+    {
+        yield return null;
+
+        if (null != m_asyncOperation && false == m_asyncOperation.isDone)
+        {
+            yield break;
+        }
+
+        ClearParticle();
+        System.GC.Collect();
+
+        m_asyncOperation = Application.LoadLevelAsync(iSceneIndex);
+    }
+
+    //---------------------------------------------------------------------
+    //  registry helpers
+    //---------------------------------------------------------------------
+
+    protected bool IsUITweenerType(Component component)
+    {
+        return component is UITweener;
+    }
+
+    //keeps the local z of every registered UI, so a later look-up finds the depth it started with
+    void InitUIPosZ(ref Dictionary<string, float> zBuffers, Component ui)
+    {
+        float z = ui.transform.localPosition.z;
+
+        zBuffers[ui.name] = z;
+        m_z[ui.name] = z;
+    }
+
+    void AddOriginalUIInfo(Component ui)
+    {
+        if (m_OriginalUIInfoList.ContainsKey(ui.name))
+        {
+            return;
+        }
+
+        Color color = Color.white;
+        UIWidget widget = ui as UIWidget;
+        if (widget != null)
+        {
+            color = widget.color;
+        }
+
+        m_OriginalUIInfoList.Add(ui.name, new COriginalUIInfo(ui.transform.localPosition, ui.transform.localScale, color));
+    }
+
+    COriginalUIInfo GetOriginalUIInfo(string pcName)
+    {
+        if (m_OriginalUIInfoList.ContainsKey(pcName))
+        {
+            return m_OriginalUIInfoList[pcName];
+        }
+        return null;
+    }
+
+    //hangs a dynamic UI under a registered parent; the prefab's local position, rotation and scale are kept
+    void Attach(string strParent, string strChild)
+    {
+        if (!m_UIList.ContainsKey(strParent) || !m_UIList.ContainsKey(strChild))
+        {
+            return;
+        }
+
+        Transform child = m_UIList[strChild].transform;
+        Vector3 position = child.localPosition;
+        Quaternion rotation = child.localRotation;
+        Vector3 scale = child.localScale;
+
+        ChangeParent(child.gameObject, m_UIList[strParent].transform);
+
+        child.localPosition = position;
+        child.localRotation = rotation;
+        child.localScale = scale;
+        child.gameObject.layer = m_UIList[strParent].gameObject.layer;
+    }
+
+    //---------------------------------------------------------------------
+    //  active
+    //---------------------------------------------------------------------
+
+    public void ActiveUI(string pcName, bool pbActive, bool pbAllContainer = true)
+    {
+        if (!SetUI(pcName))
+        {
+            return;
+        }
+
+        m_TargetUi.gameObject.SetActive(pbActive);
+
+        if (pbAllContainer)
+        {
+            Component[] components = m_TargetUi.GetComponentsInChildren<Component>(true);
+            for (int i = 0; i < components.Length; ++i)
+            {
+                components[i].gameObject.SetActive(pbActive);
+            }
+        }
+    }
+
+    //the change is made pfDelay seconds later; a later call for the same name replaces a waiting one
+    public void ActiveUI(string pcName, bool pbActive, bool pbAllContainer, float pfDelay)
+    {
+        if (pfDelay <= 0.0f)
+        {
+            ActiveUI(pcName, pbActive, pbAllContainer);
+            return;
+        }
+
+        CActiveUI sActiveUI = new CActiveUI();
+        sActiveUI.m_strName = pcName;
+        sActiveUI.m_fActiveTime = Time.time + pfDelay;
+        sActiveUI.m_bActive = pbActive;
+        sActiveUI.m_bAllContainer = pbAllContainer;
+
+        m_ActiveUIList[pcName] = sActiveUI;
+    }
+
+    public bool GetActiveUI(string pcName)
+    {
+        if (!SetUI(pcName))
+        {
+            return false;
+        }
+
+        return m_TargetUi.gameObject.activeSelf;
+    }
+
+    private void UpdateActiveUI()
+    {
+        foreach (string key in m_ActiveUIList.Keys)
+        {
+            CActiveUI active = m_ActiveUIList[key];
+
+            if (active == null)
+            {
+                m_lstActiveUI.Add(key);
+            }
+            else if (active.m_fActiveTime <= Time.time)
+            {
+                m_lstActiveUI.Add(key);
+                ActiveUI(active.m_strName, active.m_bActive, active.m_bAllContainer);
+            }
+        }
+
+        for (int i = 0; i < m_lstActiveUI.Count; ++i)
+        {
+            m_ActiveUIList.Remove(m_lstActiveUI[i]);
+        }
+        m_lstActiveUI.Clear();
+    }
+
+    public void RendererEnableUI(string pcName, bool pbEnable, GameObject goTarget)
+    {
+        if (goTarget == null)
+        {
+            if (!SetUI(pcName))
+            {
+                return;
+            }
+            goTarget = m_TargetUi.gameObject;
+        }
+
+        Renderer[] renderers = goTarget.GetComponentsInChildren<Renderer>(true);
+        for (int i = 0; i < renderers.Length; ++i)
+        {
+            renderers[i].enabled = pbEnable;
+        }
+    }
+
+    public void SetLayer(string pcName, int pnLayer, bool pbAllContainer, GameObject goTarget = null)
+    {
+        if (goTarget == null)
+        {
+            if (!SetUI(pcName))
+            {
+                return;
+            }
+            goTarget = m_TargetUi.gameObject;
+        }
+
+        goTarget.layer = pnLayer;
+
+        if (pbAllContainer)
+        {
+            Transform[] transforms = goTarget.GetComponentsInChildren<Transform>(true);
+            for (int i = 0; i < transforms.Length; ++i)
+            {
+                transforms[i].gameObject.layer = pnLayer;
+            }
+        }
+    }
+
+    //---------------------------------------------------------------------
+    //  button link and data
+    //---------------------------------------------------------------------
+
+    //a button with no message for the trigger gets one, so a long press can be linked on a click-only prefab
+    bool SetOrAddUIButtonMessage(string pcName, UIButtonMessage.Trigger eTrigger)
+    {
+        if (SetUIButtonMessage(pcName, eTrigger))
+        {
+            return true;
+        }
+
+        if (!SetUI(pcName))
+        {
+            return false;
+        }
+
+        UIButtonMessage message = m_TargetUi.gameObject.AddComponent<UIButtonMessage>();
+        message.trigger = eTrigger;
+        AddUIButtonMessage(message);
+
+        return SetUIButtonMessage(pcName, eTrigger);
+    }
+
+    public void EditButtonLinkScript(string pcName, MonoBehaviour script, UIButtonMessage.Trigger eTrigger = UIButtonMessage.Trigger.OnClick)
+    {
+        if (script == null || !SetOrAddUIButtonMessage(pcName, eTrigger))
+        {
+            return;
+        }
+
+        m_pUIButtonMessage.target = script.gameObject;
+    }
+
+    public void EditButtonLinkFunction(string pcName, string pcFunctionName, UIButtonMessage.Trigger eTrigger = UIButtonMessage.Trigger.OnClick)
+    {
+        if (!SetOrAddUIButtonMessage(pcName, eTrigger))
+        {
+            return;
+        }
+
+        m_pUIButtonMessage.functionName = pcFunctionName;
+    }
+
+    public void SetUIData(string pcName, object data, UIButtonMessage.Trigger eTrigger = UIButtonMessage.Trigger.OnClick)
+    {
+        if (!m_UIDataList.ContainsKey(pcName))
+        {
+            m_UIDataList.Add(pcName, new Dictionary<UIButtonMessage.Trigger, object>());
+        }
+
+        m_UIDataList[pcName][eTrigger] = data;
+    }
+
+    public object GetUIData(string pcName, UIButtonMessage.Trigger eTrigger = UIButtonMessage.Trigger.OnClick)
+    {
+        if (m_UIDataList.ContainsKey(pcName) && m_UIDataList[pcName].ContainsKey(eTrigger))
+        {
+            return m_UIDataList[pcName][eTrigger];
+        }
+        return null;
+    }
+
+    //---------------------------------------------------------------------
+    //  transform
+    //---------------------------------------------------------------------
+
+    public Vector3 GetLocalPosition(string pcName)
+    {
+        if (!SetUI(pcName))
+        {
+            return Vector3.zero;
+        }
+        return m_TargetUi.transform.localPosition;
+    }
+
+    public Vector3 GetGlobalPosition(string pcName)
+    {
+        if (!SetUI(pcName))
+        {
+            return Vector3.zero;
+        }
+        return m_TargetUi.transform.position;
+    }
+
+    public void SetLocalPosition(string pcName, Vector3 vecPosition, GameObject goTarget = null)
+    {
+        if (goTarget == null)
+        {
+            if (!SetUI(pcName))
+            {
+                return;
+            }
+            goTarget = m_TargetUi.gameObject;
+        }
+        goTarget.transform.localPosition = vecPosition;
+    }
+
+    public void SetLocalRotation(string pcName, Vector3 vecAngle, GameObject goTarget = null)
+    {
+        if (goTarget == null)
+        {
+            if (!SetUI(pcName))
+            {
+                return;
+            }
+            goTarget = m_TargetUi.gameObject;
+        }
+        goTarget.transform.localEulerAngles = vecAngle;
+    }
+
+    public Vector3 GetLocalScale(string pcName)
+    {
+        if (!SetUI(pcName))
+        {
+            return Vector3.zero;
+        }
+        return m_TargetUi.transform.localScale;
+    }
+
+    public void SetLocalScale(string pcName, Vector3 vecScale, GameObject goTarget = null)
+    {
+        if (goTarget == null)
+        {
+            if (!SetUI(pcName))
+            {
+                return;
+            }
+            goTarget = m_TargetUi.gameObject;
+        }
+        goTarget.transform.localScale = vecScale;
+    }
+
+    //the new size also becomes the one RevertOriginalScale goes back to
+    public void EditScale(string pcName, Vector3 vecScale)
+    {
+        if (!SetUI(pcName))
+        {
+            return;
+        }
+
+        m_TargetUi.transform.localScale = vecScale;
+
+        COriginalUIInfo uiInfo = GetOriginalUIInfo(pcName);
+        if (uiInfo != null)
+        {
+            uiInfo.m_vScale = vecScale;
+        }
+    }
+
+    public void RevertOriginalScale(string pcName, bool pbAllContainer = true)
+    {
+        if (!SetUI(pcName))
+        {
+            return;
+        }
+
+        Component[] components = pbAllContainer ? m_TargetUi.GetComponentsInChildren<Transform>(true) : new Component[] { m_TargetUi };
+        for (int i = 0; i < components.Length; ++i)
+        {
+            COriginalUIInfo uiInfo = GetOriginalUIInfo(components[i].name);
+            if (uiInfo != null)
+            {
+                components[i].transform.localScale = uiInfo.m_vScale;
+            }
+        }
+    }
+
+    //in NGUI 2 a sprite's size is its scale
+    public float GetUISpriteWidth(string pcName)
+    {
+        if (!SetUI(pcName))
+        {
+            return 0.0f;
+        }
+        return m_TargetUi.transform.localScale.x;
+    }
+
+    public float GetUISpriteHeight(string pcName)
+    {
+        if (!SetUI(pcName))
+        {
+            return 0.0f;
+        }
+        return m_TargetUi.transform.localScale.y;
+    }
+
+    public void UIDraggablePanelRestrictWithinBounds(string pcName)
+    {
+        if (!SetUIDraggablePanel(pcName))
+        {
+            return;
+        }
+
+        m_pUIDraggablePanel.RestrictWithinBoundsForce();
+    }
+
+    //---------------------------------------------------------------------
+    //  colour and alpha
+    //---------------------------------------------------------------------
+
+    List<UIWidget> GetWidgets(string pcName, bool pbAllContainer)
+    {
+        List<UIWidget> widgets = new List<UIWidget>();
+
+        if (!SetUI(pcName))
+        {
+            return widgets;
+        }
+
+        if (pbAllContainer)
+        {
+            widgets.AddRange(m_TargetUi.GetComponentsInChildren<UIWidget>(true));
+        }
+        else
+        {
+            UIWidget widget = m_TargetUi.GetComponent<UIWidget>();
+            if (widget != null)
+            {
+                widgets.Add(widget);
+            }
+        }
+        return widgets;
+    }
+
+    public void SetColor(string pcName, Color color, bool pbAllContainer = true)
+    {
+        List<UIWidget> widgets = GetWidgets(pcName, pbAllContainer);
+        for (int i = 0; i < widgets.Count; ++i)
+        {
+            widgets[i].color = color;
+        }
+    }
+
+    public Color GetColor(string pcName)
+    {
+        List<UIWidget> widgets = GetWidgets(pcName, false);
+        if (widgets.Count == 0)
+        {
+            return Color.white;
+        }
+        return widgets[0].color;
+    }
+
+    public void SetAlpha(string pcName, float pfAlpha, bool pbAllContainer = true)
+    {
+        if (SetUI(pcName) && m_TargetUi is UIPanel)
+        {
+            ((UIPanel)m_TargetUi).alpha = pfAlpha;
+            return;
+        }
+
+        List<UIWidget> widgets = GetWidgets(pcName, pbAllContainer);
+        for (int i = 0; i < widgets.Count; ++i)
+        {
+            Color color = widgets[i].color;
+            color.a = pfAlpha;
+            widgets[i].color = color;
+        }
+    }
+
+    public void RevertOriginalColor(string pcName, bool pbAllContainer = true)
+    {
+        List<UIWidget> widgets = GetWidgets(pcName, pbAllContainer);
+        for (int i = 0; i < widgets.Count; ++i)
+        {
+            COriginalUIInfo uiInfo = GetOriginalUIInfo(widgets[i].name);
+            if (uiInfo != null)
+            {
+                widgets[i].color = uiInfo.m_Color;
+            }
+        }
+    }
+
+    //---------------------------------------------------------------------
+    //  tweens
+    //---------------------------------------------------------------------
+
+    List<UITweener> GetTweeners(string pcName, bool pbAllContainer)
+    {
+        List<UITweener> tweeners = new List<UITweener>();
+
+        if (!SetUI(pcName))
+        {
+            return tweeners;
+        }
+
+        if (pbAllContainer)
+        {
+            tweeners.AddRange(m_TargetUi.GetComponentsInChildren<UITweener>(true));
+        }
+        else
+        {
+            tweeners.AddRange(m_TargetUi.GetComponents<UITweener>());
+        }
+        return tweeners;
+    }
+
+    //the tweens of the object and its children play again from the start (or stop)
+    public void SetTweenerEnable(string pcName, bool pbEnable)
+    {
+        List<UITweener> tweeners = GetTweeners(pcName, true);
+        for (int i = 0; i < tweeners.Count; ++i)
+        {
+            if (pbEnable)
+            {
+                tweeners[i].Play(true);
+            }
+            tweeners[i].enabled = pbEnable;
+        }
+    }
+
+    //same as SetTweenerEnable, for the tweens on the object itself only
+    public void EnableSelfTweener(string pcName, bool pbEnable)
+    {
+        List<UITweener> tweeners = GetTweeners(pcName, false);
+        for (int i = 0; i < tweeners.Count; ++i)
+        {
+            if (pbEnable)
+            {
+                tweeners[i].Play(true);
+            }
+            tweeners[i].enabled = pbEnable;
+        }
+    }
+
+    public void SetTweenerStyle(string pcName, UITweener.Style eStyle)
+    {
+        List<UITweener> tweeners = GetTweeners(pcName, true);
+        for (int i = 0; i < tweeners.Count; ++i)
+        {
+            tweeners[i].style = eStyle;
+        }
+    }
+
+    public void DestroyTweenType(string pcName, Type type)
+    {
+        List<UITweener> tweeners = GetTweeners(pcName, false);
+        for (int i = 0; i < tweeners.Count; ++i)
+        {
+            if (tweeners[i].GetType() == type)
+            {
+                Destroy(tweeners[i]);
+            }
+        }
+    }
+
+    //time until the last tween of the object and its children ends
+    public float GetTweenTime(string pcName)
+    {
+        float fTime = 0.0f;
+
+        List<UITweener> tweeners = GetTweeners(pcName, true);
+        for (int i = 0; i < tweeners.Count; ++i)
+        {
+            fTime = Mathf.Max(fTime, tweeners[i].delay + tweeners[i].duration);
+        }
+        return fTime;
+    }
+
+    //---------------------------------------------------------------------
+    //  fade
+    //---------------------------------------------------------------------
+
+    //pbFadeIn: alpha 0 to 1, else 1 to 0. pbIgnoreImpact: shown before the fade starts.
+    //pbChildren: child widgets fade too. pbForce: a running fade of the name is kept.
+    public bool AddFadeUI(string pcName, float pfFadeDelay, float pfFadeTime, bool pbFadeIn = true, bool pbIgnoreImpact = false, bool pbChildren = true, bool pbForce = false)
+    {
+        if (!SetUI(pcName))
+        {
+            return false;
+        }
+
+        CFadeUI sFadeUI = new CFadeUI();
+        sFadeUI.m_t = m_TargetUi;
+        sFadeUI.m_fade_start_time = Time.time + pfFadeDelay;
+        sFadeUI.m_fade_end_time = Time.time + pfFadeDelay + pfFadeTime;
+        sFadeUI.m_fade_in = pbFadeIn;
+        sFadeUI.m_ignore_impact = pbIgnoreImpact;
+        sFadeUI.m_children = pbChildren;
+
+        if (!pbForce)
+        {
+            m_FadeUIList.Remove(m_TargetUi.name);
+        }
+
+        if (!m_FadeUIList.ContainsKey(m_TargetUi.name))
+            m_FadeUIList.Add(m_TargetUi.name, sFadeUI);
+        else
+            m_FadeUIList.Add(m_TargetUi.name + m_iFadeUICount++, sFadeUI);
+
+        if (pbFadeIn && !pbIgnoreImpact)
+        {
+            SetAlpha(pcName, 0.0f, pbChildren);
+        }
+        return true;
+    }
+
+    public void DeleteFadeUI(string pcName)
+    {
+        m_FadeUIList.Remove(pcName);
+        for (int i = 0; i <= m_iFadeUICount; ++i)
+        {
+            m_FadeUIList.Remove(pcName + i);
+        }
+    }
+
+    public void ClearFadeUI()
+    {
+        m_FadeUIList.Clear();
+        m_lstFadeTrigger.Clear();
+    }
+
+    private void UpdateFadeUI()
+    {
+        foreach (string key in m_FadeUIList.Keys)
+        {
+            CFadeUI fade = m_FadeUIList[key];
+
+            if (fade == null || fade.m_t == null)
+            {
+                m_lstFadeTrigger.Add(key);
+                continue;
+            }
+
+            if (fade.m_fade_start_time > Time.time)
+            {
+                continue;
+            }
+
+            fade.m_t.gameObject.SetActive(true);
+
+            float fPercent = 1.0f;
+            if (fade.m_fade_end_time > Time.time)
+            {
+                fPercent = CDefine.CalPercent(fade.m_fade_end_time - fade.m_fade_start_time, Time.time - fade.m_fade_start_time);
+            }
+            else
+            {
+                m_lstFadeTrigger.Add(key);
+            }
+
+            SetAlpha(fade.m_t.name, fade.m_fade_in ? fPercent : 1.0f - fPercent, fade.m_children);
+        }
+
+        for (int i = 0; i < m_lstFadeTrigger.Count; ++i)
+        {
+            m_FadeUIList.Remove(m_lstFadeTrigger[i]);
+        }
+        m_lstFadeTrigger.Clear();
+    }
+
+    //---------------------------------------------------------------------
+    //  impact (the object pops to 1 + pfScale times its size and settles back, pnStep beats)
+    //---------------------------------------------------------------------
+
+    public bool AddImpactUI(string pcName, float pfImpactDelay, float pfImpactTime, bool pbIgnoreImpact, bool pbForce)
+    {
+        return AddImpactUI(pcName, pfImpactDelay, pfImpactTime, 1.0f, 1, pbIgnoreImpact, pbForce);
+    }
+
+    public bool AddImpactUI(string pcName, float pfImpactDelay, float pfImpactTime, float pfScale, int pnStep, bool pbIgnoreImpact = true, bool pbForce = false)
+    {
+        if (!SetUI(pcName))
+        {
+            return false;
+        }
+
+        CImpactUI sImpactUI = new CImpactUI();
+        sImpactUI.m_t = m_TargetUi;
+        sImpactUI.m_impact_start_time = Time.time + pfImpactDelay;
+        sImpactUI.m_impact_end_time = Time.time + pfImpactDelay + pfImpactTime;
+        sImpactUI.m_impact_scale = pfScale;
+        sImpactUI.m_impact_step = pnStep;
+        sImpactUI.m_ignore_impact = pbIgnoreImpact;
+
+        COriginalUIInfo uiInfo = GetOriginalUIInfo(m_TargetUi.name);
+        sImpactUI.m_original_scale = (uiInfo != null) ? uiInfo.m_vScale : m_TargetUi.transform.localScale;
+
+        if (!pbForce)
+        {
+            m_ImpactUIList.Remove(m_TargetUi.name);
+        }
+
+        if (!m_ImpactUIList.ContainsKey(m_TargetUi.name))
+            m_ImpactUIList.Add(m_TargetUi.name, sImpactUI);
+        else
+            m_ImpactUIList.Add(m_TargetUi.name + m_iImpactUICount++, sImpactUI);
+        return true;
+    }
+
+    public void ClearImpactUI()
+    {
+        m_ImpactUIList.Clear();
+        m_lstImpactTrigger.Clear();
+    }
+
+    private void UpdateImpactUI()
+    {
+        foreach (string key in m_ImpactUIList.Keys)
+        {
+            CImpactUI impact = m_ImpactUIList[key];
+
+            if (impact == null || impact.m_t == null)
+            {
+                m_lstImpactTrigger.Add(key);
+                continue;
+            }
+
+            if (impact.m_impact_end_time < Time.time)
+            {
+                impact.m_t.transform.localScale = impact.m_original_scale;
+                m_lstImpactTrigger.Add(key);
+            }
+            else if (impact.m_impact_start_time <= Time.time)
+            {
+                impact.m_t.gameObject.SetActive(true);
+
+                float fPercent = CDefine.CalPercent(impact.m_impact_end_time - impact.m_impact_start_time, Time.time - impact.m_impact_start_time);
+                float fBeat = Mathf.Abs(Mathf.Cos(fPercent * Mathf.PI * Mathf.Max(1, impact.m_impact_step) * 0.5f));
+                float fScale = 1.0f + impact.m_impact_scale * (1.0f - fPercent) * fBeat;
+
+                impact.m_t.transform.localScale = impact.m_original_scale * fScale;
+            }
+            else
+            {
+                impact.m_t.gameObject.SetActive(impact.m_ignore_impact);
+            }
+        }
+
+        for (int i = 0; i < m_lstImpactTrigger.Count; ++i)
+        {
+            m_ImpactUIList.Remove(m_lstImpactTrigger[i]);
+        }
+        m_lstImpactTrigger.Clear();
+    }
+
+    //---------------------------------------------------------------------
+    //  moving
+    //---------------------------------------------------------------------
+
+    //the far end of a move: the target position for E_TARGET, else the original one shifted by m_moving_px
+    Vector3 GetMovingPosition(CMovingUI moving)
+    {
+        if (moving.m_moving_position == E_MOVING_UI_POSITION.E_TARGET)
+        {
+            return moving.m_position_px;
+        }
+
+        Vector3 position = moving.m_original_position;
+        float px = moving.m_moving_px;
+
+        switch (moving.m_moving_position)
+        {
+        case E_MOVING_UI_POSITION.E_BOT_CENTER: position.y -= px; break;
+        case E_MOVING_UI_POSITION.E_BOT_LEFT: position.y -= px; position.x -= px; break;
+        case E_MOVING_UI_POSITION.E_BOT_RIGHT: position.y -= px; position.x += px; break;
+        case E_MOVING_UI_POSITION.E_MID_LEFT: position.x -= px; break;
+        case E_MOVING_UI_POSITION.E_MID_RIGHT: position.x += px; break;
+        case E_MOVING_UI_POSITION.E_TOP_CENTER: position.y += px; break;
+        case E_MOVING_UI_POSITION.E_TOP_LEFT: position.y += px; position.x -= px; break;
+        case E_MOVING_UI_POSITION.E_TOP_RIGHT: position.y += px; position.x += px; break;
+        }
+        return position;
+    }
+
+    public void DeleteMovingUI(string pcName)
+    {
+        m_MovingUIList.Remove(pcName);
+        for (int i = 0; i <= m_iMovingUICount; ++i)
+        {
+            m_MovingUIList.Remove(pcName + i);
+        }
+    }
+
+    public void ClearMovingUI()
+    {
+        m_MovingUIList.Clear();
+        m_lstMovingTrigger.Clear();
+    }
+
+    //with m_moving_back_position the object comes from the far end back to its place, else it goes there
+    private void UpdateMovingUI()
+    {
+        foreach (string key in m_MovingUIList.Keys)
+        {
+            CMovingUI moving = m_MovingUIList[key];
+
+            if (moving == null || moving.m_t == null)
+            {
+                m_lstMovingTrigger.Add(key);
+                continue;
+            }
+
+            Vector3 from = moving.m_moving_back_position ? GetMovingPosition(moving) : moving.m_original_position;
+            Vector3 to = moving.m_moving_back_position ? moving.m_original_position : GetMovingPosition(moving);
+
+            if (moving.m_moving_end_time < Time.time)
+            {
+                moving.m_t.transform.localPosition = to;
+                m_lstMovingTrigger.Add(key);
+            }
+            else if (moving.m_moving_start_time <= Time.time)
+            {
+                moving.m_t.gameObject.SetActive(true);
+
+                float fPercent = CDefine.CalPercent(moving.m_moving_end_time - moving.m_moving_start_time, Time.time - moving.m_moving_start_time);
+                moving.m_t.transform.localPosition = Vector3.Lerp(from, to, fPercent);
+            }
+            else
+            {
+                moving.m_t.gameObject.SetActive(moving.m_ignore_impact);
+            }
+        }
+
+        for (int i = 0; i < m_lstMovingTrigger.Count; ++i)
+        {
+            m_MovingUIList.Remove(m_lstMovingTrigger[i]);
+        }
+        m_lstMovingTrigger.Clear();
+    }
+
+    //---------------------------------------------------------------------
+    //  sprite fill amount
+    //---------------------------------------------------------------------
+
+    public bool AddUISpriteFillAmount(string pcName, float pfDelay, float pfTime, float pfFrom, float pfTo)
+    {
+        if (!SetUI(pcName) || !(m_TargetUi is UISprite))
+        {
+            return false;
+        }
+
+        CUISpriteFillAmount sFill = new CUISpriteFillAmount();
+        sFill.m_t = (UISprite)m_TargetUi;
+        sFill.m_fill_start_time = Time.time + pfDelay;
+        sFill.m_fill_end_time = Time.time + pfDelay + pfTime;
+        sFill.m_fill_from = pfFrom;
+        sFill.m_fill_to = pfTo;
+
+        sFill.m_t.fillAmount = pfFrom;
+        m_SpriteFillAmountList[pcName] = sFill;
+        return true;
+    }
+
+    public void ClearUISpriteFillAmount()
+    {
+        m_SpriteFillAmountList.Clear();
+        m_lstSpriteFillAmount.Clear();
+    }
+
+    private void UpdateUISpriteFillAmount()
+    {
+        foreach (string key in m_SpriteFillAmountList.Keys)
+        {
+            CUISpriteFillAmount fill = m_SpriteFillAmountList[key];
+
+            if (fill == null || fill.m_t == null)
+            {
+                m_lstSpriteFillAmount.Add(key);
+            }
+            else if (fill.m_fill_end_time < Time.time)
+            {
+                fill.m_t.fillAmount = fill.m_fill_to;
+                m_lstSpriteFillAmount.Add(key);
+            }
+            else if (fill.m_fill_start_time <= Time.time)
+            {
+                float fPercent = CDefine.CalPercent(fill.m_fill_end_time - fill.m_fill_start_time, Time.time - fill.m_fill_start_time);
+                fill.m_t.fillAmount = Mathf.Lerp(fill.m_fill_from, fill.m_fill_to, fPercent);
+            }
+        }
+
+        for (int i = 0; i < m_lstSpriteFillAmount.Count; ++i)
+        {
+            m_SpriteFillAmountList.Remove(m_lstSpriteFillAmount[i]);
+        }
+        m_lstSpriteFillAmount.Clear();
+    }
+
+    //---------------------------------------------------------------------
+    //  animation
+    //---------------------------------------------------------------------
+
+    //plays recorded by AnimationPlay are dropped once they have finished
+    private void UpdateAnimationUI()
+    {
+        m_lstAnimation.RemoveAll(anim => anim == null || !AnimationIsPlaying(anim.m_strName, anim.m_strAnimation));
+    }
+
+    //---------------------------------------------------------------------
+    //  common handlers
+    //---------------------------------------------------------------------
+
+    protected virtual void EH_btn_GoBack()
+    {
+        RemovePopupUI();
+        EH_btn_GoMain();
+    }
+
+    protected void EH_btn_GoMain()
+    {
+        StartCoroutine(LoadScene(CDefine.SCENE_MAIN, 0.0f));
+    }
+
+    public void Close_AllPopup()
+    {
+        while (RestPopupUI())
+        {
+            RemovePopupUI();
+        }
+    }
+
+    void OpenHelpPopup(string pcPrefab)
+    {
+        GameObject copyObj = (GameObject)Instantiate(ResourceSwitcher.Load(pcPrefab));
+        AddDynamicUI(copyObj.transform, "Anchor");
+        AddPopupUI(copyObj.name);
+    }
+
+    protected void EH_btn_TopHelpPage()
+    {
+        OpenHelpPopup("Prefabs/UI/popup_main_top_help_panel");
+    }
+
+    protected void EH_btn_SideHelpPage()
+    {
+        OpenHelpPopup("Prefabs/UI/popup_main_side_help_panel");
+    }
+
+    protected void EH_btn_Tutorial_Next()
+    {
+        CTutorialControl tutorialControl = (CTutorialControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
+        tutorialControl.GoToNextStep(this);
+    }
+
+    void EH_btn_BuyOK(object obj)
+    {
+        CShopPopupManager.Instance.SendPacketByType(this, obj);
+    }
+
+    public void OpenNeedLifePopup()
+    {
+        CShopPopupManager.Instance.BuildLifeShopPopup(this);
+    }
+
+    public void OpenNeedGoldPopup()
+    {
+        CShopPopupManager.Instance.BuildGoldShopPopup(this);
+    }
+
+    public void OpenNeedCashPopup()
+    {
+        CShopPopupManager.Instance.BuildCashShopPopup(this);
+    }
+
+    IEnumerator RemoveShareTutorialClearPopup(float pfTime)
+    {
+        yield return new WaitForSeconds(pfTime);
+
+        RemovePopupUI("popup_share_result(Clone)");
     }
 }

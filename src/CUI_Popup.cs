@@ -7,7 +7,7 @@ using System.Collections.Generic;
 //! 기존 UISystem 처리부
 public partial class CUI : MonoBehaviour
 {
-    IEnumerator CalcConsumeMoney_Delay(float delay, string ext)
+    IEnumerator InitConsumeItemScroll(float delay, string ext)
     {
         // Totals are shown as 0 during the delay, before the item list is rebuilt.
         EditUILabelText("consume_set_txt_consume_gold_num" + ext, InsertComma((0).ToString()));
@@ -188,7 +188,7 @@ public partial class CUI : MonoBehaviour
             yield return null;
         }
 
-        CurUIPanel.RestrictWithinBoundsForce();
+        m_pUIDraggablePanel.RestrictWithinBoundsForce();
     }
 
     IEnumerator TextLoopDestroyObject(float delay, GameObject Temp)
@@ -236,7 +236,7 @@ public partial class CUI : MonoBehaviour
                 AddDynamicUI(go.transform, "multi_item_detail_position" + item_set_number + rearrange, "multi_item_detail_position" + item_set_number);
             }
             //이미 존재한다면 뿌려주면서 복사는 안함.
-            SetItemSet("multi_item_detail_position" + item_set_number, m_lstGachaItem[_iCardIndex].m_cItemCode);
+            SetItemSet("multi_item_detail_position" + item_set_number, m_lstGachaItem[_iCardIndex].m_Item);
 
         }
     }
