@@ -13,13 +13,13 @@ using UnityEngine;
 public class CGlobalUI
 {
     private int effectIndex;
-    public bool flag0;
-    public bool flag1;
+    public bool bShowTopHelp;
+    public bool IsSoundOn;
     public CGlobalUI.E_HELP_STATE helpState;
     private List<CGlobalUI.stGetItemMessage> getItemMessages;
-    public bool flag2;
-    public bool flag3;
-    public string StringValue
+    public bool bShowSideHelp;
+    public bool bPetChanged;
+    public string m_CurGlobal
     {
         get
         {
@@ -31,14 +31,14 @@ public class CGlobalUI
         }
     }
     private string stringValue;
-    public bool flag4;
+    public bool IsFXOn;
     public byte byteValue;
-    public bool flag5;
-    public bool flag6;
+    public bool loginMessage;
+    public bool upgradeMessage;
     private ushort ushortValue;
     private Dictionary<string, string> removeFriends;
 
-    public ushort UShortValue
+    public ushort iChapter
     {
         get
         {
@@ -50,83 +50,83 @@ public class CGlobalUI
         }
     }
 
-    public bool flag7;
+    public bool bUnitChanged;
 
     private Dictionary<int, string> newItems;
     private Dictionary<string, Vector3> sceneScrollPos;
 
-    public float floatValue1;
+    public float fLastCommentTime;
     public byte byteValue2;
-    public bool flag8;
-    public bool flag9;
+    public bool bGooglePlusAsked;
+    public bool bLoginWeekComment;
 
     private string serverCheckNotice;
 
-    public bool flag10;
-    public bool flag11;
-    public bool flag12;
-    public bool flag13;
-    public bool flag14;
-    public bool flag15;
+    public bool bLoginComment;
+    public bool bIsTermsAcceptedValue;
+    public bool m_bNoPopupClose;
+    public bool IsIntroOn;
+    public bool init_naming;
+    public bool need_open_survival;
     private CommonData.eCheckVersion versionAgreement;
     private float kakaoFriendTime;
     public bool kakaoFriendTimeReady;
-    public string stringValue2;
-    public string stringValue3;
-    public bool flag16;
-    public bool flag17;
+    public string m_LoadingUI;
+    public string next_scene_name;
+    public bool m_bSaveUserInfo;
+    public bool firstUpgrade;
     public CGlobalUI.cPVPInviteMsg pvpInviteMsg;
-    public string stringValue4;
+    public string m_strLoadingTexPath;
     private Dictionary<string, CGlobalUI.cParticleColorActive> particleColors;
     private Dictionary<int, int> helpTutorials;
-    public int intValue1;
-    public int intValue2;
-    public float floatValue2;
+    public int m_iPreview_ItemIndex;
+    public int m_iPreview_CostumeIndex;
+    public float m_fTimeCheck;
     public CGlobalUI.E_REWARD_TYPE rewardType;
     public bool rewardMessage;
-    public List<string> stringList;
+    public List<string> lstDropMessage;
 
     public CGlobalUI()
     {
         this.effectIndex = 0;
-        this.flag1 = true;
+        this.IsSoundOn = true;
         this.helpState = CGlobalUI.E_HELP_STATE.help_off;
         this.getItemMessages = new List<CGlobalUI.stGetItemMessage>();
-        this.flag2 = false;
-        this.flag3 = false;
-        this.StringValue = string.Empty;
-        this.flag4 = true;
+        this.bShowSideHelp = false;
+        this.bPetChanged = false;
+        this.m_CurGlobal = string.Empty;
+        this.IsFXOn = true;
         this.byteValue = 1;
-        this.flag5 = true;
-        this.flag6 = true;
+        this.loginMessage = true;
+        this.upgradeMessage = true;
         this.newItems = new Dictionary<int, string>();
         this.removeFriends = new Dictionary<string, string>();
         this.sceneScrollPos = new Dictionary<string, Vector3>();
         // Default maintenance notice, replaced whenever the server sends a non-empty one.
         this.serverCheckNotice = "현재 서버 점검중 입니다.\n잠시 후에 이용해 주세요.";
-        this.flag10 = false;
-        this.flag11 = false;
-        this.flag12 = false;
-        this.flag13 = false;
-        this.flag14 = false;
+        this.bLoginComment = false;
+        this.bIsTermsAcceptedValue = false;
+        this.m_bNoPopupClose = false;
+        this.IsIntroOn = false;
+        this.init_naming = false;
         this.versionAgreement = CommonData.eCheckVersion.eOK;
         this.kakaoFriendTime = 0f;
         this.kakaoFriendTimeReady = true;
-        this.flag15 = false;
-        this.stringValue2 = string.Empty;
-        this.stringValue3 = string.Empty;
-        this.flag16 = false;
-        this.flag17 = true;
+        this.need_open_survival = false;
+        this.m_LoadingUI = string.Empty;
+        this.next_scene_name = string.Empty;
+        this.m_bSaveUserInfo = false;
+        this.firstUpgrade = true;
         this.pvpInviteMsg = new CGlobalUI.cPVPInviteMsg();
-        this.stringValue4 = string.Empty;
+        this.m_strLoadingTexPath = string.Empty;
         this.particleColors = new Dictionary<string, CGlobalUI.cParticleColorActive>();
         this.helpTutorials = new Dictionary<int, int>();
-        this.intValue1 = 0;
-        this.intValue2 = 0;
-        this.floatValue2 = 0f;
+        this.m_iPreview_ItemIndex = 0;
+        this.m_iPreview_CostumeIndex = 0;
+        this.m_fTimeCheck = 0f;
         this.rewardType = CGlobalUI.E_REWARD_TYPE.NONE;
         this.rewardMessage = false;
-        this.stringList = new List<string>();
+        this.lstDropMessage = new List<string>();
     }
     #region NetworkProcess
     /// <summary>
@@ -1653,4 +1653,31 @@ public class CGlobalUI
         REWARD_PVP,
         REWARD_GACHA,
     }
+
+    #region Kept across scenes
+    /// <summary>
+    /// Event key -> day (yyMMdd) its web event popup was last closed; the popup shows once a day.
+    /// </summary>
+    public Dictionary<string, string> dicEventSave = new Dictionary<string, string>();
+    /// <summary>
+    /// Monster card id -> kills in the current battle; the result screen reports them to the
+    /// quests and clears the table.
+    /// </summary>
+    public Dictionary<int, int> m_dicBattleDefeatMonster = new Dictionary<int, int>();
+    public string m_strLoadingHint = string.Empty;
+    public float m_fLoadingStartTime = 0f;
+    public int MainLifeTime = 0;
+    public bool m_bItemReset = false;
+    public bool m_bPreviewPetReset = false;
+    public bool m_bRarityUpResult = false;
+    public bool m_bChapterupResult = false;
+    public bool m_bChapterClearNotice = false;
+    public bool m_bChapterClearCheck = false;
+    public bool m_bMissionClearCheck = false;
+    public bool m_bUpdateSurvivalRankFlag = false;
+    public bool playPvp = false;
+    public bool playSurvival = false;
+    public bool openSurvival = false;
+    public bool firstUpgradeSkill = false;
+    #endregion
 }
