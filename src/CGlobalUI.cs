@@ -265,7 +265,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.btt.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
     }
     private void ProcessGS_C_ADMIN_GOLD(CGamePacket.GS_C_ADMIN_GOLD packet)
     {
@@ -276,7 +276,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.btu.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
     }
     private void ProcessGS_C_ADMIN_CASH(CGamePacket.GS_C_ADMIN_CASH packet)
     {
@@ -287,7 +287,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.btw.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
     }
     private void ProcessGS_C_TUTORIAL_REWARD(CGamePacket.GS_C_TUTORIAL_REWARD packet)
     {
@@ -301,7 +301,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bvw.n;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bvx.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
 
         // The item list may be null or empty. Each item is added, marked as new and saved one at a
         // time.
@@ -331,7 +331,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.ࠤ.ࢶ.AdminReset();
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.etj);
+        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.UI);
     }
     private void ProcessGS_C_ADMIN_RESETALL(CGamePacket.GS_C_ADMIN_RESETALL packet)
     {
@@ -341,7 +341,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.ࠤ.ࢶ.AdminReset();
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.etj);
+        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.UI);
     }
     private void ProcessGS_C_SERVER_CHECK_INFO(CGamePacket.GS_C_SERVER_CHECK_INFO packet)
     {
@@ -372,7 +372,7 @@ public class CGlobalUI
         cGameClient.Disconnect();
         this.SetVersionAgreement(CommonData.eCheckVersion.eOverlap);
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", null, "ApplicationQuit", fileControl.etj);
+        NGUIPopupSetOk("동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", null, "ApplicationQuit", fileControl.UI);
     }
     private void ProcessGS_C_PVP_REQ_INVITE_FRIEND(CGamePacket.GS_C_PVP_REQ_INVITE_FRIEND packet)
     {
@@ -383,7 +383,7 @@ public class CGlobalUI
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // An invite that arrives while an invite or PvE join popup is open is ignored completely,
         // and the stored invite is not overwritten.
-        if (!fileControl.etj.GetUI("popup_invite_call(Clone)") && !fileControl.etj.GetUI("popup_PvE_join(Clone)"))
+        if (!fileControl.UI.GetUI("popup_invite_call(Clone)") && !fileControl.UI.GetUI("popup_PvE_join(Clone)"))
         {
             this.pvpInviteMsg.senderId = packet.ࡔ.n;
             this.pvpInviteMsg.senderServer = packet.ࢺ.n;
@@ -404,7 +404,7 @@ public class CGlobalUI
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // The waiting popup is closed before the error check, so it never stays open after a
         // reply.
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
 
         CDefine.DebugLog("GS_C_PVP_RES_INVITE_FRIEND error:----------------------------------------" + (CommonNet.ErrorNum)packet.sError);
         if (packet.sError != 0)
@@ -421,15 +421,15 @@ public class CGlobalUI
                 break;
             case 1:
                 text = "상대방이 게임 중이 아닙니다.";
-                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.etj);
+                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.UI);
                 break;
             case 2:
                 text = "상대방이 이미 게임 중 입니다.";
-                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.etj);
+                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.UI);
                 break;
             case 3:
                 text = "상대방이 신청을 취소 하였습니다.";
-                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.etj);
+                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.UI);
                 break;
             default:
                 break;
@@ -513,7 +513,7 @@ public class CGlobalUI
         }
 
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
         if (packet.ࡽ.b)
         {
             CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
@@ -549,7 +549,7 @@ public class CGlobalUI
             // A bot user built from the player's own data is added before the scene load starts.
             userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.ࠤ.ࢶ, packet.ࢪ.str));
 
-            fileControl.etj.StartCoroutine(fileControl.etj.LoadScene(CDefine.ࡷ, 0f));
+            fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
         }
         else
         {
@@ -595,13 +595,13 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.ࠤ.ࢉ = false;
         CSingleton<CClient>.Instance.ࠤ.bfw = false;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.StartCoroutine(fileControl.etj.LoadScene(CDefine.ࡷ, 0f));
+        fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
     }
     private void ProcessGS_C_SHOP_CASH(CGamePacket.GS_C_SHOP_CASH packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
-        fileControl.etj.RemovePopupUI();
+        fileControl.UI.EH_btn_popup_empty();
+        fileControl.UI.RemovePopupUI();
 
         CDefine.DebugLog("GS_C_SHOP_CASH error:----------------------------------------" + (CommonNet.ErrorNum)packet.sError);
         // On these two errors the receipt is kept and the player can retry it. Every other result
@@ -612,7 +612,7 @@ public class CGlobalUI
             case CommonNet.ErrorNum.FAIL_SHOP_CASH_TIMEOUT:
                 {
                     string timeoutText = CLocalization.Get("script_shop_cash_timeout");
-                    NGUIPopupSetOkNo(timeoutText, packet.bsg.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.etj);
+                    NGUIPopupSetOkNo(timeoutText, packet.bsg.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.UI);
                 }
                 return;
 
@@ -621,7 +621,7 @@ public class CGlobalUI
                 if (packet.sError != 0)
                 {
                     string text = CLocalization.Get("script_shop_cash_completed");
-                    NGUIPopupSetOk(text, null, "CheckReceiptFile", fileControl.etj);
+                    NGUIPopupSetOk(text, null, "CheckReceiptFile", fileControl.UI);
                     return;
                 }
                 ///////////결제성공////////////
@@ -641,7 +641,7 @@ public class CGlobalUI
 
                 CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bsf.n;
                 CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࢴ.n;
-                SetMainUI(fileControl.etj);
+                SetMainUI(fileControl.UI);
 
                 CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
 
@@ -662,18 +662,18 @@ public class CGlobalUI
                         param = event_item;
                     }
                 }
-                NGUIPopupSetOk(str, param, targetMethod, fileControl.etj);
+                NGUIPopupSetOk(str, param, targetMethod, fileControl.UI);
 
                 // This relies on the OK popup just opened under the fixed 9999 name. The effect is
                 // placed at that popup's position.
-                AddSelectCardEffect(fileControl.etj, fileControl.etj.GetUI("popup_set_ok(Clone)9999").gameObject);
+                AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
                 break;
         }
     }
     private void ProcessGS_C_EVENT_CONTINUE(CGamePacket.GS_C_EVENT_CONTINUE packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
 
         if (packet.sError != 0)
         {
@@ -699,13 +699,13 @@ public class CGlobalUI
             str = "이벤트 처리가 완료 되었습니다.\r\n편지함을 확인하여 주십시오.";
         }
 
-        NGUIPopupSetOk(str, null, "CheckReceiptFile", fileControl.etj);
+        NGUIPopupSetOk(str, null, "CheckReceiptFile", fileControl.UI);
     }
     private void ProcessGS_C_SHOP_GOLD(CGamePacket.GS_C_SHOP_GOLD packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
-        fileControl.etj.RemovePopupUI();
+        fileControl.UI.EH_btn_popup_empty();
+        fileControl.UI.RemovePopupUI();
 
         if (packet.sError != 0)
         {
@@ -721,7 +721,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bsn.n;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bso.n;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bsp.n;
-        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.gold_buy))
@@ -736,23 +736,23 @@ public class CGlobalUI
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.etj);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.UI);
                 int value = 10;
-                fileControl.etj.StartCoroutine("WaitForCloseEmpty", value);
+                fileControl.UI.StartCoroutine("WaitForCloseEmpty", value);
             }
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
         str2 = str2.Replace("%1", CLocalization.Get(sSP.ayj));
-        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.etj);
+        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.UI);
 
-        AddSelectCardEffect(fileControl.etj, fileControl.etj.GetUI("popup_set_ok(Clone)9999").gameObject);
+        AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
     }
     private void ProcessGS_C_SHOP_LIFE(CGamePacket.GS_C_SHOP_LIFE packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
-        fileControl.etj.RemovePopupUI();
+        fileControl.UI.EH_btn_popup_empty();
+        fileControl.UI.RemovePopupUI();
 
         if (packet.sError != 0)
         {
@@ -769,7 +769,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bss.n;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bsr.n;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.ࠑ.n;
-        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.life_buy))
@@ -782,28 +782,28 @@ public class CGlobalUI
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.etj);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.UI);
                 int value = 10;
-                fileControl.etj.StartCoroutine("WaitForCloseEmpty", value);
+                fileControl.UI.StartCoroutine("WaitForCloseEmpty", value);
             }
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
         str2 = str2.Replace("%1", CLocalization.Get(slotLife.ayj));
-        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.etj);
+        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.UI);
 
-        AddSelectCardEffect(fileControl.etj, fileControl.etj.GetUI("popup_set_ok(Clone)9999").gameObject);
+        AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
     }
     private void ProcessGS_C_SHOP_PURCHASE(CGamePacket.GS_C_SHOP_PURCHASE packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // The waiting popup is shown before the error check, so it also appears on a failed reply.
         // DelayEH_btn_popup_empty receives 20 to clear it.
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
         string str = "script_const_waitting_for_reply";
-        NGUIPopupSetEmpty(str, fileControl.etj);
+        NGUIPopupSetEmpty(str, fileControl.UI);
         int value = 20;
-        fileControl.etj.StartCoroutine("DelayEH_btn_popup_empty", value);
+        fileControl.UI.StartCoroutine("DelayEH_btn_popup_empty", value);
 
         if (packet.sError != 0)
         {
@@ -836,8 +836,8 @@ public class CGlobalUI
     private void ProcessGS_C_OPTION_REVIEW(CGamePacket.GS_C_OPTION_REVIEW packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.RemovePopupUI();
-        NGUIPopupSetReview(fileControl.etj);
+        fileControl.UI.RemovePopupUI();
+        NGUIPopupSetReview(fileControl.UI);
     }
     private void ProcessGS_C_OPTION_REVIEW_CONFORM(CGamePacket.GS_C_OPTION_REVIEW_CONFORM packet)
     {
@@ -848,19 +848,19 @@ public class CGlobalUI
         }
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bwb.n;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
 
         int sum = 10;
         string text = string.Empty;
         text = CLocalization.Get("script_const_get_reward_item");
         // The "+10" shown here is a fixed number in this method, not a value read from the packet.
         text = text.Replace("%1", CLocalization.Get("script_const_odin") + " +" + sum.ToString());
-        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.etj);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.UI);
     }
     private void ProcessGS_C_QUEST_REWARD(CGamePacket.GS_C_QUEST_REWARD packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
 
         CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
         cQuestControl.SetQuestClear(packet.byn.n, packet.byo.n, packet.ࡌ.n, packet.ࢉ.b, packet.byp.n);
@@ -868,7 +868,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.byq.n;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.byr.n;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.ࢭ.n;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
 
         int index = packet.byn.n;
         CQuestPopup.ࢨ.ShowQuestRewardPopup(index);
@@ -876,9 +876,9 @@ public class CGlobalUI
     private void ProcessGS_C_SHARE_REWARD(CGamePacket.GS_C_SHARE_REWARD packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
-        fileControl.etj.RemovePopupUI("popup_share_result(Clone)");
-        fileControl.etj.RemovePopupUI("popup_share_reward(Clone)");
+        fileControl.UI.EH_btn_popup_empty();
+        fileControl.UI.RemovePopupUI("popup_share_result(Clone)");
+        fileControl.UI.RemovePopupUI("popup_share_reward(Clone)");
 
         if (packet.sError != 0)
         {
@@ -899,7 +899,7 @@ public class CGlobalUI
         // the reward popup; otherwise the share flow continues directly.
         int sum = CSingleton<CClient>.Instance.ࠤ.ࢶ.bge;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bzu.n;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
 
         int result = packet.bzu.n - sum;
         if (result > 0)
@@ -907,17 +907,17 @@ public class CGlobalUI
             string text = string.Empty;
             text = CLocalization.Get("script_const_get_reward_item");
             text = text.Replace("%1", CLocalization.Get("script_const_odin") + " +" + result.ToString());
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.etj);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.UI);
         }
         else
         {
-            fileControl.etj.onProcessGS_C_SHARE_REWARD();
+            fileControl.UI.onProcessGS_C_SHARE_REWARD();
         }
     }
     private void ProcessGS_C_SHOP_ITEM(CGamePacket.GS_C_SHOP_ITEM packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
 
         if (packet.sError != 0)
         {
@@ -940,12 +940,12 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.ࠤ.ࢶ.bhh = packet.ࠅ.b;
         CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡼ = packet.brx.time;
 
-        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         string text = CLocalization.Get("script_format_buy_item_success");
         text = text.Replace("%1", CLocalization.Get(cItem.evd));
-        fileControl.etj.RemovePopupUI("popup_buy_equip_item_Panel(Clone)");
-        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "RemovePopupUI", fileControl.etj);
+        fileControl.UI.RemovePopupUI("popup_buy_equip_item_Panel(Clone)");
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "RemovePopupUI", fileControl.UI);
 
         ///////New Item Control//////
         CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, cItem.ࡈ.ToString());
@@ -953,10 +953,10 @@ public class CGlobalUI
 
         // Only in the inventory scene is the list rebuilt and the new item equipped. The equip
         // request uses value 1 and shows a waiting popup that receives 10.
-        if (fileControl.etj.ezf == CDefine.dsb)
+        if (fileControl.UI.m_strCurUI == CDefine.dsb)
         {
-            fileControl.etj.StartCoroutine((fileControl.etj as CInvenPartUI).InitScroll(0f, false));
-            (fileControl.etj as CInvenPartUI).ExistNewItem();
+            fileControl.UI.StartCoroutine((fileControl.UI as CInvenPartUI).InitScroll(0f, false));
+            (fileControl.UI as CInvenPartUI).ExistNewItem();
 
             ///////장착상태가 아니면 장착처리...//////
             long cItem_id = cItem.ࡈ;
@@ -966,9 +966,9 @@ public class CGlobalUI
                 cGameClient.SendC_GS_EQUIP_ITEM(cItem_id, 1);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.etj);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.UI);
                 int value = 10;
-                fileControl.etj.StartCoroutine("WaitForCloseEmpty", value);
+                fileControl.UI.StartCoroutine("WaitForCloseEmpty", value);
             }
         }
     }
@@ -984,30 +984,30 @@ public class CGlobalUI
     public void popup_invite_call()
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        if (fileControl.etj == null)
+        if (fileControl.UI == null)
         {
             return;
         }
 
-        CUI cUI = fileControl.etj as CUI;
+        CUI cUI = fileControl.UI as CUI;
         // No invite popup is shown while the current scene matches any of these five scene values.
-        if (cUI.ezf == CDefine.ࠅ)
+        if (cUI.m_strCurUI == CDefine.ࠅ)
         {
             return;
         }
-        if (cUI.ezf == CDefine.ࡷ)
+        if (cUI.m_strCurUI == CDefine.ࡷ)
         {
             return;
         }
-        if (cUI.ezf == CDefine.drx)
+        if (cUI.m_strCurUI == CDefine.drx)
         {
             return;
         }
-        if (cUI.ezf == CDefine.dry)
+        if (cUI.m_strCurUI == CDefine.dry)
         {
             return;
         }
-        if (cUI.ezf == CDefine.drz)
+        if (cUI.m_strCurUI == CDefine.drz)
         {
             return;
         }

@@ -21,10 +21,10 @@ public class CLoadingUI : CUI
     private void Awake()
     {
         CDefine.dyz = CDefine.s_Time;
-        CSingleton<CState>.Instance.ࢪ = CState.GAME_STATE.GAME_STATE_LOADING;
+        CSingleton<CState>.Instance.game_state = CState.GAME_STATE.GAME_STATE_LOADING;
         CSingleton<CClient>.Instance.Init();
         InitUI();
-        CSingleton<CGlobalUI>.Instance.ࠤ = Time.time;
+        CSingleton<CGlobalUI>.Instance.m_fLoadingStartTime = Time.time;
     }
 
     // Use this for initialization
@@ -37,16 +37,16 @@ public class CLoadingUI : CUI
         AddDynamicUI(ui.transform, "Anchor", string.Empty);
 
         progressBar = GetUI("Loading_set_Progress_Bar") as UISlider;
-        progressBar.m_fValue = 0.0f;
+        progressBar.value = 0.0f;
 
         CLoadingControl loadingControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_LOADING_CONTROL) as CLoadingControl;
-        CSingleton<CGlobalUI>.Instance.ࡌ = loadingControl.GetLoadingText();
-        CSingleton<CGlobalUI>.Instance.ࠎ = loadingControl.GetLoadingBG();
+        CSingleton<CGlobalUI>.Instance.m_strLoadingHint = loadingControl.GetLoadingText();
+        CSingleton<CGlobalUI>.Instance.m_strLoadingTexPath = loadingControl.GetLoadingBG();
 
-        Texture2D bgTexture = ResourceSwitcher.Load(CSingleton<CGlobalUI>.Instance.ࠎ, typeof(Texture2D)) as Texture2D;
+        Texture2D bgTexture = ResourceSwitcher.Load(CSingleton<CGlobalUI>.Instance.m_strLoadingTexPath, typeof(Texture2D)) as Texture2D;
         EditUITexture("Loading_set_bg", bgTexture);
         EditUILabelText("Loading_set_txt_hint", string.Empty);
-        CSingleton<CClient>.Instance.ࡨ.ࢶ.GetMainPlayer().ClearHitCount();
+        CSingleton<CClient>.Instance.GameUser.ࢶ.GetMainPlayer().ClearHitCount();
 
         // This starts a load here, and Update starts another one once the download flag turns true
         // in asset-bundle mode.
@@ -59,7 +59,7 @@ public class CLoadingUI : CUI
         CSingleton<CClient>.Instance.Update();
         UpdateUI();
 
-        if (ResourceSwitcher.m_eMode == ResourceSwitcher.eMode.eAssetbundle)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eAssetbundle)
         {
             if (false == sceneLoadStarted)
             {
@@ -119,17 +119,17 @@ public class CLoadingUI : CUI
         }
 
         // 씬 변경에 의한 로딩 적용 : 서버는 그대로 있는 상황에서 씬만 변경하는 경우
-        if (async != null)
+        if (m_asyncOperation != null)
         {
             // Unity stops load progress at 0.9 while scene activation is held back, so 0.9 is
             // shown as full and lets the ready message go out.
-            progressBar.m_fValue = async.progress >= 0.9f ? 1f : async.progress;
-            EditUILabelText("Loading_set_txt_loading", "Loading..." + CDefine.FloorPoint(progressBar.m_fValue * 100f, 0).ToString());
-            if (CSingleton<CClient>.Instance.ὑ.NeedPVPNetWork() == true)
+            progressBar.value = m_asyncOperation.progress >= 0.9f ? 1f : m_asyncOperation.progress;
+            EditUILabelText("Loading_set_txt_loading", "Loading..." + CDefine.FloorPoint(progressBar.value * 100f, 0).ToString());
+            if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() == true)
             {
                 // The flag makes the ready message go out only once, even though progress stays at
                 // 1 on every later frame.
-                if (needSendCompleteLoading && progressBar.m_fValue >= 1.0f)
+                if (needSendCompleteLoading && progressBar.value >= 1.0f)
                 {
                     PVPServer.CPVPClient pvp_client = (CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP) as PVPServer.CPVPClient);
                     pvp_client.SendC_PVP_COMPLETE_LOADING();
@@ -159,13 +159,13 @@ public class CLoadingUI : CUI
 
         // The turn type comes from the server's flag, and the counter is reset before the match
         // scene opens.
-        CSingleton<CClient>.Instance.ὑ.dup = (rpk.cjd.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
-        CSingleton<CClient>.Instance.ὑ.duq = 0;
+        CSingleton<CClient>.Instance.GameMode.dup = (rpk.cjd.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
+        CSingleton<CClient>.Instance.GameMode.duq = 0;
 
         // Activation is allowed only after the server confirms with no error, so in a match the
         // scene never opens on local progress alone.
-        if (async != null)
-            async.allowSceneActivation = true;
+        if (m_asyncOperation != null)
+            m_asyncOperation.allowSceneActivation = true;
     }
 
     private void SetSceneLoad()

@@ -18,7 +18,7 @@ public class CPatchUI : CUI
     {
         CPatchUI.eMode = CDefine.URL_MODE;
 
-        CSingleton<CState>.Instance.m_ePatch_State = CState.GAME_STATE.GAME_STATE_PATCH;
+        CSingleton<CState>.Instance.game_state = CState.GAME_STATE.GAME_STATE_PATCH;
 
         CFileControl control_file = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
         control_file.LoadFile();
@@ -86,17 +86,17 @@ public class CPatchUI : CUI
         // A new state only takes effect once fPatch_ShowUI_time has passed, so logo and fade
         // delays finish before the next state runs. Until then the switch below sees prev !=
         // current and does nothing.
-        if (CSingleton<CState>.Instance.ePatch_State_prev != CSingleton<CState>.Instance.ePatch_State_current &&
+        if (CSingleton<CState>.Instance.prePatchState != CSingleton<CState>.Instance.curPatchState &&
             CSingleton<CState>.Instance.fPatch_ShowUI_time <= Time.time)
         {
-            CSingleton<CState>.Instance.ePatch_State_prev = CSingleton<CState>.Instance.ePatch_State_current;
+            CSingleton<CState>.Instance.prePatchState = CSingleton<CState>.Instance.curPatchState;
             CSingleton<CState>.Instance.fPatch_ShowUI_time = 0f;
         }
 
-        if (CSingleton<CState>.Instance.ePatch_State_prev == CSingleton<CState>.Instance.ePatch_State_current)
+        if (CSingleton<CState>.Instance.prePatchState == CSingleton<CState>.Instance.curPatchState)
         {
 
-            switch (CSingleton<CState>.Instance.ePatch_State_prev)
+            switch (CSingleton<CState>.Instance.prePatchState)
             {
                 case CState.E_PATCH_STATE.kakaoLogo:
                     {
@@ -105,7 +105,7 @@ public class CPatchUI : CUI
                         // same 2 seconds.
                         ActiveUI("kakao_logo", false, false, 2f);
 
-                        CSingleton<CState>.Instance.ePatch_State_current = CState.E_PATCH_STATE.companyLogo;
+                        CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.companyLogo;
                         CSingleton<CState>.Instance.fPatch_ShowUI_time = Time.time + 2f;
                     }
                     break;
@@ -122,7 +122,7 @@ public class CPatchUI : CUI
                         AddFadeUI("company_logo", fDelay1 + fDelay2, fDelay3, false, true, true, false);
                         ActiveUI("title_base_set", true, true, fDelay1 + fDelay2 + fDelay3);
 
-                        CSingleton<CState>.Instance.ePatch_State_current = CState.E_PATCH_STATE.termsCheck;
+                        CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.termsCheck;
                         CSingleton<CState>.Instance.fPatch_ShowUI_time = Time.time + fDelay1 + fDelay2 + fDelay3;
 
                         COptionControl control_option = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
@@ -230,7 +230,7 @@ public class CPatchUI : CUI
                             else
                             {
                                 EditUILabelText("txt_Version", "Ver. " + ResourceSwitcher.GetCurrentVersion());
-                                CSingleton<CState>.Instance.ePatch_State_current = CState.E_PATCH_STATE.fileCheck;
+                                CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.fileCheck;
 
                                 // The stall sample is cleared so fileCheck starts its own first
                                 // check at once.
@@ -315,7 +315,7 @@ public class CPatchUI : CUI
                             ActiveUI("progress_bar_set", false);
 
                             // These resets keep the fields clean if this state is entered again.
-                            CSingleton<CState>.Instance.ePatch_State_current = CState.E_PATCH_STATE.kakao;
+                            CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.kakao;
                             m_fLastCheckTime = -10f;
                             m_fLastBundleLoadingPer = 0f;
                             m_sLastLoadingName = string.Empty;
@@ -336,7 +336,7 @@ public class CPatchUI : CUI
         // quits at once. The two checks are exclusive, so at most one runs per press.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if (CSingleton<CState>.Instance.ePatch_State_prev > CState.E_PATCH_STATE.kakaoLogo &&
+            if (CSingleton<CState>.Instance.prePatchState > CState.E_PATCH_STATE.kakaoLogo &&
                 ExistProcessEscape() == false)
             {
                 OpenQuitPopup();
@@ -345,7 +345,7 @@ public class CPatchUI : CUI
         
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if (CSingleton<CState>.Instance.ePatch_State_prev <= CState.E_PATCH_STATE.kakaoLogo &&
+            if (CSingleton<CState>.Instance.prePatchState <= CState.E_PATCH_STATE.kakaoLogo &&
                 ExistProcessEscape() == false)
             {
                 Application.Quit();
@@ -401,7 +401,7 @@ public class CPatchUI : CUI
         // Parks the state on max until the auth callback runs, so this case does not call
         // AuthAccount again on each frame. Here the account step replaces the terms step.
         // EH_btn_AccountOK also leads to versionCheck.
-        CSingleton<CState>.Instance.ePatch_State_current = CState.E_PATCH_STATE.max;
+        CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.max;
         AccountManager.Instance.AuthAccount(AuthAccountCallback);
     }
 
@@ -419,7 +419,7 @@ public class CPatchUI : CUI
         if (CSingleton<CGlobalUI>.Instance.bIsTermsAcceptedValue)
         {
             ActiveUI("term_Panel", false);
-            CSingleton<CState>.Instance.ePatch_State_current = CState.E_PATCH_STATE.versionCheck;
+            CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.versionCheck;
         }
         else
             OpenTermPopup();
@@ -437,7 +437,7 @@ public class CPatchUI : CUI
 
         // This also runs when login failed and the guest name is used, so guests go on to the
         // version check too.
-        CSingleton<CState>.Instance.ePatch_State_current = CState.E_PATCH_STATE.versionCheck;
+        CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.versionCheck;
 
         PushManager.Instance.GCMRegistration();
     }

@@ -306,4 +306,9 @@ public class CState
 		}
 		_changeDramaStateTime += addTime;
 	}
+
+	/// <summary>
+	/// Time at which the patch screen may show the UI of its next patch state.
+	/// </summary>
+	public float fPatch_ShowUI_time = 0f;
 }

@@ -20,7 +20,7 @@ public class CTitleUI : CUI
 	void Awake()
 	{
 		m_eResource = CDefine.eTitleResource;
-		CSingleton<CState>.Instance.gameState = CState.GAME_STATE.GAME_STATS_TITLE;
+		CSingleton<CState>.Instance.game_state = CState.GAME_STATE.GAME_STATS_TITLE;
 		CSingleton<CClient>.Instance.Init();
 		CLocalization.Initialize();
 		
@@ -291,9 +291,9 @@ public class CTitleUI : CUI
 		EH_btn_popup_empty();
 	
 		//타이틀 화면으로 이동.
-		CSingleton<CState>.Instance.ePatchState = CState.E_PATCH_STATE.companyLogo;
-		CSingleton<CState>.Instance.nextState = CState.E_PATCH_STATE.companyLogo;
-		CSingleton<CState>.Instance.currentAlpha = 0;
+		CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.companyLogo;
+		CSingleton<CState>.Instance.prePatchState = CState.E_PATCH_STATE.companyLogo;
+		CSingleton<CState>.Instance.fPatch_ShowUI_time = 0;
 		StartCoroutine(LoadScene(CDefine.LogoScene, 0.0f));
 	}
 	
@@ -301,9 +301,9 @@ public class CTitleUI : CUI
 
 	void Block_Out()
 	{
-		CSingleton<CState>.Instance.ePatchState = CState.E_PATCH_STATE.companyLogo;
-		CSingleton<CState>.Instance.nextState = CState.E_PATCH_STATE.companyLogo;
-		CSingleton<CState>.Instance.currentAlpha = 0;
+		CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.companyLogo;
+		CSingleton<CState>.Instance.prePatchState = CState.E_PATCH_STATE.companyLogo;
+		CSingleton<CState>.Instance.fPatch_ShowUI_time = 0;
 		StartCoroutine(LoadScene(CDefine.LogoScene, 0.0f));
 	}
 }

@@ -19,7 +19,7 @@ public partial class CUI : MonoBehaviour
 
     //global data
 
-    protected string m_strCurUI = string.Empty;
+    public string m_strCurUI = string.Empty;
 
 
     //gameclient
@@ -856,9 +856,9 @@ public partial class CUI : MonoBehaviour
             CQuestControl tQuestControl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
             CMailControl tMailControl = (CMailControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAIL_CONTROL);
 
-            CSingleton<CState>.Instance.m_eCurState = CState.E_PATCH_STATE.companyLogo;
-            CSingleton<CState>.Instance.m_eRepeat = CState.E_PATCH_STATE.companyLogo;
-            CSingleton<CState>.Instance.m_fNextStateDelay = 0.0f;
+            CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.companyLogo;
+            CSingleton<CState>.Instance.prePatchState = CState.E_PATCH_STATE.companyLogo;
+            CSingleton<CState>.Instance.fPatch_ShowUI_time = 0.0f;
             CSingleton<CNetClient>.Instance.m_bRetry = true;
             CSingleton<CNetClient>.Instance.m_bGoToLogin = false;
 
@@ -958,9 +958,9 @@ public partial class CUI : MonoBehaviour
 
     public void LoadFromFileControl()
     {
-        foreach (CControl.EControlID key in CSingleton<CClient>.Instance.m_dicControl.Keys)
+        foreach (CControl.EControlID key in CSingleton<CClient>.Instance.ControlList.Keys)
         {
-            CSingleton<CClient>.Instance.m_dicControl[key].LoadFromFile();
+            CSingleton<CClient>.Instance.ControlList[key].LoadFromFile();
         }
         CSingleton<CTableForbiddenNames>.Instance.LoadFromFile();
         CSingleton<CRandomTable>.Instance.Init();

@@ -134,13 +134,13 @@ public class CUIManager : CManager
 
         // Event-state work runs only once the state machine has settled, not on a frame where a
         // switch is pending.
-        if (CSingleton<CState>.Instance.E_CURRENT_STATE == CSingleton<CState>.Instance.E_NEXT_STATE)
+        if (CSingleton<CState>.Instance.curState == CSingleton<CState>.Instance.changeState)
             UpdateEventState();
     }
 
     void UpdateEventState()
     {
-        switch (CSingleton<CState>.Instance.E_CURRENT_STATE)
+        switch (CSingleton<CState>.Instance.curState)
         {
             // Only INTRO does work here; the other states are handled elsewhere per frame.
             case CState.E_EVENT_STATES.ESTATE_INIT:
@@ -1450,8 +1450,8 @@ public class CUIManager : CManager
     {
         if (unit.unit_type == CUnit.e_UnitType.mercenary && unit.m_teamNum == CSingleton<CClient>.Instance.m_client_character_info.team)
         {
-            if (CSingleton<CState>.Instance.E_CURRENT_STATE == CState.E_EVENT_STATES.ESTATE_PLAYING
-                && CSingleton<CState>.Instance.E_NEXT_STATE != CState.E_EVENT_STATES.ESTATE_RESULT)
+            if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING
+                && CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
             {
                 CSoundManager soundManager = (CSoundManager)Manager(EManagerID.MI_SOUND_MANAGER);
 
