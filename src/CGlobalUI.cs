@@ -263,7 +263,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.btt.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.btt.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
     }
@@ -274,7 +274,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.btu.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.btu.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
     }
@@ -285,7 +285,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.btw.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.btw.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
     }
@@ -296,10 +296,10 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bvv.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࢻ.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bvw.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bvx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.bvv.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.ࢻ.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.bvw.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.bvx.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
 
@@ -312,7 +312,7 @@ public class CGlobalUI
                 CItem item = new CItem(packItem);
                 if (item != null)
                 {
-                    CSingleton<CClient>.Instance.ࠤ.ࢶ.AddItem(item);
+                    CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(item);
 
                     // The key is the current Count, which is unique only while the keys stay
                     // 0..Count-1. ClearNewItem renumbers them to keep that true. The file is saved
@@ -329,7 +329,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.AdminReset();
+        CSingleton<CClient>.Instance.GameUser.User_Info.AdminReset();
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.UI);
     }
@@ -339,7 +339,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.AdminReset();
+        CSingleton<CClient>.Instance.GameUser.User_Info.AdminReset();
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.UI);
     }
@@ -442,7 +442,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࣄ = packet.ࢊ.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࣄ = packet.ࢊ.n;
         if (packet.buz.array != null && 0 < packet.buz.array.Length)
         {
             foreach (var pvpUser in packet.buz.array)
@@ -493,22 +493,22 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ = packet.bva.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bvb.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bvc.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.ࠋ.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bha = packet.bvd.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgh = packet.ࢵ.str;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi = packet.bve.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj = CSingleton<CClock>.Instance.ProcessTime();
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ = packet.bva.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.bvb.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.bvc.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.ࠋ.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bha = packet.bvd.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgh = packet.ࢵ.str;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgi = packet.bve.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgj = CSingleton<CClock>.Instance.ProcessTime();
         // The list is cleared before refilling so values from an earlier room do not remain. An
         // empty or missing array leaves it empty.
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡀ.Clear();
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡀ.Clear();
         if (packet.bvf.array != null && packet.bvf.array.Length > 0)
         {
             for (int i = 0; i < packet.bvf.array.Length; i++)
             {
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡀ.Add(packet.bvf.array[i].n);
+                CSingleton<CClient>.Instance.GameUser.User_Info.ࡀ.Add(packet.bvf.array[i].n);
             }
         }
 
@@ -517,7 +517,7 @@ public class CGlobalUI
         if (packet.ࡽ.b)
         {
             CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
-            stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.eti.ࠅ);
+            stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.ࠅ);
             // A bld of 0 means no map matched. The handler stops after the player values and main
             // UI were already updated.
             if (mapInfo.bld == 0)
@@ -525,15 +525,15 @@ public class CGlobalUI
                 return;
             }
             CDefine.dry = mapInfo.blh;
-            CSingleton<CClient>.Instance.eti.ࠅ = mapInfo.bld;
-            CSingleton<CClient>.Instance.eti.SetMapType(mapInfo.bli, 0, true);
-            CSingleton<CClient>.Instance.ࠤ.ࢉ = false;
-            CSingleton<CClient>.Instance.ࠤ.bfw = false;
-            CGameMode gameMode = CSingleton<CClient>.Instance.eti;
+            CSingleton<CClient>.Instance.GameMode.ࠅ = mapInfo.bld;
+            CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.bli, 0, true);
+            CSingleton<CClient>.Instance.GameUser.ࢉ = false;
+            CSingleton<CClient>.Instance.GameUser.bfw = false;
+            CGameMode gameMode = CSingleton<CClient>.Instance.GameMode;
             int turnType;
             // When eyv is false, the turn type is picked at random: Next(2) < 1 is a 50% chance of
             // 0, otherwise 4.
-            if (CSingleton<CClient>.Instance.eti.eyv || CDefine.dsr.Next(2) < 1)
+            if (CSingleton<CClient>.Instance.GameMode.eyv || CDefine.dsr.Next(2) < 1)
             {
                 turnType = 0;
             }
@@ -542,12 +542,12 @@ public class CGlobalUI
                 turnType = 4;
             }
             gameMode.dup = (CGameMode.e_TurnType)turnType;
-            CSingleton<CClient>.Instance.eti.duq = 0;
+            CSingleton<CClient>.Instance.GameMode.duq = 0;
 
             CUnitControl unitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
             CUserControl userControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL) as CUserControl;
             // A bot user built from the player's own data is added before the scene load starts.
-            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.ࠤ.ࢶ, packet.ࢪ.str));
+            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, packet.ࢪ.str));
 
             fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
         }
@@ -590,10 +590,10 @@ public class CGlobalUI
             return;
         }
         CDefine.dry = mapInfo.blh;
-        CSingleton<CClient>.Instance.eti.ࠅ = mapInfo.bld;
-        CSingleton<CClient>.Instance.eti.SetMapType(mapInfo.bli, mapInfo.ࢢ, false);
-        CSingleton<CClient>.Instance.ࠤ.ࢉ = false;
-        CSingleton<CClient>.Instance.ࠤ.bfw = false;
+        CSingleton<CClient>.Instance.GameMode.ࠅ = mapInfo.bld;
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.bli, mapInfo.ࢢ, false);
+        CSingleton<CClient>.Instance.GameUser.ࢉ = false;
+        CSingleton<CClient>.Instance.GameUser.bfw = false;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
     }
@@ -639,8 +639,8 @@ public class CGlobalUI
                 // The quest progress value is the sum of the two price fields aym and ayn.
                 cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.aym + sSP1.ayn);
 
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bsf.n;
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࢴ.n;
+                CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.bsf.n;
+                CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.ࢴ.n;
                 SetMainUI(fileControl.UI);
 
                 CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
@@ -718,9 +718,9 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bsn.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bso.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bsp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.bsn.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.bso.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.bsp.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
@@ -765,10 +765,10 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ࡔ.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.bss.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.bsr.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.ࠑ.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.ࡔ.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.bss.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.bsr.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.ࠑ.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
@@ -847,7 +847,7 @@ public class CGlobalUI
             return;
         }
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bwb.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.bwb.n;
         SetMainUI(fileControl.UI);
 
         int sum = 10;
@@ -865,9 +865,9 @@ public class CGlobalUI
         CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
         cQuestControl.SetQuestClear(packet.byn.n, packet.byo.n, packet.ࡌ.n, packet.ࢉ.b, packet.byp.n);
 
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.byq.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.byr.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.ࢭ.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.byq.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.byr.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.ࢭ.n;
         SetMainUI(fileControl.UI);
 
         int index = packet.byn.n;
@@ -891,14 +891,14 @@ public class CGlobalUI
         switch (type)
         {
             case CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_TUTORIALCLEAR:
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠏ = true;
+                CSingleton<CClient>.Instance.GameUser.User_Info.ࠏ = true;
                 break;
         }
 
         // Keeps the old bge value so the gain can be shown. Only a positive difference produces
         // the reward popup; otherwise the share flow continues directly.
-        int sum = CSingleton<CClient>.Instance.ࠤ.ࢶ.bge;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.bzu.n;
+        int sum = CSingleton<CClient>.Instance.GameUser.User_Info.Cash;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.bzu.n;
         SetMainUI(fileControl.UI);
 
         int result = packet.bzu.n - sum;
@@ -930,15 +930,15 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.AddItem(cItem);
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.brs.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.brt.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.bru.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡏ = packet.brv.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhi = packet.ࡃ.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡩ = packet.brw.b;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhh = packet.ࠅ.b;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡼ = packet.brx.time;
+        CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(cItem);
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.brs.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.brt.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.bru.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡏ = packet.brv.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bhi = packet.ࡃ.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡩ = packet.brw.b;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bhh = packet.ࠅ.b;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡼ = packet.brx.time;
 
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
@@ -960,7 +960,7 @@ public class CGlobalUI
 
             ///////장착상태가 아니면 장착처리...//////
             long cItem_id = cItem.ࡈ;
-            if (!CSingleton<CClient>.Instance.ࠤ.ࢶ.IsEquipItem(cItem_id))
+            if (!CSingleton<CClient>.Instance.GameUser.User_Info.IsEquipItem(cItem_id))
             {
                 CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
                 cGameClient.SendC_GS_EQUIP_ITEM(cItem_id, 1);
@@ -1132,16 +1132,16 @@ public class CGlobalUI
         CUnitControl cUnitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
 
         // The text has the form "x <ࠑ>/<cap>", where the cap comes from the level derived from ࢫ.
-        cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ + "/"
-            + cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢫ)), null);
-        cUI.EditUILabelText("gold_count", cUI.InsertComma(CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf.ToString()), null);
-        cUI.EditUILabelText("cash_count", cUI.InsertComma(CSingleton<CClient>.Instance.ࠤ.ࢶ.bge.ToString()), null);
-        cUI.EditUILabelText("honor_count", cUI.InsertComma(CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl.ToString()), null);
+        cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.GameUser.User_Info.Energy + "/"
+            + cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp)), null);
+        cUI.EditUILabelText("gold_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.Gold.ToString()), null);
+        cUI.EditUILabelText("cash_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.Cash.ToString()), null);
+        cUI.EditUILabelText("honor_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.bgl.ToString()), null);
 
         // Stats are recomputed before the attack and defence values are read.
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ResetStatsPoint();
-        cUI.EditUILabelText("txt_player_ATT_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.ࠤ.ࢶ.GetMainPlayer().ࡇ, 0f).ToString()), null);
-        cUI.EditUILabelText("txt_player_DEF_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.ࠤ.ࢶ.GetMainPlayer().ࡤ, 0f).ToString()), null);
+        CSingleton<CClient>.Instance.GameUser.User_Info.ResetStatsPoint();
+        cUI.EditUILabelText("txt_player_ATT_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ࡇ, 0f).ToString()), null);
+        cUI.EditUILabelText("txt_player_DEF_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ࡤ, 0f).ToString()), null);
     }
     public void AddSelectCardEffect(CUI cUI, object target, string strPositionUI = null)
     {
@@ -1186,26 +1186,26 @@ public class CGlobalUI
     public void SetMainLifeTime(CUI cUI)
     {
         CUnitControl cUnitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
-        int arrowNumber = cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢫ));
-        int lifeCount = CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ;
+        int arrowNumber = cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp));
+        int lifeCount = CSingleton<CClient>.Instance.GameUser.User_Info.Energy;
         string timeText = string.Empty;
         // The countdown runs only while ࠑ is below the cap from GetArrowNumber. At or above the
         // cap the time label is set to empty.
         if (arrowNumber > lifeCount)
         {
-            int bgi = CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi;
+            int bgi = CSingleton<CClient>.Instance.GameUser.User_Info.bgi;
             long num = CSingleton<CClock>.Instance.ProcessTime();
-            float bgj = CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj;
+            float bgj = CSingleton<CClient>.Instance.GameUser.User_Info.bgj;
             // Seconds remaining = dro minus bgi minus the seconds elapsed since bgj. For example,
             // dro 600, bgi 100 and 200 s elapsed gives 300, shown as "05:00". At zero or below,
             // one is added to ࠑ, bgi is cleared and bgj restarts from now.
             int num2 = CDefine.dro - bgi - (int)(num - bgj);
             if (num2 <= 0)
             {
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi = 0;
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ++;
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj = CSingleton<CClock>.Instance.ProcessTime();
-                cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ + "/" + arrowNumber, null);
+                CSingleton<CClient>.Instance.GameUser.User_Info.bgi = 0;
+                CSingleton<CClient>.Instance.GameUser.User_Info.Energy++;
+                CSingleton<CClient>.Instance.GameUser.User_Info.bgj = CSingleton<CClock>.Instance.ProcessTime();
+                cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.GameUser.User_Info.Energy + "/" + arrowNumber, null);
             }
             // Minutes and seconds are each padded to two digits. For example, 65 s becomes
             // "01:05".
@@ -1297,7 +1297,7 @@ public class CGlobalUI
     {
         // Fixed position and 0.8 scale for the player's own preview, created on layer 8.
         Vector3 vPos = new Vector3(-0.8f, -0.76f, 0.7f);
-        return CGlobalUI.MakeUserUnit(cUI, CSingleton<CClient>.Instance.ࠤ, vPos, 0.8f, true, bMultiCreate);
+        return CGlobalUI.MakeUserUnit(cUI, CSingleton<CClient>.Instance.GameUser, vPos, 0.8f, true, bMultiCreate);
     }
     public static CUnit MakeUserUnit(CUI cUI, CUser cUser, Vector3 vPos, float fScale = 1f, bool bLayer = true, bool bMultiCreate = false)
     {
@@ -1382,12 +1382,12 @@ public class CGlobalUI
     {
         // Both possible model names are checked, the "c0" and "c1" suffixes, because either
         // variant may exist.
-        GameObject gameObject = GameObject.Find(CSingleton<CClient>.Instance.ࠤ.bfq.ToString() + "c" + 0);
+        GameObject gameObject = GameObject.Find(CSingleton<CClient>.Instance.GameUser.bfq.ToString() + "c" + 0);
         if (gameObject != null)
         {
             UnityEngine.Object.Destroy(gameObject);
         }
-        gameObject = GameObject.Find(CSingleton<CClient>.Instance.ࠤ.bfq.ToString() + "c" + 1);
+        gameObject = GameObject.Find(CSingleton<CClient>.Instance.GameUser.bfq.ToString() + "c" + 1);
         if (gameObject != null)
         {
             UnityEngine.Object.Destroy(gameObject);

@@ -92,11 +92,11 @@ public class CMainUI : CUI {
 			
 			CVisualControl pVisual = (CVisualControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_VISUAL_CONTROL );
 			pVisual.ResetLobbyMotion();
-			CSingleton<CClient>.Instance.pMap.SetMapType(stMapInfo.e_Type.normal, 0, false);
+			CSingleton<CClient>.Instance.GameMode.SetMapType(stMapInfo.e_Type.normal, 0, false);
 
 
 			// 서버에서 받기 전에 UI 간이로 꾸미기
-			if ( false == CSingleton<CClient>.Instance.pUser.pUserInfo.bClearMapLoaded)
+			if ( false == CSingleton<CClient>.Instance.GameUser.User_Info.IsClearMapLoaded)
 			{
 				EditButtonLinkFunction( "Btt_inventory", string.Empty, UIButtonMessage.Trigger.OnClick );
 				EditButtonLinkScript  ( "Btt_inventory", this, UIButtonMessage.Trigger.OnClick );
@@ -145,7 +145,7 @@ public class CMainUI : CUI {
 
 
 			// lottery 시간 체크
-			TimeSpan remainTime = CSingleton<CClient>.Instance.pUser.pUserInfo.tLotteryTime.Subtract( System.DateTime.Now );
+			TimeSpan remainTime = CSingleton<CClient>.Instance.GameUser.User_Info.tLotteryTime.Subtract( System.DateTime.Now );
 			// Days are dropped from this format. For example, 1 day 2 hours left shows as
 			// 02:00:00.
 			string text_time = string.Format("{0:00}:{1:00}:{2:00}", remainTime.Hours, remainTime.Minutes, remainTime.Seconds);
@@ -160,7 +160,7 @@ public class CMainUI : CUI {
 			// Once the lottery time has passed, the free label replaces the countdown. Until then
 			// the countdown uses only Hours, Minutes and Seconds, so any whole days left are not
 			// displayed.
-			if (CSingleton<CClient>.Instance.pUser.pUserInfo.tLotteryTime.Ticks < System.DateTime.Now.Ticks)
+			if (CSingleton<CClient>.Instance.GameUser.User_Info.tLotteryTime.Ticks < System.DateTime.Now.Ticks)
 			{
 				EditUILabelText("Label_date", null, "script_lottery_free");
 				ActiveUI( "on_time", true, true );
@@ -356,7 +356,7 @@ public class CMainUI : CUI {
 					RendererEnableUI( "arrow01", false, UnityEngine.GameObject.Find( "arrow01" ) );
 					
 					// The select animation plays only when iEnterCount is zero.
-					if( CSingleton<CClient>.Instance.pUser.pUserInfo.iEnterCount == 0)
+					if( CSingleton<CClient>.Instance.GameUser.User_Info.iEnterCount == 0)
 					{
 						m_lstUnit[ 0 ].pController.SetAnimState( CAnimatorController.e_State.Select, false, false );
 					}
@@ -384,11 +384,11 @@ public class CMainUI : CUI {
 			ActiveUI("shadow_small", false, true);
 			ActiveUI("shadow_big", true, true);
 
-			CItem	pItem =	CSingleton<CClient>.Instance.pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.pet );
+			CItem	pItem =	CSingleton<CClient>.Instance.GameUser.User_Info.GetItemParts( CItemInfo.e_Part.pet );
 			if( null != pItem )
 			{
 				// main_pet 찾기
-				UnityEngine.GameObject objPet = UnityEngine.GameObject.Find("main_pet"+CSingleton<CClient>.Instance.pUser.lUserID);
+				UnityEngine.GameObject objPet = UnityEngine.GameObject.Find("main_pet"+CSingleton<CClient>.Instance.GameUser.lUserID);
 				// If the pet changed elsewhere, the old pet object is destroyed and rebuilt. If it
 				// is unchanged and still exists, it is only shown again. Otherwise a new pet is
 				// created. The object name includes the user ID so that Find can locate it later.
@@ -402,7 +402,7 @@ public class CMainUI : CUI {
 						UnityEngine.Object.Destroy(objPet);
 					}
 					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
-					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.Instance.pUser.lUserID);
+					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.Instance.GameUser.lUserID);
 					//lobby에서만 펫 그대로 남겨두기
 					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
 				}
@@ -413,7 +413,7 @@ public class CMainUI : CUI {
 				else
 				{
 					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
-					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.Instance.pUser.lUserID);
+					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.Instance.GameUser.lUserID);
 
 					//lobby에서만 펫 그대로 남겨두기
 					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
@@ -458,58 +458,58 @@ public class CMainUI : CUI {
 			}
 			
 			// Main Info
-			CSingleton<CClient>.Instance.pUser.pUserInfo.szName         	  = pPacket.name.str;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iExp            = pPacket.exp.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iEnterCount     	  = pPacket.enterCount.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iGold     	  = pPacket.gold.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iCash     	  = pPacket.cash.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iStamina            = pPacket.stamina.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iMaxStamina            = pPacket.maxStamina.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iExpStamp    	  = pPacket.expStamp.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iPresentPoint	      = pPacket.presentPoint.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.Name         	  = pPacket.name.str;
+			CSingleton<CClient>.Instance.GameUser.User_Info.Exp            = pPacket.exp.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.iEnterCount     	  = pPacket.enterCount.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.Gold     	  = pPacket.gold.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.Cash     	  = pPacket.cash.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.Energy            = pPacket.stamina.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.iMaxStamina            = pPacket.maxStamina.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.iExpStamp    	  = pPacket.expStamp.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.iPresentPoint	      = pPacket.presentPoint.n;
 			
-			CSingleton<CClient>.Instance.pUser.pUserInfo.szGuildName        	  = pPacket.guildName.str;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iGuildIndex            = pPacket.guildIndex.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.tEnterTime   	  = CSingleton<CClock>.Instance.ProcessTime();
+			CSingleton<CClient>.Instance.GameUser.User_Info.szGuildName        	  = pPacket.guildName.str;
+			CSingleton<CClient>.Instance.GameUser.User_Info.iGuildIndex            = pPacket.guildIndex.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.tEnterTime   	  = CSingleton<CClock>.Instance.ProcessTime();
 
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iBossIndex            = pPacket.bossIndex.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.bBossRaid           = pPacket.bossRaid.b;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.bEggOpened    = pPacket.eggOpened.b;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.bTutorialDone   = pPacket.tutorialDone.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.iBossIndex            = pPacket.bossIndex.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.bBossRaid           = pPacket.bossRaid.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.bEggOpened    = pPacket.eggOpened.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.IsTutorialDone   = pPacket.tutorialDone.b;
 
-			CSingleton<CClient>.Instance.pUser.pUserInfo.bEventFlag1         = pPacket.eventFlag1.b;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.bEventFlag2         = pPacket.eventFlag2.b;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iHeart              = pPacket.heart.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.bEventFlag1         = pPacket.eventFlag1.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.bEventFlag2         = pPacket.eventFlag2.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.iHeart              = pPacket.heart.n;
 			
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpPoint        = pPacket.pvpPoint.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpRank       = pPacket.pvpRank.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpWin                 = pPacket.pvpWin.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpLose                 = pPacket.pvpLose.n;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.szPvpTeam                 = pPacket.pvpTeam.str;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iPvpGrade            = pPacket.pvpGrade.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.PvpPoint        = pPacket.pvpPoint.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.iPvpRank       = pPacket.pvpRank.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.WinCount                 = pPacket.pvpWin.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.LoseCount                 = pPacket.pvpLose.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.szPvpTeam                 = pPacket.pvpTeam.str;
+			CSingleton<CClient>.Instance.GameUser.User_Info.iPvpGrade            = pPacket.pvpGrade.n;
 			
-			CSingleton<CClient>.Instance.pUser.pUserInfo.bBattleInvite    = pPacket.battleInvite.b;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.tBossRaidEndTime        = pPacket.bossRaidEndTime.time;
+			CSingleton<CClient>.Instance.GameUser.User_Info.bBattleInvite    = pPacket.battleInvite.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.tBossRaidEndTime        = pPacket.bossRaidEndTime.time;
 			// The server sends the seconds remaining, which are turned into a local wall-clock
 			// deadline for the countdown in Update.
 			System.DateTime tTime = System.DateTime.Now.AddSeconds( pPacket.lotteryRemainSec.n );
-			CSingleton<CClient>.Instance.pUser.pUserInfo.tLotteryTime = tTime;
-			CSingleton<CClient>.Instance.pUser.pUserInfo.bFirstPurchase                = pPacket.firstPurchase.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.tLotteryTime = tTime;
+			CSingleton<CClient>.Instance.GameUser.User_Info.bFirstPurchase                = pPacket.firstPurchase.b;
 
 			// DateTime.Compare returns 1 when the raid end time is later than now, so stage 30 is
 			// set only for a raid that is still running.
-			if ( true == CSingleton<CClient>.Instance.pUser.pUserInfo.bBossRaid &&
-			     1 == DateTime.Compare( CSingleton<CClient>.Instance.pUser.pUserInfo.tBossRaidEndTime, DateTime.Now ) )
+			if ( true == CSingleton<CClient>.Instance.GameUser.User_Info.bBossRaid &&
+			     1 == DateTime.Compare( CSingleton<CClient>.Instance.GameUser.User_Info.tBossRaidEndTime, DateTime.Now ) )
 			{
-				CSingleton<CClient>.Instance.pUser.pUserInfo.iBossRaidStage = 30;
+				CSingleton<CClient>.Instance.GameUser.User_Info.iBossRaidStage = 30;
 			}
 
 			COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-			optionControl.eBattleInvite = CSingleton<CClient>.Instance.pUser.pUserInfo.bBattleInvite ? COptionControl.e_BattleInvite.ON : COptionControl.e_BattleInvite.OFF;
+			optionControl.eBattleInvite = CSingleton<CClient>.Instance.GameUser.User_Info.bBattleInvite ? COptionControl.e_BattleInvite.ON : COptionControl.e_BattleInvite.OFF;
 
 			// Equipped items are cleared, and items are then added only if their UID is not
 			// already held, so entering the screen again does not duplicate the inventory.
-			CSingleton<CClient>.Instance.pUser.pUserInfo.ClearEquipItem();
+			CSingleton<CClient>.Instance.GameUser.User_Info.ClearEquipItem();
 			CItemControl      pItemControl    = (CItemControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_START_INIT );
 			
 			CItem pItem     = null;
@@ -528,9 +528,9 @@ public class CMainUI : CUI {
 					
 					pItem = new CItem( pPackItem );
 					
-					if( false == CSingleton<CClient>.Instance.pUser.pUserInfo.ExistItem( pItem.lUID ) )
+					if( false == CSingleton<CClient>.Instance.GameUser.User_Info.ExistItem( pItem.lUID ) )
 					{
-						CSingleton<CClient>.Instance.pUser.pUserInfo.AddItem( pItem );                        
+						CSingleton<CClient>.Instance.GameUser.User_Info.AddItem( pItem );                        
 					}
 				}
 			}
@@ -559,17 +559,17 @@ public class CMainUI : CUI {
 
 
 			// Upgrade 할 수 있는 장비가 있으면 알매직 갱신
-			if( true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.weapon )		||
-                true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.armor )			||
-                true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.necklace )		||
-                true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.ring )			||
-                true == CSingleton<CClient>.Instance.pUser.pUserInfo.CanUpgradeParts( CItemInfo.e_Part.earring ) )
+			if( true == CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts( CItemInfo.e_Part.weapon )		||
+                true == CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts( CItemInfo.e_Part.armor )			||
+                true == CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts( CItemInfo.e_Part.necklace )		||
+                true == CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts( CItemInfo.e_Part.ring )			||
+                true == CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts( CItemInfo.e_Part.earring ) )
             {
                 ActiveUI( "upgrade_info_+", true, true );
             }
 
 			// upgrade, enchant, new 아이템 체크
-			foreach( CItem upItem in CSingleton<CClient>.Instance.pUser.pUserInfo.lstItem )
+			foreach( CItem upItem in CSingleton<CClient>.Instance.GameUser.User_Info.Items )
 			{
 	    		// The check is against the values of dicNewItem, which hold item UIDs as strings.
 	    		if( false == CSingleton<CGlobalUI>.Instance.dicNewItem.ContainsValue( upItem.lUID.ToString() ) )
@@ -603,21 +603,21 @@ public class CMainUI : CUI {
 				if( CSingleton<CGlobalUI>.Instance.bUnitChanged )
 				{
 					CSingleton<CGlobalUI>.Instance.bUnitChanged = false;
-					UnityEngine.GameObject objlove = UnityEngine.GameObject.Find( CSingleton<CClient>.Instance.pUser.lUserID + "c" + 0 );
+					UnityEngine.GameObject objlove = UnityEngine.GameObject.Find( CSingleton<CClient>.Instance.GameUser.lUserID + "c" + 0 );
 					if( objlove != null )
 					{
 						RendererEnableUI( string.Empty, false, objlove );
 						UnityEngine.Object.Destroy( objlove );
 					}
 
-					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.Instance.pUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, true ) );
+					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.Instance.GameUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, true ) );
 				}
 				else
 				{
-					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.Instance.pUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, false ) );
+					m_lstUnit.Add( CGlobalUI.MakeUserUnit( this, CSingleton<CClient>.Instance.GameUser, new UnityEngine.Vector3( 0, -0.9f, 0.7f ), 0.9f, true, false ) );
 				}	
 
-				if( CSingleton<CClient>.Instance.pUser.pUserInfo.bEggOpened )
+				if( CSingleton<CClient>.Instance.GameUser.User_Info.bEggOpened )
 				{
 					MakeUserPet();
 				}
@@ -635,7 +635,7 @@ public class CMainUI : CUI {
 					SetLayer        ( m_objEgg.name, 8, true, m_objEgg );
 					
 					CUnitControl	pUnit	=	(CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
-					int		iLevel			=	pUnit.ExpToLevel(CSingleton<CClient>.Instance.pUser.pUserInfo.iExp );
+					int		iLevel			=	pUnit.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp );
 
                 	// egg touch
 					UnityEngine.GameObject			      objEggTouch = (UnityEngine.GameObject)UnityEngine.Object.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/egg_touch" ) );
@@ -679,12 +679,12 @@ public class CMainUI : CUI {
 			}
 
 		
-			CSingleton<CClient>.Instance.pUser.pUserInfo.iExp = pPacket.exp.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.Exp = pPacket.exp.n;
 
 			SetCharacterUI();
 
 			CUnitControl pUnit = (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
-			int level = pUnit.ExpToLevel(CSingleton<CClient>.Instance.pUser.pUserInfo.iExp );
+			int level = pUnit.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp );
 
 			//! 어드민 레벨 변경
 			EditUILabelText("ChatTextListUILabel", GetUILabelText("ChatTextListUILabel") + '\n' + "레벨 변경 성공 : " + level);
@@ -771,7 +771,7 @@ public class CMainUI : CUI {
 			// The clear-map list is requested only on the first load. After that, the help can be
 			// shown right away, and the inventory and gacha buttons are linked in
 			// ProcessGS_C_CLEAR_MAP_LIST.
-			if ( false == CSingleton<CClient>.Instance.pUser.pUserInfo.bClearMapLoaded )
+			if ( false == CSingleton<CClient>.Instance.GameUser.User_Info.IsClearMapLoaded )
 			{
 				// Clear 리스트 가져오기
 				GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
@@ -806,7 +806,7 @@ public class CMainUI : CUI {
 				if ( false == optionControl.bGoogleLogin	)
 				{
 					CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
-				    int level = unitControl.ExpToLevel( CSingleton<CClient>.Instance.pUser.pUserInfo.iExp);
+				    int level = unitControl.ExpToLevel( CSingleton<CClient>.Instance.GameUser.User_Info.Exp);
 					if ( 7 <= level )
 					{
 						CFileControl fileControl = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
@@ -839,7 +839,7 @@ public class CMainUI : CUI {
 				return;
 			}
 			
-			CUserInfo pUserInfo	= CSingleton<CClient>.Instance.pUser.pUserInfo;
+			CUserInfo pUserInfo	= CSingleton<CClient>.Instance.GameUser.User_Info;
 			// The clear-map data is reset first, so a reply replaces the list rather than adding
 			// to it.
 			pUserInfo.ResetClearMapInfo();
@@ -1116,9 +1116,9 @@ public class CMainUI : CUI {
 			// Update character exp bar
 			CUnitControl		pUnit	=	(CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
 			
-			EditUILabelText( "Lv_count", pUnit.ExpToLevel( CSingleton<CClient>.Instance.pUser.pUserInfo.iExp ).ToString());
-			int		iExp		= pUnit.LevelToGainExp( CSingleton<CClient>.Instance.pUser.pUserInfo.iExp );
-			int		iLevelExp	= pUnit.LevelNeedExp( pUnit.ExpToLevel( CSingleton<CClient>.Instance.pUser.pUserInfo.iExp ) );
+			EditUILabelText( "Lv_count", pUnit.ExpToLevel( CSingleton<CClient>.Instance.GameUser.User_Info.Exp ).ToString());
+			int		iExp		= pUnit.LevelToGainExp( CSingleton<CClient>.Instance.GameUser.User_Info.Exp );
+			int		iLevelExp	= pUnit.LevelNeedExp( pUnit.ExpToLevel( CSingleton<CClient>.Instance.GameUser.User_Info.Exp ) );
 			// fPercent is the experience gained within the current level divided by the experience
 			// that level needs. It is shown floored with a percent sign, and also drives the
 			// progress bar.
@@ -1127,9 +1127,9 @@ public class CMainUI : CUI {
 			EditUISliderValue( "exp_Prog", fPercent);
 
 			// 경험치 변경 체크
-			if ( CSingleton<CClient>.Instance.pUser.pUserInfo.iPrevExpStamp != CSingleton<CClient>.Instance.pUser.pUserInfo.iExpStamp  )
+			if ( CSingleton<CClient>.Instance.GameUser.User_Info.iPrevExpStamp != CSingleton<CClient>.Instance.GameUser.User_Info.iExpStamp  )
 			{
-				CSingleton<CClient>.Instance.pUser.pUserInfo.iPrevExpStamp = CSingleton<CClient>.Instance.pUser.pUserInfo.iExpStamp;
+				CSingleton<CClient>.Instance.GameUser.User_Info.iPrevExpStamp = CSingleton<CClient>.Instance.GameUser.User_Info.iExpStamp;
 			}
 		} 
 
@@ -1169,7 +1169,7 @@ public class CMainUI : CUI {
 			
 			if( false == m_bShowState )
 			{
-				CUser	pUser  =	CSingleton<CClient>.Instance.pUser;
+				CUser	pUser  =	CSingleton<CClient>.Instance.GameUser;
 				
 				m_bShowState  = true;
 				
@@ -1388,7 +1388,7 @@ public class CMainUI : CUI {
 		{
 			// level check
 			CUnitControl	pUnit	=	(CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
-			int				iLevel		=	pUnit.ExpToLevel(CSingleton<CClient>.Instance.pUser.pUserInfo.iExp );
+			int				iLevel		=	pUnit.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp );
 
 			// Below level 5 a notice popup is shown. From level 5 on, the egg is removed, the
 			// server is told the egg is open, and the pet appears once the popup's OK runs
@@ -1419,7 +1419,7 @@ public class CMainUI : CUI {
 				CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk( CLocalization.Get( "script_pvp_stage_opened" ), null, "DisplayPetDragon", this );//! DisplayPetDragon - RemovePopupUI
 				
 				// 내부 변수 설정
-				CSingleton<CClient>.Instance.pUser.pUserInfo.bEggOpened = true;
+				CSingleton<CClient>.Instance.GameUser.User_Info.bEggOpened = true;
 				GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
 				pGameClient.SendC_GS_FLAG_EGG();
 			}

@@ -76,7 +76,7 @@ public partial class CUI : MonoBehaviour
     {
         this.RemoveDynamicUI("popup_invite_call(Clone)");
 
-        CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.fTimer = 0;
+        CSingleton<CGlobalUI>.Instance.pvpInviteMsg.expireTime = 0;
 
         if (this.IsExistPopUIName("popup_PvE_join"))
             return;
@@ -85,10 +85,10 @@ public partial class CUI : MonoBehaviour
         this.AddDynamicUI(copyObj.transform, "Anchor");
         this.AddPopupUI(copyObj.name);
 
-        EditUILabelText("txt_PvE_join_name", CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().strRequest.Trim() + " 님의\n함께하기 초대");
+        EditUILabelText("txt_PvE_join_name", CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().senderName.Trim() + " 님의\n함께하기 초대");
 
         CMapControl map_control = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo map_info = map_control.GetMapInfo(CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().uiMapIndex);
+        stMapInfo map_info = map_control.GetMapInfo(CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().roomNo);
 
         EditButtonLinkScript("Btt_PvE_join_accept", this, UIButtonMessage.Trigger.OnClick);
         EditButtonLinkFunction("Btt_PvE_join_accept", "EH_btn_InvitCallOK");
@@ -122,7 +122,7 @@ public partial class CUI : MonoBehaviour
         this.RemovePopupUI("popup_PvE_join");
 
         CMapControl map_control = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo map_info = map_control.GetMapInfo(CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.uiMapIndex);
+        stMapInfo map_info = map_control.GetMapInfo(CSingleton<CGlobalUI>.Instance.pvpInviteMsg.roomNo);
 
         // An index of 0 is treated as "map not found"; the invite is dropped silently.
         if (0 == map_info.iIndex)
@@ -133,7 +133,7 @@ public partial class CUI : MonoBehaviour
 
         // The player must have at least the map's iPlayReady energy. If not, the energy popup
         // opens and nothing is sent.
-        if (CSingleton<CClient>.Instance.stInfo.uiEnergy < map_info.iPlayReady)
+        if (CSingleton<CClient>.Instance.GameUser.User_Info.Energy < map_info.iPlayReady)
         {
             OpenNeedLifePopup();
 
@@ -141,9 +141,9 @@ public partial class CUI : MonoBehaviour
         }
 
         CGameClient game_client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-        game_client.SendC_GS_PVP_RES_INVITE_FRIEND(use_consume_item_list, CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.uID, CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.strKey);
+        game_client.SendC_GS_PVP_RES_INVITE_FRIEND(use_consume_item_list, CSingleton<CGlobalUI>.Instance.pvpInviteMsg.senderId, CSingleton<CGlobalUI>.Instance.pvpInviteMsg.senderText);
 
-        CSingleton<CGlobalUI>.Instance.m_stPVPInviteMsg.fTimer = 0;
+        CSingleton<CGlobalUI>.Instance.pvpInviteMsg.expireTime = 0;
 
         // After sending, a waiting popup is shown and WaitForCloseEmpty is given 10 so the wait
         // does not hang forever if no reply comes.
@@ -903,7 +903,7 @@ public partial class CUI : MonoBehaviour
         CItemControl item_control = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 
         // keyvalue의 item 정보 검사 (인벤정보 우선 -> item table info)
-        CItem refrenceItem = CSingleton<CClient>.Instance.stInfo.GetItem(item_unique_key);
+        CItem refrenceItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(item_unique_key);
 
         if (refrenceItem == null)
         {

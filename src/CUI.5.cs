@@ -82,7 +82,7 @@ public partial class CUI : MonoBehaviour {
             CSingleton<CGlobalUI>.Instance.next_scene_name = this.next_scene;
 
             CMapControl cMapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-            if (cMapControl.IsMultiPlayScene(a_scene) && CSingleton<CClient>.Instance.PVPNet.NeedPVPNetWork())
+            if (cMapControl.IsMultiPlayScene(a_scene) && CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
             {
                 // For multiplayer scenes that need the PvP network, the scene loads but stays
                 // inactive until allowSceneActivation is set true.

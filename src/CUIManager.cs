@@ -63,7 +63,7 @@ public class CUIManager : CManager
     {
         get
         {
-            if (CSingleton<CClient>.Instance.m_client_battle_info.GetMapType() == stMapInfo.e_Type.pvp)
+            if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                 return "play_PVP_HP";
 
             return "play_bossHP";
@@ -1417,7 +1417,7 @@ public class CUIManager : CManager
         string team = string.Empty;
         if(unit.m_teamNum != CSingleton<CClient>.Instance.m_client_character_info.team)
         {
-            if (CSingleton<CClient>.Instance.m_client_battle_info.GetMapType() == stMapInfo.e_Type.pvp)
+            if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                 return;
 
             team = "team_";

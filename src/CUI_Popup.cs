@@ -95,7 +95,7 @@ public partial class CUI : MonoBehaviour
 
         // Only the first shortfall is handled, in this order: CHIP against cnt, then CASH against
         // price, then HONOR against honer.
-        if (cnt > 0 && CSingleton<CClient>.Instance.Account.m_goods.CHIP < cnt)
+        if (cnt > 0 && CSingleton<CClient>.Instance.GameUser.User_Info.Gold < cnt)
         {
             // Toggles the clicked checkbox back, undoing the selection the player cannot afford.
             if (GetUIData(((GameObject)obj).name, UIButtonMessage.Trigger.OnClick) != null)
@@ -106,7 +106,7 @@ public partial class CUI : MonoBehaviour
 
             this.OpenNeedGoldPopup();
         }
-        else if (price > 0 && CSingleton<CClient>.Instance.Account.m_goods.CASH < price)
+        else if (price > 0 && CSingleton<CClient>.Instance.GameUser.User_Info.Cash < price)
         {
             if (GetUIData(((GameObject)obj).name, UIButtonMessage.Trigger.OnClick) != null)
             {
@@ -116,7 +116,7 @@ public partial class CUI : MonoBehaviour
             this.OpenNeedCashPopup();
         }
 
-        else if (honer > 0 && CSingleton<CClient>.Instance.Account.m_goods.HONOR < honer)
+        else if (honer > 0 && CSingleton<CClient>.Instance.GameUser.User_Info.HONOR < honer)
         {
             if (GetUIData(((GameObject)obj).name, UIButtonMessage.Trigger.OnClick) != null)
             {
