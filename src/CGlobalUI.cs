@@ -317,7 +317,7 @@ public class CGlobalUI
                     // The key is the current Count, which is unique only while the keys stay
                     // 0..Count-1. ClearNewItem renumbers them to keep that true. The file is saved
                     // after each item.
-                    CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, item.ࡈ.ToString());
+                    CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, item.ID.ToString());
                     fileControl.SaveFile();
                 }
             }
@@ -943,12 +943,12 @@ public class CGlobalUI
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         string text = CLocalization.Get("script_format_buy_item_success");
-        text = text.Replace("%1", CLocalization.Get(cItem.evd));
+        text = text.Replace("%1", CLocalization.Get(cItem.Info.name));
         fileControl.UI.RemovePopupUI("popup_buy_equip_item_Panel(Clone)");
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "RemovePopupUI", fileControl.UI);
 
         ///////New Item Control//////
-        CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, cItem.ࡈ.ToString());
+        CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, cItem.ID.ToString());
         fileControl.SaveFile();
 
         // Only in the inventory scene is the list rebuilt and the new item equipped. The equip
@@ -959,7 +959,7 @@ public class CGlobalUI
             (fileControl.UI as CInvenPartUI).ExistNewItem();
 
             ///////장착상태가 아니면 장착처리...//////
-            long cItem_id = cItem.ࡈ;
+            long cItem_id = cItem.ID;
             if (!CSingleton<CClient>.Instance.GameUser.User_Info.IsEquipItem(cItem_id))
             {
                 CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;

@@ -65,7 +65,7 @@ public class CMainUI : CUI {
 		// ----------------------------------------------------------------------------------------------
 		private void Awake()
 		{
-			m_iSceneIndex = CDefine.SCENE_MAIN;
+			m_strCurUI = CDefine.SCENE_MAIN;
 			
 			// Client 초기화
 			CSingleton<CClient>.Instance.Init();
@@ -401,7 +401,7 @@ public class CMainUI : CUI {
 						RendererEnableUI( string.Empty, false, objPet );
 						UnityEngine.Object.Destroy(objPet);
 					}
-					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
+					CItemInfoPet pInfo = (CItemInfoPet)pItem.Info;
 					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.Instance.GameUser.lUserID);
 					//lobby에서만 펫 그대로 남겨두기
 					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
@@ -412,7 +412,7 @@ public class CMainUI : CUI {
 				}
 				else
 				{
-					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
+					CItemInfoPet pInfo = (CItemInfoPet)pItem.Info;
 					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.Instance.GameUser.lUserID);
 
 					//lobby에서만 펫 그대로 남겨두기
@@ -528,7 +528,7 @@ public class CMainUI : CUI {
 					
 					pItem = new CItem( pPackItem );
 					
-					if( false == CSingleton<CClient>.Instance.GameUser.User_Info.ExistItem( pItem.lUID ) )
+					if( false == CSingleton<CClient>.Instance.GameUser.User_Info.ExistItem( pItem.ID ) )
 					{
 						CSingleton<CClient>.Instance.GameUser.User_Info.AddItem( pItem );                        
 					}
@@ -571,17 +571,17 @@ public class CMainUI : CUI {
 			// upgrade, enchant, new 아이템 체크
 			foreach( CItem upItem in CSingleton<CClient>.Instance.GameUser.User_Info.Items )
 			{
-	    		// The check is against the values of dicNewItem, which hold item UIDs as strings.
-	    		if( false == CSingleton<CGlobalUI>.Instance.dicNewItem.ContainsValue( upItem.lUID.ToString() ) )
+	    		// The check is against the values of NewItems, which hold item UIDs as strings.
+	    		if( false == CSingleton<CGlobalUI>.Instance.NewItems.ContainsValue( upItem.ID.ToString() ) )
 				{
-					CSingleton<CGlobalUI>.Instance.ClearNewItem( upItem.lUID.ToString() );
+					CSingleton<CGlobalUI>.Instance.ClearNewItem( upItem.ID.ToString() );
 				}
 			}	
 
 			CFileControl fileCon = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 			fileCon.SaveFile();
 
-			if( CSingleton<CGlobalUI>.Instance.dicNewItem.Count > 0 )
+			if( CSingleton<CGlobalUI>.Instance.NewItems.Count > 0 )
 			{
 				ActiveUI( "new_item", true, true );
 			}
@@ -924,7 +924,7 @@ public class CMainUI : CUI {
 						{
 							// Prices are read by the same index as items, so the prices array must
 							// be at least as long as the items array.
-							sItem.iPrice = pPacket.prices.array[ iIndex ].n;
+							sItem.Info.buyCost = pPacket.prices.array[ iIndex ].n;
 							CEventShopPopup.sInstance.lstEventItem.Add( sItem );
 						}
 						iIndex++;
@@ -1261,7 +1261,7 @@ public class CMainUI : CUI {
 				//===skill_info				
 				if( pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ) != null)
 				{
-					EditUISprite	( "skill_info_earring" , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ).pInfo.szIcon );
+					EditUISprite	( "skill_info_earring" , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ).Info.resName );
 					ActiveUI		( "txt_skill_info_fire" , false, true );
 					EditUILabelText	( "txt_skill_info_fire_value", CalcItemPartStat(pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fFireDamage ).ToString() ) );
 				}
@@ -1274,7 +1274,7 @@ public class CMainUI : CUI {
 				
 				if( pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ) != null )
 				{
-					EditUISprite	( "skill_info_amulet"  , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ).pInfo.szIcon );
+					EditUISprite	( "skill_info_amulet"  , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ).Info.resName );
 					ActiveUI		( "txt_skill_info_holy", false, true );
 					EditUILabelText	( "txt_skill_info_holy_value"  , CalcItemPartStat(pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fHolyDamage ).ToString() ) );
 				}
@@ -1287,7 +1287,7 @@ public class CMainUI : CUI {
 				
 				if(  pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ) != null )
 				{
-					EditUISprite	( "skill_info_rings"  , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ).pInfo.szIcon );
+					EditUISprite	( "skill_info_rings"  , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ).Info.resName );
 					ActiveUI		( "txt_skill_info_light", false, true );
 					EditUILabelText	( "txt_skill_info_light_value"  , CalcItemPartStat(pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ) ,-1,-1,-1) +" +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fLightDamage ).ToString() ) );
 				}

@@ -19,7 +19,7 @@ public class CTitleUI : CUI
 
 	void Awake()
 	{
-		m_eResource = CDefine.eTitleResource;
+		m_strCurUI = CDefine.eTitleResource;
 		CSingleton<CState>.Instance.game_state = CState.GAME_STATE.GAME_STATS_TITLE;
 		CSingleton<CClient>.Instance.Init();
 		CLocalization.Initialize();

@@ -752,8 +752,8 @@ public partial class CUI : MonoBehaviour
 
         EditButtonLinkScript("button_item" + uiName, this, UIButtonMessage.Trigger.OnLongPress);
         EditButtonLinkFunction("button_item" + uiName, "SetItemInfomation", UIButtonMessage.Trigger.OnLongPress);
-        SetUIData("button_item" + uiName, _item.uiKey, UIButtonMessage.Trigger.OnLongPress);
-        switch (_item.eKind)
+        SetUIData("button_item" + uiName, _item.ID, UIButtonMessage.Trigger.OnLongPress);
+        switch (_item.Info.partType)
         {
             case CItemInfo.e_Part.weapon:
             case CItemInfo.e_Part.costume_weapon:
@@ -800,7 +800,7 @@ public partial class CUI : MonoBehaviour
 
                     ActiveUI("item_color" + uiName, true, true);
 
-                    switch (_item.eKind)
+                    switch (_item.Info.partType)
                     {
                         case CItemInfo.e_Part.necklace:
                             EditUISprite("item_color" + uiName, "rune_color_01");
@@ -817,22 +817,22 @@ public partial class CUI : MonoBehaviour
         }
 
         // A null item returns early above, before any of the slot is touched.
-        ActiveUI("item_aura" + uiName, (4 < _item.byGrade) ? true : false, true);
-        ActiveUI("item_icon" + uiName, !string.IsNullOrEmpty(_item.strIcon), false);
-        EditUISprite("item_icon" + uiName, _item.strIcon);
-        EditUISprite("rarity_num" + uiName, CDefine.s_strGrade_Star_Name[(int)_item.byGrade]);
+        ActiveUI("item_aura" + uiName, (4 < _item.Info.idxRarity) ? true : false, true);
+        ActiveUI("item_icon" + uiName, !string.IsNullOrEmpty(_item.Info.resName), false);
+        EditUISprite("item_icon" + uiName, _item.Info.resName);
+        EditUISprite("rarity_num" + uiName, CDefine.s_strGrade_Star_Name[(int)_item.Info.idxRarity]);
 
-        if (_item.eKind != CItemInfo.e_Part.necklace &&
-            _item.eKind != CItemInfo.e_Part.ring &&
-            _item.eKind != CItemInfo.e_Part.earring)
+        if (_item.Info.partType != CItemInfo.e_Part.necklace &&
+            _item.Info.partType != CItemInfo.e_Part.ring &&
+            _item.Info.partType != CItemInfo.e_Part.earring)
         {
             if (_item.IsMaxLevel())
             {
-                EditUILabelText("txt_level" + uiName, "Lv." + _item.iLevel + "(Max)");
+                EditUILabelText("txt_level" + uiName, "Lv." + _item.LEVEL + "(Max)");
             }
             else
             {
-                EditUILabelText("txt_level" + uiName, "Lv." + _item.iLevel.ToString());
+                EditUILabelText("txt_level" + uiName, "Lv." + _item.LEVEL.ToString());
             }
             ActiveUI("txt_level" + uiName, true, true);
         }
@@ -854,7 +854,7 @@ public partial class CUI : MonoBehaviour
         // 원소속성 제거
         ActiveUI("element" + uiName, false, true);
 
-        switch (_item.eKind)
+        switch (_item.Info.partType)
         {
             case CItemInfo.e_Part.accessory:
             case CItemInfo.e_Part.consume:

@@ -5,9 +5,9 @@ public partial class CUI : MonoBehaviour
 {
     protected void SetDetailIfomation(CItem item, string suffix, bool closeAll = false)
     {
-        var atlasPath = this.GetItemPartAtlas(item.m_ePart);
-        var partName = this.GetItemPartName(item.m_ePart);
-        var partStat = this.GetItemPartStat(item.m_ePart);
+        var atlasPath = this.GetItemPartAtlas(item.Info.partType);
+        var partName = this.GetItemPartName(item.Info.partType);
+        var partStat = this.GetItemPartStat(item.Info.partType);
 
         // The cast and GetComponent assume the prefab at atlasPath loads; a missing prefab leaves
         // atlasObject null and GetComponent throws.
@@ -15,21 +15,21 @@ public partial class CUI : MonoBehaviour
         var atlas = (UIAtlas)atlasObject.GetComponent(typeof(UIAtlas));
 
         this.EditUISpriteAtlas("prev_item_icon" + suffix, atlas);
-        this.EditUISprite("prev_item_icon" + suffix, item.m_strIcon);
+        this.EditUISprite("prev_item_icon" + suffix, item.Info.resName);
         // The grade sprite name is built from the number, so grade 3 becomes "rarity_3" and a
         // matching sprite must exist in the atlas.
-        this.EditUISprite("popup_item_grade" + suffix, "rarity_" + item.m_iGrade);
+        this.EditUISprite("popup_item_grade" + suffix, "rarity_" + item.Info.idxRarity);
         // An aura is shown only for grades 5 and above; grade 4 and below hide it.
-        this.ActiveUI("prev_item_aura" + suffix, item.m_iGrade > 4 && true, true);
+        this.ActiveUI("prev_item_aura" + suffix, item.Info.idxRarity > 4 && true, true);
 
         this.EditUILabelText("popup_item_parts" + suffix, partName);
-        this.EditUILabelText("popup_item_name" + suffix, null, item.m_strName);
+        this.EditUILabelText("popup_item_name" + suffix, null, item.Info.name);
         this.EditUILabelText("popup_item_stat" + suffix, partStat + " +" + this.CalcItemPartStat(item, -1, -1, -1));
         this.ActiveUI("popup_item_add" + suffix, false, true);
 
         // Parts not listed here keep whatever visibility the grade, stat, level and color widgets
         // had from the previous item, because nothing in this method turns them back on.
-        switch (item.m_ePart)
+        switch (item.Info.partType)
         {
             case CItemInfo.e_Part.accessory:
             case CItemInfo.e_Part.material:
@@ -62,7 +62,7 @@ public partial class CUI : MonoBehaviour
                 this.EditUISpriteAtlas("prev_item_color" + suffix, atlas);
                 this.ActiveUI("prev_item_color" + suffix, true, true);
 
-                switch (item.m_ePart)
+                switch (item.Info.partType)
                 {
                     case CItemInfo.e_Part.necklace: this.EditUISprite("prev_item_color" + suffix, "rune_color_01"); break;
                     case CItemInfo.e_Part.ring: this.EditUISprite("prev_item_color" + suffix, "rune_color_02"); break;
@@ -84,10 +84,10 @@ public partial class CUI : MonoBehaviour
             this.EditUILabelText("popup_item_option" + suffix, string.Empty);
         }
 
-        this.EditUILabelText("popup_item_etc" + suffix, null, item.m_strDesc);
+        this.EditUILabelText("popup_item_etc" + suffix, null, item.Info.desc);
 
-        this.EditUILabelText("popup_item_Lv" + suffix, "Lv." + item.m_iLevel.ToString() + " / " + item.m_Info.m_iMaxLevel.ToString());
-        this.EditUILabelText("popup_txt_item_gold_num" + suffix, this.InsertComma(item.m_iPrice.ToString()));
+        this.EditUILabelText("popup_item_Lv" + suffix, "Lv." + item.LEVEL.ToString() + " / " + item.Info.maxLevel.ToString());
+        this.EditUILabelText("popup_txt_item_gold_num" + suffix, this.InsertComma(item.Info.buyCost.ToString()));
 
         this.EditButtonLinkScript("Btt_close_detail" + suffix, this, UIButtonMessage.Trigger.OnClick);
 
@@ -106,9 +106,9 @@ public partial class CUI : MonoBehaviour
     {
         var text = string.Empty;
 
-        if (item.m_Options.Count > 0)
+        if (item.OPTION.Count > 0)
         {
-            switch (item.m_Options[0].m_eOption)
+            switch (item.OPTION[0].eOption)
             {
                 case eItemOption.aim_speed:
                     text = CLocalization.Get("script_const_player_AIM");
