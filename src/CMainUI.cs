@@ -924,7 +924,7 @@ public class CMainUI : CUI {
 						{
 							// Prices are read by the same index as items, so the prices array must
 							// be at least as long as the items array.
-							sItem.Info.buyCost = pPacket.prices.array[ iIndex ].n;
+							sItem.iPrice = pPacket.prices.array[ iIndex ].n;
 							CEventShopPopup.sInstance.lstEventItem.Add( sItem );
 						}
 						iIndex++;

@@ -39,7 +39,7 @@ public partial class CUI : MonoBehaviour
     protected void CalcMoney(ref int material_gold, ref int catalyst_gold, ref int upgrade_gold, ref List<int> select_list, string subfix)
     {
         CItemControl control = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        Dictionary<int, CItemInfo> list = control.Item[CItemInfo.e_Part.consume];
+        Dictionary<int, CItemInfo> list = control.p_ddItemList[CItemInfo.e_Part.consume];
         CItemInfo item_info = null;
 
         foreach (int key in list.Keys)

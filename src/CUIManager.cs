@@ -158,7 +158,7 @@ public class CUIManager : CManager
 
                     GameObject element = null;
 
-                    Dictionary<int, CItemInfo> consume = itemControl.m_Item[CItemInfo.e_Part.consume];
+                    Dictionary<int, CItemInfo> consume = itemControl.p_ddItemList[CItemInfo.e_Part.consume];
 
                     CItemInfo consume_item = null;
 
@@ -170,7 +170,7 @@ public class CUIManager : CManager
                     }
 
                     prefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/ui_burf_element");
-                    foreach (int idx in CSingleton<CClient>.Instance.m_client_character_info.char_info.equip_consume_item)
+                    foreach (int idx in CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds)
                     {
                         // The dictionary indexer throws if an equipped consumable id is not a key
                         // of consume; the null check only covers keys stored with a null value.
@@ -186,7 +186,7 @@ public class CUIManager : CManager
                             element = (GameObject)GameObject.Instantiate(prefab);
 
                             evt.AddDynamicUI(element.transform, "list_grid", idx.ToString());
-                            evt.EditUISprite("image_item" + idx, consume_item.resource);
+                            evt.EditUISprite("image_item" + idx, consume_item.resName);
                         }
                     }
                     evt.SetUIGridRepositionNow("list_grid", true);

@@ -18,7 +18,7 @@ public partial class CUI : MonoBehaviour
         GameObject _objPrefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/consume_item_element");
         GameObject go = null;
         CItemInfo itemInfo = null;
-        Dictionary<int, CItemInfo> listItem = itmeControl.m_dicEquipItmeList[CItemInfo.e_Part.consume];
+        Dictionary<int, CItemInfo> listItem = itmeControl.p_ddItemList[CItemInfo.e_Part.consume];
 
         // Every existing element for these keys is removed first, so the loop below always
         // instantiates fresh ones.
@@ -61,9 +61,9 @@ public partial class CUI : MonoBehaviour
                 EditUILabelText("consume_set_txt_consume_cost" + ext + number.ToString(), itemInfo.m_APpoint.ToString());
             }
 
-            EditUILabelText("consume_set_txt_consume_name" + ext + number.ToString(), null, itemInfo.m_strItemName);
-            EditUISprite("consume_set_image_item" + ext + number.ToString(), itemInfo.m_strSpriteImage);
-            EditUILabelText("consume_set_txt_consume_coment" + ext + number.ToString(), null, itemInfo.m_strItemDetail);
+            EditUILabelText("consume_set_txt_consume_name" + ext + number.ToString(), null, itemInfo.name);
+            EditUISprite("consume_set_image_item" + ext + number.ToString(), itemInfo.resName);
+            EditUILabelText("consume_set_txt_consume_coment" + ext + number.ToString(), null, itemInfo.desc);
             EditButtonLinkScript("consume_set_item_Checkbox" + ext + number.ToString(), this);
             EditButtonLinkFunction("consume_set_item_Checkbox" + ext + number.ToString(), "EH_btn_item_Checkbox");
             // The item number is stored on the checkbox so WaitTime can read it back to undo a
