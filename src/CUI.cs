@@ -859,7 +859,7 @@ public partial class CUI : MonoBehaviour
             CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.companyLogo;
             CSingleton<CState>.Instance.prePatchState = CState.E_PATCH_STATE.companyLogo;
             CSingleton<CState>.Instance.fPatch_ShowUI_time = 0.0f;
-            CSingleton<CNetClient>.Instance.m_bRetry = true;
+            CSingleton<CNetClient>.Instance.ReTryConnect = true;
             CSingleton<CNetClient>.Instance.m_bGoToLogin = false;
 
             tQuestControl.ResetQuest();
