@@ -831,7 +831,7 @@ public class CGlobalUI
         }
 
         // The result arrives later in PurchaseCallback. The packet's guid is passed as a string.
-        BillingManager.ࠈ.Purchase(packet.bsa.n, productId, packet.bsb.guid.ToString(), new Action<string>(this.PurchaseCallback));
+        BillingManager.Instance.Purchase(packet.bsa.n, productId, packet.bsb.guid.ToString(), new Action<string>(this.PurchaseCallback));
     }
     private void ProcessGS_C_OPTION_REVIEW(CGamePacket.GS_C_OPTION_REVIEW packet)
     {
@@ -871,7 +871,7 @@ public class CGlobalUI
         SetMainUI(fileControl.UI);
 
         int index = packet.byn.n;
-        CQuestPopup.ࢨ.ShowQuestRewardPopup(index);
+        CQuestPopup.Instance.ShowQuestRewardPopup(index);
     }
     private void ProcessGS_C_SHARE_REWARD(CGamePacket.GS_C_SHARE_REWARD packet)
     {
@@ -887,7 +887,7 @@ public class CGlobalUI
 
         // The reward kind comes from the Soomla manager's stored share type, not from the packet.
         // Only the tutorial-clear type sets ࠏ.
-        CUnitControl.E_SHARE_REWARD_TYPE type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.eze.m_iShareFacebookType;
+        CUnitControl.E_SHARE_REWARD_TYPE type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.Instance.m_iShareFacebookType;
         switch (type)
         {
             case CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_TUTORIALCLEAR:
@@ -977,7 +977,7 @@ public class CGlobalUI
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL)
                     as CFileControl;
-        CShopPopupManager.ࡹ.PurchaseCallback(statusCode);
+        CShopPopupManager.Instance.PurchaseCallback(statusCode);
     }
 
     #region System

@@ -171,10 +171,10 @@ public class CMainUI : CUI {
 			}
 
 			// event 시간체크
-			if( CEventShopPopup.sInstance.iState > 0 )
+			if( CEventShopPopup.Instance.iState > 0 )
 			{
 				ActiveUI("Btt_event", true, true);
-				TimeSpan  eventTime = CEventShopPopup.sInstance.tExpireTime.Subtract( System.DateTime.Now );
+				TimeSpan  eventTime = CEventShopPopup.Instance.tExpireTime.Subtract( System.DateTime.Now );
 				// The days part of the TimeSpan is dropped here too. Once the expiry passes,
 				// TotalSeconds is 0 or less and the button is hidden.
 				string text_event_time = string.Format("{0:00}:{1:00}:{2:00}", eventTime.Hours, eventTime.Minutes, eventTime.Seconds);
@@ -548,8 +548,8 @@ public class CMainUI : CUI {
 			pGameClient.SendC_GS_DAILY_CHECK();
 
 			// 이벤트 상점 체크
-			CEventShopPopup.sInstance.iState          = pPacket.eventShopState.n;
-			CEventShopPopup.sInstance.SetExpireDateTime( pPacket.eventShopExpire.n );
+			CEventShopPopup.Instance.iState          = pPacket.eventShopState.n;
+			CEventShopPopup.Instance.SetExpireDateTime( pPacket.eventShopExpire.n );
 			// An expiry of 0 or less means no shop data is valid, so the shop contents are
 			// requested again.
 			if( pPacket.eventShopExpire.n <= 0 )
@@ -906,13 +906,13 @@ public class CMainUI : CUI {
 				return;
 			}
 			
-			CEventShopPopup.sInstance.iState = pPacket.state.n;
+			CEventShopPopup.Instance.iState = pPacket.state.n;
 			// The expire time is set from the reply's seconds. The Update timer then hides the
 			// button when it runs out.
-			CEventShopPopup.sInstance.SetExpireDateTime( pPacket.expireSec.n );
+			CEventShopPopup.Instance.SetExpireDateTime( pPacket.expireSec.n );
 			int iIndex = 0;
 
-			CEventShopPopup.sInstance.lstEventItem.Clear();
+			CEventShopPopup.Instance.lstEventItem.Clear();
 			if( pPacket.items != null )
 			{
 				if( pPacket.items.array != null )
@@ -925,14 +925,14 @@ public class CMainUI : CUI {
 							// Prices are read by the same index as items, so the prices array must
 							// be at least as long as the items array.
 							sItem.iPrice = pPacket.prices.array[ iIndex ].n;
-							CEventShopPopup.sInstance.lstEventItem.Add( sItem );
+							CEventShopPopup.Instance.lstEventItem.Add( sItem );
 						}
 						iIndex++;
 					}
 					// 상점이 열려있다면, 상품을 추가/삭제 해준다.
-					if( CEventShopPopup.sInstance.iState > 0 )
+					if( CEventShopPopup.Instance.iState > 0 )
 					{
-						CEventShopPopup.sInstance.ShowEventShopPopup();
+						CEventShopPopup.Instance.ShowEventShopPopup();
 					}
 				}
 			}

@@ -70,9 +70,9 @@ public class CTitleUI : CUI
 		// starts. That keeps a later visit to the title screen from logging in again.
 		if(optionControl.m_bFBLogin)
 		{
-			AccountManager.instance.SetAuthAccountCallback(OptionManager.instance.AuthAccountCallback);
+			AccountManager.Instance.SetAuthAccountCallback(OptionManager.Instance.AuthAccountCallback);
 			optionControl.m_bFBLogin = false;
-			CSoomlaManager.instance.SoomlaLoginGoogle();
+			CSoomlaManager.Instance.SoomlaLoginGoogle();
 		}
 
 		// This is read on every Start, so the option screen reflects the current Google login

@@ -141,7 +141,7 @@ public partial class CUI : MonoBehaviour
         }
 
         CGameClient game_client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-        game_client.SendC_GS_PVP_RES_INVITE_FRIEND(use_consume_item_list, CSingleton<CGlobalUI>.Instance.pvpInviteMsg.senderId, CSingleton<CGlobalUI>.Instance.pvpInviteMsg.senderText);
+        game_client.SendC_GS_PVP_RES_INVITE_FRIEND(use_consume_item_list, CSingleton<CGlobalUI>.Instance.pvpInviteMsg.senderId, CSingleton<CGlobalUI>.Instance.pvpInviteMsg.senderServer);
 
         CSingleton<CGlobalUI>.Instance.pvpInviteMsg.expireTime = 0;
 
@@ -745,7 +745,7 @@ public partial class CUI : MonoBehaviour
     /// earring) show a colour frame per kind and have no level label. Grades above 4 show an aura.
     /// byGrade indexes s_strGrade_Star_Name directly, so it must be within that array.
     /// </summary>
-    public void SetItemSet(string uiName, CItem _item, bool selected_box, bool equip_flag = false)
+    public void SetItemSet(string uiName, CItem _item, bool selected_box = false, bool equip_flag = false)
     {
         if (_item == null)
             return;

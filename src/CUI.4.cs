@@ -210,14 +210,14 @@ public partial class CUI : MonoBehaviour
         // Reward type 6 takes its title from the share manager instead of the localization table;
         // every other type reads "script_facebookshare_title_type" followed by its number.
         if (iShareRewardType == 6)
-            strTitle = CSoomlaManager.Get.m_strTitle;
+            strTitle = CSoomlaManager.Instance.m_strTitle;
         else
             strTitle = CLocalization.Get("script_facebookshare_title_type" + iShareRewardType.ToString());
 
         // The share buttons are hidden before the upload so the player cannot share twice.
         // ShareImageCallback shows them again when the result is anything but "TRUE".
         this.ActiveShareRewardButton(false);
-        CSoomlaManager.Get.SoomlaShareImage(Soomla.Profile.Provider.FACEBOOK, strTitle, string.Empty, iShareRewardType);
+        CSoomlaManager.Instance.SoomlaShareImage(Soomla.Profile.Provider.FACEBOOK, strTitle, string.Empty, iShareRewardType);
     }
 
     public void ActiveShareRewardButton(bool active)
@@ -247,7 +247,7 @@ public partial class CUI : MonoBehaviour
         this.RemovePopupUI("popup_share_reward(Clone)");
         this.RemovePopupUI("popup_share_result(Clone)");
 
-        CSoomlaManager.Get.ScreenshotDestroy();
+        CSoomlaManager.Instance.ScreenshotDestroy();
     }
 
     /// <summary>
@@ -282,7 +282,7 @@ public partial class CUI : MonoBehaviour
         this.EH_btn_popup_set_ok_OK();
         // Treats a failed upload as a declined share: it closes the open confirmation popup first,
         // then restores the share buttons through the "FALSE" path.
-        this.ShareImageCallback("FALSE", string.Empty, CSoomlaManager.Get.m_iShareFacebookType);
+        this.ShareImageCallback("FALSE", string.Empty, CSoomlaManager.Instance.m_iShareFacebookType);
     }
 
     public void ResetTutorialClearBtt()
@@ -338,7 +338,7 @@ public partial class CUI : MonoBehaviour
         this.ActiveUI("popup_bg_b", false, true);
 
         string strMessage = CLocalization.Get("script_facebookshare_msg_type5");
-        CSoomlaManager.Get.m_strMessage = strMessage;
+        CSoomlaManager.Instance.m_strMessage = strMessage;
 
         this.EditUILabelText("ItemUILabel_txt", "4STORY M");
         string[] messageParts = strMessage.Split(':');
@@ -346,7 +346,7 @@ public partial class CUI : MonoBehaviour
         // messageParts[1] throw IndexOutOfRangeException, and a second colon cuts the text short.
         this.EditUILabelText("ItemUILabel", messageParts[1]);
 
-        StartCoroutine(CSoomlaManager.Get.SoomlaTakeScreenshot(null));
+        StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshot(null));
         StartCoroutine(RemoveShareTutorialClearPopup(1f));
     }
 
@@ -424,7 +424,7 @@ public partial class CUI : MonoBehaviour
     public virtual void onProcessGS_C_SHARE_REWARD()
     {
         this.RemovePopupUI();
-        CSoomlaManager.Get.ScreenshotDestroy();
+        CSoomlaManager.Instance.ScreenshotDestroy();
     }
 
     #endregion
