@@ -450,25 +450,25 @@ public class CGlobalUI
                 CUser user = new CUser();
                 user.bfr = pvpUser.btz.str;
                 user.bfq = pvpUser.ࡄ.n;
-                user.ࢶ.ࢡ = pvpUser.ࢦ.str;
-                user.ࢶ.ࢫ = pvpUser.bua.n;
-                user.ࢶ.bgd = pvpUser.bub.n;
-                user.ࢶ.ࢿ = pvpUser.ࡘ.n;
-                user.ࢶ.bgw = pvpUser.ࣈ.n;
-                user.ࢶ.bgx = pvpUser.ࣅ.n;
-                user.ࢶ.bgy = pvpUser.bud.n;
-                user.ࢶ.bgz = pvpUser.ࠋ.n;
-                user.ࢶ.bhb = pvpUser.bue.str;
-                user.ࢶ.ࣄ = pvpUser.buf.n;
-                user.ࢶ.bhj = pvpUser.buh.n;
-                user.ࢶ.ࢣ = pvpUser.bui.n;
-                user.ࢶ.ࢄ = pvpUser.ࡴ.n;
+                user.User_Info.ࢡ = pvpUser.ࢦ.str;
+                user.User_Info.Exp = pvpUser.bua.n;
+                user.User_Info.bgd = pvpUser.bub.n;
+                user.User_Info.ࢿ = pvpUser.ࡘ.n;
+                user.User_Info.bgw = pvpUser.ࣈ.n;
+                user.User_Info.bgx = pvpUser.ࣅ.n;
+                user.User_Info.bgy = pvpUser.bud.n;
+                user.User_Info.bgz = pvpUser.ࠋ.n;
+                user.User_Info.bhb = pvpUser.bue.str;
+                user.User_Info.ࣄ = pvpUser.buf.n;
+                user.User_Info.bhj = pvpUser.buh.n;
+                user.User_Info.ࢣ = pvpUser.bui.n;
+                user.User_Info.ࢄ = pvpUser.ࡴ.n;
 
                 if (pvpUser.ࡿ.array != null && 0 < pvpUser.ࡿ.array.Length)
                 {
                     for (int j = 0; j < pvpUser.ࡿ.array.Length; j++)
                     {
-                        user.ࢶ.AddItem(new CItem(pvpUser.ࡿ.array[j]));
+                        user.User_Info.AddItem(new CItem(pvpUser.ࡿ.array[j]));
                     }
                 }
 
@@ -476,11 +476,11 @@ public class CGlobalUI
                 {
                     for (int j = 0; j < pvpUser.bug.array.Length; j++)
                     {
-                        user.ࢶ.ࡀ.Add(pvpUser.bug.array[j].n);
+                        user.User_Info.ConsumeItemIds.Add(pvpUser.bug.array[j].n);
                     }
                 }
 
-                user.ࢶ.ResetStatsPoint();
+                user.User_Info.ResetStatsPoint();
                 CUserControl cUserControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
                 cUserControl.AddUser(user);
             }
@@ -503,12 +503,12 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.bgj = CSingleton<CClock>.Instance.ProcessTime();
         // The list is cleared before refilling so values from an earlier room do not remain. An
         // empty or missing array leaves it empty.
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࡀ.Clear();
+        CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Clear();
         if (packet.bvf.array != null && packet.bvf.array.Length > 0)
         {
             for (int i = 0; i < packet.bvf.array.Length; i++)
             {
-                CSingleton<CClient>.Instance.GameUser.User_Info.ࡀ.Add(packet.bvf.array[i].n);
+                CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Add(packet.bvf.array[i].n);
             }
         }
 
@@ -1312,7 +1312,7 @@ public class CGlobalUI
         // bMultiCreate forces a new one. A reused object marks the unit with exz.
         if (bLayer)
         {
-            gameObject = GameObject.Find(cUser.bfq.ToString() + "c" + cUser.ࢶ.bgd);
+            gameObject = GameObject.Find(cUser.bfq.ToString() + "c" + cUser.User_Info.bgd);
             if (gameObject != null)
             {
                 flag = true;
@@ -1322,7 +1322,7 @@ public class CGlobalUI
         if (!flag || bMultiCreate)
         {
             // Only bgd values 0 and 1 have a prefab path here.
-            switch (cUser.ࢶ.bgd)
+            switch (cUser.User_Info.bgd)
             {
                 case 0:
                     path = "Prefabs/Player/cr_woman";
@@ -1342,7 +1342,7 @@ public class CGlobalUI
         }
         // The name is set after creation so GameObject.Find in later calls and in
         // DeleteMakeUserUnit can locate it.
-        gameObject.name = cUser.bfq.ToString() + "c" + cUser.ࢶ.bgd;
+        gameObject.name = cUser.bfq.ToString() + "c" + cUser.User_Info.bgd;
         if (bLayer)
         {
             cUI.SetLayer(gameObject.name, 8, true, gameObject);
@@ -1356,7 +1356,7 @@ public class CGlobalUI
 
         CUnit cUnit = new CUnit();
         cUnit.exy = CUnit.e_UnitType.user;
-        cUnit.exr = cUser.ࢶ.GetMainPlayer();
+        cUnit.exr = cUser.User_Info.GetMainPlayer();
         cUnit.exn = cUser.bfq;
         cUnit.InitUnit();
 
