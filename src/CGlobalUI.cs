@@ -263,7 +263,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.btt.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.life.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
     }
@@ -274,7 +274,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.btu.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.gold.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
     }
@@ -285,7 +285,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.btw.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
     }
@@ -296,18 +296,18 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.bvv.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.ࢻ.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.bvw.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.bvx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.gold.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.maxXp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.level.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.curXp.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
 
         // The item list may be null or empty. Each item is added, marked as new and saved one at a
         // time.
-        if (packet.ࢨ != null && packet.ࢨ.array != null && packet.ࢨ.array.Length > 0)
+        if (packet.items != null && packet.items.array != null && packet.items.array.Length > 0)
         {
-            foreach (var packItem in packet.ࢨ.array)
+            foreach (var packItem in packet.items.array)
             {
                 CItem item = new CItem(packItem);
                 if (item != null)
@@ -352,12 +352,12 @@ public class CGlobalUI
         CSystemMessageControl messageControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)
             as CSystemMessageControl;
         // A non-zero value enables the check time; 0 turns it off.
-        messageControl.SetServerCheckTime(packet.btx.n != 0, packet.btx.n);
+        messageControl.SetServerCheckTime(packet.onlyAdmin.n != 0, packet.onlyAdmin.n);
         // An empty notice keeps the previous text, which at start is the default set in the
         // constructor.
-        if (!string.IsNullOrEmpty(packet.bty.str))
+        if (!string.IsNullOrEmpty(packet.strCheckMessage.str))
         {
-            this.SetServerCheckNotice(packet.bty.str);
+            this.SetServerCheckNotice(packet.strCheckMessage.str);
         }
     }
     private void ProcessGS_C_OVERLAP_USER(CGamePacket.GS_C_OVERLAP_USER packet)
@@ -385,11 +385,11 @@ public class CGlobalUI
         // and the stored invite is not overwritten.
         if (!fileControl.UI.GetUI("popup_invite_call(Clone)") && !fileControl.UI.GetUI("popup_PvE_join(Clone)"))
         {
-            this.pvpInviteMsg.senderId = packet.ࡔ.n;
-            this.pvpInviteMsg.senderServer = packet.ࢺ.n;
-            this.pvpInviteMsg.senderName = packet.buv.str;
-            this.pvpInviteMsg.senderText = packet.ࠏ.str;
-            this.pvpInviteMsg.roomNo = packet.ࢤ.n;
+            this.pvpInviteMsg.senderId = packet.send.n;
+            this.pvpInviteMsg.senderServer = packet.index.n;
+            this.pvpInviteMsg.senderName = packet.nick.str;
+            this.pvpInviteMsg.senderText = packet.msg.str;
+            this.pvpInviteMsg.roomNo = packet.enemyMsgIndex.n;
             // The invite stays valid for 13 seconds from arrival. popup_invite_call checks this
             // time.
             this.pvpInviteMsg.expireTime = Time.time + 13f;
@@ -413,7 +413,7 @@ public class CGlobalUI
         }
 
         string text;
-        switch (packet.bux.n)
+        switch (packet.out_code.n)
         {
             // Result 0 shows no popup. Results 1 to 3 each show a message, and any other value is
             // ignored.
@@ -442,15 +442,15 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࣄ = packet.ࢊ.n;
-        if (packet.buz.array != null && 0 < packet.buz.array.Length)
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࣄ = packet.code.n;
+        if (packet.pvpUserList.array != null && 0 < packet.pvpUserList.array.Length)
         {
-            foreach (var pvpUser in packet.buz.array)
+            foreach (var pvpUser in packet.pvpUserList.array)
             {
                 CUser user = new CUser();
-                user.bfr = pvpUser.btz.str;
-                user.bfq = pvpUser.ࡄ.n;
-                user.User_Info.ࢡ = pvpUser.ࢦ.str;
+                user.bfr = pvpUser.name.str;
+                user.bfq = pvpUser.uidx.n;
+                user.User_Info.ࢡ = pvpUser.pattern.str;
                 user.User_Info.Exp = pvpUser.bua.n;
                 user.User_Info.bgd = pvpUser.bub.n;
                 user.User_Info.ࢿ = pvpUser.ࡘ.n;
@@ -458,25 +458,25 @@ public class CGlobalUI
                 user.User_Info.bgx = pvpUser.ࣅ.n;
                 user.User_Info.bgy = pvpUser.bud.n;
                 user.User_Info.bgz = pvpUser.ࠋ.n;
-                user.User_Info.bhb = pvpUser.bue.str;
+                user.User_Info.bhb = pvpUser.winMent.str;
                 user.User_Info.ࣄ = pvpUser.buf.n;
                 user.User_Info.bhj = pvpUser.buh.n;
                 user.User_Info.ࢣ = pvpUser.bui.n;
                 user.User_Info.ࢄ = pvpUser.ࡴ.n;
 
-                if (pvpUser.ࡿ.array != null && 0 < pvpUser.ࡿ.array.Length)
+                if (pvpUser.item.array != null && 0 < pvpUser.item.array.Length)
                 {
-                    for (int j = 0; j < pvpUser.ࡿ.array.Length; j++)
+                    for (int j = 0; j < pvpUser.item.array.Length; j++)
                     {
-                        user.User_Info.AddItem(new CItem(pvpUser.ࡿ.array[j]));
+                        user.User_Info.AddItem(new CItem(pvpUser.item.array[j]));
                     }
                 }
 
-                if (pvpUser.bug.array != null && 0 < pvpUser.bug.array.Length)
+                if (pvpUser.ability.array != null && 0 < pvpUser.ability.array.Length)
                 {
-                    for (int j = 0; j < pvpUser.bug.array.Length; j++)
+                    for (int j = 0; j < pvpUser.ability.array.Length; j++)
                     {
-                        user.User_Info.ConsumeItemIds.Add(pvpUser.bug.array[j].n);
+                        user.User_Info.ConsumeItemIds.Add(pvpUser.ability.array[j].n);
                     }
                 }
 
@@ -493,28 +493,28 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ = packet.bva.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.bvb.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.bvc.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.ࠋ.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bha = packet.bvd.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgh = packet.ࢵ.str;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgi = packet.bve.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ = packet.uidx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.island.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.batteryComp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.code.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bha = packet.batteryType.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgh = packet.invite.str;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgi = packet.rivalComp.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.bgj = CSingleton<CClock>.Instance.ProcessTime();
         // The list is cleared before refilling so values from an earlier room do not remain. An
         // empty or missing array leaves it empty.
         CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Clear();
-        if (packet.bvf.array != null && packet.bvf.array.Length > 0)
+        if (packet.items.array != null && packet.items.array.Length > 0)
         {
-            for (int i = 0; i < packet.bvf.array.Length; i++)
+            for (int i = 0; i < packet.items.array.Length; i++)
             {
-                CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Add(packet.bvf.array[i].n);
+                CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Add(packet.items.array[i].n);
             }
         }
 
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
-        if (packet.ࡽ.b)
+        if (packet.isFriend.b)
         {
             CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
             stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.ࠅ);
@@ -547,7 +547,7 @@ public class CGlobalUI
             CUnitControl unitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
             CUserControl userControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL) as CUserControl;
             // A bot user built from the player's own data is added before the scene load starts.
-            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, packet.ࢪ.str));
+            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, packet.name.str));
 
             fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
         }
@@ -557,9 +557,9 @@ public class CGlobalUI
             // then is a new connection opened.
             CPVPClient pVPClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP) as CPVPClient;
             pVPClient.Disconnect();
-            pVPClient.pConnectInfo.strName = packet.bvg.str;
-            pVPClient.pConnectInfo.strIP = packet.bvh.str;
-            pVPClient.pConnectInfo.iPort = packet.bvi.n;
+            pVPClient.pConnectInfo.strName = packet.img.str;
+            pVPClient.pConnectInfo.strIP = packet.pattern.str;
+            pVPClient.pConnectInfo.iPort = packet.country.n;
             CDefine.DebugLog(pVPClient.pConnectInfo.strName);
             CDefine.DebugLog(pVPClient.pConnectInfo.strIP);
             CDefine.DebugLog(pVPClient.pConnectInfo.iPort.ToString());
@@ -573,7 +573,7 @@ public class CGlobalUI
         {
             return;
         }
-        this.getItemMessages.Add(new CGlobalUI.stGetItemMessage(packet.ࢴ.str, packet.ࠓ.n, Time.time));
+        this.getItemMessages.Add(new CGlobalUI.stGetItemMessage(packet.userNick.str, packet.state.n, Time.time));
     }
     private void ProcessPVP_C_RES_LOGIN(CPVPPacket.PVP_C_RES_LOGIN packet)
     {
@@ -583,7 +583,7 @@ public class CGlobalUI
             return;
         }
         CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
-        stMapInfo mapInfo = cMapControl.GetMapInfo(packet.ࢦ.n);
+        stMapInfo mapInfo = cMapControl.GetMapInfo(packet.result.n);
         // Same rule as room creation: a bld of 0 means no map, and no scene is loaded.
         if (mapInfo.bld == 0)
         {
@@ -612,12 +612,12 @@ public class CGlobalUI
             case CommonNet.ErrorNum.FAIL_SHOP_CASH_TIMEOUT:
                 {
                     string timeoutText = CLocalization.Get("script_shop_cash_timeout");
-                    NGUIPopupSetOkNo(timeoutText, packet.bsg.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.UI);
+                    NGUIPopupSetOkNo(timeoutText, packet.goodId.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.UI);
                 }
                 return;
 
             default:
-                ReceiptFile.Delete(packet.bsg.str);
+                ReceiptFile.Delete(packet.goodId.str);
                 if (packet.sError != 0)
                 {
                     string text = CLocalization.Get("script_shop_cash_completed");
@@ -626,7 +626,7 @@ public class CGlobalUI
                 }
                 ///////////결제성공////////////
                 CShopControl coslotControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-                stShopPrice sSP1 = coslotControl.GetShopCash(packet.bse.n);
+                stShopPrice sSP1 = coslotControl.GetShopCash(packet.pkgIdx.n);
                 // A ࠃ of 0 means no shop entry for this index. The handler stops before any values
                 // or UI change.
                 if (sSP1.ࠃ == 0)
@@ -639,8 +639,8 @@ public class CGlobalUI
                 // The quest progress value is the sum of the two price fields aym and ayn.
                 cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.aym + sSP1.ayn);
 
-                CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.bsf.n;
-                CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.ࢴ.n;
+                CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
+                CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.wallet.n;
                 SetMainUI(fileControl.UI);
 
                 CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
@@ -655,7 +655,7 @@ public class CGlobalUI
                 object param = null;
                 if (cEventControl.CheckEventEnable(E_EVENT_TYPE.cash_buy))
                 {
-                    CEventProcess event_item = cEventControl.GetEventItem(packet.bse.n, 0, 0);
+                    CEventProcess event_item = cEventControl.GetEventItem(packet.pkgIdx.n, 0, 0);
                     if (!event_item.ࢂ)
                     {
                         targetMethod = "PopupEventContinue";
@@ -681,13 +681,13 @@ public class CGlobalUI
         }
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
-        CEventProcess cEvent_item = cEventControl.FindEventItem(packet.ࠔ.n, packet.ࡾ.n);
+        CEventProcess cEvent_item = cEventControl.FindEventItem(packet.playCount.n, packet.nextTime.n);
 
         string str = null;
 
-        if (packet.bzh.b)
+        if (packet.success.b)
         {
-            cEventControl.ClearEventItem(packet.ࠔ.n);
+            cEventControl.ClearEventItem(packet.playCount.n);
         }
 
         if (cEvent_item != null)
@@ -713,20 +713,20 @@ public class CGlobalUI
         }
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-        stShopPrice sSP = cControl.GetShopGold(packet.bsm.n);
+        stShopPrice sSP = cControl.GetShopGold(packet.pkgIdx.n);
         if (sSP.ࠃ == 0)
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.bsn.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.bso.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.bsp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.gold.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.gold_buy))
         {
-            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.bsm.n, 0, 0);
+            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.pkgIdx.n, 0, 0);
             // For an event item not yet done, the event request is sent and a waiting popup is
             // shown. The coroutine receives 10 to close it. The success popup below is still shown
             // either way.
@@ -760,21 +760,21 @@ public class CGlobalUI
         }
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-        stShopPrice slotLife = cControl.GetShopLife(packet.bsq.n);
+        stShopPrice slotLife = cControl.GetShopLife(packet.pkgIdx.n);
         if (slotLife.ࠃ == 0)
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.ࡔ.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.bss.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.bsr.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.ࠑ.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.buildTime.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.battery.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.life_buy))
         {
-            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.bsq.n, 0, 0);
+            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.pkgIdx.n, 0, 0);
             // Same event-continue flow as the gold purchase, with the same wait value of 10.
             if (!cEvent_item.ࢂ)
             {
@@ -811,7 +811,7 @@ public class CGlobalUI
         }
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-        stShopPrice slotCash = cControl.GetShopCash(packet.bsa.n);
+        stShopPrice slotCash = cControl.GetShopCash(packet.errCode.n);
         if (slotCash.ࠃ == 0)
         {
             return;
@@ -820,18 +820,18 @@ public class CGlobalUI
         CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
 
         string productId = string.Empty;
-        if (packet.ࡴ.array != null && packet.ࡴ.array.Length > 0)
+        if (packet.mailList.array != null && packet.mailList.array.Length > 0)
         {
-            for (int i = 0; i < packet.ࡴ.array.Length; i++)
+            for (int i = 0; i < packet.mailList.array.Length; i++)
             {
                 // Every string in the array is joined without a separator to form the product id.
                 // An empty or missing array gives an empty id.
-                productId += packet.ࡴ.array[i].str;
+                productId += packet.mailList.array[i].str;
             }
         }
 
         // The result arrives later in PurchaseCallback. The packet's guid is passed as a string.
-        BillingManager.Instance.Purchase(packet.bsa.n, productId, packet.bsb.guid.ToString(), new Action<string>(this.PurchaseCallback));
+        BillingManager.Instance.Purchase(packet.errCode.n, productId, packet.guid.guid.ToString(), new Action<string>(this.PurchaseCallback));
     }
     private void ProcessGS_C_OPTION_REVIEW(CGamePacket.GS_C_OPTION_REVIEW packet)
     {
@@ -847,7 +847,7 @@ public class CGlobalUI
             return;
         }
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.bwb.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.isReview.n;
         SetMainUI(fileControl.UI);
 
         int sum = 10;
@@ -863,14 +863,14 @@ public class CGlobalUI
         fileControl.UI.EH_btn_popup_empty();
 
         CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
-        cQuestControl.SetQuestClear(packet.byn.n, packet.byo.n, packet.ࡌ.n, packet.ࢉ.b, packet.byp.n);
+        cQuestControl.SetQuestClear(packet.index.n, packet.xp.n, packet.success.n, packet.is_mail.b, packet.level.n);
 
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.byq.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.byr.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.ࢭ.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.ex.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.curXp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.maxXp.n;
         SetMainUI(fileControl.UI);
 
-        int index = packet.byn.n;
+        int index = packet.index.n;
         CQuestPopup.Instance.ShowQuestRewardPopup(index);
     }
     private void ProcessGS_C_SHARE_REWARD(CGamePacket.GS_C_SHARE_REWARD packet)
@@ -898,10 +898,10 @@ public class CGlobalUI
         // Keeps the old bge value so the gain can be shown. Only a positive difference produces
         // the reward popup; otherwise the share flow continues directly.
         int sum = CSingleton<CClient>.Instance.GameUser.User_Info.Cash;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.bzu.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.state.n;
         SetMainUI(fileControl.UI);
 
-        int result = packet.bzu.n - sum;
+        int result = packet.state.n - sum;
         if (result > 0)
         {
             string text = string.Empty;
@@ -925,20 +925,20 @@ public class CGlobalUI
         }
 
         // The null check after new never succeeds, because a constructor never returns null.
-        CItem cItem = new CItem(packet.bry);
+        CItem cItem = new CItem(packet.item);
         if (cItem == null)
         {
             return;
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(cItem);
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.brs.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.brt.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.bru.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࡏ = packet.brv.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bhi = packet.ࡃ.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࡩ = packet.brw.b;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bhh = packet.ࠅ.b;
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࡼ = packet.brx.time;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.gold.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.itemIdx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.price.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡏ = packet.isKeep.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bhi = packet.isPlus.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡩ = packet.isPurchase.b;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bhh = packet.isNew.b;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡼ = packet.time.time;
 
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
