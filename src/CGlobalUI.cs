@@ -449,7 +449,7 @@ public class CGlobalUI
             {
                 CUser user = new CUser();
                 user.bfr = pvpUser.name.str;
-                user.bfq = pvpUser.uidx.n;
+                user.AccountID = pvpUser.uidx.n;
                 user.User_Info.ࢡ = pvpUser.pattern.str;
                 user.User_Info.Exp = pvpUser.bua.n;
                 user.User_Info.bgd = pvpUser.bub.n;
@@ -517,7 +517,7 @@ public class CGlobalUI
         if (packet.isFriend.b)
         {
             CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
-            stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.ࠅ);
+            stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
             // A bld of 0 means no map matched. The handler stops after the player values and main
             // UI were already updated.
             if (mapInfo.bld == 0)
@@ -525,7 +525,7 @@ public class CGlobalUI
                 return;
             }
             CDefine.dry = mapInfo.blh;
-            CSingleton<CClient>.Instance.GameMode.ࠅ = mapInfo.bld;
+            CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.bld;
             CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.bli, 0, true);
             CSingleton<CClient>.Instance.GameUser.ࢉ = false;
             CSingleton<CClient>.Instance.GameUser.bfw = false;
@@ -542,7 +542,7 @@ public class CGlobalUI
                 turnType = 4;
             }
             gameMode.dup = (CGameMode.e_TurnType)turnType;
-            CSingleton<CClient>.Instance.GameMode.duq = 0;
+            CSingleton<CClient>.Instance.GameMode.m_nTurnCount = 0;
 
             CUnitControl unitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
             CUserControl userControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL) as CUserControl;
@@ -590,7 +590,7 @@ public class CGlobalUI
             return;
         }
         CDefine.dry = mapInfo.blh;
-        CSingleton<CClient>.Instance.GameMode.ࠅ = mapInfo.bld;
+        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.bld;
         CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.bli, mapInfo.ࢢ, false);
         CSingleton<CClient>.Instance.GameUser.ࢉ = false;
         CSingleton<CClient>.Instance.GameUser.bfw = false;
@@ -1301,18 +1301,18 @@ public class CGlobalUI
     }
     public static CUnit MakeUserUnit(CUI cUI, CUser cUser, Vector3 vPos, float fScale = 1f, bool bLayer = true, bool bMultiCreate = false)
     {
-        // Users whose bfq has fewer than 3 digits get no model and return null.
-        if (cUser.bfq.ToString().Length < 3)
+        // Users whose AccountID has fewer than 3 digits get no model and return null.
+        if (cUser.AccountID.ToString().Length < 3)
         {
             return null;
         }
         GameObject gameObject = null;
         bool flag = false;
-        // When bLayer is true, an existing object named "<bfq>c<bgd>" is reused unless
+        // When bLayer is true, an existing object named "<AccountID>c<bgd>" is reused unless
         // bMultiCreate forces a new one. A reused object marks the unit with exz.
         if (bLayer)
         {
-            gameObject = GameObject.Find(cUser.bfq.ToString() + "c" + cUser.User_Info.bgd);
+            gameObject = GameObject.Find(cUser.AccountID.ToString() + "c" + cUser.User_Info.bgd);
             if (gameObject != null)
             {
                 flag = true;
@@ -1342,7 +1342,7 @@ public class CGlobalUI
         }
         // The name is set after creation so GameObject.Find in later calls and in
         // DeleteMakeUserUnit can locate it.
-        gameObject.name = cUser.bfq.ToString() + "c" + cUser.User_Info.bgd;
+        gameObject.name = cUser.AccountID.ToString() + "c" + cUser.User_Info.bgd;
         if (bLayer)
         {
             cUI.SetLayer(gameObject.name, 8, true, gameObject);
@@ -1357,7 +1357,7 @@ public class CGlobalUI
         CUnit cUnit = new CUnit();
         cUnit.exy = CUnit.e_UnitType.user;
         cUnit.exr = cUser.User_Info.GetMainPlayer();
-        cUnit.exn = cUser.bfq;
+        cUnit.exn = cUser.AccountID;
         cUnit.InitUnit();
 
         cUnit.ࢦ = new CVisual();
@@ -1382,12 +1382,12 @@ public class CGlobalUI
     {
         // Both possible model names are checked, the "c0" and "c1" suffixes, because either
         // variant may exist.
-        GameObject gameObject = GameObject.Find(CSingleton<CClient>.Instance.GameUser.bfq.ToString() + "c" + 0);
+        GameObject gameObject = GameObject.Find(CSingleton<CClient>.Instance.GameUser.AccountID.ToString() + "c" + 0);
         if (gameObject != null)
         {
             UnityEngine.Object.Destroy(gameObject);
         }
-        gameObject = GameObject.Find(CSingleton<CClient>.Instance.GameUser.bfq.ToString() + "c" + 1);
+        gameObject = GameObject.Find(CSingleton<CClient>.Instance.GameUser.AccountID.ToString() + "c" + 1);
         if (gameObject != null)
         {
             UnityEngine.Object.Destroy(gameObject);

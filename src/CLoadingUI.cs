@@ -160,7 +160,7 @@ public class CLoadingUI : CUI
         // The turn type comes from the server's flag, and the counter is reset before the match
         // scene opens.
         CSingleton<CClient>.Instance.GameMode.dup = (rpk.cjd.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
-        CSingleton<CClient>.Instance.GameMode.duq = 0;
+        CSingleton<CClient>.Instance.GameMode.m_nTurnCount = 0;
 
         // Activation is allowed only after the server confirms with no error, so in a match the
         // scene never opens on local progress alone.

@@ -388,7 +388,7 @@ public class CMainUI : CUI {
 			if( null != pItem )
 			{
 				// main_pet 찾기
-				UnityEngine.GameObject objPet = UnityEngine.GameObject.Find("main_pet"+CSingleton<CClient>.Instance.GameUser.lUserID);
+				UnityEngine.GameObject objPet = UnityEngine.GameObject.Find("main_pet"+CSingleton<CClient>.Instance.GameUser.AccountID);
 				// If the pet changed elsewhere, the old pet object is destroyed and rebuilt. If it
 				// is unchanged and still exists, it is only shown again. Otherwise a new pet is
 				// created. The object name includes the user ID so that Find can locate it later.
@@ -402,7 +402,7 @@ public class CMainUI : CUI {
 						UnityEngine.Object.Destroy(objPet);
 					}
 					CItemInfoPet pInfo = (CItemInfoPet)pItem.Info;
-					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.Instance.GameUser.lUserID);
+					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.Instance.GameUser.AccountID);
 					//lobby에서만 펫 그대로 남겨두기
 					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
 				}
@@ -413,7 +413,7 @@ public class CMainUI : CUI {
 				else
 				{
 					CItemInfoPet pInfo = (CItemInfoPet)pItem.Info;
-					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.Instance.GameUser.lUserID);
+					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.Instance.GameUser.AccountID);
 
 					//lobby에서만 펫 그대로 남겨두기
 					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
@@ -458,12 +458,12 @@ public class CMainUI : CUI {
 			}
 			
 			// Main Info
-			CSingleton<CClient>.Instance.GameUser.User_Info.Name         	  = pPacket.name.str;
+			CSingleton<CClient>.Instance.GameUser.User_Info.Name         	  = pPacket.nick.str;
 			CSingleton<CClient>.Instance.GameUser.User_Info.Exp            = pPacket.exp.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.iEnterCount     	  = pPacket.enterCount.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.Gold     	  = pPacket.gold.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.Cash     	  = pPacket.cash.n;
-			CSingleton<CClient>.Instance.GameUser.User_Info.Energy            = pPacket.stamina.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.Energy            = pPacket.battery.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.iMaxStamina            = pPacket.maxStamina.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.iExpStamp    	  = pPacket.expStamp.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.iPresentPoint	      = pPacket.presentPoint.n;
@@ -475,7 +475,7 @@ public class CMainUI : CUI {
 			CSingleton<CClient>.Instance.GameUser.User_Info.iBossIndex            = pPacket.bossIndex.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.bBossRaid           = pPacket.bossRaid.b;
 			CSingleton<CClient>.Instance.GameUser.User_Info.bEggOpened    = pPacket.eggOpened.b;
-			CSingleton<CClient>.Instance.GameUser.User_Info.IsTutorialDone   = pPacket.tutorialDone.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.IsTutorialDone   = pPacket.isTutorial.b;
 
 			CSingleton<CClient>.Instance.GameUser.User_Info.bEventFlag1         = pPacket.eventFlag1.b;
 			CSingleton<CClient>.Instance.GameUser.User_Info.bEventFlag2         = pPacket.eventFlag2.b;
@@ -603,7 +603,7 @@ public class CMainUI : CUI {
 				if( CSingleton<CGlobalUI>.Instance.bUnitChanged )
 				{
 					CSingleton<CGlobalUI>.Instance.bUnitChanged = false;
-					UnityEngine.GameObject objlove = UnityEngine.GameObject.Find( CSingleton<CClient>.Instance.GameUser.lUserID + "c" + 0 );
+					UnityEngine.GameObject objlove = UnityEngine.GameObject.Find( CSingleton<CClient>.Instance.GameUser.AccountID + "c" + 0 );
 					if( objlove != null )
 					{
 						RendererEnableUI( string.Empty, false, objlove );
@@ -844,20 +844,20 @@ public class CMainUI : CUI {
 			// to it.
 			pUserInfo.ResetClearMapInfo();
 			
-			if( pPacket.clearMaps.array != null )
+			if( pPacket.clear_map_list.array != null )
 			{
-				if( pPacket.clearMaps.array.Length > 0 )
+				if( pPacket.clear_map_list.array.Length > 0 )
 				{
-					for( int i = 0; i < pPacket.clearMaps.array.Length; ++i )
+					for( int i = 0; i < pPacket.clear_map_list.array.Length; ++i )
 					{
 						stClearMapInfo sItem;
 						sItem				=	new stClearMapInfo();
-						sItem.iMapIndex 		= 	pPacket.clearMaps.array[i].mapIndex.n;
-						sItem.eRank			= (CUnitControl.e_Rank)pPacket.clearMaps.array[i].rank.n;
-						sItem.iScore		=	pPacket.clearMaps.array[i].score.n;
-						sItem.iClearCount			=	pPacket.clearMaps.array[i].clearCount.n;
-						sItem.tClearTime		=	pPacket.clearMaps.array[i].clearTime.time;
-						sItem.iBestTime			=	pPacket.clearMaps.array[i].bestTime.n;
+						sItem.iMapIndex 		= 	pPacket.clear_map_list.array[i].idx.n;
+						sItem.eRank			= (CUnitControl.e_Rank)pPacket.clear_map_list.array[i].star.n;
+						sItem.iScore		=	pPacket.clear_map_list.array[i].score.n;
+						sItem.iClearCount			=	pPacket.clear_map_list.array[i].clearCount.n;
+						sItem.tClearTime		=	pPacket.clear_map_list.array[i].time.time;
+						sItem.iBestTime			=	pPacket.clear_map_list.array[i].bestTime.n;
 
 						// Ranks at Level_4 or above count as perfect clears.
 						if( (int)(sItem.eRank) >= (int)CUnitControl.e_Rank.Level_4  )
@@ -870,7 +870,7 @@ public class CMainUI : CUI {
 				}
 			}
 
-			pUserInfo.bClearMapLoaded				=	true;
+			pUserInfo.IsClearMapLoaded				=	true;
 			m_bShowHelp		=	true;
 			
 			// The inventory and gacha buttons get their real handlers only after the clear-map
@@ -1181,30 +1181,30 @@ public class CMainUI : CUI {
 				string szHP	= "";
 				// The base HP is shown as max HP minus the bonus, followed by " +bonus", so the
 				// two numbers add back up to fMaxHP.
-				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fMaxHP - pUser.pUserInfo.GetMainPlayer().fBonusHP ).ToString() );
+				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fMaxHP - pUser.User_Info.GetMainPlayer().fBonusHP ).ToString() );
 				szHP			+= " +";
-				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fBonusHP ).ToString() );
+				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fBonusHP ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "playHP", szHPTitle + " : " + szHP );
 				
 				// txt_character_info_attack
 				string szAttackTitle	= CLocalization.Get( "script_const_player_attack_add" );
 				string szAttack	= "";
-				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fAttack ).ToString() );
+				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fAttack ).ToString() );
 				szAttack			+= " +";
-				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fBonusAttack ).ToString() );
+				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fBonusAttack ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "txt_character_info_attack", szAttackTitle + " : " + szAttack );
 
 				// txt_character_info_defence
 				string szDefenceTitle	= CLocalization.Get( "script_const_shield" );
 				string szDefence	= "";
-				szDefence			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fDefence ).ToString() );
+				szDefence			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fDefence ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "txt_character_info_defence", szDefenceTitle+ " : " + szDefence );
 				
 				// playAim
-				float fAimSpread		= pUser.pUserInfo.GetMainPlayer().fAimSpread;
+				float fAimSpread		= pUser.User_Info.GetMainPlayer().fAimSpread;
 				// fAimRate maps the spread onto 0..100 between MIN_AIM_SPREAD and MAX_AIM_SPREAD,
 				// and the label shows the inverse, so a smaller spread reads as higher aim.
 				// Example: with a range of 1 to 5 and a spread of 2, the rate is 25 and the label
@@ -1217,7 +1217,7 @@ public class CMainUI : CUI {
 				// playCri
 				string szCriTitle	= CLocalization.Get( "script_const_player_CRI" );
 				string szCri	= "";
-				szCri			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fCritical ).ToString() );
+				szCri			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fCritical ).ToString() );
 				szCri			+= "%" ;
 				// 표기를 변경
 				EditUILabelText( "playCri", szCriTitle + " + " + szCri );
@@ -1225,20 +1225,20 @@ public class CMainUI : CUI {
 				// playCriDamage
 				string szCriDamageTitle		= CLocalization.Get( "script_const_player_cri_attack_add" );
 				string szCriDamage	= "";
-				szCriDamage			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fCriticalDamage ).ToString() );
+				szCriDamage			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fCriticalDamage ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "playCriDamage", szCriDamageTitle + " + " + szCriDamage );
 				
 				// playDamageReduce
 				string szReduceTitle		= CLocalization.Get( "script_const_player_attack_reduce" );
 				string szReduce	= "";
-				szReduce			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fDamageReduce ).ToString() );
+				szReduce			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fDamageReduce ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "playDamageReduce", szReduceTitle + " + " + szReduce );
 
 				// playResult
-				int	iWin			= pUser.pUserInfo.iPvpWin;
-				int	iLose			= pUser.pUserInfo.iPvpLose;
+				int	iWin			= pUser.User_Info.WinCount;
+				int	iLose			= pUser.User_Info.LoseCount;
 				string szResult	= CLocalization.Get( "script_const_player_PVP" );
 				szResult				= szResult.Replace( "%1", iWin.ToString() );
 				szResult				= szResult.Replace( "%2", iLose.ToString() );
@@ -1253,17 +1253,17 @@ public class CMainUI : CUI {
 					// Win rate is floored, and it is only computed when at least one match exists,
 					// so a player with no matches shows 0 and no division by zero happens.
 					// Example: 7 wins and 3 losses give 70.
-					iWinRate				= UnityEngine.Mathf.FloorToInt( 100.0f * pUser.pUserInfo.iPvpWin / ( pUser.pUserInfo.iPvpWin + pUser.pUserInfo.iPvpLose ) );
+					iWinRate				= UnityEngine.Mathf.FloorToInt( 100.0f * pUser.User_Info.WinCount / ( pUser.User_Info.WinCount + pUser.User_Info.LoseCount ) );
 				}
 				szRate				= szRate.Replace( "%1", iWinRate.ToString() );
 				EditUILabelText( "playPVP_Rate", szRate );
 				
 				//===skill_info				
-				if( pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ) != null)
+				if( pUser.User_Info.GetItemParts( CItemInfo.e_Part.earring ) != null)
 				{
-					EditUISprite	( "skill_info_earring" , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ).Info.resName );
+					EditUISprite	( "skill_info_earring" , pUser.User_Info.GetItemParts( CItemInfo.e_Part.earring ).Info.resName );
 					ActiveUI		( "txt_skill_info_fire" , false, true );
-					EditUILabelText	( "txt_skill_info_fire_value", CalcItemPartStat(pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.earring ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fFireDamage ).ToString() ) );
+					EditUILabelText	( "txt_skill_info_fire_value", CalcItemPartStat(pUser.User_Info.GetItemParts( CItemInfo.e_Part.earring ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fFireDamage ).ToString() ) );
 				}
 				else
 				{
@@ -1272,11 +1272,11 @@ public class CMainUI : CUI {
 					EditUILabelText	( "txt_skill_info_fire_value", string.Empty );
 				}
 				
-				if( pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ) != null )
+				if( pUser.User_Info.GetItemParts( CItemInfo.e_Part.necklace ) != null )
 				{
-					EditUISprite	( "skill_info_amulet"  , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ).Info.resName );
+					EditUISprite	( "skill_info_amulet"  , pUser.User_Info.GetItemParts( CItemInfo.e_Part.necklace ).Info.resName );
 					ActiveUI		( "txt_skill_info_holy", false, true );
-					EditUILabelText	( "txt_skill_info_holy_value"  , CalcItemPartStat(pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.necklace ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fHolyDamage ).ToString() ) );
+					EditUILabelText	( "txt_skill_info_holy_value"  , CalcItemPartStat(pUser.User_Info.GetItemParts( CItemInfo.e_Part.necklace ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fHolyDamage ).ToString() ) );
 				}
 				else
 				{
@@ -1285,11 +1285,11 @@ public class CMainUI : CUI {
 					EditUILabelText	( "txt_skill_info_holy_value"  , string.Empty );
 				}
 				
-				if(  pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ) != null )
+				if(  pUser.User_Info.GetItemParts( CItemInfo.e_Part.ring ) != null )
 				{
-					EditUISprite	( "skill_info_rings"  , pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ).Info.resName );
+					EditUISprite	( "skill_info_rings"  , pUser.User_Info.GetItemParts( CItemInfo.e_Part.ring ).Info.resName );
 					ActiveUI		( "txt_skill_info_light", false, true );
-					EditUILabelText	( "txt_skill_info_light_value"  , CalcItemPartStat(pUser.pUserInfo.GetItemParts( CItemInfo.e_Part.ring ) ,-1,-1,-1) +" +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.pUserInfo.GetMainPlayer().fLightDamage ).ToString() ) );
+					EditUILabelText	( "txt_skill_info_light_value"  , CalcItemPartStat(pUser.User_Info.GetItemParts( CItemInfo.e_Part.ring ) ,-1,-1,-1) +" +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fLightDamage ).ToString() ) );
 				}
 				else
 				{
