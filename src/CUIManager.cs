@@ -313,10 +313,10 @@ public class CUIManager : CManager
 
             // Mercenaries are named by character name; everything else by monster name, passed as
             // the second text argument.
-            if (unit.unit_type == CUnit.e_UnitType.mercenary)
+            if (unit.UnitType == CUnit.e_UnitType.mercenary)
                 unit_name = unit.client_char.char_info.name;
             else
-                mon_name = unit.mon.strName;
+                mon_name = unit.MonsterInfo.strName;
 
             evt.AddDynamicUI(prefab.transform, "Anchor", "boss");
 
@@ -341,10 +341,10 @@ public class CUIManager : CManager
         string unit_name = string.Empty;
         string mon_name = null;
 
-        if (unit.unit_type == CUnit.e_UnitType.mercenary)
+        if (unit.UnitType == CUnit.e_UnitType.mercenary)
             unit_name = unit.client_char.char_info.name;
         else
-            mon_name = unit.mon.strName;
+            mon_name = unit.MonsterInfo.strName;
 
         float cur_hp = unit.hp_info.cur_hp;
 
@@ -461,17 +461,17 @@ public class CUIManager : CManager
         if (unit == null)
             return;
 		
-        unit.main_mark = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/play_target_main"));
-        unit.sub_mark = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/play_target_sub"));
+        unit.TargetMark = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/play_target_main"));
+        unit.TargetArrow = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/play_target_sub"));
 
-        unit.main_mark.name = "UnitTargetMarkM";
-        unit.sub_mark.name = "UnitTargetMarkS";
+        unit.TargetMark.name = "UnitTargetMarkM";
+        unit.TargetArrow.name = "UnitTargetMarkS";
 
-        evt.AddDynamicUI(unit.main_mark.transform, "dynamicUIPanel", unit.unique_id.ToString());
-        evt.AddDynamicUI(unit.sub_mark.transform, "dynamicUIPanel", unit.unique_id.ToString());
+        evt.AddDynamicUI(unit.TargetMark.transform, "dynamicUIPanel", unit.iUnitID.ToString());
+        evt.AddDynamicUI(unit.TargetArrow.transform, "dynamicUIPanel", unit.iUnitID.ToString());
 
-        unit.main_mark.SetActive(false);
-        unit.sub_mark.SetActive(false);
+        unit.TargetMark.SetActive(false);
+        unit.TargetArrow.SetActive(false);
     }
     #endregion
 
@@ -485,12 +485,12 @@ public class CUIManager : CManager
     {
         if (unit != null)
         {
-            if (unit.unit_type == CUnit.e_UnitType.mercenary)
+            if (unit.UnitType == CUnit.e_UnitType.mercenary)
                 return null;
 
-            if (unit.unit_type == CUnit.e_UnitType.Object)
+            if (unit.UnitType == CUnit.e_UnitType.Object)
             {
-                if (unit.mon.attack_range == 0f)
+                if (unit.MonsterInfo.attack_range == 0f)
                     return null;
             }
 
@@ -609,7 +609,7 @@ public class CUIManager : CManager
         if (fSize != 0)
             visualManager.SetScale(visual.m_ObjectID, fSize);
 
-        ParticleSystem[] ps = visual.m_Visual.GetComponentsInChildren<ParticleSystem>(true);
+        ParticleSystem[] ps = visual.cGameObj.GetComponentsInChildren<ParticleSystem>(true);
 
         float particle_duration = 0f;
         if (ps != null)
@@ -644,7 +644,7 @@ public class CUIManager : CManager
         trigger.CreateTrigger(new CTriggerSetUseVisual(Time.time + particle_duration, 0f, visual.m_ObjectID, false));
 
         // Parent to ModelParent, found once in Init, so effects live under the same root.
-        visual.m_Visual.transform.parent = ModelParent.transform;
+        visual.cGameObj.transform.parent = ModelParent.transform;
     }
 
     public void AddMissileBoom(string name, Vector3 vPos, float fSize)
@@ -663,7 +663,7 @@ public class CUIManager : CManager
         CVisualManager visualManager = (CVisualManager)Manager(EManagerID.MI_START_INIT);
         CVisual visual = visualManager.AddNotUseVisual(name, false, new Vector3(), new Quaternion());
 
-        GameObject Visual = visual.m_Visual;
+        GameObject Visual = visual.cGameObj;
 
         string unique = string.Empty;
         // A pooled visual that already has a "|" suffix keeps it, so its child names stay stable.
@@ -705,7 +705,7 @@ public class CUIManager : CManager
                 if (damageText[i].unit == null)
                     continue;
 
-                if (damageText[i].unit.unique_id == unit.unique_id)
+                if (damageText[i].unit.iUnitID == unit.iUnitID)
                 {
                     cGameText text_ref = damageText[i];
                     text_ref.life_time = Time.time;
@@ -717,7 +717,7 @@ public class CUIManager : CManager
         CVisualManager visualManager = (CVisualManager)Manager(EManagerID.MI_START_INIT);
         CVisual visual = visualManager.AddNotUseVisual(name, false, new Vector3(), new Quaternion());
 
-        GameObject Visual = visual.m_Visual;
+        GameObject Visual = visual.cGameObj;
 
         string unique = string.Empty;
         if (!Visual.name.Contains("|"))
@@ -774,7 +774,7 @@ public class CUIManager : CManager
             float particle_duration = 0f;
             // Only a ParticleSystem on the root object sets the lifetime; otherwise 2 seconds is
             // used.
-            ParticleSystem ps = (ParticleSystem)visual.m_Visual.GetComponent(typeof(ParticleSystem));
+            ParticleSystem ps = (ParticleSystem)visual.cGameObj.GetComponent(typeof(ParticleSystem));
             if (ps != null)
                 particle_duration = ps.startDelay + ps.duration;
 
@@ -782,15 +782,15 @@ public class CUIManager : CManager
                 particle_duration = 2.0f;
             trigger.CreateTrigger(new CTriggerSetUseVisual(Time.time + particle_duration, 0f, visual.m_ObjectID, false));
 
-            CRotationToCamera rotation = (CRotationToCamera)visual.m_Visual.GetComponent(typeof(CRotationToCamera));
+            CRotationToCamera rotation = (CRotationToCamera)visual.cGameObj.GetComponent(typeof(CRotationToCamera));
             if (rotation == null)
             {
-                rotation = (CRotationToCamera)visual.m_Visual.AddComponent(typeof(CRotationToCamera));
+                rotation = (CRotationToCamera)visual.cGameObj.AddComponent(typeof(CRotationToCamera));
                 CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
                 rotation.lookingCamera = cameraManager.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN);
             }
 
-            visual.m_Visual.transform.parent = ModelParent.transform;
+            visual.cGameObj.transform.parent = ModelParent.transform;
         }
     }
 	#endregion
@@ -813,7 +813,7 @@ public class CUIManager : CManager
         CVisualManager visualManager = (CVisualManager)Manager(EManagerID.MI_START_INIT);
         CVisual visual = visualManager.AddNotUseVisual(name, false, new Vector3(), new Quaternion());
 
-        GameObject Visual = visual.m_Visual;
+        GameObject Visual = visual.cGameObj;
 
         string unique = string.Empty;
         if (!Visual.name.Contains("|"))
@@ -860,7 +860,7 @@ public class CUIManager : CManager
 
         CVisual visual = visualManager.AddNotUseVisual(name, false, new Vector3(), new Quaternion());
 
-        GameObject Visual = visual.m_Visual;
+        GameObject Visual = visual.cGameObj;
 
         string unique = string.Empty;
         if (!Visual.name.Contains("|"))
@@ -906,7 +906,7 @@ public class CUIManager : CManager
 
         CVisual visual = visualManager.AddNotUseVisual(name, false, new Vector3(), new Quaternion());
 
-        GameObject Visual = visual.m_Visual;
+        GameObject Visual = visual.cGameObj;
 
         string unique = string.Empty;
         if (!Visual.name.Contains("|"))
@@ -950,7 +950,7 @@ public class CUIManager : CManager
 
         CVisual visual = visualManager.AddNotUseVisual("Prefabs/UI/UISprite_damage_set", false, new Vector3(), new Quaternion());
 
-        GameObject Visual = visual.m_Visual;
+        GameObject Visual = visual.cGameObj;
 
         string unique = string.Empty;
         if (!Visual.name.Contains("|"))
@@ -988,7 +988,7 @@ public class CUIManager : CManager
     /// </summary>
     public void AddStunStar(CUnit parent, string name, Vector3 position, float time, string boneName = "", float anime_speed_per_sec = 1f)
     {
-        if (parent.unit_type == CUnit.e_UnitType.mercenary)
+        if (parent.UnitType == CUnit.e_UnitType.mercenary)
             boneName = "Bip01 HeadNub";
 
         CVisualManager visualManager = (CVisualManager)Manager(EManagerID.MI_START_INIT);
@@ -999,12 +999,12 @@ public class CUIManager : CManager
             // Scale grows only for units taller than 3, in proportion to height / 3; for example a
             // height of 6 doubles it.
             if (parent.GetHeight() / 3f > 1f)
-                visual.m_Visual.transform.localScale *= parent.GetHeight() / 3f;
+                visual.cGameObj.transform.localScale *= parent.GetHeight() / 3f;
 
-            CStunStartPosition stun = (CStunStartPosition)visual.m_Visual.AddComponent(typeof(CStunStartPosition));
+            CStunStartPosition stun = (CStunStartPosition)visual.cGameObj.AddComponent(typeof(CStunStartPosition));
             stun.SetParentUnit(parent, boneName);
 
-            visual.m_Visual.transform.parent = ModelParent.transform;
+            visual.cGameObj.transform.parent = ModelParent.transform;
             visualManager.AnimationSpeed(visual.m_ObjectID, "Turn", anime_speed_per_sec);
 
             CTriggerManager trigger = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
@@ -1024,7 +1024,7 @@ public class CUIManager : CManager
             visualManager.SetScale(visual.m_ObjectID, new Vector3(scale, scale, scale));
             visualManager.AnimationPlay(visual.m_ObjectID, "Tentacle_up");
 
-            CTentaclePosition tentacle = (CTentaclePosition)visual.m_Visual.AddComponent(typeof(CTentaclePosition));
+            CTentaclePosition tentacle = (CTentaclePosition)visual.cGameObj.AddComponent(typeof(CTentaclePosition));
             tentacle.SetParentUnit(parent);
 
             // One idle loop is queued for every 0.2 seconds of time, rounded up; for example time
@@ -1035,7 +1035,7 @@ public class CUIManager : CManager
             CTriggerManager trigger = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
             trigger.CreateTrigger(new CTriggerSetUseVisual(Time.time + time, 0f, visual.m_ObjectID, false));
 
-            visual.m_Visual.transform.parent = ModelParent.transform;
+            visual.cGameObj.transform.parent = ModelParent.transform;
         }
     }
     #endregion
@@ -1090,8 +1090,8 @@ public class CUIManager : CManager
 		{
 			cGameText text = damageText[i];
 			
-			evt.RemoveDynamicUI(text.visual.m_Visual.name);
-			GameObject.Destroy(text.visual.m_Visual);
+			evt.RemoveDynamicUI(text.visual.cGameObj.name);
+			GameObject.Destroy(text.visual.cGameObj);
 			damageText.RemoveAt(i);
 		}
 		
@@ -1110,7 +1110,7 @@ public class CUIManager : CManager
             if (damageText[i].type == cGameText.e_Type.hpbar)
             {
                 visualManager.SetUseVisual(damageText[i].visual.m_ObjectID, false);
-                evt.ActiveUI(damageText[i].visual.m_Visual.name, false);
+                evt.ActiveUI(damageText[i].visual.cGameObj.name, false);
                 damageText.RemoveAt(i);
             }
             else
@@ -1132,7 +1132,7 @@ public class CUIManager : CManager
 				CVisualManager visualManager = (CVisualManager)Manager(EManagerID.MI_START_INIT);
 				visualManager.SetUseVisual(text.visual.m_ObjectID, false);
 				
-				evt.ActiveUI(text.visual.m_Visual.name, false);
+				evt.ActiveUI(text.visual.cGameObj.name, false);
 				
 				damageText.RemoveAt(i);
 			}
@@ -1145,7 +1145,7 @@ public class CUIManager : CManager
 				{
 					text.play = true;
 					
-					evt.ActiveUI(text.visual.m_Visual.name, true);
+					evt.ActiveUI(text.visual.cGameObj.name, true);
 
                     if (text.type == cGameText.e_Type.damage)
                     {
@@ -1168,7 +1168,7 @@ public class CUIManager : CManager
 
                         evt.SetLocalPosition("update_damage" + text.idx, Vector3.zero);
                         evt.AddMovingUI("update_damage" + text.idx, 0.2f, 0.5f, CUI.E_MOVING_UI_POSITION.E_TOP_CENTER, 30f, false, true, true);
-                        evt.SetTweenerEnable(text.visual.m_Visual.name, true);
+                        evt.SetTweenerEnable(text.visual.cGameObj.name, true);
                     }
 				}
                 if (text.type == cGameText.e_Type.hpbar)
@@ -1181,8 +1181,8 @@ public class CUIManager : CManager
 
                         // Prefer the "Bip01 Head" bone; fall back to position plus unit height; if
                         // neither exists the bar is projected from the world origin.
-                        if (text.unit.visual != null && text.unit.visual.m_FindObject != null && text.unit.visual.m_FindObject.ContainsKey("Bip01 Head"))
-                            head_pos = text.unit.visual.m_FindObject["Bip01 Head"].position;
+                        if (text.unit.Visual != null && text.unit.Visual.m_FindObject != null && text.unit.Visual.m_FindObject.ContainsKey("Bip01 Head"))
+                            head_pos = text.unit.Visual.m_FindObject["Bip01 Head"].position;
                         else if (text.unit.move_info != null)
                             head_pos = text.unit.move_info.m_vPos + new Vector3(0f, text.unit.GetHeight(), 0f);
 
@@ -1194,7 +1194,7 @@ public class CUIManager : CManager
 						// in the UI's local units.
 						CDefine.HP_POSITION.x += 63f;
 						CDefine.HP_POSITION.y += 70f;
-                        evt.SetLocalPosition(text.visual.m_Visual.name, CDefine.HP_POSITION);
+                        evt.SetLocalPosition(text.visual.cGameObj.name, CDefine.HP_POSITION);
 
                         evt.EditUISpriteFillAmount("sprite_play_monsterHP" + text.idx, CDefine.CalPercent(text.unit.hp_info.total_hp, text.unit.hp_info.cur_hp));
 
@@ -1215,7 +1215,7 @@ public class CUIManager : CManager
                     Vector3 message_position = text.message_position;
                     cameraManager.Convert3Dto2D(message_position, ref CDefine.HP_POSITION);
 
-                    evt.SetLocalPosition(text.visual.m_Visual.name, CDefine.HP_POSITION);
+                    evt.SetLocalPosition(text.visual.cGameObj.name, CDefine.HP_POSITION);
                 }
 				
 				++i;
@@ -1410,7 +1410,7 @@ public class CUIManager : CManager
     /// </summary>
     public void UpdateHPBarLabel(CUnit unit, float back_fill = 0)
     {
-        CPlayerInfo hp_info = unit.player_info;
+        CPlayerInfo hp_info = unit.PlayerInfo;
 
         float fill_hp = hp_info.cur_hp;
 
@@ -1448,7 +1448,7 @@ public class CUIManager : CManager
     /// </summary>
     public void UpdateFXBlood(CUnit unit)
     {
-        if (unit.unit_type == CUnit.e_UnitType.mercenary && unit.m_teamNum == CSingleton<CClient>.Instance.m_client_character_info.team)
+        if (unit.UnitType == CUnit.e_UnitType.mercenary && unit.m_teamNum == CSingleton<CClient>.Instance.m_client_character_info.team)
         {
             if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING
                 && CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
@@ -1481,7 +1481,7 @@ public class CUIManager : CManager
         if (unit.m_teamNum != CSingleton<CClient>.Instance.m_client_character_info.team)
             return;
         else
-            player_info = unit.player_info;
+            player_info = unit.PlayerInfo;
 
         // Fill is computed from cur_cool_time against equip_slot; the bar updates only while its
         // button is active.
@@ -1508,7 +1508,7 @@ public class CUIManager : CManager
         if (unit.m_teamNum != CSingleton<CClient>.Instance.m_client_character_info.team)
             return;
         else
-            player_info = unit.player_info;
+            player_info = unit.PlayerInfo;
 
         for (byte slot = 0; slot < player_info.equip_skill.Count; slot++)
         {
