@@ -520,13 +520,13 @@ public class CGlobalUI
             stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
             // A bld of 0 means no map matched. The handler stops after the player values and main
             // UI were already updated.
-            if (mapInfo.bld == 0)
+            if (mapInfo.i_MapIdx == 0)
             {
                 return;
             }
-            CDefine.dry = mapInfo.blh;
-            CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.bld;
-            CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.bli, 0, true);
+            CDefine.dry = mapInfo.sz_MapScene;
+            CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
+            CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, 0, true);
             CSingleton<CClient>.Instance.GameUser.ࢉ = false;
             CSingleton<CClient>.Instance.GameUser.bfw = false;
             CGameMode gameMode = CSingleton<CClient>.Instance.GameMode;
@@ -585,13 +585,13 @@ public class CGlobalUI
         CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
         stMapInfo mapInfo = cMapControl.GetMapInfo(packet.result.n);
         // Same rule as room creation: a bld of 0 means no map, and no scene is loaded.
-        if (mapInfo.bld == 0)
+        if (mapInfo.i_MapIdx == 0)
         {
             return;
         }
-        CDefine.dry = mapInfo.blh;
-        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.bld;
-        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.bli, mapInfo.ࢢ, false);
+        CDefine.dry = mapInfo.sz_MapScene;
+        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, mapInfo.ࢢ, false);
         CSingleton<CClient>.Instance.GameUser.ࢉ = false;
         CSingleton<CClient>.Instance.GameUser.bfw = false;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
@@ -627,17 +627,17 @@ public class CGlobalUI
                 ///////////결제성공////////////
                 CShopControl coslotControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
                 stShopPrice sSP1 = coslotControl.GetShopCash(packet.pkgIdx.n);
-                // A ࠃ of 0 means no shop entry for this index. The handler stops before any values
+                // An m_iIndex of 0 means no shop entry for this index. The handler stops before any values
                 // or UI change.
-                if (sSP1.ࠃ == 0)
+                if (sSP1.m_iIndex == 0)
                 {
                     return;
                 }
 
                 ///////////////Quest
                 CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
-                // The quest progress value is the sum of the two price fields aym and ayn.
-                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.aym + sSP1.ayn);
+                // The quest progress value is the sum of the two amount fields m_iCount and m_iBonus.
+                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.m_iCount + sSP1.m_iBonus);
 
                 CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
                 CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.wallet.n;
@@ -646,17 +646,17 @@ public class CGlobalUI
                 CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
 
                 string str = CLocalization.Get("script_format_buy_item_success");
-                str = str.Replace("%1", CLocalization.Get(sSP1.ayj));
+                str = str.Replace("%1", CLocalization.Get(sSP1.m_strName));
 
                 // By default OK leads to CheckReceiptFile. When a cash_buy event applies and its
-                // item is not yet done (ࢂ false), OK instead opens PopupEventContinue with that
+                // item is not yet done (isEnd false), OK instead opens PopupEventContinue with that
                 // event item.
                 string targetMethod = "CheckReceiptFile";
                 object param = null;
                 if (cEventControl.CheckEventEnable(E_EVENT_TYPE.cash_buy))
                 {
                     CEventProcess event_item = cEventControl.GetEventItem(packet.pkgIdx.n, 0, 0);
-                    if (!event_item.ࢂ)
+                    if (!event_item.isEnd)
                     {
                         targetMethod = "PopupEventContinue";
                         param = event_item;
@@ -692,7 +692,7 @@ public class CGlobalUI
 
         if (cEvent_item != null)
         {
-            str = "[" + cEvent_item.bcd + "] 이벤트 처리가 완료 되었습니다.\r\n편지함을 확인하여 주십시오.";
+            str = "[" + cEvent_item.name + "] 이벤트 처리가 완료 되었습니다.\r\n편지함을 확인하여 주십시오.";
         }
         else
         {
@@ -714,7 +714,7 @@ public class CGlobalUI
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice sSP = cControl.GetShopGold(packet.pkgIdx.n);
-        if (sSP.ࠃ == 0)
+        if (sSP.m_iIndex == 0)
         {
             return;
         }
@@ -730,7 +730,7 @@ public class CGlobalUI
             // For an event item not yet done, the event request is sent and a waiting popup is
             // shown. The coroutine receives 10 to close it. The success popup below is still shown
             // either way.
-            if (!cEvent_item.ࢂ)
+            if (!cEvent_item.isEnd)
             {
                 CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
@@ -743,7 +743,7 @@ public class CGlobalUI
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
-        str2 = str2.Replace("%1", CLocalization.Get(sSP.ayj));
+        str2 = str2.Replace("%1", CLocalization.Get(sSP.m_strName));
         NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.UI);
 
         AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
@@ -761,7 +761,7 @@ public class CGlobalUI
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice slotLife = cControl.GetShopLife(packet.pkgIdx.n);
-        if (slotLife.ࠃ == 0)
+        if (slotLife.m_iIndex == 0)
         {
             return;
         }
@@ -776,7 +776,7 @@ public class CGlobalUI
         {
             CEventProcess cEvent_item = cEventControl.GetEventItem(packet.pkgIdx.n, 0, 0);
             // Same event-continue flow as the gold purchase, with the same wait value of 10.
-            if (!cEvent_item.ࢂ)
+            if (!cEvent_item.isEnd)
             {
                 CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
@@ -789,7 +789,7 @@ public class CGlobalUI
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
-        str2 = str2.Replace("%1", CLocalization.Get(slotLife.ayj));
+        str2 = str2.Replace("%1", CLocalization.Get(slotLife.m_strName));
         NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.UI);
 
         AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
@@ -812,7 +812,7 @@ public class CGlobalUI
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice slotCash = cControl.GetShopCash(packet.errCode.n);
-        if (slotCash.ࠃ == 0)
+        if (slotCash.m_iIndex == 0)
         {
             return;
         }

@@ -46,7 +46,7 @@ public class CLoadingUI : CUI
         Texture2D bgTexture = ResourceSwitcher.Load(CSingleton<CGlobalUI>.Instance.m_strLoadingTexPath, typeof(Texture2D)) as Texture2D;
         EditUITexture("Loading_set_bg", bgTexture);
         EditUILabelText("Loading_set_txt_hint", string.Empty);
-        CSingleton<CClient>.Instance.GameUser.ࢶ.GetMainPlayer().ClearHitCount();
+        CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ClearHitCount();
 
         // This starts a load here, and Update starts another one once the download flag turns true
         // in asset-bundle mode.
@@ -159,7 +159,7 @@ public class CLoadingUI : CUI
 
         // The turn type comes from the server's flag, and the counter is reset before the match
         // scene opens.
-        CSingleton<CClient>.Instance.GameMode.dup = (rpk.cjd.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
+        CSingleton<CClient>.Instance.GameMode.dup = (rpk.isReady.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
         CSingleton<CClient>.Instance.GameMode.m_nTurnCount = 0;
 
         // Activation is allowed only after the server confirms with no error, so in a match the

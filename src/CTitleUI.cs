@@ -162,7 +162,7 @@ public class CTitleUI : CUI
 			return;
 		}
 	
-		if(packet.bIsDelete.b)
+		if(packet.code.b)
 		{
 			// The "delete" tag is passed along to the completion handler, so a wiped account logs
 			// in again instead of going straight to play.

@@ -391,9 +391,9 @@ public partial class CUI : MonoBehaviour {
 		if (pEventProcess == null)
 			return;
 
-		// The event's bcd value is shown in square brackets at the start of the message. The event
+		// The event's name is shown in square brackets at the start of the message. The event
 		// object travels with the OK popup to CheckEventContinue.
-		string pcMessage = "[" + pEventProcess.bcd + "] 이벤트 선물을 편지함으로 가져 옵니다.";
+		string pcMessage = "[" + pEventProcess.name + "] 이벤트 선물을 편지함으로 가져 옵니다.";
 
 		CGlobalUI globalUI = CSingleton<CGlobalUI>.Instance;
 		globalUI.NGUIPopupSetOk(pcMessage, pEventProcess, "CheckEventContinue", this);
@@ -429,7 +429,7 @@ public partial class CUI : MonoBehaviour {
 	/// CheckReceiptData, no leads to FinishCheckReceiptFile.
 	/// </summary>
 	protected void CheckReceiptFile() {
-		if (ReceiptFile.dwFileCount < 1) {
+		if (ReceiptFile.Length < 1) {
 			FinishCheckReceiptFile();
 			return;
 		}

@@ -125,7 +125,7 @@ public partial class CUI : MonoBehaviour
         stMapInfo map_info = map_control.GetMapInfo(CSingleton<CGlobalUI>.Instance.pvpInviteMsg.roomNo);
 
         // An index of 0 is treated as "map not found"; the invite is dropped silently.
-        if (0 == map_info.iIndex)
+        if (0 == map_info.i_MapIdx)
         {
             return;
         }
@@ -133,7 +133,7 @@ public partial class CUI : MonoBehaviour
 
         // The player must have at least the map's iPlayReady energy. If not, the energy popup
         // opens and nothing is sent.
-        if (CSingleton<CClient>.Instance.GameUser.User_Info.Energy < map_info.iPlayReady)
+        if (CSingleton<CClient>.Instance.GameUser.User_Info.Energy < map_info.by_ActivePower)
         {
             OpenNeedLifePopup();
 

@@ -149,7 +149,7 @@ public partial class CUI : MonoBehaviour
 
         // The raw option number is cast straight to the enum, so a value that has no case returns
         // an empty string rather than throwing.
-        switch ((eItemOption)info.m_iOption)
+        switch ((eItemOption)info.itemOptionType)
         {
             case eItemOption.aim_speed:
                 text = CLocalization.Get("script_const_player_AIM");
