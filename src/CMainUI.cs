@@ -482,7 +482,7 @@ public class CMainUI : CUI {
 			CSingleton<CClient>.Instance.GameUser.User_Info.iHeart              = pPacket.heart.n;
 			
 			CSingleton<CClient>.Instance.GameUser.User_Info.PvpPoint        = pPacket.pvpPoint.n;
-			CSingleton<CClient>.Instance.GameUser.User_Info.iPvpRank       = pPacket.pvpRank.n;
+			CSingleton<CClient>.Instance.GameUser.User_Info.Rank       = pPacket.pvpRank.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.WinCount                 = pPacket.pvpWin.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.LoseCount                 = pPacket.pvpLose.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.szPvpTeam                 = pPacket.pvpTeam.str;
@@ -494,7 +494,7 @@ public class CMainUI : CUI {
 			// deadline for the countdown in Update.
 			System.DateTime tTime = System.DateTime.Now.AddSeconds( pPacket.lotteryRemainSec.n );
 			CSingleton<CClient>.Instance.GameUser.User_Info.tLotteryTime = tTime;
-			CSingleton<CClient>.Instance.GameUser.User_Info.bFirstPurchase                = pPacket.firstPurchase.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.IsPurchased                = pPacket.firstPurchase.b;
 
 			// DateTime.Compare returns 1 when the raid end time is later than now, so stage 30 is
 			// set only for a raid that is still running.
@@ -852,15 +852,15 @@ public class CMainUI : CUI {
 					{
 						stClearMapInfo sItem;
 						sItem				=	new stClearMapInfo();
-						sItem.iMapIndex 		= 	pPacket.clear_map_list.array[i].idx.n;
-						sItem.eRank			= (CUnitControl.e_Rank)pPacket.clear_map_list.array[i].star.n;
+						sItem.m_iMapIdx 		= 	pPacket.clear_map_list.array[i].idx.n;
+						sItem.m_eRank			= (CUnitControl.e_Rank)pPacket.clear_map_list.array[i].star.n;
 						sItem.iScore		=	pPacket.clear_map_list.array[i].score.n;
 						sItem.iClearCount			=	pPacket.clear_map_list.array[i].clearCount.n;
-						sItem.tClearTime		=	pPacket.clear_map_list.array[i].time.time;
+						sItem.m_fClearTime		=	pPacket.clear_map_list.array[i].time.time;
 						sItem.iBestTime			=	pPacket.clear_map_list.array[i].bestTime.n;
 
 						// Ranks at Level_4 or above count as perfect clears.
-						if( (int)(sItem.eRank) >= (int)CUnitControl.e_Rank.Level_4  )
+						if( (int)(sItem.m_eRank) >= (int)CUnitControl.e_Rank.Level_4  )
 						{
 							sItem.bPerfect	=	true;
 						}

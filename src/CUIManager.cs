@@ -1424,7 +1424,7 @@ public class CUIManager : CManager
         }
         else
         {
-            evt.ResetRankPointUI((int)hp_info.cur_hp, (int)hp_info.total_hp, hp_info.team_kill, hp_info.personal_kill, hp_info.die_cnt, true, is_my_data : true);
+            evt.ResetRankPointUI((int)hp_info.cur_hp, (int)hp_info.total_hp, hp_info.team_kill, hp_info.personal_kill, hp_info.m_iDie, true, is_my_data : true);
         }
 
         if (0f < fill_hp && fill_hp < 1f)
@@ -1485,9 +1485,9 @@ public class CUIManager : CManager
 
         // Fill is computed from cur_cool_time against equip_slot; the bar updates only while its
         // button is active.
-        for (byte slot = 0; slot < player_info.equip_skill.Count; slot++)
+        for (byte slot = 0; slot < player_info.m_EquipSkillList.Count; slot++)
         {
-            CPlayerInfo.cEquipSkill cooltime = player_info.equip_skill[slot];
+            CPlayerInfo.cEquipSkill cooltime = player_info.m_EquipSkillList[slot];
             if (cooltime == null)
                 continue;
 
@@ -1510,9 +1510,9 @@ public class CUIManager : CManager
         else
             player_info = unit.PlayerInfo;
 
-        for (byte slot = 0; slot < player_info.equip_skill.Count; slot++)
+        for (byte slot = 0; slot < player_info.m_EquipSkillList.Count; slot++)
         {
-            CPlayerInfo.cEquipSkill cooltime = player_info.equip_skill[slot];
+            CPlayerInfo.cEquipSkill cooltime = player_info.m_EquipSkillList[slot];
             if (cooltime == null)
                 continue;
 
