@@ -296,9 +296,9 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.gold.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.maxXp.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.level.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.tutorialReward.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.level.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.gold.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.curXp.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.UI);
@@ -387,8 +387,8 @@ public class CGlobalUI
         {
             this.pvpInviteMsg.senderId = packet.send.n;
             this.pvpInviteMsg.senderServer = packet.index.n;
-            this.pvpInviteMsg.senderName = packet.nick.str;
-            this.pvpInviteMsg.senderText = packet.msg.str;
+            this.pvpInviteMsg.senderName = packet.msg.str;
+            this.pvpInviteMsg.senderText = packet.nick.str;
             this.pvpInviteMsg.roomNo = packet.enemyMsgIndex.n;
             // The invite stays valid for 13 seconds from arrival. popup_invite_call checks this
             // time.
@@ -413,7 +413,7 @@ public class CGlobalUI
         }
 
         string text;
-        switch (packet.out_code.n)
+        switch (packet.matchUidx.n)
         {
             // Result 0 shows no popup. Results 1 to 3 each show a message, and any other value is
             // ignored.
@@ -496,10 +496,10 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ = packet.uidx.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.island.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.batteryComp.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.code.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bha = packet.batteryType.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgh = packet.invite.str;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgi = packet.rivalComp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.batteryType.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bha = packet.rivalComp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgh = packet.name.str;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgi = packet.code.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.bgj = CSingleton<CClock>.Instance.ProcessTime();
         // The list is cleared before refilling so values from an earlier room do not remain. An
         // empty or missing array leaves it empty.
@@ -547,7 +547,7 @@ public class CGlobalUI
             CUnitControl unitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
             CUserControl userControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL) as CUserControl;
             // A bot user built from the player's own data is added before the scene load starts.
-            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, packet.name.str));
+            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, packet.invite.str));
 
             fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
         }
@@ -573,7 +573,7 @@ public class CGlobalUI
         {
             return;
         }
-        this.getItemMessages.Add(new CGlobalUI.stGetItemMessage(packet.userNick.str, packet.state.n, Time.time));
+        this.getItemMessages.Add(new CGlobalUI.stGetItemMessage(packet.ment.str, packet.state.n, Time.time));
     }
     private void ProcessPVP_C_RES_LOGIN(CPVPPacket.PVP_C_RES_LOGIN packet)
     {
@@ -685,7 +685,7 @@ public class CGlobalUI
 
         string str = null;
 
-        if (packet.success.b)
+        if (packet.isMail.b)
         {
             cEventControl.ClearEventItem(packet.playCount.n);
         }
@@ -713,20 +713,20 @@ public class CGlobalUI
         }
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-        stShopPrice sSP = cControl.GetShopGold(packet.pkgIdx.n);
+        stShopPrice sSP = cControl.GetShopGold(packet.gold.n);
         if (sSP.m_iIndex == 0)
         {
             return;
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.gold.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.pkgIdx.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.gold_buy))
         {
-            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.pkgIdx.n, 0, 0);
+            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.gold.n, 0, 0);
             // For an event item not yet done, the event request is sent and a waiting popup is
             // shown. The coroutine receives 10 to close it. The success popup below is still shown
             // either way.
@@ -760,21 +760,21 @@ public class CGlobalUI
         }
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
-        stShopPrice slotLife = cControl.GetShopLife(packet.pkgIdx.n);
+        stShopPrice slotLife = cControl.GetShopLife(packet.battery.n);
         if (slotLife.m_iIndex == 0)
         {
             return;
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.buildTime.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.battery.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.pkgIdx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.buildTime.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.life_buy))
         {
-            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.pkgIdx.n, 0, 0);
+            CEventProcess cEvent_item = cEventControl.GetEventItem(packet.battery.n, 0, 0);
             // Same event-continue flow as the gold purchase, with the same wait value of 10.
             if (!cEvent_item.isEnd)
             {
