@@ -1261,14 +1261,14 @@ public class CGlobalUI
     #region Pet
     public static CPetInfo MakeUserPet(CUI cUI, CItemInfoPet cItemInfoPet, Vector3 vPos, float fScale = 1f, bool bLayer = true, bool bMultiCreate = false, string strName = "")
     {
-        GameObject gameObject = UnityEngine.Object.Instantiate(ResourceSwitcher.Load(cItemInfoPet.bec, typeof(GameObject)), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject gameObject = UnityEngine.Object.Instantiate(ResourceSwitcher.Load(cItemInfoPet.model, typeof(GameObject)), Vector3.zero, Quaternion.identity) as GameObject;
         if (!string.IsNullOrEmpty(strName))
         {
             gameObject.name = strName;
         }
         else
         {
-            gameObject.name = "pet" + cItemInfoPet.bdk;
+            gameObject.name = "pet" + cItemInfoPet.tableIndex;
         }
         cUI.SetLocalPosition(gameObject.name, vPos, gameObject);
         cUI.SetLocalScale(gameObject.name, new Vector3(fScale, fScale, fScale), gameObject);
@@ -1276,12 +1276,12 @@ public class CGlobalUI
         cUI.RendererEnableUI(string.Empty, true, gameObject);
 
         CPetInfo petInfo = new CPetInfo();
-        petInfo.ewv = new CVisual();
-        petInfo.ewv.dcc = gameObject;
+        petInfo.m_PetModel = new CVisual();
+        petInfo.m_PetModel.cGameObj = gameObject;
         // The visual is initialised from the same resource path the model was loaded from.
-        petInfo.ewv.Init(cItemInfoPet.bec, true);
-        petInfo.ewu = gameObject.GetComponentInChildren<CAnimatorPet>();
-        petInfo.ewu.SetPetInfo(petInfo, CAnimatorController.e_State.mon_crying);
+        petInfo.m_PetModel.Init(cItemInfoPet.model, true);
+        petInfo.m_AnimUpdater = gameObject.GetComponentInChildren<CAnimatorPet>();
+        petInfo.m_AnimUpdater.SetPetInfo(petInfo, CAnimatorController.e_State.mon_crying);
 
         // Layer 8 is applied to the whole hierarchy only when bLayer is set.
         if (bLayer)
@@ -1355,15 +1355,15 @@ public class CGlobalUI
         cUI.RendererEnableUI("arrow01", false, GameObject.Find("arrow01"));
 
         CUnit cUnit = new CUnit();
-        cUnit.exy = CUnit.e_UnitType.user;
-        cUnit.exr = cUser.User_Info.GetMainPlayer();
-        cUnit.exn = cUser.AccountID;
+        cUnit.UnitType = CUnit.e_UnitType.user;
+        cUnit.PlayerInfo = cUser.User_Info.GetMainPlayer();
+        cUnit.lUnitServerIndex = cUser.AccountID;
         cUnit.InitUnit();
 
-        cUnit.ࢦ = new CVisual();
-        cUnit.ࢦ.dcc = gameObject;
-        cUnit.ࢦ.Init(path, true);
-        cUnit.ext = gameObject.GetComponentInChildren<CAnimatorUser>();
+        cUnit.Visual = new CVisual();
+        cUnit.Visual.cGameObj = gameObject;
+        cUnit.Visual.Init(path, true);
+        cUnit.AnimatorController = gameObject.GetComponentInChildren<CAnimatorUser>();
         cUnit.GetAnimatorUser().SetUnit(cUnit);
 
         CharacterController component = gameObject.GetComponentInChildren<CharacterController>();
