@@ -242,7 +242,7 @@ public class CGlobalUI
                 // so it cannot stay in the list.
                 if (itemInfo != null)
                 {
-                    string message = "#y" + this.getItemMessages[i].userName + "#w님이 " + itemInfo.bdl + "(#r" + itemInfo.bds + "성급#w) 을(를) 획득했습니다!!";
+                    string message = "#y" + this.getItemMessages[i].userName + "#w님이 " + itemInfo.name + "(#r" + itemInfo.idxRarity + "성급#w) 을(를) 획득했습니다!!";
                     messageControl.Add(E_SYS_MESSAGE.getItem, 5f, message);
                 }
                 this.getItemMessages.RemoveAt(i);
@@ -1153,7 +1153,7 @@ public class CGlobalUI
         COptionControl optionControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL) as COptionControl;
         // With effects off, the effect is still created but every AudioSource in it, including
         // inactive ones, is muted.
-        if (optionControl.eue == COptionControl.E_FX.FX_OFF)
+        if (optionControl.EFx == COptionControl.E_FX.FX_OFF)
         {
             Component[] audioSources = effect.GetComponentsInChildren(typeof(AudioSource), true);
             foreach (Component source in audioSources)
