@@ -533,7 +533,7 @@ public class CGlobalUI
             int turnType;
             // When eyv is false, the turn type is picked at random: Next(2) < 1 is a 50% chance of
             // 0, otherwise 4.
-            if (CSingleton<CClient>.Instance.GameMode.eyv || CDefine.dsr.Next(2) < 1)
+            if (CSingleton<CClient>.Instance.GameMode.eyv || CDefine.RANDOM.Next(2) < 1)
             {
                 turnType = 0;
             }
@@ -549,7 +549,7 @@ public class CGlobalUI
             // A bot user built from the player's own data is added before the scene load starts.
             userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, packet.invite.str));
 
-            fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
+            fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
         }
         else
         {
@@ -595,7 +595,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.ࢉ = false;
         CSingleton<CClient>.Instance.GameUser.bfw = false;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
+        fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
     }
     private void ProcessGS_C_SHOP_CASH(CGamePacket.GS_C_SHOP_CASH packet)
     {
@@ -953,7 +953,7 @@ public class CGlobalUI
 
         // Only in the inventory scene is the list rebuilt and the new item equipped. The equip
         // request uses value 1 and shows a waiting popup that receives 10.
-        if (fileControl.UI.m_strCurUI == CDefine.dsb)
+        if (fileControl.UI.m_strCurUI == CDefine.SCENE_NAME_INVENITEM)
         {
             fileControl.UI.StartCoroutine((fileControl.UI as CInvenPartUI).InitScroll(0f, false));
             (fileControl.UI as CInvenPartUI).ExistNewItem();
@@ -995,7 +995,7 @@ public class CGlobalUI
         {
             return;
         }
-        if (cUI.m_strCurUI == CDefine.ࡷ)
+        if (cUI.m_strCurUI == CDefine.SCENE_NAME_LOADING)
         {
             return;
         }
@@ -1121,8 +1121,13 @@ public class CGlobalUI
     #endregion
 
     #region LoadingNumber
+    /// <summary>
+    /// Marks the screen that is handing over to a scene load. When that screen is destroyed by the
+    /// load, CUI.OnDestroy sees its name here and keeps the client alive.
+    /// </summary>
     public void LoadingNumber(CUI fadeButton)
     {
+        this.m_LoadingUI = fadeButton.m_strCurUI;
     }
     #endregion
 

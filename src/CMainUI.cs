@@ -65,7 +65,7 @@ public class CMainUI : CUI {
 		// ----------------------------------------------------------------------------------------------
 		private void Awake()
 		{
-			m_strCurUI = CDefine.SCENE_MAIN;
+			m_strCurUI = CDefine.SCENE_NAME_MAIN;
 			
 			// Client 초기화
 			CSingleton<CClient>.Instance.Init();

@@ -19,7 +19,7 @@ public class CTitleUI : CUI
 
 	void Awake()
 	{
-		m_strCurUI = CDefine.eTitleResource;
+		m_strCurUI = CDefine.SCENE_NAME_TITLE;
 		CSingleton<CState>.Instance.game_state = CState.GAME_STATE.GAME_STATS_TITLE;
 		CSingleton<CClient>.Instance.Init();
 		CLocalization.Initialize();
@@ -294,7 +294,7 @@ public class CTitleUI : CUI
 		CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.companyLogo;
 		CSingleton<CState>.Instance.prePatchState = CState.E_PATCH_STATE.companyLogo;
 		CSingleton<CState>.Instance.fPatch_ShowUI_time = 0;
-		StartCoroutine(LoadScene(CDefine.LogoScene, 0.0f));
+		StartCoroutine(LoadScene(CDefine.SCENE_NAME_PATCH, 0.0f));
 	}
 	
 	#endregion
@@ -304,6 +304,6 @@ public class CTitleUI : CUI
 		CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.companyLogo;
 		CSingleton<CState>.Instance.prePatchState = CState.E_PATCH_STATE.companyLogo;
 		CSingleton<CState>.Instance.fPatch_ShowUI_time = 0;
-		StartCoroutine(LoadScene(CDefine.LogoScene, 0.0f));
+		StartCoroutine(LoadScene(CDefine.SCENE_NAME_PATCH, 0.0f));
 	}
 }

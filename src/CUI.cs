@@ -865,11 +865,11 @@ public partial class CUI : MonoBehaviour
             tQuestControl.ResetQuest();
             tMailControl.Clear();
 
-            StartCoroutine(LoadScene(CDefine.m_strStateScene, 0.0f));
+            StartCoroutine(LoadScene(CDefine.SCENE_NAME_PATCH, 0.0f));
         }
         else
         {
-            StartCoroutine(LoadScene(CDefine.m_ReStartScene, 0.0f));
+            StartCoroutine(LoadScene(CDefine.SCENE_NAME_TITLE, 0.0f));
         }
     }
 
@@ -1118,6 +1118,8 @@ public partial class CUI : MonoBehaviour
         System.GC.Collect();
 
         m_asyncOperation = Application.LoadLevelAsync(iSceneIndex);
+
+        CSingleton<CGlobalUI>.Instance.LoadingNumber(this);
     }
 
     //---------------------------------------------------------------------
@@ -2003,7 +2005,7 @@ public partial class CUI : MonoBehaviour
 
     protected void EH_btn_GoMain()
     {
-        StartCoroutine(LoadScene(CDefine.SCENE_MAIN, 0.0f));
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_MAIN, 0.0f));
     }
 
     public void Close_AllPopup()
