@@ -741,9 +741,9 @@ public partial class CUI : MonoBehaviour
 
     /// <summary>
     /// Fills an item slot whose parts are named by prefix plus uiName. A long press opens details
-    /// using the item's uiKey. Weapons and armour use their own atlases. Runes (necklace, ring,
+    /// using the item's ID. Weapons and armour use their own atlases. Runes (necklace, ring,
     /// earring) show a colour frame per kind and have no level label. Grades above 4 show an aura.
-    /// byGrade indexes s_strGrade_Star_Name directly, so it must be within that array.
+    /// Info.idxRarity indexes STR_RARITY_COLOR directly, so it must be within that array.
     /// </summary>
     public void SetItemSet(string uiName, CItem _item, bool selected_box = false, bool equip_flag = false)
     {
