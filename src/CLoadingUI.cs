@@ -63,7 +63,7 @@ public class CLoadingUI : CUI
         {
             if (false == sceneLoadStarted)
             {
-                if (ResourceSwitcher.ࡥ == true)
+                if (ResourceSwitcher.bIsFileStop == true)
                 {
                     SetSceneLoad();
                     sceneLoadStarted = true;
@@ -79,16 +79,16 @@ public class CLoadingUI : CUI
                     StartCoroutine(ResourceSwitcher.DownLoadAssetBundleOnce(ResourceSwitcher.GetSceneUpdateInfo(CDefine.dry)));
             }
 
-            if (false == ResourceSwitcher.ࡥ)
+            if (false == ResourceSwitcher.bIsFileStop)
             {
-                if (ResourceSwitcher.ࡌ == true)
+                if (ResourceSwitcher.m_bIsRepatchProcessAble == true)
                 {
                     // This clears the same state as a stall restart, so the next frame starts the
                     // stage download again.
-                    ResourceSwitcher.ࡌ = false;
+                    ResourceSwitcher.m_bIsRepatchProcessAble = false;
                     StopAllCoroutines();
                     downloadStarted = false;
-                    ResourceSwitcher.ࡥ = false;
+                    ResourceSwitcher.bIsFileStop = false;
                     lastCheckTime = -10;
                     lastProgress = 0;
                     lastDownloadName = string.Empty;
@@ -101,18 +101,18 @@ public class CLoadingUI : CUI
 
                     // If the same file name shows the same progress after ten seconds, the
                     // download is treated as stalled and is restarted from scratch.
-                    if (lastDownloadName != string.Empty && (lastProgress == ResourceSwitcher.m_fProgress) && lastDownloadName == ResourceSwitcher.ࡲ)
+                    if (lastDownloadName != string.Empty && (lastProgress == ResourceSwitcher.DownloadingPercent) && lastDownloadName == ResourceSwitcher.LoadingFileName)
                     {
                         StopAllCoroutines();
                         downloadStarted = false;
-                        ResourceSwitcher.ࡥ = false;
+                        ResourceSwitcher.bIsFileStop = false;
                         lastProgress = 0;
                         lastDownloadName = string.Empty;
                     }
                     else
                     {
-                        lastProgress = ResourceSwitcher.m_fProgress;
-                        lastDownloadName = ResourceSwitcher.ࡲ;
+                        lastProgress = ResourceSwitcher.DownloadingPercent;
+                        lastDownloadName = ResourceSwitcher.LoadingFileName;
                     }
                 }
             }
