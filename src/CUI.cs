@@ -803,8 +803,6 @@ public partial class CUI : MonoBehaviour
         CSingleton<CGlobalUI>.Instance.NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
         NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
 
-        PostPacket.Dispose();
-
         if (m_pGameClient.ExistsErrorPacket() == true)
         {
             //error
@@ -814,6 +812,8 @@ public partial class CUI : MonoBehaviour
             
             NetworkPacketError((ErrorNum)PostPacket.sError);                            //NetErrorString
         }
+
+        PostPacket.Dispose();
         if (m_pGameClient.ExistLastPacket() == true)
         {
             StopCoroutine("WaitForCloseEmpty");
