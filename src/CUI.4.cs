@@ -290,13 +290,13 @@ public partial class CUI : MonoBehaviour
         var visible = false;
 
         // Each link of the chain is checked for null before the clear rank is read, so the button
-        // is simply hidden while the client, dummy world or data manager is not ready, or while
-        // IsBegin is still true.
-        if (CSingleton<CClient>.Instance != null && CSingleton<CClient>.Instance.m_CDummyWorld != null && CSingleton<CClient>.Instance.m_CDummyWorld.DataMgr != null && CSingleton<CClient>.Instance.m_CDummyWorld.DataMgr.IsBegin == false)
+        // is simply hidden while the client, user or user info is not ready, or while the clear-map
+        // list is not loaded yet.
+        if (CSingleton<CClient>.Instance != null && CSingleton<CClient>.Instance.GameUser != null && CSingleton<CClient>.Instance.GameUser.User_Info != null && CSingleton<CClient>.Instance.GameUser.User_Info.IsClearMapLoaded == true)
         {
             // The share button appears only for a clear rank of 4 or higher on the selected map;
             // every other case leaves visible false.
-            if ((int)CSingleton<CClient>.Instance.m_CDummyWorld.DataMgr.GetClearMapRank(CSelectMissionUI.m_iSelectMapIndex) >= 4)
+            if ((int)CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(CSelectMissionUI.m_iSelectMapIndex) >= 4)
             {
                 visible = true;
                 this.EditButtonLinkScript("Btt_facebook_share_player", this, UIButtonMessage.Trigger.OnClick);
