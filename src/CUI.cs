@@ -1099,6 +1099,9 @@ public partial class CUI : MonoBehaviour
     //param:button data "object name, trigger, data"
     Dictionary<string, Dictionary<UIButtonMessage.Trigger, object>> m_UIDataList = new Dictionary<string, Dictionary<UIButtonMessage.Trigger, object>>();
 
+    //life-time state of this screen, compared by CClient with CDefine.HOMEBUTTON / INGAME
+    public int nowLifeTime = 0;
+
     //suffix counters for effects added more than once under one name
     int m_iRotatingUICount = 0;
     int m_iMovingUICount = 0;
