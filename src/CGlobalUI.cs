@@ -448,7 +448,7 @@ public class CGlobalUI
             foreach (var pvpUser in packet.pvpUserList.array)
             {
                 CUser user = new CUser();
-                user.bfr = pvpUser.name.str;
+                user.Name = pvpUser.name.str;
                 user.AccountID = pvpUser.uidx.n;
                 user.User_Info.ࢡ = pvpUser.pattern.str;
                 user.User_Info.Exp = pvpUser.bua.n;
