@@ -13,13 +13,13 @@ using UnityEngine;
 public class CGlobalUI
 {
     private int effectIndex;
-    public bool flag0;
-    public bool flag1;
+    public bool bShowTopHelp;
+    public bool IsSoundOn;
     public CGlobalUI.E_HELP_STATE helpState;
     private List<CGlobalUI.stGetItemMessage> getItemMessages;
-    public bool flag2;
-    public bool flag3;
-    public string StringValue
+    public bool bShowSideHelp;
+    public bool bPetChanged;
+    public string m_CurGlobal
     {
         get
         {
@@ -31,14 +31,14 @@ public class CGlobalUI
         }
     }
     private string stringValue;
-    public bool flag4;
+    public bool IsFXOn;
     public byte byteValue;
-    public bool flag5;
-    public bool flag6;
+    public bool loginMessage;
+    public bool upgradeMessage;
     private ushort ushortValue;
     private Dictionary<string, string> removeFriends;
 
-    public ushort UShortValue
+    public ushort iChapter
     {
         get
         {
@@ -50,83 +50,83 @@ public class CGlobalUI
         }
     }
 
-    public bool flag7;
+    public bool bUnitChanged;
 
     private Dictionary<int, string> newItems;
     private Dictionary<string, Vector3> sceneScrollPos;
 
-    public float floatValue1;
+    public float fLastCommentTime;
     public byte byteValue2;
-    public bool flag8;
-    public bool flag9;
+    public bool bGooglePlusAsked;
+    public bool bLoginWeekComment;
 
     private string serverCheckNotice;
 
-    public bool flag10;
-    public bool flag11;
-    public bool flag12;
-    public bool flag13;
-    public bool flag14;
-    public bool flag15;
+    public bool bLoginComment;
+    public bool bIsTermsAcceptedValue;
+    public bool m_bNoPopupClose;
+    public bool IsIntroOn;
+    public bool init_naming;
+    public bool need_open_survival;
     private CommonData.eCheckVersion versionAgreement;
     private float kakaoFriendTime;
     public bool kakaoFriendTimeReady;
-    public string stringValue2;
-    public string stringValue3;
-    public bool flag16;
-    public bool flag17;
+    public string m_LoadingUI;
+    public string next_scene_name;
+    public bool m_bSaveUserInfo;
+    public bool firstUpgrade;
     public CGlobalUI.cPVPInviteMsg pvpInviteMsg;
-    public string stringValue4;
+    public string m_strLoadingTexPath;
     private Dictionary<string, CGlobalUI.cParticleColorActive> particleColors;
     private Dictionary<int, int> helpTutorials;
-    public int intValue1;
-    public int intValue2;
-    public float floatValue2;
+    public int m_iPreview_ItemIndex;
+    public int m_iPreview_CostumeIndex;
+    public float m_fTimeCheck;
     public CGlobalUI.E_REWARD_TYPE rewardType;
     public bool rewardMessage;
-    public List<string> stringList;
+    public List<string> lstDropMessage;
 
     public CGlobalUI()
     {
         this.effectIndex = 0;
-        this.flag1 = true;
+        this.IsSoundOn = true;
         this.helpState = CGlobalUI.E_HELP_STATE.help_off;
         this.getItemMessages = new List<CGlobalUI.stGetItemMessage>();
-        this.flag2 = false;
-        this.flag3 = false;
-        this.StringValue = string.Empty;
-        this.flag4 = true;
+        this.bShowSideHelp = false;
+        this.bPetChanged = false;
+        this.m_CurGlobal = string.Empty;
+        this.IsFXOn = true;
         this.byteValue = 1;
-        this.flag5 = true;
-        this.flag6 = true;
+        this.loginMessage = true;
+        this.upgradeMessage = true;
         this.newItems = new Dictionary<int, string>();
         this.removeFriends = new Dictionary<string, string>();
         this.sceneScrollPos = new Dictionary<string, Vector3>();
         // Default maintenance notice, replaced whenever the server sends a non-empty one.
         this.serverCheckNotice = "현재 서버 점검중 입니다.\n잠시 후에 이용해 주세요.";
-        this.flag10 = false;
-        this.flag11 = false;
-        this.flag12 = false;
-        this.flag13 = false;
-        this.flag14 = false;
+        this.bLoginComment = false;
+        this.bIsTermsAcceptedValue = false;
+        this.m_bNoPopupClose = false;
+        this.IsIntroOn = false;
+        this.init_naming = false;
         this.versionAgreement = CommonData.eCheckVersion.eOK;
         this.kakaoFriendTime = 0f;
         this.kakaoFriendTimeReady = true;
-        this.flag15 = false;
-        this.stringValue2 = string.Empty;
-        this.stringValue3 = string.Empty;
-        this.flag16 = false;
-        this.flag17 = true;
+        this.need_open_survival = false;
+        this.m_LoadingUI = string.Empty;
+        this.next_scene_name = string.Empty;
+        this.m_bSaveUserInfo = false;
+        this.firstUpgrade = true;
         this.pvpInviteMsg = new CGlobalUI.cPVPInviteMsg();
-        this.stringValue4 = string.Empty;
+        this.m_strLoadingTexPath = string.Empty;
         this.particleColors = new Dictionary<string, CGlobalUI.cParticleColorActive>();
         this.helpTutorials = new Dictionary<int, int>();
-        this.intValue1 = 0;
-        this.intValue2 = 0;
-        this.floatValue2 = 0f;
+        this.m_iPreview_ItemIndex = 0;
+        this.m_iPreview_CostumeIndex = 0;
+        this.m_fTimeCheck = 0f;
         this.rewardType = CGlobalUI.E_REWARD_TYPE.NONE;
         this.rewardMessage = false;
-        this.stringList = new List<string>();
+        this.lstDropMessage = new List<string>();
     }
     #region NetworkProcess
     /// <summary>
@@ -242,7 +242,7 @@ public class CGlobalUI
                 // so it cannot stay in the list.
                 if (itemInfo != null)
                 {
-                    string message = "#y" + this.getItemMessages[i].userName + "#w님이 " + itemInfo.bdl + "(#r" + itemInfo.bds + "성급#w) 을(를) 획득했습니다!!";
+                    string message = "#y" + this.getItemMessages[i].userName + "#w님이 " + itemInfo.name + "(#r" + itemInfo.idxRarity + "성급#w) 을(를) 획득했습니다!!";
                     messageControl.Add(E_SYS_MESSAGE.getItem, 5f, message);
                 }
                 this.getItemMessages.RemoveAt(i);
@@ -263,9 +263,9 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.life.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.life.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
     }
     private void ProcessGS_C_ADMIN_GOLD(CGamePacket.GS_C_ADMIN_GOLD packet)
     {
@@ -274,9 +274,9 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.gold.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.gold.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
     }
     private void ProcessGS_C_ADMIN_CASH(CGamePacket.GS_C_ADMIN_CASH packet)
     {
@@ -285,9 +285,9 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.cash.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
     }
     private void ProcessGS_C_TUTORIAL_REWARD(CGamePacket.GS_C_TUTORIAL_REWARD packet)
     {
@@ -296,12 +296,12 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.tutorialReward.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.level.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.gold.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.curXp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.tutorialReward.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.level.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.gold.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.curXp.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
 
         // The item list may be null or empty. Each item is added, marked as new and saved one at a
         // time.
@@ -312,12 +312,12 @@ public class CGlobalUI
                 CItem item = new CItem(packItem);
                 if (item != null)
                 {
-                    CSingleton<CClient>.Instance.ࠤ.ࢶ.AddItem(item);
+                    CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(item);
 
                     // The key is the current Count, which is unique only while the keys stay
                     // 0..Count-1. ClearNewItem renumbers them to keep that true. The file is saved
                     // after each item.
-                    CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, item.ࡈ.ToString());
+                    CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, item.ID.ToString());
                     fileControl.SaveFile();
                 }
             }
@@ -329,9 +329,9 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.AdminReset();
+        CSingleton<CClient>.Instance.GameUser.User_Info.AdminReset();
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.etj);
+        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.UI);
     }
     private void ProcessGS_C_ADMIN_RESETALL(CGamePacket.GS_C_ADMIN_RESETALL packet)
     {
@@ -339,9 +339,9 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.AdminReset();
+        CSingleton<CClient>.Instance.GameUser.User_Info.AdminReset();
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.etj);
+        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.UI);
     }
     private void ProcessGS_C_SERVER_CHECK_INFO(CGamePacket.GS_C_SERVER_CHECK_INFO packet)
     {
@@ -372,7 +372,7 @@ public class CGlobalUI
         cGameClient.Disconnect();
         this.SetVersionAgreement(CommonData.eCheckVersion.eOverlap);
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", null, "ApplicationQuit", fileControl.etj);
+        NGUIPopupSetOk("동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", null, "ApplicationQuit", fileControl.UI);
     }
     private void ProcessGS_C_PVP_REQ_INVITE_FRIEND(CGamePacket.GS_C_PVP_REQ_INVITE_FRIEND packet)
     {
@@ -383,7 +383,7 @@ public class CGlobalUI
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // An invite that arrives while an invite or PvE join popup is open is ignored completely,
         // and the stored invite is not overwritten.
-        if (!fileControl.etj.GetUI("popup_invite_call(Clone)") && !fileControl.etj.GetUI("popup_PvE_join(Clone)"))
+        if (!fileControl.UI.GetUI("popup_invite_call(Clone)") && !fileControl.UI.GetUI("popup_PvE_join(Clone)"))
         {
             this.pvpInviteMsg.senderId = packet.send.n;
             this.pvpInviteMsg.senderServer = packet.index.n;
@@ -404,7 +404,7 @@ public class CGlobalUI
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // The waiting popup is closed before the error check, so it never stays open after a
         // reply.
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
 
         CDefine.DebugLog("GS_C_PVP_RES_INVITE_FRIEND error:----------------------------------------" + (CommonNet.ErrorNum)packet.sError);
         if (packet.sError != 0)
@@ -421,15 +421,15 @@ public class CGlobalUI
                 break;
             case 1:
                 text = "상대방이 게임 중이 아닙니다.";
-                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.etj);
+                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.UI);
                 break;
             case 2:
                 text = "상대방이 이미 게임 중 입니다.";
-                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.etj);
+                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.UI);
                 break;
             case 3:
                 text = "상대방이 신청을 취소 하였습니다.";
-                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.etj);
+                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.UI);
                 break;
             default:
                 break;
@@ -442,45 +442,45 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࣄ = packet.code.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࣄ = packet.code.n;
         if (packet.pvpUserList.array != null && 0 < packet.pvpUserList.array.Length)
         {
             foreach (var pvpUser in packet.pvpUserList.array)
             {
                 CUser user = new CUser();
-                user.bfr = pvpUser.btz.str;
-                user.bfq = pvpUser.ࡄ.n;
-                user.ࢶ.ࢡ = pvpUser.ࢦ.str;
-                user.ࢶ.ࢫ = pvpUser.bua.n;
-                user.ࢶ.bgd = pvpUser.bub.n;
-                user.ࢶ.ࢿ = pvpUser.ࡘ.n;
-                user.ࢶ.bgw = pvpUser.ࣈ.n;
-                user.ࢶ.bgx = pvpUser.ࣅ.n;
-                user.ࢶ.bgy = pvpUser.bud.n;
-                user.ࢶ.bgz = pvpUser.ࠋ.n;
-                user.ࢶ.bhb = pvpUser.bue.str;
-                user.ࢶ.ࣄ = pvpUser.buf.n;
-                user.ࢶ.bhj = pvpUser.buh.n;
-                user.ࢶ.ࢣ = pvpUser.bui.n;
-                user.ࢶ.ࢄ = pvpUser.ࡴ.n;
+                user.Name = pvpUser.name.str;
+                user.AccountID = pvpUser.uidx.n;
+                user.User_Info.ࢡ = pvpUser.pattern.str;
+                user.User_Info.Exp = pvpUser.bua.n;
+                user.User_Info.bgd = pvpUser.bub.n;
+                user.User_Info.ࢿ = pvpUser.ࡘ.n;
+                user.User_Info.bgw = pvpUser.ࣈ.n;
+                user.User_Info.bgx = pvpUser.ࣅ.n;
+                user.User_Info.bgy = pvpUser.bud.n;
+                user.User_Info.bgz = pvpUser.ࠋ.n;
+                user.User_Info.bhb = pvpUser.winMent.str;
+                user.User_Info.ࣄ = pvpUser.buf.n;
+                user.User_Info.bhj = pvpUser.buh.n;
+                user.User_Info.ࢣ = pvpUser.bui.n;
+                user.User_Info.ࢄ = pvpUser.ࡴ.n;
 
-                if (pvpUser.ࡿ.array != null && 0 < pvpUser.ࡿ.array.Length)
+                if (pvpUser.item.array != null && 0 < pvpUser.item.array.Length)
                 {
-                    for (int j = 0; j < pvpUser.ࡿ.array.Length; j++)
+                    for (int j = 0; j < pvpUser.item.array.Length; j++)
                     {
-                        user.ࢶ.AddItem(new CItem(pvpUser.ࡿ.array[j]));
+                        user.User_Info.AddItem(new CItem(pvpUser.item.array[j]));
                     }
                 }
 
-                if (pvpUser.bug.array != null && 0 < pvpUser.bug.array.Length)
+                if (pvpUser.ability.array != null && 0 < pvpUser.ability.array.Length)
                 {
-                    for (int j = 0; j < pvpUser.bug.array.Length; j++)
+                    for (int j = 0; j < pvpUser.ability.array.Length; j++)
                     {
-                        user.ࢶ.ࡀ.Add(pvpUser.bug.array[j].n);
+                        user.User_Info.ConsumeItemIds.Add(pvpUser.ability.array[j].n);
                     }
                 }
 
-                user.ࢶ.ResetStatsPoint();
+                user.User_Info.ResetStatsPoint();
                 CUserControl cUserControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
                 cUserControl.AddUser(user);
             }
@@ -493,47 +493,47 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ = packet.uidx.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.island.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.batteryComp.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.batteryType.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bha = packet.rivalComp.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgh = packet.name.str;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi = packet.code.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj = CSingleton<CClock>.Instance.ProcessTime();
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ = packet.uidx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.island.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.batteryComp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.batteryType.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bha = packet.rivalComp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgh = packet.name.str;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgi = packet.code.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgj = CSingleton<CClock>.Instance.ProcessTime();
         // The list is cleared before refilling so values from an earlier room do not remain. An
         // empty or missing array leaves it empty.
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡀ.Clear();
+        CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Clear();
         if (packet.items.array != null && packet.items.array.Length > 0)
         {
             for (int i = 0; i < packet.items.array.Length; i++)
             {
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡀ.Add(packet.items.array[i].n);
+                CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Add(packet.items.array[i].n);
             }
         }
 
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.etj);
+        SetMainUI(fileControl.UI);
         if (packet.isFriend.b)
         {
             CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
-            stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.eti.ࠅ);
+            stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
             // A bld of 0 means no map matched. The handler stops after the player values and main
             // UI were already updated.
-            if (mapInfo.bld == 0)
+            if (mapInfo.i_MapIdx == 0)
             {
                 return;
             }
-            CDefine.dry = mapInfo.blh;
-            CSingleton<CClient>.Instance.eti.ࠅ = mapInfo.bld;
-            CSingleton<CClient>.Instance.eti.SetMapType(mapInfo.bli, 0, true);
-            CSingleton<CClient>.Instance.ࠤ.ࢉ = false;
-            CSingleton<CClient>.Instance.ࠤ.bfw = false;
-            CGameMode gameMode = CSingleton<CClient>.Instance.eti;
+            CDefine.dry = mapInfo.sz_MapScene;
+            CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
+            CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, 0, true);
+            CSingleton<CClient>.Instance.GameUser.ࢉ = false;
+            CSingleton<CClient>.Instance.GameUser.bfw = false;
+            CGameMode gameMode = CSingleton<CClient>.Instance.GameMode;
             int turnType;
             // When eyv is false, the turn type is picked at random: Next(2) < 1 is a 50% chance of
             // 0, otherwise 4.
-            if (CSingleton<CClient>.Instance.eti.eyv || CDefine.dsr.Next(2) < 1)
+            if (CSingleton<CClient>.Instance.GameMode.eyv || CDefine.RANDOM.Next(2) < 1)
             {
                 turnType = 0;
             }
@@ -542,14 +542,14 @@ public class CGlobalUI
                 turnType = 4;
             }
             gameMode.dup = (CGameMode.e_TurnType)turnType;
-            CSingleton<CClient>.Instance.eti.duq = 0;
+            CSingleton<CClient>.Instance.GameMode.m_nTurnCount = 0;
 
             CUnitControl unitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
             CUserControl userControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL) as CUserControl;
             // A bot user built from the player's own data is added before the scene load starts.
-            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.ࠤ.ࢶ, packet.invite.str));
+            userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, packet.invite.str));
 
-            fileControl.etj.StartCoroutine(fileControl.etj.LoadScene(CDefine.ࡷ, 0f));
+            fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
         }
         else
         {
@@ -585,23 +585,23 @@ public class CGlobalUI
         CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
         stMapInfo mapInfo = cMapControl.GetMapInfo(packet.result.n);
         // Same rule as room creation: a bld of 0 means no map, and no scene is loaded.
-        if (mapInfo.bld == 0)
+        if (mapInfo.i_MapIdx == 0)
         {
             return;
         }
-        CDefine.dry = mapInfo.blh;
-        CSingleton<CClient>.Instance.eti.ࠅ = mapInfo.bld;
-        CSingleton<CClient>.Instance.eti.SetMapType(mapInfo.bli, mapInfo.ࢢ, false);
-        CSingleton<CClient>.Instance.ࠤ.ࢉ = false;
-        CSingleton<CClient>.Instance.ࠤ.bfw = false;
+        CDefine.dry = mapInfo.sz_MapScene;
+        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, mapInfo.ࢢ, false);
+        CSingleton<CClient>.Instance.GameUser.ࢉ = false;
+        CSingleton<CClient>.Instance.GameUser.bfw = false;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.StartCoroutine(fileControl.etj.LoadScene(CDefine.ࡷ, 0f));
+        fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
     }
     private void ProcessGS_C_SHOP_CASH(CGamePacket.GS_C_SHOP_CASH packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
-        fileControl.etj.RemovePopupUI();
+        fileControl.UI.EH_btn_popup_empty();
+        fileControl.UI.RemovePopupUI();
 
         CDefine.DebugLog("GS_C_SHOP_CASH error:----------------------------------------" + (CommonNet.ErrorNum)packet.sError);
         // On these two errors the receipt is kept and the player can retry it. Every other result
@@ -612,7 +612,7 @@ public class CGlobalUI
             case CommonNet.ErrorNum.FAIL_SHOP_CASH_TIMEOUT:
                 {
                     string timeoutText = CLocalization.Get("script_shop_cash_timeout");
-                    NGUIPopupSetOkNo(timeoutText, packet.goodId.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.etj);
+                    NGUIPopupSetOkNo(timeoutText, packet.goodId.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.UI);
                 }
                 return;
 
@@ -621,59 +621,59 @@ public class CGlobalUI
                 if (packet.sError != 0)
                 {
                     string text = CLocalization.Get("script_shop_cash_completed");
-                    NGUIPopupSetOk(text, null, "CheckReceiptFile", fileControl.etj);
+                    NGUIPopupSetOk(text, null, "CheckReceiptFile", fileControl.UI);
                     return;
                 }
                 ///////////결제성공////////////
                 CShopControl coslotControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
                 stShopPrice sSP1 = coslotControl.GetShopCash(packet.pkgIdx.n);
-                // A ࠃ of 0 means no shop entry for this index. The handler stops before any values
+                // An m_iIndex of 0 means no shop entry for this index. The handler stops before any values
                 // or UI change.
-                if (sSP1.ࠃ == 0)
+                if (sSP1.m_iIndex == 0)
                 {
                     return;
                 }
 
                 ///////////////Quest
                 CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
-                // The quest progress value is the sum of the two price fields aym and ayn.
-                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.aym + sSP1.ayn);
+                // The quest progress value is the sum of the two amount fields m_iCount and m_iBonus.
+                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.m_iCount + sSP1.m_iBonus);
 
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.errCode.n;
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.wallet.n;
-                SetMainUI(fileControl.etj);
+                CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
+                CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.wallet.n;
+                SetMainUI(fileControl.UI);
 
                 CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
 
                 string str = CLocalization.Get("script_format_buy_item_success");
-                str = str.Replace("%1", CLocalization.Get(sSP1.ayj));
+                str = str.Replace("%1", CLocalization.Get(sSP1.m_strName));
 
                 // By default OK leads to CheckReceiptFile. When a cash_buy event applies and its
-                // item is not yet done (ࢂ false), OK instead opens PopupEventContinue with that
+                // item is not yet done (isEnd false), OK instead opens PopupEventContinue with that
                 // event item.
                 string targetMethod = "CheckReceiptFile";
                 object param = null;
                 if (cEventControl.CheckEventEnable(E_EVENT_TYPE.cash_buy))
                 {
                     CEventProcess event_item = cEventControl.GetEventItem(packet.pkgIdx.n, 0, 0);
-                    if (!event_item.ࢂ)
+                    if (!event_item.isEnd)
                     {
                         targetMethod = "PopupEventContinue";
                         param = event_item;
                     }
                 }
-                NGUIPopupSetOk(str, param, targetMethod, fileControl.etj);
+                NGUIPopupSetOk(str, param, targetMethod, fileControl.UI);
 
                 // This relies on the OK popup just opened under the fixed 9999 name. The effect is
                 // placed at that popup's position.
-                AddSelectCardEffect(fileControl.etj, fileControl.etj.GetUI("popup_set_ok(Clone)9999").gameObject);
+                AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
                 break;
         }
     }
     private void ProcessGS_C_EVENT_CONTINUE(CGamePacket.GS_C_EVENT_CONTINUE packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
 
         if (packet.sError != 0)
         {
@@ -692,20 +692,20 @@ public class CGlobalUI
 
         if (cEvent_item != null)
         {
-            str = "[" + cEvent_item.bcd + "] 이벤트 처리가 완료 되었습니다.\r\n편지함을 확인하여 주십시오.";
+            str = "[" + cEvent_item.name + "] 이벤트 처리가 완료 되었습니다.\r\n편지함을 확인하여 주십시오.";
         }
         else
         {
             str = "이벤트 처리가 완료 되었습니다.\r\n편지함을 확인하여 주십시오.";
         }
 
-        NGUIPopupSetOk(str, null, "CheckReceiptFile", fileControl.etj);
+        NGUIPopupSetOk(str, null, "CheckReceiptFile", fileControl.UI);
     }
     private void ProcessGS_C_SHOP_GOLD(CGamePacket.GS_C_SHOP_GOLD packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
-        fileControl.etj.RemovePopupUI();
+        fileControl.UI.EH_btn_popup_empty();
+        fileControl.UI.RemovePopupUI();
 
         if (packet.sError != 0)
         {
@@ -714,14 +714,14 @@ public class CGlobalUI
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice sSP = cControl.GetShopGold(packet.gold.n);
-        if (sSP.ࠃ == 0)
+        if (sSP.m_iIndex == 0)
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.cash.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.pkgIdx.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.errCode.n;
-        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.pkgIdx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.gold_buy))
@@ -730,29 +730,29 @@ public class CGlobalUI
             // For an event item not yet done, the event request is sent and a waiting popup is
             // shown. The coroutine receives 10 to close it. The success popup below is still shown
             // either way.
-            if (!cEvent_item.ࢂ)
+            if (!cEvent_item.isEnd)
             {
                 CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.etj);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.UI);
                 int value = 10;
-                fileControl.etj.StartCoroutine("WaitForCloseEmpty", value);
+                fileControl.UI.StartCoroutine("WaitForCloseEmpty", value);
             }
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
-        str2 = str2.Replace("%1", CLocalization.Get(sSP.ayj));
-        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.etj);
+        str2 = str2.Replace("%1", CLocalization.Get(sSP.m_strName));
+        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.UI);
 
-        AddSelectCardEffect(fileControl.etj, fileControl.etj.GetUI("popup_set_ok(Clone)9999").gameObject);
+        AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
     }
     private void ProcessGS_C_SHOP_LIFE(CGamePacket.GS_C_SHOP_LIFE packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
-        fileControl.etj.RemovePopupUI();
+        fileControl.UI.EH_btn_popup_empty();
+        fileControl.UI.RemovePopupUI();
 
         if (packet.sError != 0)
         {
@@ -761,49 +761,49 @@ public class CGlobalUI
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice slotLife = cControl.GetShopLife(packet.battery.n);
-        if (slotLife.ࠃ == 0)
+        if (slotLife.m_iIndex == 0)
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.cash.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.pkgIdx.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.buildTime.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.errCode.n;
-        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.pkgIdx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.buildTime.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.life_buy))
         {
             CEventProcess cEvent_item = cEventControl.GetEventItem(packet.battery.n, 0, 0);
             // Same event-continue flow as the gold purchase, with the same wait value of 10.
-            if (!cEvent_item.ࢂ)
+            if (!cEvent_item.isEnd)
             {
                 CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.etj);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.UI);
                 int value = 10;
-                fileControl.etj.StartCoroutine("WaitForCloseEmpty", value);
+                fileControl.UI.StartCoroutine("WaitForCloseEmpty", value);
             }
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
-        str2 = str2.Replace("%1", CLocalization.Get(slotLife.ayj));
-        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.etj);
+        str2 = str2.Replace("%1", CLocalization.Get(slotLife.m_strName));
+        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.UI);
 
-        AddSelectCardEffect(fileControl.etj, fileControl.etj.GetUI("popup_set_ok(Clone)9999").gameObject);
+        AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
     }
     private void ProcessGS_C_SHOP_PURCHASE(CGamePacket.GS_C_SHOP_PURCHASE packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // The waiting popup is shown before the error check, so it also appears on a failed reply.
         // DelayEH_btn_popup_empty receives 20 to clear it.
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
         string str = "script_const_waitting_for_reply";
-        NGUIPopupSetEmpty(str, fileControl.etj);
+        NGUIPopupSetEmpty(str, fileControl.UI);
         int value = 20;
-        fileControl.etj.StartCoroutine("DelayEH_btn_popup_empty", value);
+        fileControl.UI.StartCoroutine("DelayEH_btn_popup_empty", value);
 
         if (packet.sError != 0)
         {
@@ -812,7 +812,7 @@ public class CGlobalUI
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice slotCash = cControl.GetShopCash(packet.errCode.n);
-        if (slotCash.ࠃ == 0)
+        if (slotCash.m_iIndex == 0)
         {
             return;
         }
@@ -831,13 +831,13 @@ public class CGlobalUI
         }
 
         // The result arrives later in PurchaseCallback. The packet's guid is passed as a string.
-        BillingManager.ࠈ.Purchase(packet.errCode.n, productId, packet.guid.guid.ToString(), new Action<string>(this.PurchaseCallback));
+        BillingManager.Instance.Purchase(packet.errCode.n, productId, packet.guid.guid.ToString(), new Action<string>(this.PurchaseCallback));
     }
     private void ProcessGS_C_OPTION_REVIEW(CGamePacket.GS_C_OPTION_REVIEW packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.RemovePopupUI();
-        NGUIPopupSetReview(fileControl.etj);
+        fileControl.UI.RemovePopupUI();
+        NGUIPopupSetReview(fileControl.UI);
     }
     private void ProcessGS_C_OPTION_REVIEW_CONFORM(CGamePacket.GS_C_OPTION_REVIEW_CONFORM packet)
     {
@@ -847,38 +847,38 @@ public class CGlobalUI
             return;
         }
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.isReview.n;
-        SetMainUI(fileControl.etj);
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.isReview.n;
+        SetMainUI(fileControl.UI);
 
         int sum = 10;
         string text = string.Empty;
         text = CLocalization.Get("script_const_get_reward_item");
         // The "+10" shown here is a fixed number in this method, not a value read from the packet.
         text = text.Replace("%1", CLocalization.Get("script_const_odin") + " +" + sum.ToString());
-        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.etj);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.UI);
     }
     private void ProcessGS_C_QUEST_REWARD(CGamePacket.GS_C_QUEST_REWARD packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
 
         CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
         cQuestControl.SetQuestClear(packet.index.n, packet.xp.n, packet.success.n, packet.is_mail.b, packet.level.n);
 
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.ex.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.curXp.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ = packet.maxXp.n;
-        SetMainUI(fileControl.etj);
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.ex.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.curXp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.maxXp.n;
+        SetMainUI(fileControl.UI);
 
         int index = packet.index.n;
-        CQuestPopup.ࢨ.ShowQuestRewardPopup(index);
+        CQuestPopup.Instance.ShowQuestRewardPopup(index);
     }
     private void ProcessGS_C_SHARE_REWARD(CGamePacket.GS_C_SHARE_REWARD packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
-        fileControl.etj.RemovePopupUI("popup_share_result(Clone)");
-        fileControl.etj.RemovePopupUI("popup_share_reward(Clone)");
+        fileControl.UI.EH_btn_popup_empty();
+        fileControl.UI.RemovePopupUI("popup_share_result(Clone)");
+        fileControl.UI.RemovePopupUI("popup_share_reward(Clone)");
 
         if (packet.sError != 0)
         {
@@ -887,19 +887,19 @@ public class CGlobalUI
 
         // The reward kind comes from the Soomla manager's stored share type, not from the packet.
         // Only the tutorial-clear type sets ࠏ.
-        CUnitControl.E_SHARE_REWARD_TYPE type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.eze.m_iShareFacebookType;
+        CUnitControl.E_SHARE_REWARD_TYPE type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.Instance.m_iShareFacebookType;
         switch (type)
         {
             case CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_TUTORIALCLEAR:
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠏ = true;
+                CSingleton<CClient>.Instance.GameUser.User_Info.ࠏ = true;
                 break;
         }
 
         // Keeps the old bge value so the gain can be shown. Only a positive difference produces
         // the reward popup; otherwise the share flow continues directly.
-        int sum = CSingleton<CClient>.Instance.ࠤ.ࢶ.bge;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.state.n;
-        SetMainUI(fileControl.etj);
+        int sum = CSingleton<CClient>.Instance.GameUser.User_Info.Cash;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.state.n;
+        SetMainUI(fileControl.UI);
 
         int result = packet.state.n - sum;
         if (result > 0)
@@ -907,17 +907,17 @@ public class CGlobalUI
             string text = string.Empty;
             text = CLocalization.Get("script_const_get_reward_item");
             text = text.Replace("%1", CLocalization.Get("script_const_odin") + " +" + result.ToString());
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.etj);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.UI);
         }
         else
         {
-            fileControl.etj.onProcessGS_C_SHARE_REWARD();
+            fileControl.UI.onProcessGS_C_SHARE_REWARD();
         }
     }
     private void ProcessGS_C_SHOP_ITEM(CGamePacket.GS_C_SHOP_ITEM packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.etj.EH_btn_popup_empty();
+        fileControl.UI.EH_btn_popup_empty();
 
         if (packet.sError != 0)
         {
@@ -930,45 +930,45 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.AddItem(cItem);
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.gold.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf = packet.itemIdx.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.price.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡏ = packet.isKeep.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhi = packet.isPlus.n;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡩ = packet.isPurchase.b;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.bhh = packet.isNew.b;
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ࡼ = packet.time.time;
+        CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(cItem);
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.gold.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.itemIdx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.price.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡏ = packet.isKeep.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bhi = packet.isPlus.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡩ = packet.isPurchase.b;
+        CSingleton<CClient>.Instance.GameUser.User_Info.bhh = packet.isNew.b;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ࡼ = packet.time.time;
 
-        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.etj);
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
 
         string text = CLocalization.Get("script_format_buy_item_success");
-        text = text.Replace("%1", CLocalization.Get(cItem.evd));
-        fileControl.etj.RemovePopupUI("popup_buy_equip_item_Panel(Clone)");
-        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "RemovePopupUI", fileControl.etj);
+        text = text.Replace("%1", CLocalization.Get(cItem.Info.name));
+        fileControl.UI.RemovePopupUI("popup_buy_equip_item_Panel(Clone)");
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "RemovePopupUI", fileControl.UI);
 
         ///////New Item Control//////
-        CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, cItem.ࡈ.ToString());
+        CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, cItem.ID.ToString());
         fileControl.SaveFile();
 
         // Only in the inventory scene is the list rebuilt and the new item equipped. The equip
         // request uses value 1 and shows a waiting popup that receives 10.
-        if (fileControl.etj.ezf == CDefine.dsb)
+        if (fileControl.UI.m_strCurUI == CDefine.SCENE_NAME_INVENITEM)
         {
-            fileControl.etj.StartCoroutine((fileControl.etj as CInvenPartUI).InitScroll(0f, false));
-            (fileControl.etj as CInvenPartUI).ExistNewItem();
+            fileControl.UI.StartCoroutine((fileControl.UI as CInvenPartUI).InitScroll(0f, false));
+            (fileControl.UI as CInvenPartUI).ExistNewItem();
 
             ///////장착상태가 아니면 장착처리...//////
-            long cItem_id = cItem.ࡈ;
-            if (!CSingleton<CClient>.Instance.ࠤ.ࢶ.IsEquipItem(cItem_id))
+            long cItem_id = cItem.ID;
+            if (!CSingleton<CClient>.Instance.GameUser.User_Info.IsEquipItem(cItem_id))
             {
                 CGameClient cGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
                 cGameClient.SendC_GS_EQUIP_ITEM(cItem_id, 1);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.etj);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.UI);
                 int value = 10;
-                fileControl.etj.StartCoroutine("WaitForCloseEmpty", value);
+                fileControl.UI.StartCoroutine("WaitForCloseEmpty", value);
             }
         }
     }
@@ -977,37 +977,37 @@ public class CGlobalUI
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL)
                     as CFileControl;
-        CShopPopupManager.ࡹ.PurchaseCallback(statusCode);
+        CShopPopupManager.Instance.PurchaseCallback(statusCode);
     }
 
     #region System
     public void popup_invite_call()
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        if (fileControl.etj == null)
+        if (fileControl.UI == null)
         {
             return;
         }
 
-        CUI cUI = fileControl.etj as CUI;
+        CUI cUI = fileControl.UI as CUI;
         // No invite popup is shown while the current scene matches any of these five scene values.
-        if (cUI.ezf == CDefine.ࠅ)
+        if (cUI.m_strCurUI == CDefine.ࠅ)
         {
             return;
         }
-        if (cUI.ezf == CDefine.ࡷ)
+        if (cUI.m_strCurUI == CDefine.SCENE_NAME_LOADING)
         {
             return;
         }
-        if (cUI.ezf == CDefine.drx)
+        if (cUI.m_strCurUI == CDefine.drx)
         {
             return;
         }
-        if (cUI.ezf == CDefine.dry)
+        if (cUI.m_strCurUI == CDefine.dry)
         {
             return;
         }
-        if (cUI.ezf == CDefine.drz)
+        if (cUI.m_strCurUI == CDefine.drz)
         {
             return;
         }
@@ -1121,8 +1121,13 @@ public class CGlobalUI
     #endregion
 
     #region LoadingNumber
+    /// <summary>
+    /// Marks the screen that is handing over to a scene load. When that screen is destroyed by the
+    /// load, CUI.OnDestroy sees its name here and keeps the client alive.
+    /// </summary>
     public void LoadingNumber(CUI fadeButton)
     {
+        this.m_LoadingUI = fadeButton.m_strCurUI;
     }
     #endregion
 
@@ -1132,16 +1137,16 @@ public class CGlobalUI
         CUnitControl cUnitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
 
         // The text has the form "x <ࠑ>/<cap>", where the cap comes from the level derived from ࢫ.
-        cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ + "/"
-            + cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢫ)), null);
-        cUI.EditUILabelText("gold_count", cUI.InsertComma(CSingleton<CClient>.Instance.ࠤ.ࢶ.bgf.ToString()), null);
-        cUI.EditUILabelText("cash_count", cUI.InsertComma(CSingleton<CClient>.Instance.ࠤ.ࢶ.bge.ToString()), null);
-        cUI.EditUILabelText("honor_count", cUI.InsertComma(CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl.ToString()), null);
+        cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.GameUser.User_Info.Energy + "/"
+            + cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp)), null);
+        cUI.EditUILabelText("gold_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.Gold.ToString()), null);
+        cUI.EditUILabelText("cash_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.Cash.ToString()), null);
+        cUI.EditUILabelText("honor_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.bgl.ToString()), null);
 
         // Stats are recomputed before the attack and defence values are read.
-        CSingleton<CClient>.Instance.ࠤ.ࢶ.ResetStatsPoint();
-        cUI.EditUILabelText("txt_player_ATT_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.ࠤ.ࢶ.GetMainPlayer().ࡇ, 0f).ToString()), null);
-        cUI.EditUILabelText("txt_player_DEF_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.ࠤ.ࢶ.GetMainPlayer().ࡤ, 0f).ToString()), null);
+        CSingleton<CClient>.Instance.GameUser.User_Info.ResetStatsPoint();
+        cUI.EditUILabelText("txt_player_ATT_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ࡇ, 0f).ToString()), null);
+        cUI.EditUILabelText("txt_player_DEF_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ࡤ, 0f).ToString()), null);
     }
     public void AddSelectCardEffect(CUI cUI, object target, string strPositionUI = null)
     {
@@ -1153,7 +1158,7 @@ public class CGlobalUI
         COptionControl optionControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL) as COptionControl;
         // With effects off, the effect is still created but every AudioSource in it, including
         // inactive ones, is muted.
-        if (optionControl.eue == COptionControl.E_FX.FX_OFF)
+        if (optionControl.EFx == COptionControl.E_FX.FX_OFF)
         {
             Component[] audioSources = effect.GetComponentsInChildren(typeof(AudioSource), true);
             foreach (Component source in audioSources)
@@ -1186,26 +1191,26 @@ public class CGlobalUI
     public void SetMainLifeTime(CUI cUI)
     {
         CUnitControl cUnitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
-        int arrowNumber = cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢫ));
-        int lifeCount = CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ;
+        int arrowNumber = cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp));
+        int lifeCount = CSingleton<CClient>.Instance.GameUser.User_Info.Energy;
         string timeText = string.Empty;
         // The countdown runs only while ࠑ is below the cap from GetArrowNumber. At or above the
         // cap the time label is set to empty.
         if (arrowNumber > lifeCount)
         {
-            int bgi = CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi;
+            int bgi = CSingleton<CClient>.Instance.GameUser.User_Info.bgi;
             long num = CSingleton<CClock>.Instance.ProcessTime();
-            float bgj = CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj;
+            float bgj = CSingleton<CClient>.Instance.GameUser.User_Info.bgj;
             // Seconds remaining = dro minus bgi minus the seconds elapsed since bgj. For example,
             // dro 600, bgi 100 and 200 s elapsed gives 300, shown as "05:00". At zero or below,
             // one is added to ࠑ, bgi is cleared and bgj restarts from now.
             int num2 = CDefine.dro - bgi - (int)(num - bgj);
             if (num2 <= 0)
             {
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgi = 0;
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ++;
-                CSingleton<CClient>.Instance.ࠤ.ࢶ.bgj = CSingleton<CClock>.Instance.ProcessTime();
-                cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.ࠤ.ࢶ.ࠑ + "/" + arrowNumber, null);
+                CSingleton<CClient>.Instance.GameUser.User_Info.bgi = 0;
+                CSingleton<CClient>.Instance.GameUser.User_Info.Energy++;
+                CSingleton<CClient>.Instance.GameUser.User_Info.bgj = CSingleton<CClock>.Instance.ProcessTime();
+                cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.GameUser.User_Info.Energy + "/" + arrowNumber, null);
             }
             // Minutes and seconds are each padded to two digits. For example, 65 s becomes
             // "01:05".
@@ -1261,14 +1266,14 @@ public class CGlobalUI
     #region Pet
     public static CPetInfo MakeUserPet(CUI cUI, CItemInfoPet cItemInfoPet, Vector3 vPos, float fScale = 1f, bool bLayer = true, bool bMultiCreate = false, string strName = "")
     {
-        GameObject gameObject = UnityEngine.Object.Instantiate(ResourceSwitcher.Load(cItemInfoPet.bec, typeof(GameObject)), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject gameObject = UnityEngine.Object.Instantiate(ResourceSwitcher.Load(cItemInfoPet.model, typeof(GameObject)), Vector3.zero, Quaternion.identity) as GameObject;
         if (!string.IsNullOrEmpty(strName))
         {
             gameObject.name = strName;
         }
         else
         {
-            gameObject.name = "pet" + cItemInfoPet.bdk;
+            gameObject.name = "pet" + cItemInfoPet.tableIndex;
         }
         cUI.SetLocalPosition(gameObject.name, vPos, gameObject);
         cUI.SetLocalScale(gameObject.name, new Vector3(fScale, fScale, fScale), gameObject);
@@ -1276,12 +1281,12 @@ public class CGlobalUI
         cUI.RendererEnableUI(string.Empty, true, gameObject);
 
         CPetInfo petInfo = new CPetInfo();
-        petInfo.ewv = new CVisual();
-        petInfo.ewv.dcc = gameObject;
+        petInfo.m_PetModel = new CVisual();
+        petInfo.m_PetModel.cGameObj = gameObject;
         // The visual is initialised from the same resource path the model was loaded from.
-        petInfo.ewv.Init(cItemInfoPet.bec, true);
-        petInfo.ewu = gameObject.GetComponentInChildren<CAnimatorPet>();
-        petInfo.ewu.SetPetInfo(petInfo, CAnimatorController.e_State.mon_crying);
+        petInfo.m_PetModel.Init(cItemInfoPet.model, true);
+        petInfo.m_AnimUpdater = gameObject.GetComponentInChildren<CAnimatorPet>();
+        petInfo.m_AnimUpdater.SetPetInfo(petInfo, CAnimatorController.e_State.mon_crying);
 
         // Layer 8 is applied to the whole hierarchy only when bLayer is set.
         if (bLayer)
@@ -1297,22 +1302,22 @@ public class CGlobalUI
     {
         // Fixed position and 0.8 scale for the player's own preview, created on layer 8.
         Vector3 vPos = new Vector3(-0.8f, -0.76f, 0.7f);
-        return CGlobalUI.MakeUserUnit(cUI, CSingleton<CClient>.Instance.ࠤ, vPos, 0.8f, true, bMultiCreate);
+        return CGlobalUI.MakeUserUnit(cUI, CSingleton<CClient>.Instance.GameUser, vPos, 0.8f, true, bMultiCreate);
     }
     public static CUnit MakeUserUnit(CUI cUI, CUser cUser, Vector3 vPos, float fScale = 1f, bool bLayer = true, bool bMultiCreate = false)
     {
-        // Users whose bfq has fewer than 3 digits get no model and return null.
-        if (cUser.bfq.ToString().Length < 3)
+        // Users whose AccountID has fewer than 3 digits get no model and return null.
+        if (cUser.AccountID.ToString().Length < 3)
         {
             return null;
         }
         GameObject gameObject = null;
         bool flag = false;
-        // When bLayer is true, an existing object named "<bfq>c<bgd>" is reused unless
+        // When bLayer is true, an existing object named "<AccountID>c<bgd>" is reused unless
         // bMultiCreate forces a new one. A reused object marks the unit with exz.
         if (bLayer)
         {
-            gameObject = GameObject.Find(cUser.bfq.ToString() + "c" + cUser.ࢶ.bgd);
+            gameObject = GameObject.Find(cUser.AccountID.ToString() + "c" + cUser.User_Info.bgd);
             if (gameObject != null)
             {
                 flag = true;
@@ -1322,7 +1327,7 @@ public class CGlobalUI
         if (!flag || bMultiCreate)
         {
             // Only bgd values 0 and 1 have a prefab path here.
-            switch (cUser.ࢶ.bgd)
+            switch (cUser.User_Info.bgd)
             {
                 case 0:
                     path = "Prefabs/Player/cr_woman";
@@ -1342,7 +1347,7 @@ public class CGlobalUI
         }
         // The name is set after creation so GameObject.Find in later calls and in
         // DeleteMakeUserUnit can locate it.
-        gameObject.name = cUser.bfq.ToString() + "c" + cUser.ࢶ.bgd;
+        gameObject.name = cUser.AccountID.ToString() + "c" + cUser.User_Info.bgd;
         if (bLayer)
         {
             cUI.SetLayer(gameObject.name, 8, true, gameObject);
@@ -1355,15 +1360,15 @@ public class CGlobalUI
         cUI.RendererEnableUI("arrow01", false, GameObject.Find("arrow01"));
 
         CUnit cUnit = new CUnit();
-        cUnit.exy = CUnit.e_UnitType.user;
-        cUnit.exr = cUser.ࢶ.GetMainPlayer();
-        cUnit.exn = cUser.bfq;
+        cUnit.UnitType = CUnit.e_UnitType.user;
+        cUnit.PlayerInfo = cUser.User_Info.GetMainPlayer();
+        cUnit.lUnitServerIndex = cUser.AccountID;
         cUnit.InitUnit();
 
-        cUnit.ࢦ = new CVisual();
-        cUnit.ࢦ.dcc = gameObject;
-        cUnit.ࢦ.Init(path, true);
-        cUnit.ext = gameObject.GetComponentInChildren<CAnimatorUser>();
+        cUnit.Visual = new CVisual();
+        cUnit.Visual.cGameObj = gameObject;
+        cUnit.Visual.Init(path, true);
+        cUnit.AnimatorController = gameObject.GetComponentInChildren<CAnimatorUser>();
         cUnit.GetAnimatorUser().SetUnit(cUnit);
 
         CharacterController component = gameObject.GetComponentInChildren<CharacterController>();
@@ -1382,12 +1387,12 @@ public class CGlobalUI
     {
         // Both possible model names are checked, the "c0" and "c1" suffixes, because either
         // variant may exist.
-        GameObject gameObject = GameObject.Find(CSingleton<CClient>.Instance.ࠤ.bfq.ToString() + "c" + 0);
+        GameObject gameObject = GameObject.Find(CSingleton<CClient>.Instance.GameUser.AccountID.ToString() + "c" + 0);
         if (gameObject != null)
         {
             UnityEngine.Object.Destroy(gameObject);
         }
-        gameObject = GameObject.Find(CSingleton<CClient>.Instance.ࠤ.bfq.ToString() + "c" + 1);
+        gameObject = GameObject.Find(CSingleton<CClient>.Instance.GameUser.AccountID.ToString() + "c" + 1);
         if (gameObject != null)
         {
             UnityEngine.Object.Destroy(gameObject);
@@ -1653,4 +1658,31 @@ public class CGlobalUI
         REWARD_PVP,
         REWARD_GACHA,
     }
+
+    #region Kept across scenes
+    /// <summary>
+    /// Event key -> day (yyMMdd) its web event popup was last closed; the popup shows once a day.
+    /// </summary>
+    public Dictionary<string, string> dicEventSave = new Dictionary<string, string>();
+    /// <summary>
+    /// Monster card id -> kills in the current battle; the result screen reports them to the
+    /// quests and clears the table.
+    /// </summary>
+    public Dictionary<int, int> m_dicBattleDefeatMonster = new Dictionary<int, int>();
+    public string m_strLoadingHint = string.Empty;
+    public float m_fLoadingStartTime = 0f;
+    public int MainLifeTime = 0;
+    public bool m_bItemReset = false;
+    public bool m_bPreviewPetReset = false;
+    public bool m_bRarityUpResult = false;
+    public bool m_bChapterupResult = false;
+    public bool m_bChapterClearNotice = false;
+    public bool m_bChapterClearCheck = false;
+    public bool m_bMissionClearCheck = false;
+    public bool m_bUpdateSurvivalRankFlag = false;
+    public bool playPvp = false;
+    public bool playSurvival = false;
+    public bool openSurvival = false;
+    public bool firstUpgradeSkill = false;
+    #endregion
 }

@@ -21,10 +21,10 @@ public class CLoadingUI : CUI
     private void Awake()
     {
         CDefine.dyz = CDefine.s_Time;
-        CSingleton<CState>.Instance.ࢪ = CState.GAME_STATE.GAME_STATE_LOADING;
+        CSingleton<CState>.Instance.game_state = CState.GAME_STATE.GAME_STATE_LOADING;
         CSingleton<CClient>.Instance.Init();
         InitUI();
-        CSingleton<CGlobalUI>.Instance.ࠤ = Time.time;
+        CSingleton<CGlobalUI>.Instance.m_fLoadingStartTime = Time.time;
     }
 
     // Use this for initialization
@@ -40,13 +40,13 @@ public class CLoadingUI : CUI
         progressBar.value = 0.0f;
 
         CLoadingControl loadingControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_LOADING_CONTROL) as CLoadingControl;
-        CSingleton<CGlobalUI>.Instance.ࡌ = loadingControl.GetLoadingText();
-        CSingleton<CGlobalUI>.Instance.ࠎ = loadingControl.GetLoadingBG();
+        CSingleton<CGlobalUI>.Instance.m_strLoadingHint = loadingControl.GetLoadingText();
+        CSingleton<CGlobalUI>.Instance.m_strLoadingTexPath = loadingControl.GetLoadingBG();
 
-        Texture2D bgTexture = ResourceSwitcher.Load(CSingleton<CGlobalUI>.Instance.ࠎ, typeof(Texture2D)) as Texture2D;
+        Texture2D bgTexture = ResourceSwitcher.Load(CSingleton<CGlobalUI>.Instance.m_strLoadingTexPath, typeof(Texture2D)) as Texture2D;
         EditUITexture("Loading_set_bg", bgTexture);
         EditUILabelText("Loading_set_txt_hint", string.Empty);
-        CSingleton<CClient>.Instance.ࡨ.ࢶ.GetMainPlayer().ClearHitCount();
+        CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ClearHitCount();
 
         // This starts a load here, and Update starts another one once the download flag turns true
         // in asset-bundle mode.
@@ -59,11 +59,11 @@ public class CLoadingUI : CUI
         CSingleton<CClient>.Instance.Update();
         UpdateUI();
 
-        if (ResourceSwitcher.m_eMode == ResourceSwitcher.eMode.eAssetbundle)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eAssetbundle)
         {
             if (false == sceneLoadStarted)
             {
-                if (ResourceSwitcher.ࡥ == true)
+                if (ResourceSwitcher.bIsFileStop == true)
                 {
                     SetSceneLoad();
                     sceneLoadStarted = true;
@@ -79,16 +79,16 @@ public class CLoadingUI : CUI
                     StartCoroutine(ResourceSwitcher.DownLoadAssetBundleOnce(ResourceSwitcher.GetSceneUpdateInfo(CDefine.dry)));
             }
 
-            if (false == ResourceSwitcher.ࡥ)
+            if (false == ResourceSwitcher.bIsFileStop)
             {
-                if (ResourceSwitcher.ࡌ == true)
+                if (ResourceSwitcher.m_bIsRepatchProcessAble == true)
                 {
                     // This clears the same state as a stall restart, so the next frame starts the
                     // stage download again.
-                    ResourceSwitcher.ࡌ = false;
+                    ResourceSwitcher.m_bIsRepatchProcessAble = false;
                     StopAllCoroutines();
                     downloadStarted = false;
-                    ResourceSwitcher.ࡥ = false;
+                    ResourceSwitcher.bIsFileStop = false;
                     lastCheckTime = -10;
                     lastProgress = 0;
                     lastDownloadName = string.Empty;
@@ -101,31 +101,31 @@ public class CLoadingUI : CUI
 
                     // If the same file name shows the same progress after ten seconds, the
                     // download is treated as stalled and is restarted from scratch.
-                    if (lastDownloadName != string.Empty && (lastProgress == ResourceSwitcher.m_fProgress) && lastDownloadName == ResourceSwitcher.ࡲ)
+                    if (lastDownloadName != string.Empty && (lastProgress == ResourceSwitcher.DownloadingPercent) && lastDownloadName == ResourceSwitcher.LoadingFileName)
                     {
                         StopAllCoroutines();
                         downloadStarted = false;
-                        ResourceSwitcher.ࡥ = false;
+                        ResourceSwitcher.bIsFileStop = false;
                         lastProgress = 0;
                         lastDownloadName = string.Empty;
                     }
                     else
                     {
-                        lastProgress = ResourceSwitcher.m_fProgress;
-                        lastDownloadName = ResourceSwitcher.ࡲ;
+                        lastProgress = ResourceSwitcher.DownloadingPercent;
+                        lastDownloadName = ResourceSwitcher.LoadingFileName;
                     }
                 }
             }
         }
 
         // 씬 변경에 의한 로딩 적용 : 서버는 그대로 있는 상황에서 씬만 변경하는 경우
-        if (async != null)
+        if (m_asyncOperation != null)
         {
             // Unity stops load progress at 0.9 while scene activation is held back, so 0.9 is
             // shown as full and lets the ready message go out.
-            progressBar.value = async.progress >= 0.9f ? 1f : async.progress;
+            progressBar.value = m_asyncOperation.progress >= 0.9f ? 1f : m_asyncOperation.progress;
             EditUILabelText("Loading_set_txt_loading", "Loading..." + CDefine.FloorPoint(progressBar.value * 100f, 0).ToString());
-            if (CSingleton<CClient>.Instance.ὑ.NeedPVPNetWork() == true)
+            if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() == true)
             {
                 // The flag makes the ready message go out only once, even though progress stays at
                 // 1 on every later frame.
@@ -159,13 +159,13 @@ public class CLoadingUI : CUI
 
         // The turn type comes from the server's flag, and the counter is reset before the match
         // scene opens.
-        CSingleton<CClient>.Instance.ὑ.dup = (rpk.isReady.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
-        CSingleton<CClient>.Instance.ὑ.duq = 0;
+        CSingleton<CClient>.Instance.GameMode.dup = (rpk.isReady.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
+        CSingleton<CClient>.Instance.GameMode.m_nTurnCount = 0;
 
         // Activation is allowed only after the server confirms with no error, so in a match the
         // scene never opens on local progress alone.
-        if (async != null)
-            async.allowSceneActivation = true;
+        if (m_asyncOperation != null)
+            m_asyncOperation.allowSceneActivation = true;
     }
 
     private void SetSceneLoad()
