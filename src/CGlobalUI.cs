@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GameServer;
-using NetworkLibrary.Packet;
+using PKS_PACKET = NetworkLibrary.Packet.PKS_PACKET;
 using PVPServer;
 using UnityEngine;
 

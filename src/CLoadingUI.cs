@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using NetworkLibrary.TCPPacket;
-using NetworkLibrary.Packet;
+using PKS_PACKET = NetworkLibrary.Packet.PKS_PACKET;
 
 /// <summary>
 /// Loading screen that shows the background and hint, downloads stage content and loads the next

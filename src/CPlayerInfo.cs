@@ -270,8 +270,4 @@ public class CPlayerInfo : CUnitInfo
 		m_KillPoint.Clear();
 	}
 
-	// 장신구 스킬 추가 데미지 (귀걸이, 반지, 목걸이).
-	public float m_EarringAdd;
-	public float m_RingAdd;
-	public float m_NecklaceAdd;
 }
