@@ -133,11 +133,11 @@ public class CAnimatorController : MonoBehaviour
 
         var VisualControl = (CVisualControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL);
 
-        switch (this.VisualControl.m_Type)
+        switch (this.VisualControl.UnitType)
         {
             case CUnit.e_UnitType.user:
                 {
-                    var controller = this.VisualControl.m_Visual.goModel.GetComponentInChildren<CharacterController>();
+                    var controller = this.VisualControl.Visual.cGameObj.GetComponentInChildren<CharacterController>();
                     // Users always take anim info from model 1. Monsters and mercenaries use their
                     // own model id.
                     m_AnimInfo = VisualControl.GetAnimInfo(1);
@@ -148,12 +148,12 @@ public class CAnimatorController : MonoBehaviour
                 break;
             case CUnit.e_UnitType.monster:
                 {
-                    m_AnimInfo = VisualControl.GetAnimInfo(this.VisualControl.Data.iModel);
+                    m_AnimInfo = VisualControl.GetAnimInfo(this.VisualControl.ExcelInfo.iModel);
                 }
                 break;
             case CUnit.e_UnitType.mercenary:
                 {
-                    m_AnimInfo = VisualControl.GetAnimInfo(this.VisualControl.Data.iModel);
+                    m_AnimInfo = VisualControl.GetAnimInfo(this.VisualControl.ExcelInfo.iModel);
                 }
                 break;
             case CUnit.e_UnitType.Object:
@@ -281,7 +281,7 @@ public class CAnimatorController : MonoBehaviour
 
         // Non-user units holding a don't-move skill refuse new motions, except hit/die, Max or
         // forced changes.
-        if (!bFocely && eState != e_State.Max && !HitDieMotion(eState) && VisualControl != null && VisualControl.m_Type != CUnit.e_UnitType.user && VisualControl.SkillCtrl != null &&
+        if (!bFocely && eState != e_State.Max && !HitDieMotion(eState) && VisualControl != null && VisualControl.UnitType != CUnit.e_UnitType.user && VisualControl.SkillCtrl != null &&
             VisualControl.SkillCtrl.ExistsDontMoveSkill())
         {
             return;
@@ -317,7 +317,7 @@ public class CAnimatorController : MonoBehaviour
         if (VisualControl == null)
             return;
 
-        SetMotionSpeed(eState, VisualControl.MoveSpeedPCT);
+        SetMotionSpeed(eState, VisualControl.fMagnification);
     }
 
     public void PlayState(e_State eState, float fSubState, float normalizedTime)
@@ -382,10 +382,10 @@ public class CAnimatorController : MonoBehaviour
         if (m_AnimInfo == null)
             return true;
 
-        if (!m_AnimInfo.m_AnimList.ContainsKey(eState))
+        if (!m_AnimInfo.StoreAnimSpeed.ContainsKey(eState))
             return false;
 
-        return (m_AnimInfo.m_AnimList[eState].Count > 0);
+        return (m_AnimInfo.StoreAnimSpeed[eState].Count > 0);
     }
 
     public void SetMoveSpeed(float fSpeed)

@@ -22,7 +22,7 @@ public class CAnimatorMonster : CAnimatorController
     {
         base.Start();
 
-        this._NavMeshAgent = this.Unit.NavMeshAgent;
+        this._NavMeshAgent = this.VisualControl.NavMeshAgent;
         if (this._NavMeshAgent == null)
         {
             return;
@@ -49,24 +49,24 @@ public class CAnimatorMonster : CAnimatorController
 
         // A zero Euler rotation in Info is read as "not set", and the model keeps its current
         // rotation.
-        if (this.Unit.Info.Rotation != Vector3.zero)
+        if (this.VisualControl.MonsterInfo.Rotation != Vector3.zero)
         {
-            this.Unit.Model.Root.transform.rotation = Quaternion.Euler(this.Unit.Info.Rotation);
+            this.VisualControl.Model.Root.transform.rotation = Quaternion.Euler(this.VisualControl.MonsterInfo.Rotation);
         }
 
-        this._NavMeshAgent.Warp(this.Unit.Info.Position);
+        this._NavMeshAgent.Warp(this.VisualControl.MonsterInfo.Position);
     }
 
     void Update()
     {
-        if (this.Unit == null || this._CachedAnimator == null)
+        if (this.VisualControl == null || this.m_Animator == null)
         {
             return;
         }    
 
-        if (this.Unit.Info.WaitWarpToSpawnPosition == true)
+        if (this.VisualControl.MonsterInfo.WaitWarpToSpawnPosition == true)
         {
-            this.Unit.Info.WaitWarpToSpawnPosition = false;
+            this.VisualControl.MonsterInfo.WaitWarpToSpawnPosition = false;
 
             // The rotation and position are taken from Unit.Info, so the flag must be set only
             // after Info holds the spawn values.
@@ -76,12 +76,12 @@ public class CAnimatorMonster : CAnimatorController
             // and the destination is set to where the model now stands, which keeps the agent in
             // place.
             this._NavMeshAgent.ResetPath();
-            this._NavMeshAgent.destination = this.Unit.Model.Root.transform.position;
+            this._NavMeshAgent.destination = this.VisualControl.Model.Root.transform.position;
         }
 
         e_State state = this.GetAnimState();
 
-        switch (this.Unit.UnitType)
+        switch (this.VisualControl.UnitType)
         {
             case CUnit.e_UnitType.monster:
             case CUnit.e_UnitType.mercenary:
@@ -90,97 +90,97 @@ public class CAnimatorMonster : CAnimatorController
                     // Everything in this block runs only on the frame the state changes, and None
                     // never counts as a change. Sounds, speeds and turning are set here once per
                     // state, not every frame.
-                    if (state != e_State.None && state != this.PrevState)
+                    if (state != e_State.None && state != this.eAnimState)
                     {
                         CSoundManager SoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
 
-                        switch (this.PrevState)
+                        switch (this.eAnimState)
                         {
                             // Leaving an attack closes the weapon hit detection and clears the
                             // sub-state, so a hit window scheduled for the attack cannot stay open
                             // into the next state.
                             case e_State.Attack:
                                 {
-                                    this.Unit.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
-                                    this.Unit.SetAnimSubState(0);
+                                    this.VisualControl.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
+                                    this.VisualControl.SetAnimSubState(0);
                                 }
                                 break;
                         }
 
                         // Attack speed is cleared on every state change, before the speeds for the
                         // new state are reset.
-                        this.Unit.Info.AttackSpeed = 0;
+                        this.VisualControl.MonsterInfo.AttackSpeed = 0;
 
-                        this.Unit.ResetAnimSpeed(state);
-                        this.Unit.ResetMoveSpeed();
+                        this.VisualControl.ResetAnimSpeed(state);
+                        this.VisualControl.ResetMoveSpeed();
 
                         // PrevState is updated before the switch below, so the switch acts on the
                         // new state.
-                        this.PrevState = state;
-                        this.AdvPrevState = state;
+                        this.eAnimState = state;
+                        this.eAnimOldState = state;
 
-                        switch (this.PrevState)
+                        switch (this.eAnimState)
                         {
                             case e_State.Idle:
                                 {
                                     CUnitManager UnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-                                    CUnit TargetUnit = UnitManager.SearchToNearestEnemy(this.Unit, false, true);
+                                    CUnit TargetUnit = UnitManager.SearchToNearestEnemy(this.VisualControl, false, true);
                                     if (TargetUnit != null)
                                     {
                                         // On entering Idle the unit turns toward the nearest
                                         // enemy, if there is one.
-                                        this.Unit.SetTargetRotation(transform.position, TargetUnit.UnitMove.TargetPos);
+                                        this.VisualControl.SetTargetRotation(transform.position, TargetUnit.Move.m_Position);
                                     }
 
-                                    this.Unit.UnitAi.WaitAi = false;
+                                    this.VisualControl.UnitAi.WaitAi = false;
                                 }
                                 break;
                             case e_State.Swim:
                                 {
-                                    SoundManager.PlayMotionSound(this.Unit.Data.WalkSound, "헤엄", true);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "헤엄", true);
 
-                                    this._CachedAnimator.SetFloat("fMoveZ", 1f);
-                                    this.Unit.UnitAi.WaitAi = false;
+                                    this.m_Animator.SetFloat("fMoveZ", 1f);
+                                    this.VisualControl.UnitAi.WaitAi = false;
                                 }
                                 break;
                             case e_State.Fly:
                                 {
-                                    SoundManager.PlayMotionSound(this.Unit.Data.WalkSound, "날기", true);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "날기", true);
 
-                                    this._CachedAnimator.SetFloat("fMoveZ", 1f);
-                                    this.Unit.UnitAi.WaitAi = false;
+                                    this.m_Animator.SetFloat("fMoveZ", 1f);
+                                    this.VisualControl.UnitAi.WaitAi = false;
                                 }
                                 break;
                             case e_State.Walk:
                                 {
-                                    SoundManager.PlayMotionSound(this.Unit.Data.WalkSound, "걷기", true);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "걷기", true);
 
-                                    this._CachedAnimator.SetFloat("fMoveZ", 1f);
+                                    this.m_Animator.SetFloat("fMoveZ", 1f);
                                     this._NavMeshAgent.baseOffset = 0f;
-                                    this.Unit.UnitAi.WaitAi = false;
+                                    this.VisualControl.UnitAi.WaitAi = false;
                                 }
                                 break;
                             case e_State.Run:
                                 {
-                                    SoundManager.PlayMotionSound(this.Unit.Data.WalkSound, "달리기", true);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "달리기", true);
 
-                                    this._CachedAnimator.SetFloat("fMoveZ", 1f);
+                                    this.m_Animator.SetFloat("fMoveZ", 1f);
                                     this._NavMeshAgent.baseOffset = 0f;
-                                    this.Unit.UnitAi.WaitAi = false;
+                                    this.VisualControl.UnitAi.WaitAi = false;
                                 }
                                 break;
                             case e_State.Attack:
                                 {
                                     // The sound key ends with the attack sub-state plus one. For
                                     // example, sub-state 0 plays the key ending in 1.
-                                    SoundManager.PlayMotionSound(this.Unit.Data.WalkSound, "공격" + (int)(this.GetAnimSubState() + 1f), false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "공격" + (int)(this.GetAnimSubState() + 1f), false);
                                     this.SetAnimState(e_State.Max, false, false);
 
                                     CUnitManager UnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-                                    CUnit TargetUnit = UnitManager.GetUnit(this.Unit.Info.TargetUnitID);
+                                    CUnit TargetUnit = UnitManager.GetUnit(this.VisualControl.MonsterInfo.TargetUnitID);
                                     if (TargetUnit != null)
                                     {
-                                        this.Unit.SetTargetRotation(transform.position, TargetUnit.UnitMove.TargetPos);
+                                        this.VisualControl.SetTargetRotation(transform.position, TargetUnit.Move.m_Position);
                                     }
 
                                     // The hit timing is worked out after ResetAnimSpeed above, so
@@ -190,14 +190,14 @@ public class CAnimatorMonster : CAnimatorController
                                 break;
                             case e_State.mon_crying:
                                 {
-                                    SoundManager.PlayMotionSound(this.Unit.Data.WalkSound, "소환", false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "소환", false);
                                     this.SetAnimState(e_State.Max, false, false);
 
                                     CUnitManager UnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
                                     CUnit TargetUnit = UnitManager.GetUserUnit();
                                     if (TargetUnit != null)
                                     {
-                                        this.Unit.SetTargetRotation(transform.position, TargetUnit.UnitMove.TargetPos);
+                                        this.VisualControl.SetTargetRotation(transform.position, TargetUnit.Move.m_Position);
                                     }
                                 }
                                 break;
@@ -206,14 +206,14 @@ public class CAnimatorMonster : CAnimatorController
                             case e_State.Hit:
                             case e_State.HitByAttack:
                                 {
-                                    SoundManager.PlayMotionSound(this.Unit.Data.WalkSound, "피격", false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "피격", false);
                                     this.SetAnimState(e_State.Max, false, false);
                                 }
                                 break;
                             case e_State.Die:
                                 {
                                     // Dying asks the AI to stop.
-                                    this.Unit.UnitAi.ReserveStop = true;
+                                    this.VisualControl.UnitAi.ReserveStop = true;
 
                                     this.SetAnimState(e_State.Max, false, false);
                                 }
@@ -221,10 +221,10 @@ public class CAnimatorMonster : CAnimatorController
                             case e_State.mon_attackready:
                                 {
                                     CUnitManager UnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-                                    CUnit TargetUnit = UnitManager.GetUnit(this.Unit.Info.TargetUnitID);
+                                    CUnit TargetUnit = UnitManager.GetUnit(this.VisualControl.MonsterInfo.TargetUnitID);
                                     if (TargetUnit != null)
                                     {
-                                        this.Unit.SetTargetRotation(transform.position, TargetUnit.UnitMove.TargetPos);
+                                        this.VisualControl.SetTargetRotation(transform.position, TargetUnit.Move.m_Position);
                                     }
 
                                     this.SetAnimState(e_State.Max, false, false);
@@ -232,13 +232,13 @@ public class CAnimatorMonster : CAnimatorController
                                 break;
                             case e_State.mon_bounce_108:
                                 {
-                                    SoundManager.PlayMotionSound(this.Unit.Data.WalkSound, "충돌", false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "충돌", false);
                                     this.SetAnimState(e_State.Max, false, false);
                                 }
                                 break;
                             case e_State.mon_standing_108:
                                 {
-                                    SoundManager.PlayMotionSound(this.Unit.Data.WalkSound, "기상", false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "기상", false);
                                     this.SetAnimState(e_State.Max, false, false);
                                 }
                                 break;
@@ -260,7 +260,7 @@ public class CAnimatorMonster : CAnimatorController
                         }
                     }
 
-                    switch (this.PrevState)
+                    switch (this.eAnimState)
                     {
                         case e_State.Walk:
                         case e_State.Run:
@@ -270,8 +270,8 @@ public class CAnimatorMonster : CAnimatorController
                                 // Rotation follows the path only after the unit has moved since
                                 // the previous position. A zero PrevPos or TargetPos means the
                                 // value is not set, and the unit is not turned.
-                                float fDistancePrevPos = Vector3.Distance(this.Unit.UnitMove.PrevPos, this.transform.position);
-                                Vector3 vTargetRotationPos = this.Unit.GetDestination();
+                                float fDistancePrevPos = Vector3.Distance(this.VisualControl.Move.m_OldPosition, this.transform.position);
+                                Vector3 vTargetRotationPos = this.VisualControl.GetDestination();
                                 if (this._NavMeshAgent.hasPath == true)
                                 {
                                     // Corner 0 is the agent's own position, so corner 1 is the
@@ -284,10 +284,10 @@ public class CAnimatorMonster : CAnimatorController
                                 }
 
                                 if ((fDistancePrevPos != 0f)
-                                    && this.Unit.UnitMove.PrevPos != Vector3.zero
-                                    && this.Unit.UnitMove.TargetPos != Vector3.zero)
+                                    && this.VisualControl.Move.m_OldPosition != Vector3.zero
+                                    && this.VisualControl.Move.m_Position != Vector3.zero)
                                 {
-                                    this.Unit.SetTargetRotation(this.transform.position, vTargetRotationPos);
+                                    this.VisualControl.SetTargetRotation(this.transform.position, vTargetRotationPos);
                                 }
                             }
                             break;
@@ -320,39 +320,39 @@ public class CAnimatorMonster : CAnimatorController
     /// </summary>
     public override void ResetAnimSpeed(e_State motion)
     {
-        if (this.Unit == null)
+        if (this.VisualControl == null)
         {
             return;
         }
 
-        float fAnimationSpeed = Unit.AnimationSpeed;
+        float fAnimationSpeed = VisualControl.AnimationSpeed;
         float fNavMeshAgentSpeed = 0;
 
-        if (CAnimatorController.HitMotion(motion) && Unit.Data.HitAnimSpeed != 0f)
+        if (CAnimatorController.HitMotion(motion) && VisualControl.ExcelInfo.HitAnimSpeed != 0f)
         {
             // Hit motions with a data hit speed use that speed only for sub-state 0. Other
             // sub-states play at 1.
-            fAnimationSpeed = this.GetAnimSubState() > 0 ? 1f : Unit.Data.HitAnimSpeed;
+            fAnimationSpeed = this.GetAnimSubState() > 0 ? 1f : VisualControl.ExcelInfo.HitAnimSpeed;
         }
         else if (motion == e_State.Walk)
         {
             // Walk and Run scale both speeds by the move factor. For example, AnimationSpeed 1 and
             // WalkMove 0.5 give an agent speed of 0.5 and an animation speed of 1.5.
-            fNavMeshAgentSpeed = fAnimationSpeed * Unit.Data.WalkMove;
-            fAnimationSpeed *= (1 + Unit.Data.WalkMove);
+            fNavMeshAgentSpeed = fAnimationSpeed * VisualControl.ExcelInfo.WalkMove;
+            fAnimationSpeed *= (1 + VisualControl.ExcelInfo.WalkMove);
         }
         else if (motion == e_State.Run)
         {
-            fNavMeshAgentSpeed = fAnimationSpeed * Unit.Data.RunMove;
-            fAnimationSpeed *= (1 + Unit.Data.RunMove);
+            fNavMeshAgentSpeed = fAnimationSpeed * VisualControl.ExcelInfo.RunMove;
+            fAnimationSpeed *= (1 + VisualControl.ExcelInfo.RunMove);
         }
-        else if (this.Unit.Info.NextAnimationSpeed.Valid == true
-             && this.Unit.Info.NextAnimationSpeed.Change != 0f
-             && motion == this.Unit.Info.NextAnimationSpeed.MotionType
-             && this.GetAnimSubState() == this.Unit.Info.NextAnimationSpeed.MotionParamType)
+        else if (this.VisualControl.MonsterInfo.NextAnimationSpeed.Valid == true
+             && this.VisualControl.MonsterInfo.NextAnimationSpeed.Change != 0f
+             && motion == this.VisualControl.MonsterInfo.NextAnimationSpeed.MotionType
+             && this.GetAnimSubState() == this.VisualControl.MonsterInfo.NextAnimationSpeed.MotionParamType)
         {
-            fAnimationSpeed *= this.Unit.Info.NextAnimationSpeed.Change;
-            this.Unit.Info.NextAnimationSpeed.Clear();
+            fAnimationSpeed *= this.VisualControl.MonsterInfo.NextAnimationSpeed.Change;
+            this.VisualControl.MonsterInfo.NextAnimationSpeed.Clear();
         }
 
         this.SetNavMeshAgentSpeed(fNavMeshAgentSpeed);
@@ -432,15 +432,15 @@ public class CAnimatorMonster : CAnimatorController
     /// </summary>
     public void Walk(bool forceReassign = false)
     {
-        switch (this.Unit.Info.WalkState)
+        switch (this.VisualControl.MonsterInfo.WalkState)
         {
             case CMonsterInfo.e_WalkState.walk:
                 {
                     this.SetAnimState(e_State.Walk, forceReassign, false);
 
-                    if (this._CachedAnimator != null)
+                    if (this.m_Animator != null)
                     {
-                        this._CachedAnimator.SetFloat("fMoveSpeed", 0f);
+                        this.m_Animator.SetFloat("fMoveSpeed", 0f);
                     }
                 }
                 break;
@@ -448,9 +448,9 @@ public class CAnimatorMonster : CAnimatorController
                 {
                     this.SetAnimState(e_State.Idle, forceReassign, false);
 
-                    if (this._CachedAnimator != null)
+                    if (this.m_Animator != null)
                     {
-                        this._CachedAnimator.SetFloat("fMoveSpeed", 1f);
+                        this.m_Animator.SetFloat("fMoveSpeed", 1f);
                     }
                 }
                 break;
@@ -458,9 +458,9 @@ public class CAnimatorMonster : CAnimatorController
                 {
                     this.SetAnimState(e_State.Swim, forceReassign, false);
 
-                    if (this._CachedAnimator != null)
+                    if (this.m_Animator != null)
                     {
-                        this._CachedAnimator.SetFloat("fMoveSpeed", 0f);
+                        this.m_Animator.SetFloat("fMoveSpeed", 0f);
                     }
                 }
                 break;
@@ -468,9 +468,9 @@ public class CAnimatorMonster : CAnimatorController
                 {
                     this.SetAnimState(e_State.Fly, forceReassign, false);
 
-                    if (this._CachedAnimator != null)
+                    if (this.m_Animator != null)
                     {
-                        this._CachedAnimator.SetFloat("fMoveSpeed", 0f);
+                        this.m_Animator.SetFloat("fMoveSpeed", 0f);
                     }
                 }
                 break;
@@ -481,9 +481,9 @@ public class CAnimatorMonster : CAnimatorController
     {
         this.SetAnimState(e_State.Idle, forceReassign, false);
 
-        if (this._CachedAnimator != null)
+        if (this.m_Animator != null)
         {
-            this._CachedAnimator.SetFloat("fMoveSpeed", 0f);
+            this.m_Animator.SetFloat("fMoveSpeed", 0f);
         }
 
         // Switching the agent off and on drops its current path and velocity, so the unit stops on
@@ -503,99 +503,99 @@ public class CAnimatorMonster : CAnimatorController
     {
         // Units with rush or jump skills skip this, and their weapon collision is not touched
         // here.
-        if (this.Unit.Info.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushEndDisappear) != null)
+        if (this.VisualControl.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushEndDisappear) != null)
         {
             return;
         }
 
-        if (this.Unit.Info.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushAttackEndDisappear) != null)
+        if (this.VisualControl.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushAttackEndDisappear) != null)
         {
             return;
         }
 
-        if (this.Unit.Info.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushAttack) != null)
+        if (this.VisualControl.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushAttack) != null)
         {
             return;
         }
 
-        if (this.Unit.Info.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushReturn) != null)
+        if (this.VisualControl.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushReturn) != null)
         {
             return;
         }
 
-        if (this.Unit.Info.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushAction) != null)
+        if (this.VisualControl.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushAction) != null)
         {
             return;
         }
 
-        if (this.Unit.Info.GetHaveMonsterSkill(stMonsterSkill.e_Type.jump) != null)
+        if (this.VisualControl.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.jump) != null)
         {
             return;
         }
 
         // Close the weapon first so the window opens only when the scheduled trigger fires.
-        this.Unit.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
+        this.VisualControl.EnableCollision(CCollisionProcess.e_CollisionPart.WEAPON, false);
 
         CTriggerManager TriggerManager = (CTriggerManager)this.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 
-        CMonsterSkillThrowStone ThrowStone = (CMonsterSkillThrowStone)this.Unit.Info.GetHaveMonsterSkill(stMonsterSkill.e_Type.throwStone);
+        CMonsterSkillThrowStone ThrowStone = (CMonsterSkillThrowStone)this.VisualControl.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.throwStone);
         if (ThrowStone != null)
         {
             // Data delays are in animation time, so they are divided by the animator speed. For
             // example, a delay of 0.4 at speed 2 opens the window after 0.2 seconds. At speed 0
             // the raw delay is used.
             float fDelay = ThrowStone.Data.AtkDelay;
-            if (this._CachedAnimator.speed != 0f)
+            if (this.m_Animator.speed != 0f)
             {
-                fDelay = ThrowStone.Data.AtkDelay / this._CachedAnimator.speed;
+                fDelay = ThrowStone.Data.AtkDelay / this.m_Animator.speed;
             }
             else
             {
                 fDelay = ThrowStone.Data.AtkDelay;
             }
 
-            TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.Unit.UnitID, CCollisionProcess.e_CollisionPart.WEAPON, true));
+            TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.VisualControl.iUnitID, CCollisionProcess.e_CollisionPart.WEAPON, true));
 
             // Both delays count from the same moment, so the close delay must be larger than the
             // open delay for the window to stay open at all.
             fDelay = ThrowStone.Data.AtkEndDelay;
-            if (this._CachedAnimator.speed != 0f)
+            if (this.m_Animator.speed != 0f)
             {
-                fDelay = ThrowStone.Data.AtkEndDelay / this._CachedAnimator.speed;
+                fDelay = ThrowStone.Data.AtkEndDelay / this.m_Animator.speed;
             }
             else
             {
                 fDelay = ThrowStone.Data.AtkEndDelay;
             }
 
-            TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.Unit.UnitID, CCollisionProcess.e_CollisionPart.WEAPON, false));
+            TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.VisualControl.iUnitID, CCollisionProcess.e_CollisionPart.WEAPON, false));
         }
         else
         {
-            float fDelay = this.Unit.Info.ActionData.Atk_Delay;
-            if (this._CachedAnimator.speed != 0f)
+            float fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Delay;
+            if (this.m_Animator.speed != 0f)
             {
-                fDelay = this.Unit.Info.ActionData.Atk_Delay / this._CachedAnimator.speed;
+                fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Delay / this.m_Animator.speed;
             }
             else
             {
-                fDelay = this.Unit.Info.ActionData.Atk_Delay;
+                fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Delay;
             }
 
-            TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.Unit.UnitID, CCollisionProcess.e_CollisionPart.WEAPON, true));
+            TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.VisualControl.iUnitID, CCollisionProcess.e_CollisionPart.WEAPON, true));
 
             // Atk_Duration is also measured from now, not from the open time.
-            fDelay = this.Unit.Info.ActionData.Atk_Duration;
-            if (this._CachedAnimator.speed != 0f)
+            fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Duration;
+            if (this.m_Animator.speed != 0f)
             {
-                fDelay = this.Unit.Info.ActionData.Atk_Duration / this._CachedAnimator.speed;
+                fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Duration / this.m_Animator.speed;
             }
             else
             {
-                fDelay = this.Unit.Info.ActionData.Atk_Duration;
+                fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Duration;
             }
 
-            TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.Unit.UnitID, CCollisionProcess.e_CollisionPart.WEAPON, false));
+            TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.VisualControl.iUnitID, CCollisionProcess.e_CollisionPart.WEAPON, false));
         }
     }
 }

@@ -55,25 +55,25 @@ public class CAnimatorUser : CAnimatorController {
             {
                 case CAnimatorUser.e_Character.man:
                     {
-                        base.cqi.ࢦ.ActiveParts("body", false);
-                        base.cqi.ࢦ.ActiveParts("face", false);
-                        base.cqi.ࢦ.ActiveParts("option", false);
-                        base.cqi.ࢦ.ActiveParts("hair", false);
-                        base.cqi.ࢦ.ActiveParts("skin", false);
+                        base.VisualControl.Visual.ActiveParts("body", false);
+                        base.VisualControl.Visual.ActiveParts("face", false);
+                        base.VisualControl.Visual.ActiveParts("option", false);
+                        base.VisualControl.Visual.ActiveParts("hair", false);
+                        base.VisualControl.Visual.ActiveParts("skin", false);
                         // The man branch passes path, which is never assigned from string.Empty,
                         // so armorModel is not used here; the woman branch passes armorModel.
-                        armorObject = base.cqi.ࢦ.AttachParts(base.cqi.ࢦ.dcc, path, true);
+                        armorObject = base.VisualControl.Visual.AttachParts(base.VisualControl.Visual.cGameObj, path, true);
                         break;
                     }
                 case CAnimatorUser.e_Character.woman:
                     {
-                        base.cqi.ࢦ.ActiveParts("body", false);
-                        base.cqi.ࢦ.ActiveParts("face", false);
-                        base.cqi.ࢦ.ActiveParts("option", false);
-                        base.cqi.ࢦ.ActiveParts("hair", false);
-                        base.cqi.ࢦ.ActiveParts("hiar", false);
-                        base.cqi.ࢦ.ActiveParts("skin", false);
-                        armorObject = base.cqi.ࢦ.AttachParts(base.cqi.ࢦ.dcc, armorModel, true);
+                        base.VisualControl.Visual.ActiveParts("body", false);
+                        base.VisualControl.Visual.ActiveParts("face", false);
+                        base.VisualControl.Visual.ActiveParts("option", false);
+                        base.VisualControl.Visual.ActiveParts("hair", false);
+                        base.VisualControl.Visual.ActiveParts("hiar", false);
+                        base.VisualControl.Visual.ActiveParts("skin", false);
+                        armorObject = base.VisualControl.Visual.AttachParts(base.VisualControl.Visual.cGameObj, armorModel, true);
                         break;
                     }
             }
@@ -98,24 +98,24 @@ public class CAnimatorUser : CAnimatorController {
         }
         if (weaponModel != string.Empty)
         {
-            base.cqi.ࢦ.ActiveParts("Bow", false);
-            weaponObject = base.cqi.ࢦ.AttachParts(base.cqi.ࢦ.dcc, weaponModel, false);
+            base.VisualControl.Visual.ActiveParts("Bow", false);
+            weaponObject = base.VisualControl.Visual.AttachParts(base.VisualControl.Visual.cGameObj, weaponModel, false);
         }
         // The base start runs after parts are attached, so the animator sees the dressed model.
         base.Start();
         // Layer 1 gets full weight only when the controller has a second layer; SetLayerWeight on
         // a missing layer would be out of range.
-        if (base.cqe.layerCount >= 2)
+        if (base.m_Animator.layerCount >= 2)
         {
             base.SetLayerWeight(1, 1f);
         }
         // Weapon and armor are reparented to the bones before Generate and socket setup; either
         // may still be null when nothing was attached.
-        base.cqi.ࢦ.MoveChildBip01(base.cqi.ࢦ.dcc, weaponObject);
-        base.cqi.ࢦ.MoveChildBip01(base.cqi.ࢦ.dcc, armorObject);
-        base.cqi.ࢦ.Generate(base.cqi.ࢦ.dcc);
-        base.cqi.ࢦ.SetBipSocket();
-        base.cqi.ࢦ.SetDicShader();
+        base.VisualControl.Visual.MoveChildBip01(base.VisualControl.Visual.cGameObj, weaponObject);
+        base.VisualControl.Visual.MoveChildBip01(base.VisualControl.Visual.cGameObj, armorObject);
+        base.VisualControl.Visual.Generate(base.VisualControl.Visual.cGameObj);
+        base.VisualControl.Visual.SetBipSocket();
+        base.VisualControl.Visual.SetDicShader();
         // Both preview ids are cleared once consumed, so the next spawned character falls back to
         // its equipped items.
         CSingleton<CGlobalUI>.Instance.ࡢ = 0;
@@ -126,7 +126,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             return;
         }
-        this.ࢨ = (Transform)ikObject.GetComponent(typeof(Transform));
+        this.tMe = (Transform)ikObject.GetComponent(typeof(Transform));
         this.InitIK();
     }
     /// <summary>
@@ -155,16 +155,16 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     private void onShot()
     {
-        CPlayerSkill havePlayerSkill = base.cqi.exs.GetHavePlayerSkill(base.cqi.exs.cxg);
+        CPlayerSkill havePlayerSkill = base.VisualControl.PlayerInfo.GetHavePlayerSkill(base.VisualControl.PlayerInfo.m_UseSkillIndex);
         if (havePlayerSkill == null)
         {
             return;
         }
         if (havePlayerSkill.Shoot())
         {
-            base.cqi.exs.RemoveSkillLeaveMaxSkillSlot();
+            base.VisualControl.PlayerInfo.RemoveSkillLeaveMaxSkillSlot();
             havePlayerSkill.ShotEffect();
-            if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
+            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
             {
                 CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                 CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
@@ -192,11 +192,11 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     void Update()
     {
-        if (base.cqe == null)
+        if (base.m_Animator == null)
         {
             return;
         }
-        if (null == base.cqi)
+        if (null == base.VisualControl)
         {
             return;
         }
@@ -210,10 +210,10 @@ public class CAnimatorUser : CAnimatorController {
         // UI are pushed to Max once without other effects.
         if (cVisualControl.etj.ezf != CDefine.dry)
         {
-            if (animState != this.cqk)
+            if (animState != this.eAnimState)
             {
-                this.cqk = animState;
-                this.cql = animState;
+                this.eAnimState = animState;
+                this.eAnimOldState = animState;
                 switch (animState)
                 {
                     case CAnimatorController.e_State.Die:
@@ -227,27 +227,27 @@ public class CAnimatorUser : CAnimatorController {
                 }
             }
         }
-        else if (!(CUnit.e_UnitType.user != base.cqi.exy))
+        else if (!(CUnit.e_UnitType.user != base.VisualControl.UnitType))
         {
-            if (CAnimatorController.e_State.None != animState && this.cqk != animState)
+            if (CAnimatorController.e_State.None != animState && this.eAnimState != animState)
             {
                 // Leaving a roll gives 0.2 s of body-hit protection and clears the flag set during
                 // the roll.
-                switch (this.cqk)
+                switch (this.eAnimState)
                 {
                     case CAnimatorController.e_State.Roll:
                         {
-                            base.cqi.EnableOnOneHitCollision(CCollisionProcess.e_CollisionPart.BODY);
-                            base.cqi.exs.bfi = Time.time + 0.2f;
-                            base.cqi.exr.bfg = false;
+                            base.VisualControl.EnableOnOneHitCollision(CCollisionProcess.e_CollisionPart.BODY);
+                            base.VisualControl.PlayerInfo.bfi = Time.time + 0.2f;
+                            base.VisualControl.UnitInfo.bfg = false;
                             break;
                         }
                 }
-                this.cqk = animState;
-                this.cql = animState;
+                this.eAnimState = animState;
+                this.eAnimOldState = animState;
                 // Speed is reset on every transition; AttackReady then overrides it to 3.
-                base.SetSpeed(base.cqi.eyd);
-                switch (this.cqk)
+                base.SetSpeed(base.VisualControl.fMagnification);
+                switch (this.eAnimState)
                 {
                     case CAnimatorController.e_State.Select:
                         {
@@ -256,18 +256,18 @@ public class CAnimatorUser : CAnimatorController {
                     case CAnimatorController.e_State.Idle:
                     case CAnimatorController.e_State.Run:
                         {
-                            base.cqi.exr.bfg = false;
+                            base.VisualControl.UnitInfo.bfg = false;
                             break;
                         }
                     case CAnimatorController.e_State.AttackReady:
                         {
                             CSoundManager cSoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
                             cSoundManager.PlayMotionSound((int)(this.character + 1), "조준", false);
-                            if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
+                            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
                             {
                                 this.BeginShot();
                             }
-                            base.cqi.exr.bfg = false;
+                            base.VisualControl.UnitInfo.bfg = false;
                             base.SetSpeed(3f);
                             break;
                         }
@@ -276,8 +276,8 @@ public class CAnimatorUser : CAnimatorController {
                             CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                             // Each shot spends one arrow; reaching zero moves the event to the
                             // result state after 1 s.
-                            base.cqi.exs.cwx--;
-                            if (base.cqi.exs.cwx <= 0)
+                            base.VisualControl.PlayerInfo.cwx--;
+                            if (base.VisualControl.PlayerInfo.cwx <= 0)
                             {
                                 CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
                                 CSingleton<CState>.Instance.AddEventStateChangeTime(1f, true);
@@ -286,7 +286,7 @@ public class CAnimatorUser : CAnimatorController {
                             cSoundManager2.StopMotionSound((int)(this.character + 1), "조준");
                             // 255 marks "no skill selected": a normal arrow is fired below,
                             // otherwise the held skill runs.
-                            if (base.cqi.exs.cxg != 255)
+                            if (base.VisualControl.PlayerInfo.m_UseSkillIndex != 255)
                             {
                                 if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp)
                                 {
@@ -297,35 +297,35 @@ public class CAnimatorUser : CAnimatorController {
                                     if (cUIManager.evt.ࢫ)
                                     {
                                         CUnitManager cUnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-                                        CUnit otherUserUnit = cUnitManager.GetOtherUserUnit(base.cqi.exn);
-                                        if (otherUserUnit != null && otherUserUnit.exs != null && otherUserUnit.exs.cwu != null && otherUserUnit.exs.cwu.ewu != null)
+                                        CUnit otherUserUnit = cUnitManager.GetOtherUserUnit(base.VisualControl.lUnitServerIndex);
+                                        if (otherUserUnit != null && otherUserUnit.PlayerInfo != null && otherUserUnit.PlayerInfo.m_PetInfo != null && otherUserUnit.PlayerInfo.m_PetInfo.m_AnimUpdater != null)
                                         {
                                             CTriggerManager cTriggerManager = (CTriggerManager)this.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-                                            cTriggerManager.CreateTrigger(new CTriggerAdd3DTextUI(Time.time + 0.4f, 0f, "Prefabs/UI/UIText_set", otherUserUnit.eyb - otherUserUnit.eyc * cCameraManager.ࡃ, CLocalization.Get("prefab_play_pvp_set_dodge")));
-                                            otherUserUnit.exs.bfi = Time.time + 0.6f;
-                                            otherUserUnit.exs.cxb++;
-                                            otherUserUnit.exs.cwu.ewu.PlayState(CAnimatorController.e_State.Roll, 0f, 0f);
+                                            cTriggerManager.CreateTrigger(new CTriggerAdd3DTextUI(Time.time + 0.4f, 0f, "Prefabs/UI/UIText_set", otherUserUnit.v3OffsetOrgBoundCenter - otherUserUnit.fContainBoundRadius * cCameraManager.ࡃ, CLocalization.Get("prefab_play_pvp_set_dodge")));
+                                            otherUserUnit.PlayerInfo.bfi = Time.time + 0.6f;
+                                            otherUserUnit.PlayerInfo.cxb++;
+                                            otherUserUnit.PlayerInfo.m_PetInfo.m_AnimUpdater.PlayState(CAnimatorController.e_State.Roll, 0f, 0f);
                                         }
                                     }
                                     this.onShot();
                                 }
-                                else if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
+                                else if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
                                 {
                                     this.BeginSkill();
                                 }
                             }
                             else
                             {
-                                if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
+                                if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
                                 {
                                     ((CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER)).ShootEffect();
                                     cCameraManager.clu.StartRecoil();
                                 }
                                 // Shots are counted only while playing and before a result is
                                 // pending.
-                                if (CSingleton<CState>.Instance.exf == CState.E_EVENT_STATES.ESTATE_PLAYING && CSingleton<CState>.Instance.exg != CState.E_EVENT_STATES.ESTATE_RESULT)
+                                if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING && CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
                                 {
-                                    base.cqi.exs.cxa++;
+                                    base.VisualControl.PlayerInfo.cxa++;
                                 }
                                 CMissileManager cMissileManager = (CMissileManager)this.Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
                                 // Missile 10000 is the plain arrow; a zero id means it is not
@@ -333,7 +333,7 @@ public class CAnimatorUser : CAnimatorController {
                                 stMissileInfo missileInfo = cMissileManager.GetMissileInfo(10000);
                                 if (0 != missileInfo.ࠆ)
                                 {
-                                    cMissileManager.CreateMissile(base.cqi, null, base.cqi.ࡑ, missileInfo.ࠆ, 0, (base.cqi.exn != CSingleton<CClient>.Instance.ࠤ.bfq) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.cqi.ࣉ, "arrow01", CUnit.e_UnitType.user, default(Vector3));
+                                    cMissileManager.CreateMissile(base.VisualControl, null, base.VisualControl.v3PlayersVec, missileInfo.ࠆ, 0, (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.ࠤ.bfq) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.VisualControl.ࣉ, "arrow01", CUnit.e_UnitType.user, default(Vector3));
                                 }
                             }
                             break;
@@ -363,7 +363,7 @@ public class CAnimatorUser : CAnimatorController {
                 }
             }
             // Per-frame handling of the current state, run after any transition above.
-            switch (this.cqk)
+            switch (this.eAnimState)
             {
                 case CAnimatorController.e_State.AttackShoot:
                     {
@@ -374,22 +374,22 @@ public class CAnimatorUser : CAnimatorController {
                 case CAnimatorController.e_State.AttackReady:
                 case CAnimatorController.e_State.AttackIdle:
                     {
-                        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
+                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
                         {
                             CCameraManager cCameraManager2 = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                             // Aim time accumulates per frame and is capped at the full-aim time;
                             // with a skill selected it jumps straight to full.
                             cCameraManager2.ࠏ += Time.deltaTime;
-                            if (base.cqi.exs.cww < cCameraManager2.ࠏ || base.cqi.exs.cxg != 255)
+                            if (base.VisualControl.PlayerInfo.cww < cCameraManager2.ࠏ || base.VisualControl.PlayerInfo.m_UseSkillIndex != 255)
                             {
-                                cCameraManager2.ࠏ = base.cqi.exs.cww;
+                                cCameraManager2.ࠏ = base.VisualControl.PlayerInfo.cww;
                             }
-                            this.SetAimPercent(CDefine.CalPercent(base.cqi.exs.cww, cCameraManager2.ࠏ));
+                            this.SetAimPercent(CDefine.CalPercent(base.VisualControl.PlayerInfo.cww, cCameraManager2.ࠏ));
                         }
                         this.InitIK();
                         // IK follows the aim point only when the pvp link is up or the map needs
                         // no pvp network.
-                        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq && (PVPServer.CPVPPacket.cjb || !CSingleton<CClient>.Instance.eti.NeedPVPNetWork()))
+                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq && (PVPServer.CPVPPacket.cjb || !CSingleton<CClient>.Instance.eti.NeedPVPNetWork()))
                         {
                             base.SetIK(true, true, CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Vector3());
                             base.SetLookAt(true, CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Vector3());
@@ -400,7 +400,7 @@ public class CAnimatorUser : CAnimatorController {
                     {
                         // Outside aiming states, a leftover aim is closed: partial aim without a
                         // skill, or less than full aim with one.
-                        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq && ((base.cqi.exs.cxg == 255 && base.cqi.ࣉ > 0f) || (base.cqi.exs.cxg != 255 && base.cqi.ࣉ < 1f)))
+                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq && ((base.VisualControl.PlayerInfo.m_UseSkillIndex == 255 && base.VisualControl.ࣉ > 0f) || (base.VisualControl.PlayerInfo.m_UseSkillIndex != 255 && base.VisualControl.ࣉ < 1f)))
                         {
                             this.EndShot();
                         }
@@ -419,17 +419,17 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     public void SetAimPercent(float percent)
     {
-        if (base.cqi.exs.cxg != 255 || 1f < percent)
+        if (base.VisualControl.PlayerInfo.m_UseSkillIndex != 255 || 1f < percent)
         {
             percent = 1f;
         }
-        if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq)
+        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
         {
             CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
             CDefine.dso.x = (CDefine.dso.y = 3f - 2f * percent);
             // The full-aim sound and tween fire only on the frame aim first reaches 1, because the
             // stored value is updated last.
-            if (base.cqi.ࣉ < 1f && 1f <= percent)
+            if (base.VisualControl.ࣉ < 1f && 1f <= percent)
             {
                 CSoundManager cSoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
                 cSoundManager.PlayMotionSound((int)(this.character + 1), "full_aim", false);
@@ -454,17 +454,17 @@ public class CAnimatorUser : CAnimatorController {
             }
         }
         // Stored after the UI so the crossing check above compares old and new values.
-        base.cqi.ࣉ = percent;
+        base.VisualControl.ࣉ = percent;
     }
     public void CancelAttack()
     {
-        if (base.cqi.exn != CSingleton<CClient>.Instance.ࠤ.bfq)
+        if (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.ࠤ.bfq)
         {
             return;
         }
         // A skill ends only outside pvp, matching onShot; the shot UI is always closed for the
         // local player.
-        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp && 255 != base.cqi.exs.cxg)
+        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp && 255 != base.VisualControl.PlayerInfo.m_UseSkillIndex)
         {
             this.EndSkill();
         }
@@ -476,11 +476,11 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     private void FixedUpdate()
     {
-        if (base.cqe == null)
+        if (base.m_Animator == null)
         {
             return;
         }
-        if (null == base.cqi)
+        if (null == base.VisualControl)
         {
             return;
         }
@@ -491,7 +491,7 @@ public class CAnimatorUser : CAnimatorController {
         }
         CAnimatorController.e_State animState = base.GetAnimState();
         // Non-user units only regenerate.
-        if (CUnit.e_UnitType.user != base.cqi.exy)
+        if (CUnit.e_UnitType.user != base.VisualControl.UnitType)
         {
             this.RecoverHP();
             return;
@@ -504,22 +504,22 @@ public class CAnimatorUser : CAnimatorController {
             case CAnimatorController.e_State.Idle:
             case CAnimatorController.e_State.Run:
                 {
-                    if (!base.cqi.exr.bfh)
+                    if (!base.VisualControl.UnitInfo.bfh)
                     {
                         // Running moves 3x faster than walking while aiming. In pvp the side not
                         // matching the room id moves along -x, mirroring the two players.
-                        float runDistance = base.cqi.eyd * base.cqi.exw.ࢅ * base.cqi.exw.cwh.x * Time.deltaTime * 3f;
-                        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
+                        float runDistance = base.VisualControl.fMagnification * base.VisualControl.Move.m_Speed * base.VisualControl.Move.m_InputMoveDirection2D.x * Time.deltaTime * 3f;
+                        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
                         {
-                            base.cqi.exw.ࠀ.x += runDistance;
+                            base.VisualControl.Move.m_Position.x += runDistance;
                         }
                         else
                         {
-                            base.cqi.exw.ࠀ.x -= runDistance;
+                            base.VisualControl.Move.m_Position.x -= runDistance;
                         }
-                        base.SetMoveSpeed(base.cqi.exw.ࢅ);
-                        base.SetMoveX(base.cqi.exw.cwh.x);
-                        if (base.cqi.exw.ࢅ != 0f)
+                        base.SetMoveSpeed(base.VisualControl.Move.m_Speed);
+                        base.SetMoveX(base.VisualControl.Move.m_InputMoveDirection2D.x);
+                        if (base.VisualControl.Move.m_Speed != 0f)
                         {
                             CSoundManager cSoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
                             cSoundManager.PlayMotionSound((int)(this.character + 1), "달리기", true);
@@ -537,28 +537,28 @@ public class CAnimatorUser : CAnimatorController {
             case CAnimatorController.e_State.AttackIdle:
             case CAnimatorController.e_State.AttackShoot:
                 {
-                    if (!base.cqi.exr.bfh)
+                    if (!base.VisualControl.UnitInfo.bfh)
                     {
-                        float walkDistance = base.cqi.eyd * base.cqi.exw.ࢅ * base.cqi.exw.cwh.x * Time.deltaTime;
-                        base.SetSpeed(base.cqi.eyd);
-                        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
+                        float walkDistance = base.VisualControl.fMagnification * base.VisualControl.Move.m_Speed * base.VisualControl.Move.m_InputMoveDirection2D.x * Time.deltaTime;
+                        base.SetSpeed(base.VisualControl.fMagnification);
+                        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
                         {
-                            base.cqi.exw.ࠀ.x += walkDistance;
+                            base.VisualControl.Move.m_Position.x += walkDistance;
                         }
                         else
                         {
-                            base.cqi.exw.ࠀ.x -= walkDistance;
+                            base.VisualControl.Move.m_Position.x -= walkDistance;
                         }
-                        base.SetMoveSpeed(base.cqi.exw.ࢅ);
-                        base.SetMoveX(base.cqi.exw.cwh.x);
-                        base.SetMoveZ(base.cqi.exw.cwh.y);
-                        if (base.cqi.exw.ࢅ != 0f)
+                        base.SetMoveSpeed(base.VisualControl.Move.m_Speed);
+                        base.SetMoveX(base.VisualControl.Move.m_InputMoveDirection2D.x);
+                        base.SetMoveZ(base.VisualControl.Move.m_InputMoveDirection2D.y);
+                        if (base.VisualControl.Move.m_Speed != 0f)
                         {
                             CSoundManager cSoundManager3 = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
                             cSoundManager3.PlayMotionSound((int)(this.character + 1), "걷기", true);
                         }
                     }
-                    if (animState != CAnimatorController.e_State.AttackShoot && CSingleton<CClient>.Instance.ࠤ.bfq == base.cqi.exn)
+                    if (animState != CAnimatorController.e_State.AttackShoot && CSingleton<CClient>.Instance.ࠤ.bfq == base.VisualControl.lUnitServerIndex)
                     {
                         CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                         CUnit cUnit = cCameraManager.UpdateAimTarget();
@@ -567,22 +567,22 @@ public class CAnimatorUser : CAnimatorController {
                             CVisualManager cVisualManager = (CVisualManager)this.Manager(CManager.EManagerID.MI_START_INIT);
                             // A new target first clears the previous outline, so at most one unit
                             // is tracked at a time.
-                            if (!this.outlinedTargets.ContainsKey(cUnit.ࡧ))
+                            if (!this.outlinedTargets.ContainsKey(cUnit.iUnitID))
                             {
                                 CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
                                 this.ResetOutLineMonster();
-                                this.outlinedTargets.Add(cUnit.ࡧ, cUnit);
+                                this.outlinedTargets.Add(cUnit.iUnitID, cUnit);
                                 cUIManager.AddText2DUI("Prefabs/UI/play_monsterHP", cUnit, CUIManager.cGameText.e_Type.hpbar);
                                 cUIManager.evt.SetColor("aim_round", Color.red, false);
                             }
                             // The shader is only swapped when not already outlined, avoiding a
                             // reapply every step.
-                            if (cVisualManager.GetShaderName(cUnit.exo) != "m4story/outline")
+                            if (cVisualManager.GetShaderName(cUnit.iModelShaderLayer) != "m4story/outline")
                             {
-                                cVisualManager.ChangeShaderColor(cUnit.exo, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
-                                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.exs != null && cUnit.exs.cwu != null)
+                                cVisualManager.ChangeShaderColor(cUnit.iModelShaderLayer, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
+                                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.PlayerInfo != null && cUnit.PlayerInfo.m_PetInfo != null)
                                 {
-                                    cVisualManager.ChangeShaderColor(cUnit.exs.cwu.ࢮ, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
+                                    cVisualManager.ChangeShaderColor(cUnit.PlayerInfo.m_PetInfo.m_ActiveIndex, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
                                 }
                             }
                             resetOutline = false;
@@ -598,33 +598,33 @@ public class CAnimatorUser : CAnimatorController {
                 {
                     // Rolls move 6.5x the base distance per second, in the same mirrored
                     // direction.
-                    float rollDistance = base.cqi.eyd * base.cqi.ࢱ * Time.deltaTime * 6.5f;
-                    if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
+                    float rollDistance = base.VisualControl.fMagnification * base.VisualControl.fMoveX * Time.deltaTime * 6.5f;
+                    if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
                     {
-                        base.cqi.exw.ࠀ.x += rollDistance;
+                        base.VisualControl.Move.m_Position.x += rollDistance;
                     }
                     else
                     {
-                        base.cqi.exw.ࠀ.x -= rollDistance;
+                        base.VisualControl.Move.m_Position.x -= rollDistance;
                     }
                     break;
                 }
         }
-        if (CSingleton<CClient>.Instance.ࠤ.bfq == base.cqi.exn && resetOutline)
+        if (CSingleton<CClient>.Instance.ࠤ.bfq == base.VisualControl.lUnitServerIndex && resetOutline)
         {
             this.ResetOutLineMonster();
         }
         CMapManager cMapManager = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
         // Past either x bound the unit is clamped and z is snapped to the map's reference z.
-        if (base.cqi.exw.ࠀ.x < cMapManager.ࠄ.blt)
+        if (base.VisualControl.Move.m_Position.x < cMapManager.ࠄ.blt)
         {
-            base.cqi.exw.ࠀ.x = cMapManager.ࠄ.blt;
-            base.cqi.exw.ࠀ.z = cMapManager.ࠄ.bls.z;
+            base.VisualControl.Move.m_Position.x = cMapManager.ࠄ.blt;
+            base.VisualControl.Move.m_Position.z = cMapManager.ࠄ.bls.z;
         }
-        else if (cMapManager.ࠄ.ࡣ < base.cqi.exw.ࠀ.x)
+        else if (cMapManager.ࠄ.ࡣ < base.VisualControl.Move.m_Position.x)
         {
-            base.cqi.exw.ࠀ.x = cMapManager.ࠄ.ࡣ;
-            base.cqi.exw.ࠀ.z = cMapManager.ࠄ.bls.z;
+            base.VisualControl.Move.m_Position.x = cMapManager.ࠄ.ࡣ;
+            base.VisualControl.Move.m_Position.z = cMapManager.ࠄ.bls.z;
         }
         this.RecoverHP();
     }
@@ -634,33 +634,33 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     private void RecoverHP()
     {
-        if (base.cqi.exs.ࠏ)
+        if (base.VisualControl.PlayerInfo.ࠏ)
         {
             return;
         }
-        if (0f == base.cqi.exs.bff)
+        if (0f == base.VisualControl.PlayerInfo.HP_R)
         {
             return;
         }
-        if (base.cqi.exs.bfd == base.cqi.exs.bfc)
+        if (base.VisualControl.PlayerInfo.bfd == base.VisualControl.PlayerInfo.CUR_HP)
         {
             this.lastRecoverTime = Time.time;
         }
         else if (this.lastRecoverTime + 10f < Time.time)
         {
             this.lastRecoverTime = Time.time;
-            base.cqi.exs.bfc += base.cqi.exs.bff;
-            if (base.cqi.exs.bfd < base.cqi.exs.bfc)
+            base.VisualControl.PlayerInfo.CUR_HP += base.VisualControl.PlayerInfo.HP_R;
+            if (base.VisualControl.PlayerInfo.bfd < base.VisualControl.PlayerInfo.CUR_HP)
             {
-                base.cqi.exs.bfc = base.cqi.exs.bfd;
+                base.VisualControl.PlayerInfo.CUR_HP = base.VisualControl.PlayerInfo.bfd;
             }
             CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
-            cUIManager.UpdateHPBarLabel(base.cqi, 0f);
+            cUIManager.UpdateHPBarLabel(base.VisualControl, 0f);
             // The blood effect updates only when the heal crosses from at or below 30 % to above
             // 30 %.
-            if (base.cqi.exn == CSingleton<CClient>.Instance.ࠤ.bfq && (base.cqi.exs.bfc - base.cqi.exs.bff) / (float)base.cqi.exr.bfd * 100f <= 30f && base.cqi.exs.bfc / (float)base.cqi.exr.bfd * 100f > 30f)
+            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq && (base.VisualControl.PlayerInfo.CUR_HP - base.VisualControl.PlayerInfo.HP_R) / (float)base.VisualControl.UnitInfo.bfd * 100f <= 30f && base.VisualControl.PlayerInfo.CUR_HP / (float)base.VisualControl.UnitInfo.bfd * 100f > 30f)
             {
-                cUIManager.UpdateFXBlood(base.cqi);
+                cUIManager.UpdateFXBlood(base.VisualControl);
             }
         }
     }
@@ -670,12 +670,12 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     private void InitIK()
     {
-        if (base.cqi.exn != CSingleton<CClient>.Instance.ࠤ.bfq)
+        if (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.ࠤ.bfq)
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Copy(this.ࢨ.position);
-        if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && base.cqi.exn != CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
+        CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Copy(this.tMe.position);
+        if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
         {
             CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.ࡒ.f -= 12f;
         }
@@ -698,7 +698,7 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     private void BeginSkill()
     {
-        CPlayerSkill havePlayerSkill = base.cqi.exs.GetHavePlayerSkill(base.cqi.exs.cxg);
+        CPlayerSkill havePlayerSkill = base.VisualControl.PlayerInfo.GetHavePlayerSkill(base.VisualControl.PlayerInfo.m_UseSkillIndex);
         if (havePlayerSkill == null)
         {
             return;
@@ -706,18 +706,18 @@ public class CAnimatorUser : CAnimatorController {
         CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
         cUIManager.evt.ActiveUI("aim_round", false, true);
         cUIManager.evt.ActiveUI("aim_point", false, true);
-        if (base.cqi.eya != null && !base.cqi.CanAimTarget(base.cqi.eya))
+        if (base.VisualControl.cOtherAttackUnit != null && !base.VisualControl.CanAimTarget(base.VisualControl.cOtherAttackUnit))
         {
-            base.cqi.eya = null;
+            base.VisualControl.cOtherAttackUnit = null;
         }
         switch (havePlayerSkill.exc.ࡩ)
         {
             case stSkillInfo.e_Target.follow:
-                if (base.cqi.eya != null)
+                if (base.VisualControl.cOtherAttackUnit != null)
                 {
                     // The offset approximates the bow's origin over the unit position. Angles
                     // above 180 are wrapped to negative so the camera gets signed pitch and yaw.
-                    Vector3 vector = base.cqi.eya.eyb - base.cqi.exw.ࠀ - new Vector3(0.5f, 1.3f, 0f);
+                    Vector3 vector = base.VisualControl.cOtherAttackUnit.v3OffsetOrgBoundCenter - base.VisualControl.Move.m_Position - new Vector3(0.5f, 1.3f, 0f);
                     if (Vector3.zero != vector)
                     {
                         vector = Quaternion.LookRotation(vector).eulerAngles;
@@ -732,23 +732,23 @@ public class CAnimatorUser : CAnimatorController {
                         CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                         cCameraManager.clu.Reset(vector.y, vector.x, 90f);
                     }
-                    base.gameObject.transform.LookAt(base.cqi.eya.eyb);
+                    base.gameObject.transform.LookAt(base.VisualControl.cOtherAttackUnit.v3OffsetOrgBoundCenter);
                 }
                 else
                 {
-                    base.gameObject.transform.LookAt(base.cqi.ࡑ);
+                    base.gameObject.transform.LookAt(base.VisualControl.v3PlayersVec);
                 }
                 break;
             case stSkillInfo.e_Target.front:
                 {
                     CCameraManager cCameraManager2 = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                     cCameraManager2.clu.ResetY(0f, 90f);
-                    base.gameObject.transform.LookAt(base.cqi.ࡑ);
+                    base.gameObject.transform.LookAt(base.VisualControl.v3PlayersVec);
                     break;
                 }
             default:
                 {
-                    base.gameObject.transform.LookAt(base.cqi.ࡑ);
+                    base.gameObject.transform.LookAt(base.VisualControl.v3PlayersVec);
                     break;
                 }
         }
@@ -758,7 +758,7 @@ public class CAnimatorUser : CAnimatorController {
             cMapManager.PauseAllMonster(true, true);
         }
         Time.timeScale = havePlayerSkill.exc.bme;
-        base.cqi.EnableAllCollision(false);
+        base.VisualControl.EnableAllCollision(false);
     }
     /// <summary>
     /// Reverses BeginSkill and grants 0.03 s of body-hit protection as collisions come back.
@@ -768,9 +768,9 @@ public class CAnimatorUser : CAnimatorController {
         CMapManager cMapManager = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
         cMapManager.ContinueAllMonster(true);
         Time.timeScale = 1f;
-        base.cqi.EnableOnOneHitCollision(CCollisionProcess.e_CollisionPart.BODY);
-        base.cqi.exs.bfi = Time.time + 0.03f;
-        base.cqi.exr.bfg = false;
+        base.VisualControl.EnableOnOneHitCollision(CCollisionProcess.e_CollisionPart.BODY);
+        base.VisualControl.PlayerInfo.bfi = Time.time + 0.03f;
+        base.VisualControl.UnitInfo.bfg = false;
     }
     private void BeginShot()
     {
@@ -784,7 +784,7 @@ public class CAnimatorUser : CAnimatorController {
         CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
         CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
         // The ring tween stops only when no full-aim skill shot is being kept.
-        if (255 == base.cqi.exs.cxg || base.cqi.ࣉ < 1f)
+        if (255 == base.VisualControl.PlayerInfo.m_UseSkillIndex || base.VisualControl.ࣉ < 1f)
         {
             cUIManager.evt.EnableSelfTweener("aim_round", false);
         }
@@ -798,7 +798,7 @@ public class CAnimatorUser : CAnimatorController {
         base.SetAnimSubState(0f);
         this.SetAimPercent(0f);
         // Faces the character straight along +z after aiming.
-        base.gameObject.transform.LookAt(base.cqi.exw.ࠀ + Vector3.forward);
+        base.gameObject.transform.LookAt(base.VisualControl.Move.m_Position + Vector3.forward);
         cCameraManager.ResetAimTarget();
     }
     public void ResetOutLineMonster()
@@ -811,10 +811,10 @@ public class CAnimatorUser : CAnimatorController {
             CUnit cUnit = this.outlinedTargets[key];
             if (cUnit != null)
             {
-                cVisualManager.RestoreShader(cUnit.exo);
-                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.exs != null && cUnit.exs.cwu != null)
+                cVisualManager.RestoreShader(cUnit.iModelShaderLayer);
+                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.PlayerInfo != null && cUnit.PlayerInfo.m_PetInfo != null)
                 {
-                    cVisualManager.RestoreShader(cUnit.exs.cwu.ࢮ);
+                    cVisualManager.RestoreShader(cUnit.PlayerInfo.m_PetInfo.m_ActiveIndex);
                 }
                 cUnit.EnableWeekPoint(false);
             }
@@ -834,7 +834,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             return;
         }
-        if (Time.time < base.cqi.exr.bfi)
+        if (Time.time < base.VisualControl.UnitInfo.bfi)
         {
             this.blinkTimer += Time.deltaTime;
             if (0.04f < this.blinkTimer)
@@ -843,12 +843,12 @@ public class CAnimatorUser : CAnimatorController {
                 if (!this.blinkTransparent)
                 {
                     CVisualManager cVisualManager = (CVisualManager)this.Manager(CManager.EManagerID.MI_START_INIT);
-                    cVisualManager.SetSkinnedMeshTextureAlpha(base.cqi.exo, "_Color", 0.55f);
+                    cVisualManager.SetSkinnedMeshTextureAlpha(base.VisualControl.iModelShaderLayer, "_Color", 0.55f);
                 }
                 else
                 {
                     CVisualManager cVisualManager2 = (CVisualManager)this.Manager(CManager.EManagerID.MI_START_INIT);
-                    cVisualManager2.SetSkinnedMeshTextureAlpha(base.cqi.exo, "_Color", 1f);
+                    cVisualManager2.SetSkinnedMeshTextureAlpha(base.VisualControl.iModelShaderLayer, "_Color", 1f);
                 }
                 this.blinkTransparent = !this.blinkTransparent;
             }
@@ -857,7 +857,7 @@ public class CAnimatorUser : CAnimatorController {
         else if (!this.colorRestored)
         {
             CVisualManager cVisualManager3 = (CVisualManager)this.Manager(CManager.EManagerID.MI_START_INIT);
-            cVisualManager3.SetSkinnedMeshTextureAlpha(base.cqi.exo, "_Color", 1f);
+            cVisualManager3.SetSkinnedMeshTextureAlpha(base.VisualControl.iModelShaderLayer, "_Color", 1f);
             this.colorRestored = true;
         }
     }

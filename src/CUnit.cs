@@ -242,7 +242,7 @@ public class CUnit
             if (MonsterInfo == null)
                 return new stCardInfo();
 
-            return MonsterInfo.stMonsterCardInfo;
+            return MonsterInfo.CharInfo;
         }
     }
 
@@ -311,7 +311,7 @@ public class CUnit
     {
         get
         {
-            return Move.CurPos + m_v3OffsetOrgBoundCenter;      // 현재 포지션 + bound 오프셋
+            return Move.m_Position + m_v3OffsetOrgBoundCenter;      // 현재 포지션 + bound 오프셋
         }
     }
 
@@ -365,12 +365,12 @@ public class CUnit
 
     public CAnimatorController.e_State AnimCurState
     {
-        get{ return m_cAnimatorController == null ? CAnimatorController.e_State.None : m_cAnimatorController.AnimCurState; }
+        get{ return m_cAnimatorController == null ? CAnimatorController.e_State.None : m_cAnimatorController.AnimState; }
     }
 
     public CAnimatorController.e_State AnimForceState
     {
-        get { return m_cAnimatorController == null ? CAnimatorController.e_State.None : m_cAnimatorController.AnimForceState; }
+        get { return m_cAnimatorController == null ? CAnimatorController.e_State.None : m_cAnimatorController.AnimOldState; }
     }
 
     public List<CCollisionProcess> CollisionProcess
@@ -447,7 +447,7 @@ public class CUnit
             Vector3 v3Total = vMax - vMin;
             v3Total /= 2.0f;
 
-            m_v3OffsetOrgBoundCenter = (vMin + v3Total) - Move.CurPos; // 중간위치를 현재 포지션의 오프셋으로 구함
+            m_v3OffsetOrgBoundCenter = (vMin + v3Total) - Move.m_Position; // 중간위치를 현재 포지션의 오프셋으로 구함
 
             m_fContainBoundRadius = v3Total.magnitude;
         }
@@ -568,7 +568,7 @@ public class CUnit
         CCameraManager cCameraMgr  = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
         List<CCollisionProcess> AllCollisionProcesses = new List<CCollisionProcess>();
 
-        CCollisionProcess[] cCollisions = Visual.m_gModel.GetComponentsInChildren<CCollisionProcess>(true);
+        CCollisionProcess[] cCollisions = Visual.cGameObj.GetComponentsInChildren<CCollisionProcess>(true);
         AllCollisionProcesses.AddRange(cCollisions.ToArray());
 
         if (UnitType == e_UnitType.user)
@@ -583,7 +583,7 @@ public class CUnit
                 }
 
                 // user 자신의 pet 부분도 추가한다
-                cCollisions = PlayerInfo.SummonPet.Visual.m_gModel.GetComponentsInChildren<CCollisionProcess>(true);
+                cCollisions = PlayerInfo.m_PetInfo.m_PetModel.cGameObj.GetComponentsInChildren<CCollisionProcess>(true);
                 for (int iIndex = 0; iIndex < cCollisions.Length; iIndex++)
                 {
                     cCollisions[iIndex].COLLISION_PART = CCollisionProcess.e_CollisionPart.BODY;
@@ -717,8 +717,8 @@ public class CUnit
         // user의 경우 펫 액션이 독립적으로 동작해야한다.
         if ((CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user))
         {
-            PlayerInfo.SummonPet.fMagnification = fMagnification;
-            PlayerInfo.SummonPet.ResetAnimSpeed();
+            PlayerInfo.m_PetInfo.m_iSpeed = fMagnification;
+            PlayerInfo.m_PetInfo.ResetAnimSpeed();
         }
     }
 
@@ -754,7 +754,7 @@ public class CUnit
         if (Visual == null)
             return Quaternion.identity;
 
-        if (Visual.m_gModel == null)
+        if (Visual.cGameObj == null)
             return Quaternion.identity;
 
         if ((v3Dst - v3Src) == Vector3.zero)
@@ -763,9 +763,9 @@ public class CUnit
         Quaternion qTgtRot = Quaternion.LookRotation(v3Dst - v3Src);
         Vector3 v3Rot      = qTgtRot.eulerAngles;
         v3Rot.x            = v3Rot.z = 0.0f;
-        Visual.m_gModel.transform.rotation = Quaternion.Euler(v3Rot);
+        Visual.cGameObj.transform.rotation = Quaternion.Euler(v3Rot);
 
-        return Visual.m_gModel.transform.rotation;
+        return Visual.cGameObj.transform.rotation;
     }
 
     public float GetStoppingDistance()
@@ -919,7 +919,7 @@ public class CUnit
         if (m_cUnitInfo.m_bDead)
             return;
 
-        if (PlayerInfo.m_shCurrentHP <= 0)
+        if (PlayerInfo.CUR_HP <= 0)
             return;
 
         switch (AnimCurState)
@@ -940,7 +940,7 @@ public class CUnit
                             if (cMySkill != null)
                             {
                                 CSkillControl cSkillControl          = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
-                                stSkillInfo sSkill                   = cSkillControl.GetSkillInfo(cMySkill.iSkillID);
+                                stSkillInfo sSkill                   = cSkillControl.GetSkillInfo(cMySkill.m_iSkillID);
 
                                 fDuration = sSkill.f_mss_duration;
                             }
@@ -968,7 +968,7 @@ public class CUnit
         if (m_cUnitInfo.m_bDead)
             return;
 
-        if (PlayerInfo.m_shCurrentHP <= 0)
+        if (PlayerInfo.CUR_HP <= 0)
             return;
 
         // The local player can only shoot after AttackReady has set m_ShootReady, and the shot
@@ -994,7 +994,7 @@ public class CUnit
                             if (cMySkill != null)
                             {
                                 CSkillControl cSkillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
-                                stSkillInfo sSkill = cSkillControl.GetSkillInfo(cMySkill.iSkillID);
+                                stSkillInfo sSkill = cSkillControl.GetSkillInfo(cMySkill.m_iSkillID);
 
                                 cCameraMgr.m_cPlayerSoliderAnimController.SetAnimState(CAnimatorController.e_State.AttackShoot);
                                 cCameraMgr.m_cPlayerSoliderAnimController.SetAnimSubState(sSkill.f_mss_duration);
@@ -1016,7 +1016,7 @@ public class CUnit
 
     public void CancelAttack()
     {
-        if (UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || m_cUnitInfo.m_bDead || PlayerInfo.m_shCurrentHP <= 0)
+        if (UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || m_cUnitInfo.m_bDead || PlayerInfo.CUR_HP <= 0)
             return;
 
         switch (AnimForceState)
@@ -1052,10 +1052,10 @@ public class CUnit
 
     public void CancelPlayerSkill()
     {
-        if (AnimatorController == null || UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || PlayerInfo.m_shCurrentHP <= 0)
+        if (AnimatorController == null || UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || PlayerInfo.CUR_HP <= 0)
             return;
 
-        CPlayerSkill cPlayerSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_iCurrentOnSkillIndex);
+        CPlayerSkill cPlayerSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_UseSkillIndex);
         if (cPlayerSkill == null)
             return;
 
@@ -1079,7 +1079,7 @@ public class CUnit
     /// </summary>
     public bool Roll(float fDir)
     {
-        if (AnimatorController == null || m_cUnitInfo == null || m_cUnitInfo.m_bDead || m_cUnitInfo.m_bCaptured || m_cUnitInfo.m_bBertha || PlayerInfo.m_shCurrentHP <= 0)
+        if (AnimatorController == null || m_cUnitInfo == null || m_cUnitInfo.m_bDead || m_cUnitInfo.m_bCaptured || m_cUnitInfo.m_bBertha || PlayerInfo.CUR_HP <= 0)
             return false;
 
         switch (AnimCurState)
@@ -1145,7 +1145,7 @@ public class CUnit
     /// </summary>
     public void KnockDown(Vector3 dir, float limitTime, float factor)
     {
-        if ((NavMeshAgentController == null) || !NavMeshAgentController.enabled || MonsterInfo == null || (MonsterInfo.stMonsterCardInfo.f_mst_ArrowHit == 0))
+        if ((NavMeshAgentController == null) || !NavMeshAgentController.enabled || MonsterInfo == null || (MonsterInfo.CharInfo.f_mst_ArrowHit == 0))
             return;
 
         // limitTime is how long the hit state lasts. factor is how many seconds the unit is pushed
@@ -1168,7 +1168,7 @@ public class CUnit
     // ai thread에서 호출
     public void CalcKnockDown()
     {
-        if ((NavMeshAgentController == null) || !NavMeshAgentController.enabled || MonsterInfo == null || (MonsterInfo.stMonsterCardInfo.f_mst_ArrowHit == 0))
+        if ((NavMeshAgentController == null) || !NavMeshAgentController.enabled || MonsterInfo == null || (MonsterInfo.CharInfo.f_mst_ArrowHit == 0))
             return;
 
         if (m_fKnockDownLimit <= 0)
@@ -1248,7 +1248,7 @@ public class CUnit
 
         // OldPos must be saved before CalcKnockDown and before CurPos is read from the model,
         // because the move-speed delta below is CurPos - OldPos.
-        Move.OldPos    = Move.CurPos;
+        Move.m_OldPosition    = Move.m_Position;
         CalcKnockDown();
 
         switch (UnitType)
@@ -1257,8 +1257,8 @@ public class CUnit
             case e_UnitType.mercenary:
             case e_UnitType.Object:
                 {
-                    Move.CurRotEuler      = Visual.m_gModel.transform.rotation.eulerAngles;
-                    Move.CurPos           = Visual.m_gModel.transform.position;
+                    Move.CurRotEuler      = Visual.cGameObj.transform.rotation.eulerAngles;
+                    Move.m_Position           = Visual.cGameObj.transform.position;
 
                     //  bound 정보 계산
                     InitBound();
@@ -1284,8 +1284,8 @@ public class CUnit
                     // direction. The running total distance over the running time gives the
                     // average speed. For example, 0.1 then 0.2 units over two 0.05 s ticks average
                     // 0.3 / 0.1 = 3 units per second.
-                    m_v2MoveSpeed.x = Move.CurPos.x - Move.OldPos.x;
-                    m_v2MoveSpeed.y = Move.CurPos.z - Move.OldPos.z;
+                    m_v2MoveSpeed.x = Move.m_Position.x - Move.m_OldPosition.x;
+                    m_v2MoveSpeed.y = Move.m_Position.z - Move.m_OldPosition.z;
 
                     if(m_v2MoveSpeed != Vector2.zero)
                     {
@@ -1312,29 +1312,29 @@ public class CUnit
                 // The NavMesh height is taken only when it lies within 0.1 of the model's height.
                 // This avoids snapping the player to a different floor that the sample finds
                 // within 100 units.
-                if (NavMesh.SamplePosition(Move.CurPos, out hit, 100.0f, NavMesh.AllAreas))
+                if (NavMesh.SamplePosition(Move.m_Position, out hit, 100.0f, NavMesh.AllAreas))
                 {
-                    if (Mathf.Abs(Visual.m_gModel.transform.position.y - hit.position.y) < 0.1f)
+                    if (Mathf.Abs(Visual.cGameObj.transform.position.y - hit.position.y) < 0.1f)
                     {
-                        Move.CurPos.y = hit.position.y;
+                        Move.m_Position.y = hit.position.y;
                     }
                 }
 
                 // Users never move along z: depth is pinned to the spawn value every tick.
-                Move.CurPos.z = Move.InitPos.z;
+                Move.m_Position.z = Move.InitPos.z;
 
                 if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp)
                 {               
-                    if (CSingleton<CState>.Instance.g_eState_State == CState.E_EVENT_STATES.ESTATE_PLAYING &&
-                       CSingleton<CState>.Instance.g_eState_Event != CState.E_EVENT_STATES.ESTATE_RESULT)
-                        PlayerInfo.SummonPet.Update();
+                    if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
+                       CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
+                        PlayerInfo.m_PetInfo.Update();
                     
                     // In pvp the user follows its pet's "Dummy001" bone, and takes its speed from
                     // the pet. This is why the pet is updated first.
-                    Move.CurRotEuler           = cPosMgr.GetRotationBip(PlayerInfo.SummonPet.iModelShaderLayer, "Dummy001");
-                    Move.CurPos                = cPosMgr.GetPositionBip(PlayerInfo.SummonPet.iModelShaderLayer, "Dummy001");
-                    m_v2MoveSpeed              = PlayerInfo.SummonPet.v2MoveSpeed;
-                    m_fSpeedAverage            = PlayerInfo.SummonPet.fMoveSpeed;
+                    Move.CurRotEuler           = cPosMgr.GetRotationBip(PlayerInfo.m_PetInfo.m_ActiveIndex, "Dummy001");
+                    Move.m_Position                = cPosMgr.GetPositionBip(PlayerInfo.m_PetInfo.m_ActiveIndex, "Dummy001");
+                    m_v2MoveSpeed              = PlayerInfo.m_PetInfo.m_MoveDirection;
+                    m_fSpeedAverage            = PlayerInfo.m_PetInfo.m_fSpeed;
 
                     cPosMgr.SetRotation(iModelShaderLayer, Quaternion.Euler(Move.CurRotEuler));
                 }
@@ -1342,18 +1342,18 @@ public class CUnit
                 {
                     // Outside pvp, speed is the run input times the magnification. Direction is
                     // only the sign of DstDir.x.
-                    m_fSpeedAverage = fMagnification * Move.MoveX;
+                    m_fSpeedAverage = fMagnification * Move.m_Speed;
 
                     if (m_fSpeedAverage > 0.0f)
                     {
-                        m_v2MoveSpeed.x = Move.DstDir.x < 0 ? -1 : 1;
+                        m_v2MoveSpeed.x = Move.m_vDirection.x < 0 ? -1 : 1;
                         m_v2MoveSpeed.y = 0.0f;
                     }
                     else
                         ResetMoveSpeed();
                 }
 
-                cPosMgr.SetPosition(iModelShaderLayer, Move.CurPos);
+                cPosMgr.SetPosition(iModelShaderLayer, Move.m_Position);
                 // The bound is rebuilt after the position is written, so the bound offset is taken
                 // against this tick's CurPos.
                 InitBound();
@@ -1361,7 +1361,7 @@ public class CUnit
 
             default:
                 cPosMgr = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
-                cPosMgr.SetPosition(iModelShaderLayer, Move.CurPos);
+                cPosMgr.SetPosition(iModelShaderLayer, Move.m_Position);
                 ResetMoveSpeed();
                 InitBound();
                 break;
@@ -1407,7 +1407,7 @@ public class CUnit
 
         CMissileManager cMissileMng = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
 
-        CPlayerSkill cPlSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_iCurrentOnSkillIndex);
+        CPlayerSkill cPlSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_UseSkillIndex);
 
         stMissileInfo stMissile = cMissileMng.GetMissileInfo(cPlSkill == null ? 10000 : cPlSkill.m_stExcel.iMissile_Index);
         if (stMissile.f_mms_range <= 0.0f)
@@ -1448,7 +1448,7 @@ public class CUnit
             return true;
 
         // 목표물의 위치가 우리와 같은 쪽 라인에 속하지 않는 경우
-        if (a.Move.CurPos.z < 5.0f)
+        if (a.Move.m_Position.z < 5.0f)
             return false;
 
         return true;
@@ -1462,9 +1462,9 @@ public class CUnit
         // Besides the unit's own shader, the pvp pet's shader is restored, both multipliers return
         // to 1, and shader and speed triggers are removed.
         if ((CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user)
-            && (PlayerInfo != null) && (PlayerInfo.SummonPet != null))
+            && (PlayerInfo != null) && (PlayerInfo.m_PetInfo != null))
         {
-            cVisualMgr.RestoreShader(PlayerInfo.SummonPet.iModelShaderLayer);
+            cVisualMgr.RestoreShader(PlayerInfo.m_PetInfo.m_ActiveIndex);
         }
 
         cVisualMgr.RestoreShader(m_iModelShaderLayer);

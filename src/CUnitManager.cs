@@ -53,9 +53,9 @@ public class CUnitManager : CManager
     {
         for (int i = 0; i < m_listUser.Count; i++)
         {
-            GameObject.Destroy(m_listUser[i].m_markUI);
-            GameObject.Destroy(m_listUser[i].m_subMarkUI);
-            GameObject.Destroy(m_listUser[i].m_bossDangerMarkUI);
+            GameObject.Destroy(m_listUser[i].TargetMark);
+            GameObject.Destroy(m_listUser[i].TargetArrow);
+            GameObject.Destroy(m_listUser[i].DangerMark);
             m_listUser[i].OnDestroy();
             m_listUser[i] = null;
         }
@@ -83,7 +83,7 @@ public class CUnitManager : CManager
 
         // Spawning waits until the pending event state has been applied, so monsters never appear
         // in the middle of a state change.
-        if (CSingleton<CState>.Instance.eEvntState != CSingleton<CState>.Instance.eRemainEvntState)
+        if (CSingleton<CState>.Instance.curState != CSingleton<CState>.Instance.changeState)
         {
             return;
         }
@@ -95,7 +95,7 @@ public class CUnitManager : CManager
 
     private void UpdateEventState()
     {
-        switch (CSingleton<CState>.Instance.eEvntState)
+        switch (CSingleton<CState>.Instance.curState)
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
                 break;
@@ -133,10 +133,10 @@ public class CUnitManager : CManager
         CUnit userInfo = new CUnit();
         // Instance ids only increase for the lifetime of the manager and are never reused after
         // removal.
-        userInfo.m_nInstanceID = ++m_nInstanceID;
-        userInfo.eUnitType = CUnit.e_UnitType.user;
-        userInfo.m_unitInfo = user;
-        userInfo.m_pdbID = pdbID;
+        userInfo.iUnitID = ++m_nInstanceID;
+        userInfo.UnitType = CUnit.e_UnitType.user;
+        userInfo.UnitInfo = user;
+        userInfo.lUnitServerIndex = pdbID;
         userInfo.InitUnit();
         //
         Vector3 pos = mapManager.m_mapInfoCurrent.startPos;
@@ -147,7 +147,7 @@ public class CUnitManager : CManager
         // the local player uses the start position.
         if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp && pdbID != CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
         {
-            userInfo.m_bossDangerMarkUI = uiManager.CreateAttachDangerMark(userInfo, null, userInfo.m_nInstanceID.ToString());
+            userInfo.DangerMark = uiManager.CreateAttachDangerMark(userInfo, null, userInfo.iUnitID.ToString());
             uiManager.AttachTargetMark(userInfo);
 
             //
@@ -162,15 +162,15 @@ public class CUnitManager : CManager
         }
 
         //
-        userInfo.m_userVisualInfo = visualManager.AddNotUseVisual(fileStr, true, pos, Quaternion.identity);
-        userInfo.m_index = userInfo.m_userVisualInfo.nIndex;
-        userInfo.m_userVisualInfo.goRoot.name = pdbID + "c" + pgIndex;
+        userInfo.Visual = visualManager.AddNotUseVisual(fileStr, true, pos, Quaternion.identity);
+        userInfo.iModelShaderLayer = userInfo.Visual.IDVisual;
+        userInfo.Visual.cGameObj.name = pdbID + "c" + pgIndex;
 
-        userInfo.m_userVisualInfo.goRoot.transform.parent = m_rootUnit.transform;
+        userInfo.Visual.cGameObj.transform.parent = m_rootUnit.transform;
 
-        userInfo.m_animatorUser = userInfo.m_userVisualInfo.goRoot.GetComponentInChildren<CAnimatorUser>();
+        userInfo.AnimatorController = userInfo.Visual.cGameObj.GetComponentInChildren<CAnimatorUser>();
 
-        if (userInfo.m_animatorUser != null)
+        if (userInfo.AnimatorController != null)
         {
             if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
             {
@@ -181,21 +181,21 @@ public class CUnitManager : CManager
                     fileStr = "Prefabs/Animator/user_wooman_flying_R";
                 }
 
-                userInfo.m_userVisualInfo.goRoot.GetComponentInChildren<Animator>().runtimeAnimatorController = (AnimatorOverrideController)ResourceSwitcher.Load(fileStr, typeof(AnimatorOverrideController));
+                userInfo.Visual.cGameObj.GetComponentInChildren<Animator>().runtimeAnimatorController = (AnimatorOverrideController)ResourceSwitcher.Load(fileStr, typeof(AnimatorOverrideController));
             }
 
-            userInfo.m_animatorUser.SetAnimState(CAnimatorController.e_State.Idle, false, false);
-            userInfo.m_animatorUser.SetUnit(userInfo);
+            userInfo.AnimatorController.SetAnimState(CAnimatorController.e_State.Idle, false, false);
+            userInfo.AnimatorController.SetUnit(userInfo);
 
             COptionControl optionCtrl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 
             if (optionCtrl.m_eShadowType == COptionControl.e_ShadowType.Medium)
             {
-                Projector projector = (Projector)userInfo.m_userVisualInfo.goRoot.GetComponentInChildren(typeof(Projector));
+                Projector projector = (Projector)userInfo.Visual.cGameObj.GetComponentInChildren(typeof(Projector));
 
                 if (projector == null)
                 {
-                    Transform shadow = userInfo.m_userVisualInfo.goRoot.transform.FindChild("Blob Shadow Projector");
+                    Transform shadow = userInfo.Visual.cGameObj.transform.FindChild("Blob Shadow Projector");
 
                     if (shadow != null)
                         shadow.gameObject.SetActive(true);
@@ -205,10 +205,10 @@ public class CUnitManager : CManager
 
         // All position copies start at the same point, so movement and network interpolation do
         // not jump on the first frame.
-        userInfo.m_userVisualInfo.goRoot.transform.position = userInfo.m_infoPos.pos = userInfo.m_infoPos.objectMovePos = userInfo.m_infoPos.networkPos = pos;
-        userInfo.m_infoPos.objectMoveRot = Vector3.zero;
+        userInfo.Visual.cGameObj.transform.position = userInfo.Move.m_Position = userInfo.Move.InitPos = userInfo.Move.networkPos = pos;
+        userInfo.Move.CurRotEuler = Vector3.zero;
 
-        userInfo.m_userVisualInfo.goRoot.transform.rotation = Quaternion.identity;
+        userInfo.Visual.cGameObj.transform.rotation = Quaternion.identity;
 
         m_listUser.Add(userInfo);
 
@@ -218,9 +218,9 @@ public class CUnitManager : CManager
         {
             CPetInfo pet = new CPetInfo();
             pet.m_nLandID = m_nLandID;
-            userInfo.m_userInfo.m_PetInfo = pet;
+            userInfo.PlayerInfo.m_PetInfo = pet;
 
-            CItem item = userInfo.m_csCardInfo.m_cpCard.GetItemParts(CItemInfo.e_Part.pet);
+            CItem item = userInfo.cUser.User_Info.GetItemParts(CItemInfo.e_Part.pet);
 
             //
             float fScale = 0.75f;
@@ -237,32 +237,32 @@ public class CUnitManager : CManager
                     fScale = ((CItemInfoPet)item.m_info).m_fScale;
             }
 
-            pet.m_pvInfo = visualManager.AddNotUseVisual(fileStrPet, true, pos, Quaternion.Euler(new Vector3(0f, 90f, 0f)));
+            pet.m_PetModel = visualManager.AddNotUseVisual(fileStrPet, true, pos, Quaternion.Euler(new Vector3(0f, 90f, 0f)));
             pet.m_bMyPet = CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID == pdbID ? true : false;
 
 
-            pet.m_pvInfo.goRoot.name = "pet:" + pdbID + "c" + pgIndex;
+            pet.m_PetModel.cGameObj.name = "pet:" + pdbID + "c" + pgIndex;
             pet.m_goFollowPoint = pos;
             pet.m_vCurrentPos = pos;
-            pet.m_nPetIndex = pet.m_pvInfo.nIndex;
+            pet.m_ActiveIndex = pet.m_PetModel.IDVisual;
             
-            pet.m_pvInfo.goRoot.transform.localScale = pet.m_pvInfo.vScale * fScale;
-            pet.m_pvInfo.goRoot.transform.parent = m_rootUnit.transform;
-            pet.m_petAnimator = pet.m_pvInfo.goRoot.GetComponentInChildren<CAnimatorPet>();
+            pet.m_PetModel.cGameObj.transform.localScale = pet.m_PetModel.originalScale * fScale;
+            pet.m_PetModel.cGameObj.transform.parent = m_rootUnit.transform;
+            pet.m_AnimUpdater = pet.m_PetModel.cGameObj.GetComponentInChildren<CAnimatorPet>();
 
-            if (pet.m_petAnimator != null)
+            if (pet.m_AnimUpdater != null)
             {
-                pet.m_petAnimator.SetPetInfo(pet, CAnimatorController.e_State.Walk);
+                pet.m_AnimUpdater.SetPetInfo(pet, CAnimatorController.e_State.Walk);
 
                 COptionControl optionCtrl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 
                 if (optionCtrl.m_eShadowType == COptionControl.e_ShadowType.Medium)
                 {
-                    Projector projector = (Projector)pet.m_pvInfo.goRoot.GetComponentInChildren(typeof(Projector));
+                    Projector projector = (Projector)pet.m_PetModel.cGameObj.GetComponentInChildren(typeof(Projector));
 
                     if (projector == null)
                     {
-                        Transform shadow = pet.m_pvInfo.goRoot.transform.FindChild("Blob Shadow Projector");
+                        Transform shadow = pet.m_PetModel.cGameObj.transform.FindChild("Blob Shadow Projector");
 
                         if (shadow != null)
                         {
@@ -279,10 +279,10 @@ public class CUnitManager : CManager
             
             // In PvP the player is placed on the pet's bone, named as it is in the pet model, so
             // the rider is positioned and rotated from the pet.
-            userInfo.m_infoPos.objectMoveRot = visualManager.GetRotationBip(userInfo.m_userInfo.m_PetInfo.m_nPetIndex, "Dummy001");
-            userInfo.m_infoPos.pos = visualManager.GetPositionBip(userInfo.m_userInfo.m_PetInfo.m_nPetIndex, "Dummy001");
-            visualManager.SetRotation(userInfo.m_index, Quaternion.Euler(userInfo.m_infoPos.objectMoveRot));
-            visualManager.SetPosition(userInfo.m_index, userInfo.m_infoPos.pos);
+            userInfo.Move.CurRotEuler = visualManager.GetRotationBip(userInfo.PlayerInfo.m_PetInfo.m_ActiveIndex, "Dummy001");
+            userInfo.Move.m_Position = visualManager.GetPositionBip(userInfo.PlayerInfo.m_PetInfo.m_ActiveIndex, "Dummy001");
+            visualManager.SetRotation(userInfo.iModelShaderLayer, Quaternion.Euler(userInfo.Move.CurRotEuler));
+            visualManager.SetPosition(userInfo.iModelShaderLayer, userInfo.Move.m_Position);
         }
 
         userInfo.InitCollision();
@@ -352,12 +352,12 @@ public class CUnitManager : CManager
             {
                 case CMapAction.e_Action.createMonster:
                     CMapActCreateMonster mapActCreateMonster = (CMapActCreateMonster)mapAction;
-                    mapActCreateMonster.SetSaveUnit(createMonster.m_nInstanceID);
+                    mapActCreateMonster.SetSaveUnit(createMonster.iUnitID);
                     break;
 
                 case CMapAction.e_Action.waveInvoke:
                     CMapActWaveInvoke mapActWaveInvoke = (CMapActWaveInvoke)mapAction;
-                    mapActWaveInvoke.SetSaveUnit(createMonster.m_nInstanceID, csMonsterCreateMonster.pgIndex);
+                    mapActWaveInvoke.SetSaveUnit(createMonster.iUnitID, csMonsterCreateMonster.pgIndex);
                     break;
             }
         }
@@ -419,23 +419,23 @@ public class CUnitManager : CManager
         // Monsters get the next shared instance id, and it doubles as their pdbID. Player pdbIDs
         // come from the server, so the two ranges can overlap. FindUserUnit therefore also checks
         // the unit type.
-        monsterInfo.m_nInstanceID = ++m_nInstanceID;
-        monsterInfo.m_pdbID = monsterInfo.m_nInstanceID;
+        monsterInfo.iUnitID = ++m_nInstanceID;
+        monsterInfo.lUnitServerIndex = monsterInfo.iUnitID;
 
-        switch (mosterInfo.m_cpCard.eType)
+        switch (mosterInfo.CharInfo.eType)
         {
             case stCardInfo.e_Type.monster:
-                monsterInfo.eUnitType = CUnit.e_UnitType.monster;
+                monsterInfo.UnitType = CUnit.e_UnitType.monster;
                 break;
             case stCardInfo.e_Type.mercenary:
-                monsterInfo.eUnitType = CUnit.e_UnitType.mercenary;
+                monsterInfo.UnitType = CUnit.e_UnitType.mercenary;
                 break;
             case stCardInfo.e_Type.Object:
-                monsterInfo.eUnitType = CUnit.e_UnitType.Object;
+                monsterInfo.UnitType = CUnit.e_UnitType.Object;
                 break;
         }
 
-        monsterInfo.m_unitInfo = mosterInfo;
+        monsterInfo.UnitInfo = mosterInfo;
         monsterInfo.InitUnit();
 
         Vector3 pos = listMapRegen[0].pos;
@@ -451,7 +451,7 @@ public class CUnitManager : CManager
 
         // Monsters face the world origin by default. A nonzero rotation on the regen point
         // overrides this for every unit type.
-        if (monsterInfo.eUnitType == CUnit.e_UnitType.monster)
+        if (monsterInfo.UnitType == CUnit.e_UnitType.monster)
             rot.SetLookRotation(Vector3.zero - pos);
 
         if (listMapRegen[0].rot != Vector3.zero)
@@ -459,11 +459,11 @@ public class CUnitManager : CManager
             rot = Quaternion.Euler(listMapRegen[0].rot);
         }
 
-        monsterInfo.m_userVisualInfo = visualManager.AddNotUseVisual(monsterInfo.m_cpCard.fileCharacter, true, pos, rot);
-        monsterInfo.m_index = monsterInfo.m_userVisualInfo.nIndex;
+        monsterInfo.Visual = visualManager.AddNotUseVisual(monsterInfo.ExcelInfo.fileCharacter, true, pos, rot);
+        monsterInfo.iModelShaderLayer = monsterInfo.Visual.IDVisual;
 
-        monsterInfo.m_userVisualInfo.goRoot.name = monsterInfo.m_nInstanceID + " : " + monsterInfo.m_userVisualInfo.goRoot.name;
-        monsterInfo.m_userVisualInfo.goRoot.transform.parent = m_rootUnit.transform;
+        monsterInfo.Visual.cGameObj.name = monsterInfo.iUnitID + " : " + monsterInfo.Visual.cGameObj.name;
+        monsterInfo.Visual.cGameObj.transform.parent = m_rootUnit.transform;
 
         if (listMapRegen[0].effect != null)
         {
@@ -471,22 +471,22 @@ public class CUnitManager : CManager
             {
                 string strPath = "Prefabs/";
                 GameObject goEffect = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load(strPath + listMapRegen[0].effect));
-                goEffect.transform.parent = monsterInfo.m_userVisualInfo.goRoot.transform;
+                goEffect.transform.parent = monsterInfo.Visual.cGameObj.transform;
                 goEffect.transform.localPosition = Vector3.zero;
                 uiManager.m_uiRoot.StartCoroutine(uiManager.m_uiRoot.DelayRemoveEffect(2.0f, goEffect));
             }
         }
         //
-        monsterInfo.m_animatorUser = monsterInfo.m_userVisualInfo.goRoot.GetComponentInChildren<CAnimatorController>();
-        monsterInfo.m_navMeshAgent = monsterInfo.m_userVisualInfo.goRoot.GetComponentInChildren<NavMeshAgent>();
+        monsterInfo.AnimatorController = monsterInfo.Visual.cGameObj.GetComponentInChildren<CAnimatorController>();
+        monsterInfo.NavMeshAgentController = monsterInfo.Visual.cGameObj.GetComponentInChildren<NavMeshAgent>();
 
-        if (monsterInfo.m_animatorUser != null)
+        if (monsterInfo.AnimatorController != null)
         {
-            monsterInfo.m_animatorUser.SetUnit(monsterInfo);
-            monsterInfo.m_animatorUser.SetAnimState(CAnimatorController.e_State.Idle, false, false);
-            monsterInfo.m_monsterInfo.m_bInit = true;
-            monsterInfo.m_monsterInfo.m_OrignalPosition = pos;
-            monsterInfo.m_monsterInfo.m_fRotationSetting = rot.eulerAngles;
+            monsterInfo.AnimatorController.SetUnit(monsterInfo);
+            monsterInfo.AnimatorController.SetAnimState(CAnimatorController.e_State.Idle, false, false);
+            monsterInfo.MonsterInfo.m_bInit = true;
+            monsterInfo.MonsterInfo.m_OrignalPosition = pos;
+            monsterInfo.MonsterInfo.m_fRotationSetting = rot.eulerAngles;
 
             monsterInfo.AnimatorMonsterStart();
 
@@ -494,19 +494,19 @@ public class CUnitManager : CManager
 
             if (optionCtrl.m_eShadowType == COptionControl.e_ShadowType.Medium)
             {
-                Projector projector = (Projector)monsterInfo.m_userVisualInfo.goRoot.GetComponentInChildren(typeof(Projector));
+                Projector projector = (Projector)monsterInfo.Visual.cGameObj.GetComponentInChildren(typeof(Projector));
 
                 if (projector == null)
                 {
                     GameObject goPrefab = (GameObject)ResourceSwitcher.Load("Prefabs/FX/Blob Shadow Projector", typeof(GameObject));
                     GameObject shadow = (GameObject)GameObject.Instantiate(goPrefab);
-                    shadow.transform.parent = monsterInfo.m_userVisualInfo.goRoot.transform;
+                    shadow.transform.parent = monsterInfo.Visual.cGameObj.transform;
                     shadow.transform.localPosition = new Vector3(0, 0.4f, 0);
 
-                    if (monsterInfo.m_cpCard.fShadowSize != 0f)
+                    if (monsterInfo.ExcelInfo.fShadowSize != 0f)
                     {
                         projector = (Projector)shadow.GetComponent(typeof(Projector));
-                        projector.orthographicSize = monsterInfo.m_cpCard.fShadowSize;
+                        projector.orthographicSize = monsterInfo.ExcelInfo.fShadowSize;
                     }
                 }
             }
@@ -514,31 +514,31 @@ public class CUnitManager : CManager
 
         monsterInfo.InitCollision();
 
-        monsterInfo.m_userVisualInfo.goRoot.transform.localScale = monsterInfo.m_userVisualInfo.vScale;
+        monsterInfo.Visual.cGameObj.transform.localScale = monsterInfo.Visual.originalScale;
 
         // fShadowSize is used both as the blob shadow size and as a scale multiplier for the whole
         // model.
-        if (monsterInfo.m_cpCard.fShadowSize != 0f)
+        if (monsterInfo.ExcelInfo.fShadowSize != 0f)
         {
-            monsterInfo.m_userVisualInfo.goRoot.transform.localScale = monsterInfo.m_userVisualInfo.vScale * monsterInfo.m_cpCard.fShadowSize;
+            monsterInfo.Visual.cGameObj.transform.localScale = monsterInfo.Visual.originalScale * monsterInfo.ExcelInfo.fShadowSize;
         }
 
-        monsterInfo.m_userVisualInfo.goRoot.transform.position = monsterInfo.m_infoPos.pos = monsterInfo.m_infoPos.objectMovePos = pos;
-        monsterInfo.m_userVisualInfo.goRoot.transform.rotation = rot;              
+        monsterInfo.Visual.cGameObj.transform.position = monsterInfo.Move.m_Position = monsterInfo.Move.InitPos = pos;
+        monsterInfo.Visual.cGameObj.transform.rotation = rot;              
         //
 
         m_listUser.Add(monsterInfo);
 
 
         //
-        monsterInfo.m_bossDangerMarkUI = uiManager.CreateAttachDangerMark(monsterInfo, null, monsterInfo.m_nInstanceID.ToString());
+        monsterInfo.DangerMark = uiManager.CreateAttachDangerMark(monsterInfo, null, monsterInfo.iUnitID.ToString());
 
         uiManager.AttachTargetMark(monsterInfo);
         //
 
         //
-        visualManager.RestoreMonsterPartTexture(monsterInfo.m_index);
-        visualManager.SetMonsterPartTexture(monsterInfo.m_index, monsterInfo.m_cpCard.shaderTexturelist);
+        visualManager.RestoreMonsterPartTexture(monsterInfo.iModelShaderLayer);
+        visualManager.SetMonsterPartTexture(monsterInfo.iModelShaderLayer, monsterInfo.ExcelInfo.shaderTexturelist);
         mosterInfo.SetMoveAI(listMapRegen);
         mosterInfo.ClearMonsterSkill();
 
@@ -550,19 +550,19 @@ public class CUnitManager : CManager
         CreateAfterUseSkill(monsterInfo);
 
         // The monster starts fully transparent and fades in over 1 s through a trigger.
-        visualManager.SetSkinnedMeshTextureAlpha(monsterInfo.m_index, "_Color", 0f);
+        visualManager.SetSkinnedMeshTextureAlpha(monsterInfo.iModelShaderLayer, "_Color", 0f);
 
         CTriggerManager triManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
 
-        triManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeIn(Time.time, 1f, monsterInfo.m_index, "_Color"));
+        triManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeIn(Time.time, 1f, monsterInfo.iModelShaderLayer, "_Color"));
 
-        if (monsterInfo.m_cpCard.eGrade == stCardInfo.e_Grade.boss)
+        if (monsterInfo.ExcelInfo.eGrade == stCardInfo.e_Grade.boss)
         {
             uiManager.AddBossHP(monsterInfo);
 
             CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
 
-            CCameraManager.stBossApper bossApper = cameraManager.GetBossAppear(monsterInfo.m_cpCard.nCardID);
+            CCameraManager.stBossApper bossApper = cameraManager.GetBossAppear(monsterInfo.ExcelInfo.nCardID);
 
             // 등장 연출
             if (bossApper.nIs != 0)
@@ -571,13 +571,13 @@ public class CUnitManager : CManager
                 // boss-appear event state for fPlayTime seconds.
                 for (int i = 0; i < m_listUser.Count; i++)
                 {
-                    if (m_listUser[i].eUnitType == CUnit.e_UnitType.user) // 전체 플레이어에게 idle 처리 함
+                    if (m_listUser[i].UnitType == CUnit.e_UnitType.user) // 전체 플레이어에게 idle 처리 함
                     {
                         m_listUser[i].SetAnimState(CAnimatorController.e_State.Idle, true, false);
                     }
                 }
 
-                cameraManager.SelectBossApeear(monsterInfo.m_cpCard.nCardID, monsterInfo.m_nInstanceID);
+                cameraManager.SelectBossApeear(monsterInfo.ExcelInfo.nCardID, monsterInfo.iUnitID);
 
                 CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_BOSS_APPEAR);
                 CSingleton<CState>.Instance.AddEventStateChangeTime(bossApper.fPlayTime, true);               
@@ -591,7 +591,7 @@ public class CUnitManager : CManager
     {
         for (int i = 0; i < m_listUser.Count; i++)
         {
-            if (m_listUser[i].m_nInstanceID == nInstanceID)
+            if (m_listUser[i].iUnitID == nInstanceID)
             {
                 return m_listUser[i];
             }
@@ -603,7 +603,7 @@ public class CUnitManager : CManager
     {
         for (int i = 0; i < m_listUser.Count; i++)
         {
-            if (m_listUser[i].eUnitType == CUnit.e_UnitType.user && m_listUser[i].m_pdbID == pdbID)
+            if (m_listUser[i].UnitType == CUnit.e_UnitType.user && m_listUser[i].lUnitServerIndex == pdbID)
                 return m_listUser[i];
         }
 
@@ -614,7 +614,7 @@ public class CUnitManager : CManager
     {
         for (int i = 0; i < m_listUser.Count; i++)
         {
-            if (m_listUser[i].eUnitType == CUnit.e_UnitType.user && m_listUser[i].m_pdbID != pdbID)
+            if (m_listUser[i].UnitType == CUnit.e_UnitType.user && m_listUser[i].lUnitServerIndex != pdbID)
                 return m_listUser[i];
         }
         
@@ -625,22 +625,22 @@ public class CUnitManager : CManager
     {
         for (int i = 0; i < m_listUser.Count; i++)
         {
-            if (m_listUser[i].eUnitType == CUnit.e_UnitType.user)
+            if (m_listUser[i].UnitType == CUnit.e_UnitType.user)
             {
                 continue;
             }
 
-            if (m_listUser[i].m_monsterInfo == null)
+            if (m_listUser[i].MonsterInfo == null)
             {
                 continue;
             }
 
-			if (m_listUser[i].m_cpCard.nCardID == 0)
+			if (m_listUser[i].ExcelInfo.nCardID == 0)
 			{
                 continue;
 			}
 
-            if (m_listUser[i].m_cpCard.nCardID == nCardID)
+            if (m_listUser[i].ExcelInfo.nCardID == nCardID)
             {
                 listCardUnit.Add(m_listUser[i]);
             }
@@ -651,7 +651,7 @@ public class CUnitManager : CManager
     {
         for (int i = 0; i < m_listUser.Count; i++)
         {
-            if (m_listUser[i].m_index == id)
+            if (m_listUser[i].iModelShaderLayer == id)
             {
                 return m_listUser[i];
             }
@@ -662,9 +662,9 @@ public class CUnitManager : CManager
     {
         for (int i = 0; i < m_listUser.Count; i++)
         {
-            if (m_listUser[i].eUnitType == CUnit.e_UnitType.user)
+            if (m_listUser[i].UnitType == CUnit.e_UnitType.user)
             {
-                if (m_listUser[i].m_pdbID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                if (m_listUser[i].lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
                 {
                     return m_listUser[i];
                 }
@@ -710,16 +710,16 @@ public class CUnitManager : CManager
             CVisualManager visualManager = (CVisualManager)Manager(EManagerID.MI_START_INIT);
 
             // Remove UI
-            if (unitInfo.m_bossDangerMarkUI != null)
+            if (unitInfo.DangerMark != null)
             {
                 CUIManager uiManager = (CUIManager)Manager(EManagerID.MI_UI_MANAGER);
-                uiManager.m_uiRoot.RemoveDynamicUI(unitInfo.m_markUI.name);
-                uiManager.m_uiRoot.RemoveDynamicUI(unitInfo.m_subMarkUI.name);
-                uiManager.m_uiRoot.RemoveDynamicUI(unitInfo.m_bossDangerMarkUI.name);
+                uiManager.m_uiRoot.RemoveDynamicUI(unitInfo.TargetMark.name);
+                uiManager.m_uiRoot.RemoveDynamicUI(unitInfo.TargetArrow.name);
+                uiManager.m_uiRoot.RemoveDynamicUI(unitInfo.DangerMark.name);
             }
             //
 
-            visualManager.SetUseVisual(unitInfo.m_index, false);
+            visualManager.SetUseVisual(unitInfo.iModelShaderLayer, false);
             unitInfo.OnDestroy();
 
             m_listUser.Remove(unitInfo);
@@ -747,37 +747,37 @@ public class CUnitManager : CManager
                 continue;
             }
 
-            if (searchedInfo.m_unitInfo == null)
+            if (searchedInfo.UnitInfo == null)
             {
                 continue;
             }
 
-            if (searchedInfo.m_unitInfo.m_bDie == true)
+            if (searchedInfo.UnitInfo.m_bDie == true)
             {
                 continue;
             }
 
-            if (fromInfo.m_nInstanceID == searchedInfo.m_nInstanceID)
+            if (fromInfo.iUnitID == searchedInfo.iUnitID)
             {
                 continue;
             }
 
             bool bCheck = false;
 
-            if (searchedInfo.eUnitType == eType)
+            if (searchedInfo.UnitType == eType)
             {
                 bCheck = true;
             }
 
             if ((bCheck == true && AttackAble(fromInfo, searchedInfo)))
             {
-                float dist = CDefine.GetDistance2D(fromInfo.m_infoPos.pos, searchedInfo.m_infoPos.pos);
+                float dist = CDefine.GetDistance2D(fromInfo.Move.m_Position, searchedInfo.Move.m_Position);
 
                 if (dist < distanceMin)
                 {
                     if (attackRangecheck)
                     {
-                        if (dist >= fromInfo.m_cpCard.fRunDistance)
+                        if (dist >= fromInfo.ExcelInfo.fRunDistance)
                         {
                             continue;
                         }
@@ -809,25 +809,25 @@ public class CUnitManager : CManager
             // skips its death check.
             if (AttackAble(fromInfo, searchedInfo, true, stealth) == true)
             {
-                if(fromInfo.eUnitType == CUnit.e_UnitType.monster && fromInfo.m_monsterInfo != null)
+                if(fromInfo.UnitType == CUnit.e_UnitType.monster && fromInfo.MonsterInfo != null)
                 {
-                    if (fromInfo.m_monsterInfo.attackTarget == CMonsterInfo.e_AttackTarget.player && searchedInfo.eUnitType != CUnit.e_UnitType.user)
+                    if (fromInfo.MonsterInfo.attackTarget == CMonsterInfo.e_AttackTarget.player && searchedInfo.UnitType != CUnit.e_UnitType.user)
                     {
                         continue;
                     }
-                    else if (fromInfo.m_monsterInfo.attackTarget == CMonsterInfo.e_AttackTarget.Object && searchedInfo.eUnitType == CUnit.e_UnitType.user)
+                    else if (fromInfo.MonsterInfo.attackTarget == CMonsterInfo.e_AttackTarget.Object && searchedInfo.UnitType == CUnit.e_UnitType.user)
                     {
                         continue;
                     }                    
                 }
 
-                float dist = CDefine.GetDistance2D(fromInfo.m_infoPos.pos, searchedInfo.m_infoPos.pos);
+                float dist = CDefine.GetDistance2D(fromInfo.Move.m_Position, searchedInfo.Move.m_Position);
 
                 if (dist < distanceMin)
                 {
                     if (attackRangecheck)
                     {
-                        if (dist >= fromInfo.m_cpCard.fRunDistance)
+                        if (dist >= fromInfo.ExcelInfo.fRunDistance)
                         {
                             continue;
                         }
@@ -859,7 +859,7 @@ public class CUnitManager : CManager
         {
             if (AttackAble(myInfo, info, true) == true)
             {
-                if (Vector3.Dot(cameraManager.m_camera.transform.forward, info.m_infoPos.pos - cameraManager.m_camera.transform.position) > 0.0f)
+                if (Vector3.Dot(cameraManager.m_camera.transform.forward, info.Move.m_Position - cameraManager.m_camera.transform.position) > 0.0f)
                 {
                     Vector2 v2ScreenPos = Vector2.zero;
 
@@ -921,7 +921,7 @@ public class CUnitManager : CManager
             return false;
         }
 
-        if (from.m_unitInfo == null)
+        if (from.UnitInfo == null)
         {
             return false;
         }
@@ -931,7 +931,7 @@ public class CUnitManager : CManager
             return false;
         }
 
-        if (to.m_unitInfo == null)
+        if (to.UnitInfo == null)
         {
             return false;
         }
@@ -939,13 +939,13 @@ public class CUnitManager : CManager
         // With stealth false, dead targets are not rejected.
         if (stealth == true)
         {
-            if (to.m_unitInfo.m_bDie == true)
+            if (to.UnitInfo.m_bDie == true)
             {
                 return false;
             }
         }
 
-        if (from.m_nInstanceID == to.m_nInstanceID)
+        if (from.iUnitID == to.iUnitID)
         {
             return false;
         }
@@ -953,31 +953,31 @@ public class CUnitManager : CManager
         // Rolling targets are immune unless the caller says roll attacks count.
         if (!rollAttack)
         {
-            if (to.eState == CAnimatorController.e_State.Roll)
+            if (to.AnimCurState == CAnimatorController.e_State.Roll)
             {
                 return false;
             }
         }
 
-        switch (from.eUnitType)
+        switch (from.UnitType)
         {
             case CUnit.e_UnitType.user:
             case CUnit.e_UnitType.mercenary:
                 // Team is compared through the team leader id, so players who share a leader never
                 // count as enemies, even in PvP.
-                if (from.eUnitType == CUnit.e_UnitType.user &&
-                    to.eUnitType == CUnit.e_UnitType.user &&
-                    from.m_csCardInfo.m_cpCard.m_pdbTeamLeader != to.m_csCardInfo.m_cpCard.m_pdbTeamLeader)
+                if (from.UnitType == CUnit.e_UnitType.user &&
+                    to.UnitType == CUnit.e_UnitType.user &&
+                    from.cUser.User_Info.m_pdbTeamLeader != to.cUser.User_Info.m_pdbTeamLeader)
                 {
                     return true;
                 }
-                else if (to.eUnitType == CUnit.e_UnitType.monster)
+                else if (to.UnitType == CUnit.e_UnitType.monster)
                 {
                     return true;
                 }
-                else if (to.eUnitType == CUnit.e_UnitType.Object)
+                else if (to.UnitType == CUnit.e_UnitType.Object)
                 {
-                    if (to.m_cpCard.obType == stCardInfo.e_ObType.player)
+                    if (to.ExcelInfo.obType == stCardInfo.e_ObType.player)
                     {
                         return true;
                     }
@@ -985,13 +985,13 @@ public class CUnitManager : CManager
                 break;
 
             case CUnit.e_UnitType.monster:
-                if (to.eUnitType == CUnit.e_UnitType.user || to.eUnitType == CUnit.e_UnitType.mercenary)
+                if (to.UnitType == CUnit.e_UnitType.user || to.UnitType == CUnit.e_UnitType.mercenary)
                 {
                     return true;
                 }
-                else if(to.eUnitType == CUnit.e_UnitType.Object)
+                else if(to.UnitType == CUnit.e_UnitType.Object)
                 {
-                    if (to.m_cpCard.obType == stCardInfo.e_ObType.monster)
+                    if (to.ExcelInfo.obType == stCardInfo.e_ObType.monster)
                     {
                         return true;
                     }
@@ -999,27 +999,27 @@ public class CUnitManager : CManager
                 break;
 
             case CUnit.e_UnitType.Object:
-                switch (from.m_cpCard.obTargetType)
+                switch (from.ExcelInfo.obTargetType)
                 {
                     case stCardInfo.e_ObType.none:
                         break;
 
                     case stCardInfo.e_ObType.monster:
-                        if (to.eUnitType == CUnit.e_UnitType.monster)
+                        if (to.UnitType == CUnit.e_UnitType.monster)
                         {
                             return true;
                         }
                         break;
 
                     case stCardInfo.e_ObType.player:
-                        if (to.eUnitType == CUnit.e_UnitType.user || to.eUnitType == CUnit.e_UnitType.mercenary)
+                        if (to.UnitType == CUnit.e_UnitType.user || to.UnitType == CUnit.e_UnitType.mercenary)
                         {
                             return true;
                         }
                         break;
 
                     case stCardInfo.e_ObType.Object:
-                        if (to.eUnitType == CUnit.e_UnitType.Object)
+                        if (to.UnitType == CUnit.e_UnitType.Object)
                         {
                             return true;
                         }
@@ -1048,9 +1048,9 @@ public class CUnitManager : CManager
 
             if (!AttackAble(unitInfo, info, true))
             {
-                if (info != null && info.m_unitInfo != null && info.eUnitType == CUnit.e_UnitType.Object)
+                if (info != null && info.UnitInfo != null && info.UnitType == CUnit.e_UnitType.Object)
                 {
-                    if (info.m_cpCard.obType == stCardInfo.e_ObType.none)
+                    if (info.ExcelInfo.obType == stCardInfo.e_ObType.none)
                         continue;
                 }
 
@@ -1084,40 +1084,40 @@ public class CUnitManager : CManager
         {
             if (unit != null)
             {
-                if (isExceptUser == true && unit.eUnitType == CUnit.e_UnitType.user)
+                if (isExceptUser == true && unit.UnitType == CUnit.e_UnitType.user)
                     continue;
 
-                if (unit.m_animatorUser != null)
+                if (unit.AnimatorController != null)
                 {
-                    Animator animator = unit.m_animatorUser.GetAnimator();
+                    Animator animator = unit.AnimatorController.GetAnimator();
 
                     if (animator != null)
                         animator.enabled = onoff;
 
                     // Freezing all Rigidbody axes while inactive keeps physics from moving a unit
                     // whose animator and agent are off.
-                    unit.m_animatorUser.gameObject.GetComponent<Rigidbody>().constraints =
+                    unit.AnimatorController.gameObject.GetComponent<Rigidbody>().constraints =
                         onoff == true ?
                             RigidbodyConstraints.FreezeRotation
                             : RigidbodyConstraints.FreezeAll;
 
-                    unit.m_animatorUser.enabled = onoff;
+                    unit.AnimatorController.enabled = onoff;
 
                     unit.NavMeshAgentActivate(onoff);
 
-                    if (unit.eUnitType == CUnit.e_UnitType.user && unit.m_userInfo != null && unit.m_userInfo.m_PetInfo != null && unit.m_userInfo.m_PetInfo.m_petAnimator != null)
+                    if (unit.UnitType == CUnit.e_UnitType.user && unit.PlayerInfo != null && unit.PlayerInfo.m_PetInfo != null && unit.PlayerInfo.m_PetInfo.m_AnimUpdater != null)
                     {
-                        animator = unit.m_userInfo.m_PetInfo.m_petAnimator.GetAnimator();
+                        animator = unit.PlayerInfo.m_PetInfo.m_AnimUpdater.GetAnimator();
 
                         if (animator != null)
                             animator.enabled = onoff;
 
-                        unit.m_userInfo.m_PetInfo.m_petAnimator.gameObject.GetComponent<Rigidbody>().constraints =
+                        unit.PlayerInfo.m_PetInfo.m_AnimUpdater.gameObject.GetComponent<Rigidbody>().constraints =
                         onoff == true ?
                             RigidbodyConstraints.FreezeRotation
                             : RigidbodyConstraints.FreezeAll;
 
-                        unit.m_userInfo.m_PetInfo.m_petAnimator.enabled = onoff;
+                        unit.PlayerInfo.m_PetInfo.m_AnimUpdater.enabled = onoff;
                     }
                 }
             }
@@ -1133,7 +1133,7 @@ public class CUnitManager : CManager
     public void AllMonsterMotionStop()
     {
         // GetUserUnit must not return null here. If the local player is missing, this line throws.
-        Vector3 userPos = GetUserUnit().m_infoPos.pos;
+        Vector3 userPos = GetUserUnit().Move.m_Position;
 
         CUnit monsterInfo = null;
 
@@ -1146,42 +1146,42 @@ public class CUnitManager : CManager
                 continue;
             }
 
-            if (monsterInfo.m_unitInfo ==null)
+            if (monsterInfo.UnitInfo ==null)
             {
                 continue;
             }
 
-            if (monsterInfo.m_unitInfo.m_bDie == true)
+            if (monsterInfo.UnitInfo.m_bDie == true)
             {
                 continue;
             }
 
-            if (monsterInfo.eUnitType == CUnit.e_UnitType.user)
+            if (monsterInfo.UnitType == CUnit.e_UnitType.user)
             {
                 continue;
             }
 
-            if (monsterInfo.eUnitType == CUnit.e_UnitType.Object)
+            if (monsterInfo.UnitType == CUnit.e_UnitType.Object)
             {
                 continue;
             }
 
-            if (monsterInfo.m_animatorUser == null)
+            if (monsterInfo.AnimatorController == null)
             {
                 continue;
             }
 
-            if(monsterInfo.m_monsterInfo != null)
+            if(monsterInfo.MonsterInfo != null)
             {
                 // Rushing monsters with a disappear-at-end skill keep running while they are still
                 // in front of the player on z. Every other monster is stopped.
-                if (monsterInfo.m_infoPos.pos.z > userPos.z
-                    || (monsterInfo.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushEndDisappear) == null
-                        && monsterInfo.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushAttackEndDisappear) == null))
+                if (monsterInfo.Move.m_Position.z > userPos.z
+                    || (monsterInfo.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushEndDisappear) == null
+                        && monsterInfo.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.rushAttackEndDisappear) == null))
                 {
-                    monsterInfo.m_unitInfo.m_bMotionStop = true;
+                    monsterInfo.UnitInfo.m_bMotionStop = true;
 
-                    monsterInfo.m_monsterInfo.ClearDontMoveSkill();
+                    monsterInfo.MonsterInfo.ClearDontMoveSkill();
 
                     monsterInfo.Idle(false);
                 }
@@ -1204,48 +1204,48 @@ public class CUnitManager : CManager
                 continue;
             }
 
-            if (monsterInfo.m_unitInfo == null)
+            if (monsterInfo.UnitInfo == null)
             {
                 continue;
             }
 
-            if (monsterInfo.m_unitInfo.m_bDie == true)
+            if (monsterInfo.UnitInfo.m_bDie == true)
             {
                 continue;
             }
 
-            if (monsterInfo.eUnitType == CUnit.e_UnitType.user)
+            if (monsterInfo.UnitType == CUnit.e_UnitType.user)
             {
                 continue;
             }
 
-            if (monsterInfo.eUnitType == CUnit.e_UnitType.Object)
+            if (monsterInfo.UnitType == CUnit.e_UnitType.Object)
             {
                 continue;
             }
 
-            if (monsterInfo.m_animatorUser == null)
+            if (monsterInfo.AnimatorController == null)
             {
                 continue;
             }
 
-            monsterInfo.m_unitInfo.m_bMotionStop = false;
+            monsterInfo.UnitInfo.m_bMotionStop = false;
 
             monsterInfo.Idle(false);
 
-            if (monsterInfo.m_monsterInfo != null)
+            if (monsterInfo.MonsterInfo != null)
             {
                 CAIManager aiManager = (CAIManager)Manager(EManagerID.MI_AI_MANAGER);
 
                 // Skills stored while stopped are replayed in order, then the list is cleared so
                 // they run only once.
-                for (int j = 0; j < monsterInfo.m_monsterInfo.m_listHaveSkillStore.Count; j++)
+                for (int j = 0; j < monsterInfo.MonsterInfo.m_listHaveSkillStore.Count; j++)
                 {
-                    aiManager.CreateMonsterSkill(monsterInfo, monsterInfo.m_monsterInfo.m_listHaveSkillStore[j], true, true, true);
+                    aiManager.CreateMonsterSkill(monsterInfo, monsterInfo.MonsterInfo.m_listHaveSkillStore[j], true, true, true);
                 }
 
 
-                monsterInfo.m_monsterInfo.m_listHaveSkillStore.Clear();
+                monsterInfo.MonsterInfo.m_listHaveSkillStore.Clear();
             }
         }
     }
@@ -1332,9 +1332,9 @@ public class CUnitManager : CManager
         // effect is produced.
         if (!CSingleton<CClient>.Instance.m_playInfo.NeedPVPNetWork())
         {
-            if (enemy.eUnitType == CUnit.e_UnitType.user)
+            if (enemy.UnitType == CUnit.e_UnitType.user)
             {
-                if (Time.time < enemy.m_unitInfo.m_fCrashDelayTime)
+                if (Time.time < enemy.UnitInfo.m_fCrashDelayTime)
                 {
                     return false;
                 }
@@ -1344,7 +1344,7 @@ public class CUnitManager : CManager
         //
         if (CSingleton<CClient>.Instance.m_playInfo.NeedPVPNetWork())
         {
-            if (CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID == attacker.m_pdbID)
+            if (CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID == attacker.lUnitServerIndex)
             {
                 PVPServer.CPVPClient client = (PVPServer.CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
 
@@ -1355,9 +1355,9 @@ public class CUnitManager : CManager
                 // which keeps crit and damage rolls identical on both clients. This must stay
                 // before the packet fields are filled.
                 seed = CDefine.m_networkRandom.Next();
-                damagePack.attacker.n = attacker.m_pdbID;
-                damagePack.enemy.n = enemy.m_pdbID;
-                damagePack.hitMoveDistance.Copy(hitPoint - enemy.m_infoPos.pos);
+                damagePack.attacker.n = attacker.lUnitServerIndex;
+                damagePack.enemy.n = enemy.lUnitServerIndex;
+                damagePack.hitMoveDistance.Copy(hitPoint - enemy.Move.m_Position);
                 // The hit offset is sent relative to the target's position with its direction
                 // negated. The receiving side reconstructs the hit point from its own view of the
                 // target.
@@ -1398,8 +1398,8 @@ public class CUnitManager : CManager
         //
         CReplayManager replayManager = (CReplayManager)Manager(EManagerID.MI_REPLAY_MANAGER);
         //
-        enemy.m_unitInfo.m_nAttackerInstanceID = attacker.m_nInstanceID;
-        enemy.m_unitInfo.m_nAttackSkillCardID = skillCardID;
+        enemy.UnitInfo.m_nAttackerInstanceID = attacker.iUnitID;
+        enemy.UnitInfo.m_nAttackSkillCardID = skillCardID;
 
         // While a replay is running, no damage is applied. Only the attacker and skill bookkeeping
         // above happens.
@@ -1426,18 +1426,18 @@ public class CUnitManager : CManager
         }
 
         //
-        if (enemy.m_unitInfo.m_bDie || AttackAble(attacker, enemy, false) == false ||
-            Time.time < enemy.m_unitInfo.m_fCrashDelayTime)
+        if (enemy.UnitInfo.m_bDie || AttackAble(attacker, enemy, false) == false ||
+            Time.time < enemy.UnitInfo.m_fCrashDelayTime)
         {
             unbeatable = true;
         }
         //
 
-        if (enemy.eUnitType != CUnit.e_UnitType.user)
+        if (enemy.UnitType != CUnit.e_UnitType.user)
         {
             // A defending monster takes the damage percent and part of its body collider, whatever
             // part was actually hit.
-            if (enemy.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.defence) != null)
+            if (enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.defence) != null)
             {
                 CCollisionProcess cs = enemy.GetCCollisionProcess(CCollisionProcess.e_CollisionPart.BODY);
 
@@ -1446,13 +1446,13 @@ public class CUnitManager : CManager
                 defence = true;
             }
             //
-            if (enemy.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.unbeatableOn) != null)
+            if (enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.unbeatableOn) != null)
             {                
                 immortality = true;
                 unbeatable = true;
             }
 
-            if (enemy.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.onlyWeakpointDamageOn) != null)
+            if (enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.onlyWeakpointDamageOn) != null)
             {
                 // Only a weak-point hit or any skill gets through this guard. A normal hit on
                 // another part is absorbed and shown as immune.
@@ -1465,25 +1465,25 @@ public class CUnitManager : CManager
             }
         }
         //
-        if (attacker.eUnitType == CUnit.e_UnitType.user)
+        if (attacker.UnitType == CUnit.e_UnitType.user)
         {
             //
-            if (skillCardID == 0 && enemy.eUnitType != CUnit.e_UnitType.user
-                && fDamage == 0 && enemy.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.normalAttackImmune) != null)
+            if (skillCardID == 0 && enemy.UnitType != CUnit.e_UnitType.user
+                && fDamage == 0 && enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.normalAttackImmune) != null)
             {
                 normalAttackUnderImmune = true;
                 unbeatable = true;
             }
 
             //
-            if (skillCardID != 0 && enemy.eUnitType != CUnit.e_UnitType.user 
-                && enemy.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.optionImmune) != null)
+            if (skillCardID != 0 && enemy.UnitType != CUnit.e_UnitType.user 
+                && enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.optionImmune) != null)
             {
                 optionUnderImmune = true;
             }
 
-            if (skillCardID != 0 && enemy.eUnitType != CUnit.e_UnitType.user
-                && enemy.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.stunOptionImmune) != null)
+            if (skillCardID != 0 && enemy.UnitType != CUnit.e_UnitType.user
+                && enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.stunOptionImmune) != null)
             {
                 CSkillControl skillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
                 stSkillInfo skillInfo = skillControl.GetSkillInfo(skillCardID);
@@ -1513,7 +1513,7 @@ public class CUnitManager : CManager
             // 33, a 33% chance.
             int criticalValue = (int)(fDamageLimit * 20);
 
-            criticalValue += (int)attacker.m_userInfo.m_fCritChance;
+            criticalValue += (int)attacker.PlayerInfo.m_fCritChance;
 
             if (skillCardID != 0)
             {
@@ -1552,9 +1552,9 @@ public class CUnitManager : CManager
             {
                 case CUnitManager.e_CriticalType.critical:
 
-                    if (enemy.eUnitType == CUnit.e_UnitType.user)
+                    if (enemy.UnitType == CUnit.e_UnitType.user)
                     {
-                        if (enemy.m_pdbID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                        if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
                         {
                             CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
                             cameraManager.SetShakeOption(0.3f, 20);
@@ -1567,9 +1567,9 @@ public class CUnitManager : CManager
                     break;
                 case CUnitManager.e_CriticalType.super_critical:
 
-                    if (enemy.eUnitType == CUnit.e_UnitType.user)
+                    if (enemy.UnitType == CUnit.e_UnitType.user)
                     {
-                        if (enemy.m_pdbID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                        if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
                         {
                             CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
                             cameraManager.SetShakeOption(0.2f, 15);
@@ -1583,11 +1583,11 @@ public class CUnitManager : CManager
             }
         }
 
-        if (attacker.eUnitType != CUnit.e_UnitType.user)
+        if (attacker.UnitType != CUnit.e_UnitType.user)
         {
-            if (enemy.m_pdbID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+            if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
             {
-                switch (attacker.m_monsterInfo.m_cpCard.eGrade)
+                switch (attacker.MonsterInfo.CharInfo.eGrade)
                 {
                     case stCardInfo.e_Grade.normal:
 
@@ -1612,7 +1612,7 @@ public class CUnitManager : CManager
         {
             CSoundManager soundManager = (CSoundManager)Manager(EManagerID.MI_SOUND_MANAGER);
 
-            if (attacker.eUnitType == CUnit.e_UnitType.user)
+            if (attacker.UnitType == CUnit.e_UnitType.user)
             {
                 if (criticalType == CUnitManager.e_CriticalType.critical || criticalType == CUnitManager.e_CriticalType.super_critical)
                 {
@@ -1620,7 +1620,7 @@ public class CUnitManager : CManager
                 }
                 else
                 {
-                    soundManager.PlayMotionSound(attacker.m_csCardInfo.m_cpCard.m_pgDefault + 1, "공격", false);
+                    soundManager.PlayMotionSound(attacker.cUser.User_Info.m_pgDefault + 1, "공격", false);
                 }
             }
             else
@@ -1640,14 +1640,14 @@ public class CUnitManager : CManager
         }
         //
 
-        if (enemy.eUnitType == CUnit.e_UnitType.user)
+        if (enemy.UnitType == CUnit.e_UnitType.user)
         {
             // 끝내는 조건 레이어에서 미리 계산 //
             // 플레이중일때만
-            if (CSingleton<CState>.Instance.eEvntState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
-                CSingleton<CState>.Instance.eRemainEvntState != CState.E_EVENT_STATES.ESTATE_RESULT)
+            if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
+                CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
             {
-                enemy.m_userInfo.m_nHit++;
+                enemy.PlayerInfo.m_iHit++;
             }
             // 끝내는 조건 //
 
@@ -1664,35 +1664,35 @@ public class CUnitManager : CManager
             uiManager.AddDamageFX(hitFxStr, hitPoint, false);
 
             // 끝내는 조건 레이어에서 미리 계산 //
-            if (CSingleton<CState>.Instance.eEvntState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
-                CSingleton<CState>.Instance.eRemainEvntState != CState.E_EVENT_STATES.ESTATE_RESULT)
+            if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
+                CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
             {
-                if (attacker.eUnitType == CUnit.e_UnitType.user)
+                if (attacker.UnitType == CUnit.e_UnitType.user)
                 {
                     if (criticalType == CUnitManager.e_CriticalType.super_critical)
                     {
-                        attacker.m_userInfo.m_nSuperCritical++;
+                        attacker.PlayerInfo.m_nSuperCritical++;
                     }
 
                     if (skillCardID == 0)
                     {
-                        attacker.m_userInfo.m_nCriticalNormalAttack++;
+                        attacker.PlayerInfo.m_nCriticalNormalAttack++;
                     }
                 }
 
                 if (!optionUnderImmune)
                 {
-                    if (enemy.eUnitType != CUnit.e_UnitType.user)
+                    if (enemy.UnitType != CUnit.e_UnitType.user)
                     {
                         // The three action flags are cleared on every counted hit and set again
                         // only if the skill set defines that action. HitAfterUseSkill reads them
                         // as "this hit qualified".
-                        enemy.m_monsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit] = false;
-                        enemy.m_monsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical] = false;
-                        enemy.m_monsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical] = false;
+                        enemy.MonsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit] = false;
+                        enemy.MonsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical] = false;
+                        enemy.MonsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical] = false;
 
                         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-                        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.m_cpCard.nCardID, enemy.m_monsterInfo.sSkillSet);
+                        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nCardID, enemy.MonsterInfo.sSkillSet);
 
                         if (monsterSkillSet.nSkillSetId != 0)
                         {
@@ -1704,10 +1704,10 @@ public class CUnitManager : CManager
                             {
                                 if (0 < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit].nCountCheck)
                                 {
-                                    enemy.m_monsterInfo.m_nSkillActionCounters[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit]++;
+                                    enemy.MonsterInfo.m_nSkillActionCounters[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit]++;
                                 }
 
-                                enemy.m_monsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit] = true;
+                                enemy.MonsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit] = true;
                             }
         
                             // The Critical action slot is driven by any skill hit, while the
@@ -1720,10 +1720,10 @@ public class CUnitManager : CManager
                                 {
                                     if (0 < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical].nCountCheck)
                                     {
-                                        enemy.m_monsterInfo.m_nSkillActionCounters[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical]++;
+                                        enemy.MonsterInfo.m_nSkillActionCounters[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical]++;
                                     }
 
-                                        enemy.m_monsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical] = true;
+                                        enemy.MonsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical] = true;
                                 }
                             }
 
@@ -1734,10 +1734,10 @@ public class CUnitManager : CManager
                                 {
                                     if (0 < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical].nCountCheck)
                                     {
-                                        enemy.m_monsterInfo.m_nSkillActionCounters[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical]++;
+                                        enemy.MonsterInfo.m_nSkillActionCounters[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical]++;
                                     }
 
-                                    enemy.m_monsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical] = true;
+                                    enemy.MonsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical] = true;
                                 }
                             }
                         }
@@ -1806,8 +1806,8 @@ public class CUnitManager : CManager
         float fRealDamage = CalcDamage(attacker, enemy, fDamage, criticalType, fDamagePercent, nHitEffectID, skillCardID, bonusDamagePercent, fDamageLimit, random);
 
         // 체력 변경값 스킬 외부에서 업데이트 됨.
-        float fBeforeHP = enemy.m_unitInfo.m_fHP;
-        float fAfterHP = enemy.m_unitInfo.m_fHP - fRealDamage;
+        float fBeforeHP = enemy.UnitInfo.CUR_HP;
+        float fAfterHP = enemy.UnitInfo.CUR_HP - fRealDamage;
 
         // Hit reactions and after-hit options run only if the target would survive this hit and is
         // not option-immune. A killing blow plays the death motion instead.
@@ -1818,7 +1818,7 @@ public class CUnitManager : CManager
         }
 
         // 스킬 진행 완료 상태
-        if (enemy.eUnitType != CUnit.e_UnitType.user)
+        if (enemy.UnitType != CUnit.e_UnitType.user)
         {
             // This runs for every hit on a non-player, even unbeatable ones, so counter-based
             // skills still advance while immune.
@@ -1829,18 +1829,18 @@ public class CUnitManager : CManager
         //무적
         if (unbeatable)
         {
-            if (enemy.eUnitType == CUnit.e_UnitType.user)
+            if (enemy.UnitType == CUnit.e_UnitType.user)
             {
                 uiManager.UpdateHPBarLabel(enemy, fBeforeHP);
 
-                if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp && enemy.m_pdbID != CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp && enemy.lUnitServerIndex != CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
                 {
                     uiManager.UpdateBossHP(enemy, fBeforeHP);
                 }
             }
             else
             {
-                if (enemy.m_cpCard.eGrade == stCardInfo.e_Grade.boss)
+                if (enemy.ExcelInfo.eGrade == stCardInfo.e_Grade.boss)
                 {
                     uiManager.UpdateBossHP(enemy, fBeforeHP);
                 }
@@ -1854,7 +1854,7 @@ public class CUnitManager : CManager
         }
         else // 무적 아닐 때
         {
-            if (attacker.eUnitType == CUnit.e_UnitType.user)
+            if (attacker.UnitType == CUnit.e_UnitType.user)
             {
                 int nDamageValue = Mathf.FloorToInt(fRealDamage);
 
@@ -1887,46 +1887,46 @@ public class CUnitManager : CManager
             }
 
             // 끝내는 조건 레이어에서 미리 계산 //
-            enemy.m_unitInfo.m_fHP = fAfterHP;
+            enemy.UnitInfo.CUR_HP = fAfterHP;
             // 끝
 
             uiManager.UpdateFXBlood(enemy);
             
-            triggerManager.CreateTrigger(new CTriggerChangeShaderColor(Time.time, 0.2f, enemy.m_nInstanceID, enemy.m_index, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.white));
+            triggerManager.CreateTrigger(new CTriggerChangeShaderColor(Time.time, 0.2f, enemy.iUnitID, enemy.iModelShaderLayer, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.white));
             // The white flash lasts 0.2 s. The restore trigger must start exactly when it ends, or
             // the outline shader stays on.
-            triggerManager.CreateTrigger(new CTriggerRestoreShader(Time.time + 0.2f, 0.0f, enemy.m_nInstanceID, enemy.m_index));
+            triggerManager.CreateTrigger(new CTriggerRestoreShader(Time.time + 0.2f, 0.0f, enemy.iUnitID, enemy.iModelShaderLayer));
 
             //
             if (!m_bTestCollisionView)
             {
-                if (attacker.m_pdbID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID && afterProcess)
+                if (attacker.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID && afterProcess)
                 {
                     replayManager.CalcHitPointSave(enemy, hitPoint);
                 }
 
                 // 끝내는 조건 레이어에서 미리 계산 //
-                if (enemy.m_unitInfo.m_fHP <= 0.0f)
+                if (enemy.UnitInfo.CUR_HP <= 0.0f)
                 {
-                    if (enemy.eUnitType != CUnit.e_UnitType.user)
+                    if (enemy.UnitType != CUnit.e_UnitType.user)
                     {
                         // 몬스터 헌트 퀘스트 OK
-                        if (CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.ContainsKey(enemy.m_monsterInfo.m_cpCard.nCardID))
+                        if (CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.ContainsKey(enemy.MonsterInfo.CharInfo.nCardID))
                         {
-                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.m_monsterInfo.m_cpCard.nCardID] = CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.m_monsterInfo.m_cpCard.nCardID] + 1;
+                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nCardID] = CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nCardID] + 1;
                         }
                         else
                         {
-                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.Add(enemy.m_monsterInfo.m_cpCard.nCardID, 1);
+                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.Add(enemy.MonsterInfo.CharInfo.nCardID, 1);
                         }
 
                         CQuestControl QuestCtrl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.m_playInfo.eTypeCurrentPlay, enemy.m_monsterInfo.m_cpCard.nCardID);
+                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.m_playInfo.eTypeCurrentPlay, enemy.MonsterInfo.CharInfo.nCardID);
                         //
 
                     }
 
-                    if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp && attacker.m_pdbID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                    if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp && attacker.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
                     {                   
                         string msg = CLocalization.Get("script_facebookshare_msg_type1");
                         CSoomlaManager.Instance.m_strMessage = msg;
@@ -1939,28 +1939,28 @@ public class CUnitManager : CManager
                 }
                 else
                 {
-                    enemy.m_unitInfo.m_bHit = true;
+                    enemy.UnitInfo.m_bHit = true;
                 }
             }
             //
 
-            if (enemy.eUnitType == CUnit.e_UnitType.user)
+            if (enemy.UnitType == CUnit.e_UnitType.user)
             {
                 uiManager.UpdateHPBarLabel(enemy, fBeforeHP);
 
                 if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
                 {
                     // Outside PvP, a damaged player gets 1.5 s of invulnerability. PvP has none.
-                    enemy.m_unitInfo.m_fCrashDelayTime = Time.time + 1.5f;
+                    enemy.UnitInfo.m_fCrashDelayTime = Time.time + 1.5f;
                 }
-                else if (enemy.m_pdbID != CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                else if (enemy.lUnitServerIndex != CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
                 {
                     uiManager.UpdateBossHP(enemy, fBeforeHP);
                 }
             }
             else
             {                
-                if (enemy.m_cpCard.eGrade == stCardInfo.e_Grade.boss)
+                if (enemy.ExcelInfo.eGrade == stCardInfo.e_Grade.boss)
                 {
                     uiManager.UpdateBossHP(enemy, fBeforeHP);
                 }
@@ -1991,7 +1991,7 @@ public class CUnitManager : CManager
         }
 
         //
-        float fRealDamage = attacker.m_unitInfo.m_fAttack * (0.9f + random.Next(200 + 1) / 1000.0f);
+        float fRealDamage = attacker.UnitInfo.m_fAttack * (0.9f + random.Next(200 + 1) / 1000.0f);
 
         float criticalModifier = 1.0f;
 
@@ -2022,7 +2022,7 @@ public class CUnitManager : CManager
         // limit of 1. For example, a limit of 0.5 gives 0.35 + 0.325 = 0.675 of the rolled damage.
         fRealDamage *= 0.35f + 0.65f * fDamageLimit;
 
-        if (attacker.eUnitType == CUnit.e_UnitType.user && 0f < bonusDamagePercent)
+        if (attacker.UnitType == CUnit.e_UnitType.user && 0f < bonusDamagePercent)
         {
             // The bonus percent is added as flat damage, not as a multiplier, and only for player
             // attackers.
@@ -2046,7 +2046,7 @@ public class CUnitManager : CManager
             }
         }
 
-        float defence = enemy.m_unitInfo.m_fDefence;
+        float defence = enemy.UnitInfo.m_fDefence;
         float damage = fRealDamage;
         float multipleDefence = 1.0f;
 
@@ -2056,7 +2056,7 @@ public class CUnitManager : CManager
         }
 
         //
-        if (attacker.eUnitType != CUnit.e_UnitType.user && skillCardID != 0)
+        if (attacker.UnitType != CUnit.e_UnitType.user && skillCardID != 0)
         {
             CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
             stMonsterSkill monsterSkill = cardControl.GetMonsterSkill(skillCardID);
@@ -2069,7 +2069,7 @@ public class CUnitManager : CManager
         //
 
         // 옵션무시면역
-        if (enemy.eUnitType != CUnit.e_UnitType.user && skillCardID != 0 && enemy.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.damagePercentImmune) != null)
+        if (enemy.UnitType != CUnit.e_UnitType.user && skillCardID != 0 && enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.damagePercentImmune) != null)
         {
             multipleDefence = 1.0f;
             defence = 0.0f;
@@ -2081,27 +2081,27 @@ public class CUnitManager : CManager
         // critical give 1.2 × (100 × 1.5) = 180.
         float realDamage = (criticalModifier * (skillDamage == 0 ? (damage - defence) * multipleDefence : skillDamage));
 
-        if (attacker.eUnitType == CUnit.e_UnitType.user &&
-            attacker.m_userInfo.m_motionExAttackDamage > 0f)
+        if (attacker.UnitType == CUnit.e_UnitType.user &&
+            attacker.PlayerInfo.m_motionExAttackDamage > 0f)
         {
-            realDamage += attacker.m_userInfo.m_motionExAttackDamage;
+            realDamage += attacker.PlayerInfo.m_motionExAttackDamage;
         }
         //
 
-        if (attacker.eUnitType == CUnit.e_UnitType.user &&
-            attacker.m_userInfo.m_motionDamageAddAmount > 0f &&
+        if (attacker.UnitType == CUnit.e_UnitType.user &&
+            attacker.PlayerInfo.m_motionDamageAddAmount > 0f &&
             criticalType != e_CriticalType.none)
         {
-            realDamage += attacker.m_userInfo.m_motionDamageAddAmount;
+            realDamage += attacker.PlayerInfo.m_motionDamageAddAmount;
         }
         //
 
-        if (enemy.eUnitType == CUnit.e_UnitType.user &&
-            enemy.m_userInfo.m_motionDamageCutPercent > 0f)
+        if (enemy.UnitType == CUnit.e_UnitType.user &&
+            enemy.PlayerInfo.m_motionDamageCutPercent > 0f)
         {
             // The cut percent is on a 0–100 scale. A cut of 25 turns 180 into 180 - 45 = 135. It
             // is applied after the flat additions, so those are cut as well.
-            realDamage = realDamage - realDamage * (enemy.m_userInfo.m_motionDamageCutPercent / 100);
+            realDamage = realDamage - realDamage * (enemy.PlayerInfo.m_motionDamageCutPercent / 100);
         }
         //
 
@@ -2125,67 +2125,67 @@ public class CUnitManager : CManager
         }
 
         // 끝내는 조건 레이어에서 미리 계산 //
-        if (attacker != null && attacker.eUnitType == CUnit.e_UnitType.user)
+        if (attacker != null && attacker.UnitType == CUnit.e_UnitType.user)
         {
             // 플레이중일때만
-            if (CSingleton<CState>.Instance.eEvntState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
-                CSingleton<CState>.Instance.eRemainEvntState != CState.E_EVENT_STATES.ESTATE_RESULT)
+            if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
+                CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
             {
-                if (enemy.eUnitType != CUnit.e_UnitType.user)
+                if (enemy.UnitType != CUnit.e_UnitType.user)
                 {
-                    attacker.m_userInfo.AddKillPoint(enemy.m_cpCard.nCardID, enemy.m_cpCard.nScore);
+                    attacker.PlayerInfo.AddKillPoint(enemy.ExcelInfo.nCardID, enemy.ExcelInfo.nScore);
                 }
 
                 // A player kill scores a flat 100 points, only against another team.
-                if (enemy.eUnitType == CUnit.e_UnitType.user && attacker.m_csCardInfo.m_cpCard.m_pdbTeamLeader != enemy.m_csCardInfo.m_cpCard.m_pdbTeamLeader)
+                if (enemy.UnitType == CUnit.e_UnitType.user && attacker.cUser.User_Info.m_pdbTeamLeader != enemy.cUser.User_Info.m_pdbTeamLeader)
                 {
-                    attacker.m_userInfo.AddKillPoint(0, 100);
+                    attacker.PlayerInfo.AddKillPoint(0, 100);
                 }
             }
         }
         // 
         CSoundManager soundManager = (CSoundManager)Manager(EManagerID.MI_SOUND_MANAGER);
 
-        if (enemy.eUnitType == CUnit.e_UnitType.user)
+        if (enemy.UnitType == CUnit.e_UnitType.user)
         {
             // 플레이중일때만
-            if (CSingleton<CState>.Instance.eEvntState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
-                CSingleton<CState>.Instance.eRemainEvntState != CState.E_EVENT_STATES.ESTATE_RESULT)
+            if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
+                CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
             {
-                if (enemy.m_animatorUser != null)
+                if (enemy.AnimatorController != null)
                 {
                     CTriggerManager triggerManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
 
                     // The local player on survival maps plays the hit motion instead of the die
                     // motion.
-                    if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.survival && enemy.m_pdbID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID) // 데스 모션이 없어서 상황에 따라 다른 모션을 취하였다.
+                    if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.survival && enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID) // 데스 모션이 없어서 상황에 따라 다른 모션을 취하였다.
                     {
                         HitMotionProcess(enemy);
                     }
                     else
                     {
-                        enemy.m_animatorUser.SetAnimState(CAnimatorController.e_State.Die, false, false);
+                        enemy.AnimatorController.SetAnimState(CAnimatorController.e_State.Die, false, false);
                     }
 
                     //
-                    triggerManager.RemoveTrigger(enemy.m_nInstanceID);
+                    triggerManager.RemoveTrigger(enemy.iUnitID);
 
                     if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
                     {
-                        triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + 1.0f, 1f, enemy.m_index, "_Color"));
+                        triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + 1.0f, 1f, enemy.iModelShaderLayer, "_Color"));
                     }
                 }
 
                 if (!m_bTestCollisionView)
                 {
-                    soundManager.PlayMotionSound(enemy.m_csCardInfo.m_cpCard.m_pgDefault + 1, "사망", false);
+                    soundManager.PlayMotionSound(enemy.cUser.User_Info.m_pgDefault + 1, "사망", false);
                 }
 
                 // In multi-raid games, only the local player's death ends the game, after 1 s.
                 // Another player's death does not end it.
                 if (CSingleton<CClient>.Instance.m_playInfo.IsMultiRaidGame())
                 {
-                    if (enemy.m_pdbID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                    if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
                     {
                         CSingleton<CClient>.Instance.m_playInfo.m_bMultiPlayGameOver = true;
 
@@ -2197,7 +2197,7 @@ public class CUnitManager : CManager
                 }
                 else
                 {
-                    if (enemy.m_pdbID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                    if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
                     {
                         CSingleton<CClient>.Instance.m_playInfo.m_bMultiPlayGameOver = true;
 
@@ -2232,22 +2232,22 @@ public class CUnitManager : CManager
         }
         else
         {
-            if (enemy.m_animatorUser != null)
+            if (enemy.AnimatorController != null)
             {
-                enemy.m_animatorUser.SetAnimState(CAnimatorController.e_State.Die, false, false);
+                enemy.AnimatorController.SetAnimState(CAnimatorController.e_State.Die, false, false);
 
                 // A jumping monster that dies above the NavMesh is dropped to the ground after 0.5
                 // s, taking 5% of its height in seconds.
-                if (enemy.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.jump) != null)
+                if (enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.jump) != null)
                 {
-                    if (NavMesh.SamplePosition(enemy.m_infoPos.pos, out CDefine.m_sHit, 100, -1))
+                    if (NavMesh.SamplePosition(enemy.Move.m_Position, out CDefine.m_sHit, 100, -1))
                     {
                         CDefine.m_vHitPosition = CDefine.m_sHit.position;
 
-                        if (enemy.m_userVisualInfo.goRoot.transform.position.y - CDefine.m_vHitPosition.y > 0.0f)
+                        if (enemy.Visual.cGameObj.transform.position.y - CDefine.m_vHitPosition.y > 0.0f)
                         {
                             CTriggerManager triggerManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
-                            triggerManager.CreateTrigger(new CTriggerMoveY(Time.time + 0.5f, (enemy.m_userVisualInfo.goRoot.transform.position.y - CDefine.m_vHitPosition.y) * 0.05f, enemy.m_nInstanceID, CDefine.m_vHitPosition));
+                            triggerManager.CreateTrigger(new CTriggerMoveY(Time.time + 0.5f, (enemy.Visual.cGameObj.transform.position.y - CDefine.m_vHitPosition.y) * 0.05f, enemy.iUnitID, CDefine.m_vHitPosition));
                         }
                     }
                 }
@@ -2255,40 +2255,40 @@ public class CUnitManager : CManager
 
             if (!m_bTestCollisionView)
             {
-                soundManager.PlayMotionSound(enemy.m_cpCard.nDeadSound, "사망", false);
+                soundManager.PlayMotionSound(enemy.ExcelInfo.nDeadSound, "사망", false);
             }
 
-            if (enemy.eUnitType != CUnit.e_UnitType.user)
+            if (enemy.UnitType != CUnit.e_UnitType.user)
             {
                 CTriggerManager triggerManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
 
-                if (!string.IsNullOrEmpty(enemy.m_cpCard.strDestroyFX))
+                if (!string.IsNullOrEmpty(enemy.ExcelInfo.strDestroyFX))
                 {
                     triggerManager.CreateTrigger(new CTriggerAddFX(
-                        Time.time + enemy.m_cpCard.fDestroyFXDelay,
-                        enemy.m_cpCard.strDestroyFX,
-                        enemy.m_infoPos.pos,
-                        Quaternion.Euler(enemy.m_infoPos.objectMoveRot),
-                        enemy.m_cpCard.fShadowSize));
+                        Time.time + enemy.ExcelInfo.fDestroyFXDelay,
+                        enemy.ExcelInfo.strDestroyFX,
+                        enemy.Move.m_Position,
+                        Quaternion.Euler(enemy.Move.CurRotEuler),
+                        enemy.ExcelInfo.fShadowSize));
                 }
 
                 enemy.RemoveSkillEffectTrigger();
 
                 // Fade-out lasts 0.2 s. The unit is removed 0.2 s after its destroy delay, so the
                 // fade can finish when both delays are equal.
-                triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + enemy.m_cpCard.fSoulRemovingDelay, 0.2f, enemy.m_index, "_Color"));
-                triggerManager.CreateTrigger(new CTriggerRemoveUnit(Time.time + enemy.m_cpCard.fMonsterDestroyDelay + 0.2f, 0.0f, enemy.m_nInstanceID));
+                triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + enemy.ExcelInfo.fSoulRemovingDelay, 0.2f, enemy.iModelShaderLayer, "_Color"));
+                triggerManager.CreateTrigger(new CTriggerRemoveUnit(Time.time + enemy.ExcelInfo.fMonsterDestroyDelay + 0.2f, 0.0f, enemy.iUnitID));
             }
 
             enemy.EnableAllCollision(false);
 
             if (isStatistics)
             {
-                if (CSingleton<CState>.Instance.eEvntState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
-                    CSingleton<CState>.Instance.eRemainEvntState != CState.E_EVENT_STATES.ESTATE_RESULT)
+                if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
+                    CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
                 {
                     CMapManager mapManager = (CMapManager)Manager(EManagerID.MI_MAP_MANAGER);
-                    mapManager.AddKillCount(enemy.m_cpCard.nCardID, 1);
+                    mapManager.AddKillCount(enemy.ExcelInfo.nCardID, 1);
                 }
             }
 
@@ -2298,8 +2298,8 @@ public class CUnitManager : CManager
             DieAfterUseSkill(enemy);
         }
 
-        enemy.m_unitInfo.m_bDie = true;
-        enemy.m_unitInfo.m_fHP = 0;
+        enemy.UnitInfo.m_bDie = true;
+        enemy.UnitInfo.CUR_HP = 0;
     }
 
     private void CreateAfterUseSkill(CUnit fromInfo)
@@ -2313,7 +2313,7 @@ public class CUnitManager : CManager
 
         //
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.m_cpCard.nCardID, fromInfo.m_monsterInfo.sSkillSet);
+        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nCardID, fromInfo.MonsterInfo.sSkillSet);
 
         if (monsterSkillSet.nCreateAfterUseSkill != 0)
         {
@@ -2331,7 +2331,7 @@ public class CUnitManager : CManager
         CAIManager aiManager = (CAIManager)Manager(EManagerID.MI_AI_MANAGER);
 
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.m_cpCard.nCardID, enemy.m_monsterInfo.sSkillSet);
+        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nCardID, enemy.MonsterInfo.sSkillSet);
 
         if (monsterSkillSet.nSkillSetId == 0)
         {
@@ -2356,16 +2356,16 @@ public class CUnitManager : CManager
             {
                 if (0 != monsterSkillSet.skillActions[i].nCardID)
                 {
-                    if (0 != monsterSkillSet.skillActions[i].nCountCheck && monsterSkillSet.skillActions[i].nCountCheck <= enemy.m_monsterInfo.m_nSkillActionCounters[i])
+                    if (0 != monsterSkillSet.skillActions[i].nCountCheck && monsterSkillSet.skillActions[i].nCountCheck <= enemy.MonsterInfo.m_nSkillActionCounters[i])
                     {
-                        enemy.m_monsterInfo.m_nSkillActionCounters[i] = 0;
+                        enemy.MonsterInfo.m_nSkillActionCounters[i] = 0;
 
                         bCheckUsePlay = true;
                         nPlaySkillCardID = monsterSkillSet.skillActions[i].nCardID;
 
                         aiManager.CreateMonsterSkill(enemy, monsterSkillSet.skillActions[i].nCardID, true, true, true);
                     }
-                    else if (enemy.m_monsterInfo.m_bSkillActions[i])
+                    else if (enemy.MonsterInfo.m_bSkillActions[i])
                     {
                         float fRandValue = CSingleton<CRandomTable>.Instance.GetRandom(14 + i, 0.0f, 100.0f);
 
@@ -2384,7 +2384,7 @@ public class CUnitManager : CManager
                 {
                     if (monsterSkillSet.skillActions[i].nCardID == nPlaySkillCardID)
                     {
-                        enemy.m_monsterInfo.m_nSkillActionCounters[i] = 0;
+                        enemy.MonsterInfo.m_nSkillActionCounters[i] = 0;
                     }
                 }
             }
@@ -2403,7 +2403,7 @@ public class CUnitManager : CManager
 
         //
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.m_cpCard.nCardID, fromInfo.m_monsterInfo.sSkillSet);
+        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nCardID, fromInfo.MonsterInfo.sSkillSet);
 
         if (monsterSkillSet.nDieCreateSkill != 0)
         {
@@ -2413,45 +2413,45 @@ public class CUnitManager : CManager
 
     private void HitMotionProcess(CUnit enemy)
     {
-        if (enemy.m_animatorUser != null)
+        if (enemy.AnimatorController != null)
         {
             // 전장 모션은 끝까지 출력
             bool bCheck = true;
 
             // Super armor blocks the hit reaction unless the monster is already in the bounce
             // state.
-            if (enemy.eUnitType != CUnit.e_UnitType.user && enemy.eState != CAnimatorController.e_State.mon_bounce_108 && enemy.m_monsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.superArmor) != null)
+            if (enemy.UnitType != CUnit.e_UnitType.user && enemy.AnimCurState != CAnimatorController.e_State.mon_bounce_108 && enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.superArmor) != null)
             {
                 bCheck = false;
             }
 
             if (bCheck)
             {
-                if (enemy.eState == CAnimatorController.e_State.AttackReady ||
-                    enemy.eState == CAnimatorController.e_State.AttackIdle)
+                if (enemy.AnimCurState == CAnimatorController.e_State.AttackReady ||
+                    enemy.AnimCurState == CAnimatorController.e_State.AttackIdle)
                 {
                     enemy.CancelAttack();
                     enemy.PlayState(CAnimatorController.e_State.Hit, 0, 0);
                 }
-                else if (enemy.eState == CAnimatorController.e_State.mon_bounce_108)
+                else if (enemy.AnimCurState == CAnimatorController.e_State.mon_bounce_108)
                 {
                     enemy.PlayState(CAnimatorController.e_State.mon_liehit_108, 0, 0);
                 }
                 //
-                else if (enemy.eState == CAnimatorController.e_State.mon_fall_mid ||
-                         enemy.eState == CAnimatorController.e_State.mon_fall_hit)
+                else if (enemy.AnimCurState == CAnimatorController.e_State.mon_fall_mid ||
+                         enemy.AnimCurState == CAnimatorController.e_State.mon_fall_hit)
                 {
                     enemy.PlayState(CAnimatorController.e_State.mon_fall_hit, 0, 0);
                 }
                 //
                 else if (
-                    enemy.eState == CAnimatorController.e_State.mon_fall_start ||
-                    enemy.eState == CAnimatorController.e_State.mon_fall_end ||
-                    enemy.eState == CAnimatorController.e_State.mon_jump_start ||
-                    enemy.eState == CAnimatorController.e_State.mon_jump_mid ||
-                    enemy.eState == CAnimatorController.e_State.mon_jump_end ||
-                    enemy.eState == CAnimatorController.e_State.AttackShoot ||
-                    enemy.eState == CAnimatorController.e_State.Attack)
+                    enemy.AnimCurState == CAnimatorController.e_State.mon_fall_start ||
+                    enemy.AnimCurState == CAnimatorController.e_State.mon_fall_end ||
+                    enemy.AnimCurState == CAnimatorController.e_State.mon_jump_start ||
+                    enemy.AnimCurState == CAnimatorController.e_State.mon_jump_mid ||
+                    enemy.AnimCurState == CAnimatorController.e_State.mon_jump_end ||
+                    enemy.AnimCurState == CAnimatorController.e_State.AttackShoot ||
+                    enemy.AnimCurState == CAnimatorController.e_State.Attack)
                 {
                     bCheck = false;
                 }
@@ -2469,12 +2469,12 @@ public class CUnitManager : CManager
 
                 // 펫 모션
                 if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp &&
-                    enemy.eUnitType == CUnit.e_UnitType.user &&
-                    enemy.m_userInfo != null &&
-                    enemy.m_userInfo.m_PetInfo != null &&
-                    enemy.m_userInfo.m_PetInfo.m_petAnimator != null)
+                    enemy.UnitType == CUnit.e_UnitType.user &&
+                    enemy.PlayerInfo != null &&
+                    enemy.PlayerInfo.m_PetInfo != null &&
+                    enemy.PlayerInfo.m_PetInfo.m_AnimUpdater != null)
                 {
-                    enemy.m_userInfo.m_PetInfo.m_petAnimator.PlayState(CAnimatorController.e_State.Hit, 0, 0);
+                    enemy.PlayerInfo.m_PetInfo.m_AnimUpdater.PlayState(CAnimatorController.e_State.Hit, 0, 0);
                 }
                 //
             }
@@ -2491,20 +2491,20 @@ public class CUnitManager : CManager
         }
 
         //
-        CUnit attacker = GetUnit(enemy.m_unitInfo.m_nAttackerInstanceID);
+        CUnit attacker = GetUnit(enemy.UnitInfo.m_nAttackerInstanceID);
 
         if (attacker == null)
             return;
 
         //
-        if (attacker.eUnitType == CUnit.e_UnitType.user)
+        if (attacker.UnitType == CUnit.e_UnitType.user)
         {
             CSkillControl skillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
-            stSkillInfo skillInfo = skillControl.GetSkillInfo(enemy.m_unitInfo.m_nAttackSkillCardID);
+            stSkillInfo skillInfo = skillControl.GetSkillInfo(enemy.UnitInfo.m_nAttackSkillCardID);
 
             if (skillInfo.nEffectCardID != 0)
             {
-                CPlayerSkill playerSkill = attacker.m_userInfo.GetHavePlayerSkill(skillInfo.nEffectCardID);
+                CPlayerSkill playerSkill = attacker.PlayerInfo.GetHavePlayerSkill(skillInfo.nEffectCardID);
 
                 if (playerSkill != null)
                 {
@@ -2514,20 +2514,20 @@ public class CUnitManager : CManager
             }
             else if (shootHeight != 0)
             {
-                SkillHitAfterOption(enemy, enemy.m_unitInfo.m_nAttackerInstanceID, stMonsterSkill.e_Option.slow, 2.0f, hitPoint, shootHeight * 100);
+                SkillHitAfterOption(enemy, enemy.UnitInfo.m_nAttackerInstanceID, stMonsterSkill.e_Option.slow, 2.0f, hitPoint, shootHeight * 100);
             }
         }
         else
         {
             CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-            stMonsterSkill monsterSkill = cardControl.GetMonsterSkill(enemy.m_unitInfo.m_nAttackSkillCardID);
+            stMonsterSkill monsterSkill = cardControl.GetMonsterSkill(enemy.UnitInfo.m_nAttackSkillCardID);
 
             if (monsterSkill.nCardID == 0)
                 return;
 
             if (monsterSkill.eOption != stMonsterSkill.e_Option.none)
             {
-                SkillHitAfterOption(enemy, enemy.m_unitInfo.m_nAttackerInstanceID, monsterSkill.eOption, monsterSkill.fOptionTime, hitPoint, 0f, monsterSkill.nCardID, shootHeight);
+                SkillHitAfterOption(enemy, enemy.UnitInfo.m_nAttackerInstanceID, monsterSkill.eOption, monsterSkill.fOptionTime, hitPoint, 0f, monsterSkill.nCardID, shootHeight);
             }
         }
     }
@@ -2569,16 +2569,16 @@ public class CUnitManager : CManager
         if (eOption != stMonsterSkill.e_Option.none)
         {
             //
-            if (enemy.eUnitType == CUnit.e_UnitType.user)
+            if (enemy.UnitType == CUnit.e_UnitType.user)
             {
                 CSoundManager soundManager = (CSoundManager)Manager(EManagerID.MI_SOUND_MANAGER);
-                soundManager.PlayMotionSound((int)enemy.GetAnimatorUser().m_pg + 1, "피격", false);
+                soundManager.PlayMotionSound((int)enemy.GetAnimatorUser().character + 1, "피격", false);
 
             }
             else
             {
                 CSoundManager soundManager = (CSoundManager)Manager(EManagerID.MI_SOUND_MANAGER);
-                soundManager.PlayMotionSound(enemy.m_cpCard.nDeadSound, "피격", false);
+                soundManager.PlayMotionSound(enemy.ExcelInfo.nDeadSound, "피격", false);
             }
         }
         //
@@ -2590,7 +2590,7 @@ public class CUnitManager : CManager
                     // 스킬이 1~2명 타격을 하니 들어왔을 때 트리거로 조정
 
                     // stun 상태로 바꾸기
-                    if (enemy.eUnitType == CUnit.e_UnitType.user)
+                    if (enemy.UnitType == CUnit.e_UnitType.user)
                     {
                         enemy.CancelAttack();
                         enemy.PlayState(CAnimatorController.e_State.Lose, 0, 0);
@@ -2604,17 +2604,17 @@ public class CUnitManager : CManager
                     CTriggerManager triManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
                     // Stun freezes motion and pins the unit in place for fTime, then switches it
                     // back to Walk for monsters outside PvP and to Idle otherwise.
-                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.m_nInstanceID));
-                    triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.m_nInstanceID, enemy.m_infoPos.pos, enemy.m_infoPos.pos));
-                    triManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0.0f, enemy.m_nInstanceID, "Prefabs/FX/FX_Star", fTime, string.Empty, 1f));
+                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.iUnitID));
+                    triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.iUnitID, enemy.Move.m_Position, enemy.Move.m_Position));
+                    triManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0.0f, enemy.iUnitID, "Prefabs/FX/FX_Star", fTime, string.Empty, 1f));
 
-                    if (enemy.eUnitType != CUnit.e_UnitType.user && CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (enemy.UnitType != CUnit.e_UnitType.user && CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
                     {
-                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.m_nInstanceID, CAnimatorController.e_State.Walk, true));
+                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.iUnitID, CAnimatorController.e_State.Walk, true));
                     }
                     else // 현재 pvp 조이스틱 타입이 아니므로 강제해준다.
                     {
-                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.m_nInstanceID, CAnimatorController.e_State.Idle, true));
+                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.iUnitID, CAnimatorController.e_State.Idle, true));
                     }
                     //
                 }
@@ -2625,11 +2625,11 @@ public class CUnitManager : CManager
                     // freeze 상태로 바꾸기
                     CTriggerManager triManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
 
-                    triManager.CreateTrigger(new CTriggerChangeShaderColor(Time.time, fTime, enemy.m_nInstanceID, enemy.m_index, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.blue));
-                    triManager.CreateTrigger(new CTriggerRestoreShader(Time.time + fTime, 0.0f, enemy.m_nInstanceID, enemy.m_index));
-                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.m_nInstanceID));
-                    triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.m_nInstanceID, enemy.m_infoPos.pos, enemy.m_infoPos.pos));
-                    triManager.CreateTrigger(new CTriggerAnimSpeed(Time.time, fTime, enemy.m_nInstanceID, 0.0f));
+                    triManager.CreateTrigger(new CTriggerChangeShaderColor(Time.time, fTime, enemy.iUnitID, enemy.iModelShaderLayer, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.blue));
+                    triManager.CreateTrigger(new CTriggerRestoreShader(Time.time + fTime, 0.0f, enemy.iUnitID, enemy.iModelShaderLayer));
+                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.iUnitID));
+                    triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.iUnitID, enemy.Move.m_Position, enemy.Move.m_Position));
+                    triManager.CreateTrigger(new CTriggerAnimSpeed(Time.time, fTime, enemy.iUnitID, 0.0f));
                 }
                 break;
 
@@ -2638,7 +2638,7 @@ public class CUnitManager : CManager
                     // 스킬이 1~2명 타격을 하니 들어왔을 때 트리거로 조정
 
                     // electricShock 상태로 바꾸기
-                    if (enemy.eUnitType == CUnit.e_UnitType.user)
+                    if (enemy.UnitType == CUnit.e_UnitType.user)
                     {
                         enemy.CancelAttack();
                         enemy.PlayState(CAnimatorController.e_State.Lose, 0, 0);
@@ -2650,17 +2650,17 @@ public class CUnitManager : CManager
                     //
 
                     CTriggerManager triManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
-                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.m_nInstanceID));
-                    triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.m_nInstanceID, enemy.m_infoPos.pos, enemy.m_infoPos.pos));
-                    triManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0.0f, enemy.m_nInstanceID, "Prefabs/FX/FX_Star", fTime, string.Empty, 1f));
+                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.iUnitID));
+                    triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.iUnitID, enemy.Move.m_Position, enemy.Move.m_Position));
+                    triManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0.0f, enemy.iUnitID, "Prefabs/FX/FX_Star", fTime, string.Empty, 1f));
 
-                    if (enemy.eUnitType != CUnit.e_UnitType.user && CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (enemy.UnitType != CUnit.e_UnitType.user && CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
                     {
-                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.m_nInstanceID, CAnimatorController.e_State.Walk, true));
+                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.iUnitID, CAnimatorController.e_State.Walk, true));
                     }
                     else // 현재 pvp 조이스틱 타입이 아니므로 강제해준다.
                     {
-                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.m_nInstanceID, CAnimatorController.e_State.Idle, true));
+                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.iUnitID, CAnimatorController.e_State.Idle, true));
                     }
                     //
                 }
@@ -2670,9 +2670,9 @@ public class CUnitManager : CManager
                 {
                     CTriggerManager triManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
 
-                    triManager.CreateTrigger(new CTriggerChangeShaderColor(Time.time, fTime, enemy.m_nInstanceID, enemy.m_index, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.blue));
-                    triManager.CreateTrigger(new CTriggerRestoreShader(Time.time + fTime, 0.0f, enemy.m_nInstanceID, enemy.m_index));
-                    triManager.CreateTrigger(new CTriggerAnimSpeed(Time.time, fTime, enemy.m_nInstanceID, fOptionValue));
+                    triManager.CreateTrigger(new CTriggerChangeShaderColor(Time.time, fTime, enemy.iUnitID, enemy.iModelShaderLayer, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.blue));
+                    triManager.CreateTrigger(new CTriggerRestoreShader(Time.time + fTime, 0.0f, enemy.iUnitID, enemy.iModelShaderLayer));
+                    triManager.CreateTrigger(new CTriggerAnimSpeed(Time.time, fTime, enemy.iUnitID, fOptionValue));
 
                     Vector3 ctHitPoint = hitPoint;
                     ctHitPoint.z = ctHitPoint.z - 1;
@@ -2690,7 +2690,7 @@ public class CUnitManager : CManager
                     CTriggerManager triManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
 
                     // Damage over time: the trigger runs for 5 s, with fTime passed as its value.
-                    triManager.CreateTrigger(new CTriggerDamage(Time.time, 5f, nAttacker, enemy.m_nInstanceID, fTime));
+                    triManager.CreateTrigger(new CTriggerDamage(Time.time, 5f, nAttacker, enemy.iUnitID, fTime));
                 }
                 break;
 
@@ -2702,7 +2702,7 @@ public class CUnitManager : CManager
 
                     CMonsterInfo.e_WalkState v_WalkState = CMonsterInfo.e_WalkState.walk;
 
-                    if (enemy.eUnitType == CUnit.e_UnitType.user)
+                    if (enemy.UnitType == CUnit.e_UnitType.user)
                     {
                         //
                         if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
@@ -2716,16 +2716,16 @@ public class CUnitManager : CManager
                     }
                     else
                     {
-                        if (enemy.m_cpCard.fMoveSpeed == 0f)
+                        if (enemy.ExcelInfo.fMoveSpeed == 0f)
                         {
                             allowNavMeshAgent = false;
                         }
 
-                        v_WalkState = enemy.m_monsterInfo.m_eWalkState;
+                        v_WalkState = enemy.MonsterInfo.m_eWalkState;
 
                         if (allowNavMeshAgent)
                         {
-                            enemy.m_monsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.walk;
+                            enemy.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.walk;
                             enemy.Walk(true);
                         }
                         else
@@ -2735,53 +2735,53 @@ public class CUnitManager : CManager
                     }
                     
                     CTriggerManager triManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
-                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.m_nInstanceID));
-                    triManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0.0f, enemy.m_nInstanceID, "Prefabs/FX/FX_Skull", fTime, string.Empty, 0.6f));
+                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.iUnitID));
+                    triManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0.0f, enemy.iUnitID, "Prefabs/FX/FX_Skull", fTime, string.Empty, 0.6f));
 
                     //
-                    if (enemy.eUnitType == CUnit.e_UnitType.user && CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
+                    if (enemy.UnitType == CUnit.e_UnitType.user && CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
                     {
                     }
                     else
                     {
-                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.m_nInstanceID, CAnimatorController.e_State.Walk, true));
+                        triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.iUnitID, CAnimatorController.e_State.Walk, true));
 
                         if (allowNavMeshAgent)
                         {
                             // The NavMesh agent is off for the whole chaos move, so the scripted
                             // path is not overridden. It comes back at fTime together with the
                             // saved walk state.
-                            triManager.CreateTrigger(new CTriggerNavMeshAgentEnable(Time.time, 0.0f, enemy.m_nInstanceID, false));
-                            triManager.CreateTrigger(new CTriggerNavMeshAgentEnable(Time.time + fTime, 0.0f, enemy.m_nInstanceID, true));
-                            triManager.CreateTrigger(new CTriggerChangeWalkState(Time.time + fTime, 0.0f, enemy.m_nInstanceID, v_WalkState));
+                            triManager.CreateTrigger(new CTriggerNavMeshAgentEnable(Time.time, 0.0f, enemy.iUnitID, false));
+                            triManager.CreateTrigger(new CTriggerNavMeshAgentEnable(Time.time + fTime, 0.0f, enemy.iUnitID, true));
+                            triManager.CreateTrigger(new CTriggerChangeWalkState(Time.time + fTime, 0.0f, enemy.iUnitID, v_WalkState));
 
                             // Chaos walks the monster fTime/4 to +x, then fTime/2 across to -x,
                             // then back, over fTime in total. The y offset added is the unit's own
                             // y, so the path also rises by that amount. For example, fTime 4 goes
                             // +1 x in 1 s, to -1 x in 2 s, and back in 1 s.
-                            triManager.CreateTrigger(new CTriggerRotation(Time.time, 0.0f, enemy.m_nInstanceID,
-                                CDefine.GetRotation2D(enemy.m_infoPos.pos, enemy.m_infoPos.pos + new Vector3(fTime / 4, enemy.m_infoPos.pos.y, 0))));
+                            triManager.CreateTrigger(new CTriggerRotation(Time.time, 0.0f, enemy.iUnitID,
+                                CDefine.GetRotation2D(enemy.Move.m_Position, enemy.Move.m_Position + new Vector3(fTime / 4, enemy.Move.m_Position.y, 0))));
 
-                            triManager.CreateTrigger(new CTriggerMove(Time.time, fTime / 4, enemy.m_nInstanceID,
-                                enemy.m_infoPos.pos, enemy.m_infoPos.pos + new Vector3(fTime / 4, enemy.m_infoPos.pos.y, 0)));
-
-                            //
-
-                            triManager.CreateTrigger(new CTriggerRotation(Time.time + fTime / 4, 0.0f, enemy.m_nInstanceID,
-                                CDefine.GetRotation2D(enemy.m_infoPos.pos + new Vector3(fTime / 4, enemy.m_infoPos.pos.y, 0), enemy.m_infoPos.pos + new Vector3(-fTime / 4, enemy.m_infoPos.pos.y, 0))));
-
-                            triManager.CreateTrigger(new CTriggerMove(Time.time + fTime / 4, fTime / 2, enemy.m_nInstanceID,
-                                enemy.m_infoPos.pos + new Vector3(fTime / 4, enemy.m_infoPos.pos.y, 0), enemy.m_infoPos.pos + new Vector3(-fTime / 4, enemy.m_infoPos.pos.y, 0)));
+                            triManager.CreateTrigger(new CTriggerMove(Time.time, fTime / 4, enemy.iUnitID,
+                                enemy.Move.m_Position, enemy.Move.m_Position + new Vector3(fTime / 4, enemy.Move.m_Position.y, 0)));
 
                             //
 
-                            triManager.CreateTrigger(new CTriggerRotation(Time.time + fTime / 4 + fTime / 2, 0.0f, enemy.m_nInstanceID,
-                                CDefine.GetRotation2D(enemy.m_infoPos.pos + new Vector3(-fTime / 4, enemy.m_infoPos.pos.y, 0), enemy.m_infoPos.pos)));
+                            triManager.CreateTrigger(new CTriggerRotation(Time.time + fTime / 4, 0.0f, enemy.iUnitID,
+                                CDefine.GetRotation2D(enemy.Move.m_Position + new Vector3(fTime / 4, enemy.Move.m_Position.y, 0), enemy.Move.m_Position + new Vector3(-fTime / 4, enemy.Move.m_Position.y, 0))));
 
-                            triManager.CreateTrigger(new CTriggerMove(Time.time + fTime / 4 + fTime / 2, fTime / 4, enemy.m_nInstanceID,
-                                enemy.m_infoPos.pos + new Vector3(-fTime / 4, enemy.m_infoPos.pos.y, 0), enemy.m_infoPos.pos));
+                            triManager.CreateTrigger(new CTriggerMove(Time.time + fTime / 4, fTime / 2, enemy.iUnitID,
+                                enemy.Move.m_Position + new Vector3(fTime / 4, enemy.Move.m_Position.y, 0), enemy.Move.m_Position + new Vector3(-fTime / 4, enemy.Move.m_Position.y, 0)));
 
-                            triManager.CreateTrigger(new CTriggerRotation(Time.time + fTime, 0.0f, enemy.m_nInstanceID, enemy.m_infoPos.objectMoveRot));
+                            //
+
+                            triManager.CreateTrigger(new CTriggerRotation(Time.time + fTime / 4 + fTime / 2, 0.0f, enemy.iUnitID,
+                                CDefine.GetRotation2D(enemy.Move.m_Position + new Vector3(-fTime / 4, enemy.Move.m_Position.y, 0), enemy.Move.m_Position)));
+
+                            triManager.CreateTrigger(new CTriggerMove(Time.time + fTime / 4 + fTime / 2, fTime / 4, enemy.iUnitID,
+                                enemy.Move.m_Position + new Vector3(-fTime / 4, enemy.Move.m_Position.y, 0), enemy.Move.m_Position));
+
+                            triManager.CreateTrigger(new CTriggerRotation(Time.time + fTime, 0.0f, enemy.iUnitID, enemy.Move.CurRotEuler));
                         }
                     }
                     //
@@ -2791,7 +2791,7 @@ public class CUnitManager : CManager
             case stMonsterSkill.e_Option.restraint:
                 {
                     //restraint 상태로 바꾸기
-                    if (enemy.eUnitType == CUnit.e_UnitType.user)
+                    if (enemy.UnitType == CUnit.e_UnitType.user)
                     {
                         enemy.SetAnimState(CAnimatorController.e_State.Idle, false, false);
                     }
@@ -2802,9 +2802,9 @@ public class CUnitManager : CManager
                     //
 
                     CTriggerManager triManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
-                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.m_nInstanceID));
-                    triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.m_nInstanceID, enemy.m_infoPos.pos, enemy.m_infoPos.pos));
-                    triManager.CreateTrigger(new CTriggerSkillDamage(Time.time, fTime, nAttacker, enemy.m_nInstanceID, skillCardID));
+                    triManager.CreateTrigger(new CTriggerMotionStop(Time.time, fTime, enemy.iUnitID));
+                    triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.iUnitID, enemy.Move.m_Position, enemy.Move.m_Position));
+                    triManager.CreateTrigger(new CTriggerSkillDamage(Time.time, fTime, nAttacker, enemy.iUnitID, skillCardID));
 
                     CUIManager uiManager = (CUIManager)Manager(EManagerID.MI_UI_MANAGER);
                     uiManager.AddTentacle("Prefabs/FX/FX_Tentacle", enemy, fTime);
@@ -2819,7 +2819,7 @@ public class CUnitManager : CManager
     /// </summary>
     public List<CUnit> GetSkillSubTarget(CUnit targetInfo, CUnit ignorTargetInfo, Vector3 hitPoint, stSkillInfo skill)
     {
-        if (targetInfo == null || targetInfo.m_userVisualInfo == null || skill.fRange <= 0.0f)
+        if (targetInfo == null || targetInfo.Visual == null || skill.fRange <= 0.0f)
         {
             return null;
         }
@@ -2835,10 +2835,10 @@ public class CUnitManager : CManager
             {
                 if (AttackAble(targetInfo, info, true) == true)
                 {
-                    if (Vector3.Dot(targetInfo.m_userVisualInfo.goRoot.transform.forward,
-                        info.m_infoPos.pos - targetInfo.m_infoPos.pos) > 0.0f)
+                    if (Vector3.Dot(targetInfo.Visual.cGameObj.transform.forward,
+                        info.Move.m_Position - targetInfo.Move.m_Position) > 0.0f)
                     {
-                        Vector3 distance = info.m_infoPos.pos - hitPoint;
+                        Vector3 distance = info.Move.m_Position - hitPoint;
                         float realDistance1 = distance.sqrMagnitude;
 
 
@@ -2846,7 +2846,7 @@ public class CUnitManager : CManager
                         {
                             // Each instance id is added once, since every unit appears once in the
                             // list.
-                            dicDistance.Add(info.m_nInstanceID, realDistance1);
+                            dicDistance.Add(info.iUnitID, realDistance1);
 
                             subTarget.Add(info);
                         }
@@ -2859,7 +2859,7 @@ public class CUnitManager : CManager
         {
             int nResult;
             // The comparer never returns 0, so equal distances are ordered arbitrarily.
-            if ((dicDistance[left.m_nInstanceID] - dicDistance[right.m_nInstanceID]) > 0.0f)
+            if ((dicDistance[left.iUnitID] - dicDistance[right.iUnitID]) > 0.0f)
             {
                 nResult = 1;
             }
@@ -2883,7 +2883,7 @@ public class CUnitManager : CManager
 
         //
 
-        List<CUnit> subTarget = GetSkillSubTarget(attacker, target, target.m_infoPos.pos, skill);
+        List<CUnit> subTarget = GetSkillSubTarget(attacker, target, target.Move.m_Position, skill);
 
         Dictionary<int, CUnit> dicTarget = new Dictionary<int, CUnit>();
 
@@ -2899,7 +2899,7 @@ public class CUnitManager : CManager
 
             for (int i = 0; i < nTargetCount; i++)
             {
-                dicTarget.Add(subTarget[i].m_nInstanceID, subTarget[i]);
+                dicTarget.Add(subTarget[i].iUnitID, subTarget[i]);
             }
 
             subTarget.Clear();
@@ -2911,39 +2911,39 @@ public class CUnitManager : CManager
         {
             if (info == target)
             {
-                if (info.m_markUI != null && info.m_markUI.activeInHierarchy == false)
+                if (info.TargetMark != null && info.TargetMark.activeInHierarchy == false)
                 {
-                    info.m_markUI.SetActive(true);
+                    info.TargetMark.SetActive(true);
                 }
 
-                if (info.m_subMarkUI != null && info.m_subMarkUI.activeInHierarchy == true)
+                if (info.TargetArrow != null && info.TargetArrow.activeInHierarchy == true)
                 {
-                    info.m_subMarkUI.SetActive(false);
+                    info.TargetArrow.SetActive(false);
                 }
 
             }
-            else if (dicTarget.ContainsKey(info.m_nInstanceID))
+            else if (dicTarget.ContainsKey(info.iUnitID))
             {
-                if (info.m_markUI != null && info.m_markUI.activeInHierarchy == true)
+                if (info.TargetMark != null && info.TargetMark.activeInHierarchy == true)
                 {
-                    info.m_markUI.SetActive(false);
+                    info.TargetMark.SetActive(false);
                 }
 
-                if (info.m_subMarkUI != null && info.m_subMarkUI.activeInHierarchy == false)
+                if (info.TargetArrow != null && info.TargetArrow.activeInHierarchy == false)
                 {
-                    info.m_subMarkUI.SetActive(true);
+                    info.TargetArrow.SetActive(true);
                 }
             }
             else
             {
-                if (info.m_markUI != null && info.m_markUI.activeInHierarchy == true)
+                if (info.TargetMark != null && info.TargetMark.activeInHierarchy == true)
                 {
-                    info.m_markUI.SetActive(false);
+                    info.TargetMark.SetActive(false);
                 }
 
-                if (info.m_subMarkUI != null && info.m_subMarkUI.activeInHierarchy == true)
+                if (info.TargetArrow != null && info.TargetArrow.activeInHierarchy == true)
                 {
-                    info.m_subMarkUI.SetActive(false);
+                    info.TargetArrow.SetActive(false);
                 }
             }
         }
@@ -2956,14 +2956,14 @@ public class CUnitManager : CManager
     {
         foreach (CUnit info in m_listUser)
         {
-            if (info.m_markUI != null)
+            if (info.TargetMark != null)
             {
-                info.m_markUI.SetActive(false);
+                info.TargetMark.SetActive(false);
             }
 
-            if (info.m_subMarkUI != null)
+            if (info.TargetArrow != null)
             {
-                info.m_subMarkUI.SetActive(false);
+                info.TargetArrow.SetActive(false);
             }
         }
     }
@@ -2977,7 +2977,7 @@ public class CUnitManager : CManager
         {
             // The last unit hit in list order wins. The shared fDistance may also be narrowed by
             // each Raycast.
-            if (HitTest(attacker, info, ray, (hasArrowSpeed ? info.eArrowSpeed : 0), ref fDistance))
+            if (HitTest(attacker, info, ray, (hasArrowSpeed ? info.fCurSpeedAverage : 0), ref fDistance))
             {
                 enemy = info;
             }
@@ -2993,13 +2993,13 @@ public class CUnitManager : CManager
             if (fArrowSpeed == 0)
                 return info.Raycast(ray, ref fDistance);
 
-            Vector2 v2TargetPos = new Vector2(info.m_infoPos.pos.x, info.m_infoPos.pos.z);
+            Vector2 v2TargetPos = new Vector2(info.Move.m_Position.x, info.Move.m_Position.z);
 
             Vector2 v2TargetRay = new Vector2(ray.origin.x, ray.origin.z) - v2TargetPos;
             // Projects the ray origin onto the line through the target along its facing and keeps
             // the perpendicular part. This measures how far the arrow must travel across the
             // target's path.
-            v2TargetRay = Vector2.Dot(v2TargetRay, info.v2LookPos) * info.v2LookPos - v2TargetRay; // 타겟을 화살 진행방향 법선으로 놓고 수직투영한 화살진행 위치 벡터
+            v2TargetRay = Vector2.Dot(v2TargetRay, info.v2MoveSpeed) * info.v2MoveSpeed - v2TargetRay; // 타겟을 화살 진행방향 법선으로 놓고 수직투영한 화살진행 위치 벡터
 
             Vector2 v2TargetDir = new Vector2(ray.direction.x, ray.direction.z);
 
@@ -3017,9 +3017,9 @@ public class CUnitManager : CManager
                 return info.Raycast(ray, ref fDistance);
 
             // 화살에 대한 오차
-            v2TargetPos = v2TargetPos + fCalcTargetRayMagnitude * fArrowSpeed * info.v2LookPos;
+            v2TargetPos = v2TargetPos + fCalcTargetRayMagnitude * fArrowSpeed * info.v2MoveSpeed;
 
-            Vector3 v3TargetPos = new Vector3(v2TargetPos.x, info.m_infoPos.pos.y, v2TargetPos.y);
+            Vector3 v3TargetPos = new Vector3(v2TargetPos.x, info.Move.m_Position.y, v2TargetPos.y);
 
             if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
             {
@@ -3034,7 +3034,7 @@ public class CUnitManager : CManager
 
             // Shifting the ray by the target's lead offset tests the predicted spot against the
             // target's current colliders.
-            ray.origin += info.m_infoPos.pos - v3TargetPos;
+            ray.origin += info.Move.m_Position - v3TargetPos;
 
             return info.Raycast(ray, ref fDistance);
         }

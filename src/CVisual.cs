@@ -129,6 +129,31 @@ public class CVisual
 	/// 천사 텍스처 링크
 	/// </summary>
 	public Dictionary<string, List<Texture>> angelTextures;
+
+	/// <summary>
+	/// CVisualManager 에서 부여한 ID
+	/// </summary>
+	public short IDVisual;
+
+	/// <summary>
+	/// 사용중인지 여부. 새로 만든 visual 은 사용중이다.
+	/// </summary>
+	public bool Use = true;
+
+	/// <summary>
+	/// 재사용(pool)에서 꺼낸 리소스인지 여부
+	/// </summary>
+	public bool IsPoolResource;
+
+	/// <summary>
+	/// 마지막으로 재생한 Animation 이름들
+	/// </summary>
+	public List<string> ClickAnims = new List<string>();
+
+	/// <summary>
+	/// 마지막으로 설정한 텍스처 알파값
+	/// </summary>
+	public float Alpha = 1.0f;
 	
 	/// <summary>
 	/// Manager 호출
@@ -142,6 +167,14 @@ public class CVisual
 		}
 
 		return CSingletonMono<CGamePlay>.ࡓ.Manager( managerName ) ;
+	}
+
+	/// <summary>
+	/// 객체를 켜고 끔
+	/// </summary>
+	public void Enable( bool use )
+	{
+		cGameObj.SetActive( use );
 	}
 
 	/// <summary>

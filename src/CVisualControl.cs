@@ -149,13 +149,13 @@ public class CVisualControl : CControl
 							if (collection[inx] == null || collection[inx].Value == string.Empty) continue;
 
 							CAnimInfo.stAnimMotion animMotion = new CAnimInfo.stAnimMotion();
-							animMotion.m_lstAnimName = new List<string>();
+							animMotion.AnimNames = new List<string>();
 
 							inx = "index";
 							if (collection[inx] != null && collection[inx].Value != string.Empty)
 							{
 								// Parsed as a byte, so a state index outside 0..255 throws.
-								animMotion.m_eState = (CAnimatorController.e_State)(byte.Parse(collection[inx].Value));
+								animMotion.StateType = (CAnimatorController.e_State)(byte.Parse(collection[inx].Value));
 							}
 
 							byte idx = 1;
@@ -165,12 +165,12 @@ public class CVisualControl : CControl
 							// attribute. A gap in the numbering drops every later name.
 							while (collection[inx] != null && collection[inx].Value != string.Empty)
 							{
-								animMotion.m_lstAnimName.Add(collection[inx].Value);
+								animMotion.AnimNames.Add(collection[inx].Value);
 								inx = "motion" + (++idx);
 							}
 
 							// Dictionary.Add throws if two rows share a state index.
-							m_dicAnimMotion.Add(animMotion.m_eState, animMotion);
+							m_dicAnimMotion.Add(animMotion.StateType, animMotion);
 						}
 					}
 					break;
@@ -198,28 +198,28 @@ public class CVisualControl : CControl
 							// misses. States above 119 get no speeds.
 							for (int a = 0; a < 120; ++a)
 							{
-								if (info.m_dicAnimSpeed.ContainsKey((CAnimatorController.e_State)a) == false)
-									info.m_dicAnimSpeed.Add((CAnimatorController.e_State)a, new Dictionary<string, float>());
+								if (info.StoreAnimSpeed.ContainsKey((CAnimatorController.e_State)a) == false)
+									info.StoreAnimSpeed.Add((CAnimatorController.e_State)a, new Dictionary<string, float>());
 							}
 
 							inx = "index";
 							if (collection[inx] != null && collection[inx].Value != string.Empty)
 							{
-								info.m_nIndex = int.Parse(collection[inx].Value);
+								info.ActionID = int.Parse(collection[inx].Value);
 							}
 
 							for (int a = 0; a < 120; ++a)
 							{
 								if (m_dicAnimMotion.ContainsKey((CAnimatorController.e_State)a))
 								{
-									for (int c = 0; c < m_dicAnimMotion[(CAnimatorController.e_State)a].m_lstAnimName.Count; ++c)
+									for (int c = 0; c < m_dicAnimMotion[(CAnimatorController.e_State)a].AnimNames.Count; ++c)
 									{
-										inx = m_dicAnimMotion[(CAnimatorController.e_State)a].m_lstAnimName[c];
+										inx = m_dicAnimMotion[(CAnimatorController.e_State)a].AnimNames[c];
 										// 애니메이션 모션 명과 xmlnode의 속성으로 넣어준 모션명이 일치할 때
 										if (collection[inx] != null && collection[inx].Value != string.Empty)
 										{
-											if (info.m_dicAnimSpeed[(CAnimatorController.e_State)a].ContainsKey(inx) == false)
-												info.m_dicAnimSpeed[(CAnimatorController.e_State)a].Add(inx, float.Parse(collection[inx].Value));
+											if (info.StoreAnimSpeed[(CAnimatorController.e_State)a].ContainsKey(inx) == false)
+												info.StoreAnimSpeed[(CAnimatorController.e_State)a].Add(inx, float.Parse(collection[inx].Value));
 										}
 									}
 								}
@@ -227,11 +227,11 @@ public class CVisualControl : CControl
 
 							// A later row with the same index replaces the stored CAnimInfo. Since
 							// the existing object was reused above, the speeds merge into it.
-							if (m_dicAnimInfo.ContainsKey(info.m_nIndex))
+							if (m_dicAnimInfo.ContainsKey(info.ActionID))
 							{
-								m_dicAnimInfo.Remove(info.m_nIndex);
+								m_dicAnimInfo.Remove(info.ActionID);
 							}
-							m_dicAnimInfo.Add(info.m_nIndex, info);
+							m_dicAnimInfo.Add(info.ActionID, info);
 						}
 					}
 					break;
@@ -458,10 +458,10 @@ public class CVisualControl : CControl
 	{
 		foreach (CAnimatorController.e_State enumKey in m_dicAnimMotion.Keys)
 		{
-			for (int i = 0; i < m_dicAnimMotion[enumKey].m_lstAnimName.Count; ++i)
+			for (int i = 0; i < m_dicAnimMotion[enumKey].AnimNames.Count; ++i)
 			{
 				CAnimInfo.stAnimMotion value = m_dicAnimMotion[enumKey];
-				if (value.m_lstAnimName[i].Contains(_name))
+				if (value.AnimNames[i].Contains(_name))
 				{
 					return enumKey;
 				}

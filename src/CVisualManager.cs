@@ -57,7 +57,7 @@ public class CVisualManager : CManager {
 		}
 
 		for(short n = 0; n < key_visual.Count; n++) {
-			Object.Destroy( m_VisualList[key_visual[n]].body );
+			Object.Destroy( m_VisualList[key_visual[n]].cGameObj );
 			m_VisualList[key_visual[n]].OnDestroy();
 			m_VisualList[key_visual[n]] = null;
 			m_VisualList.Remove( key_visual[n] );
@@ -110,7 +110,7 @@ public class CVisualManager : CManager {
 		}
 		
 		CVisual op = new CVisual();
-		op.body = oj;
+		op.cGameObj = oj;
 		op.IDVisual = m_AutoVisualID++;
 		m_VisualList.Add( op.IDVisual, op );
 		return op;
@@ -137,7 +137,7 @@ public class CVisualManager : CManager {
 		CVisual th = new CVisual();
 		// The default arguments are a zero vector and an all-zero Quaternion, not
 		// Quaternion.identity.
-		th.body = (GameObject)Object.Instantiate( tg, tf, ai );
+		th.cGameObj = (GameObject)Object.Instantiate( tg, tf, ai );
 		th.IDVisual = m_AutoVisualID++;
 		m_VisualList.Add( th.IDVisual, th );
 		return th;
@@ -154,7 +154,7 @@ public class CVisualManager : CManager {
 		foreach(short key in m_VisualList.Keys) {
 			ti = m_VisualList[key];
 			if( null != ti && false == ti.Use ) {
-				if(ti.Path == cq) {
+				if(ti.resourcePath == cq) {
 					// This marks the visual as in use and enables it before Init. The loop returns
 					// right away, so no enumeration continues after this.
 					SetUseVisual( key, true );
@@ -192,7 +192,7 @@ public class CVisualManager : CManager {
 		ti.Init( cq, true );
 		ti.Use = false;
 		ti.Enable( false );
-		ti.body.transform.parent = root.transform;
+		ti.cGameObj.transform.parent = root.transform;
 		return ti;
 	}
 
@@ -207,7 +207,7 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return false;
 		}
-		Object.Destroy( m_Current.body );
+		Object.Destroy( m_Current.cGameObj );
 		m_Current.OnDestroy();
 		// Cleared so later calls cannot hit the stale cache for this ID.
 		m_Current = null;
@@ -238,7 +238,7 @@ public class CVisualManager : CManager {
 		foreach(short key in m_VisualList.Keys) {
 			if( m_VisualList.ContainsKey(key) ) {
 				pj = m_VisualList[key];
-				if( pj.IsUnitObject ) {
+				if( pj.isCharacter ) {
 					pj.Use = false;
 				}
 			}
@@ -254,7 +254,7 @@ public class CVisualManager : CManager {
 		foreach(short key in m_VisualList.Keys) {
 			if( m_VisualList.ContainsKey(key) ) {
 				pj = m_VisualList[key];
-				if( pj.IsUnitObject && false == pj.Use ) {
+				if( pj.isCharacter && false == pj.Use ) {
 					RendererEnable( pj.IDVisual, false );
 					ActiveEnable( pj.IDVisual, false );
 				}
@@ -274,7 +274,7 @@ public class CVisualManager : CManager {
 		foreach(short key in m_VisualList.Keys) {
 			if( m_VisualList.ContainsKey(key) ) {
 				pj = m_VisualList[key];
-				if( pj.IsUnitObject && false == pj.Use ) {
+				if( pj.isCharacter && false == pj.Use ) {
 					key_visual.Add( key );
 				}
 			}
@@ -308,7 +308,7 @@ public class CVisualManager : CManager {
 		// Fast path when the ID matches the cached visual. It still fails if the body has been
 		// destroyed; Unity's overloaded == treats a destroyed object as null.
 		if( m_Current != null && m_Current.IDVisual == cp ) {
-			if(m_Current.body == null || m_Current.body.gameObject == null) {
+			if(m_Current.cGameObj == null || m_Current.cGameObj.gameObject == null) {
 				return false;
 			}
 			return true;
@@ -319,7 +319,7 @@ public class CVisualManager : CManager {
 		m_Current = null;
 		if( m_VisualList.ContainsKey( cp ) ) {
 			m_Current = m_VisualList[cp];
-			if(m_Current.body == null || m_Current.body.gameObject == null) {
+			if(m_Current.cGameObj == null || m_Current.cGameObj.gameObject == null) {
 				return false;
 			}
 			return true;
@@ -456,14 +456,14 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return;
 		}
-		m_Current.body.transform.position = cw;
+		m_Current.cGameObj.transform.position = cw;
 	}
 
 	public void SetLocalPosition(short cp, Vector3 cw) {
 		if( false == SetVisual(cp) ) {
 			return;
 		}
-		m_Current.body.transform.localPosition = cw;
+		m_Current.cGameObj.transform.localPosition = cw;
 	}
 
 	/// <summary>
@@ -476,9 +476,9 @@ public class CVisualManager : CManager {
 			return;
 		}
 
-		Vector3 cw = m_Current.body.transform.position;
+		Vector3 cw = m_Current.cGameObj.transform.position;
 		cw.y = cy;
-		m_Current.body.transform.position = cw;
+		m_Current.cGameObj.transform.position = cw;
 	}
 
 	/// <summary>
@@ -490,7 +490,7 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return Vector3.zero;
 		}
-		return m_Current.body.transform.position;
+		return m_Current.cGameObj.transform.position;
 	}
 
 	public void SetRotation(short cp, Vector3 ej) {
@@ -499,35 +499,35 @@ public class CVisualManager : CManager {
 		}
 		// Despite its name, this overload rotates relative to the current rotation by the given
 		// Euler angles instead of setting them.
-		m_Current.body.transform.Rotate( ej );
+		m_Current.cGameObj.transform.Rotate( ej );
 	}
 
 	public void SetRotation(short cp, Quaternion ej) {
 		if( false == SetVisual(cp) ) {
 			return;
 		}
-		m_Current.body.transform.rotation = ej;
+		m_Current.cGameObj.transform.rotation = ej;
 	}
 
 	public Quaternion GetRotation(short cp) {
 		if( false == SetVisual(cp) ) {
 			return Quaternion.identity;
 		}
-		return m_Current.body.transform.rotation;
+		return m_Current.cGameObj.transform.rotation;
 	}
 
 	public void ResetRotation(short cp) {
 		if( false == SetVisual(cp) ) {
 			return;
 		}
-		m_Current.body.transform.rotation = Quaternion.identity;
+		m_Current.cGameObj.transform.rotation = Quaternion.identity;
 	}
 
 	public void LookRotation(short cp, Vector3 cw) {
 		if( false == SetVisual(cp) ) {
 			return;
 		}
-		LookRotation( cp, cw, m_Current.body.transform.position );
+		LookRotation( cp, cw, m_Current.cGameObj.transform.position );
 	}
 
 	/// <summary>
@@ -540,7 +540,7 @@ public class CVisualManager : CManager {
 			return;
 		}
 		Quaternion aj = Quaternion.LookRotation( cw - dn );
-		m_Current.body.transform.rotation = Quaternion.Slerp( m_Current.body.transform.rotation, aj, Time.deltaTime * 7f );
+		m_Current.cGameObj.transform.rotation = Quaternion.Slerp( m_Current.cGameObj.transform.rotation, aj, Time.deltaTime * 7f );
 	}
 
 	/// <summary>
@@ -552,7 +552,7 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return;
 		}
-		m_Current.body.transform.localScale = cw;
+		m_Current.cGameObj.transform.localScale = cw;
 	}
 
 	public void SetScale(short cp, float cw) {
@@ -562,7 +562,7 @@ public class CVisualManager : CManager {
 		// Writes into a shared buffer vector to avoid allocating one, so the buffer's contents are
 		// overwritten on every call.
 		CDefine.Vector3Buffer.x = CDefine.Vector3Buffer.y = CDefine.Vector3Buffer.z = cw;
-		m_Current.body.transform.localScale = CDefine.Vector3Buffer;
+		m_Current.cGameObj.transform.localScale = CDefine.Vector3Buffer;
 	}
 
 	/// <summary>
@@ -577,7 +577,7 @@ public class CVisualManager : CManager {
 
 		// Only colliders on objects that carry a CCollisionProcess are switched. Inactive children
 		// are included.
-		CCollisionProcess[] arr = m_Current.body.GetComponentsInChildren<CCollisionProcess>( true );
+		CCollisionProcess[] arr = m_Current.cGameObj.GetComponentsInChildren<CCollisionProcess>( true );
 		foreach(CCollisionProcess bm in arr) {
 			bm.GetComponent<Collider>().enabled = ch;
 		}
@@ -592,7 +592,7 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return;
 		}
-		m_Current.body.gameObject.SetActive( ck );
+		m_Current.cGameObj.gameObject.SetActive( ck );
 	}
 
 	public bool IsRendererEnable(short cp) {
@@ -602,12 +602,12 @@ public class CVisualManager : CManager {
 
 		// The body's own Renderer takes precedence. Otherwise only the first non-null entry in
 		// Renderers is reported.
-		if( m_Current.body.GetComponent<Renderer>() ) {
-			return m_Current.body.GetComponent<Renderer>().enabled;
+		if( m_Current.cGameObj.GetComponent<Renderer>() ) {
+			return m_Current.cGameObj.GetComponent<Renderer>().enabled;
 		}
 
-		if( null != m_Current.Renderers ) {
-			foreach(Renderer e in m_Current.Renderers) {
+		if( null != m_Current.renderers ) {
+			foreach(Renderer e in m_Current.renderers) {
 				if( null != e ) {
 					return e.GetComponent<Renderer>().enabled;
 				}
@@ -626,14 +626,14 @@ public class CVisualManager : CManager {
 			return;
 		}
 
-		if( m_Current.body.GetComponent<Renderer>() ) {
-			m_Current.body.GetComponent<Renderer>().enabled = ck;
+		if( m_Current.cGameObj.GetComponent<Renderer>() ) {
+			m_Current.cGameObj.GetComponent<Renderer>().enabled = ck;
 		}
 
-		if( null != m_Current.Renderers ) {
-			for(int n = 0; n < m_Current.Renderers.Length; n++) {
-				if( m_Current.Renderers[n] != null ) {
-					m_Current.Renderers[n].GetComponent<Renderer>().enabled = ck;
+		if( null != m_Current.renderers ) {
+			for(int n = 0; n < m_Current.renderers.Length; n++) {
+				if( m_Current.renderers[n] != null ) {
+					m_Current.renderers[n].GetComponent<Renderer>().enabled = ck;
 				}
 			}
 		}
@@ -648,27 +648,27 @@ public class CVisualManager : CManager {
 			return;
 		}
 
-		if(m_Current.SubTextures == null) {
+		if(m_Current.angelTextures == null) {
 			return;
 		}
 
-		if (m_Current.Renderers != null) {
-			for(int n = 0; n < m_Current.Renderers.Length; n++) {
-				if(m_Current.Renderers[n] != null) {
-					if(m_Current.SubTextures.ContainsKey( m_Current.Renderers[n].name )) {
-						string cq = m_Current.Renderers[n].name;
-						for(int k = 0; k < m_Current.Renderers[n].materials.Length; k++) {
+		if (m_Current.renderers != null) {
+			for(int n = 0; n < m_Current.renderers.Length; n++) {
+				if(m_Current.renderers[n] != null) {
+					if(m_Current.angelTextures.ContainsKey( m_Current.renderers[n].name )) {
+						string cq = m_Current.renderers[n].name;
+						for(int k = 0; k < m_Current.renderers[n].materials.Length; k++) {
 							Texture ds = null;
-							if(k < m_Current.SubTextures[cq].Count) ds = m_Current.SubTextures[cq][k];
+							if(k < m_Current.angelTextures[cq].Count) ds = m_Current.angelTextures[cq][k];
 							if(ds == null) continue;
-							m_Current.Renderers[n].materials[k].SetTexture( "_MainTex", ds );
+							m_Current.renderers[n].materials[k].SetTexture( "_MainTex", ds );
 						}
 					}
 				}
 			}
 		}
 
-		m_Current.SubTextures.Clear();
+		m_Current.angelTextures.Clear();
 	}
 
 	/// <summary>
@@ -686,32 +686,32 @@ public class CVisualManager : CManager {
 
 		// Any saved originals from an earlier call are discarded here. Calling this twice without
 		// a restore in between loses the first set.
-		m_Current.SubTextures = new Dictionary<string, List<Texture>>();
+		m_Current.angelTextures = new Dictionary<string, List<Texture>>();
 
-		if (m_Current.Renderers != null) {
-			for(int n = 0; n < m_Current.Renderers.Length; n++) {
-				if(m_Current.Renderers[n] != null) {
-					if(bn.ContainsKey( m_Current.Renderers[n].name )) {
-						string cq = m_Current.Renderers[n].name;
-						for(int k = 0; k < m_Current.Renderers[n].materials.Length; k++) {
+		if (m_Current.renderers != null) {
+			for(int n = 0; n < m_Current.renderers.Length; n++) {
+				if(m_Current.renderers[n] != null) {
+					if(bn.ContainsKey( m_Current.renderers[n].name )) {
+						string cq = m_Current.renderers[n].name;
+						for(int k = 0; k < m_Current.renderers[n].materials.Length; k++) {
 							string bc = string.Empty;
 							if(k < bn[cq].Count) bc = bn[cq][k];
 							if(bc == string.Empty) continue;
 
 							Texture2D bo = (Texture2D)ResourceSwitcher.Load( bc, typeof(Texture2D) );
 							if(bo != null) {
-								if(m_Current.SubTextures.ContainsKey( cq ) == false) {
-									m_Current.SubTextures.Add( cq, new List<Texture>() );
+								if(m_Current.angelTextures.ContainsKey( cq ) == false) {
+									m_Current.angelTextures.Add( cq, new List<Texture>() );
 								}
 
 								// Saves the original texture only the first time a slot is filled.
 								// Saved slots are appended in order, so a skipped earlier index
 								// shifts which material each saved texture belongs to.
-								if(m_Current.SubTextures[cq].Count <= k) {
-									m_Current.SubTextures[cq].Add( m_Current.Renderers[n].materials[k].GetTexture( "_MainTex" ) );
+								if(m_Current.angelTextures[cq].Count <= k) {
+									m_Current.angelTextures[cq].Add( m_Current.renderers[n].materials[k].GetTexture( "_MainTex" ) );
 								}
 
-								m_Current.Renderers[n].materials[k].SetTexture( "_MainTex", bo );
+								m_Current.renderers[n].materials[k].SetTexture( "_MainTex", bo );
 							}
 						}
 					}
@@ -736,22 +736,22 @@ public class CVisualManager : CManager {
 		}
 		m_Current.Alpha = ch;
 
-		if (m_Current.Renderers != null) {
-			for(int n = 0; n < m_Current.Renderers.Length; n++) {
-				if(m_Current.Renderers[n] != null) {
+		if (m_Current.renderers != null) {
+			for(int n = 0; n < m_Current.renderers.Length; n++) {
+				if(m_Current.renderers[n] != null) {
 
-					for(int k = 0; k < m_Current.Renderers[n].materials.Length; k++) {
+					for(int k = 0; k < m_Current.renderers[n].materials.Length; k++) {
 						if( ch == 1f ) {
-							m_Current.Renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( m_Current.ShaderLists[m_Current.Renderers[n].materials[k].name], typeof(Shader) );
+							m_Current.renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( m_Current.dicShader[m_Current.renderers[n].materials[k].name], typeof(Shader) );
 						}
 						else {
-							m_Current.Renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( "m4story/alpha", typeof(Shader) );
+							m_Current.renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( "m4story/alpha", typeof(Shader) );
 						}
 
-						if(m_Current.Renderers[n].materials[k].HasProperty( be )) {
-							Color bl = m_Current.Renderers[n].materials[k].GetColor( be );
+						if(m_Current.renderers[n].materials[k].HasProperty( be )) {
+							Color bl = m_Current.renderers[n].materials[k].GetColor( be );
 							bl.a = ch;
-							m_Current.Renderers[n].materials[k].SetColor( be, bl );
+							m_Current.renderers[n].materials[k].SetColor( be, bl );
 						}
 					}
 				}
@@ -768,22 +768,22 @@ public class CVisualManager : CManager {
 			return;
 		}
 
-		if (m_Current.Renderers != null) {
-			for(int n = 0; n < m_Current.Renderers.Length; n++) {
-				if(m_Current.Renderers[n] != null) {
-					for(int k = 0; k < m_Current.Renderers[n].materials.Length; k++) {
-						if( m_Current.Renderers[n].materials[k].name.Contains( bf ) ) {
+		if (m_Current.renderers != null) {
+			for(int n = 0; n < m_Current.renderers.Length; n++) {
+				if(m_Current.renderers[n] != null) {
+					for(int k = 0; k < m_Current.renderers[n].materials.Length; k++) {
+						if( m_Current.renderers[n].materials[k].name.Contains( bf ) ) {
 							if( ch == 1f ) {
-								m_Current.Renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( m_Current.ShaderLists[m_Current.Renderers[n].materials[k].name], typeof(Shader) );
+								m_Current.renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( m_Current.dicShader[m_Current.renderers[n].materials[k].name], typeof(Shader) );
 							}
 							else {
-								m_Current.Renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( "m4story/alpha", typeof(Shader) );
+								m_Current.renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( "m4story/alpha", typeof(Shader) );
 							}
 
-							if(m_Current.Renderers[n].materials[k].HasProperty( be )) {
-								Color bl = m_Current.Renderers[n].materials[k].GetColor( be );
+							if(m_Current.renderers[n].materials[k].HasProperty( be )) {
+								Color bl = m_Current.renderers[n].materials[k].GetColor( be );
 								bl.a = ch;
-								m_Current.Renderers[n].materials[k].SetColor( be, bl );
+								m_Current.renderers[n].materials[k].SetColor( be, bl );
 							}
 							return;
 						}
@@ -798,11 +798,11 @@ public class CVisualManager : CManager {
 			return;
 		}
 
-		if (m_Current.Renderers != null) {
-			for(int n = 0; n < m_Current.Renderers.Length; n++) {
-				if(m_Current.Renderers[n] != null) {
-					for(int k = 0; k < m_Current.Renderers[n].materials.Length; k++) {
-						m_Current.Renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( bp, typeof(Shader) );
+		if (m_Current.renderers != null) {
+			for(int n = 0; n < m_Current.renderers.Length; n++) {
+				if(m_Current.renderers[n] != null) {
+					for(int k = 0; k < m_Current.renderers[n].materials.Length; k++) {
+						m_Current.renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( bp, typeof(Shader) );
 					}
 				}
 			}
@@ -814,23 +814,23 @@ public class CVisualManager : CManager {
 			return;
 		}
 
-		if (m_Current.Renderers != null) {
-			for(int n = 0; n < m_Current.Renderers.Length; n++) {
-				if(m_Current.Renderers[n] != null) {
+		if (m_Current.renderers != null) {
+			for(int n = 0; n < m_Current.renderers.Length; n++) {
+				if(m_Current.renderers[n] != null) {
 					// Renderers whose object name contains "_except_outline" keep their current
 					// shader and colors.
-					if(m_Current.Renderers[n].gameObject.name.Contains( "_except_outline" ))
+					if(m_Current.renderers[n].gameObject.name.Contains( "_except_outline" ))
 						continue;
 
-					for(int k = 0; k < m_Current.Renderers[n].materials.Length; k++) {
-						m_Current.Renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( cq, typeof(Shader) );
-						if(m_Current.Renderers[n].materials[k].HasProperty( bh )) {
-							m_Current.Renderers[n].materials[k].SetColor( bh, cr );
+					for(int k = 0; k < m_Current.renderers[n].materials.Length; k++) {
+						m_Current.renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( cq, typeof(Shader) );
+						if(m_Current.renderers[n].materials[k].HasProperty( bh )) {
+							m_Current.renderers[n].materials[k].SetColor( bh, cr );
 						}
 						// With the default bq of "", the second color is set only if a material
 						// reports a property with an empty name.
-						if(m_Current.Renderers[n].materials[k].HasProperty( bq )) {
-							m_Current.Renderers[n].materials[k].SetColor( bq, bv );
+						if(m_Current.renderers[n].materials[k].HasProperty( bq )) {
+							m_Current.renderers[n].materials[k].SetColor( bq, bv );
 						}
 					}
 				}
@@ -843,14 +843,14 @@ public class CVisualManager : CManager {
 			return;
 		}
 
-		if (m_Current.Renderers != null) {
-			for(int n = 0; n < m_Current.Renderers.Length; n++) {
-				if(m_Current.Renderers[n] != null) {
-					for(int k = 0; k < m_Current.Renderers[n].materials.Length; k++) {
+		if (m_Current.renderers != null) {
+			for(int n = 0; n < m_Current.renderers.Length; n++) {
+				if(m_Current.renderers[n] != null) {
+					for(int k = 0; k < m_Current.renderers[n].materials.Length; k++) {
 						// Every material name must be a key in ShaderLists, or the indexer throws.
 						// The color is then reset to white.
-						m_Current.Renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( m_Current.ShaderLists[m_Current.Renderers[n].materials[k].name], typeof(Shader) );
-						m_Current.Renderers[n].materials[k].SetColor( "_Color", Color.white );
+						m_Current.renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( m_Current.dicShader[m_Current.renderers[n].materials[k].name], typeof(Shader) );
+						m_Current.renderers[n].materials[k].SetColor( "_Color", Color.white );
 					}
 				}
 			}
@@ -862,13 +862,13 @@ public class CVisualManager : CManager {
 			return string.Empty;
 		}
 
-		if (m_Current.Renderers != null) {
-			for(int n = 0; n < m_Current.Renderers.Length; n++) {
-				if(m_Current.Renderers[n] != null) {
-					for(int k = 0; k < m_Current.Renderers[n].materials.Length; k++) {
-						if(m_Current.Renderers[n].materials[k] != null) {
+		if (m_Current.renderers != null) {
+			for(int n = 0; n < m_Current.renderers.Length; n++) {
+				if(m_Current.renderers[n] != null) {
+					for(int k = 0; k < m_Current.renderers[n].materials.Length; k++) {
+						if(m_Current.renderers[n].materials[k] != null) {
 							// Reports only the first material found.
-							return m_Current.Renderers[n].materials[k].shader.name;
+							return m_Current.renderers[n].materials[k].shader.name;
 						}
 					}
 				}
@@ -894,25 +894,25 @@ public class CVisualManager : CManager {
 			return false;
 		}
 
-		if( am.BipTransforms.ContainsKey( ci ) ) {
-			rt.body.transform.parent = am.BipTransforms[ci];
-			rt.body.transform.localPosition = Vector3.zero;
-			rt.body.transform.localRotation = Quaternion.identity;
-			rt.body.transform.localScale = Vector3.one;
+		if( am.bipSockets.ContainsKey( ci ) ) {
+			rt.cGameObj.transform.parent = am.bipSockets[ci];
+			rt.cGameObj.transform.localPosition = Vector3.zero;
+			rt.cGameObj.transform.localRotation = Quaternion.identity;
+			rt.cGameObj.transform.localScale = Vector3.one;
 			return true;
 		}
 		
-		Transform[] trans = am.body.GetComponentsInChildren<Transform>( true );
+		Transform[] trans = am.cGameObj.GetComponentsInChildren<Transform>( true );
 		foreach(Transform rs in trans) {
 			if(rs.name == ci) {
-				if(am.BipTransforms.ContainsKey( rs.name ) == false) {
-					am.BipTransforms.Add( rs.name, rs );
+				if(am.bipSockets.ContainsKey( rs.name ) == false) {
+					am.bipSockets.Add( rs.name, rs );
 				}
 
-				rt.body.transform.parent = am.BipTransforms[ci];
-				rt.body.transform.localPosition = Vector3.zero;
-				rt.body.transform.localRotation = Quaternion.identity;
-				rt.body.transform.localScale = Vector3.one;
+				rt.cGameObj.transform.parent = am.bipSockets[ci];
+				rt.cGameObj.transform.localPosition = Vector3.zero;
+				rt.cGameObj.transform.localRotation = Quaternion.identity;
+				rt.cGameObj.transform.localScale = Vector3.one;
 				return true;
 			}
 		}
@@ -930,7 +930,7 @@ public class CVisualManager : CManager {
 			return false;
 		}
 
-		am.body.transform.parent = null;
+		am.cGameObj.transform.parent = null;
 		return true;
 	}
 
@@ -945,11 +945,11 @@ public class CVisualManager : CManager {
 			return Vector3.zero;
 		}
 
-		if(m_Current.BipTransforms != null && m_Current.BipTransforms.ContainsKey( ca )) {
-			return m_Current.BipTransforms[ca].position;
+		if(m_Current.bipSockets != null && m_Current.bipSockets.ContainsKey( ca )) {
+			return m_Current.bipSockets[ca].position;
 		}
 
-		Transform[] ag = m_Current.body.GetComponentsInChildren<Transform>( true );
+		Transform[] ag = m_Current.cGameObj.GetComponentsInChildren<Transform>( true );
 		foreach(Transform db in ag) {
 			// Unlike the cache lookup, the search matches by substring and returns the first hit
 			// in hierarchy order.
@@ -965,13 +965,13 @@ public class CVisualManager : CManager {
 			return;
 		}
 
-		if(m_Current.BipTransforms != null && m_Current.BipTransforms.ContainsKey( bs )) {
+		if(m_Current.bipSockets != null && m_Current.bipSockets.ContainsKey( bs )) {
 			// A cached bone is moved, and then the search below also moves every bone whose name
 			// contains bs.
-			m_Current.BipTransforms[bs].position = bu;
+			m_Current.bipSockets[bs].position = bu;
 		}
 		
-		Transform[] ag = m_Current.body.GetComponentsInChildren<Transform>( true );
+		Transform[] ag = m_Current.cGameObj.GetComponentsInChildren<Transform>( true );
 		foreach(Transform db in ag) {
 			if(db.name.Contains( bs )) {
 				db.position = bu;
@@ -991,8 +991,8 @@ public class CVisualManager : CManager {
 		}
 
 		// Does not check BipTransforms for null, unlike the two methods above.
-		if(m_Current.BipTransforms.ContainsKey( ks )) {
-			Vector3 el = m_Current.BipTransforms[ks].rotation.eulerAngles;
+		if(m_Current.bipSockets.ContainsKey( ks )) {
+			Vector3 el = m_Current.bipSockets[ks].rotation.eulerAngles;
 			return el;
 		}
 		return Vector3.zero;
@@ -1002,7 +1002,7 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return null;
 		}
-		return m_Current.body.transform.parent;
+		return m_Current.cGameObj.transform.parent;
 	}
 
 	public bool IsCombineSubMesh(string cq) {
