@@ -34,16 +34,16 @@ public class CAnimatorUser : CAnimatorController {
         string armorModel = string.Empty;
         // A preview item from the UI takes priority only for the local player; otherwise a costume
         // armor wins over the equipped armor.
-        if (itemInfo != null && user.bfq == CSingleton<CClient>.Instance.ࠤ.bfq)
+        if (itemInfo != null && user.AccountID == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             armorModel = this.GetPreviewModel(itemInfo);
         }
-        else if (null != (itemParts = user.ࢶ.GetItemParts(CItemInfo.e_Part.costume_armor)))
+        else if (null != (itemParts = user.User_Info.GetItemParts(CItemInfo.e_Part.costume_armor)))
         {
             CItemInfoCostume cItemInfoCostume = (CItemInfoCostume)itemParts.bef;
             armorModel = cItemInfoCostume.ࠈ;
         }
-        else if (null != (itemParts = user.ࢶ.GetItemParts(CItemInfo.e_Part.armor)))
+        else if (null != (itemParts = user.User_Info.GetItemParts(CItemInfo.e_Part.armor)))
         {
             CItemInfoArmor cItemInfoArmor = (CItemInfoArmor)itemParts.bef;
             armorModel = cItemInfoArmor.beb;
@@ -82,16 +82,16 @@ public class CAnimatorUser : CAnimatorController {
         string weaponModel = string.Empty;
         // Same priority as armor: local preview first, then costume weapon, then the equipped
         // weapon.
-        if (itemInfo != null && user.bfq == CSingleton<CClient>.Instance.ࠤ.bfq)
+        if (itemInfo != null && user.AccountID == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             weaponModel = this.GetPreviewModel(itemInfo);
         }
-        else if (null != (itemParts = user.ࢶ.GetItemParts(CItemInfo.e_Part.costume_weapon)))
+        else if (null != (itemParts = user.User_Info.GetItemParts(CItemInfo.e_Part.costume_weapon)))
         {
             CItemInfoCostume cItemInfoCostume2 = (CItemInfoCostume)itemParts.bef;
             weaponModel = cItemInfoCostume2.ࠈ;
         }
-        else if (null != (itemParts = user.ࢶ.GetItemParts(CItemInfo.e_Part.weapon)))
+        else if (null != (itemParts = user.User_Info.GetItemParts(CItemInfo.e_Part.weapon)))
         {
             CItemInfoWeapon cItemInfoWeapon = (CItemInfoWeapon)itemParts.bef;
             weaponModel = cItemInfoWeapon.bdz;
@@ -164,7 +164,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             base.VisualControl.PlayerInfo.RemoveSkillLeaveMaxSkillSlot();
             havePlayerSkill.ShotEffect();
-            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
+            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
             {
                 CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                 CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
@@ -179,7 +179,7 @@ public class CAnimatorUser : CAnimatorController {
                 cUIManager.ShootEffect();
                 // Outside pvp the skill ends right after the shot, restoring time scale and
                 // monsters; in pvp BeginSkill is not used, so there is nothing to end.
-                if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp)
+                if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                 {
                     this.EndSkill();
                 }
@@ -263,7 +263,7 @@ public class CAnimatorUser : CAnimatorController {
                         {
                             CSoundManager cSoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
                             cSoundManager.PlayMotionSound((int)(this.character + 1), "조준", false);
-                            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
+                            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                             {
                                 this.BeginShot();
                             }
@@ -288,7 +288,7 @@ public class CAnimatorUser : CAnimatorController {
                             // otherwise the held skill runs.
                             if (base.VisualControl.PlayerInfo.m_UseSkillIndex != 255)
                             {
-                                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp)
+                                if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                                 {
                                     CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
                                     // In pvp with this flag set, the opponent is forced to roll: a
@@ -309,14 +309,14 @@ public class CAnimatorUser : CAnimatorController {
                                     }
                                     this.onShot();
                                 }
-                                else if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
+                                else if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                                 {
                                     this.BeginSkill();
                                 }
                             }
                             else
                             {
-                                if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
+                                if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                                 {
                                     ((CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER)).ShootEffect();
                                     cCameraManager.clu.StartRecoil();
@@ -333,7 +333,7 @@ public class CAnimatorUser : CAnimatorController {
                                 stMissileInfo missileInfo = cMissileManager.GetMissileInfo(10000);
                                 if (0 != missileInfo.ࠆ)
                                 {
-                                    cMissileManager.CreateMissile(base.VisualControl, null, base.VisualControl.v3PlayersVec, missileInfo.ࠆ, 0, (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.ࠤ.bfq) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.VisualControl.ࣉ, "arrow01", CUnit.e_UnitType.user, default(Vector3));
+                                    cMissileManager.CreateMissile(base.VisualControl, null, base.VisualControl.v3PlayersVec, missileInfo.ࠆ, 0, (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.VisualControl.ࣉ, "arrow01", CUnit.e_UnitType.user, default(Vector3));
                                 }
                             }
                             break;
@@ -374,7 +374,7 @@ public class CAnimatorUser : CAnimatorController {
                 case CAnimatorController.e_State.AttackReady:
                 case CAnimatorController.e_State.AttackIdle:
                     {
-                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
+                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                         {
                             CCameraManager cCameraManager2 = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                             // Aim time accumulates per frame and is capped at the full-aim time;
@@ -389,10 +389,10 @@ public class CAnimatorUser : CAnimatorController {
                         this.InitIK();
                         // IK follows the aim point only when the pvp link is up or the map needs
                         // no pvp network.
-                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq && (PVPServer.CPVPPacket.cjb || !CSingleton<CClient>.Instance.eti.NeedPVPNetWork()))
+                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && (PVPServer.CPVPPacket.cjb || !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork()))
                         {
-                            base.SetIK(true, true, CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Vector3());
-                            base.SetLookAt(true, CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Vector3());
+                            base.SetIK(true, true, CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.Vector3());
+                            base.SetLookAt(true, CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.Vector3());
                         }
                         break;
                     }
@@ -400,7 +400,7 @@ public class CAnimatorUser : CAnimatorController {
                     {
                         // Outside aiming states, a leftover aim is closed: partial aim without a
                         // skill, or less than full aim with one.
-                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq && ((base.VisualControl.PlayerInfo.m_UseSkillIndex == 255 && base.VisualControl.ࣉ > 0f) || (base.VisualControl.PlayerInfo.m_UseSkillIndex != 255 && base.VisualControl.ࣉ < 1f)))
+                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && ((base.VisualControl.PlayerInfo.m_UseSkillIndex == 255 && base.VisualControl.ࣉ > 0f) || (base.VisualControl.PlayerInfo.m_UseSkillIndex != 255 && base.VisualControl.ࣉ < 1f)))
                         {
                             this.EndShot();
                         }
@@ -423,7 +423,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             percent = 1f;
         }
-        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq)
+        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
             CDefine.dso.x = (CDefine.dso.y = 3f - 2f * percent);
@@ -458,13 +458,13 @@ public class CAnimatorUser : CAnimatorController {
     }
     public void CancelAttack()
     {
-        if (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.ࠤ.bfq)
+        if (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             return;
         }
         // A skill ends only outside pvp, matching onShot; the shot UI is always closed for the
         // local player.
-        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp && 255 != base.VisualControl.PlayerInfo.m_UseSkillIndex)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp && 255 != base.VisualControl.PlayerInfo.m_UseSkillIndex)
         {
             this.EndSkill();
         }
@@ -509,7 +509,7 @@ public class CAnimatorUser : CAnimatorController {
                         // Running moves 3x faster than walking while aiming. In pvp the side not
                         // matching the room id moves along -x, mirroring the two players.
                         float runDistance = base.VisualControl.fMagnification * base.VisualControl.Move.m_Speed * base.VisualControl.Move.m_InputMoveDirection2D.x * Time.deltaTime * 3f;
-                        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
+                        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ)
                         {
                             base.VisualControl.Move.m_Position.x += runDistance;
                         }
@@ -541,7 +541,7 @@ public class CAnimatorUser : CAnimatorController {
                     {
                         float walkDistance = base.VisualControl.fMagnification * base.VisualControl.Move.m_Speed * base.VisualControl.Move.m_InputMoveDirection2D.x * Time.deltaTime;
                         base.SetSpeed(base.VisualControl.fMagnification);
-                        if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
+                        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ)
                         {
                             base.VisualControl.Move.m_Position.x += walkDistance;
                         }
@@ -558,7 +558,7 @@ public class CAnimatorUser : CAnimatorController {
                             cSoundManager3.PlayMotionSound((int)(this.character + 1), "걷기", true);
                         }
                     }
-                    if (animState != CAnimatorController.e_State.AttackShoot && CSingleton<CClient>.Instance.ࠤ.bfq == base.VisualControl.lUnitServerIndex)
+                    if (animState != CAnimatorController.e_State.AttackShoot && CSingleton<CClient>.Instance.GameUser.AccountID == base.VisualControl.lUnitServerIndex)
                     {
                         CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                         CUnit cUnit = cCameraManager.UpdateAimTarget();
@@ -580,7 +580,7 @@ public class CAnimatorUser : CAnimatorController {
                             if (cVisualManager.GetShaderName(cUnit.iModelShaderLayer) != "m4story/outline")
                             {
                                 cVisualManager.ChangeShaderColor(cUnit.iModelShaderLayer, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
-                                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.PlayerInfo != null && cUnit.PlayerInfo.m_PetInfo != null)
+                                if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && cUnit.PlayerInfo != null && cUnit.PlayerInfo.m_PetInfo != null)
                                 {
                                     cVisualManager.ChangeShaderColor(cUnit.PlayerInfo.m_PetInfo.m_ActiveIndex, "m4story/outline", "_Color", Color.white, "_OutlineColor", Color.cyan);
                                 }
@@ -599,7 +599,7 @@ public class CAnimatorUser : CAnimatorController {
                     // Rolls move 6.5x the base distance per second, in the same mirrored
                     // direction.
                     float rollDistance = base.VisualControl.fMagnification * base.VisualControl.fMoveX * Time.deltaTime * 6.5f;
-                    if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ)
                     {
                         base.VisualControl.Move.m_Position.x += rollDistance;
                     }
@@ -610,7 +610,7 @@ public class CAnimatorUser : CAnimatorController {
                     break;
                 }
         }
-        if (CSingleton<CClient>.Instance.ࠤ.bfq == base.VisualControl.lUnitServerIndex && resetOutline)
+        if (CSingleton<CClient>.Instance.GameUser.AccountID == base.VisualControl.lUnitServerIndex && resetOutline)
         {
             this.ResetOutLineMonster();
         }
@@ -658,7 +658,7 @@ public class CAnimatorUser : CAnimatorController {
             cUIManager.UpdateHPBarLabel(base.VisualControl, 0f);
             // The blood effect updates only when the heal crosses from at or below 30 % to above
             // 30 %.
-            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.ࠤ.bfq && (base.VisualControl.PlayerInfo.CUR_HP - base.VisualControl.PlayerInfo.HP_R) / (float)base.VisualControl.UnitInfo.bfd * 100f <= 30f && base.VisualControl.PlayerInfo.CUR_HP / (float)base.VisualControl.UnitInfo.bfd * 100f > 30f)
+            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && (base.VisualControl.PlayerInfo.CUR_HP - base.VisualControl.PlayerInfo.HP_R) / (float)base.VisualControl.UnitInfo.bfd * 100f <= 30f && base.VisualControl.PlayerInfo.CUR_HP / (float)base.VisualControl.UnitInfo.bfd * 100f > 30f)
             {
                 cUIManager.UpdateFXBlood(base.VisualControl);
             }
@@ -670,26 +670,26 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     private void InitIK()
     {
-        if (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.ࠤ.bfq)
+        if (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             return;
         }
-        CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.Copy(this.tMe.position);
-        if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.ࠤ.ࢶ.ࢦ)
+        CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.Copy(this.tMe.position);
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ)
         {
-            CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.ࡒ.f -= 12f;
+            CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.ࡒ.f -= 12f;
         }
         else
         {
-            CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.ࡒ.f += 12f;
+            CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.ࡒ.f += 12f;
         }
         if (this.character == CAnimatorUser.e_Character.man)
         {
-            CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.cka.f -= 1f;
+            CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.cka.f -= 1f;
         }
         else if (this.character == CAnimatorUser.e_Character.woman)
         {
-            CSingleton<CClient>.Instance.ࠤ.ࡏ.bgc.cka.f -= 8f;
+            CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.cka.f -= 8f;
         }
     }
     /// <summary>
@@ -812,7 +812,7 @@ public class CAnimatorUser : CAnimatorController {
             if (cUnit != null)
             {
                 cVisualManager.RestoreShader(cUnit.iModelShaderLayer);
-                if (CSingleton<CClient>.Instance.eti.GetMapType() == stMapInfo.e_Type.pvp && cUnit.PlayerInfo != null && cUnit.PlayerInfo.m_PetInfo != null)
+                if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && cUnit.PlayerInfo != null && cUnit.PlayerInfo.m_PetInfo != null)
                 {
                     cVisualManager.RestoreShader(cUnit.PlayerInfo.m_PetInfo.m_ActiveIndex);
                 }

@@ -61,20 +61,20 @@ public class CPVPUser
 	public CPVPUser(CUser user)
 	{
 		AccountId = user.bfr;
-		UserId = user.bfq;
-		Name = user.ࢶ.Name;
-		Exp = user.ࢶ.Exp;
-		Grade = user.ࢶ.Grade;
-		Rank = user.ࢶ.Rank;
-		FriendRank = user.ࢶ.FriendRank;
-		WinCount = user.ࢶ.WinCount;
-		Rating = user.ࢶ.Rating;
-		LoseCount = user.ࢶ.LoseCount;
-		StreakCount = user.ࢶ.StreakCount;
-		IsVip = user.ࢶ.IsVip;
-		League = user.ࢶ.League;
-		Character = user.bft;
-		ProfileId = user.ࢶ.ProfileId;
+		UserId = user.AccountID;
+		Name = user.User_Info.Name;
+		Exp = user.User_Info.Exp;
+		Grade = user.User_Info.Grade;
+		Rank = user.User_Info.Rank;
+		FriendRank = user.User_Info.FriendRank;
+		WinCount = user.User_Info.WinCount;
+		Rating = user.User_Info.Rating;
+		LoseCount = user.User_Info.LoseCount;
+		StreakCount = user.User_Info.StreakCount;
+		IsVip = user.User_Info.IsVip;
+		League = user.User_Info.League;
+		Character = user.User_Info.AvatarId;
+		ProfileId = user.User_Info.ProfileId;
 	}
 
 	/// <summary>

@@ -574,7 +574,7 @@ public class CUnit
         if (UnitType == e_UnitType.user)
         {
             // user일때만 자기 pet 부분 추가한다.
-            if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+            if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
             {
                 foreach (CCollisionProcess col in AllCollisionProcesses)
                 {
@@ -715,7 +715,7 @@ public class CUnit
         AnimatorController.ResetAnimSpeed((eState == CAnimatorController.e_State.None) ? AnimForceState : eState );
 
         // user의 경우 펫 액션이 독립적으로 동작해야한다.
-        if ((CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user))
+        if ((CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user))
         {
             PlayerInfo.m_PetInfo.m_iSpeed = fMagnification;
             PlayerInfo.m_PetInfo.ResetAnimSpeed();
@@ -931,9 +931,9 @@ public class CUnit
                 {
                     float fDuration = 0.0f;
 
-                    if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                     {
-                        if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
+                        if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                         {
                             CPlayerInfo.cEquipSkill cMySkill = PlayerInfo.GetUseEquipSkill();
 
@@ -947,8 +947,8 @@ public class CUnit
                         }
                     }
 
-                    if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
-                        CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_ShootReady = true;
+                    if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
+                        CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_ShootReady = true;
 
                     SetAnimState(CAnimatorController.e_State.AttackReady);
                     SetAnimSubState(fDuration);
@@ -973,8 +973,8 @@ public class CUnit
 
         // The local player can only shoot after AttackReady has set m_ShootReady, and the shot
         // clears it again.
-        if ((lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex) && 
-            (CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_ShootReady == false))
+        if ((lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID) && 
+            (CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_ShootReady == false))
             return;
 
         switch (AnimCurState)
@@ -984,9 +984,9 @@ public class CUnit
                 {
                     float fDuration = 0.0f;
 
-                    if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                     {
-                        if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
+                        if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                         {
                             CCameraManager cCameraMgr = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                             CPlayerInfo.cEquipSkill cMySkill = PlayerInfo.GetUseEquipSkill();
@@ -1004,8 +1004,8 @@ public class CUnit
                         }
                     }
 
-                    if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
-                        CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_ShootReady = false;
+                    if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
+                        CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_ShootReady = false;
 
                     SetAnimState(CAnimatorController.e_State.AttackShoot);
                     SetAnimSubState(fDuration);
@@ -1026,7 +1026,7 @@ public class CUnit
             case CAnimatorController.e_State.AttackShoot:
             case CAnimatorController.e_State.HitByAttack:
                 {
-                    if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
+                    if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                     {
                         CCameraManager cCameraMgr = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
 
@@ -1041,7 +1041,7 @@ public class CUnit
 
                     // This clears the local player's shoot flag even when the unit being cancelled
                     // is another user.
-                    CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_ShootReady = false;
+                    CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_ShootReady = false;
                     SetAnimSubState(0.0f);
 
                     SetAnimState(CAnimatorController.e_State.Idle);
@@ -1063,7 +1063,7 @@ public class CUnit
         cPlayerSkill.CancelProcess();
         PlayerInfo.RemoveSkillLeaveMaxSkillSlot();
 
-        if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
+        if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             CUIManager cUIMgr = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
             cUIMgr.m_cOriginalColors.RevertOriginalColor("skill_bar_fill" +
@@ -1092,9 +1092,9 @@ public class CUnit
         }
 
         CancelAttack();
-        CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_cDefaultPoint.v_foot.x = fDir;
+        CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_cDefaultPoint.v_foot.x = fDir;
 
-        CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_fAnimCoolTime = 1.0f;
+        CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_fAnimCoolTime = 1.0f;
 
         AnimatorController.SetMoveX(fDir);
         m_fMoveX = fDir;
@@ -1323,7 +1323,7 @@ public class CUnit
                 // Users never move along z: depth is pinned to the spawn value every tick.
                 Move.m_Position.z = Move.InitPos.z;
 
-                if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+                if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                 {               
                     if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
                        CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
@@ -1444,7 +1444,7 @@ public class CUnit
         if (a == null || a.UnitInfo == null)
             return false;
 
-        if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
             return true;
 
         // 목표물의 위치가 우리와 같은 쪽 라인에 속하지 않는 경우
@@ -1461,7 +1461,7 @@ public class CUnit
 
         // Besides the unit's own shader, the pvp pet's shader is restored, both multipliers return
         // to 1, and shader and speed triggers are removed.
-        if ((CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user)
+        if ((CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user)
             && (PlayerInfo != null) && (PlayerInfo.m_PetInfo != null))
         {
             cVisualMgr.RestoreShader(PlayerInfo.m_PetInfo.m_ActiveIndex);

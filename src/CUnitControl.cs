@@ -704,7 +704,7 @@ public class CUnitControl : CControl
 
 	public float GetUserCharCoLevel(CUserInfo i)
 	{		
-		return iChar_Level_Inc * ExpToLevel( i.iExp );
+		return iChar_Level_Inc * ExpToLevel( i.Exp );
 	}
 
 	int GetBotRandomPartLevel()
@@ -746,17 +746,17 @@ public class CUnitControl : CControl
 
 		bot.szUID = Int64.MaxValue.ToString();
 		bot.llUserPCID = Int64.MaxValue;
-		bot.stUserInfo.strSID = main_user_info.strSID;
-		bot.stUserInfo.iExp = LevelToExp(char_level);
-		bot.stUserInfo.iTitleID = 0;
-		bot.stUserInfo.iExpBoosterRemained = 0;
-		bot.stUserInfo.iGoldBoosterRemained = 0;
-		bot.stUserInfo.iHonorPoint = 0;
-		bot.stUserInfo.iRankPoint = 0;
-		bot.stUserInfo.strGuildName = string.Empty;
-		bot.stUserInfo.szPlayerName = pid;
-		bot.stUserInfo._byUserState = 0;
-		bot.stUserInfo.iBattleLevel = 1;
+		bot.User_Info.strSID = main_user_info.strSID;
+		bot.User_Info.Exp = LevelToExp(char_level);
+		bot.User_Info.iTitleID = 0;
+		bot.User_Info.iExpBoosterRemained = 0;
+		bot.User_Info.iGoldBoosterRemained = 0;
+		bot.User_Info.iHonorPoint = 0;
+		bot.User_Info.iRankPoint = 0;
+		bot.User_Info.strGuildName = string.Empty;
+		bot.User_Info.Name = pid;
+		bot.User_Info._byUserState = 0;
+		bot.User_Info.iBattleLevel = 1;
 
 		// Removes the chapter baseline so that only progress within the current chapter drives the
 		// item pick.
@@ -780,21 +780,21 @@ public class CUnitControl : CControl
 				// The pet uses offset 11.
 				item._nItemPCID = Int64.MaxValue - (int)e;
 				item._isEquip = true;
-				bot.stUserInfo.AddItem(item);
+				bot.User_Info.AddItem(item);
 			}
 
 			// Pets, 1
 			CItem pet = pItemControl.PickBotEquipItem( CItemInfo.e_Part.pet, ChapterNumber, levelIncrement );
 			pet._nItemPCID = Int64.MaxValue - 11;
 			pet._isEquip = true;
-			bot.stUserInfo.AddItem(pet);
+			bot.User_Info.AddItem(pet);
 		}
 
 		// 영웅 장착
-		bot.stUserInfo.bHeroItemPCID = Int64.MaxValue - 2;
-		bot.stUserInfo._nItemPCID_Rune = Int64.MaxValue - 3;
-		bot.stUserInfo._nItemPCID_FastRespawn = Int64.MaxValue - 4;
-		bot.stUserInfo.ResetStatsPoint();
+		bot.User_Info.bHeroItemPCID = Int64.MaxValue - 2;
+		bot.User_Info._nItemPCID_Rune = Int64.MaxValue - 3;
+		bot.User_Info._nItemPCID_FastRespawn = Int64.MaxValue - 4;
+		bot.User_Info.ResetStatsPoint();
 
 		return bot;
 	}

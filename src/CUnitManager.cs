@@ -145,7 +145,7 @@ public class CUnitManager : CManager
 
         // In PvP, the opponent is marked as a target and spawned at the map's end position, while
         // the local player uses the start position.
-        if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp && pdbID != CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && pdbID != CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             userInfo.DangerMark = uiManager.CreateAttachDangerMark(userInfo, null, userInfo.iUnitID.ToString());
             uiManager.AttachTargetMark(userInfo);
@@ -155,7 +155,7 @@ public class CUnitManager : CManager
         }
 
         //
-        if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp && NavMesh.SamplePosition(pos, out CDefine.m_sHit, 100, -1))
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp && NavMesh.SamplePosition(pos, out CDefine.m_sHit, 100, -1))
         {
             CDefine.m_vHitPosition = CDefine.m_sHit.position;
             pos.y = CDefine.m_vHitPosition.y;
@@ -172,11 +172,11 @@ public class CUnitManager : CManager
 
         if (userInfo.AnimatorController != null)
         {
-            if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
+            if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
             {
                 fileStr = "Prefabs/Animator/user_wooman_flying";
 
-                if (pdbID != CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                if (pdbID != CSingleton<CClient>.Instance.GameUser.AccountID)
                 {
                     fileStr = "Prefabs/Animator/user_wooman_flying_R";
                 }
@@ -214,7 +214,7 @@ public class CUnitManager : CManager
 
         uiManager.UpdateHPBarLabel(userInfo, 0.0f);
 
-        if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             CPetInfo pet = new CPetInfo();
             pet.m_nLandID = m_nLandID;
@@ -238,7 +238,7 @@ public class CUnitManager : CManager
             }
 
             pet.m_PetModel = visualManager.AddNotUseVisual(fileStrPet, true, pos, Quaternion.Euler(new Vector3(0f, 90f, 0f)));
-            pet.m_bMyPet = CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID == pdbID ? true : false;
+            pet.m_bMyPet = CSingleton<CClient>.Instance.GameUser.AccountID == pdbID ? true : false;
 
 
             pet.m_PetModel.cGameObj.name = "pet:" + pdbID + "c" + pgIndex;
@@ -385,11 +385,11 @@ public class CUnitManager : CManager
         // In networked PvP, a spawn is not done locally unless forced. Only the client whose user
         // id equals its play partner's id sends the sync request. Every client returns null here,
         // and the real spawn arrives later as a forced call.
-        if (CSingleton<CClient>.Instance.m_playInfo.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             if (force == false)
             {
-                if (CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_userPlayWith.m_nUserID)
+                if (CSingleton<CClient>.Instance.GameUser.AccountID == CSingleton<CClient>.Instance.GameMode.m_lTargetUserID)
                 {
                     PVPServer.CPVPClient client = (PVPServer.CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
                     client.SendC_PVP_SYNK_CREATE_MONSTER(nInstanceID, pgIndex, nMonsterCardID, strRegenPointName);
@@ -664,7 +664,7 @@ public class CUnitManager : CManager
         {
             if (m_listUser[i].UnitType == CUnit.e_UnitType.user)
             {
-                if (m_listUser[i].lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                if (m_listUser[i].lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                 {
                     return m_listUser[i];
                 }
@@ -683,11 +683,11 @@ public class CUnitManager : CManager
     {
         // In networked PvP, removal follows the same rule as spawning. Unless forced, only the
         // syncing client sends a request, and nobody removes the unit locally.
-        if (CSingleton<CClient>.Instance.m_playInfo.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             if (force == false)
             {
-                if (CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID == CSingleton<CClient>.Instance.m_pdbInitInfo.m_userPlayWith.m_nUserID)
+                if (CSingleton<CClient>.Instance.GameUser.AccountID == CSingleton<CClient>.Instance.GameMode.m_lTargetUserID)
                 {
                     PVPServer.CPVPClient client = (PVPServer.CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
                     client.SendC_PVP_SYNK_REMOVE_UNIT(nInstanceID);
@@ -1330,7 +1330,7 @@ public class CUnitManager : CManager
         // The crash delay gives the player invulnerability frames outside PvP. It is checked again
         // later as part of the unbeatable test. Here it rejects the hit before any packet or
         // effect is produced.
-        if (!CSingleton<CClient>.Instance.m_playInfo.NeedPVPNetWork())
+        if (!CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             if (enemy.UnitType == CUnit.e_UnitType.user)
             {
@@ -1342,9 +1342,9 @@ public class CUnitManager : CManager
         }
 
         //
-        if (CSingleton<CClient>.Instance.m_playInfo.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
-            if (CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID == attacker.lUnitServerIndex)
+            if (CSingleton<CClient>.Instance.GameUser.AccountID == attacker.lUnitServerIndex)
             {
                 PVPServer.CPVPClient client = (PVPServer.CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
 
@@ -1384,7 +1384,7 @@ public class CUnitManager : CManager
 
         System.Random random;
 
-        if (CSingleton<CClient>.Instance.m_playInfo.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             // A fresh Random seeded per hit makes the sequence deterministic per damage event. The
             // shared generator outside PvP would give different draws on each client.
@@ -1418,7 +1418,7 @@ public class CUnitManager : CManager
         bool unbeatable = false;// 무적 상황
         bool defence = false;
 
-        if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp && skillCardID != 0)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && skillCardID != 0)
         {
             // In PvP skill hits, the part percent is overwritten with the current hit id from
             // CUnitControl. Any percent passed by the caller is ignored.
@@ -1554,7 +1554,7 @@ public class CUnitManager : CManager
 
                     if (enemy.UnitType == CUnit.e_UnitType.user)
                     {
-                        if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                        if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                         {
                             CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
                             cameraManager.SetShakeOption(0.3f, 20);
@@ -1569,7 +1569,7 @@ public class CUnitManager : CManager
 
                     if (enemy.UnitType == CUnit.e_UnitType.user)
                     {
-                        if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                        if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                         {
                             CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
                             cameraManager.SetShakeOption(0.2f, 15);
@@ -1585,7 +1585,7 @@ public class CUnitManager : CManager
 
         if (attacker.UnitType != CUnit.e_UnitType.user)
         {
-            if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+            if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
             {
                 switch (attacker.MonsterInfo.CharInfo.eGrade)
                 {
@@ -1833,7 +1833,7 @@ public class CUnitManager : CManager
             {
                 uiManager.UpdateHPBarLabel(enemy, fBeforeHP);
 
-                if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp && enemy.lUnitServerIndex != CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && enemy.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID)
                 {
                     uiManager.UpdateBossHP(enemy, fBeforeHP);
                 }
@@ -1900,7 +1900,7 @@ public class CUnitManager : CManager
             //
             if (!m_bTestCollisionView)
             {
-                if (attacker.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID && afterProcess)
+                if (attacker.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && afterProcess)
                 {
                     replayManager.CalcHitPointSave(enemy, hitPoint);
                 }
@@ -1921,12 +1921,12 @@ public class CUnitManager : CManager
                         }
 
                         CQuestControl QuestCtrl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.m_playInfo.eTypeCurrentPlay, enemy.MonsterInfo.CharInfo.nCardID);
+                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.GameMode.eTypeCurrentPlay, enemy.MonsterInfo.CharInfo.nCardID);
                         //
 
                     }
 
-                    if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp && attacker.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && attacker.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                     {                   
                         string msg = CLocalization.Get("script_facebookshare_msg_type1");
                         CSoomlaManager.Instance.m_strMessage = msg;
@@ -1948,12 +1948,12 @@ public class CUnitManager : CManager
             {
                 uiManager.UpdateHPBarLabel(enemy, fBeforeHP);
 
-                if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
+                if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                 {
                     // Outside PvP, a damaged player gets 1.5 s of invulnerability. PvP has none.
                     enemy.UnitInfo.m_fCrashDelayTime = Time.time + 1.5f;
                 }
-                else if (enemy.lUnitServerIndex != CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                else if (enemy.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID)
                 {
                     uiManager.UpdateBossHP(enemy, fBeforeHP);
                 }
@@ -2158,7 +2158,7 @@ public class CUnitManager : CManager
 
                     // The local player on survival maps plays the hit motion instead of the die
                     // motion.
-                    if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.survival && enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID) // 데스 모션이 없어서 상황에 따라 다른 모션을 취하였다.
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.survival && enemy.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID) // 데스 모션이 없어서 상황에 따라 다른 모션을 취하였다.
                     {
                         HitMotionProcess(enemy);
                     }
@@ -2170,7 +2170,7 @@ public class CUnitManager : CManager
                     //
                     triggerManager.RemoveTrigger(enemy.iUnitID);
 
-                    if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                     {
                         triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + 1.0f, 1f, enemy.iModelShaderLayer, "_Color"));
                     }
@@ -2183,36 +2183,36 @@ public class CUnitManager : CManager
 
                 // In multi-raid games, only the local player's death ends the game, after 1 s.
                 // Another player's death does not end it.
-                if (CSingleton<CClient>.Instance.m_playInfo.IsMultiRaidGame())
+                if (CSingleton<CClient>.Instance.GameMode.IsMultiRaidGame())
                 {
-                    if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                    if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                     {
-                        CSingleton<CClient>.Instance.m_playInfo.m_bMultiPlayGameOver = true;
+                        CSingleton<CClient>.Instance.GameMode.m_bMultiPlayGameOver = true;
 
                         //
-                        CSingleton<CClient>.Instance.m_playInfo.m_bGameOver = true;
+                        CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
                         CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
                         CSingleton<CState>.Instance.AddEventStateChangeTime(1.0f, true);                        
                     }
                 }
                 else
                 {
-                    if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.m_pdbInitInfo.m_nUserID)
+                    if (enemy.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                     {
-                        CSingleton<CClient>.Instance.m_playInfo.m_bMultiPlayGameOver = true;
+                        CSingleton<CClient>.Instance.GameMode.m_bMultiPlayGameOver = true;
 
                         //
-                        CSingleton<CClient>.Instance.m_playInfo.m_bGameOver = true;
+                        CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
                     }
                     else
                     {
                         // Another player's death outside raids only sets the check flag. It does
                         // not end the game directly.
-                        CSingleton<CClient>.Instance.m_playInfo.m_bGameOverCheck = true;
+                        CSingleton<CClient>.Instance.GameMode.m_bGameOverCheck = true;
                     }
 
                     //
-                    if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                     {
                         CReplayManager replayManager = (CReplayManager)Manager(EManagerID.MI_REPLAY_MANAGER);
                         replayManager.StartFinalShoot(CMapCondition.e_Condition.none, true);
@@ -2468,7 +2468,7 @@ public class CUnitManager : CManager
 
 
                 // 펫 모션
-                if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp &&
+                if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp &&
                     enemy.UnitType == CUnit.e_UnitType.user &&
                     enemy.PlayerInfo != null &&
                     enemy.PlayerInfo.m_PetInfo != null &&
@@ -2608,7 +2608,7 @@ public class CUnitManager : CManager
                     triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.iUnitID, enemy.Move.m_Position, enemy.Move.m_Position));
                     triManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0.0f, enemy.iUnitID, "Prefabs/FX/FX_Star", fTime, string.Empty, 1f));
 
-                    if (enemy.UnitType != CUnit.e_UnitType.user && CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (enemy.UnitType != CUnit.e_UnitType.user && CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                     {
                         triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.iUnitID, CAnimatorController.e_State.Walk, true));
                     }
@@ -2654,7 +2654,7 @@ public class CUnitManager : CManager
                     triManager.CreateTrigger(new CTriggerMove(Time.time, fTime, enemy.iUnitID, enemy.Move.m_Position, enemy.Move.m_Position));
                     triManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0.0f, enemy.iUnitID, "Prefabs/FX/FX_Star", fTime, string.Empty, 1f));
 
-                    if (enemy.UnitType != CUnit.e_UnitType.user && CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (enemy.UnitType != CUnit.e_UnitType.user && CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                     {
                         triManager.CreateTrigger(new CTriggerAnimStateChange(Time.time + fTime, 0.0f, enemy.iUnitID, CAnimatorController.e_State.Walk, true));
                     }
@@ -2705,7 +2705,7 @@ public class CUnitManager : CManager
                     if (enemy.UnitType == CUnit.e_UnitType.user)
                     {
                         //
-                        if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
+                        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                         {
                         }
                         else
@@ -2739,7 +2739,7 @@ public class CUnitManager : CManager
                     triManager.CreateTrigger(new CTriggerAddStunStar(Time.time, 0.0f, enemy.iUnitID, "Prefabs/FX/FX_Skull", fTime, string.Empty, 0.6f));
 
                     //
-                    if (enemy.UnitType == CUnit.e_UnitType.user && CSingleton<CClient>.Instance.m_playInfo.GetMapType() == stMapInfo.e_Type.pvp)
+                    if (enemy.UnitType == CUnit.e_UnitType.user && CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                     {
                     }
                     else
@@ -3021,7 +3021,7 @@ public class CUnitManager : CManager
 
             Vector3 v3TargetPos = new Vector3(v2TargetPos.x, info.Move.m_Position.y, v2TargetPos.y);
 
-            if (CSingleton<CClient>.Instance.m_playInfo.GetMapType() != stMapInfo.e_Type.pvp)
+            if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
             {
                 // Outside PvP, a predicted spot that is not on the NavMesh counts as a miss.
                 if (!NavMesh.SamplePosition(v3TargetPos, out CDefine.m_sHit, 100, -1))
