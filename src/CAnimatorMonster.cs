@@ -22,7 +22,7 @@ public class CAnimatorMonster : CAnimatorController
     {
         base.Start();
 
-        this._NavMeshAgent = this.VisualControl.NavMeshAgent;
+        this._NavMeshAgent = this.VisualControl.NavMeshAgentController;
         if (this._NavMeshAgent == null)
         {
             return;
@@ -51,10 +51,10 @@ public class CAnimatorMonster : CAnimatorController
         // rotation.
         if (this.VisualControl.MonsterInfo.Rotation != Vector3.zero)
         {
-            this.VisualControl.Model.Root.transform.rotation = Quaternion.Euler(this.VisualControl.MonsterInfo.Rotation);
+            this.VisualControl.Visual.cGameObj.transform.rotation = Quaternion.Euler(this.VisualControl.MonsterInfo.Rotation);
         }
 
-        this._NavMeshAgent.Warp(this.VisualControl.MonsterInfo.Position);
+        this._NavMeshAgent.Warp(this.VisualControl.MonsterInfo.m_vSpawnPosition);
     }
 
     void Update()
@@ -76,7 +76,7 @@ public class CAnimatorMonster : CAnimatorController
             // and the destination is set to where the model now stands, which keeps the agent in
             // place.
             this._NavMeshAgent.ResetPath();
-            this._NavMeshAgent.destination = this.VisualControl.Model.Root.transform.position;
+            this._NavMeshAgent.destination = this.VisualControl.Visual.cGameObj.transform.position;
         }
 
         e_State state = this.GetAnimState();
@@ -177,7 +177,7 @@ public class CAnimatorMonster : CAnimatorController
                                     this.SetAnimState(e_State.Max, false, false);
 
                                     CUnitManager UnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-                                    CUnit TargetUnit = UnitManager.GetUnit(this.VisualControl.MonsterInfo.TargetUnitID);
+                                    CUnit TargetUnit = UnitManager.GetUnit(this.VisualControl.MonsterInfo.m_nAttackTargetID);
                                     if (TargetUnit != null)
                                     {
                                         this.VisualControl.SetTargetRotation(transform.position, TargetUnit.Move.m_Position);
@@ -221,7 +221,7 @@ public class CAnimatorMonster : CAnimatorController
                             case e_State.mon_attackready:
                                 {
                                     CUnitManager UnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-                                    CUnit TargetUnit = UnitManager.GetUnit(this.VisualControl.MonsterInfo.TargetUnitID);
+                                    CUnit TargetUnit = UnitManager.GetUnit(this.VisualControl.MonsterInfo.m_nAttackTargetID);
                                     if (TargetUnit != null)
                                     {
                                         this.VisualControl.SetTargetRotation(transform.position, TargetUnit.Move.m_Position);
@@ -325,7 +325,7 @@ public class CAnimatorMonster : CAnimatorController
             return;
         }
 
-        float fAnimationSpeed = VisualControl.AnimationSpeed;
+        float fAnimationSpeed = VisualControl.fMagnification;
         float fNavMeshAgentSpeed = 0;
 
         if (CAnimatorController.HitMotion(motion) && VisualControl.ExcelInfo.HitAnimSpeed != 0f)
@@ -346,13 +346,13 @@ public class CAnimatorMonster : CAnimatorController
             fNavMeshAgentSpeed = fAnimationSpeed * VisualControl.ExcelInfo.RunMove;
             fAnimationSpeed *= (1 + VisualControl.ExcelInfo.RunMove);
         }
-        else if (this.VisualControl.MonsterInfo.NextAnimationSpeed.Valid == true
-             && this.VisualControl.MonsterInfo.NextAnimationSpeed.Change != 0f
-             && motion == this.VisualControl.MonsterInfo.NextAnimationSpeed.MotionType
-             && this.GetAnimSubState() == this.VisualControl.MonsterInfo.NextAnimationSpeed.MotionParamType)
+        else if (this.VisualControl.MonsterInfo.m_SkillMotionSpeed.mSkillAni == true
+             && this.VisualControl.MonsterInfo.m_SkillMotionSpeed.mAniSpeed != 0f
+             && motion == this.VisualControl.MonsterInfo.m_SkillMotionSpeed.mAniEnum
+             && this.GetAnimSubState() == this.VisualControl.MonsterInfo.m_SkillMotionSpeed.mPlayAniTime)
         {
-            fAnimationSpeed *= this.VisualControl.MonsterInfo.NextAnimationSpeed.Change;
-            this.VisualControl.MonsterInfo.NextAnimationSpeed.Clear();
+            fAnimationSpeed *= this.VisualControl.MonsterInfo.m_SkillMotionSpeed.mAniSpeed;
+            this.VisualControl.MonsterInfo.m_SkillMotionSpeed.Clear();
         }
 
         this.SetNavMeshAgentSpeed(fNavMeshAgentSpeed);
@@ -432,7 +432,7 @@ public class CAnimatorMonster : CAnimatorController
     /// </summary>
     public void Walk(bool forceReassign = false)
     {
-        switch (this.VisualControl.MonsterInfo.WalkState)
+        switch (this.VisualControl.MonsterInfo.m_eWalkState)
         {
             case CMonsterInfo.e_WalkState.walk:
                 {

@@ -40,13 +40,13 @@ public class CAnimatorUser : CAnimatorController {
         }
         else if (null != (itemParts = user.User_Info.GetItemParts(CItemInfo.e_Part.costume_armor)))
         {
-            CItemInfoCostume cItemInfoCostume = (CItemInfoCostume)itemParts.bef;
-            armorModel = cItemInfoCostume.ࠈ;
+            CItemInfoCostume cItemInfoCostume = (CItemInfoCostume)itemParts.Info;
+            armorModel = cItemInfoCostume.model;
         }
         else if (null != (itemParts = user.User_Info.GetItemParts(CItemInfo.e_Part.armor)))
         {
-            CItemInfoArmor cItemInfoArmor = (CItemInfoArmor)itemParts.bef;
-            armorModel = cItemInfoArmor.beb;
+            CItemInfoArmor cItemInfoArmor = (CItemInfoArmor)itemParts.Info;
+            armorModel = cItemInfoArmor.model;
         }
         // An empty result means nothing to dress, so the default body parts stay active.
         if (armorModel != string.Empty)
@@ -88,13 +88,13 @@ public class CAnimatorUser : CAnimatorController {
         }
         else if (null != (itemParts = user.User_Info.GetItemParts(CItemInfo.e_Part.costume_weapon)))
         {
-            CItemInfoCostume cItemInfoCostume2 = (CItemInfoCostume)itemParts.bef;
-            weaponModel = cItemInfoCostume2.ࠈ;
+            CItemInfoCostume cItemInfoCostume2 = (CItemInfoCostume)itemParts.Info;
+            weaponModel = cItemInfoCostume2.model;
         }
         else if (null != (itemParts = user.User_Info.GetItemParts(CItemInfo.e_Part.weapon)))
         {
-            CItemInfoWeapon cItemInfoWeapon = (CItemInfoWeapon)itemParts.bef;
-            weaponModel = cItemInfoWeapon.bdz;
+            CItemInfoWeapon cItemInfoWeapon = (CItemInfoWeapon)itemParts.Info;
+            weaponModel = cItemInfoWeapon.model;
         }
         if (weaponModel != string.Empty)
         {
@@ -135,15 +135,15 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     private string GetPreviewModel(CItemInfo itemInfo)
     {
-        switch (itemInfo.bdj)
+        switch (itemInfo.partType)
         {
             case CItemInfo.e_Part.weapon:
-                return ((CItemInfoWeapon)itemInfo).bdz;
+                return ((CItemInfoWeapon)itemInfo).model;
             case CItemInfo.e_Part.armor:
-                return ((CItemInfoArmor)itemInfo).beb;
+                return ((CItemInfoArmor)itemInfo).model;
             case CItemInfo.e_Part.costume_weapon:
             case CItemInfo.e_Part.costume_armor:
-                return ((CItemInfoCostume)itemInfo).ࠈ;
+                return ((CItemInfoCostume)itemInfo).model;
             default:
                 return string.Empty;
         }
@@ -171,9 +171,9 @@ public class CAnimatorUser : CAnimatorController {
                 cUIManager.evt.RevertOriginalColor(string.Concat(new object[]
 				{
 					"skill_bar_fill",
-					havePlayerSkill.ࠑ.ࡳ,
+					havePlayerSkill.m_EquipSkillInfo.m_iSlotNum,
 					"_",
-					havePlayerSkill.ࠑ.ࡩ
+					havePlayerSkill.m_EquipSkillInfo.m_iSkillIndex
 				}), true);
                 cCameraManager.clu.StartRecoil();
                 cUIManager.ShootEffect();
@@ -238,8 +238,8 @@ public class CAnimatorUser : CAnimatorController {
                     case CAnimatorController.e_State.Roll:
                         {
                             base.VisualControl.EnableOnOneHitCollision(CCollisionProcess.e_CollisionPart.BODY);
-                            base.VisualControl.PlayerInfo.bfi = Time.time + 0.2f;
-                            base.VisualControl.UnitInfo.bfg = false;
+                            base.VisualControl.PlayerInfo.m_fUnbeatableTime = Time.time + 0.2f;
+                            base.VisualControl.UnitInfo.m_bHit = false;
                             break;
                         }
                 }
@@ -256,7 +256,7 @@ public class CAnimatorUser : CAnimatorController {
                     case CAnimatorController.e_State.Idle:
                     case CAnimatorController.e_State.Run:
                         {
-                            base.VisualControl.UnitInfo.bfg = false;
+                            base.VisualControl.UnitInfo.m_bHit = false;
                             break;
                         }
                     case CAnimatorController.e_State.AttackReady:
@@ -267,7 +267,7 @@ public class CAnimatorUser : CAnimatorController {
                             {
                                 this.BeginShot();
                             }
-                            base.VisualControl.UnitInfo.bfg = false;
+                            base.VisualControl.UnitInfo.m_bHit = false;
                             base.SetSpeed(3f);
                             break;
                         }
@@ -302,7 +302,7 @@ public class CAnimatorUser : CAnimatorController {
                                         {
                                             CTriggerManager cTriggerManager = (CTriggerManager)this.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
                                             cTriggerManager.CreateTrigger(new CTriggerAdd3DTextUI(Time.time + 0.4f, 0f, "Prefabs/UI/UIText_set", otherUserUnit.v3OffsetOrgBoundCenter - otherUserUnit.fContainBoundRadius * cCameraManager.ࡃ, CLocalization.Get("prefab_play_pvp_set_dodge")));
-                                            otherUserUnit.PlayerInfo.bfi = Time.time + 0.6f;
+                                            otherUserUnit.PlayerInfo.m_fUnbeatableTime = Time.time + 0.6f;
                                             otherUserUnit.PlayerInfo.cxb++;
                                             otherUserUnit.PlayerInfo.m_PetInfo.m_AnimUpdater.PlayState(CAnimatorController.e_State.Roll, 0f, 0f);
                                         }
@@ -504,7 +504,7 @@ public class CAnimatorUser : CAnimatorController {
             case CAnimatorController.e_State.Idle:
             case CAnimatorController.e_State.Run:
                 {
-                    if (!base.VisualControl.UnitInfo.bfh)
+                    if (!base.VisualControl.UnitInfo.m_bDie)
                     {
                         // Running moves 3x faster than walking while aiming. In pvp the side not
                         // matching the room id moves along -x, mirroring the two players.
@@ -537,7 +537,7 @@ public class CAnimatorUser : CAnimatorController {
             case CAnimatorController.e_State.AttackIdle:
             case CAnimatorController.e_State.AttackShoot:
                 {
-                    if (!base.VisualControl.UnitInfo.bfh)
+                    if (!base.VisualControl.UnitInfo.m_bDie)
                     {
                         float walkDistance = base.VisualControl.fMagnification * base.VisualControl.Move.m_Speed * base.VisualControl.Move.m_InputMoveDirection2D.x * Time.deltaTime;
                         base.SetSpeed(base.VisualControl.fMagnification);
@@ -616,15 +616,15 @@ public class CAnimatorUser : CAnimatorController {
         }
         CMapManager cMapManager = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
         // Past either x bound the unit is clamped and z is snapped to the map's reference z.
-        if (base.VisualControl.Move.m_Position.x < cMapManager.ࠄ.blt)
+        if (base.VisualControl.Move.m_Position.x < cMapManager.MapInfo.blt)
         {
-            base.VisualControl.Move.m_Position.x = cMapManager.ࠄ.blt;
-            base.VisualControl.Move.m_Position.z = cMapManager.ࠄ.bls.z;
+            base.VisualControl.Move.m_Position.x = cMapManager.MapInfo.blt;
+            base.VisualControl.Move.m_Position.z = cMapManager.MapInfo.bls.z;
         }
-        else if (cMapManager.ࠄ.ࡣ < base.VisualControl.Move.m_Position.x)
+        else if (cMapManager.MapInfo.ࡣ < base.VisualControl.Move.m_Position.x)
         {
-            base.VisualControl.Move.m_Position.x = cMapManager.ࠄ.ࡣ;
-            base.VisualControl.Move.m_Position.z = cMapManager.ࠄ.bls.z;
+            base.VisualControl.Move.m_Position.x = cMapManager.MapInfo.ࡣ;
+            base.VisualControl.Move.m_Position.z = cMapManager.MapInfo.bls.z;
         }
         this.RecoverHP();
     }
@@ -642,7 +642,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             return;
         }
-        if (base.VisualControl.PlayerInfo.bfd == base.VisualControl.PlayerInfo.CUR_HP)
+        if (base.VisualControl.PlayerInfo.MaxHP == base.VisualControl.PlayerInfo.CUR_HP)
         {
             this.lastRecoverTime = Time.time;
         }
@@ -650,15 +650,15 @@ public class CAnimatorUser : CAnimatorController {
         {
             this.lastRecoverTime = Time.time;
             base.VisualControl.PlayerInfo.CUR_HP += base.VisualControl.PlayerInfo.HP_R;
-            if (base.VisualControl.PlayerInfo.bfd < base.VisualControl.PlayerInfo.CUR_HP)
+            if (base.VisualControl.PlayerInfo.MaxHP < base.VisualControl.PlayerInfo.CUR_HP)
             {
-                base.VisualControl.PlayerInfo.CUR_HP = base.VisualControl.PlayerInfo.bfd;
+                base.VisualControl.PlayerInfo.CUR_HP = base.VisualControl.PlayerInfo.MaxHP;
             }
             CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
             cUIManager.UpdateHPBarLabel(base.VisualControl, 0f);
             // The blood effect updates only when the heal crosses from at or below 30 % to above
             // 30 %.
-            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && (base.VisualControl.PlayerInfo.CUR_HP - base.VisualControl.PlayerInfo.HP_R) / (float)base.VisualControl.UnitInfo.bfd * 100f <= 30f && base.VisualControl.PlayerInfo.CUR_HP / (float)base.VisualControl.UnitInfo.bfd * 100f > 30f)
+            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && (base.VisualControl.PlayerInfo.CUR_HP - base.VisualControl.PlayerInfo.HP_R) / (float)base.VisualControl.UnitInfo.MaxHP * 100f <= 30f && base.VisualControl.PlayerInfo.CUR_HP / (float)base.VisualControl.UnitInfo.MaxHP * 100f > 30f)
             {
                 cUIManager.UpdateFXBlood(base.VisualControl);
             }
@@ -710,7 +710,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             base.VisualControl.cOtherAttackUnit = null;
         }
-        switch (havePlayerSkill.exc.ࡩ)
+        switch (havePlayerSkill.m_stInfo.ࡩ)
         {
             case stSkillInfo.e_Target.follow:
                 if (base.VisualControl.cOtherAttackUnit != null)
@@ -752,12 +752,12 @@ public class CAnimatorUser : CAnimatorController {
                     break;
                 }
         }
-        if (havePlayerSkill.exc.ࡳ)
+        if (havePlayerSkill.m_stInfo.ࡳ)
         {
             CMapManager cMapManager = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
             cMapManager.PauseAllMonster(true, true);
         }
-        Time.timeScale = havePlayerSkill.exc.bme;
+        Time.timeScale = havePlayerSkill.m_stInfo.bme;
         base.VisualControl.EnableAllCollision(false);
     }
     /// <summary>
@@ -769,8 +769,8 @@ public class CAnimatorUser : CAnimatorController {
         cMapManager.ContinueAllMonster(true);
         Time.timeScale = 1f;
         base.VisualControl.EnableOnOneHitCollision(CCollisionProcess.e_CollisionPart.BODY);
-        base.VisualControl.PlayerInfo.bfi = Time.time + 0.03f;
-        base.VisualControl.UnitInfo.bfg = false;
+        base.VisualControl.PlayerInfo.m_fUnbeatableTime = Time.time + 0.03f;
+        base.VisualControl.UnitInfo.m_bHit = false;
     }
     private void BeginShot()
     {
@@ -834,7 +834,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             return;
         }
-        if (Time.time < base.VisualControl.UnitInfo.bfi)
+        if (Time.time < base.VisualControl.UnitInfo.m_fUnbeatableTime)
         {
             this.blinkTimer += Time.deltaTime;
             if (0.04f < this.blinkTimer)

@@ -968,6 +968,30 @@ public class CUnitInfo
         }
         return true;
     }
+
+    public float ATK;
+
+    public float DEF;
+
+    public float MaxHP;
+
+    public bool m_bDie;
+
+    public bool m_bHit;
+
+    public bool m_bBertha;
+
+    public bool m_bCaptured;
+
+    public bool m_bMotionStop;
+
+    public float m_fCrashDelayTime;
+
+    public float m_fUnbeatableTime;
+
+    public int m_nAttackerInstanceID;
+
+    public int m_nAttackSkillCardID;
 }
 public class CUser
 {

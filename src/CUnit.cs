@@ -165,7 +165,7 @@ public class CUnit
                         m_cUser = cControl.GetUser(m_lServerIndex);
 
                         if (m_cUser != null)
-                            m_cUser.PlayerStatus.ResetStatsPoint();
+                            m_cUser.User_Info.ResetStatsPoint();
                     }
                     break;
 
@@ -175,7 +175,7 @@ public class CUnit
                     {
                         UnitInfo.ATK    = ExcelInfo.ATK;
                         UnitInfo.DEF    = ExcelInfo.DEF;
-                        UnitInfo.HP     = UnitInfo.MaxHP = ExcelInfo.HP;
+                        UnitInfo.CUR_HP     = UnitInfo.MaxHP = ExcelInfo.HP;
                     }
                     break;
             }
@@ -579,7 +579,7 @@ public class CUnit
                 foreach (CCollisionProcess col in AllCollisionProcesses)
                 {
                     col.COLLISION_PART = CCollisionProcess.e_CollisionPart.BODY;
-                    col.DAMAGE_PERCENT = CUnitControl.Adj_PVP_UserDamageFactor;
+                    col.DAMAGE_PERCENT = CUnitControl.fPvPDamage;
                 }
 
                 // user 자신의 pet 부분도 추가한다
@@ -587,7 +587,7 @@ public class CUnit
                 for (int iIndex = 0; iIndex < cCollisions.Length; iIndex++)
                 {
                     cCollisions[iIndex].COLLISION_PART = CCollisionProcess.e_CollisionPart.BODY;
-                    cCollisions[iIndex].DAMAGE_PERCENT = CUnitControl.Adj_PVP_PetDamageFactor;
+                    cCollisions[iIndex].DAMAGE_PERCENT = CUnitControl.fPvPPetDamage;
 
                     // pet 부분에 체크를 하여 카운터되어 죽는사태를 방지하기 위해.. pet부분 추가
                     cCollisions[iIndex].m_bPetPart     = true;
@@ -916,7 +916,7 @@ public class CUnit
         if (m_cUnitInfo.m_bBertha)
             return;
 
-        if (m_cUnitInfo.m_bDead)
+        if (m_cUnitInfo.m_bDie)
             return;
 
         if (PlayerInfo.CUR_HP <= 0)
@@ -965,7 +965,7 @@ public class CUnit
         if (m_cUnitInfo.m_bBertha)
             return;
 
-        if (m_cUnitInfo.m_bDead)
+        if (m_cUnitInfo.m_bDie)
             return;
 
         if (PlayerInfo.CUR_HP <= 0)
@@ -1016,7 +1016,7 @@ public class CUnit
 
     public void CancelAttack()
     {
-        if (UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || m_cUnitInfo.m_bDead || PlayerInfo.CUR_HP <= 0)
+        if (UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || m_cUnitInfo.m_bDie || PlayerInfo.CUR_HP <= 0)
             return;
 
         switch (AnimForceState)
@@ -1066,10 +1066,10 @@ public class CUnit
         if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             CUIManager cUIMgr = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
-            cUIMgr.m_cOriginalColors.RevertOriginalColor("skill_bar_fill" +
-                                                          cPlayerSkill.m_stSlot.m_eSkillSlot +
+            cUIMgr.evt.RevertOriginalColor("skill_bar_fill" +
+                                                          cPlayerSkill.m_EquipSkillInfo.m_iSlotNum +
                                                           "_" +
-                                                          cPlayerSkill.m_stSlot.m_eUseAbilitySlot, true);
+                                                          cPlayerSkill.m_EquipSkillInfo.m_iSkillIndex, true);
         }
     }
 
@@ -1079,7 +1079,7 @@ public class CUnit
     /// </summary>
     public bool Roll(float fDir)
     {
-        if (AnimatorController == null || m_cUnitInfo == null || m_cUnitInfo.m_bDead || m_cUnitInfo.m_bCaptured || m_cUnitInfo.m_bBertha || PlayerInfo.CUR_HP <= 0)
+        if (AnimatorController == null || m_cUnitInfo == null || m_cUnitInfo.m_bDie || m_cUnitInfo.m_bCaptured || m_cUnitInfo.m_bBertha || PlayerInfo.CUR_HP <= 0)
             return false;
 
         switch (AnimCurState)
@@ -1409,7 +1409,7 @@ public class CUnit
 
         CPlayerSkill cPlSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_UseSkillIndex);
 
-        stMissileInfo stMissile = cMissileMng.GetMissileInfo(cPlSkill == null ? 10000 : cPlSkill.m_stExcel.iMissile_Index);
+        stMissileInfo stMissile = cMissileMng.GetMissileInfo(cPlSkill == null ? 10000 : cPlSkill.m_stInfo.iMissile_Index);
         if (stMissile.f_mms_range <= 0.0f)
             return 0.0f;
 
@@ -1434,7 +1434,7 @@ public class CUnit
         CPlayerSkill cPlayerSkill = PlayerInfo.GetHavePlayerSkill(playerskill);
         if (cPlayerSkill != null)
         {
-            cPlayerSkill.m_cDamageUnit = Attacker;
+            cPlayerSkill.m_TargetUnit = Attacker;
             cPlayerSkill.DamageAfterProcess(v3Force, fDamage);
         }
     }

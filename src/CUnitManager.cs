@@ -139,7 +139,7 @@ public class CUnitManager : CManager
         userInfo.lUnitServerIndex = pdbID;
         userInfo.InitUnit();
         //
-        Vector3 pos = mapManager.m_mapInfoCurrent.startPos;
+        Vector3 pos = mapManager.MapInfo.startPos;
 
         string fileStr = @"Prefabs/Player/cr_woman";
 
@@ -151,7 +151,7 @@ public class CUnitManager : CManager
             uiManager.AttachTargetMark(userInfo);
 
             //
-            pos = mapManager.m_mapInfoCurrent.endPos;
+            pos = mapManager.MapInfo.endPos;
         }
 
         //
@@ -232,9 +232,9 @@ public class CUnitManager : CManager
             {
                 // The pet model and scale come from the equipped pet item. A scale of 0 or less
                 // keeps the default 0.75.
-                fileStrPet = ((CItemInfoPet)item.m_info).m_strModelName;
-                if (((CItemInfoPet)item.m_info).m_fScale > 0f)
-                    fScale = ((CItemInfoPet)item.m_info).m_fScale;
+                fileStrPet = ((CItemInfoPet)item.Info).model;
+                if (((CItemInfoPet)item.Info).m_fScale > 0f)
+                    fScale = ((CItemInfoPet)item.Info).m_fScale;
             }
 
             pet.m_PetModel = visualManager.AddNotUseVisual(fileStrPet, true, pos, Quaternion.Euler(new Vector3(0f, 90f, 0f)));
@@ -348,7 +348,7 @@ public class CUnitManager : CManager
             if (mapAction == null)
                 return;
 
-            switch (mapAction.eAction)
+            switch (mapAction.Type)
             {
                 case CMapAction.e_Action.createMonster:
                     CMapActCreateMonster mapActCreateMonster = (CMapActCreateMonster)mapAction;
@@ -473,7 +473,7 @@ public class CUnitManager : CManager
                 GameObject goEffect = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load(strPath + listMapRegen[0].effect));
                 goEffect.transform.parent = monsterInfo.Visual.cGameObj.transform;
                 goEffect.transform.localPosition = Vector3.zero;
-                uiManager.m_uiRoot.StartCoroutine(uiManager.m_uiRoot.DelayRemoveEffect(2.0f, goEffect));
+                uiManager.evt.StartCoroutine(uiManager.evt.DelayRemoveEffect(2.0f, goEffect));
             }
         }
         //
@@ -713,9 +713,9 @@ public class CUnitManager : CManager
             if (unitInfo.DangerMark != null)
             {
                 CUIManager uiManager = (CUIManager)Manager(EManagerID.MI_UI_MANAGER);
-                uiManager.m_uiRoot.RemoveDynamicUI(unitInfo.TargetMark.name);
-                uiManager.m_uiRoot.RemoveDynamicUI(unitInfo.TargetArrow.name);
-                uiManager.m_uiRoot.RemoveDynamicUI(unitInfo.DangerMark.name);
+                uiManager.evt.RemoveDynamicUI(unitInfo.TargetMark.name);
+                uiManager.evt.RemoveDynamicUI(unitInfo.TargetArrow.name);
+                uiManager.evt.RemoveDynamicUI(unitInfo.DangerMark.name);
             }
             //
 
@@ -811,11 +811,11 @@ public class CUnitManager : CManager
             {
                 if(fromInfo.UnitType == CUnit.e_UnitType.monster && fromInfo.MonsterInfo != null)
                 {
-                    if (fromInfo.MonsterInfo.attackTarget == CMonsterInfo.e_AttackTarget.player && searchedInfo.UnitType != CUnit.e_UnitType.user)
+                    if (fromInfo.MonsterInfo.m_eAttackTarget == CMonsterInfo.e_AttackTarget.player && searchedInfo.UnitType != CUnit.e_UnitType.user)
                     {
                         continue;
                     }
-                    else if (fromInfo.MonsterInfo.attackTarget == CMonsterInfo.e_AttackTarget.Object && searchedInfo.UnitType == CUnit.e_UnitType.user)
+                    else if (fromInfo.MonsterInfo.m_eAttackTarget == CMonsterInfo.e_AttackTarget.Object && searchedInfo.UnitType == CUnit.e_UnitType.user)
                     {
                         continue;
                     }                    
@@ -1991,7 +1991,7 @@ public class CUnitManager : CManager
         }
 
         //
-        float fRealDamage = attacker.UnitInfo.m_fAttack * (0.9f + random.Next(200 + 1) / 1000.0f);
+        float fRealDamage = attacker.UnitInfo.ATK * (0.9f + random.Next(200 + 1) / 1000.0f);
 
         float criticalModifier = 1.0f;
 
@@ -2046,7 +2046,7 @@ public class CUnitManager : CManager
             }
         }
 
-        float defence = enemy.UnitInfo.m_fDefence;
+        float defence = enemy.UnitInfo.DEF;
         float damage = fRealDamage;
         float multipleDefence = 1.0f;
 
@@ -2508,7 +2508,7 @@ public class CUnitManager : CManager
 
                 if (playerSkill != null)
                 {
-                    playerSkill.m_attackedUnit = enemy;
+                    playerSkill.m_TargetUnit = enemy;
                     playerSkill.HitAfterProcess(hitPoint, shootHeight, random);
                 }
             }
