@@ -389,7 +389,7 @@ public class CAnimatorUser : CAnimatorController {
                         this.InitIK();
                         // IK follows the aim point only when the pvp link is up or the map needs
                         // no pvp network.
-                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && (PVPServer.CPVPPacket.cjb || !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork()))
+                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && (PVPServer.CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork()))
                         {
                             base.SetIK(true, true, CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.Vector3());
                             base.SetLookAt(true, CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.Vector3());
