@@ -148,12 +148,12 @@ public class CAnimatorController : MonoBehaviour
                 break;
             case CUnit.e_UnitType.monster:
                 {
-                    m_AnimInfo = VisualControl.GetAnimInfo(this.VisualControl.ExcelInfo.iModel);
+                    m_AnimInfo = VisualControl.GetAnimInfo(this.VisualControl.ExcelInfo.nAnimationIndex);
                 }
                 break;
             case CUnit.e_UnitType.mercenary:
                 {
-                    m_AnimInfo = VisualControl.GetAnimInfo(this.VisualControl.ExcelInfo.iModel);
+                    m_AnimInfo = VisualControl.GetAnimInfo(this.VisualControl.ExcelInfo.nAnimationIndex);
                 }
                 break;
             case CUnit.e_UnitType.Object:

@@ -137,7 +137,7 @@ public class CAnimatorMonster : CAnimatorController
                                 break;
                             case e_State.Swim:
                                 {
-                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "헤엄", true);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "헤엄", true);
 
                                     this.m_Animator.SetFloat("fMoveZ", 1f);
                                     this.VisualControl.UnitAi.WaitAi = false;
@@ -145,7 +145,7 @@ public class CAnimatorMonster : CAnimatorController
                                 break;
                             case e_State.Fly:
                                 {
-                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "날기", true);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "날기", true);
 
                                     this.m_Animator.SetFloat("fMoveZ", 1f);
                                     this.VisualControl.UnitAi.WaitAi = false;
@@ -153,7 +153,7 @@ public class CAnimatorMonster : CAnimatorController
                                 break;
                             case e_State.Walk:
                                 {
-                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "걷기", true);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "걷기", true);
 
                                     this.m_Animator.SetFloat("fMoveZ", 1f);
                                     this._NavMeshAgent.baseOffset = 0f;
@@ -162,7 +162,7 @@ public class CAnimatorMonster : CAnimatorController
                                 break;
                             case e_State.Run:
                                 {
-                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "달리기", true);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "달리기", true);
 
                                     this.m_Animator.SetFloat("fMoveZ", 1f);
                                     this._NavMeshAgent.baseOffset = 0f;
@@ -173,7 +173,7 @@ public class CAnimatorMonster : CAnimatorController
                                 {
                                     // The sound key ends with the attack sub-state plus one. For
                                     // example, sub-state 0 plays the key ending in 1.
-                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "공격" + (int)(this.GetAnimSubState() + 1f), false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "공격" + (int)(this.GetAnimSubState() + 1f), false);
                                     this.SetAnimState(e_State.Max, false, false);
 
                                     CUnitManager UnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
@@ -190,7 +190,7 @@ public class CAnimatorMonster : CAnimatorController
                                 break;
                             case e_State.mon_crying:
                                 {
-                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "소환", false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "소환", false);
                                     this.SetAnimState(e_State.Max, false, false);
 
                                     CUnitManager UnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
@@ -206,7 +206,7 @@ public class CAnimatorMonster : CAnimatorController
                             case e_State.Hit:
                             case e_State.HitByAttack:
                                 {
-                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "피격", false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "피격", false);
                                     this.SetAnimState(e_State.Max, false, false);
                                 }
                                 break;
@@ -232,13 +232,13 @@ public class CAnimatorMonster : CAnimatorController
                                 break;
                             case e_State.mon_bounce_108:
                                 {
-                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "충돌", false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "충돌", false);
                                     this.SetAnimState(e_State.Max, false, false);
                                 }
                                 break;
                             case e_State.mon_standing_108:
                                 {
-                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.WalkSound, "기상", false);
+                                    SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "기상", false);
                                     this.SetAnimState(e_State.Max, false, false);
                                 }
                                 break;
@@ -338,13 +338,13 @@ public class CAnimatorMonster : CAnimatorController
         {
             // Walk and Run scale both speeds by the move factor. For example, AnimationSpeed 1 and
             // WalkMove 0.5 give an agent speed of 0.5 and an animation speed of 1.5.
-            fNavMeshAgentSpeed = fAnimationSpeed * VisualControl.ExcelInfo.WalkMove;
-            fAnimationSpeed *= (1 + VisualControl.ExcelInfo.WalkMove);
+            fNavMeshAgentSpeed = fAnimationSpeed * VisualControl.ExcelInfo.fWalkSpeed;
+            fAnimationSpeed *= (1 + VisualControl.ExcelInfo.fWalkSpeed);
         }
         else if (motion == e_State.Run)
         {
-            fNavMeshAgentSpeed = fAnimationSpeed * VisualControl.ExcelInfo.RunMove;
-            fAnimationSpeed *= (1 + VisualControl.ExcelInfo.RunMove);
+            fNavMeshAgentSpeed = fAnimationSpeed * VisualControl.ExcelInfo.fRunSpeed;
+            fAnimationSpeed *= (1 + VisualControl.ExcelInfo.fRunSpeed);
         }
         else if (this.VisualControl.MonsterInfo.m_SkillMotionSpeed.mSkillAni == true
              && this.VisualControl.MonsterInfo.m_SkillMotionSpeed.mAniSpeed != 0f

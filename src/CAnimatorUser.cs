@@ -616,15 +616,15 @@ public class CAnimatorUser : CAnimatorController {
         }
         CMapManager cMapManager = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
         // Past either x bound the unit is clamped and z is snapped to the map's reference z.
-        if (base.VisualControl.Move.m_Position.x < cMapManager.MapInfo.blt)
+        if (base.VisualControl.Move.m_Position.x < cMapManager.MapInfo.f_MoveL)
         {
-            base.VisualControl.Move.m_Position.x = cMapManager.MapInfo.blt;
-            base.VisualControl.Move.m_Position.z = cMapManager.MapInfo.bls.z;
+            base.VisualControl.Move.m_Position.x = cMapManager.MapInfo.f_MoveL;
+            base.VisualControl.Move.m_Position.z = cMapManager.MapInfo.v_Start.z;
         }
-        else if (cMapManager.MapInfo.ࡣ < base.VisualControl.Move.m_Position.x)
+        else if (cMapManager.MapInfo.f_MoveR < base.VisualControl.Move.m_Position.x)
         {
-            base.VisualControl.Move.m_Position.x = cMapManager.MapInfo.ࡣ;
-            base.VisualControl.Move.m_Position.z = cMapManager.MapInfo.bls.z;
+            base.VisualControl.Move.m_Position.x = cMapManager.MapInfo.f_MoveR;
+            base.VisualControl.Move.m_Position.z = cMapManager.MapInfo.v_Start.z;
         }
         this.RecoverHP();
     }
@@ -710,7 +710,7 @@ public class CAnimatorUser : CAnimatorController {
         {
             base.VisualControl.cOtherAttackUnit = null;
         }
-        switch (havePlayerSkill.m_stInfo.ࡩ)
+        switch (havePlayerSkill.m_stInfo._S_eTarget)
         {
             case stSkillInfo.e_Target.follow:
                 if (base.VisualControl.cOtherAttackUnit != null)
@@ -752,12 +752,12 @@ public class CAnimatorUser : CAnimatorController {
                     break;
                 }
         }
-        if (havePlayerSkill.m_stInfo.ࡳ)
+        if (havePlayerSkill.m_stInfo._S_bStopScene)
         {
             CMapManager cMapManager = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
             cMapManager.PauseAllMonster(true, true);
         }
-        Time.timeScale = havePlayerSkill.m_stInfo.bme;
+        Time.timeScale = havePlayerSkill.m_stInfo._S_fTimeScale;
         base.VisualControl.EnableAllCollision(false);
     }
     /// <summary>

@@ -173,9 +173,9 @@ public class CUnit
                 case e_UnitType.mercenary:
                 case e_UnitType.Object:
                     {
-                        UnitInfo.ATK    = ExcelInfo.ATK;
-                        UnitInfo.DEF    = ExcelInfo.DEF;
-                        UnitInfo.CUR_HP     = UnitInfo.MaxHP = ExcelInfo.HP;
+                        UnitInfo.ATK    = ExcelInfo.fAtkPoint;
+                        UnitInfo.DEF    = ExcelInfo.fDef;
+                        UnitInfo.CUR_HP     = UnitInfo.MaxHP = ExcelInfo.fMaxHP;
                     }
                     break;
             }
@@ -629,7 +629,7 @@ public class CUnit
                     weekPoint.transform.localRotation = Quaternion.identity;
                     // A scale of 0 in the card data means no scaling. A missing or zero thickness
                     // falls back to 0.1 on z.
-                    weekPoint.transform.localScale    = (ExcelInfo.fWeekPointScale != 0.0f) ? Vector3.one * ExcelInfo.fWeekPointScale : Vector3.one;
+                    weekPoint.transform.localScale    = (ExcelInfo.fWeakSize != 0.0f) ? Vector3.one * ExcelInfo.fWeakSize : Vector3.one;
 
                     float fWeekThickness = (iter.WEEK_THICKNESS > 0.0f) ? iter.WEEK_THICKNESS : 0.1f;
                     weekPoint.transform.localScale = new Vector3(weekPoint.transform.localScale.x, weekPoint.transform.localScale.y, fWeekThickness);
@@ -883,9 +883,9 @@ public class CUnit
     {
         float fHeight = GetNavMeshAgentHeight();
 
-        if (ExcelInfo.fHeight != 0.0f)
+        if (ExcelInfo.fModelScale != 0.0f)
         {
-            fHeight *= ExcelInfo.fHeight;
+            fHeight *= ExcelInfo.fModelScale;
         }
 
         return (fHeight == 0) ? 1.5f : fHeight;
@@ -895,9 +895,9 @@ public class CUnit
     {
         float fRadius = GetNavMeshAgentRadius();
 
-        if (ExcelInfo.fHeight != 0.0f)
+        if (ExcelInfo.fModelScale != 0.0f)
         {
-            fRadius *= ExcelInfo.fHeight;
+            fRadius *= ExcelInfo.fModelScale;
         }
 
         return (fRadius == 0) ? 1.0f : fRadius;
@@ -942,7 +942,7 @@ public class CUnit
                                 CSkillControl cSkillControl          = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
                                 stSkillInfo sSkill                   = cSkillControl.GetSkillInfo(cMySkill.m_iSkillID);
 
-                                fDuration = sSkill.f_mss_duration;
+                                fDuration = sSkill._S_fDuration;
                             }
                         }
                     }
@@ -997,9 +997,9 @@ public class CUnit
                                 stSkillInfo sSkill = cSkillControl.GetSkillInfo(cMySkill.m_iSkillID);
 
                                 cCameraMgr.m_cPlayerSoliderAnimController.SetAnimState(CAnimatorController.e_State.AttackShoot);
-                                cCameraMgr.m_cPlayerSoliderAnimController.SetAnimSubState(sSkill.f_mss_duration);
+                                cCameraMgr.m_cPlayerSoliderAnimController.SetAnimSubState(sSkill._S_fDuration);
 
-                                fDuration = sSkill.f_mss_duration;
+                                fDuration = sSkill._S_fDuration;
                             }
                         }
                     }
@@ -1409,11 +1409,11 @@ public class CUnit
 
         CPlayerSkill cPlSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_UseSkillIndex);
 
-        stMissileInfo stMissile = cMissileMng.GetMissileInfo(cPlSkill == null ? 10000 : cPlSkill.m_stInfo.iMissile_Index);
+        stMissileInfo stMissile = cMissileMng.GetMissileInfo(cPlSkill == null ? 10000 : cPlSkill.m_stInfo._S_iMissile);
         if (stMissile.f_mms_range <= 0.0f)
             return 0.0f;
 
-        stMissileInfo.e_Type eType = stMissile.eType;
+        stMissileInfo.e_Type eType = stMissile.ࡥ;
 
         switch (eType)
         {

@@ -139,7 +139,7 @@ public class CUnitManager : CManager
         userInfo.lUnitServerIndex = pdbID;
         userInfo.InitUnit();
         //
-        Vector3 pos = mapManager.MapInfo.startPos;
+        Vector3 pos = mapManager.MapInfo.v_Start;
 
         string fileStr = @"Prefabs/Player/cr_woman";
 
@@ -151,7 +151,7 @@ public class CUnitManager : CManager
             uiManager.AttachTargetMark(userInfo);
 
             //
-            pos = mapManager.MapInfo.endPos;
+            pos = mapManager.MapInfo.v_Start2;
         }
 
         //
@@ -369,7 +369,7 @@ public class CUnitManager : CManager
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         stCardInfo cardInfo = cardControl.GetCardInfo(nMonsterCardID);
 
-        if (cardInfo.nCardID == 0)
+        if (cardInfo.nIndex == 0)
         {
             return null;
         }
@@ -438,13 +438,13 @@ public class CUnitManager : CManager
         monsterInfo.UnitInfo = mosterInfo;
         monsterInfo.InitUnit();
 
-        Vector3 pos = listMapRegen[0].pos;
+        Vector3 pos = listMapRegen[0].vecPosition;
 
         // The spawn point is jittered by up to ±range on x and z using fixed random-table slots 10
         // and 11. y is kept at the regen point's height.
-        pos.x = pos.x + CSingleton<CRandomTable>.Instance.GetRandom(10, -listMapRegen[0].range, listMapRegen[0].range);
-        pos.z = pos.z + CSingleton<CRandomTable>.Instance.GetRandom(11, -listMapRegen[0].range, listMapRegen[0].range);
-        pos.y = listMapRegen[0].pos.y;
+        pos.x = pos.x + CSingleton<CRandomTable>.Instance.GetRandom(10, -listMapRegen[0].fMeterRandom, listMapRegen[0].fMeterRandom);
+        pos.z = pos.z + CSingleton<CRandomTable>.Instance.GetRandom(11, -listMapRegen[0].fMeterRandom, listMapRegen[0].fMeterRandom);
+        pos.y = listMapRegen[0].vecPosition.y;
 
         //
         Quaternion rot = Quaternion.identity;
@@ -454,23 +454,23 @@ public class CUnitManager : CManager
         if (monsterInfo.UnitType == CUnit.e_UnitType.monster)
             rot.SetLookRotation(Vector3.zero - pos);
 
-        if (listMapRegen[0].rot != Vector3.zero)
+        if (listMapRegen[0].vecRotation != Vector3.zero)
         {
-            rot = Quaternion.Euler(listMapRegen[0].rot);
+            rot = Quaternion.Euler(listMapRegen[0].vecRotation);
         }
 
-        monsterInfo.Visual = visualManager.AddNotUseVisual(monsterInfo.ExcelInfo.fileCharacter, true, pos, rot);
+        monsterInfo.Visual = visualManager.AddNotUseVisual(monsterInfo.ExcelInfo.strModelNo, true, pos, rot);
         monsterInfo.iModelShaderLayer = monsterInfo.Visual.IDVisual;
 
         monsterInfo.Visual.cGameObj.name = monsterInfo.iUnitID + " : " + monsterInfo.Visual.cGameObj.name;
         monsterInfo.Visual.cGameObj.transform.parent = m_rootUnit.transform;
 
-        if (listMapRegen[0].effect != null)
+        if (listMapRegen[0].sRegenEffectName != null)
         {
-            if (listMapRegen[0].effect != string.Empty)
+            if (listMapRegen[0].sRegenEffectName != string.Empty)
             {
                 string strPath = "Prefabs/";
-                GameObject goEffect = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load(strPath + listMapRegen[0].effect));
+                GameObject goEffect = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load(strPath + listMapRegen[0].sRegenEffectName));
                 goEffect.transform.parent = monsterInfo.Visual.cGameObj.transform;
                 goEffect.transform.localPosition = Vector3.zero;
                 uiManager.evt.StartCoroutine(uiManager.evt.DelayRemoveEffect(2.0f, goEffect));
@@ -538,7 +538,7 @@ public class CUnitManager : CManager
 
         //
         visualManager.RestoreMonsterPartTexture(monsterInfo.iModelShaderLayer);
-        visualManager.SetMonsterPartTexture(monsterInfo.iModelShaderLayer, monsterInfo.ExcelInfo.shaderTexturelist);
+        visualManager.SetMonsterPartTexture(monsterInfo.iModelShaderLayer, monsterInfo.ExcelInfo.dicPartType);
         mosterInfo.SetMoveAI(listMapRegen);
         mosterInfo.ClearMonsterSkill();
 
@@ -562,7 +562,7 @@ public class CUnitManager : CManager
 
             CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
 
-            CCameraManager.stBossApper bossApper = cameraManager.GetBossAppear(monsterInfo.ExcelInfo.nCardID);
+            CCameraManager.stBossApper bossApper = cameraManager.GetBossAppear(monsterInfo.ExcelInfo.nIndex);
 
             // 등장 연출
             if (bossApper.nIs != 0)
@@ -577,7 +577,7 @@ public class CUnitManager : CManager
                     }
                 }
 
-                cameraManager.SelectBossApeear(monsterInfo.ExcelInfo.nCardID, monsterInfo.iUnitID);
+                cameraManager.SelectBossApeear(monsterInfo.ExcelInfo.nIndex, monsterInfo.iUnitID);
 
                 CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_BOSS_APPEAR);
                 CSingleton<CState>.Instance.AddEventStateChangeTime(bossApper.fPlayTime, true);               
@@ -635,12 +635,12 @@ public class CUnitManager : CManager
                 continue;
             }
 
-			if (m_listUser[i].ExcelInfo.nCardID == 0)
+			if (m_listUser[i].ExcelInfo.nIndex == 0)
 			{
                 continue;
 			}
 
-            if (m_listUser[i].ExcelInfo.nCardID == nCardID)
+            if (m_listUser[i].ExcelInfo.nIndex == nCardID)
             {
                 listCardUnit.Add(m_listUser[i]);
             }
@@ -777,7 +777,7 @@ public class CUnitManager : CManager
                 {
                     if (attackRangecheck)
                     {
-                        if (dist >= fromInfo.ExcelInfo.fRunDistance)
+                        if (dist >= fromInfo.ExcelInfo.fAtkRange)
                         {
                             continue;
                         }
@@ -827,7 +827,7 @@ public class CUnitManager : CManager
                 {
                     if (attackRangecheck)
                     {
-                        if (dist >= fromInfo.ExcelInfo.fRunDistance)
+                        if (dist >= fromInfo.ExcelInfo.fAtkRange)
                         {
                             continue;
                         }
@@ -977,7 +977,7 @@ public class CUnitManager : CManager
                 }
                 else if (to.UnitType == CUnit.e_UnitType.Object)
                 {
-                    if (to.ExcelInfo.obType == stCardInfo.e_ObType.player)
+                    if (to.ExcelInfo.eObType == stCardInfo.e_ObType.player)
                     {
                         return true;
                     }
@@ -991,7 +991,7 @@ public class CUnitManager : CManager
                 }
                 else if(to.UnitType == CUnit.e_UnitType.Object)
                 {
-                    if (to.ExcelInfo.obType == stCardInfo.e_ObType.monster)
+                    if (to.ExcelInfo.eObType == stCardInfo.e_ObType.monster)
                     {
                         return true;
                     }
@@ -999,7 +999,7 @@ public class CUnitManager : CManager
                 break;
 
             case CUnit.e_UnitType.Object:
-                switch (from.ExcelInfo.obTargetType)
+                switch (from.ExcelInfo.eDivisionPlayer)
                 {
                     case stCardInfo.e_ObType.none:
                         break;
@@ -1050,7 +1050,7 @@ public class CUnitManager : CManager
             {
                 if (info != null && info.UnitInfo != null && info.UnitType == CUnit.e_UnitType.Object)
                 {
-                    if (info.ExcelInfo.obType == stCardInfo.e_ObType.none)
+                    if (info.ExcelInfo.eObType == stCardInfo.e_ObType.none)
                         continue;
                 }
 
@@ -1490,7 +1490,7 @@ public class CUnitManager : CManager
 
                 // Stun immunity blocks only skills whose type is down. Other skill options still
                 // apply.
-                if (skillInfo.eSkillType == stSkillInfo.e_SkillType.down)
+                if (skillInfo._S_eSkillType == stSkillInfo.e_SkillType.down)
                 {
                     optionUnderImmune = true;
                 }
@@ -1692,7 +1692,7 @@ public class CUnitManager : CManager
                         enemy.MonsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical] = false;
 
                         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-                        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nCardID, enemy.MonsterInfo.sSkillSet);
+                        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nIndex, enemy.MonsterInfo.sSkillSet);
 
                         if (monsterSkillSet.nSkillSetId != 0)
                         {
@@ -1911,17 +1911,17 @@ public class CUnitManager : CManager
                     if (enemy.UnitType != CUnit.e_UnitType.user)
                     {
                         // 몬스터 헌트 퀘스트 OK
-                        if (CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.ContainsKey(enemy.MonsterInfo.CharInfo.nCardID))
+                        if (CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.ContainsKey(enemy.MonsterInfo.CharInfo.nIndex))
                         {
-                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nCardID] = CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nCardID] + 1;
+                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nIndex] = CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nIndex] + 1;
                         }
                         else
                         {
-                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.Add(enemy.MonsterInfo.CharInfo.nCardID, 1);
+                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.Add(enemy.MonsterInfo.CharInfo.nIndex, 1);
                         }
 
                         CQuestControl QuestCtrl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.GameMode.eTypeCurrentPlay, enemy.MonsterInfo.CharInfo.nCardID);
+                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.GameMode.eTypeCurrentPlay, enemy.MonsterInfo.CharInfo.nIndex);
                         //
 
                     }
@@ -2061,9 +2061,9 @@ public class CUnitManager : CManager
             CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
             stMonsterSkill monsterSkill = cardControl.GetMonsterSkill(skillCardID);
 
-            if (monsterSkill.fMultipleDamage != 0f)
+            if (monsterSkill.fDamagePercent != 0f)
             {
-                damage *= monsterSkill.fMultipleDamage;
+                damage *= monsterSkill.fDamagePercent;
             }
         }
         //
@@ -2133,7 +2133,7 @@ public class CUnitManager : CManager
             {
                 if (enemy.UnitType != CUnit.e_UnitType.user)
                 {
-                    attacker.PlayerInfo.AddKillPoint(enemy.ExcelInfo.nCardID, enemy.ExcelInfo.nScore);
+                    attacker.PlayerInfo.AddKillPoint(enemy.ExcelInfo.nIndex, enemy.ExcelInfo.nScore);
                 }
 
                 // A player kill scores a flat 100 points, only against another team.
@@ -2255,18 +2255,18 @@ public class CUnitManager : CManager
 
             if (!m_bTestCollisionView)
             {
-                soundManager.PlayMotionSound(enemy.ExcelInfo.nDeadSound, "사망", false);
+                soundManager.PlayMotionSound(enemy.ExcelInfo.nAnimationIndex, "사망", false);
             }
 
             if (enemy.UnitType != CUnit.e_UnitType.user)
             {
                 CTriggerManager triggerManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
 
-                if (!string.IsNullOrEmpty(enemy.ExcelInfo.strDestroyFX))
+                if (!string.IsNullOrEmpty(enemy.ExcelInfo.strDieEffect))
                 {
                     triggerManager.CreateTrigger(new CTriggerAddFX(
-                        Time.time + enemy.ExcelInfo.fDestroyFXDelay,
-                        enemy.ExcelInfo.strDestroyFX,
+                        Time.time + enemy.ExcelInfo.fDieFXDelay,
+                        enemy.ExcelInfo.strDieEffect,
                         enemy.Move.m_Position,
                         Quaternion.Euler(enemy.Move.CurRotEuler),
                         enemy.ExcelInfo.fShadowSize));
@@ -2276,8 +2276,8 @@ public class CUnitManager : CManager
 
                 // Fade-out lasts 0.2 s. The unit is removed 0.2 s after its destroy delay, so the
                 // fade can finish when both delays are equal.
-                triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + enemy.ExcelInfo.fSoulRemovingDelay, 0.2f, enemy.iModelShaderLayer, "_Color"));
-                triggerManager.CreateTrigger(new CTriggerRemoveUnit(Time.time + enemy.ExcelInfo.fMonsterDestroyDelay + 0.2f, 0.0f, enemy.iUnitID));
+                triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + enemy.ExcelInfo.fFadeDelay, 0.2f, enemy.iModelShaderLayer, "_Color"));
+                triggerManager.CreateTrigger(new CTriggerRemoveUnit(Time.time + enemy.ExcelInfo.fDieTime + 0.2f, 0.0f, enemy.iUnitID));
             }
 
             enemy.EnableAllCollision(false);
@@ -2288,7 +2288,7 @@ public class CUnitManager : CManager
                     CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
                 {
                     CMapManager mapManager = (CMapManager)Manager(EManagerID.MI_MAP_MANAGER);
-                    mapManager.AddKillCount(enemy.ExcelInfo.nCardID, 1);
+                    mapManager.AddKillCount(enemy.ExcelInfo.nIndex, 1);
                 }
             }
 
@@ -2313,7 +2313,7 @@ public class CUnitManager : CManager
 
         //
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nCardID, fromInfo.MonsterInfo.sSkillSet);
+        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nIndex, fromInfo.MonsterInfo.sSkillSet);
 
         if (monsterSkillSet.nCreateAfterUseSkill != 0)
         {
@@ -2331,7 +2331,7 @@ public class CUnitManager : CManager
         CAIManager aiManager = (CAIManager)Manager(EManagerID.MI_AI_MANAGER);
 
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nCardID, enemy.MonsterInfo.sSkillSet);
+        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nIndex, enemy.MonsterInfo.sSkillSet);
 
         if (monsterSkillSet.nSkillSetId == 0)
         {
@@ -2403,7 +2403,7 @@ public class CUnitManager : CManager
 
         //
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nCardID, fromInfo.MonsterInfo.sSkillSet);
+        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nIndex, fromInfo.MonsterInfo.sSkillSet);
 
         if (monsterSkillSet.nDieCreateSkill != 0)
         {
@@ -2502,9 +2502,9 @@ public class CUnitManager : CManager
             CSkillControl skillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
             stSkillInfo skillInfo = skillControl.GetSkillInfo(enemy.UnitInfo.m_nAttackSkillCardID);
 
-            if (skillInfo.nEffectCardID != 0)
+            if (skillInfo._S_iMissile != 0)
             {
-                CPlayerSkill playerSkill = attacker.PlayerInfo.GetHavePlayerSkill(skillInfo.nEffectCardID);
+                CPlayerSkill playerSkill = attacker.PlayerInfo.GetHavePlayerSkill(skillInfo._S_iMissile);
 
                 if (playerSkill != null)
                 {
@@ -2522,12 +2522,12 @@ public class CUnitManager : CManager
             CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
             stMonsterSkill monsterSkill = cardControl.GetMonsterSkill(enemy.UnitInfo.m_nAttackSkillCardID);
 
-            if (monsterSkill.nCardID == 0)
+            if (monsterSkill.nSkillIndex == 0)
                 return;
 
             if (monsterSkill.eOption != stMonsterSkill.e_Option.none)
             {
-                SkillHitAfterOption(enemy, enemy.UnitInfo.m_nAttackerInstanceID, monsterSkill.eOption, monsterSkill.fOptionTime, hitPoint, 0f, monsterSkill.nCardID, shootHeight);
+                SkillHitAfterOption(enemy, enemy.UnitInfo.m_nAttackerInstanceID, monsterSkill.eOption, monsterSkill.fOptionValue, hitPoint, 0f, monsterSkill.nSkillIndex, shootHeight);
             }
         }
     }
@@ -2578,7 +2578,7 @@ public class CUnitManager : CManager
             else
             {
                 CSoundManager soundManager = (CSoundManager)Manager(EManagerID.MI_SOUND_MANAGER);
-                soundManager.PlayMotionSound(enemy.ExcelInfo.nDeadSound, "피격", false);
+                soundManager.PlayMotionSound(enemy.ExcelInfo.nAnimationIndex, "피격", false);
             }
         }
         //
@@ -2716,7 +2716,7 @@ public class CUnitManager : CManager
                     }
                     else
                     {
-                        if (enemy.ExcelInfo.fMoveSpeed == 0f)
+                        if (enemy.ExcelInfo.fWalkSpeed == 0f)
                         {
                             allowNavMeshAgent = false;
                         }
@@ -2819,7 +2819,7 @@ public class CUnitManager : CManager
     /// </summary>
     public List<CUnit> GetSkillSubTarget(CUnit targetInfo, CUnit ignorTargetInfo, Vector3 hitPoint, stSkillInfo skill)
     {
-        if (targetInfo == null || targetInfo.Visual == null || skill.fRange <= 0.0f)
+        if (targetInfo == null || targetInfo.Visual == null || skill._S_fRange <= 0.0f)
         {
             return null;
         }
@@ -2827,7 +2827,7 @@ public class CUnitManager : CManager
         Dictionary<int, float> dicDistance = new Dictionary<int, float>();
         List<CUnit> subTarget = new List<CUnit>();
         //
-        float maxDistanceSquare = skill.fRange * skill.fRange;
+        float maxDistanceSquare = skill._S_fRange * skill._S_fRange;
 
         foreach (CUnit info in m_listUser)
         {
@@ -2891,8 +2891,8 @@ public class CUnitManager : CManager
         {
             // For multi-target skills the main target is counted apart, so a count of 3 marks 2
             // sub targets. A count of 0 or 1 marks every sub target in range.
-            int nTargetCount = skill.nTargetCount > 1 ?
-                skill.nTargetCount - 1 // 외형상 메인 타겟 그림을 제외하고 하나 갯수를 더 뺴버려야 한다.
+            int nTargetCount = skill._S_iArrowCount > 1 ?
+                skill._S_iArrowCount - 1 // 외형상 메인 타겟 그림을 제외하고 하나 갯수를 더 뺴버려야 한다.
                 : subTarget.Count;
 
             if (nTargetCount > subTarget.Count) nTargetCount = subTarget.Count;
