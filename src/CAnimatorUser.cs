@@ -426,7 +426,7 @@ public class CAnimatorUser : CAnimatorController {
         if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
-            CDefine.dso.x = (CDefine.dso.y = 3f - 2f * percent);
+            CDefine.VEC3_LIMIT.x = (CDefine.VEC3_LIMIT.y = 3f - 2f * percent);
             // The full-aim sound and tween fire only on the frame aim first reaches 1, because the
             // stored value is updated last.
             if (base.VisualControl.ࣉ < 1f && 1f <= percent)
@@ -436,13 +436,13 @@ public class CAnimatorUser : CAnimatorController {
                 cUIManager.evt.EnableSelfTweener("aim_round", true);
             }
             // Guards the ring against shrinking below unit scale.
-            if (CDefine.dso.x < 1f)
+            if (CDefine.VEC3_LIMIT.x < 1f)
             {
-                CDefine.dso = Vector3.one;
+                CDefine.VEC3_LIMIT = Vector3.one;
             }
             if (cUIManager.evt.GetActiveUI("aim_round"))
             {
-                cUIManager.evt.EditScale("aim_round", CDefine.dso);
+                cUIManager.evt.EditScale("aim_round", CDefine.VEC3_LIMIT);
             }
             if (cUIManager.evt.GetActiveUI("txt_aim_num"))
             {

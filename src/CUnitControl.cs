@@ -714,7 +714,7 @@ public class CUnitControl : CControl
 
 		// 10% chance of +1, 20% chance of -1 and 70% chance of 0. This step is skipped when
 		// isDismantlement is set, which always returns -2.
-		int r = CDefine.Rand.Next(10);
+		int r = CDefine.RANDOM.Next(10);
 
 		int botPartLevelInc;
 		if (r < 1)

@@ -155,10 +155,10 @@ public class CUnitManager : CManager
         }
 
         //
-        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp && NavMesh.SamplePosition(pos, out CDefine.m_sHit, 100, -1))
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp && NavMesh.SamplePosition(pos, out CDefine.NAVMESH_HIT, 100, -1))
         {
-            CDefine.m_vHitPosition = CDefine.m_sHit.position;
-            pos.y = CDefine.m_vHitPosition.y;
+            CDefine.VEC3_MOVE = CDefine.NAVMESH_HIT.position;
+            pos.y = CDefine.VEC3_MOVE.y;
         }
 
         //
@@ -484,9 +484,9 @@ public class CUnitManager : CManager
         {
             monsterInfo.AnimatorController.SetUnit(monsterInfo);
             monsterInfo.AnimatorController.SetAnimState(CAnimatorController.e_State.Idle, false, false);
-            monsterInfo.MonsterInfo.m_bInit = true;
-            monsterInfo.MonsterInfo.m_OrignalPosition = pos;
-            monsterInfo.MonsterInfo.m_fRotationSetting = rot.eulerAngles;
+            monsterInfo.MonsterInfo.WaitWarpToSpawnPosition = true;
+            monsterInfo.MonsterInfo.m_vSpawnPosition = pos;
+            monsterInfo.MonsterInfo.Rotation = rot.eulerAngles;
 
             monsterInfo.AnimatorMonsterStart();
 
@@ -1239,13 +1239,13 @@ public class CUnitManager : CManager
 
                 // Skills stored while stopped are replayed in order, then the list is cleared so
                 // they run only once.
-                for (int j = 0; j < monsterInfo.MonsterInfo.m_listHaveSkillStore.Count; j++)
+                for (int j = 0; j < monsterInfo.MonsterInfo.m_DeleteSkillList.Count; j++)
                 {
-                    aiManager.CreateMonsterSkill(monsterInfo, monsterInfo.MonsterInfo.m_listHaveSkillStore[j], true, true, true);
+                    aiManager.CreateMonsterSkill(monsterInfo, monsterInfo.MonsterInfo.m_DeleteSkillList[j], true, true, true);
                 }
 
 
-                monsterInfo.MonsterInfo.m_listHaveSkillStore.Clear();
+                monsterInfo.MonsterInfo.m_DeleteSkillList.Clear();
             }
         }
     }
@@ -1354,7 +1354,7 @@ public class CUnitManager : CManager
                 // side replays the hit with the same seed through the System.Random built below,
                 // which keeps crit and damage rolls identical on both clients. This must stay
                 // before the packet fields are filled.
-                seed = CDefine.m_networkRandom.Next();
+                seed = CDefine.RANDOM.Next();
                 damagePack.attacker.n = attacker.lUnitServerIndex;
                 damagePack.enemy.n = enemy.lUnitServerIndex;
                 damagePack.hitMoveDistance.Copy(hitPoint - enemy.Move.m_Position);
@@ -1392,7 +1392,7 @@ public class CUnitManager : CManager
         }
         else
         {
-            random = CDefine.m_networkRandom;
+            random = CDefine.RANDOM;
         }
 
         //
@@ -1692,17 +1692,17 @@ public class CUnitManager : CManager
                         enemy.MonsterInfo.m_bSkillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical] = false;
 
                         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-                        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nIndex, enemy.MonsterInfo.sSkillSet);
+                        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nIndex, enemy.MonsterInfo.nPageSkill);
 
-                        if (monsterSkillSet.nSkillSetId != 0)
+                        if (monsterSkillSet.nMonIndex != 0)
                         {
                             // An action is considered defined when it has either a count threshold
                             // or a probability. The counter only increments when a count threshold
                             // exists.
-                            if (0 < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit].nCountCheck ||
-                                0f < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit].fProbability)
+                            if (0 < monsterSkillSet.skHitSkillIndex[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit].nCount ||
+                                0f < monsterSkillSet.skHitSkillIndex[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit].fPer)
                             {
-                                if (0 < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit].nCountCheck)
+                                if (0 < monsterSkillSet.skHitSkillIndex[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit].nCount)
                                 {
                                     enemy.MonsterInfo.m_nSkillActionCounters[(int)stMonsterSkillSet.stSkillAction.e_Type.Hit]++;
                                 }
@@ -1715,10 +1715,10 @@ public class CUnitManager : CManager
                             // not match the triggers.
                             if (skillCardID != 0)
                             {
-                                if (0 < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical].nCountCheck ||
-                                    0f < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical].fProbability)
+                                if (0 < monsterSkillSet.skHitSkillIndex[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical].nCount ||
+                                    0f < monsterSkillSet.skHitSkillIndex[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical].fPer)
                                 {
-                                    if (0 < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical].nCountCheck)
+                                    if (0 < monsterSkillSet.skHitSkillIndex[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical].nCount)
                                     {
                                         enemy.MonsterInfo.m_nSkillActionCounters[(int)stMonsterSkillSet.stSkillAction.e_Type.Critical]++;
                                     }
@@ -1729,10 +1729,10 @@ public class CUnitManager : CManager
 
                             if (criticalType == CUnitManager.e_CriticalType.critical || criticalType == CUnitManager.e_CriticalType.super_critical)
                             {
-                                if (0 < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical].nCountCheck ||
-                                    0f < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical].fProbability)
+                                if (0 < monsterSkillSet.skHitSkillIndex[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical].nCount ||
+                                    0f < monsterSkillSet.skHitSkillIndex[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical].fPer)
                                 {
-                                    if (0 < monsterSkillSet.skillActions[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical].nCountCheck)
+                                    if (0 < monsterSkillSet.skHitSkillIndex[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical].nCount)
                                     {
                                         enemy.MonsterInfo.m_nSkillActionCounters[(int)stMonsterSkillSet.stSkillAction.e_Type.SuperCritical]++;
                                     }
@@ -1987,7 +1987,7 @@ public class CUnitManager : CManager
         // seeded instance in PvP so both clients roll the same numbers.
         if(random == null)
         {
-            random = CDefine.m_networkRandom;
+            random = CDefine.RANDOM;
         }
 
         //
@@ -2240,14 +2240,14 @@ public class CUnitManager : CManager
                 // s, taking 5% of its height in seconds.
                 if (enemy.MonsterInfo.GetHaveMonsterSkill(stMonsterSkill.e_Type.jump) != null)
                 {
-                    if (NavMesh.SamplePosition(enemy.Move.m_Position, out CDefine.m_sHit, 100, -1))
+                    if (NavMesh.SamplePosition(enemy.Move.m_Position, out CDefine.NAVMESH_HIT, 100, -1))
                     {
-                        CDefine.m_vHitPosition = CDefine.m_sHit.position;
+                        CDefine.VEC3_MOVE = CDefine.NAVMESH_HIT.position;
 
-                        if (enemy.Visual.cGameObj.transform.position.y - CDefine.m_vHitPosition.y > 0.0f)
+                        if (enemy.Visual.cGameObj.transform.position.y - CDefine.VEC3_MOVE.y > 0.0f)
                         {
                             CTriggerManager triggerManager = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
-                            triggerManager.CreateTrigger(new CTriggerMoveY(Time.time + 0.5f, (enemy.Visual.cGameObj.transform.position.y - CDefine.m_vHitPosition.y) * 0.05f, enemy.iUnitID, CDefine.m_vHitPosition));
+                            triggerManager.CreateTrigger(new CTriggerMoveY(Time.time + 0.5f, (enemy.Visual.cGameObj.transform.position.y - CDefine.VEC3_MOVE.y) * 0.05f, enemy.iUnitID, CDefine.VEC3_MOVE));
                         }
                     }
                 }
@@ -2313,11 +2313,11 @@ public class CUnitManager : CManager
 
         //
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nIndex, fromInfo.MonsterInfo.sSkillSet);
+        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nIndex, fromInfo.MonsterInfo.nPageSkill);
 
-        if (monsterSkillSet.nCreateAfterUseSkill != 0)
+        if (monsterSkillSet.nCreateUseSkillIndex != 0)
         {
-            aiManager.CreateMonsterSkill(fromInfo, monsterSkillSet.nCreateAfterUseSkill, true, true, true);
+            aiManager.CreateMonsterSkill(fromInfo, monsterSkillSet.nCreateUseSkillIndex, true, true, true);
         }
     }
 
@@ -2331,22 +2331,22 @@ public class CUnitManager : CManager
         CAIManager aiManager = (CAIManager)Manager(EManagerID.MI_AI_MANAGER);
 
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nIndex, enemy.MonsterInfo.sSkillSet);
+        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(enemy.ExcelInfo.nIndex, enemy.MonsterInfo.nPageSkill);
 
-        if (monsterSkillSet.nSkillSetId == 0)
+        if (monsterSkillSet.nMonIndex == 0)
         {
             return;
         }
 
         // 체력관련된 공통 실행 스킬
-        if (monsterSkillSet.nHitCreateSkill != 0)
+        if (monsterSkillSet.nHitUseSkillIndex != 0)
         {
-            aiManager.CreateMonsterSkill(enemy, monsterSkillSet.nHitCreateSkill, true, true, true);
+            aiManager.CreateMonsterSkill(enemy, monsterSkillSet.nHitUseSkillIndex, true, true, true);
         }
         //
 
         // 체력관련된 각각 실행 스킬
-        if (monsterSkillSet.skillActions != null)
+        if (monsterSkillSet.skHitSkillIndex != null)
         {
             bool bCheckUsePlay = false;
             int nPlaySkillCardID = 0;
@@ -2354,24 +2354,24 @@ public class CUnitManager : CManager
             // 카운팅에 의한 스킬실행
             for (byte i = 0; i < (byte)stMonsterSkillSet.stSkillAction.e_Type.MAX; i++)
             {
-                if (0 != monsterSkillSet.skillActions[i].nCardID)
+                if (0 != monsterSkillSet.skHitSkillIndex[i].nSkillIndex)
                 {
-                    if (0 != monsterSkillSet.skillActions[i].nCountCheck && monsterSkillSet.skillActions[i].nCountCheck <= enemy.MonsterInfo.m_nSkillActionCounters[i])
+                    if (0 != monsterSkillSet.skHitSkillIndex[i].nCount && monsterSkillSet.skHitSkillIndex[i].nCount <= enemy.MonsterInfo.m_nSkillActionCounters[i])
                     {
                         enemy.MonsterInfo.m_nSkillActionCounters[i] = 0;
 
                         bCheckUsePlay = true;
-                        nPlaySkillCardID = monsterSkillSet.skillActions[i].nCardID;
+                        nPlaySkillCardID = monsterSkillSet.skHitSkillIndex[i].nSkillIndex;
 
-                        aiManager.CreateMonsterSkill(enemy, monsterSkillSet.skillActions[i].nCardID, true, true, true);
+                        aiManager.CreateMonsterSkill(enemy, monsterSkillSet.skHitSkillIndex[i].nSkillIndex, true, true, true);
                     }
                     else if (enemy.MonsterInfo.m_bSkillActions[i])
                     {
                         float fRandValue = CSingleton<CRandomTable>.Instance.GetRandom(14 + i, 0.0f, 100.0f);
 
-                        if (fRandValue < monsterSkillSet.skillActions[i].fProbability)
+                        if (fRandValue < monsterSkillSet.skHitSkillIndex[i].fPer)
                         {
-                            aiManager.CreateMonsterSkill(enemy, monsterSkillSet.skillActions[i].nCardID, true, true, true);
+                            aiManager.CreateMonsterSkill(enemy, monsterSkillSet.skHitSkillIndex[i].nSkillIndex, true, true, true);
                         }
                     }
                 }
@@ -2382,7 +2382,7 @@ public class CUnitManager : CManager
             {
                 for (byte i = 0; i < (byte)stMonsterSkillSet.stSkillAction.e_Type.MAX; i++)
                 {
-                    if (monsterSkillSet.skillActions[i].nCardID == nPlaySkillCardID)
+                    if (monsterSkillSet.skHitSkillIndex[i].nSkillIndex == nPlaySkillCardID)
                     {
                         enemy.MonsterInfo.m_nSkillActionCounters[i] = 0;
                     }
@@ -2403,11 +2403,11 @@ public class CUnitManager : CManager
 
         //
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
-        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nIndex, fromInfo.MonsterInfo.sSkillSet);
+        stMonsterSkillSet monsterSkillSet = cardControl.GetMonsterSkillSet(fromInfo.ExcelInfo.nIndex, fromInfo.MonsterInfo.nPageSkill);
 
-        if (monsterSkillSet.nDieCreateSkill != 0)
+        if (monsterSkillSet.nDieUseSkillIndex != 0)
         {
-            aiManager.CreateMonsterSkill(fromInfo, monsterSkillSet.nDieCreateSkill, true, true, false);
+            aiManager.CreateMonsterSkill(fromInfo, monsterSkillSet.nDieUseSkillIndex, true, true, false);
         }
     }
 
@@ -3024,12 +3024,12 @@ public class CUnitManager : CManager
             if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
             {
                 // Outside PvP, a predicted spot that is not on the NavMesh counts as a miss.
-                if (!NavMesh.SamplePosition(v3TargetPos, out CDefine.m_sHit, 100, -1))
+                if (!NavMesh.SamplePosition(v3TargetPos, out CDefine.NAVMESH_HIT, 100, -1))
                 {
                     return false;
                 }
 
-                v3TargetPos.y = CDefine.m_sHit.position.y;
+                v3TargetPos.y = CDefine.NAVMESH_HIT.position.y;
             }
 
             // Shifting the ray by the target's lead offset tests the predicted spot against the

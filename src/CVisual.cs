@@ -161,12 +161,12 @@ public class CVisual
 	public CManager Manager( CManager.EManagerID managerName )
 	{
 		// Returns null while no CGamePlay instance exists, so callers must handle a null manager.
-		if( null == CSingletonMono<CGamePlay>.ࡓ ) 
+		if( null == CSingletonMono<CGamePlay>.Instance ) 
 		{
 			return null;
 		}
 
-		return CSingletonMono<CGamePlay>.ࡓ.Manager( managerName ) ;
+		return CSingletonMono<CGamePlay>.Instance.Manager( managerName ) ;
 	}
 
 	/// <summary>

@@ -518,7 +518,7 @@ public class CVisualControl : CControl
         {
             // Picks a key from 1 to Count. Lobby motion indices must run 1..N without gaps, or
             // some picks find nothing and retry on the next update.
-            int _rand = CDefine.Random.Next(0, m_dicLobbyMotion.Count) + 1;
+            int _rand = CDefine.RANDOM.Next(0, m_dicLobbyMotion.Count) + 1;
             if (m_dicLobbyMotion.ContainsKey(_rand))
             {
                 m_curLobbyMotion = m_dicLobbyMotion[_rand];

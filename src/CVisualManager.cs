@@ -393,8 +393,8 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return;
 		}
-		CDefine.s_StrVisualAnimBuffer = cm;
-		m_Current.animation.Stop( CDefine.s_StrVisualAnimBuffer );
+		CDefine.STR_TEMP1 = cm;
+		m_Current.animation.Stop( CDefine.STR_TEMP1 );
 	}
 
 	/// <summary>
@@ -407,11 +407,11 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return false;
 		}
-		CDefine.s_StrVisualAnimBuffer = cm;
+		CDefine.STR_TEMP1 = cm;
 		for(int n = 0; n < m_Current.ClickAnims.Count; n++) {
 			// This is a substring match on each name in ClickAnims. For example, "Attack" matches
 			// a stored "Attack01".
-			if( m_Current.ClickAnims[n].Contains( CDefine.s_StrVisualAnimBuffer ) ) {
+			if( m_Current.ClickAnims[n].Contains( CDefine.STR_TEMP1 ) ) {
 				return true;
 			}
 		}
@@ -427,8 +427,8 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return;
 		}
-		CDefine.s_StrVisualAnimBuffer = cm;
-		m_Current.animation.Rewind( CDefine.s_StrVisualAnimBuffer );
+		CDefine.STR_TEMP1 = cm;
+		m_Current.animation.Rewind( CDefine.STR_TEMP1 );
 	}
 
 	/// <summary>
@@ -441,10 +441,10 @@ public class CVisualManager : CManager {
 		if( false == SetVisual(cp) ) {
 			return 0f;
 		}
-		CDefine.s_StrVisualAnimBuffer = cm;
+		CDefine.STR_TEMP1 = cm;
 		// Unlike the other animation calls this one is not guarded, so an unknown clip name throws
 		// here.
-		return m_Current.animation[CDefine.s_StrVisualAnimBuffer].length;
+		return m_Current.animation[CDefine.STR_TEMP1].length;
 	}
 
 	/// <summary>
@@ -561,8 +561,8 @@ public class CVisualManager : CManager {
 		}
 		// Writes into a shared buffer vector to avoid allocating one, so the buffer's contents are
 		// overwritten on every call.
-		CDefine.Vector3Buffer.x = CDefine.Vector3Buffer.y = CDefine.Vector3Buffer.z = cw;
-		m_Current.cGameObj.transform.localScale = CDefine.Vector3Buffer;
+		CDefine.VEC3_ADD.x = CDefine.VEC3_ADD.y = CDefine.VEC3_ADD.z = cw;
+		m_Current.cGameObj.transform.localScale = CDefine.VEC3_ADD;
 	}
 
 	/// <summary>

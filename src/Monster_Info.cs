@@ -167,6 +167,32 @@ public class CMonsterInfo : CUnitInfo {
 			i++;
 		}
 	}
+	/// <summary>
+	/// Set at spawn together with m_vSpawnPosition and Rotation; the animator warps the agent there
+	/// once and clears it.
+	/// </summary>
+	public bool WaitWarpToSpawnPosition = false;
+
+	/// <summary>
+	/// Spawn rotation as Euler angles; zero keeps the model's own rotation.
+	/// </summary>
+	public Vector3 Rotation = Vector3.zero;
+
+	public float AttackSpeed = 0.0f;
+
+	public int nPageSkill = 0;
+
+	/// <summary>
+	/// Per hit-skill slot (stMonsterSkillSet.stSkillAction.e_Type): whether the slot was hit since
+	/// the last check, and how many times.
+	/// </summary>
+	public bool[] m_bSkillActions = new bool[(int)stMonsterSkillSet.stSkillAction.e_Type.MAX];
+	public int[] m_nSkillActionCounters = new int[(int)stMonsterSkillSet.stSkillAction.e_Type.MAX];
+
+	public float m_fActionTime = 0.0f;
+	public float m_fActionRestartTime = 0.0f;
+	public float m_fMonsterSkillCheckTime = 0.0f;
+	public float m_fMonsterWalkTime = 0.0f;
 }
 
 public struct stAddSkillMotionSpeed {
