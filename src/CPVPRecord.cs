@@ -73,24 +73,24 @@ public class CPVPRecord
 	/// </summary>
 	public CPVPRecord(GameServer.CGamePacket.PackPVPRecord packet)
 	{
-		RecordId = packet.buj.n;
-		IsWin = packet.ࠕ.b;
-		IsAttack = packet.ࡢ.b;
-		MyRating = packet.ࡅ.n;
-		EnemyRating = packet.ࣄ.n;
-		RatingChange = packet.buk.n;
-		MyScore = packet.bul.n;
-		EnemyScore = packet.ࢣ.n;
-		PlayTime = packet.bum.n;
-		EnemyAccountId = packet.ࢭ.str;
-		EnemyUserId = packet.ࢬ.n;
-		EnemyName = packet.bun.str;
-		EnemyExp = packet.buo.n;
-		EnemyGrade = packet.ࢁ.n;
-		EnemyRank = packet.ࡪ.n;
-		EnemyWinCount = packet.ࢰ.n;
-		EnemyLoseCount = packet.bup.n;
-		EnemyProfileId = packet.ࢫ.n;
-		RecordTime = packet.buq.n;
+		RecordId = packet.index.n;
+		IsWin = packet.win.b;
+		IsAttack = packet.rainbow.b;
+		MyRating = packet.killCount.n;
+		EnemyRating = packet.killCountBoss.n;
+		RatingChange = packet.attackCount.n;
+		MyScore = packet.attackCountBoss.n;
+		EnemyScore = packet.hp.n;
+		PlayTime = packet.hprecover.n;
+		EnemyAccountId = packet.name.str;
+		EnemyUserId = packet.uidx.n;
+		EnemyName = packet.pattern.str;
+		EnemyExp = packet.winpp.n;
+		EnemyGrade = packet.dan.n;
+		EnemyRank = packet.rank.n;
+		EnemyWinCount = packet.time.n;
+		EnemyLoseCount = packet.hitRainbow.n;
+		EnemyProfileId = packet.record.n;
+		RecordTime = packet.score.n;
 	}
 }

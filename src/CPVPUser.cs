@@ -60,7 +60,7 @@ public class CPVPUser
 	/// </summary>
 	public CPVPUser(CUser user)
 	{
-		AccountId = user.bfr;
+		AccountId = user.szUID;
 		UserId = user.AccountID;
 		Name = user.User_Info.Name;
 		Exp = user.User_Info.Exp;
@@ -83,21 +83,21 @@ public class CPVPUser
 	/// </summary>
 	public CPVPUser(GameServer.CGamePacket.PackPVPUser packet)
 	{
-		AccountId = packet.btz.str;
-		UserId = packet.ࡄ.n;
-		Name = packet.ࢦ.str;
-		Exp = packet.bua.n;
-		Grade = packet.bub.n;
-		Rank = packet.ࡘ.n;
-		FriendRank = packet.buc.n;
-		WinCount = packet.ࣈ.n;
-		Rating = packet.ࣅ.n;
-		LoseCount = packet.bud.n;
-		StreakCount = packet.ࠋ.n;
-		IsVip = packet.ࢇ.b;
-		League = packet.buf.n;
-		Character = packet.ࡈ.n;
-		ProfileId = packet.ࠑ.n;
+		AccountId = packet.name.str;
+		UserId = packet.uidx.n;
+		Name = packet.pattern.str;
+		Exp = packet.winpp.n;
+		Grade = packet.country.n;
+		Rank = packet.isfriend.n;
+		FriendRank = packet.grupidx.n;
+		WinCount = packet.groupcount.n;
+		Rating = packet.curxp.n;
+		LoseCount = packet.level.n;
+		StreakCount = packet.hp.n;
+		IsVip = packet.isBattleInvite.b;
+		League = packet.avatarIdx.n;
+		Character = packet.dan.n;
+		ProfileId = packet.win.n;
 	}
 
 	public void SetRank(int rank)

@@ -1355,23 +1355,23 @@ public class CUnitManager : CManager
                 // which keeps crit and damage rolls identical on both clients. This must stay
                 // before the packet fields are filled.
                 seed = CDefine.RANDOM.Next();
-                damagePack.attacker.n = attacker.lUnitServerIndex;
-                damagePack.enemy.n = enemy.lUnitServerIndex;
-                damagePack.hitMoveDistance.Copy(hitPoint - enemy.Move.m_Position);
+                damagePack.toUserID.n = attacker.lUnitServerIndex;
+                damagePack.targetID.n = enemy.lUnitServerIndex;
+                damagePack.position.Copy(hitPoint - enemy.Move.m_Position);
                 // The hit offset is sent relative to the target's position with its direction
                 // negated. The receiving side reconstructs the hit point from its own view of the
                 // target.
-                damagePack.hitMoveDistance.direction.f = -damagePack.hitMoveDistance.direction.f;
-                damagePack.fDamage.f = fDamage;
-                damagePack.afterProcess.b = afterProcess;
-                damagePack.collisionPart.n = (byte)collisionPart;
-                damagePack.fDamagePercent.f = fDamagePercent;
-                damagePack.shootHeight.f = shootHeight;
-                damagePack.nHitEffectID.n = nHitEffectID;
-                damagePack.skillCardID.n = skillCardID;
-                damagePack.fBonusDamagePercent.f = bonusDamagePercent;
-                damagePack.fDamageLimit.f = fDamageLimit;
-                damagePack.seed.n = seed;
+                damagePack.position.direction.f = -damagePack.position.direction.f;
+                damagePack.angle.f = fDamage;
+                damagePack.isUser.b = afterProcess;
+                damagePack.state.n = (byte)collisionPart;
+                damagePack.currentHp.f = fDamagePercent;
+                damagePack.maxHp.f = shootHeight;
+                damagePack.monsterType.n = nHitEffectID;
+                damagePack.exhaustingHp.n = skillCardID;
+                damagePack.turret_angle.f = bonusDamagePercent;
+                damagePack.target_vec_length.f = fDamageLimit;
+                damagePack.bullet_type.n = seed;
 
                 client.SendC_PVP_SYNK_DAMAGE(damagePack);
             }
