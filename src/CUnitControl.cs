@@ -307,13 +307,13 @@ public class CUnitControl : CControl
 
 							attName = "fWeapon_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CItemPrice.w_factor = float.Parse(childAttributes[attName].Value);
+								CItemPrice.m_fWeaponBoxPriceMultiplier = float.Parse(childAttributes[attName].Value);
 							attName = "fArmor_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CItemPrice.a_factor = float.Parse(childAttributes[attName].Value);
+								CItemPrice.m_fArmorBoxPriceMultiplier = float.Parse(childAttributes[attName].Value);
 							attName = "fGem_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CItemPrice.r_factor = float.Parse(childAttributes[attName].Value);
+								CItemPrice.m_fAccessoryBoxPriceMultiplier = float.Parse(childAttributes[attName].Value);
 							attName = "fPvPPetDamage";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
 								fPvPPetDamage_Factor = float.Parse(childAttributes[attName].Value);
@@ -579,7 +579,7 @@ public class CUnitControl : CControl
 	// 강화 보석의 경우 장비 등급보다 보석 등급의 난이도가 더 중요해서 따로 계산한다.
 	public int GetRuneAttack(int n, int nGradeLevel, int nLevel)
 	{
-		return (int)(CItemPrice.r_factor * fAttack_Factor * GetLevelFactor(GetItemCoLevel(n, nGradeLevel, nLevel)));
+		return (int)(CItemPrice.m_fAccessoryBoxPriceMultiplier * fAttack_Factor * GetLevelFactor(GetItemCoLevel(n, nGradeLevel, nLevel)));
 	}
 
 	public int GetItemAttack(int n, int nGradeLevel, int nLevel)
@@ -678,28 +678,28 @@ public class CUnitControl : CControl
 
 		CItem pItem = i.GetItemParts( CItemInfo.e_Part.weapon );
 		if( pItem != null ) {
-			item_level = CItemPrice.w_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level = CItemPrice.m_fWeaponBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.armor );
 		if( pItem != null ) {
-			item_level += CItemPrice.a_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fArmorBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.earring );
 		if( pItem != null ) {
-			item_level += CItemPrice.r_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.necklace );
 		if( pItem != null ) {
-			item_level += CItemPrice.r_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.ring );
 		if( pItem != null ) {
-			item_level += CItemPrice.r_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
 		}
 
 		// The divisor always includes all five slot weights, so an empty slot contributes 0 and
 		// lowers the average.
-		return item_level / ( CItemPrice.w_factor + CItemPrice.a_factor + 3 * CItemPrice.r_factor );
+		return item_level / ( CItemPrice.m_fWeaponBoxPriceMultiplier + CItemPrice.m_fArmorBoxPriceMultiplier + 3 * CItemPrice.m_fAccessoryBoxPriceMultiplier );
 	}
 
 	public float GetUserCharCoLevel(CUserInfo i)
@@ -778,22 +778,22 @@ public class CUnitControl : CControl
 				CItem item = pItemControl.PickBotEquipItem( e, ChapterNumber, levelIncrement );
 				// Bot IDs count down from Int64.MaxValue so they stay apart from normal item IDs.
 				// The pet uses offset 11.
-				item._nItemPCID = Int64.MaxValue - (int)e;
-				item._isEquip = true;
+				item.ID = Int64.MaxValue - (int)e;
+				item.m_bEquip = true;
 				bot.User_Info.AddItem(item);
 			}
 
 			// Pets, 1
 			CItem pet = pItemControl.PickBotEquipItem( CItemInfo.e_Part.pet, ChapterNumber, levelIncrement );
-			pet._nItemPCID = Int64.MaxValue - 11;
-			pet._isEquip = true;
+			pet.ID = Int64.MaxValue - 11;
+			pet.m_bEquip = true;
 			bot.User_Info.AddItem(pet);
 		}
 
 		// 영웅 장착
-		bot.User_Info.bHeroItemPCID = Int64.MaxValue - 2;
-		bot.User_Info._nItemPCID_Rune = Int64.MaxValue - 3;
-		bot.User_Info._nItemPCID_FastRespawn = Int64.MaxValue - 4;
+		bot.User_Info.EquipNecklaceId = Int64.MaxValue - 2;
+		bot.User_Info.EquipRingId = Int64.MaxValue - 3;
+		bot.User_Info.EquipEarringId = Int64.MaxValue - 4;
 		bot.User_Info.ResetStatsPoint();
 
 		return bot;
