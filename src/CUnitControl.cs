@@ -322,25 +322,25 @@ public class CUnitControl : CControl
 								fLevel_A = float.Parse(childAttributes[attName].Value);
 							attName = "fBotSkillDelay";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotSkillDelay = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotPower = float.Parse(childAttributes[attName].Value);
 							attName = "fBotAimBound";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotAimBound = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotRange = float.Parse(childAttributes[attName].Value);
 							attName = "fBotAIDelay";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotAIDelay = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotAutoHitTimer = float.Parse(childAttributes[attName].Value);
 							attName = "iBotSkillRate";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.iBotSkillRate = int.Parse(childAttributes[attName].Value);
+								CGamePlayUI.nSelectEffectCount = int.Parse(childAttributes[attName].Value);
 							attName = "iBotAimRate";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.iBotAimRate = int.Parse(childAttributes[attName].Value);
+								CGamePlayUI.nSelectSkillCount = int.Parse(childAttributes[attName].Value);
 							attName = "iBotFullChargeRate";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.iBotFullChargeRate = int.Parse(childAttributes[attName].Value);
+								CGamePlayUI.nRandomShootCount = int.Parse(childAttributes[attName].Value);
 							attName = "iBotChargeBase";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.iBotChargeBase = int.Parse(childAttributes[attName].Value);
+								CGamePlayUI.nShootSuccessRate = int.Parse(childAttributes[attName].Value);
 
 
 							// 공유보상 수치
