@@ -175,7 +175,7 @@ public class CAnimatorUser : CAnimatorController {
 					"_",
 					havePlayerSkill.m_EquipSkillInfo.m_iSkillIndex
 				}), true);
-                cCameraManager.clu.StartRecoil();
+                cCameraManager.mGamecam.StartRecoil();
                 cUIManager.ShootEffect();
                 // Outside pvp the skill ends right after the shot, restoring time scale and
                 // monsters; in pvp BeginSkill is not used, so there is nothing to end.
@@ -301,7 +301,7 @@ public class CAnimatorUser : CAnimatorController {
                                         if (otherUserUnit != null && otherUserUnit.PlayerInfo != null && otherUserUnit.PlayerInfo.m_PetInfo != null && otherUserUnit.PlayerInfo.m_PetInfo.m_AnimUpdater != null)
                                         {
                                             CTriggerManager cTriggerManager = (CTriggerManager)this.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-                                            cTriggerManager.CreateTrigger(new CTriggerAdd3DTextUI(Time.time + 0.4f, 0f, "Prefabs/UI/UIText_set", otherUserUnit.v3OffsetOrgBoundCenter - otherUserUnit.fContainBoundRadius * cCameraManager.ࡃ, CLocalization.Get("prefab_play_pvp_set_dodge")));
+                                            cTriggerManager.CreateTrigger(new CTriggerAdd3DTextUI(Time.time + 0.4f, 0f, "Prefabs/UI/UIText_set", otherUserUnit.v3OffsetOrgBoundCenter - otherUserUnit.fContainBoundRadius * cCameraManager.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN).transform.up, CLocalization.Get("prefab_play_pvp_set_dodge")));
                                             otherUserUnit.PlayerInfo.m_fUnbeatableTime = Time.time + 0.6f;
                                             otherUserUnit.PlayerInfo.cxb++;
                                             otherUserUnit.PlayerInfo.m_PetInfo.m_AnimUpdater.PlayState(CAnimatorController.e_State.Roll, 0f, 0f);
@@ -319,7 +319,7 @@ public class CAnimatorUser : CAnimatorController {
                                 if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                                 {
                                     ((CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER)).ShootEffect();
-                                    cCameraManager.clu.StartRecoil();
+                                    cCameraManager.mGamecam.StartRecoil();
                                 }
                                 // Shots are counted only while playing and before a result is
                                 // pending.
@@ -509,7 +509,7 @@ public class CAnimatorUser : CAnimatorController {
                         // Running moves 3x faster than walking while aiming. In pvp the side not
                         // matching the room id moves along -x, mirroring the two players.
                         float runDistance = base.VisualControl.fMagnification * base.VisualControl.Move.m_Speed * base.VisualControl.Move.m_InputMoveDirection2D.x * Time.deltaTime * 3f;
-                        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ)
+                        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameMode.m_lRoomID)
                         {
                             base.VisualControl.Move.m_Position.x += runDistance;
                         }
@@ -541,7 +541,7 @@ public class CAnimatorUser : CAnimatorController {
                     {
                         float walkDistance = base.VisualControl.fMagnification * base.VisualControl.Move.m_Speed * base.VisualControl.Move.m_InputMoveDirection2D.x * Time.deltaTime;
                         base.SetSpeed(base.VisualControl.fMagnification);
-                        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ)
+                        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameMode.m_lRoomID)
                         {
                             base.VisualControl.Move.m_Position.x += walkDistance;
                         }
@@ -599,7 +599,7 @@ public class CAnimatorUser : CAnimatorController {
                     // Rolls move 6.5x the base distance per second, in the same mirrored
                     // direction.
                     float rollDistance = base.VisualControl.fMagnification * base.VisualControl.fMoveX * Time.deltaTime * 6.5f;
-                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp || base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameMode.m_lRoomID)
                     {
                         base.VisualControl.Move.m_Position.x += rollDistance;
                     }
@@ -675,7 +675,7 @@ public class CAnimatorUser : CAnimatorController {
             return;
         }
         CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.Copy(this.tMe.position);
-        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameMode.m_lRoomID)
         {
             CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.ࡒ.f -= 12f;
         }
@@ -730,7 +730,7 @@ public class CAnimatorUser : CAnimatorController {
                             vector.y -= 360f;
                         }
                         CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
-                        cCameraManager.clu.Reset(vector.y, vector.x, 90f);
+                        cCameraManager.mGamecam.Reset(vector.y, vector.x, 90f);
                     }
                     base.gameObject.transform.LookAt(base.VisualControl.cOtherAttackUnit.v3OffsetOrgBoundCenter);
                 }
@@ -742,7 +742,7 @@ public class CAnimatorUser : CAnimatorController {
             case stSkillInfo.e_Target.front:
                 {
                     CCameraManager cCameraManager2 = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
-                    cCameraManager2.clu.ResetY(0f, 90f);
+                    cCameraManager2.mGamecam.ResetY(0f, 90f);
                     base.gameObject.transform.LookAt(base.VisualControl.v3PlayersVec);
                     break;
                 }

@@ -231,4 +231,16 @@ public class CPlayerInfo : CUnitInfo
 	{
 		m_KillPoint.Clear();
 	}
+
+    /// <summary>
+    /// Set by AttackReady on the local player; AttackShoot fires only while it is set.
+    /// </summary>
+    public bool m_ShootReady;
+
+    /// <summary>
+    /// Direction of the last roll on x (-1 or 1).
+    /// </summary>
+    public Vector3 m_vFoot;
+
+    public float m_fAnimCoolTime;
 }

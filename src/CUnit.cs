@@ -396,7 +396,7 @@ public class CUnit
         CCameraManager cCameraMgr = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
 
         Vector3 worldPos = v3OffsetOrgBoundCenter;
-        Vector3 check    = worldPos + (fContainBoundRadius * cCameraMgr.Camera_Base.transform.up);
+        Vector3 check    = worldPos + (fContainBoundRadius * cCameraMgr.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN).transform.up);
                 
         cCameraMgr.Convert3Dto2D(worldPos, ref worldPos);
         cCameraMgr.Convert3Dto2D(check, ref check);
@@ -948,7 +948,7 @@ public class CUnit
                     }
 
                     if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
-                        CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_ShootReady = true;
+                        PlayerInfo.m_ShootReady = true;
 
                     SetAnimState(CAnimatorController.e_State.AttackReady);
                     SetAnimSubState(fDuration);
@@ -974,7 +974,7 @@ public class CUnit
         // The local player can only shoot after AttackReady has set m_ShootReady, and the shot
         // clears it again.
         if ((lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID) && 
-            (CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_ShootReady == false))
+            (PlayerInfo.m_ShootReady == false))
             return;
 
         switch (AnimCurState)
@@ -996,8 +996,8 @@ public class CUnit
                                 CSkillControl cSkillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
                                 stSkillInfo sSkill = cSkillControl.GetSkillInfo(cMySkill.m_iSkillID);
 
-                                cCameraMgr.m_cPlayerSoliderAnimController.SetAnimState(CAnimatorController.e_State.AttackShoot);
-                                cCameraMgr.m_cPlayerSoliderAnimController.SetAnimSubState(sSkill._S_fDuration);
+                                cCameraMgr.m_AnimatorCam.SetAnimState(CAnimatorController.e_State.AttackShoot);
+                                cCameraMgr.m_AnimatorCam.SetAnimSubState(sSkill._S_fDuration);
 
                                 fDuration = sSkill._S_fDuration;
                             }
@@ -1005,7 +1005,7 @@ public class CUnit
                     }
 
                     if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
-                        CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_ShootReady = false;
+                        PlayerInfo.m_ShootReady = false;
 
                     SetAnimState(CAnimatorController.e_State.AttackShoot);
                     SetAnimSubState(fDuration);
@@ -1030,8 +1030,8 @@ public class CUnit
                     {
                         CCameraManager cCameraMgr = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
 
-                        cCameraMgr.m_cPlayerSoliderAnimController.SetAnimState(CAnimatorController.e_State.Idle);
-                        cCameraMgr.m_cPlayerSoliderAnimController.SetAnimSubState(0.0f);
+                        cCameraMgr.m_AnimatorCam.SetAnimState(CAnimatorController.e_State.Idle);
+                        cCameraMgr.m_AnimatorCam.SetAnimSubState(0.0f);
 
                         cCameraMgr.ResetAimTarget();
 
@@ -1039,9 +1039,7 @@ public class CUnit
                             GetAnimatorUser().CancelAttack();
                     }
 
-                    // This clears the local player's shoot flag even when the unit being cancelled
-                    // is another user.
-                    CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_ShootReady = false;
+                    PlayerInfo.m_ShootReady = false;
                     SetAnimSubState(0.0f);
 
                     SetAnimState(CAnimatorController.e_State.Idle);
@@ -1092,9 +1090,9 @@ public class CUnit
         }
 
         CancelAttack();
-        CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_cDefaultPoint.v_foot.x = fDir;
+        PlayerInfo.m_vFoot.x = fDir;
 
-        CSingleton<CClient>.Instance.GameUser.PlayerInfoEx.m_fAnimCoolTime = 1.0f;
+        PlayerInfo.m_fAnimCoolTime = 1.0f;
 
         AnimatorController.SetMoveX(fDir);
         m_fMoveX = fDir;

@@ -859,7 +859,7 @@ public class CUnitManager : CManager
         {
             if (AttackAble(myInfo, info, true) == true)
             {
-                if (Vector3.Dot(cameraManager.m_camera.transform.forward, info.Move.m_Position - cameraManager.m_camera.transform.position) > 0.0f)
+                if (Vector3.Dot(cameraManager.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN).transform.forward, info.Move.m_Position - cameraManager.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN).transform.position) > 0.0f)
                 {
                     Vector2 v2ScreenPos = Vector2.zero;
 
@@ -2222,7 +2222,7 @@ public class CUnitManager : CManager
                         CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
                         CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
                         CSingleton<CState>.Instance.AddEventStateChangeTime(1.0f, true);
-                        cameraManager.m_eCameraView = CCameraManager.e_PlayingCameraView.normal;
+                        cameraManager.m_ePCView = CCameraManager.e_PlayingCameraView.normal;
                         cameraManager.m_fStateTime = 0;
 
                         AllMonsterMotionStop();
