@@ -276,8 +276,8 @@ public class CAnimatorUser : CAnimatorController {
                             CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                             // Each shot spends one arrow; reaching zero moves the event to the
                             // result state after 1 s.
-                            base.VisualControl.PlayerInfo.cwx--;
-                            if (base.VisualControl.PlayerInfo.cwx <= 0)
+                            base.VisualControl.PlayerInfo.m_iArrowCount--;
+                            if (base.VisualControl.PlayerInfo.m_iArrowCount <= 0)
                             {
                                 CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
                                 CSingleton<CState>.Instance.AddEventStateChangeTime(1f, true);
@@ -303,7 +303,7 @@ public class CAnimatorUser : CAnimatorController {
                                             CTriggerManager cTriggerManager = (CTriggerManager)this.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
                                             cTriggerManager.CreateTrigger(new CTriggerAdd3DTextUI(Time.time + 0.4f, 0f, "Prefabs/UI/UIText_set", otherUserUnit.v3OffsetOrgBoundCenter - otherUserUnit.fContainBoundRadius * cCameraManager.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN).transform.up, CLocalization.Get("prefab_play_pvp_set_dodge")));
                                             otherUserUnit.PlayerInfo.m_fUnbeatableTime = Time.time + 0.6f;
-                                            otherUserUnit.PlayerInfo.cxb++;
+                                            otherUserUnit.PlayerInfo.m_iAvoidCount++;
                                             otherUserUnit.PlayerInfo.m_PetInfo.m_AnimUpdater.PlayState(CAnimatorController.e_State.Roll, 0f, 0f);
                                         }
                                     }
@@ -325,7 +325,7 @@ public class CAnimatorUser : CAnimatorController {
                                 // pending.
                                 if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING && CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
                                 {
-                                    base.VisualControl.PlayerInfo.cxa++;
+                                    base.VisualControl.PlayerInfo.m_iShotCount++;
                                 }
                                 CMissileManager cMissileManager = (CMissileManager)this.Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
                                 // Missile 10000 is the plain arrow; a zero id means it is not
@@ -333,7 +333,7 @@ public class CAnimatorUser : CAnimatorController {
                                 stMissileInfo missileInfo = cMissileManager.GetMissileInfo(10000);
                                 if (0 != missileInfo.ࠆ)
                                 {
-                                    cMissileManager.CreateMissile(base.VisualControl, null, base.VisualControl.v3PlayersVec, missileInfo.ࠆ, 0, (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.VisualControl.ࣉ, "arrow01", CUnit.e_UnitType.user, default(Vector3));
+                                    cMissileManager.CreateMissile(base.VisualControl, null, base.VisualControl.v3PlayersVec, missileInfo.ࠆ, 0, (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.VisualControl.fAimPercent, "arrow01", CUnit.e_UnitType.user, default(Vector3));
                                 }
                             }
                             break;
@@ -380,11 +380,11 @@ public class CAnimatorUser : CAnimatorController {
                             // Aim time accumulates per frame and is capped at the full-aim time;
                             // with a skill selected it jumps straight to full.
                             cCameraManager2.ࠏ += Time.deltaTime;
-                            if (base.VisualControl.PlayerInfo.cww < cCameraManager2.ࠏ || base.VisualControl.PlayerInfo.m_UseSkillIndex != 255)
+                            if (base.VisualControl.PlayerInfo.fAimSpread < cCameraManager2.ࠏ || base.VisualControl.PlayerInfo.m_UseSkillIndex != 255)
                             {
-                                cCameraManager2.ࠏ = base.VisualControl.PlayerInfo.cww;
+                                cCameraManager2.ࠏ = base.VisualControl.PlayerInfo.fAimSpread;
                             }
-                            this.SetAimPercent(CDefine.CalPercent(base.VisualControl.PlayerInfo.cww, cCameraManager2.ࠏ));
+                            this.SetAimPercent(CDefine.CalPercent(base.VisualControl.PlayerInfo.fAimSpread, cCameraManager2.ࠏ));
                         }
                         this.InitIK();
                         // IK follows the aim point only when the pvp link is up or the map needs
@@ -400,7 +400,7 @@ public class CAnimatorUser : CAnimatorController {
                     {
                         // Outside aiming states, a leftover aim is closed: partial aim without a
                         // skill, or less than full aim with one.
-                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && ((base.VisualControl.PlayerInfo.m_UseSkillIndex == 255 && base.VisualControl.ࣉ > 0f) || (base.VisualControl.PlayerInfo.m_UseSkillIndex != 255 && base.VisualControl.ࣉ < 1f)))
+                        if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && ((base.VisualControl.PlayerInfo.m_UseSkillIndex == 255 && base.VisualControl.fAimPercent > 0f) || (base.VisualControl.PlayerInfo.m_UseSkillIndex != 255 && base.VisualControl.fAimPercent < 1f)))
                         {
                             this.EndShot();
                         }
@@ -429,7 +429,7 @@ public class CAnimatorUser : CAnimatorController {
             CDefine.VEC3_LIMIT.x = (CDefine.VEC3_LIMIT.y = 3f - 2f * percent);
             // The full-aim sound and tween fire only on the frame aim first reaches 1, because the
             // stored value is updated last.
-            if (base.VisualControl.ࣉ < 1f && 1f <= percent)
+            if (base.VisualControl.fAimPercent < 1f && 1f <= percent)
             {
                 CSoundManager cSoundManager = (CSoundManager)this.Manager(CManager.EManagerID.MI_SOUND_MANAGER);
                 cSoundManager.PlayMotionSound((int)(this.character + 1), "full_aim", false);
@@ -454,7 +454,7 @@ public class CAnimatorUser : CAnimatorController {
             }
         }
         // Stored after the UI so the crossing check above compares old and new values.
-        base.VisualControl.ࣉ = percent;
+        base.VisualControl.fAimPercent = percent;
     }
     public void CancelAttack()
     {
@@ -504,7 +504,7 @@ public class CAnimatorUser : CAnimatorController {
             case CAnimatorController.e_State.Idle:
             case CAnimatorController.e_State.Run:
                 {
-                    if (!base.VisualControl.UnitInfo.m_bDie)
+                    if (!base.VisualControl.UnitInfo.m_bMotionStop)
                     {
                         // Running moves 3x faster than walking while aiming. In pvp the side not
                         // matching the room id moves along -x, mirroring the two players.
@@ -537,7 +537,7 @@ public class CAnimatorUser : CAnimatorController {
             case CAnimatorController.e_State.AttackIdle:
             case CAnimatorController.e_State.AttackShoot:
                 {
-                    if (!base.VisualControl.UnitInfo.m_bDie)
+                    if (!base.VisualControl.UnitInfo.m_bMotionStop)
                     {
                         float walkDistance = base.VisualControl.fMagnification * base.VisualControl.Move.m_Speed * base.VisualControl.Move.m_InputMoveDirection2D.x * Time.deltaTime;
                         base.SetSpeed(base.VisualControl.fMagnification);
@@ -634,7 +634,7 @@ public class CAnimatorUser : CAnimatorController {
     /// </summary>
     private void RecoverHP()
     {
-        if (base.VisualControl.PlayerInfo.ࠏ)
+        if (base.VisualControl.PlayerInfo.m_bDie)
         {
             return;
         }
@@ -784,7 +784,7 @@ public class CAnimatorUser : CAnimatorController {
         CCameraManager cCameraManager = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
         CUIManager cUIManager = (CUIManager)this.Manager(CManager.EManagerID.MI_UI_MANAGER);
         // The ring tween stops only when no full-aim skill shot is being kept.
-        if (255 == base.VisualControl.PlayerInfo.m_UseSkillIndex || base.VisualControl.ࣉ < 1f)
+        if (255 == base.VisualControl.PlayerInfo.m_UseSkillIndex || base.VisualControl.fAimPercent < 1f)
         {
             cUIManager.evt.EnableSelfTweener("aim_round", false);
         }

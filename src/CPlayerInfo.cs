@@ -243,4 +243,19 @@ public class CPlayerInfo : CUnitInfo
     public Vector3 m_vFoot;
 
     public float m_fAnimCoolTime;
+
+    /// <summary>
+    /// Arrows left in this play; the shot that spends the last one ends the play.
+    /// </summary>
+    public int m_iArrowCount;
+
+    /// <summary>
+    /// Shots fired while playing.
+    /// </summary>
+    public int m_iShotCount;
+
+    /// <summary>
+    /// Rolls forced on this player by the opponent's PvP skill shots.
+    /// </summary>
+    public int m_iAvoidCount;
 }

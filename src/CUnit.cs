@@ -65,6 +65,8 @@ public class CUnit
 
     private float                           m_fPausedTime = 0.0f;
 
+    private float                           m_fAimPercent = 0.0f;                                   // 조준 비율 (0~1)
+
     private short                           m_iModelShaderLayer = 0;
 
     private bool                            m_bSummonTest = false;
@@ -293,6 +295,12 @@ public class CUnit
     {
         get      { return m_fPausedTime;  }
         set      { m_fPausedTime = value; }
+    }
+
+    public float fAimPercent
+    {
+        get      { return m_fAimPercent;  }
+        set      { m_fAimPercent = value; }
     }
 
     public Vector3 v3PlayersVec
