@@ -28,7 +28,7 @@ public class CAnimatorUser : CAnimatorController {
         string userIdText = base.transform.name.Substring(0, separatorIndex);
         CUser user = cUserControl.GetUser(long.Parse(userIdText));
         CItemControl cItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CItemInfo itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.Instance.dfd);
+        CItemInfo itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.Instance.m_iPreview_CostumeIndex);
         CItem itemParts;
         string path = string.Empty;
         string armorModel = string.Empty;
@@ -78,7 +78,7 @@ public class CAnimatorUser : CAnimatorController {
                     }
             }
         }
-        itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.Instance.ࡢ);
+        itemInfo = cItemControl.GetItemInfo(CSingleton<CGlobalUI>.Instance.m_iPreview_ItemIndex);
         string weaponModel = string.Empty;
         // Same priority as armor: local preview first, then costume weapon, then the equipped
         // weapon.
@@ -118,8 +118,8 @@ public class CAnimatorUser : CAnimatorController {
         base.VisualControl.Visual.SetDicShader();
         // Both preview ids are cleared once consumed, so the next spawned character falls back to
         // its equipped items.
-        CSingleton<CGlobalUI>.Instance.ࡢ = 0;
-        CSingleton<CGlobalUI>.Instance.dfd = 0;
+        CSingleton<CGlobalUI>.Instance.m_iPreview_ItemIndex = 0;
+        CSingleton<CGlobalUI>.Instance.m_iPreview_CostumeIndex = 0;
         // Without an "ikPosition" object the IK anchor stays unset and InitIK is not run here.
         GameObject ikObject = GameObject.Find("ikPosition");
         if (ikObject == null)
@@ -391,8 +391,8 @@ public class CAnimatorUser : CAnimatorController {
                         // no pvp network.
                         if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && (PVPServer.CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork()))
                         {
-                            base.SetIK(true, true, CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.Vector3());
-                            base.SetLookAt(true, CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.Vector3());
+                            base.SetIK(true, true, CSingleton<CClient>.Instance.GameUser.MyInputSnyk.Pos_Rot_Cam.Vector3());
+                            base.SetLookAt(true, CSingleton<CClient>.Instance.GameUser.MyInputSnyk.Pos_Rot_Cam.Vector3());
                         }
                         break;
                     }
@@ -674,22 +674,22 @@ public class CAnimatorUser : CAnimatorController {
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.Copy(this.tMe.position);
+        CSingleton<CClient>.Instance.GameUser.MyInputSnyk.Pos_Rot_Cam.Copy(this.tMe.position);
         if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameMode.m_lRoomID)
         {
-            CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.ࡒ.f -= 12f;
+            CSingleton<CClient>.Instance.GameUser.MyInputSnyk.Pos_Rot_Cam.z.f -= 12f;
         }
         else
         {
-            CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.ࡒ.f += 12f;
+            CSingleton<CClient>.Instance.GameUser.MyInputSnyk.Pos_Rot_Cam.z.f += 12f;
         }
         if (this.character == CAnimatorUser.e_Character.man)
         {
-            CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.cka.f -= 1f;
+            CSingleton<CClient>.Instance.GameUser.MyInputSnyk.Pos_Rot_Cam.y.f -= 1f;
         }
         else if (this.character == CAnimatorUser.e_Character.woman)
         {
-            CSingleton<CClient>.Instance.GameUser.ࡏ.bgc.cka.f -= 8f;
+            CSingleton<CClient>.Instance.GameUser.MyInputSnyk.Pos_Rot_Cam.y.f -= 8f;
         }
     }
     /// <summary>
