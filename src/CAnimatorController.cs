@@ -281,8 +281,8 @@ public class CAnimatorController : MonoBehaviour
 
         // Non-user units holding a don't-move skill refuse new motions, except hit/die, Max or
         // forced changes.
-        if (!bFocely && eState != e_State.Max && !HitDieMotion(eState) && VisualControl != null && VisualControl.UnitType != CUnit.e_UnitType.user && VisualControl.SkillCtrl != null &&
-            VisualControl.SkillCtrl.ExistsDontMoveSkill())
+        if (!bFocely && eState != e_State.Max && !HitDieMotion(eState) && VisualControl != null && VisualControl.UnitType != CUnit.e_UnitType.user && VisualControl.MonsterInfo != null &&
+            VisualControl.MonsterInfo.ExistsDontMoveSkill())
         {
             return;
         }

@@ -132,7 +132,7 @@ public class CAnimatorMonster : CAnimatorController
                                         this.VisualControl.SetTargetRotation(transform.position, TargetUnit.Move.m_Position);
                                     }
 
-                                    this.VisualControl.UnitAi.WaitAi = false;
+                                    this.VisualControl.MonsterInfo.WaitAi = false;
                                 }
                                 break;
                             case e_State.Swim:
@@ -140,7 +140,7 @@ public class CAnimatorMonster : CAnimatorController
                                     SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "헤엄", true);
 
                                     this.m_Animator.SetFloat("fMoveZ", 1f);
-                                    this.VisualControl.UnitAi.WaitAi = false;
+                                    this.VisualControl.MonsterInfo.WaitAi = false;
                                 }
                                 break;
                             case e_State.Fly:
@@ -148,7 +148,7 @@ public class CAnimatorMonster : CAnimatorController
                                     SoundManager.PlayMotionSound(this.VisualControl.ExcelInfo.nAnimationIndex, "날기", true);
 
                                     this.m_Animator.SetFloat("fMoveZ", 1f);
-                                    this.VisualControl.UnitAi.WaitAi = false;
+                                    this.VisualControl.MonsterInfo.WaitAi = false;
                                 }
                                 break;
                             case e_State.Walk:
@@ -157,7 +157,7 @@ public class CAnimatorMonster : CAnimatorController
 
                                     this.m_Animator.SetFloat("fMoveZ", 1f);
                                     this._NavMeshAgent.baseOffset = 0f;
-                                    this.VisualControl.UnitAi.WaitAi = false;
+                                    this.VisualControl.MonsterInfo.WaitAi = false;
                                 }
                                 break;
                             case e_State.Run:
@@ -166,7 +166,7 @@ public class CAnimatorMonster : CAnimatorController
 
                                     this.m_Animator.SetFloat("fMoveZ", 1f);
                                     this._NavMeshAgent.baseOffset = 0f;
-                                    this.VisualControl.UnitAi.WaitAi = false;
+                                    this.VisualControl.MonsterInfo.WaitAi = false;
                                 }
                                 break;
                             case e_State.Attack:
@@ -213,7 +213,7 @@ public class CAnimatorMonster : CAnimatorController
                             case e_State.Die:
                                 {
                                     // Dying asks the AI to stop.
-                                    this.VisualControl.UnitAi.ReserveStop = true;
+                                    this.VisualControl.MonsterInfo.ReserveStop = true;
 
                                     this.SetAnimState(e_State.Max, false, false);
                                 }

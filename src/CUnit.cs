@@ -73,6 +73,8 @@ public class CUnit
 
     private bool                            m_bBound = false;
 
+    private bool                            m_bLoadSync = false;                                    // 애니메이터 로드 완료
+
     private long                            m_lServerIndex  = 0;
 
     private int                             m_iIndex        = 0;
@@ -283,6 +285,12 @@ public class CUnit
     {
         get      { return m_eUnitType; }
         set      { m_eUnitType = value; }
+    }
+
+    public bool bLoadSync
+    {
+        get      { return m_bLoadSync;  }
+        set      { m_bLoadSync = value; }
     }
 
     public bool bSummonTest
@@ -1416,7 +1424,7 @@ public class CUnit
         CPlayerSkill cPlSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_UseSkillIndex);
 
         stMissileInfo stMissile = cMissileMng.GetMissileInfo(cPlSkill == null ? 10000 : cPlSkill.m_stInfo._S_iMissile);
-        if (stMissile.f_mms_range <= 0.0f)
+        if (stMissile.dcz <= 0.0f)
             return 0.0f;
 
         stMissileInfo.e_Type eType = stMissile.ࡥ;
@@ -1425,11 +1433,11 @@ public class CUnit
         {
             case stMissileInfo.e_Type.trajectory:
                 if (fLength > 1.0f)
-                    return 0.15f + (fLength - 1.0f) / stMissile.f_mms_range;
+                    return 0.15f + (fLength - 1.0f) / stMissile.dcz;
                 break;
         }
 
-        return fLength / stMissile.f_mms_range;
+        return fLength / stMissile.dcz;
     }
 
     public void DamageAfterProcess(CUnit Attacker, Vector3 v3Force, int playerskill, float fDamage)

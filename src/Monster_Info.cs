@@ -193,6 +193,13 @@ public class CMonsterInfo : CUnitInfo {
 	public float m_fActionRestartTime = 0.0f;
 	public float m_fMonsterSkillCheckTime = 0.0f;
 	public float m_fMonsterWalkTime = 0.0f;
+
+	/// <summary>
+	/// AI hand-shake with the animator: WaitAi is cleared when a move or idle motion starts, and
+	/// ReserveStop asks the AI to stop once the die motion starts.
+	/// </summary>
+	public bool WaitAi = false;
+	public bool ReserveStop = false;
 }
 
 public struct stAddSkillMotionSpeed {
