@@ -544,55 +544,55 @@ public class CAnimatorMonster : CAnimatorController
             // Data delays are in animation time, so they are divided by the animator speed. For
             // example, a delay of 0.4 at speed 2 opens the window after 0.2 seconds. At speed 0
             // the raw delay is used.
-            float fDelay = ThrowStone.Data.AtkDelay;
+            float fDelay = ThrowStone.MONSTERSKILL.fAtkCheckStart;
             if (this.m_Animator.speed != 0f)
             {
-                fDelay = ThrowStone.Data.AtkDelay / this.m_Animator.speed;
+                fDelay = ThrowStone.MONSTERSKILL.fAtkCheckStart / this.m_Animator.speed;
             }
             else
             {
-                fDelay = ThrowStone.Data.AtkDelay;
+                fDelay = ThrowStone.MONSTERSKILL.fAtkCheckStart;
             }
 
             TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.VisualControl.iUnitID, CCollisionProcess.e_CollisionPart.WEAPON, true));
 
             // Both delays count from the same moment, so the close delay must be larger than the
             // open delay for the window to stay open at all.
-            fDelay = ThrowStone.Data.AtkEndDelay;
+            fDelay = ThrowStone.MONSTERSKILL.fAtkCheckEnd;
             if (this.m_Animator.speed != 0f)
             {
-                fDelay = ThrowStone.Data.AtkEndDelay / this.m_Animator.speed;
+                fDelay = ThrowStone.MONSTERSKILL.fAtkCheckEnd / this.m_Animator.speed;
             }
             else
             {
-                fDelay = ThrowStone.Data.AtkEndDelay;
+                fDelay = ThrowStone.MONSTERSKILL.fAtkCheckEnd;
             }
 
             TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.VisualControl.iUnitID, CCollisionProcess.e_CollisionPart.WEAPON, false));
         }
         else
         {
-            float fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Delay;
+            float fDelay = this.VisualControl.MonsterInfo.CharInfo.fAtkCheckStart;
             if (this.m_Animator.speed != 0f)
             {
-                fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Delay / this.m_Animator.speed;
+                fDelay = this.VisualControl.MonsterInfo.CharInfo.fAtkCheckStart / this.m_Animator.speed;
             }
             else
             {
-                fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Delay;
+                fDelay = this.VisualControl.MonsterInfo.CharInfo.fAtkCheckStart;
             }
 
             TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.VisualControl.iUnitID, CCollisionProcess.e_CollisionPart.WEAPON, true));
 
-            // Atk_Duration is also measured from now, not from the open time.
-            fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Duration;
+            // fAtkCheckEnd is also measured from now, not from the open time.
+            fDelay = this.VisualControl.MonsterInfo.CharInfo.fAtkCheckEnd;
             if (this.m_Animator.speed != 0f)
             {
-                fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Duration / this.m_Animator.speed;
+                fDelay = this.VisualControl.MonsterInfo.CharInfo.fAtkCheckEnd / this.m_Animator.speed;
             }
             else
             {
-                fDelay = this.VisualControl.MonsterInfo.ActionData.Atk_Duration;
+                fDelay = this.VisualControl.MonsterInfo.CharInfo.fAtkCheckEnd;
             }
 
             TriggerManager.CreateTrigger(new CTriggerEnableCollision(Time.time + fDelay, 0.0f, this.VisualControl.iUnitID, CCollisionProcess.e_CollisionPart.WEAPON, false));

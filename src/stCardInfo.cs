@@ -162,4 +162,21 @@ public struct stCardInfo
 	public int BONUS_POINT;
 
 	public float STAT_CHA;
+
+	/// <summary>
+	/// Shadow projector size and destroy-effect scale; no table column fills it, so 0 keeps the
+	/// prefab's own projector size.
+	/// </summary>
+	public float fShadowSize;
+
+	/// <summary>
+	/// Animation speed of the first hit motion; no table column fills it, so 0 plays hits at the
+	/// unit's speed.
+	/// </summary>
+	public float HitAnimSpeed;
+
+	/// <summary>
+	/// Knockback factor of an arrow hit; no table column fills it, and 0 means no knockback.
+	/// </summary>
+	public float f_mst_ArrowHit;
 }
