@@ -216,4 +216,9 @@ public class CItemInfoPet : CItemInfo
 	public string skillTableName;
 	public float range;	// 0 이면 ai 공격 대상에서 제외 (일반 공격이 가능한 무기는 항시 지정)
 	public int defPreset;
+
+	/// <summary>
+	/// Scale of the pet model; no table column fills it, and 0 keeps the default scale.
+	/// </summary>
+	public float m_fScale;
 }

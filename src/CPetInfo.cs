@@ -275,4 +275,14 @@ public class CPetInfo
                 break;
         }
     }
+
+    /// <summary>
+    /// True for the local player's pet.
+    /// </summary>
+    public bool m_bMyPet;
+
+    /// <summary>
+    /// Point the pet was placed at when created.
+    /// </summary>
+    public Vector3 m_goFollowPoint;
 }

@@ -258,4 +258,10 @@ public class CPlayerInfo : CUnitInfo
     /// Rolls forced on this player by the opponent's PvP skill shots.
     /// </summary>
     public int m_iAvoidCount;
+
+    /// <summary>
+    /// Super-critical hits and normal (non-skill) hits landed while playing.
+    /// </summary>
+    public int m_nSuperCritical;
+    public int m_nCriticalNormalAttack;
 }

@@ -189,7 +189,7 @@ public class CUnitManager : CManager
 
             COptionControl optionCtrl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 
-            if (optionCtrl.m_eShadowType == COptionControl.e_ShadowType.Medium)
+            if (optionCtrl.EGraphic == COptionControl.E_GRAPHIC.GRAPHIC_NORMAL)
             {
                 Projector projector = (Projector)userInfo.Visual.cGameObj.GetComponentInChildren(typeof(Projector));
 
@@ -217,7 +217,7 @@ public class CUnitManager : CManager
         if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             CPetInfo pet = new CPetInfo();
-            pet.m_nLandID = m_nLandID;
+            pet.m_manager = ManagerList;
             userInfo.PlayerInfo.m_PetInfo = pet;
 
             CItem item = userInfo.cUser.User_Info.GetItemParts(CItemInfo.e_Part.pet);
@@ -243,7 +243,7 @@ public class CUnitManager : CManager
 
             pet.m_PetModel.cGameObj.name = "pet:" + pdbID + "c" + pgIndex;
             pet.m_goFollowPoint = pos;
-            pet.m_vCurrentPos = pos;
+            pet.m_Position = pos;
             pet.m_ActiveIndex = pet.m_PetModel.IDVisual;
             
             pet.m_PetModel.cGameObj.transform.localScale = pet.m_PetModel.originalScale * fScale;
@@ -256,7 +256,7 @@ public class CUnitManager : CManager
 
                 COptionControl optionCtrl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 
-                if (optionCtrl.m_eShadowType == COptionControl.e_ShadowType.Medium)
+                if (optionCtrl.EGraphic == COptionControl.E_GRAPHIC.GRAPHIC_NORMAL)
                 {
                     Projector projector = (Projector)pet.m_PetModel.cGameObj.GetComponentInChildren(typeof(Projector));
 
@@ -492,7 +492,7 @@ public class CUnitManager : CManager
 
             COptionControl optionCtrl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 
-            if (optionCtrl.m_eShadowType == COptionControl.e_ShadowType.Medium)
+            if (optionCtrl.EGraphic == COptionControl.E_GRAPHIC.GRAPHIC_NORMAL)
             {
                 Projector projector = (Projector)monsterInfo.Visual.cGameObj.GetComponentInChildren(typeof(Projector));
 
@@ -967,7 +967,7 @@ public class CUnitManager : CManager
                 // count as enemies, even in PvP.
                 if (from.UnitType == CUnit.e_UnitType.user &&
                     to.UnitType == CUnit.e_UnitType.user &&
-                    from.cUser.User_Info.m_pdbTeamLeader != to.cUser.User_Info.m_pdbTeamLeader)
+                    from.cUser.User_Info.Team != to.cUser.User_Info.Team)
                 {
                     return true;
                 }
@@ -1620,7 +1620,7 @@ public class CUnitManager : CManager
                 }
                 else
                 {
-                    soundManager.PlayMotionSound(attacker.cUser.User_Info.m_pgDefault + 1, "공격", false);
+                    soundManager.PlayMotionSound(attacker.cUser.User_Info.AvatarId + 1, "공격", false);
                 }
             }
             else
@@ -2082,26 +2082,26 @@ public class CUnitManager : CManager
         float realDamage = (criticalModifier * (skillDamage == 0 ? (damage - defence) * multipleDefence : skillDamage));
 
         if (attacker.UnitType == CUnit.e_UnitType.user &&
-            attacker.PlayerInfo.m_motionExAttackDamage > 0f)
+            attacker.PlayerInfo.m_fDamageUp > 0f)
         {
-            realDamage += attacker.PlayerInfo.m_motionExAttackDamage;
+            realDamage += attacker.PlayerInfo.m_fDamageUp;
         }
         //
 
         if (attacker.UnitType == CUnit.e_UnitType.user &&
-            attacker.PlayerInfo.m_motionDamageAddAmount > 0f &&
+            attacker.PlayerInfo.m_fCriticalDamage > 0f &&
             criticalType != e_CriticalType.none)
         {
-            realDamage += attacker.PlayerInfo.m_motionDamageAddAmount;
+            realDamage += attacker.PlayerInfo.m_fCriticalDamage;
         }
         //
 
         if (enemy.UnitType == CUnit.e_UnitType.user &&
-            enemy.PlayerInfo.m_motionDamageCutPercent > 0f)
+            enemy.PlayerInfo.m_fDamageDown > 0f)
         {
             // The cut percent is on a 0–100 scale. A cut of 25 turns 180 into 180 - 45 = 135. It
             // is applied after the flat additions, so those are cut as well.
-            realDamage = realDamage - realDamage * (enemy.PlayerInfo.m_motionDamageCutPercent / 100);
+            realDamage = realDamage - realDamage * (enemy.PlayerInfo.m_fDamageDown / 100);
         }
         //
 
@@ -2137,7 +2137,7 @@ public class CUnitManager : CManager
                 }
 
                 // A player kill scores a flat 100 points, only against another team.
-                if (enemy.UnitType == CUnit.e_UnitType.user && attacker.cUser.User_Info.m_pdbTeamLeader != enemy.cUser.User_Info.m_pdbTeamLeader)
+                if (enemy.UnitType == CUnit.e_UnitType.user && attacker.cUser.User_Info.Team != enemy.cUser.User_Info.Team)
                 {
                     attacker.PlayerInfo.AddKillPoint(0, 100);
                 }
@@ -2178,7 +2178,7 @@ public class CUnitManager : CManager
 
                 if (!m_bTestCollisionView)
                 {
-                    soundManager.PlayMotionSound(enemy.cUser.User_Info.m_pgDefault + 1, "사망", false);
+                    soundManager.PlayMotionSound(enemy.cUser.User_Info.AvatarId + 1, "사망", false);
                 }
 
                 // In multi-raid games, only the local player's death ends the game, after 1 s.
