@@ -170,4 +170,14 @@ public class CGameMode
 	{
 		return m_IsNetworkMode;
 	}
+
+	/// <summary>
+	/// Set when the local player dies in a multi-player game.
+	/// </summary>
+	public bool m_bMultiPlayGameOver;
+
+	/// <summary>
+	/// Set when another player dies outside raids; the game-over check follows.
+	/// </summary>
+	public bool m_bGameOverCheck;
 }

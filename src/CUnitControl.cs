@@ -59,6 +59,9 @@ public class CUnitControl : CControl
 	List<CPVPClass> ListPVPClass = new List<CPVPClass>();
 
 	// 난이도 레벨 상수
+	// PvP 스킬 타격 시 사용되는 현재 타격 ID
+	public static int m_nCurrentHitID = 0;
+
 	static float fAttack_Factor = 100.0f;
 	static float fShield_Factor = 50.0f;
 	static float fItem_Factor = 1.5f;

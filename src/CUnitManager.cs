@@ -1921,7 +1921,7 @@ public class CUnitManager : CManager
                         }
 
                         CQuestControl QuestCtrl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.GameMode.eTypeCurrentPlay, enemy.MonsterInfo.CharInfo.nIndex);
+                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.GameMode.m_nStageID, enemy.MonsterInfo.CharInfo.nIndex);
                         //
 
                     }
