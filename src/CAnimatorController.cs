@@ -193,7 +193,7 @@ public class CAnimatorController : MonoBehaviour
         }
 
         if (VisualControl != null)
-            VisualControl.m_bLoadSync = true;
+            VisualControl.bLoadSync = true;
 
     }
 
