@@ -294,7 +294,7 @@ public class CAnimatorUser : CAnimatorController {
                                     // In pvp with this flag set, the opponent is forced to roll: a
                                     // dodge label appears after 0.4 s, they get 0.6 s of
                                     // protection and their dodge count rises.
-                                    if (cUIManager.evt.ࢫ)
+                                    if (cUIManager.evt.AvoidArea)
                                     {
                                         CUnitManager cUnitManager = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
                                         CUnit otherUserUnit = cUnitManager.GetOtherUserUnit(base.VisualControl.lUnitServerIndex);
