@@ -1653,9 +1653,4 @@ public class CGlobalUI
         REWARD_PVP,
         REWARD_GACHA,
     }
-
-    /// <summary>
-    /// Monster card index to kills this play, counted for hunt quests.
-    /// </summary>
-    public Dictionary<int, int> duListKillMonsterForQuest = new Dictionary<int, int>();
 }

@@ -1911,13 +1911,13 @@ public class CUnitManager : CManager
                     if (enemy.UnitType != CUnit.e_UnitType.user)
                     {
                         // 몬스터 헌트 퀘스트 OK
-                        if (CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.ContainsKey(enemy.MonsterInfo.CharInfo.nIndex))
+                        if (CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster.ContainsKey(enemy.MonsterInfo.CharInfo.nIndex))
                         {
-                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nIndex] = CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nIndex] + 1;
+                            CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[enemy.MonsterInfo.CharInfo.nIndex] = CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[enemy.MonsterInfo.CharInfo.nIndex] + 1;
                         }
                         else
                         {
-                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.Add(enemy.MonsterInfo.CharInfo.nIndex, 1);
+                            CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster.Add(enemy.MonsterInfo.CharInfo.nIndex, 1);
                         }
 
                         CQuestControl QuestCtrl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
