@@ -121,7 +121,7 @@ public class CCameraManager : CManager
 		}
 
 		CReplayManager cReplayManager = (CReplayManager)Manager(CManager.EManagerID.MI_REPLAY_MANAGER);
-		if (cReplayManager != null && cReplayManager.ࠋ == E_REPLAY_STATES.REPLAY_FINALSHOOT)
+		if (cReplayManager != null && cReplayManager.m_eReplayState == E_REPLAY_STATES.REPLAY_FINALSHOOT)
 		{
 			mGamecam.Replay();
 		}

@@ -318,7 +318,7 @@ public class CReplayManager : CManager
     }
     #endregion
 
-    public E_REPLAY_STATES ࠋ
+    public E_REPLAY_STATES m_eReplayState
     {
         get { return konState; }
         set { konState = value; }

@@ -1403,7 +1403,7 @@ public class CUnitManager : CManager
 
         // While a replay is running, no damage is applied. Only the attacker and skill bookkeeping
         // above happens.
-        if (replayManager.m_eReplayState != CReplayManager.e_ReplayState.NONE)
+        if (replayManager.m_eReplayState != E_REPLAY_STATES.REPLAY_NONE)
         {
             return false;
         }
