@@ -681,23 +681,23 @@ public class CUnitControl : CControl
 
 		CItem pItem = i.GetItemParts( CItemInfo.e_Part.weapon );
 		if( pItem != null ) {
-			item_level = CItemPrice.m_fWeaponBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level = CItemPrice.m_fWeaponBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.armor );
 		if( pItem != null ) {
-			item_level += CItemPrice.m_fArmorBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fArmorBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.earring );
 		if( pItem != null ) {
-			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.necklace );
 		if( pItem != null ) {
-			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.ring );
 		if( pItem != null ) {
-			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 
 		// The divisor always includes all five slot weights, so an empty slot contributes 0 and
