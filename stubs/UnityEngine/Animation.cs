@@ -3,16 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode
-    {
-        Default = 0,
-        Once = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
-    }
-
-    // A clip's state; the stand-in has no clips, so a state has length 0 unless the game sets more.
+    // A clip's state; the stand-in has no clips, so a state has length 0 and ends as soon as it plays.
     public class AnimationState
     {
         internal bool m_Playing;
@@ -21,7 +12,6 @@ namespace UnityEngine
         public float length { get; internal set; }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
     }
 
     public class Animation : Behaviour
@@ -69,29 +59,25 @@ namespace UnityEngine
         public bool IsPlaying(string name)
         {
             AnimationState state = this[name];
-            return state.m_Playing && (state.wrapMode == WrapMode.Loop || state.time < state.length);
+            return state.m_Playing && state.time < state.length;
         }
 
         internal override void OnCloned()
         {
             Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
             foreach (KeyValuePair<string, AnimationState> kv in m_States)
-                states[kv.Key] = new AnimationState { name = kv.Value.name, length = kv.Value.length, speed = kv.Value.speed, wrapMode = kv.Value.wrapMode };
+                states[kv.Key] = new AnimationState { name = kv.Value.name, length = kv.Value.length, speed = kv.Value.speed };
             m_States = states;
         }
     }
 
     public enum AnimatorCullingMode
     {
-        AlwaysAnimate = 0,
-        CullUpdateTransforms = 1,
-        CullCompletely = 2
+        AlwaysAnimate = 0
     }
 
     public enum AvatarIKGoal
     {
-        LeftFoot = 0,
-        RightFoot = 1,
         LeftHand = 2,
         RightHand = 3
     }
@@ -114,9 +100,6 @@ namespace UnityEngine
         internal float m_NormalizedTime;
 
         public int tagHash => m_Hash;
-        public int nameHash => m_Hash;
-        public int fullPathHash => m_Hash;
-        public float normalizedTime => m_NormalizedTime;
     }
 
     // Keeps the parameters and the state the game plays; there is no state machine to move between states.

@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         OSXEditor = 0,
-        OSXPlayer = 1,
         WindowsPlayer = 2,
         WindowsWebPlayer = 5,
         WindowsEditor = 7,
@@ -17,10 +16,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Chinese = 6,
-        English = 10,
-        Japanese = 22,
-        Korean = 23
+        English = 10
     }
 
     public static class Application
@@ -62,29 +58,25 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static bool fullScreen { get; set; }
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; } = -2;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void Reset()
         {
             width = 1280;
             height = 720;
-            fullScreen = false;
-            sleepTimeout = SleepTimeout.SystemSetting;
+            sleepTimeout = -2;
         }
     }
 
@@ -111,7 +103,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -155,7 +146,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Backspace = 8,
         Tab = 9,
         Clear = 12,

@@ -38,7 +38,6 @@ namespace UnityEngine
             copy.m_Placeholder = source.m_Placeholder;
             copy.m_Tag = source.m_Tag;
             copy.layer = source.layer;
-            copy.isStatic = source.isStatic;
             Transform st = source.transform, ct = copy.transform;
             ct.m_LocalPosition = st.m_LocalPosition;
             ct.m_LocalRotation = st.m_LocalRotation;

@@ -56,10 +56,8 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
     }
 
     // The host's handle on the engine: runs frames, loads scenes, presses keys, lists the scene's objects.
@@ -126,7 +124,6 @@ namespace UnityEngine
                 Time.unscaledDeltaTime = deltaTime;
                 Time.deltaTime = deltaTime * Time.timeScale;
                 Time.time += Time.deltaTime;
-                Time.timeSinceLevelLoad += Time.deltaTime;
                 Time.realtimeSinceStartup += deltaTime;
                 Time.frameCount++;
                 Input.NextFrame();
@@ -192,10 +189,8 @@ namespace UnityEngine
             Time.deltaTime = 0f;
             Time.unscaledDeltaTime = 0f;
             Time.realtimeSinceStartup = 0f;
-            Time.timeSinceLevelLoad = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
-            Time.fixedDeltaTime = 0.02f;
             Random.seed = 0;
             Resources.Clear();
             Input.Reset();
@@ -237,7 +232,6 @@ namespace UnityEngine
                     if (!go.m_DontDestroyOnLoad) DestroyNow(go);
                 Application.loadedLevelName = request.m_Name;
                 Application.loadedLevel = Array.IndexOf(Scenes, request.m_Name);
-                Time.timeSinceLevelLoad = 0f;
             }
             SceneLoader?.Invoke(request.m_Name);
             if (request.m_Operation != null)

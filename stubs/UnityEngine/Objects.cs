@@ -34,8 +34,6 @@ namespace UnityEngine
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) => m_Name = value;
 
-        public int GetInstanceID() => m_InstanceID;
-
         public override string ToString() => m_Destroyed ? "null" : name + " (" + GetType().FullName + ")";
         public override bool Equals(object other) => other is Object o ? this == o : other == null && m_Destroyed;
         public override int GetHashCode() => m_InstanceID;
@@ -80,8 +78,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             Cloner.Clone(original, position, rotation);
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
 
         public static Object FindObjectOfType(Type type)
         {
@@ -141,15 +137,12 @@ namespace UnityEngine
         public GameObject gameObject => this;
 
         public int layer { get; set; }
-        public bool isStatic { get; set; }
 
         public string tag
         {
             get => m_Tag;
             set => m_Tag = value;
         }
-
-        public bool CompareTag(string tag) => m_Tag == tag;
 
         public bool activeSelf => m_ActiveSelf;
 
@@ -353,8 +346,6 @@ namespace UnityEngine
             set => m_GameObject.tag = value;
         }
 
-        public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
-
         internal override string GetName() => m_GameObject != null ? m_GameObject.m_Name : m_Name;
 
         internal override void SetName(string value)
@@ -404,8 +395,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb) EngineHost.EnabledChanged(mb);
             }
         }
-
-        public bool isActiveAndEnabled => m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -413,10 +402,6 @@ namespace UnityEngine
         internal bool m_Awoken;
         internal bool m_EnableCalled;
         internal bool m_Started;
-
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine, null);
 

@@ -23,8 +23,6 @@ namespace UnityEngine
             get => m_Direction;
             set => m_Direction = value.normalized;
         }
-
-        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
     }
 
     public struct RaycastHit
@@ -106,7 +104,6 @@ namespace UnityEngine
 
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezeRotation = 112,
         FreezeAll = 126
     }

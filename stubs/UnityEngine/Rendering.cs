@@ -6,9 +6,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
         RGB24 = 3,
-        RGBA32 = 4,
         ARGB32 = 5
     }
 
@@ -77,12 +75,6 @@ namespace UnityEngine
     {
         internal Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
         internal Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-            m_Name = shader != null ? shader.name : "";
-        }
 
         public Material(Material source)
         {
@@ -231,7 +223,7 @@ namespace UnityEngine
             get
             {
                 foreach (Component c in EngineHost.ActiveComponents(typeof(Camera)))
-                    if (((Camera)c).enabled && c.CompareTag("MainCamera")) return (Camera)c;
+                    if (((Camera)c).enabled && c.gameObject.m_Tag == "MainCamera") return (Camera)c;
                 return null;
             }
         }
@@ -245,13 +237,6 @@ namespace UnityEngine
         public float duration { get; set; } = 5f;
 
         public void Clear(bool withChildren) { }
-    }
-
-    public enum FogMode
-    {
-        Linear = 1,
-        Exponential = 2,
-        ExponentialSquared = 3
     }
 
     public static class RenderSettings
@@ -285,16 +270,13 @@ namespace UnityEngine
 
     public enum BlendWeights
     {
-        OneBone = 1,
-        TwoBones = 2,
         FourBones = 4
     }
 
     public enum AnisotropicFiltering
     {
         Disable = 0,
-        Enable = 1,
-        ForceEnable = 2
+        Enable = 1
     }
 
     public static class QualitySettings
@@ -333,8 +315,7 @@ namespace UnityEngine
 
     public enum EventType
     {
-        keyDown = 4,
-        keyUp = 5
+        keyDown = 4
     }
 
     public static class GUIUtility
@@ -348,7 +329,7 @@ namespace UnityEngine
         public static Event current => null;
 
         public EventType type { get; set; }
-        public bool isKey => type == EventType.keyDown || type == EventType.keyUp;
+        public bool isKey => type == EventType.keyDown;
         public KeyCode keyCode { get; set; }
         public bool shift { get; set; }
 

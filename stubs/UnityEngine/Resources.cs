@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public static Object Load(string path) => Load(path, typeof(Object));
 
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
         // A text file under the resources root becomes a TextAsset, an image a Texture2D; a missing
         // prefab is a blank placeholder object, other missing assets a blank one of the asked type.
         public static Object Load(string path, Type systemTypeInstance)
@@ -116,7 +114,6 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
 
-        public string url => m_Url;
         public bool isDone => true;
         public float progress => 1f;
         public string error => m_Error;
@@ -160,7 +157,6 @@ namespace UnityEngine
         public Object[] LoadAllAssets() => new Object[0];
         public Object[] LoadAllAssets(Type type) => new Object[0];
 
-        public void Unload(bool unloadAllLoadedObjects) => m_Destroyed = true;
     }
 
     public static class Caching
@@ -168,7 +164,7 @@ namespace UnityEngine
         public static bool ready => true;
         public static int expirationDelay { get; set; }
         public static long spaceOccupied => 0;
-        public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
+        public static long maximumAvailableDiskSpace => long.MaxValue;
 
         public static bool IsVersionCached(string url, int version) => false;
         public static bool CleanCache() => true;
