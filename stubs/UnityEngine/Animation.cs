@@ -119,6 +119,9 @@ namespace UnityEngine
         public bool applyRootMotion { get; set; }
         public float speed { get; set; } = 1f;
 
+        // A controller's layers are not known: one base layer when a controller is set.
+        public int layerCount => runtimeAnimatorController != null ? 1 : 0;
+
         public Vector3 rootPosition => transform.position;
         public Quaternion rootRotation => transform.rotation;
 
