@@ -76,6 +76,8 @@ namespace UnityEngine
         internal Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
         internal Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 
+        internal Material() { }
+
         public Material(Material source)
         {
             shader = source.shader;

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -60,9 +61,10 @@ namespace UnityEngine
                 GameObject go = new GameObject(name, true) { m_Placeholder = true };
                 return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
             }
-            if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            if (type.IsAssignableFrom(typeof(Texture2D))) return new Texture2D(2, 2) { name = name };
+            if (!type.IsAbstract && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
-                Object asset = (Object)Activator.CreateInstance(type);
+                Object asset = (Object)Activator.CreateInstance(type, true);
                 asset.name = name;
                 return asset;
             }
