@@ -43,9 +43,9 @@ public class CDailyControl : CControl
 
         XmlDocument xmlDoc = new XmlDocument();
 
-        string path = ResourceSwitcher.xmlPath + xmlName;
+        string path = ResourceSwitcher.StreamingAssetFilePath + xmlName;
 
-        if (ResourceSwitcher.resourceLoadType == ResourceSwitcher.EResourceLoadType.Local)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             //스트리밍 에셋에서 가져오기
             Stream stream = CDefine.LoadStreamingAsset(path);
@@ -57,7 +57,7 @@ public class CDailyControl : CControl
         {
             // The update file name comes from the update info, while the decryption key is built
             // from the bundled name, so both sides have to agree on xmlName.
-            path = ResourceSwitcher.xmlUpdatePath + ResourceSwitcher.GetXmlUpdateInfo(xmlName).name;
+            path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(xmlName).completeName;
 
             Stream stream = new MemoryStream(CEncryptor.DecryptToByte(path, "zemi" + Path.GetFileName(xmlName)));
 

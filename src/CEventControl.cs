@@ -169,17 +169,17 @@ public partial class CEventControl : CControl
         string xml = "comment.xml";
         
         XmlDocument xmlDoc = new XmlDocument();
-        string dataPath = ResourceSwitcher.EventDataPath + xml;
-        // Once the data download has finished the file is read as a plain streaming asset; before
-        // that the encrypted copy at the apk path is decrypted in memory.
-        if (ResourceSwitcher.DataDownLoadState == ResourceSwitcher.eDataDownloadState.eEnd)
+        string dataPath = ResourceSwitcher.StreamingAssetFilePath + xml;
+        // In Resources mode the file is read as a plain streaming asset; in asset-bundle mode
+        // the encrypted downloaded copy is decrypted in memory.
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             System.IO.Stream sr = CDefine.LoadStreamingAsset(dataPath);
             xmlDoc.Load(sr);
         }
         else
         {
-            dataPath = ResourceSwitcher.ApkDataPath + ResourceSwitcher.GetXmlUpdateInfo(xml).FilePath;
+            dataPath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(xml).completeName;
             System.IO.Stream encryptstream = new System.IO.MemoryStream(CEncryptor.DecryptToByte(dataPath, "zemi" + System.IO.Path.GetFileName(xml)));
             xmlDoc.Load(encryptstream);
         }

@@ -172,15 +172,15 @@ public class CItemControl : CControl
 
 		XmlDocument xml = new XmlDocument ();
 		
-		var resUrl = ResourceSwitcher.STATIC_DATA_FILES_URL + path;
-		if (ResourceSwitcher.iResourceMode == 0)
+		var resUrl = ResourceSwitcher.StreamingAssetFilePath + path;
+		if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
 		{
 			Stream stream = CDefine.LoadStreamingAsset(resUrl);
 			xml.Load(stream);
 		}
 		else
 		{
-			resUrl = ResourceSwitcher.STATIC_BUNDLE_FILES_URL + ResourceSwitcher.GetXmlUpdateInfo(path).file;
+			resUrl = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(path).completeName;
 			// Bundle mode reads the versioned file name from update info and decrypts it using a
 			// key built from the plain file name.
 			Stream stream = new System.IO.MemoryStream(CEncryptor.DecryptToByte(resUrl, "zemi" + System.IO.Path.GetFileName(path)));

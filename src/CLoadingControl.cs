@@ -31,8 +31,8 @@ public class CLoadingControl : CControl
 		XmlDocument xmlDocument = new XmlDocument();
 		// With no resolver, loading never fetches external entities or DTDs.
 		xmlDocument.XmlResolver = null;
-		string text2 = ResourceSwitcher.strStreamingAssetsDirectory + text;
-		if (ResourceSwitcher.eUpdateState == ResourceSwitcher.EUpdateState.UseStreamingAsset)
+		string text2 = ResourceSwitcher.StreamingAssetFilePath + text;
+		if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
 		{
 			Stream stream = CDefine.LoadStreamingAsset(text2);
 			xmlDocument.Load(stream);
@@ -41,7 +41,7 @@ public class CLoadingControl : CControl
 		{
 			// When not using the bundled copy, the file is read from the downloaded update path
 			// and decrypted into memory before parsing.
-			text2 = ResourceSwitcher.strPersistentDataPath + ResourceSwitcher.GetXmlUpdateInfo(text).pathName;
+			text2 = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(text).completeName;
 			Stream inStream = new MemoryStream(CEncryptor.DecryptToByte(text2, "zemi" + Path.GetFileName(text)));
 			xmlDocument.Load(inStream);
 		}

@@ -59,7 +59,7 @@ public class CLoadingUI : CUI
         CSingleton<CClient>.Instance.Update();
         UpdateUI();
 
-        if (ResourceSwitcher.m_eMode == ResourceSwitcher.eMode.eAssetbundle)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eAssetbundle)
         {
             if (false == sceneLoadStarted)
             {

@@ -211,18 +211,18 @@ public class CMapManager : CManager
             // 맵 데이터
             string filename = m_MapInfo.sFile + ".xml";
             XmlDocument doc = new XmlDocument();
-            var path = ResourceSwitcher.enableBundlePath + filename;
-            // In Asset mode the XML is read from streaming assets. Otherwise the file is read from
+            var path = ResourceSwitcher.StreamingAssetFilePath + filename;
+            // In Resources mode the XML is read from streaming assets. Otherwise the file is read from
             // the update path under its bundle name and decrypted with a key built from the prefix
             // and file name.
-            if (ResourceSwitcher.enableType == ResourceSwitcher.EnableType.Asset)
+            if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
             {
                 Stream stream = CDefine.LoadStreamingAsset(path);
                 doc.Load(stream);
             }
             else
             {
-                path = ResourceSwitcher.enableUpdatePath + ResourceSwitcher.GetXmlUpdateInfo(filename).sAssetBundleName;
+                path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(filename).completeName;
                 Stream reader = new MemoryStream(CEncryptor.DecryptToByte(path, ASSET_KEY_PREFIX + Path.GetFileName(filename)));
                 doc.Load(reader);
             }
@@ -233,15 +233,15 @@ public class CMapManager : CManager
             // 웨이브 데이터
             string filename = "Map/wave_table.xml";
             XmlDocument doc = new XmlDocument();
-            var path = ResourceSwitcher.enableBundlePath + filename;
-            if (ResourceSwitcher.enableType == ResourceSwitcher.EnableType.Asset)
+            var path = ResourceSwitcher.StreamingAssetFilePath + filename;
+            if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
             {
                 Stream stream = CDefine.LoadStreamingAsset(path);
                 doc.Load(stream);
             }
             else
             {
-                path = ResourceSwitcher.enableUpdatePath + ResourceSwitcher.GetXmlUpdateInfo(filename).sAssetBundleName;
+                path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(filename).completeName;
                 Stream reader = new MemoryStream(CEncryptor.DecryptToByte(path, ASSET_KEY_PREFIX + Path.GetFileName(filename)));
                 doc.Load(reader);
             }

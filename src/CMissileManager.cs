@@ -97,16 +97,16 @@ public class CMissileManager : CManager
         XmlDocument xml_doc = new XmlDocument();
         // With no resolver, the document cannot pull in external entities or DTDs while loading.
         xml_doc.XmlResolver = null;
-        string filePath = ResourceSwitcher.efm + strFileName;
+        string filePath = ResourceSwitcher.StreamingAssetFilePath + strFileName;
 
-        if (ResourceSwitcher.ezx == ResourceSwitcher.E_ResrouceMode.OS_ANDROID)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             Stream iStream = CDefine.LoadStreamingAsset(filePath);
             xml_doc.Load(iStream);
         }
         else
         {
-            filePath = ResourceSwitcher.efl + ResourceSwitcher.GetXmlUpdateInfo(strFileName).ࡋ;
+            filePath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(strFileName).completeName;
             Stream info = new MemoryStream(CEncryptor.DecryptToByte(filePath, "XML_PASSWORD_PLACEHOLDER" + Path.GetFileName(strFileName)));
             xml_doc.Load(info);
         }

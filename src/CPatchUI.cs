@@ -147,7 +147,7 @@ public class CPatchUI : CUI
                         ActiveUI("txt_state", true);
                         
                         EditUILabelText("txt_state", null, "script_check_version");
-                        if (ResourceSwitcher.CurrentMode == ResourceSwitcher.eMode.eAssetbundle)
+                        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eAssetbundle)
                         {
                             if (CSingleton<CClient>.Instance.IsLoadDefaultSettingComplete())
                             {
@@ -247,7 +247,7 @@ public class CPatchUI : CUI
                     break;
                 case CState.E_PATCH_STATE.fileCheck:
                     {
-                        if (ResourceSwitcher.CurrentMode == ResourceSwitcher.eMode.eAssetbundle)
+                        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eAssetbundle)
                         {
                             if (CSingleton<CClient>.Instance.IsLoadDefaultSettingComplete())
                             {

@@ -25,11 +25,11 @@ public class CRandomTable
         // No resolver, so external entities and DTDs in the file are never fetched.
         doc.XmlResolver = null;
 
-        string strPath = ResourceSwitcher.OutXmlStreamingPath() + strCSVName;
+        string strPath = ResourceSwitcher.StreamingAssetFilePath + strCSVName;
 
-        // In Full mode the table is read from streaming assets; otherwise from the updated,
+        // In Resources mode the table is read from streaming assets; otherwise from the updated,
         // encrypted copy.
-        if (ResourceSwitcher.sm_eUpdateMode == ERROR_UPDATE.Full)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             Stream stream = CDefine.LoadStreamingAsset(strPath);
 
@@ -37,7 +37,7 @@ public class CRandomTable
         }
         else
         {
-            strPath = ResourceSwitcher.OutXmlPath() + ResourceSwitcher.GetXmlUpdateInfo(strCSVName).strPath;
+            strPath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(strCSVName).completeName;
 
             Stream stream = new MemoryStream(CEncryptor.DecryptToByte(strPath, "zemi" + Path.GetFileName(strCSVName)));
 

@@ -54,18 +54,18 @@ public class CShopControl : CControl
         //상점 정보 테이블 로딩.
         string strTableName = "shop_table.xml";
         XmlDocument docShopTable = new XmlDocument();
-        string strFilePath = ResourceSwitcher.TempXMLPath + strTableName;
+        string strFilePath = ResourceSwitcher.StreamingAssetFilePath + strTableName;
 
         // Streaming-asset builds read the plain bundled table. Other builds decrypt the downloaded
         // copy, whose key depends on the table name.
-        if (ResourceSwitcher.LoadType == ResourceSwitcher.EnumLoadKindClient.StreamingAsset)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             Stream xmlStream = CDefine.LoadStreamingAsset(strFilePath);
             docShopTable.Load(xmlStream);
         }
         else
         {
-            strFilePath = ResourceSwitcher.ClientDataInformation + ResourceSwitcher.GetXmlUpdateInfo(strTableName).fileName;
+            strFilePath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(strTableName).completeName;
             Stream xmlStream = new MemoryStream(CEncryptor.DecryptToByte(strFilePath, "KEY_PREFIX_PLACEHOLDER" + Path.GetFileName(strTableName)));
             docShopTable.Load(xmlStream);
         }
@@ -77,16 +77,16 @@ public class CShopControl : CControl
         //카드 정보 테이블 로딩.
         strTableName = "gacha_table.xml";
         docShopTable = new XmlDocument();
-        strFilePath = ResourceSwitcher.TempXMLPath + strTableName;
+        strFilePath = ResourceSwitcher.StreamingAssetFilePath + strTableName;
 
-        if (ResourceSwitcher.LoadType == ResourceSwitcher.EnumLoadKindClient.StreamingAsset)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             Stream xmlStream = CDefine.LoadStreamingAsset(strFilePath);
             docShopTable.Load(xmlStream);
         }
         else
         {
-            strFilePath = ResourceSwitcher.ClientDataInformation + ResourceSwitcher.GetXmlUpdateInfo(strTableName).fileName;
+            strFilePath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(strTableName).completeName;
             Stream xmlStream = new MemoryStream(CEncryptor.DecryptToByte(strFilePath, "KEY_PREFIX_PLACEHOLDER" + Path.GetFileName(strTableName)));
             docShopTable.Load(xmlStream);
         }

@@ -62,11 +62,11 @@ public class CSkillControl : CControl
 	{
         string fileName = "item_table.xml";
         XmlDocument xmlDoc = new XmlDocument();
-        string fullPath = ResourceSwitcher.XMLPath + fileName;
+        string fullPath = ResourceSwitcher.StreamingAssetFilePath + fileName;
 
-        if (ResourceSwitcher.ResourceLoadMode == ResourceSwitcher.EResourceLoadMode.ContentPacking)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
-            // Packed builds read the plain file from streaming assets. Otherwise the updated copy
+            // Resources mode reads the plain file from streaming assets. Otherwise the updated copy
             // is decrypted, with a key that ends in the table's file name.
             Stream sr = CDefine.LoadStreamingAsset(fullPath);
             xmlDoc.Load(sr);
@@ -74,7 +74,7 @@ public class CSkillControl : CControl
         else
         {
             // The on-disk name comes from the update info, so it can differ from item_table.xml.
-            fullPath = ResourceSwitcher.XMLUpdatePath + ResourceSwitcher.GetXmlUpdateInfo(fileName).fileName;
+            fullPath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(fileName).completeName;
             Stream sr = new MemoryStream(CEncryptor.DecryptToByte(fullPath, "<ENCRYPTION_KEY_PREFIX>" + Path.GetFileName(fileName)));
             xmlDoc.Load(sr);
         }

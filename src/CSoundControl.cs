@@ -113,9 +113,9 @@ public class CSoundControl : CControl
         XmlDocument xmlDoc = new XmlDocument();
 
         // [COMMENT] 최초 업데이트 리소스
-        string szFullPath = ResourceSwitcher.XML_INIT_PATH + szFileName;
+        string szFullPath = ResourceSwitcher.StreamingAssetFilePath + szFileName;
 
-        if ( ResourceSwitcher.RESOURCE_SWITCH_TYPE.ON == ResourceSwitcher.SwitchType )
+        if ( ResourceSwitcher.eMode.eResources == ResourceSwitcher.Mode )
         {
             Stream spriteStream = CDefine.LoadStreamingAsset( szFullPath );
             xmlDoc.Load( spriteStream );
@@ -125,8 +125,8 @@ public class CSoundControl : CControl
             // The update path comes from the downloaded file's info, and the decryption key is
             // built from the file name, so renaming the XML changes both.
             szFullPath =
-                ResourceSwitcher.SaveFilePath +
-        ResourceSwitcher.GetXmlUpdateInfo( szFileName ).szFilePath;
+                ResourceSwitcher.LocalAssetBundlePath +
+        ResourceSwitcher.GetXmlUpdateInfo( szFileName ).completeName;
 
             Stream meta_stream = new MemoryStream( CEncryptor.DecryptToByte( szFullPath, "KEY_PREFIX" + Path.GetFileName( szFileName ) ) );
             xmlDoc.Load( meta_stream );

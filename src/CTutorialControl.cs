@@ -116,16 +116,16 @@ public class CTutorialControl : CControl
         xml.XmlResolver = null;
         
         string fileName = "tutorial.xml";
-        string filePath = ResourceSwitcher.ROOT_XML + fileName;
+        string filePath = ResourceSwitcher.StreamingAssetFilePath + fileName;
         
-        if (ResourceSwitcher.IS_LOCAL_RESOURCE())
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             Stream stream = CDefine.LoadStreamingAsset(filePath);
             xml.Load(stream);
         }
         else
         {
-            filePath = ResourceSwitcher.XML_ON_DEVICE + ResourceSwitcher.GetXmlUpdateInfo(fileName).is_index;
+            filePath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(fileName).completeName;
             // The downloaded table is stored encrypted under an indexed file name; the decryption
             // key is built from a prefix plus the logical file name, so renaming "tutorial.xml"
             // changes the key.

@@ -129,9 +129,9 @@ public class CUnitControl : CControl
 
 			XmlDocument pDoc = new XmlDocument();
 
-			string path = ResourceSwitcher.XML_PATH + fileName;
+			string path = ResourceSwitcher.StreamingAssetFilePath + fileName;
 
-			if(ResourceSwitcher._eSwitch == ResourceSwitcher.E_Switch.Local) {
+			if(ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources) {
 
 				Stream stream = CDefine.LoadStreamingAsset( path );
 				
@@ -139,7 +139,7 @@ public class CUnitControl : CControl
 				pDoc.Load( stream );
 
 			} else {
-				path = ResourceSwitcher.UPDATE_PATH + ResourceSwitcher.GetXmlUpdateInfo( fileName ).strPath;
+				path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo( fileName ).completeName;
 				// In update mode the file is read from the update path and decrypted in memory,
 				// with a key built from the file name alone.
 				Stream pStream = new MemoryStream( CEncryptor.DecryptToByte( path, "YOUR_ASSET_KEY_PREFIX" + Path.GetFileName(fileName) ) );
@@ -157,9 +157,9 @@ public class CUnitControl : CControl
 			// 해당 XML 파일을 메모리에 로드시킨다.
 			XmlDocument pDoc = new XmlDocument();
 			
-			string path = ResourceSwitcher.XML_PATH + fileName;
+			string path = ResourceSwitcher.StreamingAssetFilePath + fileName;
 
-			if(ResourceSwitcher._eSwitch == ResourceSwitcher.E_Switch.Local) {
+			if(ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources) {
 
 				Stream stream = CDefine.LoadStreamingAsset( path );
 				
@@ -167,7 +167,7 @@ public class CUnitControl : CControl
 				pDoc.Load( stream );
 
 			} else {
-				path = ResourceSwitcher.UPDATE_PATH + ResourceSwitcher.GetXmlUpdateInfo( fileName ).strPath;
+				path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo( fileName ).completeName;
 				Stream pStream = new MemoryStream( CEncryptor.DecryptToByte( path, "YOUR_ASSET_KEY_PREFIX" + Path.GetFileName(fileName) ) );
 				// 해당 Stream을 로드해서 DOM을 구성한다.
 				pDoc.Load( pStream );			

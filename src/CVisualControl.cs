@@ -101,18 +101,18 @@ public class CVisualControl : CControl
 		string fileName = "anim_table.xml";
 
 		XmlDocument xml = new XmlDocument();
-		string path = ResourceSwitcher.ANIM_TABLE_PATH + fileName;
+		string path = ResourceSwitcher.StreamingAssetFilePath + fileName;
 
-		// NOUPDATE reads the plain XML bundled as a streaming asset. Any other mode reads the
+		// Resources mode reads the plain XML bundled as a streaming asset. Any other mode reads the
 		// update pack, which is decrypted with a key built from the file name.
-		if (ResourceSwitcher.UPDATE_MODE == ResourceSwitcher.E_UPDATE_MODE.NOUPDATE)
+		if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
 		{
 			Stream kStream = CDefine.LoadStreamingAsset(path);
 			xml.Load(kStream);
 		}
 		else
 		{
-			path = ResourceSwitcher.ANIM_TABLE_UPDATE_PATH + ResourceSwitcher.GetXmlUpdateInfo(fileName).m_strPackName;
+			path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(fileName).completeName;
 			Stream kStream = new MemoryStream(CEncryptor.DecryptToByte(path, "XML_KEY_PLACEHOLDER" + Path.GetFileName(fileName)));
 			xml.Load(kStream);
 		}

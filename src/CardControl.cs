@@ -65,18 +65,18 @@ public class CCardControl : CControl
         string xmlPath = "monster_table.xml";
 
         XmlDocument kXmlDoc = new XmlDocument();
-        string strXmlPath = ResourceSwitcher.strStreamingAssetPath + xmlPath;
+        string strXmlPath = ResourceSwitcher.StreamingAssetFilePath + xmlPath;
 
         // The internal build reads the plain bundled file. Otherwise the downloaded update file is
         // decrypted with a key derived from the table file name.
-        if (ResourceSwitcher.eXEResource == ResourceSwitcher.EXEResource.eER_Internal)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
             System.IO.Stream kStream = CDefine.LoadStreamingAsset(strXmlPath);
             kXmlDoc.Load(kStream);
         }
         else
         {
-            strXmlPath = ResourceSwitcher.strUpdatePath + ResourceSwitcher.GetXmlUpdateInfo(xmlPath).strFileName;
+            strXmlPath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(xmlPath).completeName;
             System.IO.Stream kStream = new System.IO.MemoryStream(CEncryptor.DecryptToByte(strXmlPath, "KEY_PLACEHOLDER" + System.IO.Path.GetFileName(xmlPath)));
             kXmlDoc.Load(kStream);
         }
@@ -84,7 +84,7 @@ public class CCardControl : CControl
         LoadCardTable(kXmlDoc);
         // Load completion is reported only after parsing succeeds, so an exception above leaves it
         // unreported.
-        CClient.Inst.AddControlLoadComplete();
+        CSingleton<CClient>.Instance.AddControlLoadComplete();
     }
 
     private void LoadCardTable(XmlDocument kXmlDoc)
@@ -369,9 +369,9 @@ public class CCardControl : CControl
                                         // range and throws. Each component is copied into a
                                         // temporary, changed and written back because Vector3 is a
                                         // struct.
-                                        CDefine.vTemp = kTemp.listAtkShootPointPos[ncont - 1];
-                                        CDefine.vTemp.y = float.Parse(kCols[속성].Value);
-                                        kTemp.listAtkShootPointPos[ncont - 1] = CDefine.vTemp;
+                                        CDefine.VEC3_MOVE = kTemp.listAtkShootPointPos[ncont - 1];
+                                        CDefine.VEC3_MOVE.y = float.Parse(kCols[속성].Value);
+                                        kTemp.listAtkShootPointPos[ncont - 1] = CDefine.VEC3_MOVE;
                                         속성 = "y" + ++ncont;
                                     }
                                 }
@@ -383,9 +383,9 @@ public class CCardControl : CControl
                                 {
                                     while (kCols[속성] != null && kCols[속성].Value != string.Empty)
                                     {
-                                        CDefine.vTemp = kTemp.listAtkShootPointPos[ncont - 1];
-                                        CDefine.vTemp.z = float.Parse(kCols[속성].Value);
-                                        kTemp.listAtkShootPointPos[ncont - 1] = CDefine.vTemp;
+                                        CDefine.VEC3_MOVE = kTemp.listAtkShootPointPos[ncont - 1];
+                                        CDefine.VEC3_MOVE.z = float.Parse(kCols[속성].Value);
+                                        kTemp.listAtkShootPointPos[ncont - 1] = CDefine.VEC3_MOVE;
                                         속성 = "z" + ++ncont;
                                     }
                                 }
@@ -618,8 +618,8 @@ public class CCardControl : CControl
     {
         // A new GUID is created for the unit before the card is attached, and stats are reset from
         // the new card.
-        CDefine.CreateGUID(ref kUnitInfo.SerialInfo, unOwnerKey);
-        kUnitInfo.CardInfo = st;
+        CDefine.CreateGUID(ref kUnitInfo.CharacterID, unOwnerKey);
+        kUnitInfo.CharInfo = st;
         kUnitInfo.ResetStatsPoint();
     }
 }

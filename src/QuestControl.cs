@@ -55,17 +55,17 @@ public class CQuestControl : CControl
 		// With no resolver, external DTDs and entities are never fetched while parsing.
 		document.XmlResolver = null;
 		
-		string path = ResourceSwitcher.questDir + strFilename;		
-		if(ResourceSwitcher.N_RESOURCE_LOAD_TYPE == ResourceSwitcher.RESOURCE_LOAD_TYPE.STREAMING_ASSET)
+		string path = ResourceSwitcher.StreamingAssetFilePath + strFilename;		
+		if(ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
 		{
 			Stream stream = CDefine.LoadStreamingAsset(path);
 			document.Load(stream);
 		}
         else
         {
-			// The path is rebuilt from scratch here; the questDir path above is used only for the
+			// The path is rebuilt from scratch here; the StreamingAssetFilePath path above is used only for the
 			// streaming asset branch.
-			path = ResourceSwitcher.strDLPath + ResourceSwitcher.GetXmlUpdateInfo(strFilename).ResourceName;
+			path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(strFilename).completeName;
 			// The decryption key is a fixed prefix plus the bare file name, so renaming
 			// strFilename also changes the key.
 			Stream stream = new MemoryStream(CEncryptor.DecryptToByte(path, "KEY_PREFIX_PLACEHOLDER" + Path.GetFileName(strFilename)));
@@ -279,14 +279,14 @@ public class CQuestControl : CControl
                 // 하나씩 적용.
                 foreach( int index in m_dicQuestProcess.Keys )
                 {
-                    if(m_dicQuestProcess[index].Index == a.nQuestIndex.n)
+                    if(m_dicQuestProcess[index].Index == a.index.n)
                     {
                         // Values from the server overwrite the local state wholesale, including
                         // counts built up by local QuestProcess calls.
-                        m_dicQuestProcess[index].ProgressNow = a.nProgressNow.n;
-                        m_dicQuestProcess[index].ClearedCount = a.nClearCount.n;
-                        m_dicQuestProcess[index].EliminateQuest = a.bGiveReward.b;
-                        m_dicQuestProcess[index].SeasonInfo = a.nSeasonInfo.n;
+                        m_dicQuestProcess[index].ProgressNow = a.current.n;
+                        m_dicQuestProcess[index].ClearedCount = a.count.n;
+                        m_dicQuestProcess[index].EliminateQuest = a.active.b;
+                        m_dicQuestProcess[index].SeasonInfo = a.status_time.n;
                         
                         // 클리어할 수 있는 횟수가 지난 경우.(반드시 완료상태.)
                         m_dicQuestProcess[index].QuestContinue();

@@ -145,4 +145,7 @@ public static class ReceiptFile
         }
         return null;
     }
+
+    // Patch files larger than this are fetched compressed and unpacked after download.
+    public const long DOWNLOAD_MAX_SIZE = 1024 * 1024;
 }

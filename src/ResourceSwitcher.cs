@@ -824,6 +824,19 @@ public static class ResourceSwitcher
 		yield break;
 	}
 	
+	/// <summary>
+	/// Once the patch files are down, the downloaded list becomes the local one, so the next check
+	/// compares the live list against the versions now on disk.
+	/// </summary>
+	private static void CacheLocalXMLFile()
+	{
+		if(System.IO.File.Exists(outPath))
+		{
+			System.IO.File.Copy(outPath, localXmlFilePath, true);
+			LoadVersionPathXML();
+		}
+	}
+	
 	public static 	void CheckSceneInvalid(string sceneKey)
 	{
 		if (!_dicPatchSceneIndexHash.ContainsKey(stUpdateInfo.e_Type.scene))
