@@ -50,7 +50,7 @@ public class CItem
     {
         // For mail items, use_limit fills the enhance-plus slot, level fills enhance, enhance
         // fills level, and plus is passed as the skill code.
-        this.InitItem(0L, _MailInfo.ItemCode, _MailInfo.use_limit, _MailInfo.level, _MailInfo.enhance, _MailInfo.socket_list, false, _MailInfo.plus, _MailInfo.ItemCnt, 0);
+        this.InitItem(0L, _MailInfo.m_nItemIndex, _MailInfo.use_limit, _MailInfo.level, _MailInfo.m_nEnhanceIndex, _MailInfo.m_arrSocketID, false, _MailInfo.plus, _MailInfo.m_cnt, 0);
     }
 
     public CItem(GameServer.CGamePacket.PackItem p)
@@ -72,7 +72,7 @@ public class CItem
                 if (_PackItem.kill.array[i].n != 0)
                 {
                     CItemControl.stOption option = itemControl.GetItemOption(_PackItem.kill.array[i].n);
-                    if (option.index != 0)
+                    if (option.option != 0)
                     {
                         this.OPTION.Add(option);
                     }
@@ -91,7 +91,7 @@ public class CItem
             if (TmpOption[i] != 0)
             {
                 CItemControl.stOption option = itemControl.GetItemOption(TmpOption[i]);
-                if (option.index != 0)
+                if (option.option != 0)
                 {
                     this.OPTION.Add(option);
                 }
@@ -128,7 +128,7 @@ public class CItem
     {
         // The other item's options are appended after the base init has cleared this list, so
         // options are not doubled. Info and Skill must not be null on the source.
-        this.InitItem(ci.ID, ci.Info.CODE, ci.ENHANCE_PLUS, ci.ENHANCE, ci.LEVEL, ci.SEALED, ci.Skill.CODE, ci.Count);
+        this.InitItem(ci.ID, ci.Info.tableIndex, ci.ENHANCE_PLUS, ci.ENHANCE, ci.LEVEL, ci.SEALED, ci.Skill._S_iIndex, ci.Count);
         foreach (CItemControl.stOption current in ci.OPTION)
         {
             this.OPTION.Add(current);
@@ -147,14 +147,14 @@ public class CItem
 
     public bool IsMaxLevel()
     {
-        return this.Info != null && this.Info.MAX <= this.LEVEL;
+        return this.Info != null && this.Info.maxLevel <= this.LEVEL;
     }
 
     public int GetMaxLevel()
     {
         if (this.Info != null)
         {
-            return this.Info.MAX;
+            return this.Info.maxLevel;
         }
         return 1;
     }
@@ -172,7 +172,7 @@ public class CItem
         {
             return 0f;
         }
-        if (this.Info != null && this.Info.PART == CItemInfo.e_Part.pet)
+        if (this.Info != null && this.Info.partType == CItemInfo.e_Part.pet)
         {
             return ((CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL)).GetHP(_socketCode);
         }
@@ -213,7 +213,7 @@ public class CItem
         {
             // The cast throws if Info is not a weapon info.
             CItemInfoWeapon cItemInfoWeapon = (CItemInfoWeapon)this.Info;
-            return cItemInfoWeapon.AIM_SPEED;
+            return cItemInfoWeapon.fAimSpeed;
         }
         return 0f;
     }
@@ -242,13 +242,13 @@ public class CItem
         get
         {
             // A set skill code wins over the item info for name, code and job text.
-            if (this.Skill.CODE != 0)
+            if (this.Skill._S_iIndex != 0)
             {
-                return this.Skill.SKILL_DESC;
+                return this.Skill._S_sInfo;
             }
             if (this.Info != null)
             {
-                return this.Info.NAME;
+                return this.Info.name;
             }
             return string.Empty;
         }
@@ -258,13 +258,13 @@ public class CItem
     {
         get
         {
-            if (this.Skill.CODE != 0)
+            if (this.Skill._S_iIndex != 0)
             {
-                return this.Skill.CODE;
+                return this.Skill._S_iIndex;
             }
             if (this.Info != null)
             {
-                return this.Info.CODE;
+                return this.Info.tableIndex;
             }
             return 0;
         }
@@ -276,7 +276,7 @@ public class CItem
         {
             if (this.Info != null)
             {
-                return this.Info.PART;
+                return this.Info.partType;
             }
             return CItemInfo.e_Part.weapon;
         }
@@ -288,7 +288,7 @@ public class CItem
         {
             if (this.Info != null)
             {
-                return this.Info.INFO_DESC;
+                return this.Info.desc;
             }
             return string.Empty;
         }
@@ -298,7 +298,7 @@ public class CItem
     {
         get
         {
-            if (this.Skill.CODE != 0)
+            if (this.Skill._S_iIndex != 0)
             {
                 return this.Skill.JOB_INFO;
             }
@@ -327,7 +327,7 @@ public class CItem
         {
             // The first option's index packs a type in the high 16 bits and a value in the low 16.
             // Example: 0x00030010 gives type 3 and value 16.
-            return this.OPTION[0].index >> 16 & 65535;
+            return this.OPTION[0].option >> 16 & 65535;
         }
         return 0;
     }
@@ -336,7 +336,7 @@ public class CItem
     {
         if (this.OPTION.Count > 0)
         {
-            return this.OPTION[0].index & 65535;
+            return this.OPTION[0].option & 65535;
         }
         return 0;
     }
@@ -560,7 +560,7 @@ public class CMessageProcess
             // the pointer where it is.
             if (this.TotalLine <= this.NowDrawLine && this.NowDrawLine % 2 == 0)
             {
-                if (CSingleton<CInput>.Instance.PressOK)
+                if (CSingleton<CInput>.Instance.IsTouch)
                 {
                     this.NowDrawLine += 1;
                     this.NextPage();
@@ -601,10 +601,10 @@ public class CMessageProcess
             {
                 this.NowProgressMessage = this.GetEmptyMessageText(null);
                 this.NowProgressMessage.Line = this.NowDrawLine;
-                CDefine._v3 = this.OriginMessageLabel.transform.localPosition;
-                CDefine._v3.x += this.GetNextLineWidth(this.NowProgressMessage);
-                CDefine._v3.y -= this.SizeFontIntervalHeight * (float)(this.NowProgressMessage.Line - 1);
-                this.NowProgressMessage.MessageText.transform.localPosition = CDefine._v3;
+                CDefine.VEC3_MOVE = this.OriginMessageLabel.transform.localPosition;
+                CDefine.VEC3_MOVE.x += this.GetNextLineWidth(this.NowProgressMessage);
+                CDefine.VEC3_MOVE.y -= this.SizeFontIntervalHeight * (float)(this.NowProgressMessage.Line - 1);
+                this.NowProgressMessage.MessageText.transform.localPosition = CDefine.VEC3_MOVE;
                 this.NowProgressMessage.MessageText.text = "..";
             }
             return false;
@@ -676,17 +676,17 @@ public class CMessageProcess
             {
                 case 'n':
                     {
-                        this.Message = this.Message.Insert(this.PointerMessageText + 1, CSingleton<CClient>.Instance.User.User_Info.Name.Trim());
+                        this.Message = this.Message.Insert(this.PointerMessageText + 1, CSingleton<CClient>.Instance.GameUser.User_Info.Name.Trim());
                         break;
                     }
             }
             this.Message = this.Message.Remove(this.PointerMessageText, 1);
         }
         this.NowProgressMessage.Line = this.NowDrawLine;
-        CDefine._v3 = this.OriginMessageLabel.transform.localPosition;
-        CDefine._v3.x += this.GetNextLineWidth(this.NowProgressMessage);
-        CDefine._v3.y -= this.SizeFontIntervalHeight * (float)(this.NowProgressMessage.Line - 1);
-        this.NowProgressMessage.MessageText.transform.localPosition = CDefine._v3;
+        CDefine.VEC3_MOVE = this.OriginMessageLabel.transform.localPosition;
+        CDefine.VEC3_MOVE.x += this.GetNextLineWidth(this.NowProgressMessage);
+        CDefine.VEC3_MOVE.y -= this.SizeFontIntervalHeight * (float)(this.NowProgressMessage.Line - 1);
+        this.NowProgressMessage.MessageText.transform.localPosition = CDefine.VEC3_MOVE;
         // The segment's text is the slice from the sum of all earlier segments' lengths to the
         // pointer. Example: earlier segments of 5 and 3 characters give num 8; with the pointer
         // moved to 11 the segment shows Message[8..10], length 3.
@@ -1027,7 +1027,7 @@ public class CUser
         this.User_Info = new CUserInfo();
         CPlayerInfo cPlayerInfo = new CPlayerInfo();
         cPlayerInfo.Init();
-        this.User_Info.m_CharacterInfo.Add(cPlayerInfo);
+        this.User_Info.Players.Add(cPlayerInfo);
     }
 
     public void OnDestroy()

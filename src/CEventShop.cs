@@ -12,4 +12,6 @@ public class CEventShop
 	public CEventShop()
 	{
 	}
+
+	public int iShopTime;		// ShopTime column
 }

@@ -170,4 +170,6 @@ public class CGameMode
 	{
 		return m_IsNetworkMode;
 	}
+
+	public bool isReplay;	// the game being played is a replay
 }

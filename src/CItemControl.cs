@@ -222,43 +222,43 @@ public class CItemControl : CControl
 						continue;
 
 					CItemInfoWeapon weaponInfo = new CItemInfoWeapon();
-					weaponInfo.ePart = CItemInfo.e_Part.weapon;
+					weaponInfo.partType = CItemInfo.e_Part.weapon;
 					attName = "Index";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.iIndex = int.Parse(attsInfo[attName].Value);
+						weaponInfo.tableIndex = int.Parse(attsInfo[attName].Value);
 					attName = "Name";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.sName = attsInfo[attName].Value;
+						weaponInfo.name = attsInfo[attName].Value;
 					attName = "Info";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.sInfo = attsInfo[attName].Value;
+						weaponInfo.desc = attsInfo[attName].Value;
 					attName = "IconFile";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.sIconFile = attsInfo[attName].Value;
+						weaponInfo.resName = attsInfo[attName].Value;
 					attName = "Grade";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.iGrade = int.Parse(attsInfo[attName].Value);
+						weaponInfo.idxRarity = int.Parse(attsInfo[attName].Value);
 					attName = "modelFile";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.sModel = attsInfo[attName].Value;
+						weaponInfo.model = attsInfo[attName].Value;
 					attName = "조준속도s";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						weaponInfo.fAimSpeed = float.Parse(attsInfo[attName].Value);
 					attName = "Level";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.iLevel = int.Parse(attsInfo[attName].Value);
+						weaponInfo.minLevel = int.Parse(attsInfo[attName].Value);
 					attName = "Max_Lv";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.iMaxLevel = int.Parse(attsInfo[attName].Value);
+						weaponInfo.maxLevel = int.Parse(attsInfo[attName].Value);
 					attName = "Chapter";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						weaponInfo.iChapter = int.Parse(attsInfo[attName].Value);
 					attName = "ShopType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.eShopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
+						weaponInfo.shopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
 					attName = "Price";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.iPrice = int.Parse(attsInfo[attName].Value);
+						weaponInfo.buyCost = int.Parse(attsInfo[attName].Value);
 
 					attName = "OptionType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -275,46 +275,46 @@ public class CItemControl : CControl
 						continue;
 
 					CItemInfoArmor armorInfo = new CItemInfoArmor();
-					armorInfo.ePart = CItemInfo.e_Part.armor;
+					armorInfo.partType = CItemInfo.e_Part.armor;
 					attName = "인덱스";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.iIndex = int.Parse(attsInfo[attName].Value);
+						armorInfo.tableIndex = int.Parse(attsInfo[attName].Value);
 					attName = "타입";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.eType = (CItemInfo.e_OptionType)byte.Parse(attsInfo[attName].Value);
+						armorInfo.itemOptionType = (CItemInfo.e_OptionType)byte.Parse(attsInfo[attName].Value);
 					attName = "Name";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.sName = attsInfo[attName].Value;
+						armorInfo.name = attsInfo[attName].Value;
 					attName = "Info";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.sInfo = attsInfo[attName].Value;
+						armorInfo.desc = attsInfo[attName].Value;
 					attName = "IconFile";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.sIconFile = attsInfo[attName].Value;
+						armorInfo.resName = attsInfo[attName].Value;
 					attName = "등급";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.iGrade = int.Parse(attsInfo[attName].Value);
+						armorInfo.idxRarity = int.Parse(attsInfo[attName].Value);
 					attName = "modelFile_Woman";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.sModelF = attsInfo[attName].Value;
+						armorInfo.model = attsInfo[attName].Value;
 					attName = "타입옵션";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.fArmorValue = float.Parse(attsInfo[attName].Value);
+						armorInfo.itemOptionValue = float.Parse(attsInfo[attName].Value);
 					attName = "레벨";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.iLevel = int.Parse(attsInfo[attName].Value);
+						armorInfo.minLevel = int.Parse(attsInfo[attName].Value);
 					attName = "Max_Lv";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.iMaxLevel = int.Parse(attsInfo[attName].Value);
+						armorInfo.maxLevel = int.Parse(attsInfo[attName].Value);
 					attName = "Chapter";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						armorInfo.iChapter = int.Parse(attsInfo[attName].Value);
 					attName = "ShopType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.eShopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
+						armorInfo.shopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
 					attName = "Price";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.iPrice = int.Parse(attsInfo[attName].Value);
+						armorInfo.buyCost = int.Parse(attsInfo[attName].Value);
 
 					attName = "OptionType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -335,42 +335,42 @@ public class CItemControl : CControl
 					for (CItemInfo.e_Part ePart = CItemInfo.e_Part.necklace; ePart <= CItemInfo.e_Part.earring; ePart++)
 					{
 						CItemInfo skillInfo = new CItemInfo();
-						skillInfo.ePart = ePart;
+						skillInfo.partType = ePart;
 						attName = "Index";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.iIndex = int.Parse(attsInfo[attName].Value);
+							skillInfo.tableIndex = int.Parse(attsInfo[attName].Value);
 						// One Skill row yields three items, one per part from necklace to earring.
 						// Each part after necklace adds 100000 to the index, so row 12 becomes 12,
 						// 100012 and 200012. Table indices must stay below 100000 or they would
 						// collide across parts.
-						skillInfo.iIndex += ((int)ePart - (int)CItemInfo.e_Part.necklace) * 100000;
+						skillInfo.tableIndex += ((int)ePart - (int)CItemInfo.e_Part.necklace) * 100000;
 						attName = "SkillName";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.sName = attsInfo[attName].Value;
+							skillInfo.name = attsInfo[attName].Value;
 						attName = "Grade";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.iGrade = int.Parse(attsInfo[attName].Value);
+							skillInfo.idxRarity = int.Parse(attsInfo[attName].Value);
 						attName = "Level";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.iLevel = int.Parse(attsInfo[attName].Value);
+							skillInfo.minLevel = int.Parse(attsInfo[attName].Value);
 						attName = "IconFile";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.sIconFile = attsInfo[attName].Value;
+							skillInfo.resName = attsInfo[attName].Value;
 						attName = "Info";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.sInfo = attsInfo[attName].Value;
+							skillInfo.desc = attsInfo[attName].Value;
 						attName = "Max_Lv";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.iMaxLevel = int.Parse(attsInfo[attName].Value);
+							skillInfo.maxLevel = int.Parse(attsInfo[attName].Value);
 						attName = "Chapter";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 							skillInfo.iChapter = int.Parse(attsInfo[attName].Value);
 						attName = "ShopType";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.eShopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
+							skillInfo.shopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
 						attName = "Price";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.iPrice = int.Parse(attsInfo[attName].Value);
+							skillInfo.buyCost = int.Parse(attsInfo[attName].Value);
 
 						attName = "OptionType";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -387,25 +387,25 @@ public class CItemControl : CControl
 						continue;
 
 					CItemInfo consumeInfo = new CItemInfo();
-					consumeInfo.ePart = CItemInfo.e_Part.consume;
+					consumeInfo.partType = CItemInfo.e_Part.consume;
 					attName = "인덱스";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						consumeInfo.iIndex = int.Parse(attsInfo[attName].Value);
+						consumeInfo.tableIndex = int.Parse(attsInfo[attName].Value);
 					attName = "타입";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						consumeInfo.eType = (CItemInfo.e_OptionType)byte.Parse(attsInfo[attName].Value);
+						consumeInfo.itemOptionType = (CItemInfo.e_OptionType)byte.Parse(attsInfo[attName].Value);
 					attName = "Name";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						consumeInfo.sName = attsInfo[attName].Value;
+						consumeInfo.name = attsInfo[attName].Value;
 					attName = "Info";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						consumeInfo.sInfo = attsInfo[attName].Value;
+						consumeInfo.desc = attsInfo[attName].Value;
 					attName = "IconFile";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						consumeInfo.sIconFile = attsInfo[attName].Value;
+						consumeInfo.resName = attsInfo[attName].Value;
 					attName = "타입옵션";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						consumeInfo.fConsumeValue = float.Parse(attsInfo[attName].Value);
+						consumeInfo.itemOptionValue = float.Parse(attsInfo[attName].Value);
 					attName = "골드";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						consumeInfo.iGold = int.Parse(attsInfo[attName].Value);
@@ -427,28 +427,28 @@ public class CItemControl : CControl
 					int eCostumeKind = 0;
 					attName = "인덱스";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						costumeInfo.iIndex = int.Parse(attsInfo[attName].Value);
+						costumeInfo.tableIndex = int.Parse(attsInfo[attName].Value);
 					attName = "종류";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						eCostumeKind = int.Parse(attsInfo[attName].Value);
 					attName = "IconFile";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						costumeInfo.sIconFile = attsInfo[attName].Value;
+						costumeInfo.resName = attsInfo[attName].Value;
 					attName = "modelFile_Woman";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						costumeInfo.sModelFF = attsInfo[attName].Value;
+						costumeInfo.model = attsInfo[attName].Value;
 					attName = "Name";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						costumeInfo.sName = attsInfo[attName].Value;
+						costumeInfo.name = attsInfo[attName].Value;
 					attName = "Info";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						costumeInfo.sInfo = attsInfo[attName].Value;
+						costumeInfo.desc = attsInfo[attName].Value;
 					attName = "ShopType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						costumeInfo.eShopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
+						costumeInfo.shopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
 					attName = "Price";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						costumeInfo.iPrice = int.Parse(attsInfo[attName].Value);
+						costumeInfo.buyCost = int.Parse(attsInfo[attName].Value);
 
 					attName = "OptionType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -460,9 +460,9 @@ public class CItemControl : CControl
 					// A kind of 0, or a missing kind column, makes a costume weapon. Any other
 					// kind value makes a costume armour.
 					if (eCostumeKind == 0)
-						costumeInfo.ePart = CItemInfo.e_Part.costume_weapon;
+						costumeInfo.partType = CItemInfo.e_Part.costume_weapon;
 					else
-						costumeInfo.ePart = CItemInfo.e_Part.costume_armor;
+						costumeInfo.partType = CItemInfo.e_Part.costume_armor;
 					AddItemInfo(costumeInfo);
 
 					break;
@@ -471,25 +471,25 @@ public class CItemControl : CControl
 					if (attsInfo[attName] == null || attsInfo[attName].Value == string.Empty)
 						continue;
 					CItemInfoPet petInfo = new CItemInfoPet();
-					petInfo.ePart = CItemInfo.e_Part.pet;
+					petInfo.partType = CItemInfo.e_Part.pet;
 					attName = "인덱스";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.iIndex = int.Parse(attsInfo[attName].Value);
+						petInfo.tableIndex = int.Parse(attsInfo[attName].Value);
 					attName = "Name";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.sName = attsInfo[attName].Value;
+						petInfo.name = attsInfo[attName].Value;
 					attName = "Info";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.sInfo = attsInfo[attName].Value;
+						petInfo.desc = attsInfo[attName].Value;
 					attName = "IconFile";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.sIconFile = attsInfo[attName].Value;
+						petInfo.resName = attsInfo[attName].Value;
 					attName = "Grade";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.iGrade = int.Parse(attsInfo[attName].Value);
+						petInfo.idxRarity = int.Parse(attsInfo[attName].Value);
 					attName = "modelFile";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.sModel = attsInfo[attName].Value;
+						petInfo.model = attsInfo[attName].Value;
 					attName = "모델Size";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						petInfo.fModelScale = float.Parse(attsInfo[attName].Value);
@@ -501,19 +501,19 @@ public class CItemControl : CControl
 						petInfo.sTextureNumber = attsInfo[attName].Value;
 					attName = "Level";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.iLevel = int.Parse(attsInfo[attName].Value);
+						petInfo.minLevel = int.Parse(attsInfo[attName].Value);
 					attName = "Max_Lv";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.iMaxLevel = int.Parse(attsInfo[attName].Value);
+						petInfo.maxLevel = int.Parse(attsInfo[attName].Value);
 					attName = "Chapter";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						petInfo.iChapter = int.Parse(attsInfo[attName].Value);
 					attName = "ShopType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.eShopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
+						petInfo.shopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
 					attName = "Price";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.iPrice = int.Parse(attsInfo[attName].Value);
+						petInfo.buyCost = int.Parse(attsInfo[attName].Value);
 
 					attName = "OptionType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -537,28 +537,28 @@ public class CItemControl : CControl
 						itemPrice.p_iGRarityRate = int.Parse(attsInfo[attName].Value);
 					attName = "RarityUpCash";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.p_iCRarityPrice = int.Parse(attsInfo[attName].Value);
+						itemPrice.LevelupGem = int.Parse(attsInfo[attName].Value);
 					attName = "RarityUpGold";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.p_iGRarityPrice = int.Parse(attsInfo[attName].Value);
+						itemPrice.LevelupGold = int.Parse(attsInfo[attName].Value);
 					attName = "LotteryCash";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.p_iCLotteryPrice = int.Parse(attsInfo[attName].Value);
+						itemPrice.ChapterupGem = int.Parse(attsInfo[attName].Value);
 					attName = "ChapterUpCash";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.p_iChapterUpCashRate = int.Parse(attsInfo[attName].Value);
+						itemPrice.ChapterupGold = int.Parse(attsInfo[attName].Value);
 					attName = "ChapterUp";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.p_iChapterUpRate = int.Parse(attsInfo[attName].Value);
+						itemPrice.Chapterup = int.Parse(attsInfo[attName].Value);
 					attName = "LevelUp";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.p_iLevelUpRate = int.Parse(attsInfo[attName].Value);
+						itemPrice.Rarelevelup = int.Parse(attsInfo[attName].Value);
 					attName = "Level";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.iLevel = int.Parse(attsInfo[attName].Value);
+						itemPrice.Progress = int.Parse(attsInfo[attName].Value);
 					attName = "Sell";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.iSell = int.Parse(attsInfo[attName].Value);
+						itemPrice.Sell = int.Parse(attsInfo[attName].Value);
 					AddItemPrice(itemPrice);
 					break;
 				case "LotteryPrice":
@@ -612,10 +612,10 @@ public class CItemControl : CControl
 						ltr.p_iChapter = int.Parse(attsInfo[attName].Value);
 					attName = "Type";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						ltr.p_iType = int.Parse(attsInfo[attName].Value);
+						ltr.iLotteryType = int.Parse(attsInfo[attName].Value);
 					attName = "Rate";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						ltr.p_iRate = int.Parse(attsInfo[attName].Value);
+						ltr.rate = int.Parse(attsInfo[attName].Value);
 					attName = "Mean";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						ltr.p_iMean = int.Parse(attsInfo[attName].Value);
@@ -649,7 +649,7 @@ public class CItemControl : CControl
 						lopt.p_iChapter = int.Parse(attsInfo[attName].Value);
 					attName = "EquipID";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						lopt.p_iTypeID = int.Parse(attsInfo[attName].Value);
+						lopt.iLotteryType = int.Parse(attsInfo[attName].Value);
 					attName = "Rate";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						lopt.p_iRate = int.Parse(attsInfo[attName].Value);
@@ -664,7 +664,7 @@ public class CItemControl : CControl
 						lopt.p_iMax = int.Parse(attsInfo[attName].Value);
 					attName = "OptionID";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						lopt.p_iOptionID = int.Parse(attsInfo[attName].Value);
+						lopt.eItemOptionInt = int.Parse(attsInfo[attName].Value);
 					AddLotteryOption(lopt);
 					break;
 				// LotteryNormal rates are collected unsorted here and sorted once after the whole
@@ -679,11 +679,11 @@ public class CItemControl : CControl
 				// shop lists stay empty. An item id that is missing or 0 is silently skipped.
 				case "Eventshop":
 					CEventShop eShop = new CEventShop();
-					eShop.listShopItem = new List<CItemInfo>();
+					eShop.lstItem = new List<CItemInfo>();
 					int iEventItemID = 0;
 					attName = "EventID";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						eShop.iEventID = int.Parse(attsInfo[attName].Value);
+						eShop.bIndex = int.Parse(attsInfo[attName].Value);
 
 					attName = "ShopTime";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -696,7 +696,7 @@ public class CItemControl : CControl
 						iEventItemID = 0;
 
 					if (upMeritList.ContainsKey(iEventItemID))
-						eShop.listShopItem.Add(upMeritList[iEventItemID]);
+						eShop.lstItem.Add(upMeritList[iEventItemID]);
 
 					attName = "ShopItem2";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -705,7 +705,7 @@ public class CItemControl : CControl
 						iEventItemID = 0;
 
 					if (upMeritList.ContainsKey(iEventItemID))
-						eShop.listShopItem.Add(upMeritList[iEventItemID]);
+						eShop.lstItem.Add(upMeritList[iEventItemID]);
 
 					attName = "ShopItem3";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -714,7 +714,7 @@ public class CItemControl : CControl
 						iEventItemID = 0;
 
 					if (upMeritList.ContainsKey(iEventItemID))
-						eShop.listShopItem.Add(upMeritList[iEventItemID]);
+						eShop.lstItem.Add(upMeritList[iEventItemID]);
 
 					AddEventShop(eShop);
 
@@ -743,11 +743,11 @@ public class CItemControl : CControl
 					// price and option, so the shared entry stays unchanged. A repeated
 					// EventItemID throws at Add.
 					CItemInfo upMeritItem = itemInfo.Copy();
-					upMeritItem.eShopType = CItemInfo.e_ShopType.odin;
+					upMeritItem.shopType = CItemInfo.e_ShopType.odin;
 
 					attName = "Grade";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						upMeritItem.iGrade = int.Parse(attsInfo[attName].Value);
+						upMeritItem.idxRarity = int.Parse(attsInfo[attName].Value);
 
 					attName = "Chapter";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -755,7 +755,7 @@ public class CItemControl : CControl
 
 					attName = "Price";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						upMeritItem.iPrice = int.Parse(attsInfo[attName].Value);
+						upMeritItem.buyCost = int.Parse(attsInfo[attName].Value);
 
 					attName = "OptionID";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -821,13 +821,13 @@ public class CItemControl : CControl
 				for (int i = 0; i < CLotteryItem.LOTTERY_TYPE_MAX; i++)
 					loa[i] = new CLotteryOption[CLotteryItem.LOTTERY_NUM_MAX];
 
-				loa[lo.p_iTypeID][lo.p_iOptionID] = lo;
+				loa[lo.iLotteryType][lo.eItemOptionInt] = lo;
 
 				_tdLotteryOption.Add(lo.p_iChapter, loa);
 			}
 			else
 			{
-				_tdLotteryOption[lo.p_iChapter][lo.p_iTypeID][lo.p_iOptionID] = lo;
+				_tdLotteryOption[lo.p_iChapter][lo.iLotteryType][lo.eItemOptionInt] = lo;
 			}
 		}
 	}
@@ -837,9 +837,9 @@ public class CItemControl : CControl
 		lock (_tdEventShop)
 		{ 
 			// When an event id repeats, the first shop row wins and later rows are dropped.
-			if (!_tdEventShop.ContainsKey(eShop.iEventID))
+			if (!_tdEventShop.ContainsKey(eShop.bIndex))
 			{
-				_tdEventShop.Add(eShop.iEventID, eShop);
+				_tdEventShop.Add(eShop.bIndex, eShop);
 			}
 		}
 	}
@@ -860,7 +860,7 @@ public class CItemControl : CControl
 		lock (_tdEventShop)
 		{ 
 			if (_tdEventShop.ContainsKey(_iEventID))
-				return _tdEventShop[_iEventID].listShopItem;
+				return _tdEventShop[_iEventID].lstItem;
 		}
 
 		return null;
@@ -896,7 +896,7 @@ public class CItemControl : CControl
 			break;
 		}
 
-		CItemInfo item = list[CDefine.random.Next(list.Count)];
+		CItemInfo item = list[CDefine.RANDOM.Next(list.Count)];
 		int subIndex = 0;
 	
 		switch (ePart)
@@ -904,15 +904,15 @@ public class CItemControl : CControl
 		case CItemInfo.e_Part.necklace:
 		case CItemInfo.e_Part.ring:
 		case CItemInfo.e_Part.earring:
-			subIndex = item.iIndex;
+			subIndex = item.tableIndex;
 			break;
 		}
 
 		long iGUID = 0;
-		int iCode = item.iIndex;
+		int iCode = item.tableIndex;
 		int magicCount;
 		// During a replay the magic count is fixed at 1, so no random draw is used for it.
-		if ( CSingleton<CClient>.Instance._tRoomConfigure.isReplay )
+		if ( CSingleton<CClient>.Instance.GameMode.isReplay )
 			magicCount = 1;
 		else
 			magicCount = PickLotteryNormal(1, iCoLv, 12, 1.0f);
@@ -934,7 +934,7 @@ public class CItemControl : CControl
 		// This requires at least one LotteryNormal row with a positive last rate, or the indexing
 		// or Next call throws.
 		int maxv = g_pLotteryNormalProb[g_pLotteryNormalProb.Length - 1];
-		int vrand = CDefine.random.Next(maxv);
+		int vrand = CDefine.RANDOM.Next(maxv);
 		for (int i = 0; i < g_pLotteryNormalProb.Length; i++)
 		{
 			if (vrand < g_pLotteryNormalProb[i])
@@ -973,12 +973,12 @@ public class CItemControl : CControl
 				CLotteryTypeRate[] ltra = new CLotteryTypeRate[CLotteryItem.LOTTERY_TYPE_MAX];
 				// Only the slot for this type is set, and other types stay null until their rows
 				// arrive.
-				ltra[ltr.p_iType] = ltr;
+				ltra[ltr.iLotteryType] = ltr;
 				_tdLotteryTypeRate.Add(ltr.p_iChapter, ltra);
 			}
 			else
 			{
-				_tdLotteryTypeRate[ltr.p_iChapter][ltr.p_iType] = ltr;
+				_tdLotteryTypeRate[ltr.p_iChapter][ltr.iLotteryType] = ltr;
 			}
 		}
 	}
@@ -1019,7 +1019,7 @@ public class CItemControl : CControl
 	{
 		lock( _tdItemPrice )
 		{
-			_tdItemPrice.Add( ip.iLevel, ip );
+			_tdItemPrice.Add( ip.Progress, ip );
 		}
 	}
 
@@ -1045,16 +1045,16 @@ public class CItemControl : CControl
 	/// </summary>
 	int AddItemInfo( CItemInfo ii )
 	{
-		if( !_tdItemInfo.ContainsKey( ii.iIndex ) )
+		if( !_tdItemInfo.ContainsKey( ii.tableIndex ) )
 		{
-			_tdItemInfo.Add( ii.iIndex, ii );
+			_tdItemInfo.Add( ii.tableIndex, ii );
 
-			if( !_ddItemList[ii.ePart].ContainsKey( ii.iIndex ) )
+			if( !_ddItemList[ii.partType].ContainsKey( ii.tableIndex ) )
 			{
-				_ddItemList[ii.ePart].Add( ii.iIndex, ii );
+				_ddItemList[ii.partType].Add( ii.tableIndex, ii );
 			}
 
-			return ii.iIndex;
+			return ii.tableIndex;
 		}
 		else
 		{
@@ -1080,7 +1080,7 @@ public class CItemControl : CControl
 		{
 			// On a cache hit, the cached entry is returned even after _tdItemInfo has been changed
 			// through p_tdItemInfo.
-			if (_sItemInfo != null && _sItemInfo.iIndex == iIndex)
+			if (_sItemInfo != null && _sItemInfo.tableIndex == iIndex)
 				return true;
 
 			_sItemInfo = null;
@@ -1110,15 +1110,15 @@ public class CItemControl : CControl
 		item.Clear();
 		// The item is cleared before a new GUID is issued, so a reused CItem keeps nothing from
 		// its earlier contents.
-		CDefine.CreateGUID(ref item._tID, ucCenter);
+		CDefine.CreateGUID(ref item.ID, ucCenter);
 
-		item.pInfo = ii;
+		item.Info = ii;
 
-		item.iChapter = ii.iChapter;
+		item.ENHANCE = ii.iChapter;
 		// A new item starts with the table grade as its magic count.
-		item.iMagicCount = ii.iGrade;
-		item.iLevel = ii.iLevel;
-		item.iCount = 1;
+		item.ENHANCE_PLUS = ii.idxRarity;
+		item.LEVEL = ii.minLevel;
+		item.Count = 1;
 		item.bDie = false;
 
 
@@ -1126,17 +1126,17 @@ public class CItemControl : CControl
 
 	public void FillLastEndTime(CItem item, CItem clone)
 	{
-		if (item.pInfo.ePeriod != CItemInfo.E_PERIOD_TYPE.PERIOD_TYPE_TIME)
+		if (item.Info.periodType != CItemInfo.E_PERIOD_TYPE.PERIOD_TYPE_TIME)
 			return;
 
 		// With no clone the period counts from now, and otherwise it extends the clone's end time.
-		// For example, a clone ending on day 10 with iEndPeriod 7 gives day 17.
+		// For example, a clone ending on day 10 with daysToExpire 7 gives day 17.
 		if (clone == null)
-			item.endTime = System.DateTime.Now;
+			item.END_DATE = System.DateTime.Now;
 		else
-			item.endTime = clone.endTime;
+			item.END_DATE = clone.END_DATE;
 
-		item.endTime = item.endTime.AddDays(item.iEndPeriod);
+		item.END_DATE = item.END_DATE.AddDays(item.Info.daysToExpire);
 	}
 
 	public int CalcItemPower(CItemInfo ii, int iMagicCount = -1, int iChapter = -1, int iLevel = -1)
@@ -1149,17 +1149,17 @@ public class CItemControl : CControl
 			iChapter = ii.iChapter;	    
 
 		if (iMagicCount < 0)        
-			iMagicCount = ii.iGrade;	   
+			iMagicCount = ii.idxRarity;	   
 
 		if (iLevel < 0)		
-			iLevel = ii.iLevel;
+			iLevel = ii.minLevel;
 
 		// A chapter or magic count of 0 or less, or a negative level, always gives power 0. Parts
 		// other than weapon, armour and runes also give 0.
 		if (iChapter <= 0 || iMagicCount <= 0 || iLevel < 0)        
 			return 0;   
 
-		switch (ii.ePart)	    
+		switch (ii.partType)	    
 		{		    
 		case CItemInfo.e_Part.armor:			
 			return pUC.GetItemShield(iMagicCount, iChapter, iLevel);	    
@@ -1180,18 +1180,18 @@ public class CItemControl : CControl
 			return 0;	  
 		
 		if (iChapter < 0)		
-			iChapter = item.iChapter;	    
+			iChapter = item.ENHANCE;	    
 
 		if (iMagicCount < 0)        
-			iMagicCount = item.iMagicCount;	   
+			iMagicCount = item.ENHANCE_PLUS;	   
 
 		if (iLevel < 0)		
-			iLevel = item.iLevel;	    
+			iLevel = item.LEVEL;	    
 
 		if (iChapter <= 0 || iMagicCount <= 0 || iLevel < 0)        
 			return 0;	   
 
-		return CalcItemPower(item.pInfo, iMagicCount, iChapter, iLevel);	
+		return CalcItemPower(item.Info, iMagicCount, iChapter, iLevel);	
 	}
 
 	public bool CalcItemLevelup(CItem item, int iChapterMax, ref int iMagicCount, ref int iChapter, ref int iLevel, ref int iPower, ref int iPrice)
@@ -1201,15 +1201,15 @@ public class CItemControl : CControl
 
 		// The price row is keyed by the level that CUnitControl derives from magic count, chapter
 		// and level.
-		CItemPrice price = GetItemPrice(item.iMagicCount, item.iChapter, item.iLevel);
+		CItemPrice price = GetItemPrice(item.ENHANCE_PLUS, item.ENHANCE, item.LEVEL);
 		int iPowNow = CalcItemPower(item);
 
 		if (price == null)
 			return false;
 		
-		iChapter = item.iChapter;
-		iMagicCount = item.iMagicCount;
-		iLevel = item.iLevel;
+		iChapter = item.ENHANCE;
+		iMagicCount = item.ENHANCE_PLUS;
+		iLevel = item.LEVEL;
 		
 		iPower = iPowNow;		
 		iPrice = 0;				
@@ -1218,7 +1218,7 @@ public class CItemControl : CControl
 		// Power that never catches up would loop forever.
 		if (iChapter < iChapterMax)
 		{		    
-			iPrice = price.GetChapterup(item.iOption);		   
+			iPrice = price.GetChapterup(item.Part);		   
 			iChapter++;			
 			iMagicCount = 1;			
 			iLevel = 0;			
@@ -1229,9 +1229,9 @@ public class CItemControl : CControl
 			    iPower = CalcItemPower(item, iMagicCount, iChapter, iLevel);		   
 			}
 		}		
-		else if (iLevel < item.pInfo.iMaxLevel)		
+		else if (iLevel < item.Info.iMaxLevel)		
 		{		    
-			iPrice = price.GetLevelup(item.iOption);		    
+			iPrice = price.GetLevelup(item.Part);		    
 			iLevel++;		    
 			iPower = CalcItemPower(item, iMagicCount, iChapter, iLevel);		
 		}		

@@ -179,6 +179,12 @@ public class CItemInfo
 		return result;
 	}
 
+	public int iChapter;			// 챕터 (Chapter column)
+	public int iEquipOptionID;		// 장비 옵션 (OptionType column)
+	public int iEquipOptionValue;	// 장비 옵션 값 (OptionValue column)
+	public int iGold;				// 소모품 골드 가격
+	public int iCash;				// 소모품 캐시 가격
+	public int iGainGift;			// 소모품 선물 포인트
 }
 
 /// <summary>
@@ -192,6 +198,8 @@ public class CItemInfoWeapon : CItemInfo
 	/// A range of 0 keeps the weapon out of AI attack targeting.
 	/// </summary>
 	public float range;	// 0 이면 ai 공격 대상에서 제외 (일반 공격이 가능한 무기는 항시 지정)
+
+	public float fAimSpeed;	// 조준 속도 (조준속도s column)
 }
 
 /// <summary>
@@ -216,4 +224,8 @@ public class CItemInfoPet : CItemInfo
 	public string skillTableName;
 	public float range;	// 0 이면 ai 공격 대상에서 제외 (일반 공격이 가능한 무기는 항시 지정)
 	public int defPreset;
+
+	public float fModelScale;		// 모델Size column
+	public int iAnimationNumber;	// 애니No column
+	public string sTextureNumber;	// 텍스쳐No column
 }

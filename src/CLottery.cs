@@ -25,6 +25,15 @@ public class CLotteryOption
 		get { return (int)itemOption; }
 		set { itemOption = (eItemOption)value; }
 	}
+
+	public int p_iChapter;		// Chapter: table key
+	public int p_iPickMean;
+	public int p_iPickMin;
+	public int p_iPickMax;
+	public int p_iRate;
+	public int p_iMean;
+	public int p_iMin;
+	public int p_iMax;
 };
 
 /// <summary>
@@ -55,6 +64,16 @@ public class CLotteryTypeRate
 		get { return m_idxRateGroup; }
 		set { m_idxRateGroup = value; }
 	}
+
+	public int p_iChapter;		// Chapter: table key
+	public float p_fRangeLv;	// RangeLevel
+	public int p_iPickMean;
+	public int p_iPickMin;
+	public int p_iPickMax;
+	public int p_iMean;
+	public int p_iMin;
+	public int p_iMax;
+	public int p_iPriceCash;
 };
 
 /// <summary>
@@ -156,6 +175,10 @@ public class CLotteryItem
 	{
 		get { return 8; }
 	}
+
+	// Sizes of the lottery option table: one row per content type, one slot per item option.
+	public const int LOTTERY_TYPE_MAX = (int)eContentType.pet + 1;
+	public const int LOTTERY_NUM_MAX = (int)eItemOption.skill_damage_up + 1;
 }
 
 /// <summary>
@@ -170,6 +193,14 @@ public class CLotteryPrice
 	public int		ChapterupGold;
 	public int		ChapterupGem;
 	public int		Chapterup;
+
+	public int		iChapter;		// Chapter: table key
+	public int		p_iCountGP;		// PickGoldCount
+	public int		p_iGoldIP;		// PickGoldInc
+	public int		p_iGoldP;		// PickGold
+	public int		p_iCashR;		// ResetCash
+	public int		p_iGoldR;		// ResetGold
+	public int		p_iTimeR;		// ResetTime
 }
 
 /// <summary>
@@ -178,7 +209,7 @@ public class CLotteryPrice
 public class CItemPrice
 {
 	public int		Progress;          // 강화
-	public int		Extra1;
+	public int		p_iCRarityRate;
 	public int		LevelupGold;        // 레벨업
 	public int		LevelupGem;      // 레벨업 소모 gem
 	public int		ChapterupGem;    // 챕터업 소모 gem
@@ -186,7 +217,7 @@ public class CItemPrice
 	public int		Chapterup;
 	public int		Rarelevelup;      // 레어레벨업
 	public int		Sell;           // 판매
-	public int		Extra2;
+	public int		p_iGRarityRate;
 
 	// 랜덤 박스 구매 가격
 	public static float m_fWeaponBoxPriceMultiplier = 1.2f;

@@ -827,11 +827,11 @@ public partial class CUI : MonoBehaviour
         {
             if (_item.IsMaxLevel())
             {
-                EditUILabelText("txt_level" + uiName, "Lv." + _item.iLevel + "(Max)");
+                EditUILabelText("txt_level" + uiName, "Lv." + _item.LEVEL + "(Max)");
             }
             else
             {
-                EditUILabelText("txt_level" + uiName, "Lv." + _item.iLevel.ToString());
+                EditUILabelText("txt_level" + uiName, "Lv." + _item.LEVEL.ToString());
             }
             ActiveUI("txt_level" + uiName, true, true);
         }
@@ -914,7 +914,7 @@ public partial class CUI : MonoBehaviour
                 return;
             }
 
-            refrenceItem = new CItem(0, itemInfo.iGroup, itemInfo.iLevel, itemInfo.iGrade, itemInfo.iIndex, false, 0, 1);
+            refrenceItem = new CItem(0, itemInfo.iGroup, itemInfo.minLevel, itemInfo.idxRarity, itemInfo.tableIndex, false, 0, 1);
         }
 
         // A fixed suffix instead of the stack count, so only one detail popup exists; any earlier

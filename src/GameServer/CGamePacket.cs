@@ -1359,7 +1359,7 @@ namespace GameServer
                 kill.array = kill_list.ToArray();
                 
                 // upPrice is filled from the skill code.
-                upPrice.n = item.Skill.CODE;
+                upPrice.n = item.Skill._S_iIndex;
                 isInven.b = item.SEALED;
                 where.n = item.INVEN_TYPE;
                 kindCount.n = item.Count;
