@@ -340,6 +340,8 @@ public class CItem
         }
         return 0;
     }
+
+    public bool bDie;
 }
 public class CMessageProcess
 {

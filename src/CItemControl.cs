@@ -1229,7 +1229,7 @@ public class CItemControl : CControl
 			    iPower = CalcItemPower(item, iMagicCount, iChapter, iLevel);		   
 			}
 		}		
-		else if (iLevel < item.Info.iMaxLevel)		
+		else if (iLevel < item.Info.maxLevel)		
 		{		    
 			iPrice = price.GetLevelup(item.Part);		    
 			iLevel++;		    

@@ -169,10 +169,10 @@ public class CMapActWaveInvoke : CMapAction
 					}
 					else if(waveInfo.mRandomPlace == stWaveInfo.e_RandomPlace.random)
 					{
-						nCardKey = waveInfo.mlstSummonKey[CDefine.dsr.Next(0, waveInfo.mlstSummonKey.Count)];
+						nCardKey = waveInfo.mlstSummonKey[CDefine.RANDOM.Next(0, waveInfo.mlstSummonKey.Count)];
 						// The range shrinks by i because each earlier summon in this wave has
 						// already used one regen point.
-						nRegenKey = CDefine.dsr.Next(0, waveInfo.mlstRegen.Count - i);
+						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.mlstRegen.Count - i);
 					}
 					else if(waveInfo.mRandomPlace == stWaveInfo.e_RandomPlace.random_place)
 					{
@@ -184,7 +184,7 @@ public class CMapActWaveInvoke : CMapAction
 						{
 							nCardKey = waveInfo.mlstSummonKey[i];
 						}
-						nRegenKey = CDefine.dsr.Next(0, waveInfo.mlstRegen.Count - i);
+						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.mlstRegen.Count - i);
 					}
 
 					stCardInfo sCardInfo = cardControl.GetCardInfo(nCardKey);

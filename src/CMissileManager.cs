@@ -782,7 +782,7 @@ public class CMissileManager : CManager
         }
         else
         {
-            random = CDefine.dsr;
+            random = CDefine.RANDOM;
         }
 
         CMissile cMissile = null;

@@ -281,11 +281,11 @@ public class CShopControl : CControl
                             { continue; }
 
                             stGachaElement stGacha = new stGachaElement();
-                            stGacha.m_dicElementByReward = new Dictionary<string, float>();
+                            stGacha.tagList = new Dictionary<string, float>();
 
                             strKeyValue = "던전레벨";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_fLevel = float.Parse(attrItem[strKeyValue].Value); }
+                            { stGacha.probability = float.Parse(attrItem[strKeyValue].Value); }
 
                             // Every remaining attribute on the row becomes a reward name with its
                             // weight. This means that adding a new column to this section changes
@@ -309,7 +309,7 @@ public class CShopControl : CControl
                                 if (attrItem[k].Name[0] == 'F')
                                 { continue; }
 
-                                stGacha.m_dicElementByReward.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
+                                stGacha.tagList.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
                             }
 
                             mc_liAddReward.Add(stGacha);
@@ -335,11 +335,11 @@ public class CShopControl : CControl
                             { continue; }
 
                             stGachaElement stGacha = new stGachaElement();
-                            stGacha.m_dicElementByReward = new Dictionary<string, float>();
+                            stGacha.tagList = new Dictionary<string, float>();
 
                             strKeyValue = "레벨구간";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_fLevel = float.Parse(attrItem[strKeyValue].Value); }
+                            { stGacha.probability = float.Parse(attrItem[strKeyValue].Value); }
 
                             for (int k = 0; k < attrItem.Count; k++)
                             {
@@ -355,7 +355,7 @@ public class CShopControl : CControl
                                 if (attrItem[k].Name[0] == 'F')
                                 { continue; }
 
-                                stGacha.m_dicElementByReward.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
+                                stGacha.tagList.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
                             }
 
                             mc_liGoldGachaReward.Add(stGacha);
@@ -381,11 +381,11 @@ public class CShopControl : CControl
                             { continue; }
 
                             stGachaElement stGacha = new stGachaElement();
-                            stGacha.m_dicElementByReward = new Dictionary<string, float>();
+                            stGacha.tagList = new Dictionary<string, float>();
 
                             strKeyValue = "캐시소모카운트";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_fLevel = float.Parse(attrItem[strKeyValue].Value); }
+                            { stGacha.probability = float.Parse(attrItem[strKeyValue].Value); }
 
                             for (int k = 0; k < attrItem.Count; k++)
                             {
@@ -401,7 +401,7 @@ public class CShopControl : CControl
                                 if (attrItem[k].Name[0] == 'F')
                                 { continue; }
 
-                                stGacha.m_dicElementByReward.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
+                                stGacha.tagList.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
                             }
 
                             mc_liCashGachaReward.Add(stGacha);
@@ -425,11 +425,11 @@ public class CShopControl : CControl
                             { continue; }
 
                             stGachaElement stGacha = new stGachaElement();
-                            stGacha.m_dicElementByReward = new Dictionary<string, float>();
+                            stGacha.tagList = new Dictionary<string, float>();
 
                             strKeyValue = "레벨구간";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_fLevel = float.Parse(attrItem[strKeyValue].Value); }
+                            { stGacha.probability = float.Parse(attrItem[strKeyValue].Value); }
 
                             for (int k = 0; k < attrItem.Count; k++)
                             {
@@ -445,7 +445,7 @@ public class CShopControl : CControl
                                 if (attrItem[k].Name[0] == 'F')
                                 { continue; }
 
-                                stGacha.m_dicElementByReward.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
+                                stGacha.tagList.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
                             }
 
                             mc_liPresentPointGachaReward.Add(stGacha);
@@ -471,47 +471,47 @@ public class CShopControl : CControl
                             { continue; }
 
                             stGachaElement stGacha = new stGachaElement();
-                            stGacha.m_dicElementByReward = new Dictionary<string, float>();
+                            stGacha.tagList = new Dictionary<string, float>();
 
-                            // The slot count is stored in the level field even though the lookup
+                            // The slot count is stored in the probability field even though the lookup
                             // indexes by position.
                             strKeyValue = "슬롯개수";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_fLevel = float.Parse(attrItem[strKeyValue].Value); }
+                            { stGacha.probability = float.Parse(attrItem[strKeyValue].Value); }
 
                             // Only the option columns 0 through 7 are read, each one only when
                             // present.
                             strKeyValue = "옵션0";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션1";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션2";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션3";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션4";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션5";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션6";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션7";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             mc_liRuneOption.Add(stGacha);
                         }
@@ -534,39 +534,39 @@ public class CShopControl : CControl
                             { continue; }
 
                             stGachaElement stGacha = new stGachaElement();
-                            stGacha.m_dicElementByReward = new Dictionary<string, float>();
+                            stGacha.tagList = new Dictionary<string, float>();
 
                             strKeyValue = "옵션0";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션1";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션2";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션3";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션4";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션5";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션6";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             strKeyValue = "옵션7";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_dicElementByReward.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
+                            { stGacha.tagList.Add(strKeyValue, float.Parse(attrItem[strKeyValue].Value)); }
 
                             mc_liRuneSkill.Add(stGacha);
                         }
@@ -589,13 +589,13 @@ public class CShopControl : CControl
                             { continue; }
 
                             stGachaElement stGacha = new stGachaElement();
-                            stGacha.m_dicElementByReward = new Dictionary<string, float>();
+                            stGacha.tagList = new Dictionary<string, float>();
 
-                            // The upgrade chance is kept as a float in the level field, and the
+                            // The upgrade chance is kept as a float in the probability field, and the
                             // gold cost goes in m_iCost.
                             strKeyValue = "등업시도율";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_fLevel = float.Parse(attrItem[strKeyValue].Value); }
+                            { stGacha.probability = float.Parse(attrItem[strKeyValue].Value); }
 
                             strKeyValue = "룬합성비용골드";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
@@ -764,11 +764,11 @@ public class CShopControl : CControl
                             { continue; }
 
                             stGachaElement stGacha = new stGachaElement();
-                            stGacha.m_dicElementByReward = new Dictionary<string, float>();
+                            stGacha.tagList = new Dictionary<string, float>();
 
                             strKeyValue = "레벨구간";
                             if (attrItem[strKeyValue] != null && attrItem[strKeyValue].Value != string.Empty)
-                            { stGacha.m_fLevel = float.Parse(attrItem[strKeyValue].Value); }
+                            { stGacha.probability = float.Parse(attrItem[strKeyValue].Value); }
 
                             for (int k = 0; k < attrItem.Count; k++)
                             {
@@ -784,7 +784,7 @@ public class CShopControl : CControl
                                 if (attrItem[k].Name[0] == 'F')
                                 { continue; }
 
-                                stGacha.m_dicElementByReward.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
+                                stGacha.tagList.Add(attrItem[k].Name, float.Parse(attrItem[k].Value));
                             }
 
                             mc_liBaseReward.Add(stGacha);
@@ -886,7 +886,7 @@ public class CShopControl : CControl
             // Rows are checked in file order and the first row whose threshold is above the point
             // value is returned. Rows must therefore be sorted by rising threshold. Example:
             // thresholds 10, 20, 30 with input 15 return the second row.
-            if (byUsePoint < stGacha.m_fLevel)
+            if (byUsePoint < stGacha.probability)
             { return stGacha; }
         }
         // Inputs at or above every threshold fall back to the last row. This throws when the list
@@ -901,7 +901,7 @@ public class CShopControl : CControl
         for (int i = 0; i < mc_liBaseReward.Count; i++)
         {
             stGacha = mc_liBaseReward[i];
-            if (byUsePoint < stGacha.m_fLevel)
+            if (byUsePoint < stGacha.probability)
             { return stGacha; }
         }
         // This has the same fallback as the extra reward lookup: the last row, or an exception
@@ -916,7 +916,7 @@ public class CShopControl : CControl
         for (int i = 0; i < mc_liGoldGachaReward.Count; i++)
         {
             stGacha = mc_liGoldGachaReward[i];
-            if (iLevel < stGacha.m_fLevel)
+            if (iLevel < stGacha.probability)
             { return stGacha; }
         }
         // Levels at or above every threshold use the last row. This throws when the table section
@@ -931,7 +931,7 @@ public class CShopControl : CControl
         for (int i = 0; i < mc_liCashGachaReward.Count; i++)
         {
             stGacha = mc_liCashGachaReward[i];
-            if (iCashCount < stGacha.m_fLevel)
+            if (iCashCount < stGacha.probability)
             { return stGacha; }
         }
         // Counts at or above every threshold use the last row.
@@ -945,7 +945,7 @@ public class CShopControl : CControl
         for (int i = 0; i < mc_liPresentPointGachaReward.Count; i++)
         {
             stGacha = mc_liPresentPointGachaReward[i];
-            if (iLevel < stGacha.m_fLevel)
+            if (iLevel < stGacha.probability)
             { return stGacha; }
         }
         // Levels at or above every threshold use the last row.
@@ -982,7 +982,7 @@ public class CShopControl : CControl
     {
         // Unknown item groups give a chance of 0.
         if (mc_dicCraftProbability.ContainsKey(strItemGroup))
-        { return mc_dicCraftProbability[strItemGroup].m_fValue; }
+        { return mc_dicCraftProbability[strItemGroup].grade3IncProbability; }
         return 0.0f;
     }
 
@@ -1000,7 +1000,7 @@ public class CShopControl : CControl
             // Entries are walked in file order and their percents summed; the first entry whose
             // running total reaches the roll wins. Example: percents 30, 50, 20 give totals 30,
             // 80, 100, so a roll of 31..80 returns the second entry.
-            int iPercent = CDefine.dsr.Next(1, 101);
+            int iPercent = CDefine.RANDOM.Next(1, 101);
             int iPercentCount = 0;
 
             for(int i = 0; i < stData.m_lslistData.Count; i++)

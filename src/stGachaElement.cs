@@ -80,4 +80,6 @@ public struct stGachaElement
 		
 		return CItemInfo.e_Part.weapon;
 	}
+
+	public int m_iCost;	// rune craft gold cost (룬합성비용골드)
 }
