@@ -34,10 +34,10 @@ public class CSoundControl : CControl
 
     private string lastsaveBGM = string.Empty;
     private string lastsaveFan = string.Empty;
-    private string LobbyBGM = CDefine.LobbyBGM[CDefine.LobbyBGM.Length - 1];
-    private string mainBGM = CDefine.MonstarBGM[CDefine.MonstarBGM.Length - 1];
+    private string LobbyBGM = CDefine.STR_BGM_TITLE[CDefine.STR_BGM_TITLE.Length - 1];
+    private string mainBGM = CDefine.STR_BGM_MAIN[CDefine.STR_BGM_MAIN.Length - 1];
     private string gamePlayBgm = string.Empty;
-    private string ResultBGM = CDefine.ResultBGM[CDefine.ResultBGM.Length - 1];
+    private string ResultBGM = CDefine.STR_BGM_RESULT[CDefine.STR_BGM_RESULT.Length - 1];
 
     Dictionary<int, stSoundTable> sound_table = new Dictionary<int, stSoundTable>();
 
@@ -535,27 +535,27 @@ public class CSoundControl : CControl
             return;
 
         // [COMMENT] 배경음악 업데이트
-        if ( null != pUILeadManager
+        if ( null != Application.loadedLevelName
             && ((CClient)CSingleton<CClient>.Instance).IsLoadDefaultSettingComplete() )
         {
-            if ( CDefine.HUD == pUILeadManager.CurUI || CDefine.UI_MAIN_LOBBY == pUILeadManager.CurUI )
+            if ( CDefine.SCENE_NAME_PATCH == Application.loadedLevelName || CDefine.SCENE_NAME_TITLE == Application.loadedLevelName )
             {
-                // On the HUD, title music starts only once NetReady is past 1; in the main lobby
-                // it starts right away.
-                if ( ( CDefine.HUD == pUILeadManager.CurUI && 1 < (int)CSingleton<CState>.Instance.NetReady )
-                    || CDefine.UI_MAIN_LOBBY == pUILeadManager.CurUI )
+                // In the patch scene, title music starts only once the patch state is past the
+                // company logo; in the title scene it starts right away.
+                if ( ( CDefine.SCENE_NAME_PATCH == Application.loadedLevelName && 1 < (int)CSingleton<CState>.Instance.curPatchState )
+                    || CDefine.SCENE_NAME_TITLE == Application.loadedLevelName )
                 {
                     UpdateTitleBGM();
                 }
             }
-            else if ( CDefine.UI_INGAME == pUILeadManager.CurUI
+            else if ( CDefine.SCENE_NAME_INGAME == Application.loadedLevelName
                 && null != CSingletonMono<CGamePlay>.Instance
-                && CSingletonMono<CGamePlay>.Instance.ReadyTime <= 0.0f )
+                && CSingletonMono<CGamePlay>.Instance.WaitingTime <= 0.0f )
             {
                 UpdateGamePlayBGM();
             }
-            else if ( CDefine.RESULT == pUILeadManager.CurUI
-                || CDefine.FRIEND_WAR_RESULT == pUILeadManager.CurUI )
+            else if ( CDefine.SCENE_NAME_RESULT == Application.loadedLevelName
+                || CDefine.SCENE_NAME_LOTTERY == Application.loadedLevelName )
             {
                 UpdateResultBGM();
             }
@@ -682,7 +682,7 @@ public class CSoundControl : CControl
             return false;
 
         COptionControl control_option = (COptionControl)( (CClient)CSingleton<CClient>.Instance ).Control( EControlID.CI_OPTION_CONTROL );
-        if ( COptionControl.E_SOUND.SOUND_OFF == control_option.Sound )
+        if ( COptionControl.E_SOUND.SOUND_OFF == control_option.ESound )
         {
             // With music switched off, any name containing "bgm" in one of these letter cases is
             // refused, so BGM calls do nothing instead of starting a muted source. The list does
@@ -697,7 +697,7 @@ public class CSoundControl : CControl
                 return false;
         }
 
-        if ( COptionControl.E_FX.FX_OFF == control_option.FX )
+        if ( COptionControl.E_FX.FX_OFF == control_option.EFx )
         {
             // With effects switched off, names containing "fx" in any of the four casings are
             // refused the same way.
@@ -1189,18 +1189,18 @@ public class CSoundControl : CControl
     {
         if ( !IsPlaying( mainBGM ) )
         {
-            for ( int i = 0; i < CDefine.MonstarBGM.Length; i++ )
+            for ( int i = 0; i < CDefine.STR_BGM_MAIN.Length; i++ )
             {
                 // If mainBGM is not in the list, nothing is played.
-                if ( CDefine.MonstarBGM[i] == mainBGM )
+                if ( CDefine.STR_BGM_MAIN[i] == mainBGM )
                 {
-                    if ( CDefine.MonstarBGM.Length - 1 == i )
+                    if ( CDefine.STR_BGM_MAIN.Length - 1 == i )
                     {
-                        mainBGM = CDefine.MonstarBGM[0];
+                        mainBGM = CDefine.STR_BGM_MAIN[0];
                     }
                     else
                     {
-                        mainBGM = CDefine.MonstarBGM[i + 1];
+                        mainBGM = CDefine.STR_BGM_MAIN[i + 1];
                     }
 
                     PlayBGM( mainBGM );
@@ -1218,17 +1218,17 @@ public class CSoundControl : CControl
     {
         if ( !IsPlaying( LobbyBGM ) )
         {
-            for ( int i = 0; i < CDefine.LobbyBGM.Length; i++ )
+            for ( int i = 0; i < CDefine.STR_BGM_TITLE.Length; i++ )
             {
-                if ( CDefine.LobbyBGM[i] == LobbyBGM )
+                if ( CDefine.STR_BGM_TITLE[i] == LobbyBGM )
                 {
-                    if ( CDefine.LobbyBGM.Length - 1 == i )
+                    if ( CDefine.STR_BGM_TITLE.Length - 1 == i )
                     {
-                        LobbyBGM = CDefine.LobbyBGM[0];
+                        LobbyBGM = CDefine.STR_BGM_TITLE[0];
                     }
                     else
                     {
-                        LobbyBGM = CDefine.LobbyBGM[i + 1];
+                        LobbyBGM = CDefine.STR_BGM_TITLE[i + 1];
                     }
 
                     PlayBGM( LobbyBGM );
@@ -1249,21 +1249,21 @@ public class CSoundControl : CControl
         {
             CMapControl pMapControl = (CMapControl)( (CClient)CSingleton<CClient>.Instance ).Control( EControlID.CI_MAP_CONTROL );
 
-            stMapInfo mapInfo = pMapControl.GetMapInfo( ( (CClient)CSingleton<CClient>.Instance ).GameRuleInfo.nMapIndex );
+            stMapInfo mapInfo = pMapControl.GetMapInfo( ( (CClient)CSingleton<CClient>.Instance ).GameMode.m_nStageID );
 
             if ( gamePlayBgm == string.Empty )
-                gamePlayBgm = mapInfo.BGMList[Random.Range( 0, mapInfo.BGMList.Count )];
-            for ( int i = 0; i < mapInfo.BGMList.Count; i++ )
+                gamePlayBgm = mapInfo.lstBgm[Random.Range( 0, mapInfo.lstBgm.Count )];
+            for ( int i = 0; i < mapInfo.lstBgm.Count; i++ )
             {
-                if ( mapInfo.BGMList[i] == gamePlayBgm )
+                if ( mapInfo.lstBgm[i] == gamePlayBgm )
                 {
-                    if ( mapInfo.BGMList.Count - 1 == i )
+                    if ( mapInfo.lstBgm.Count - 1 == i )
                     {
-                        gamePlayBgm = mapInfo.BGMList[0];
+                        gamePlayBgm = mapInfo.lstBgm[0];
                     }
                     else
                     {
-                        gamePlayBgm = mapInfo.BGMList[i + 1];
+                        gamePlayBgm = mapInfo.lstBgm[i + 1];
                     }
 
                     PlayBGM( gamePlayBgm );
@@ -1280,17 +1280,17 @@ public class CSoundControl : CControl
     {
         if ( !IsPlaying( ResultBGM ) )
         {
-            for ( int i = 0; i < CDefine.ResultBGM.Length; i++ )
+            for ( int i = 0; i < CDefine.STR_BGM_RESULT.Length; i++ )
             {
-                if ( CDefine.ResultBGM[i] == ResultBGM )
+                if ( CDefine.STR_BGM_RESULT[i] == ResultBGM )
                 {
-                    if ( CDefine.ResultBGM.Length - 1 == i )
+                    if ( CDefine.STR_BGM_RESULT.Length - 1 == i )
                     {
-                        ResultBGM = CDefine.ResultBGM[0];
+                        ResultBGM = CDefine.STR_BGM_RESULT[0];
                     }
                     else
                     {
-                        ResultBGM = CDefine.ResultBGM[i + 1];
+                        ResultBGM = CDefine.STR_BGM_RESULT[i + 1];
                     }
 
                     PlayBGM( ResultBGM );
