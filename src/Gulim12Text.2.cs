@@ -40,12 +40,12 @@ public partial class Gulim12Text : TextLabel
     /// </summary>
     public override string Text
     {
-        get { return aqd; }
+        get { return previousText; }
         set
         {
-            aqd = value;
-            ࡐ = aqd;
-            UpdateString(aqd);
+            previousText = value;
+            text = previousText;
+            UpdateString(previousText);
         }
     }
 
@@ -54,7 +54,7 @@ public partial class Gulim12Text : TextLabel
     /// </summary>
     public FontAlign Align
     {
-        set { ࡗ = value; }
+        set { fontAlign = value; }
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ public partial class Gulim12Text : TextLabel
     {
         set
         {
-            aqb = value;
+            color = value;
 
             MeshRenderer mr = GetComponent<MeshRenderer>();
 
@@ -81,13 +81,13 @@ public partial class Gulim12Text : TextLabel
     /// </summary>
     private void Awake()
     {
-        if (aqk == null)
+        if (symbolMap == null)
         {
             // Code 0 is left for Hangul. 1 is space and 2 is line break. The rest are grouped so
             // each range has its own atlas block and width table: 3–12 digits, 13–38 lower case,
             // 39–64 upper case, 65–105 symbols. Moving a character to another code moves its glyph
             // and its width.
-            aqk = new Dictionary<char, byte>(50)
+            symbolMap = new Dictionary<char, byte>(50)
             {
                 { (char)' ', 1 },
                 { (char)'\n', 2 },
@@ -197,10 +197,10 @@ public partial class Gulim12Text : TextLabel
             };
         }
 
-        if (aql == null)
+        if (initialMap == null)
         {
             // Lone initial consonants, in the same 0–18 order the syllable decomposition yields.
-            aql = new Dictionary<char, byte>()
+            initialMap = new Dictionary<char, byte>()
             {
                 { 'ㄱ', 0 }, { 'ㄲ', 1 }, { 'ㄴ', 2 }, { 'ㄷ', 3 },
                 {'ㄸ', 4 },{'ㄹ', 5 },{'ㅁ', 6 },{'ㅂ', 7 },{'ㅃ', 8 },
@@ -208,11 +208,11 @@ public partial class Gulim12Text : TextLabel
                 {'ㅊ', 14 },{'ㅋ', 15 },{'ㅌ', 16 },{'ㅍ', 17 },{'ㅎ', 18 },
             };
         }
-        if (aqm == null)
+        if (medialMap == null)
         {
             // Lone vowels, in the same 0–20 order the syllable decomposition yields for the
             // medial.
-            aqm = new Dictionary<char, byte>()
+            medialMap = new Dictionary<char, byte>()
             {
                 {'ㅏ',0 },
                 {'ㅐ',1 },
@@ -241,9 +241,9 @@ public partial class Gulim12Text : TextLabel
                 {'ㅣ',20 },
             };
         }
-        if (aqn == null)
+        if (finalMap == null)
         {
-            aqn = new Dictionary<char, byte>()
+            finalMap = new Dictionary<char, byte>()
             {
             { 'ㄱ', 1}, { 'ㄲ', 2},{'ㄳ', 3},
             {'ㄴ', 4},{'ㄵ', 5},{'ㄶ', 6},
@@ -268,13 +268,13 @@ public partial class Gulim12Text : TextLabel
     /// </summary>
     void Start()
     {
-        Text = ࡐ;
+        Text = text;
 
         MeshRenderer mr = GetComponent<MeshRenderer>();
 
         if (mr != null)
         {
-            mr.sharedMaterial.color = aqb;
+            mr.sharedMaterial.color = color;
         }
     }
 
@@ -283,9 +283,9 @@ public partial class Gulim12Text : TextLabel
     /// </summary>
     void Update()
     {
-        if (ࡐ != aqd)
+        if (text != previousText)
         {
-            Text = ࡐ;
+            Text = text;
         }
     }
 
@@ -299,11 +299,11 @@ public partial class Gulim12Text : TextLabel
     {
         Vector3 t_curr_pos = transform.position;
         // Floors the transform to whole units. Vertex y values then add their own 0.5 offset.
-        if (aqa) transform.position = new Vector3(Mathf.FloorToInt(t_curr_pos.x), Mathf.FloorToInt(t_curr_pos.y), Mathf.FloorToInt(t_curr_pos.z));
+        if (autoRefresh) transform.position = new Vector3(Mathf.FloorToInt(t_curr_pos.x), Mathf.FloorToInt(t_curr_pos.y), Mathf.FloorToInt(t_curr_pos.z));
 
         KSSM[] hangeulcodes = HangulCodeConvert(p_string);
         // Must be stored before GetWidth, which reads the converted codes from this field.
-        ࡈ = hangeulcodes;
+        kssmCodes = hangeulcodes;
 
         List<Vector3> t_vertices = new List<Vector3>();
         List<Vector2> t_UV2 = new List<Vector2>();
@@ -315,24 +315,24 @@ public partial class Gulim12Text : TextLabel
         int vertexNumber = 0;
 
         // Line index. MakeVertices reads it for each quad's vertical offset.
-        aqc = 0;
+        lineCount = 0;
 
         Vector2 vBase = Vector2.zero;
 
-        switch (ࡗ)
+        switch (fontAlign)
         {
             // Truncates toward zero: a 45-pixel first line starts at x = -23 (from -23.5).
-            case FontAlign.Center: vBase = new Vector2((int)((-charWidth[aqc] / 2f) - 1), 0); break;
+            case FontAlign.Center: vBase = new Vector2((int)((-charWidth[lineCount] / 2f) - 1), 0); break;
             case FontAlign.Left: vBase = new Vector2(0, 0); break;
-            case FontAlign.Right: vBase = new Vector2((int)(-charWidth[aqc] - 1f), 0); break;
+            case FontAlign.Right: vBase = new Vector2((int)(-charWidth[lineCount] - 1f), 0); break;
         }
 
         // The vertical offset uses the line count from GetWidth, known before any glyph is placed.
-        switch (ࣀ)
+        switch (verticalFontAlign)
         {
-            case VerticalFontAlign.Center: vBase.y = (int)(((12 + ࢲ * 0.5f) * charWidth.Count) / 2f); break;
+            case VerticalFontAlign.Center: vBase.y = (int)(((12 + lineSpacing * 0.5f) * charWidth.Count) / 2f); break;
             case VerticalFontAlign.Top: vBase.y = 0.5f; break;
-            case VerticalFontAlign.Bottom: vBase.y = (int)((13 + ࢲ) * charWidth.Count) + 0.5f; break;
+            case VerticalFontAlign.Bottom: vBase.y = (int)((13 + lineSpacing) * charWidth.Count) + 0.5f; break;
         }
 
         for (int i = 0; i < stringCount; ++i)
@@ -353,12 +353,12 @@ public partial class Gulim12Text : TextLabel
                             // initial, medial and final. Cells are 12 pixels, 21 per row, with row
                             // 0 at the top of the texture.
                             MakeVertices(t_vertices, t_UV2, t_triangles, vBase,
-                                new Vector2((ࡦ[hangeulcodes[i].cho_seong] + aqe[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) % 21 * 12 / ࡕ,
-                                1.0f - ((ࡦ[hangeulcodes[i].cho_seong] + aqe[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) / 21 + 1) * 12 / ࡁ),
-                                new Vector2(((ࡦ[hangeulcodes[i].cho_seong] + aqe[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) % 21 + 1) * 12 / ࡕ,
-                                1.0f - (ࡦ[hangeulcodes[i].cho_seong] + aqe[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) / 21 * 12 / ࡁ), ref vertexNumber);
+                                new Vector2((initialOffsets[hangeulcodes[i].cho_seong] + initialGlyphs[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) % 21 * 12 / textureWidth,
+                                1.0f - ((initialOffsets[hangeulcodes[i].cho_seong] + initialGlyphs[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) / 21 + 1) * 12 / textureHeight),
+                                new Vector2(((initialOffsets[hangeulcodes[i].cho_seong] + initialGlyphs[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) % 21 + 1) * 12 / textureWidth,
+                                1.0f - (initialOffsets[hangeulcodes[i].cho_seong] + initialGlyphs[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) / 21 * 12 / textureHeight), ref vertexNumber);
 
-                            int jungseongIndex = aqf[hangeulcodes[i].jungseong] + ࣆ[hangeulcodes[i].jungseong, hangeulcodes[i].jongseong, hangeulcodes[i].cho_seong];
+                            int jungseongIndex = medialOffsets[hangeulcodes[i].jungseong] + medialGlyphs[hangeulcodes[i].jungseong, hangeulcodes[i].jongseong, hangeulcodes[i].cho_seong];
 
                             Vector2 v1, v2;
 
@@ -371,22 +371,22 @@ public partial class Gulim12Text : TextLabel
                                 int x = jungseongIndex % 21;
                                 int y = jungseongIndex / 21;
 
-                                v1.x = ((x + 21) * 12f + 4f) / ࡕ;
-                                v1.y = 1.0f - (y + 1) * 12 / ࡁ;
+                                v1.x = ((x + 21) * 12f + 4f) / textureWidth;
+                                v1.y = 1.0f - (y + 1) * 12 / textureHeight;
 
-                                v2.x = ((x + 22) * 12f + 4f) / ࡕ;
-                                v2.y = 1.0f - (y) * 12 / ࡁ;
+                                v2.x = ((x + 22) * 12f + 4f) / textureWidth;
+                                v2.y = 1.0f - (y) * 12 / textureHeight;
                             }
                             else
                             {
                                 int x = jungseongIndex % 21;
                                 int y = jungseongIndex / 21;
 
-                                v1.x = x * 12 / ࡕ;
-                                v1.y = 1.0f - (y + 1) * 12 / ࡁ;
+                                v1.x = x * 12 / textureWidth;
+                                v1.y = 1.0f - (y + 1) * 12 / textureHeight;
 
-                                v2.x = (x + 1) * 12 / ࡕ;
-                                v2.y = 1.0f - (y) * 12 / ࡁ;
+                                v2.x = (x + 1) * 12 / textureWidth;
+                                v2.y = 1.0f - (y) * 12 / textureHeight;
                             }
 
                             MakeVertices(t_vertices, t_UV2, t_triangles, vBase, v1, v2, ref vertexNumber);
@@ -395,16 +395,16 @@ public partial class Gulim12Text : TextLabel
                         {
                             // Lone initial consonant: its base cell with no variant.
                             MakeVertices(t_vertices, t_UV2, t_triangles, vBase,
-                                new Vector2(ࡦ[hangeulcodes[i].cho_seong] % 21 * 12 / ࡕ,
-                                1.0f - (ࡦ[hangeulcodes[i].cho_seong] / 21 + 1) * 12 / ࡁ),
-                                new Vector2((ࡦ[hangeulcodes[i].cho_seong] % 21 + 1) * 12 / ࡕ,
-                            1.0f - ࡦ[hangeulcodes[i].cho_seong] / 21 * 12 / ࡁ), ref vertexNumber);
+                                new Vector2(initialOffsets[hangeulcodes[i].cho_seong] % 21 * 12 / textureWidth,
+                                1.0f - (initialOffsets[hangeulcodes[i].cho_seong] / 21 + 1) * 12 / textureHeight),
+                                new Vector2((initialOffsets[hangeulcodes[i].cho_seong] % 21 + 1) * 12 / textureWidth,
+                            1.0f - initialOffsets[hangeulcodes[i].cho_seong] / 21 * 12 / textureHeight), ref vertexNumber);
                         }
                     }
                     else
                     {
                         // Lone vowel: its base medial cell with no variant.
-                        int jungseongIndex = aqf[hangeulcodes[i].jungseong];
+                        int jungseongIndex = medialOffsets[hangeulcodes[i].jungseong];
 
                         Vector2 v1, v2;
 
@@ -415,22 +415,22 @@ public partial class Gulim12Text : TextLabel
                             int x = jungseongIndex % 21;
                             int y = jungseongIndex / 21;
 
-                            v1.x = ((x + 21) * 12f + 4f) / ࡕ;
-                            v1.y = 1.0f - (y + 1) * 12 / ࡁ;
+                            v1.x = ((x + 21) * 12f + 4f) / textureWidth;
+                            v1.y = 1.0f - (y + 1) * 12 / textureHeight;
 
-                            v2.x = ((x + 22) * 12f + 4f) / ࡕ;
-                            v2.y = 1.0f - (y) * 12 / ࡁ;
+                            v2.x = ((x + 22) * 12f + 4f) / textureWidth;
+                            v2.y = 1.0f - (y) * 12 / textureHeight;
                         }
                         else
                         {
                             int x = jungseongIndex % 21;
                             int y = jungseongIndex / 21;
 
-                            v1.x = x * 12 / ࡕ;
-                            v1.y = 1.0f - (y + 1) * 12 / ࡁ;
+                            v1.x = x * 12 / textureWidth;
+                            v1.y = 1.0f - (y + 1) * 12 / textureHeight;
 
-                            v2.x = (x + 1) * 12 / ࡕ;
-                            v2.y = 1.0f - (y) * 12 / ࡁ;
+                            v2.x = (x + 1) * 12 / textureWidth;
+                            v2.y = 1.0f - (y) * 12 / textureHeight;
                         }
                         MakeVertices(t_vertices, t_UV2, t_triangles, vBase, v1, v2, ref vertexNumber);
                     }
@@ -440,13 +440,13 @@ public partial class Gulim12Text : TextLabel
                     // With a final consonant there are three quads, initial, medial and final, all
                     // at the same x.
                     MakeVertices(t_vertices, t_UV2, t_triangles, vBase,
-                new Vector2((ࡦ[hangeulcodes[i].cho_seong] + aqe[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) % 21 * 12 / ࡕ,
-                1.0f - ((ࡦ[hangeulcodes[i].cho_seong] + aqe[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) / 21 + 1) * 12 / ࡁ),
-                new Vector2(((ࡦ[hangeulcodes[i].cho_seong] + aqe[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) % 21 + 1) * 12 / ࡕ,
-                1.0f - (ࡦ[hangeulcodes[i].cho_seong] + aqe[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) / 21 * 12 / ࡁ), ref vertexNumber);
+                new Vector2((initialOffsets[hangeulcodes[i].cho_seong] + initialGlyphs[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) % 21 * 12 / textureWidth,
+                1.0f - ((initialOffsets[hangeulcodes[i].cho_seong] + initialGlyphs[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) / 21 + 1) * 12 / textureHeight),
+                new Vector2(((initialOffsets[hangeulcodes[i].cho_seong] + initialGlyphs[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) % 21 + 1) * 12 / textureWidth,
+                1.0f - (initialOffsets[hangeulcodes[i].cho_seong] + initialGlyphs[hangeulcodes[i].cho_seong, hangeulcodes[i].jungseong, hangeulcodes[i].jongseong]) / 21 * 12 / textureHeight), ref vertexNumber);
 
                     int choseongIndex;
-                    int jungseongIndex = aqf[hangeulcodes[i].jungseong] + ࣆ[hangeulcodes[i].jungseong, hangeulcodes[i].jongseong, hangeulcodes[i].cho_seong];
+                    int jungseongIndex = medialOffsets[hangeulcodes[i].jungseong] + medialGlyphs[hangeulcodes[i].jungseong, hangeulcodes[i].jongseong, hangeulcodes[i].cho_seong];
 
                     Vector2 v1, v2;
 
@@ -457,38 +457,38 @@ public partial class Gulim12Text : TextLabel
                         int x = jungseongIndex % 21;
                         int y = jungseongIndex / 21;
 
-                        v1.x = ((x + 21) * 12f + 4f) / ࡕ;
-                        v1.y = 1.0f - (y + 1) * 12 / ࡁ;
+                        v1.x = ((x + 21) * 12f + 4f) / textureWidth;
+                        v1.y = 1.0f - (y + 1) * 12 / textureHeight;
 
-                        v2.x = ((x + 22) * 12f + 4f) / ࡕ;
-                        v2.y = 1.0f - (y) * 12 / ࡁ;
+                        v2.x = ((x + 22) * 12f + 4f) / textureWidth;
+                        v2.y = 1.0f - (y) * 12 / textureHeight;
                     }
                     else
                     {
                         int x = jungseongIndex % 21;
                         int y = jungseongIndex / 21;
 
-                        v1.x = x * 12 / ࡕ;
-                        v1.y = 1.0f - (y + 1) * 12 / ࡁ;
+                        v1.x = x * 12 / textureWidth;
+                        v1.y = 1.0f - (y + 1) * 12 / textureHeight;
 
-                        v2.x = (x + 1) * 12 / ࡕ;
-                        v2.y = 1.0f - (y) * 12 / ࡁ;
+                        v2.x = (x + 1) * 12 / textureWidth;
+                        v2.y = 1.0f - (y) * 12 / textureHeight;
                     }
 
                     MakeVertices(t_vertices, t_UV2, t_triangles, vBase, v1, v2, ref vertexNumber);
 
 
-                    int index = aqg[hangeulcodes[i].jongseong] + aqh[hangeulcodes[i].jongseong, hangeulcodes[i].jungseong, hangeulcodes[i].cho_seong];
+                    int index = finalOffsets[hangeulcodes[i].jongseong] + finalGlyphs[hangeulcodes[i].jongseong, hangeulcodes[i].jungseong, hangeulcodes[i].cho_seong];
 
                     // Final cells always come from the right-hand block, so the index is rebased
                     // unconditionally.
                     choseongIndex = index - 441;
 
-                    v1.x = ((choseongIndex % 21 + 21) * 12f + 4f) / ࡕ;
-                    v1.y = 1.0f - (choseongIndex / 21 + 1) * 12 / ࡁ;
+                    v1.x = ((choseongIndex % 21 + 21) * 12f + 4f) / textureWidth;
+                    v1.y = 1.0f - (choseongIndex / 21 + 1) * 12 / textureHeight;
 
-                    v2.x = ((choseongIndex % 21 + 22) * 12f + 4f) / ࡕ;
-                    v2.y = 1.0f - (choseongIndex / 21) * 12 / ࡁ;
+                    v2.x = ((choseongIndex % 21 + 22) * 12f + 4f) / textureWidth;
+                    v2.y = 1.0f - (choseongIndex / 21) * 12 / textureHeight;
 
                     MakeVertices(t_vertices, t_UV2, t_triangles, vBase, v1, v2, ref vertexNumber);
                 }
@@ -496,7 +496,7 @@ public partial class Gulim12Text : TextLabel
                 // Hangul always advances a full 12-pixel cell.
                 vBase.x += 12;
 
-                ࡾ += 12;
+                textWidth += 12;
             }
             else
             {
@@ -504,7 +504,7 @@ public partial class Gulim12Text : TextLabel
 
                 if (specialCode == 2)
                 {
-                    --aqc;
+                    --lineCount;
                     t_NewLine = true;
                 }
                 else if (3 <= specialCode && specialCode <= 12)
@@ -517,17 +517,17 @@ public partial class Gulim12Text : TextLabel
 
                     Vector2 v1, v2;
 
-                    v1.x = ((xi + 21) * 12f + 4f) / ࡕ;
-                    v1.y = 1.0f - (yi + 1) * 12 / ࡁ;
+                    v1.x = ((xi + 21) * 12f + 4f) / textureWidth;
+                    v1.y = 1.0f - (yi + 1) * 12 / textureHeight;
 
-                    v2.x = ((xi + 22) * 12f + 4f) / ࡕ;
-                    v2.y = 1.0f - (yi) * 12 / ࡁ;
+                    v2.x = ((xi + 22) * 12f + 4f) / textureWidth;
+                    v2.y = 1.0f - (yi) * 12 / textureHeight;
 
                     MakeVertices(t_vertices, t_UV2, t_triangles, vBase, v1, v2, ref vertexNumber);
 
                     vBase.x += 7;
 
-                    ࡾ += 7;
+                    textWidth += 7;
                 }
                 else if (13 <= specialCode && specialCode <= 38)
                 {
@@ -537,17 +537,17 @@ public partial class Gulim12Text : TextLabel
 
                     Vector2 v1, v2;
 
-                    v1.x = ((xi + 21) * 12f + 4) / ࡕ;
-                    v1.y = 1.0f - (yi + 1) * 12 / ࡁ;
+                    v1.x = ((xi + 21) * 12f + 4) / textureWidth;
+                    v1.y = 1.0f - (yi + 1) * 12 / textureHeight;
 
-                    v2.x = ((xi + 22) * 12f + 4) / ࡕ;
-                    v2.y = 1.0f - (yi) * 12 / ࡁ;
+                    v2.x = ((xi + 22) * 12f + 4) / textureWidth;
+                    v2.y = 1.0f - (yi) * 12 / textureHeight;
 
                     MakeVertices(t_vertices, t_UV2, t_triangles, vBase, v1, v2, ref vertexNumber);
 
                     // Lower-case advance comes from its own table, indexed by code minus 13.
-                    vBase.x += aqi[specialCode - 13];
-                    ࡾ += aqi[specialCode - 13];
+                    vBase.x += initialTable[specialCode - 13];
+                    textWidth += initialTable[specialCode - 13];
                 }
                 else if (39 <= specialCode && specialCode <= 64)
                 {
@@ -557,17 +557,17 @@ public partial class Gulim12Text : TextLabel
 
                     Vector2 v1, v2;
 
-                    v1.x = ((xi + 21) * 12f + 4f) / ࡕ;
-                    v1.y = 1.0f - (yi + 1) * 12 / ࡁ;
+                    v1.x = ((xi + 21) * 12f + 4f) / textureWidth;
+                    v1.y = 1.0f - (yi + 1) * 12 / textureHeight;
 
-                    v2.x = ((xi + 22) * 12f + 4f) / ࡕ;
-                    v2.y = 1.0f - (yi) * 12 / ࡁ;
+                    v2.x = ((xi + 22) * 12f + 4f) / textureWidth;
+                    v2.y = 1.0f - (yi) * 12 / textureHeight;
 
                     MakeVertices(t_vertices, t_UV2, t_triangles, vBase, v1, v2, ref vertexNumber);
 
                     // Upper-case widths get one extra pixel of spacing.
-                    vBase.x += ࢻ[specialCode - 39] + 1;
-                    ࡾ += ࢻ[specialCode - 39] + 1;
+                    vBase.x += medialTable[specialCode - 39] + 1;
+                    textWidth += medialTable[specialCode - 39] + 1;
                 }
                 else if (65 <= specialCode && specialCode <= 105)
                 {
@@ -593,43 +593,43 @@ public partial class Gulim12Text : TextLabel
 
                     Vector2 v1, v2;
 
-                    v1.x = ((xi + 21) * 12f + 4f) / ࡕ;
-                    v1.y = 1.0f - (yi + 1) * 12 / ࡁ;
+                    v1.x = ((xi + 21) * 12f + 4f) / textureWidth;
+                    v1.y = 1.0f - (yi + 1) * 12 / textureHeight;
 
-                    v2.x = ((xi + 22) * 12f + 4f) / ࡕ;
-                    v2.y = 1.0f - (yi) * 12 / ࡁ;
+                    v2.x = ((xi + 22) * 12f + 4f) / textureWidth;
+                    v2.y = 1.0f - (yi) * 12 / textureHeight;
 
                     MakeVertices(t_vertices, t_UV2, t_triangles, vBase, v1, v2, ref vertexNumber);
 
-                    vBase.x += aqj[specialCode - 65];
-                    ࡾ += aqj[specialCode - 65];
+                    vBase.x += finalTable[specialCode - 65];
+                    textWidth += finalTable[specialCode - 65];
                 }
                 else
                 {
                     // Space and every unmapped character both carry code 1. They draw nothing and
                     // advance 3 pixels.
                     vBase.x += 3f;
-                    ࡾ += 3f;
+                    textWidth += 3f;
                 }
             }
 
 
             // Once the running width reaches the width GetWidth gave this line, the next glyph
             // starts a new line.
-            if (ࡾ >= charWidth[aqc] || t_NewLine)
+            if (textWidth >= charWidth[lineCount] || t_NewLine)
             {
-                ࡾ = 0;
+                textWidth = 0;
 
-                // The last line never advances, so aqc stays a valid index into charWidth.
-                if (charWidth.Count - 1 != aqc)
+                // The last line never advances, so lineCount stays a valid index into charWidth.
+                if (charWidth.Count - 1 != lineCount)
                 {
-                    ++aqc;
+                    ++lineCount;
 
-                    switch (ࡗ)
+                    switch (fontAlign)
                     {
-                        case FontAlign.Center: vBase.x = -charWidth[aqc] * 0.5f; break;
+                        case FontAlign.Center: vBase.x = -charWidth[lineCount] * 0.5f; break;
                         case FontAlign.Left: vBase.x = 0; break;
-                        case FontAlign.Right: vBase.x = -charWidth[aqc]; break;
+                        case FontAlign.Right: vBase.x = -charWidth[lineCount]; break;
                     }
 
                 }
@@ -667,13 +667,13 @@ public partial class Gulim12Text : TextLabel
             t_mr = gameObject.AddComponent<MeshRenderer>();
             // new Material copies the source, so colour changes on this label leave the source
             // material untouched.
-            t_mr.sharedMaterial = new Material(ࢹ);
-            t_mr.sharedMaterial.color = aqb;
+            t_mr.sharedMaterial = new Material(material);
+            t_mr.sharedMaterial.color = color;
         }
         else
         {
-            if (t_mr.sharedMaterial == null) t_mr.sharedMaterial = new Material(ࢹ);
-            t_mr.sharedMaterial.color = aqb;
+            if (t_mr.sharedMaterial == null) t_mr.sharedMaterial = new Material(material);
+            t_mr.sharedMaterial.color = color;
         }
 
         // Loads the atlas only when the material has none. Resources.Load returns null if nothing
@@ -688,10 +688,10 @@ public partial class Gulim12Text : TextLabel
     /// </summary>
     void MakeVertices(List<Vector3> t_vertices, List<Vector2> t_UV2, List<int> t_triangles, Vector2 vBase, Vector2 v1, Vector2 v2, ref int vertexNumber)
     {
-        t_vertices.Add(new Vector3(vBase.x, -(13 + ࢲ) * aqc + vBase.y + 0.5f, 0));
-        t_vertices.Add(new Vector3(vBase.x + 12, -(13 + ࢲ) * aqc + vBase.y + 0.5f, 0));
-        t_vertices.Add(new Vector3(vBase.x, -12 - (13 + ࢲ) * aqc + vBase.y + 0.5f, 0));
-        t_vertices.Add(new Vector3(vBase.x + 12, -12 - (13 + ࢲ) * aqc + vBase.y + 0.5f, 0));
+        t_vertices.Add(new Vector3(vBase.x, -(13 + lineSpacing) * lineCount + vBase.y + 0.5f, 0));
+        t_vertices.Add(new Vector3(vBase.x + 12, -(13 + lineSpacing) * lineCount + vBase.y + 0.5f, 0));
+        t_vertices.Add(new Vector3(vBase.x, -12 - (13 + lineSpacing) * lineCount + vBase.y + 0.5f, 0));
+        t_vertices.Add(new Vector3(vBase.x + 12, -12 - (13 + lineSpacing) * lineCount + vBase.y + 0.5f, 0));
 
         // v2.y is the cell's top edge and v1.y its bottom, matching the vertex order above.
         t_UV2.Add(new Vector2(v1.x, v2.y));
@@ -722,7 +722,7 @@ public partial class Gulim12Text : TextLabel
     {
         List<int> ret = new List<int>();
 
-        if (ࡈ == null)
+        if (kssmCodes == null)
         {
             ret.Add(0);
             return ret;
@@ -730,19 +730,19 @@ public partial class Gulim12Text : TextLabel
 
         int sum = 0;
 
-        int length = ࡈ.Length;
+        int length = kssmCodes.Length;
 
         for (int i = 0; i < length; ++i)
         {
             int v = 0;
-            if (ࡈ[i].MessageType == 0)
+            if (kssmCodes[i].MessageType == 0)
             {
                 sum += 12;
                 v = 12;
             }
             else
             {
-                byte specialCode = ࡈ[i].MessageType;
+                byte specialCode = kssmCodes[i].MessageType;
 
                 // newLine
                 if (specialCode == 2)
@@ -761,18 +761,18 @@ public partial class Gulim12Text : TextLabel
                 }
                 else if (13 <= specialCode && specialCode <= 38)
                 {
-                    sum += aqi[specialCode - 13];
-                    v = aqi[specialCode - 13];
+                    sum += initialTable[specialCode - 13];
+                    v = initialTable[specialCode - 13];
                 }
                 else if (39 <= specialCode && specialCode <= 64)
                 {
-                    sum += ࢻ[specialCode - 39] + 1;
-                    v = ࢻ[specialCode - 39] + 1;
+                    sum += medialTable[specialCode - 39] + 1;
+                    v = medialTable[specialCode - 39] + 1;
                 }
                 else if (65 <= specialCode && specialCode <= 105)
                 {
-                    sum += aqj[specialCode - 65];
-                    v = aqj[specialCode - 65];
+                    sum += finalTable[specialCode - 65];
+                    v = finalTable[specialCode - 65];
                 }
                 else
                 {
@@ -781,7 +781,7 @@ public partial class Gulim12Text : TextLabel
                 }
             }
 
-            if (sum > ࢾ)
+            if (sum > maxLength)
             {
                 if (i == length - 1)
                 {
@@ -854,17 +854,17 @@ public partial class Gulim12Text : TextLabel
     {
         byte temp;
 
-        if (aql.TryGetValue(UTFcode, out temp))
+        if (initialMap.TryGetValue(UTFcode, out temp))
         {
             return new KSSM(0, temp, 255, 255);
         }
 
-        if (aqm.TryGetValue(UTFcode, out temp))
+        if (medialMap.TryGetValue(UTFcode, out temp))
         {
             return new KSSM(0, 255, temp, 255);
         }
 
-        if (aqk.TryGetValue(UTFcode, out temp))
+        if (symbolMap.TryGetValue(UTFcode, out temp))
         {
             return new KSSM(temp, 0, 0, 0);
         }
