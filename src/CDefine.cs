@@ -1035,6 +1035,11 @@ public class CUser
     public void OnDestroy()
     {
     }
+
+    /// <summary>
+    /// Demo builds play the tutorial steps on their own; a normal session leaves this off.
+    /// </summary>
+    public bool demo_mode;
 }
 public class CInputSynk
 {

@@ -248,10 +248,10 @@ public class CTutorialControl : CControl
                 // In push, demo mode advances immediately and records the kill baseline; outside
                 // demo mode it stays until the skill stops being ready, then retries the previous
                 // step.
-                if (CSingleton<CClient>.Instance.GetUserData().demo_mode == true)        // 데모모드인 경우 실행
+                if (CSingleton<CClient>.Instance.GameUser.demo_mode == true)        // 데모모드인 경우 실행
                 {
                     CUIManager ui_manager = (CUIManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UI_MANAGER);
-                    CUI gamePlay_UI = ui_manager.gameplay_ui;
+                    CUI gamePlay_UI = ui_manager.evt;
 
                     this.GoToNextStep(gamePlay_UI);
 
@@ -266,7 +266,7 @@ public class CTutorialControl : CControl
                     if (this.IsSkillReady() == false)
                     {
                         CUIManager ui_manager = (CUIManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UI_MANAGER);
-                        CUI gamePlay_UI = ui_manager.gameplay_ui;
+                        CUI gamePlay_UI = ui_manager.evt;
 
                         // 현재 진행 단계 재시도
                         this.ResetTutorial(gamePlay_UI, this.GetTutorialType(tutorial_type_current, tutorial_step_current - 1), tutorial_type_current, tutorial_step_current - 1);
@@ -277,10 +277,10 @@ public class CTutorialControl : CControl
             case e_Proc.drag:
 
                 CUIManager ui_manager_drag = (CUIManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UI_MANAGER);
-                CUI gamePlay_UI_drag = ui_manager_drag.gameplay_ui;
+                CUI gamePlay_UI_drag = ui_manager_drag.evt;
                 // Outside demo mode a drag step never completes here; it falls back every frame,
                 // two steps back for bolt and spear and one step for the others.
-                if (CSingleton<CClient>.Instance.GetUserData().demo_mode == false)
+                if (CSingleton<CClient>.Instance.GameUser.demo_mode == false)
                 {
                     // 현재 진행 단계 재시도
                     this.ResetTutorial(gamePlay_UI_drag, this.GetTutorialType(tutorial_type_current, GetDragPrevStep()), tutorial_type_current, GetDragPrevStep());
@@ -299,7 +299,7 @@ public class CTutorialControl : CControl
 
             case e_Proc.shot:
                 CUIManager ui_manager3 = (CUIManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UI_MANAGER);
-                CUI gamePlay_UI3 = ui_manager3.gameplay_ui;
+                CUI gamePlay_UI3 = ui_manager3.evt;
 
                 // Finishing is checked before aim so a completed shot advances even if the target
                 // has left the aim.
@@ -323,7 +323,7 @@ public class CTutorialControl : CControl
                 // The first frame of a roll starts a 2.5 s window; the step advances only once the
                 // player is out of the roll and that window has passed, so a roll that ends early
                 // still waits for the timer.
-                if (user_unit.curState == CAnimatorController.e_State.Roll)
+                if (user_unit.AnimCurState == CAnimatorController.e_State.Roll)
                 {
                     if (this.auto_avoid_time <= 0f)
                     {
@@ -339,7 +339,7 @@ public class CTutorialControl : CControl
                     if (this.auto_avoid_time > 0f && this.auto_avoid_time < Time.time)
                     {
                         CUIManager ui_manager4 = (CUIManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UI_MANAGER);
-                        CUI gamePlay_UI4 = ui_manager4.gameplay_ui;
+                        CUI gamePlay_UI4 = ui_manager4.evt;
 
                         // 다음 진행으로 진입
                         this.GoToNextStep(gamePlay_UI4);
@@ -357,7 +357,7 @@ public class CTutorialControl : CControl
                 if (this.IsSkillReady())
                 {
                     CUIManager ui_manager5 = (CUIManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UI_MANAGER);
-                    CUI gamePlay_UI5 = ui_manager5.gameplay_ui;
+                    CUI gamePlay_UI5 = ui_manager5.evt;
 
                     // 다음 진행으로 진입
                     this.GoToNextStep(gamePlay_UI5);
@@ -373,7 +373,7 @@ public class CTutorialControl : CControl
             // the map.
             case e_Proc.step:
                 CUIManager ui_manager6 = (CUIManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UI_MANAGER);
-                CUI gamePlay_UI6 = ui_manager6.gameplay_ui;
+                CUI gamePlay_UI6 = ui_manager6.evt;
                 this.GoToNextStep(gamePlay_UI6);
 
                 CMapManager map_manager2 = (CMapManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_MAP_MANAGER);
@@ -440,13 +440,13 @@ public class CTutorialControl : CControl
         {
             case e_Type.bolt:
             case e_Type.spear:
-                if (CSingleton<CClient>.Instance.GetUserData().demo_mode == false)
+                if (CSingleton<CClient>.Instance.GameUser.demo_mode == false)
                 {
                     CUnitManager unit_manager = (CUnitManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UNIT_MANAGER);
                     CUnit user_unit = unit_manager.GetUserUnit();
                     // Outside demo mode, bolt and spear count the shot as finished when type_index
                     // reads 255, the same value RefillSkill uses to mark the event as done.
-                    if (user_unit.my_info.type_index == 255)
+                    if (user_unit.PlayerInfo.type_index == 255)
                     {
                         return true;
                     }
@@ -455,7 +455,7 @@ public class CTutorialControl : CControl
             case e_Type.shot1:
             case e_Type.shot2:
                 {
-                    if (CSingleton<CClient>.Instance.GetUserData().demo_mode == false)
+                    if (CSingleton<CClient>.Instance.GameUser.demo_mode == false)
                     {
                         // Outside demo mode the plain shot tutorials finish on the first frame
                         // they are checked; in demo mode they never finish here.
@@ -479,7 +479,7 @@ public class CTutorialControl : CControl
                     // Not ready while the unit is mid-shot or when the unit's type_index does not
                     // equal the expected equip skill index; any type other than spear and bolt is
                     // always ready.
-                    if (user_unit.my_info.type_index != (byte)EQUIP_SKILL_INDEX_SPEAR || user_unit.curState == CAnimatorController.e_State.AttackShoot)
+                    if (user_unit.PlayerInfo.type_index != (byte)EQUIP_SKILL_INDEX_SPEAR || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
                     {
                         return false;
                     }
@@ -490,7 +490,7 @@ public class CTutorialControl : CControl
                 {
                     CUnitManager unit_manager = (CUnitManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UNIT_MANAGER);
                     CUnit user_unit = unit_manager.GetUserUnit();
-                    if (user_unit.my_info.type_index != (byte)EQUIP_SKILL_INDEX_BOLT || user_unit.curState == CAnimatorController.e_State.AttackShoot)
+                    if (user_unit.PlayerInfo.type_index != (byte)EQUIP_SKILL_INDEX_BOLT || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
                     {
                         return false;
                     }
@@ -517,7 +517,7 @@ public class CTutorialControl : CControl
     private void RefillSkill()
     {
         CUIManager ui_manager = (CUIManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UI_MANAGER);
-        CUI gamePlay_UI = ui_manager.gameplay_ui;
+        CUI gamePlay_UI = ui_manager.evt;
 
         // 255 is the fallback index for types other than bolt and spear; the second switch never
         // reaches it because it handles only those two types.
@@ -555,12 +555,12 @@ public class CTutorialControl : CControl
                     CUnitManager unit_manager = (CUnitManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UNIT_MANAGER);
                     Component skill_gage_effect = gamePlay_UI.GetUI("tutorial_mask_set(Clone)");
                     CUnit user_unit = unit_manager.GetUserUnit();
-                    CPlayerInfo.cEquipSkill equip_skill = user_unit.my_info.GetEquipSkill(equip_skill_index);
+                    CPlayerInfo.cEquipSkill equip_skill = user_unit.PlayerInfo.GetEquipSkill(equip_skill_index);
 
                     // An empty gauge starts a 2 s delay with the gauge effect hidden, then fills
                     // the gauge to max, shows the effect, jumps to next_step, and clears the timer
                     // so a later empty gauge starts over.
-                    if (equip_skill != null && equip_skill.gage <= 0)
+                    if (equip_skill != null && equip_skill.m_iLeftCount <= 0)
                     {
                         if (this.skill_refill_time <= 0f)
                         {
@@ -573,20 +573,20 @@ public class CTutorialControl : CControl
                         {
                             CUIManager ui_manager2 = (CUIManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UI_MANAGER);
 
-                            equip_skill.gage = equip_skill.gage_max;
+                            equip_skill.m_iLeftCount = ((CSkillControl)CSingleton<CClient>.Instance.Control(EControlID.CI_SKILL_CONTROL)).GetSkillInfo(equip_skill.m_iSkillID)._S_byReUse;
                             skill_gage_effect.gameObject.SetActive(true);
                             ui_manager2.UpdateSkillGageUI(user_unit);
                             this.ResetTutorial(gamePlay_UI, this.GetTutorialType(tutorial_type_current, next_step), tutorial_type_current, next_step);
                             this.skill_refill_time = 0f;
                         }
                     }
-                    else if (user_unit.curState == CAnimatorController.e_State.AttackShoot)
+                    else if (user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
                     {
                         if (skill_gage_effect.gameObject.activeSelf)
                         {
                             // While the player is shooting, the effect is hidden unless type_index
                             // is 255, which keeps it visible once the event is complete.
-                            if (user_unit.my_info.type_index != (byte)255)      // 돌발 이벤트 완료 체크용
+                            if (user_unit.PlayerInfo.type_index != (byte)255)      // 돌발 이벤트 완료 체크용
                                 skill_gage_effect.gameObject.SetActive(false);
                         }
                     }
@@ -625,7 +625,7 @@ public class CTutorialControl : CControl
                 {
                     CUnitManager unit_manager = (CUnitManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UNIT_MANAGER);
                     CUnit user_unit = unit_manager.GetUserUnit();
-                    if (user_unit.target != null)
+                    if (user_unit.cOtherAttackUnit != null)
                         return true;
                 }
                 break;
@@ -688,7 +688,7 @@ public class CTutorialControl : CControl
 
                 // Marks a point at the target's height along the camera's up axis, then keeps the
                 // marker's own z so its UI depth does not change.
-                dest_position = target_unit.Position  +  target_unit.height  * camera_manager.main_camera.transform.up;
+                dest_position = target_unit.Move.CurPos  +  target_unit.GetHeight()  * camera_manager.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN).transform.up;
                 camera_manager.Convert3Dto2D(dest_position, ref dest_position);
                 dest_position.z = drag_ani.transform.localPosition.z;
                 drag_ani.transform.localPosition = dest_position;
@@ -710,7 +710,7 @@ public class CTutorialControl : CControl
             case e_Type.bolt:
                 {
                     CCameraManager c_camera_manager = (CCameraManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_CAMERA_MANAGER);
-                    c_camera_manager.Convert3Dto2D(target_unit.Position, ref dest_position);
+                    c_camera_manager.Convert3Dto2D(target_unit.Move.CurPos, ref dest_position);
                     drag_ani = ui.GetUI("drag_img_ani");
                     dest_position.z = 0f;
                     drag_ani.transform.localRotation = Quaternion.FromToRotation(Vector3.down, dest_position.normalized);
