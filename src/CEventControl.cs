@@ -249,7 +249,7 @@ public partial class CEventControl : CControl
                             // The type is held in a shared global rather than a local, so an
                             // element without a type attribute reuses the type of the previous
                             // element.
-                            CDefine.g_strFloatText = attrCol[elementName].Value;
+                            CDefine.STR_TEMP1 = attrCol[elementName].Value;
                         }
                         elementName = "comment";
                         if (attrCol[elementName] != null && attrCol[elementName].Value != string.Empty)
@@ -258,7 +258,7 @@ public partial class CEventControl : CControl
                         }
 
                         // An unknown type string leaves m_eCommentType at its default value.
-                        switch(CDefine.g_strFloatText)
+                        switch(CDefine.STR_TEMP1)
                         {
                             case "login":
                                 csvCommentInfo.m_eCommentType = stCommentInfo.e_Type.login;
@@ -312,7 +312,7 @@ public partial class CEventControl : CControl
     {
         // This path types out the text at once: a pending next line is started, or else the
         // current line is updated until it reports completion.
-        if (CSingleton<CInput>.Instance.evx)
+        if (CSingleton<CInput>.Instance.IsTouch)
         {
 			if(false == NextTalk())
             {
@@ -340,7 +340,7 @@ public partial class CEventControl : CControl
         {
             // Otherwise characters appear one update period at a time; a comment that finishes
             // typing frees its slot by resetting both indexes.
-            if (m_EventMessageProcess.timeval.IsNowUpdateTime())
+            if (m_EventMessageProcess.PeriodMessageProcess.IsNowUpdateTime())
             {  
                 if (m_nNowEventIndex != 0 && m_eSectionSelect != E_SELECT_SECTION.SELECT_SECTION_STANDBY)
                 {
@@ -348,7 +348,7 @@ public partial class CEventControl : CControl
                 }
             }
             
-            if (m_CommentMessageProcess.timeval.IsNowUpdateTime())
+            if (m_CommentMessageProcess.PeriodMessageProcess.IsNowUpdateTime())
             {
                 if (m_nNowCommentIndex != -1)
                 {
@@ -367,7 +367,7 @@ public partial class CEventControl : CControl
         // The multi-section talk has no dictionary entry, so only real events are marked cleared.
         if (m_nNowEventIndex != MAX_EVENT)
         {
-            m_EventDic[m_nNowEventIndex].isClear = true;
+            m_EventDic[m_nNowEventIndex].m_bClear = true;
         }
         ClearMessageEvent();
     }
@@ -376,7 +376,7 @@ public partial class CEventControl : CControl
     {
         foreach (int eventKey in m_EventDic.Keys)
         {
-            m_EventDic[eventKey].isClear = false;
+            m_EventDic[eventKey].m_bClear = false;
         }
     }
 
@@ -390,27 +390,27 @@ public partial class CEventControl : CControl
         // The tutorial steps are skipped only when neither 13111 nor 14111 is cleared, or when
         // bForce is set. GetEventInfo returns null for an unknown id, so every id listed here must
         // be loaded or this throws.
-        if( (GetEventInfo(13111).isClear == false && GetEventInfo(14111).isClear == false ) ||  bForce == true )
+        if( (GetEventInfo(13111).m_bClear == false && GetEventInfo(14111).m_bClear == false ) ||  bForce == true )
         {
-            GetEventInfo(3111).isClear = true;
-            GetEventInfo(4111).isClear = true;
-            GetEventInfo(5111).isClear = true;
-            GetEventInfo(6111).isClear = true;
-            GetEventInfo(7111).isClear = true;
-            GetEventInfo(8111).isClear = true;
-            GetEventInfo(9111).isClear = true;
-            GetEventInfo(10111).isClear = true;
-            GetEventInfo(11111).isClear = true;
-            GetEventInfo(12111).isClear = true;
+            GetEventInfo(3111).m_bClear = true;
+            GetEventInfo(4111).m_bClear = true;
+            GetEventInfo(5111).m_bClear = true;
+            GetEventInfo(6111).m_bClear = true;
+            GetEventInfo(7111).m_bClear = true;
+            GetEventInfo(8111).m_bClear = true;
+            GetEventInfo(9111).m_bClear = true;
+            GetEventInfo(10111).m_bClear = true;
+            GetEventInfo(11111).m_bClear = true;
+            GetEventInfo(12111).m_bClear = true;
 
-            GetEventInfo(13111).isClear = true;
+            GetEventInfo(13111).m_bClear = true;
 
             // Only a forced skip also clears the 14111 to 14113 steps.
             if( bForce == true)
             {
-                GetEventInfo(14111).isClear = true;
-                GetEventInfo(14112).isClear = true;
-                GetEventInfo(14113).isClear = true;
+                GetEventInfo(14111).m_bClear = true;
+                GetEventInfo(14112).m_bClear = true;
+                GetEventInfo(14113).m_bClear = true;
             }
 
             ClearMessageEvent();
@@ -419,20 +419,20 @@ public partial class CEventControl : CControl
 
     public void InitEventUI()
     {
-        m_EventNameSprite = (SpriteText)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_name");
-        m_EventPicture = (Sprite)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_pic");
+        m_EventNameSprite = (SpriteText)((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).GetUI("event_name");
+        m_EventPicture = (Sprite)((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).GetUI("event_pic");
         for (byte i = 0; i < 5; i++)
         {
-            m_pSelectBtt[i] = (EZUIButton)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_btt0" + (i + 1));
+            m_pSelectBtt[i] = (EZUIButton)((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).GetUI("event_btt0" + (i + 1));
         }
         // The whole event panel starts hidden.
-        CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).ActiveUI("event_set", false, true);
+        ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).ActiveUI("event_set", false, true);
 
-        m_EventMessageProcess.m_ClientTalkLabel = (UILabel)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetUI("event_txt");
-        m_EventMessageProcess.m_ClientTalkLabel.text = string.Empty;
-        m_EventMessageProcess.m_ClientMessageObject = m_EventMessageProcess.m_ClientTalkLabel.transform.parent;
+        m_EventMessageProcess.OriginMessageLabelCache = (UILabel)((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).GetUI("event_txt");
+        m_EventMessageProcess.OriginMessageLabelCache.text = string.Empty;
+        m_EventMessageProcess.TransformMessageRootCache = m_EventMessageProcess.OriginMessageLabelCache.transform.parent;
 
-        m_EventMessageProcess.m_ClientMessageList.Clear();
+        m_EventMessageProcess.TotalMessageTextCollection.Clear();
 
         ClearMessageEvent();
     }
@@ -442,6 +442,20 @@ public partial class CEventControl : CControl
         m_EventMessageProcess.ClearMessage();
 
         m_nNowCommentIndex = -1;
+        m_nNowTalkIndex = -1;
+    }
+
+    /// <summary>
+    /// Ends the running event: the typed text and the choice buttons are cleared, the event panel
+    /// is hidden and no event or talk line is current any more.
+    /// </summary>
+    private void ClearMessageEvent()
+    {
+        m_EventMessageProcess.ClearMessage();
+        ResetSection();
+        ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).ActiveUI("event_set", false, true);
+
+        m_nNowEventIndex = 0;
         m_nNowTalkIndex = -1;
     }
 
@@ -458,8 +472,8 @@ public partial class CEventControl : CControl
        
         // The next line starts only once typing has reached the end of the current message, or one
         // character short of it.
-        if (m_EventMessageProcess.iMessageUIState == m_EventMessageProcess.m_strCurMessage.Length ||
-            m_EventMessageProcess.iMessageUIState == (m_EventMessageProcess.m_strCurMessage.Length - 1))
+        if (m_EventMessageProcess.PointerMessage == m_EventMessageProcess.PacketMessage.Length ||
+            m_EventMessageProcess.PointerMessage == (m_EventMessageProcess.PacketMessage.Length - 1))
         {
             CEventInfo curEventInfo = null;
             if (m_nNowEventIndex == MAX_EVENT)
@@ -474,7 +488,7 @@ public partial class CEventControl : CControl
             // Talk lines are keyed by consecutive indexes; the first index with no entry ends the
             // event and marks it cleared.
             ++m_nNowTalkIndex;
-            if (curEventInfo.talkDic.ContainsKey(m_nNowTalkIndex))
+            if (curEventInfo.m_InfoTalk.ContainsKey(m_nNowTalkIndex))
             {
                 //멀티 Section
                 if (SectionTalk(curEventInfo))
@@ -484,7 +498,7 @@ public partial class CEventControl : CControl
                 
                 m_EventNameSprite.Text = string.Empty;    //이벤트 대화에는 나오지 않는다
                 
-                string tempFileName = GetEventPictureToken(curEventInfo.talkDic[m_nNowTalkIndex]);
+                string tempFileName = GetEventPictureToken(curEventInfo.m_InfoTalk[m_nNowTalkIndex]);
 				if (tempFileName == string.Empty)
 				{
                     m_EventPicture.gameObject.SetActive(false);
@@ -492,22 +506,22 @@ public partial class CEventControl : CControl
 				else
 				{
                     m_EventPicture.gameObject.SetActive(true);
-                    m_EventPicture.SetTexture(CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetTexture2D("Texture/" + tempFileName));
+                    m_EventPicture.SetTexture(((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).GetTexture2D("Texture/" + tempFileName));
 				}
 				
-                m_EventMessageProcess.m_strCurMessage = curEventInfo.talkDic[m_nNowTalkIndex].talk;
-                m_EventMessageProcess.iMessageUIState = 0;
+                m_EventMessageProcess.PacketMessage = curEventInfo.m_InfoTalk[m_nNowTalkIndex].Content;
+                m_EventMessageProcess.PointerMessage = 0;
                 m_EventMessageProcess.ResetMessageText(false);
-                m_EventMessageProcess.m_pCurMessageText = m_EventMessageProcess.GetEmptyMessageText();
+                m_EventMessageProcess.NowProgressMessageText = m_EventMessageProcess.GetEmptyMessageText();
                 // Starting the length at 1 and the UI state at 0 restarts typing from the first
                 // character.
-                m_EventMessageProcess.iNowCurMessageLength = 1;
+                m_EventMessageProcess.DrawLine = 1;
                 return true;
             }
 
             if (m_nNowEventIndex != MAX_EVENT)
             {
-                m_EventDic[m_nNowEventIndex].isClear = true;
+                m_EventDic[m_nNowEventIndex].m_bClear = true;
             }
             ClearMessageEvent();
         }
@@ -525,11 +539,11 @@ public partial class CEventControl : CControl
         {
             if (m_nNowTalkIndex == curEventInfo.sectionIndex[i])
             {
-                m_EventMessageProcess.m_strCurMessage = string.Empty;
+                m_EventMessageProcess.PacketMessage = string.Empty;
                 m_eSectionSelect = E_SELECT_SECTION.SELECT_SECTION_STANDBY;
                 m_EventNameSprite.Text = string.Empty;    //이벤트 대화에는 나오지 않는다
                 
-                string tempFileName = GetEventPictureToken(curEventInfo.talkDic[m_nNowTalkIndex]);
+                string tempFileName = GetEventPictureToken(curEventInfo.m_InfoTalk[m_nNowTalkIndex]);
 				if (tempFileName == string.Empty)
 				{
                     m_EventPicture.gameObject.SetActive(false);
@@ -537,7 +551,7 @@ public partial class CEventControl : CControl
 				else
 				{
                     m_EventPicture.gameObject.SetActive(true);
-                    m_EventPicture.SetTexture(CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).GetTexture2D("Texture/" + tempFileName));
+                    m_EventPicture.SetTexture(((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).GetTexture2D("Texture/" + tempFileName));
 				}
 
                 byte selectNum = 0;
@@ -548,27 +562,27 @@ public partial class CEventControl : CControl
                 while (true)
                 {
                     // The sum is an int even though selectNum is a byte.
-                    selectEventInfo = GetEventInfo(curEventInfo.firstKeyValue + selectNum);
-                    if (selectEventInfo == null || selectEventInfo.talkDic.ContainsKey(m_nNowTalkIndex) == false)
+                    selectEventInfo = GetEventInfo(curEventInfo.m_iEventIndex + selectNum);
+                    if (selectEventInfo == null || selectEventInfo.m_InfoTalk.ContainsKey(m_nNowTalkIndex) == false)
                     {
                         break;
                     }
 
-                    m_pSelectBtnText[selectNum] = selectEventInfo.talkDic[m_nNowTalkIndex].talk;
+                    m_pSelectBtnText[selectNum] = selectEventInfo.m_InfoTalk[m_nNowTalkIndex].Content;
                     selectNum++;
                 }
 
                 for (byte nIndex = 0; nIndex < selectNum; nIndex++)
                 {
-                    CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).ActiveUI(m_pSelectBtt[nIndex].name, true, true);
+                    ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).ActiveUI(m_pSelectBtt[nIndex].name, true, true);
                     // Each label is measured through the shared talk label before it is cleared
                     // again, which sizes the button to 1.3 times that width.
-                    m_EventMessageProcess.m_ClientTalkLabel.text = m_pSelectBtnText[nIndex];
-                    m_pSelectBtt[nIndex].width = m_EventMessageProcess.m_ClientTalkLabel.printedSize.x * 1.3f;
+                    m_EventMessageProcess.OriginMessageLabelCache.text = m_pSelectBtnText[nIndex];
+                    m_pSelectBtt[nIndex].width = m_EventMessageProcess.OriginMessageLabelCache.printedSize.x * 1.3f;
                     m_pSelectBtt[nIndex].height = 25f;
                     m_pSelectBtt[nIndex].Text = m_pSelectBtnText[nIndex];
                     m_pSelectBtt[nIndex].SetTexture(m_pSelectBtt[nIndex].GetTexture());
-                    m_EventMessageProcess.m_ClientTalkLabel.text = string.Empty;
+                    m_EventMessageProcess.OriginMessageLabelCache.text = string.Empty;
                 }
 
                 // Every layout is built from button 0's position. For 3 or 4 options the buttons
@@ -580,57 +594,57 @@ public partial class CEventControl : CControl
                     case 1:
                         break;
                     case 2:
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.y -= m_EventMessageProcess.m_fHeightMargin;
-                        m_pSelectBtt[1].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.y -= m_EventMessageProcess.SizeFontIntervalHeight;
+                        m_pSelectBtt[1].gameObject.transform.position = CDefine.VEC3_MOVE;
                         break;
                     case 3:
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.x += (m_EventMessageProcess.m_fWidthMargin / 2);
-                        m_pSelectBtt[1].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.x += (m_EventMessageProcess.SizeWidthContent / 2);
+                        m_pSelectBtt[1].gameObject.transform.position = CDefine.VEC3_MOVE;
 
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.y -= m_EventMessageProcess.m_fHeightMargin;
-                        m_pSelectBtt[2].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.y -= m_EventMessageProcess.SizeFontIntervalHeight;
+                        m_pSelectBtt[2].gameObject.transform.position = CDefine.VEC3_MOVE;
                         break;
                     case 4:
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.x += (m_EventMessageProcess.m_fWidthMargin / 2);
-                        m_pSelectBtt[1].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.x += (m_EventMessageProcess.SizeWidthContent / 2);
+                        m_pSelectBtt[1].gameObject.transform.position = CDefine.VEC3_MOVE;
 
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.y -= m_EventMessageProcess.m_fHeightMargin;
-                        m_pSelectBtt[2].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.y -= m_EventMessageProcess.SizeFontIntervalHeight;
+                        m_pSelectBtt[2].gameObject.transform.position = CDefine.VEC3_MOVE;
 
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.x += (m_EventMessageProcess.m_fWidthMargin / 2);
-                        CDefine.g_v3TempPosition.y -= m_EventMessageProcess.m_fHeightMargin;
-                        m_pSelectBtt[3].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.x += (m_EventMessageProcess.SizeWidthContent / 2);
+                        CDefine.VEC3_MOVE.y -= m_EventMessageProcess.SizeFontIntervalHeight;
+                        m_pSelectBtt[3].gameObject.transform.position = CDefine.VEC3_MOVE;
                         break;
                     case 5:
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.x += (m_EventMessageProcess.m_fWidthMargin / 3);
-                        m_pSelectBtt[1].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.x += (m_EventMessageProcess.SizeWidthContent / 3);
+                        m_pSelectBtt[1].gameObject.transform.position = CDefine.VEC3_MOVE;
 
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.x += ((m_EventMessageProcess.m_fWidthMargin / 3) * 2);
-                        m_pSelectBtt[2].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.x += ((m_EventMessageProcess.SizeWidthContent / 3) * 2);
+                        m_pSelectBtt[2].gameObject.transform.position = CDefine.VEC3_MOVE;
 
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.y -= m_EventMessageProcess.m_fHeightMargin;
-                        m_pSelectBtt[3].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.y -= m_EventMessageProcess.SizeFontIntervalHeight;
+                        m_pSelectBtt[3].gameObject.transform.position = CDefine.VEC3_MOVE;
 
-                        CDefine.g_v3TempPosition = m_pSelectBtt[0].gameObject.transform.position;
-                        CDefine.g_v3TempPosition.x += (m_EventMessageProcess.m_fWidthMargin / 3);
-                        CDefine.g_v3TempPosition.y -= m_EventMessageProcess.m_fHeightMargin;
-                        m_pSelectBtt[4].gameObject.transform.position = CDefine.g_v3TempPosition;
+                        CDefine.VEC3_MOVE = m_pSelectBtt[0].gameObject.transform.position;
+                        CDefine.VEC3_MOVE.x += (m_EventMessageProcess.SizeWidthContent / 3);
+                        CDefine.VEC3_MOVE.y -= m_EventMessageProcess.SizeFontIntervalHeight;
+                        m_pSelectBtt[4].gameObject.transform.position = CDefine.VEC3_MOVE;
                         break;
                 }
 
-                m_EventMessageProcess.iMessageUIState = 0;
+                m_EventMessageProcess.PointerMessage = 0;
                 m_EventMessageProcess.ResetMessageText(false);
-                m_EventMessageProcess.m_pCurMessageText = m_EventMessageProcess.GetEmptyMessageText();
-                m_EventMessageProcess.iNowCurMessageLength = 1;
+                m_EventMessageProcess.NowProgressMessageText = m_EventMessageProcess.GetEmptyMessageText();
+                m_EventMessageProcess.DrawLine = 1;
                 return true;
             }
         }
@@ -653,7 +667,7 @@ public partial class CEventControl : CControl
 			{
 				ClearMessageEvent();
 			}
-            else if (m_EventDic[m_nNowEventIndex].isClear == true)
+            else if (m_EventDic[m_nNowEventIndex].m_bClear == true)
             {
                 ClearMessageEvent();
             }
@@ -683,10 +697,10 @@ public partial class CEventControl : CControl
         m_pSelectBtt[2].gameObject.transform.position = m_pSelectBtt[0].gameObject.transform.position;
         m_pSelectBtt[3].gameObject.transform.position = m_pSelectBtt[0].gameObject.transform.position;
         m_pSelectBtt[4].gameObject.transform.position = m_pSelectBtt[0].gameObject.transform.position;
-        m_EventMessageProcess.m_ClientTalkLabel.text = string.Empty;
+        m_EventMessageProcess.OriginMessageLabelCache.text = string.Empty;
         for (byte i = 0; i < 5; i++)
         {
-            CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).ActiveUI(m_pSelectBtt[i].name, false, true);
+            ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).ActiveUI(m_pSelectBtt[i].name, false, true);
             m_pSelectBtt[i].width = 0;
             m_pSelectBtnText[i] = string.Empty;
         }
@@ -705,7 +719,7 @@ public partial class CEventControl : CControl
             return false;
         }
         // No comment is shown while the notice-list popup is open.
-        if (CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).IsExistPopUIName("popup_notice_list(Clone)") == true)
+        if (((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).IsExistPopUIName("popup_notice_list(Clone)") == true)
         {
             return false;
         }
@@ -714,9 +728,9 @@ public partial class CEventControl : CControl
 
         // Removes any earlier instance of the same prefab before making a new one, so only one is
         // on screen at a time.
-        CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).RemoveDynamicUI(System.IO.Path.GetFileName(curCommentInfo.m_strPrefabName) + "(Clone)");
+        ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).RemoveDynamicUI(System.IO.Path.GetFileName(curCommentInfo.m_strPrefabName) + "(Clone)");
         GameObject tempCommentBg = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load(curCommentInfo.m_strPrefabName));
-        CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL).AddDynamicUI(tempCommentBg.transform, "Anchor", string.Empty);
+        ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).AddDynamicUI(tempCommentBg.transform, "Anchor", string.Empty);
 
         ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).StopCoroutine("DeleteRemoveDynamicUIToString");
         ((CInterfaceControl)CSingleton<CClient>.Instance.Control(EControlID.CI_INTERFACE_CONTROL)).StartCoroutine("DeleteRemoveDynamicUIToString", curCommentInfo.m_fTime + "~" + tempCommentBg.transform.name); //바로 지워지지 않게 딜레이 시간 추가.
@@ -725,14 +739,14 @@ public partial class CEventControl : CControl
         m_nOldCommentIndex = nIndex;
         m_nNowTalkIndex = -1;
         m_CommentMessageProcess.SetFontInterval(curCommentInfo.m_fWidth, curCommentInfo.m_fHeight, curCommentInfo.m_byLine);
-        m_CommentMessageProcess.m_ClientTalkLabel = (UILabel)tempCommentBg.GetComponentInChildren(typeof(UILabel));
-        m_CommentMessageProcess.m_ClientTalkLabel.text = string.Empty;
-        m_CommentMessageProcess.m_ClientMessageObject = m_CommentMessageProcess.m_ClientTalkLabel.transform.parent;
-        m_CommentMessageProcess.m_strCurMessage = CLocalization.Get(curCommentInfo.m_strComment);
-        m_CommentMessageProcess.iMessageUIState = 0;
+        m_CommentMessageProcess.OriginMessageLabelCache = (UILabel)tempCommentBg.GetComponentInChildren(typeof(UILabel));
+        m_CommentMessageProcess.OriginMessageLabelCache.text = string.Empty;
+        m_CommentMessageProcess.TransformMessageRootCache = m_CommentMessageProcess.OriginMessageLabelCache.transform.parent;
+        m_CommentMessageProcess.PacketMessage = CLocalization.Get(curCommentInfo.m_strComment);
+        m_CommentMessageProcess.PointerMessage = 0;
         m_CommentMessageProcess.ResetMessageText(false);
-        m_CommentMessageProcess.m_pCurMessageText = m_CommentMessageProcess.GetEmptyMessageText();
-        m_CommentMessageProcess.iNowCurMessageLength = 1;
+        m_CommentMessageProcess.NowProgressMessageText = m_CommentMessageProcess.GetEmptyMessageText();
+        m_CommentMessageProcess.DrawLine = 1;
 
         m_CommentMessageProcess.SetBackSpriteAutoScaleHeight(true);
         return true;
@@ -754,7 +768,7 @@ public partial class CEventControl : CControl
     public bool SetSelectEvent(int nIndex)
     {
         // Throws KeyNotFoundException when the index is unknown, and always returns false.
-        m_EventDic[nIndex].isClear = true;
+        m_EventDic[nIndex].m_bClear = true;
         return false;
     }
 
@@ -773,7 +787,7 @@ public partial class CEventControl : CControl
     {
         // Caches the last lookup. The hit test compares firstKeyValue, not the dictionary key, so
         // the two have to be equal for the cache to stay correct.
-        if (m_CurEventInfo != null && m_CurEventInfo.firstKeyValue == nIndex)
+        if (m_CurEventInfo != null && m_CurEventInfo.m_iEventIndex == nIndex)
         {
             return true;
         }
@@ -832,14 +846,14 @@ public partial class CEventControl : CControl
     {
         CFileControl fileControl = (CFileControl)CSingleton<CClient>.Instance.Control(EControlID.CI_FILE_CONTROL);
 
-        if (curTalkInfo.picToken == string.Empty)
+        if (curTalkInfo.AttachResName == string.Empty)
         {
-            if (curTalkInfo.name != string.Empty)
+            if (curTalkInfo.NpcName != string.Empty)
             {
                 // With no picture token, the first letter of the speaker name picks the portrait.
                 // 'h' also reads the second character, so a one-letter name "h" throws
                 // IndexOutOfRangeException.
-                switch (curTalkInfo.name[0])
+                switch (curTalkInfo.NpcName[0])
                 {
                     case 'm':
                         return "엠";
@@ -852,7 +866,7 @@ public partial class CEventControl : CControl
                     case 'x':
                         return "엑스";
                     case 'h':
-                        switch (curTalkInfo.name[1])
+                        switch (curTalkInfo.NpcName[1])
                         {
                             case '1':
                                 return "girl/girl_001";
@@ -872,7 +886,7 @@ public partial class CEventControl : CControl
         }
         else
         {
-            return curTalkInfo.picToken;
+            return curTalkInfo.AttachResName;
         }
 
         // Only reached when both the token and the name are empty; events in the open range 100001
@@ -886,12 +900,12 @@ public partial class CEventControl : CControl
 
     public void SetMessageUpdatePeriod(float fSpeed)
     {
-        m_EventMessageProcess.timeval.eza = fSpeed;
-        m_CommentMessageProcess.timeval.eza = fSpeed;
+        m_EventMessageProcess.PeriodMessageProcess.uptTime = fSpeed;
+        m_CommentMessageProcess.PeriodMessageProcess.uptTime = fSpeed;
         // Each update period is stored twice, as a float and as a truncated int; for example, 0.05
         // becomes 0.
-        m_EventMessageProcess.timeval.ezb = (int)fSpeed;
-        m_CommentMessageProcess.timeval.ezb = (int)fSpeed;
+        m_EventMessageProcess.PeriodMessageProcess.uptCount = (int)fSpeed;
+        m_CommentMessageProcess.PeriodMessageProcess.uptCount = (int)fSpeed;
     }
 
     //Item Event
@@ -906,17 +920,17 @@ public partial class CEventControl : CControl
             {
                 CEventProcess eventitem = new CEventProcess();
                 eventitem.SetEventData(eventList.eventList.array[idx]);
-                if (!m_EventItemList.ContainsKey(eventitem.eventKey))
+                if (!m_EventItemList.ContainsKey(eventitem.bGroupIndex))
                 {
                     stEventList tempItem;
                     tempItem = new stEventList();
                     tempItem.eventType = eventitem.eventType;
                     tempItem.eventList = new List<CEventProcess>();
-                    m_EventItemList.Add(eventitem.eventKey, tempItem);
+                    m_EventItemList.Add(eventitem.bGroupIndex, tempItem);
                 }
                 // stEventList is a struct, but eventList is a reference, so adding through the
                 // indexer copy still reaches the stored list.
-                m_EventItemList[eventitem.eventKey].eventList.Add(eventitem);
+                m_EventItemList[eventitem.bGroupIndex].eventList.Add(eventitem);
             }
         }
     }
@@ -963,7 +977,7 @@ public partial class CEventControl : CControl
                     {
                         if (eventitem.charaCondition == 0 || eventitem.charaCondition == nCharaCode)
                         {
-                            if (eventitem.eventStartTime <= cur && eventitem.eventEndTime >= cur)
+                            if (eventitem.start <= cur && eventitem.end >= cur)
                             {
                                 return eventitem;
                             }
@@ -997,7 +1011,7 @@ public partial class CEventControl : CControl
         {
             // The eventKey check always holds within this group, so effectively only the ID is
             // compared.
-            if(eventitem.eventKey == nEventCode && eventitem.eventID == nID)
+            if(eventitem.bGroupIndex == nEventCode && eventitem.iIndex == nID)
             {
                 return eventitem;
             }

@@ -20,6 +20,8 @@ public class CEventInfo
 	{
 		m_iEventIndex = 0;
 	}
+
+	public	System.Collections.Generic.List<int>		sectionIndex;		// 선택지가 나오는 대화 인덱스
 }
 
 /// <summary>
@@ -98,5 +100,10 @@ public class CEventProcess
             stReward.Add(eventReward);
         }
     }
+
+    // Who may receive the event item; 0 lets anyone match (GetEventItem).
+    public int facebookCondition;
+    public int guildCondition;
+    public int charaCondition;
 }
 #endregion

@@ -446,7 +446,7 @@ public class CTutorialControl : CControl
                     CUnit user_unit = unit_manager.GetUserUnit();
                     // Outside demo mode, bolt and spear count the shot as finished when type_index
                     // reads 255, the same value RefillSkill uses to mark the event as done.
-                    if (user_unit.PlayerInfo.type_index == 255)
+                    if (user_unit.PlayerInfo.m_UseSkillIndex == 255)
                     {
                         return true;
                     }
@@ -479,7 +479,7 @@ public class CTutorialControl : CControl
                     // Not ready while the unit is mid-shot or when the unit's type_index does not
                     // equal the expected equip skill index; any type other than spear and bolt is
                     // always ready.
-                    if (user_unit.PlayerInfo.type_index != (byte)EQUIP_SKILL_INDEX_SPEAR || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
+                    if (user_unit.PlayerInfo.m_UseSkillIndex != (byte)EQUIP_SKILL_INDEX_SPEAR || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
                     {
                         return false;
                     }
@@ -490,7 +490,7 @@ public class CTutorialControl : CControl
                 {
                     CUnitManager unit_manager = (CUnitManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UNIT_MANAGER);
                     CUnit user_unit = unit_manager.GetUserUnit();
-                    if (user_unit.PlayerInfo.type_index != (byte)EQUIP_SKILL_INDEX_BOLT || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
+                    if (user_unit.PlayerInfo.m_UseSkillIndex != (byte)EQUIP_SKILL_INDEX_BOLT || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
                     {
                         return false;
                     }
@@ -586,7 +586,7 @@ public class CTutorialControl : CControl
                         {
                             // While the player is shooting, the effect is hidden unless type_index
                             // is 255, which keeps it visible once the event is complete.
-                            if (user_unit.PlayerInfo.type_index != (byte)255)      // 돌발 이벤트 완료 체크용
+                            if (user_unit.PlayerInfo.m_UseSkillIndex != (byte)255)      // 돌발 이벤트 완료 체크용
                                 skill_gage_effect.gameObject.SetActive(false);
                         }
                     }
