@@ -317,7 +317,7 @@ public class CItem
     {
         get
         {
-            return this.Info.MAIL_CODE;
+            return this.Info.tableIndex;
         }
     }
 

@@ -185,6 +185,8 @@ public class CItemInfo
 	public int iGold;				// 소모품 골드 가격
 	public int iCash;				// 소모품 캐시 가격
 	public int iGainGift;			// 소모품 선물 포인트
+
+	public string JOB_INFO;			// 사용 가능 직업 (CItem.JobDesc)
 }
 
 /// <summary>

@@ -41,4 +41,11 @@ public struct stMailInfo
 
 	/// <summary>Whether the mail was read.</summary>
 	public bool m_bIsCheck;
+
+	/// <summary>The mailed item's grade, chapter, level and skill code, as CItem(stMailInfo) reads them.</summary>
+	public int use_limit;
+
+	public int level;
+
+	public int plus;
 }

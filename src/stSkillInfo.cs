@@ -62,4 +62,7 @@ public struct stSkillInfo
 	public float _S_fTimeScale;
 
 	public bool _S_bStopScene;
+
+	/// <summary>Which jobs may use the skill, shown by CItem.JobDesc.</summary>
+	public string JOB_INFO;
 }
