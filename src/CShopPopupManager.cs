@@ -99,13 +99,13 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("inven_armor(Clone)" + idx, true);
             }
 
-            if (kShopPrice.m_iBonus == 0)
+            if (kShopPrice.nBonusXP == 0)
             {
                 pkUI.EditUILabelText("txt_item_option" + idx, string.Empty);
             }
             else
             {
-                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.m_iBonus.ToString()));
+                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.nBonusXP.ToString()));
             }
 
             // btt event
@@ -118,11 +118,11 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.ActiveUI("panel_cash_count" + idx, true);
             pkUI.EditUISprite("cost_image_count" + idx, "image_gold_s");
             pkUI.EditUILabelText("txt_item_stat" + idx, string.Empty);
-            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.m_iCount.ToString()));
+            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.nPoint.ToString()));
 
             pkUI.ActiveUI("image_grade" + idx, false);
-            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + kShopPrice.m_iPricePresentPoint);
-            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.m_iPricePresentPoint > 0);
+            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + kShopPrice.nHonor);
+            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.nHonor > 0);
 
             int nImageIndex = idx;
 
@@ -142,9 +142,9 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.ActiveUI("txt_item_title" + idx, false, false);
 
             // The name label is only shown when the localization key resolves to text.
-            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.m_strName)))
+            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.strName)))
             {
-                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.m_strName);
+                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.strName);
                 pkUI.ActiveUI("txt_item_name_set" + idx, true, false);
             }
             else
@@ -153,7 +153,7 @@ public class CShopPopupManager : MonoBehaviour
             }
 
             // Event types not listed here leave the badge in its prefab state.
-            switch (kShopPrice.m_eEventType)
+            switch (kShopPrice.e_EventType)
             {
                 case CItemInfo.e_EventType.none:
                     pkUI.ActiveUI("effect_new" + idx, false);
@@ -176,17 +176,17 @@ public class CShopPopupManager : MonoBehaviour
             }
 
             int nImage = 0;
-            int nShopCost = kShopPrice.m_iPriceCash;
-            int nGold = kShopPrice.m_iPriceGold;
-            int nBlood = kShopPrice.m_iPricePoint;
+            int nShopCost = kShopPrice.nOdin;
+            int nGold = kShopPrice.nGold;
+            int nBlood = kShopPrice.nBlood;
 
             // During a sale, all three event prices replace the normal ones, including those that
             // are 0.
-            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
             {
-                nShopCost = kShopPrice.m_iSalePriceCash;
-                nGold = kShopPrice.m_iSalePriceGold;
-                nBlood = kShopPrice.m_iSalePricePoint;
+                nShopCost = kShopPrice.nEventOdin;
+                nGold = kShopPrice.nEventGold;
+                nBlood = kShopPrice.nEventBlood;
             }
 
             // Priority is premium, then gold, then blood, so only the first positive price is
@@ -207,7 +207,7 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.EditUISprite("cost_image" + idx, "image_gold_s");
             }
 
-            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
             {
                 pkUI.EditUILabelText("txt_cost" + idx, pkUI.InsertComma(nImage.ToString()));
                 // Sale prices are drawn in green: RGB 0, 255, 108 gives roughly (0, 1, 0.42).
@@ -313,13 +313,13 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("inven_armor(Clone)" + idx, true);
             }
 
-            if (kShopPrice.m_iBonus == 0)
+            if (kShopPrice.nBonusXP == 0)
             {
                 pkUI.EditUILabelText("txt_item_option" + idx, string.Empty);
             }
             else
             {
-                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.m_iBonus.ToString()));
+                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.nBonusXP.ToString()));
             }
 
             // btt event
@@ -330,10 +330,10 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.ActiveUI("panel_cash_count" + idx, true);
             pkUI.EditUISprite("cost_image_count" + idx, "image_arrow_s");
             pkUI.EditUILabelText("txt_item_stat" + idx, string.Empty);
-            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.m_iCount.ToString()));
+            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.nPoint.ToString()));
             // Unlike the gold shop, the point amount here is comma-separated.
-            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + pkUI.InsertComma(kShopPrice.m_iPricePresentPoint.ToString()));
-            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.m_iPricePresentPoint > 0);
+            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + pkUI.InsertComma(kShopPrice.nHonor.ToString()));
+            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.nHonor > 0);
 
             int nImageIndex = idx;
 
@@ -347,9 +347,9 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.SetLocalPosition("image_item" + idx, vec);
             pkUI.ActiveUI("txt_item_title" + idx, false, false);
 
-            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.m_strName)))
+            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.strName)))
             {
-                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.m_strName);
+                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.strName);
                 pkUI.ActiveUI("txt_item_name_set" + idx, true, false);
             }
             else
@@ -357,7 +357,7 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("txt_item_name_set" + idx, false, false);
             }
 
-            switch (kShopPrice.m_eEventType)
+            switch (kShopPrice.e_EventType)
             {
                 case CItemInfo.e_EventType.none:
                     pkUI.ActiveUI("effect_new" + idx, false);
@@ -381,15 +381,15 @@ public class CShopPopupManager : MonoBehaviour
 
             int nImage = 0;
 
-            int nShopCost = kShopPrice.m_iPriceCash;
-            int nGold = kShopPrice.m_iPriceGold;
-            int nBlood = kShopPrice.m_iPricePoint;
+            int nShopCost = kShopPrice.nOdin;
+            int nGold = kShopPrice.nGold;
+            int nBlood = kShopPrice.nBlood;
 
-            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
             {
-                nShopCost = kShopPrice.m_iSalePriceCash;
-                nGold = kShopPrice.m_iSalePriceGold;
-                nBlood = kShopPrice.m_iSalePricePoint;
+                nShopCost = kShopPrice.nEventOdin;
+                nGold = kShopPrice.nEventGold;
+                nBlood = kShopPrice.nEventBlood;
             }
 
             if (nShopCost > 0)
@@ -408,7 +408,7 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.EditUISprite("cost_image" + idx, "image_gold_s");
             }
 
-            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
             {
                 pkUI.EditUILabelText("txt_cost" + idx, pkUI.InsertComma(nImage.ToString()));
                 pkUI.SetColor("txt_cost" + idx, new Color(0 / 255.0f, 255 / 255.0f, 108 / 255.0f));
@@ -519,13 +519,13 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("inven_armor(Clone)" + idx, true);
             }
 
-            if (kShopPrice.m_iBonus == 0)
+            if (kShopPrice.nBonusXP == 0)
             {
                 pkUI.EditUILabelText("txt_item_option" + idx, string.Empty);
             }
             else
             {
-                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.m_iBonus.ToString()));
+                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.nBonusXP.ToString()));
             }
             int nImageIndex = idx;
 
@@ -539,9 +539,9 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.SetLocalPosition("image_item" + idx, vec);
             pkUI.ActiveUI("txt_item_title" + idx, false, false);
 
-            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.m_strName)))
+            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.strName)))
             {
-                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.m_strName);
+                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.strName);
                 pkUI.ActiveUI("txt_item_name_set" + idx, true, false);
             }
             else
@@ -549,7 +549,7 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("txt_item_name_set" + idx, false, false);
             }
 
-            switch (kShopPrice.m_eEventType)
+            switch (kShopPrice.e_EventType)
             {
                 case CItemInfo.e_EventType.none:
                     pkUI.ActiveUI("effect_new" + idx, false);
@@ -578,13 +578,13 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.ActiveUI("panel_cash_count" + idx, true);
             pkUI.EditUISprite("cost_image_count" + idx, "image_odin_S");
             pkUI.EditUILabelText("txt_item_stat" + idx, string.Empty);
-            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.m_iCount.ToString()));
-            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + pkUI.InsertComma(kShopPrice.m_iPricePresentPoint.ToString()));
-            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.m_iPricePresentPoint > 0);
+            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.nPoint.ToString()));
+            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + pkUI.InsertComma(kShopPrice.nHonor.ToString()));
+            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.nHonor > 0);
 
             // The price is the store's formatted string and is shown as is, without commas or a
             // sale colour.
-            pkUI.EditUILabelText("txt_cost" + idx, kShopPrice.m_strCostText);
+            pkUI.EditUILabelText("txt_cost" + idx, kShopPrice.price);
             pkUI.ActiveUI("cost_image" + idx, false, false);
 
             if (kEventControl.CheckEventEnable(E_EVENT_TYPE.cash_buy) == true)
@@ -685,9 +685,9 @@ public class CShopPopupManager : MonoBehaviour
             mUI.EditUILabelText("popup_txt_message" + buyPopupName, null, "script_const_immediately_buy_txt");
             mUI.ActiveUI("txt_item_stat_set" + buyPopupName, false);
 
-            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.m_strName)))
+            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.strName)))
             {
-                mUI.EditUILabelText("txt_item_name" + buyPopupName, string.Empty, kShopPrice.m_strName);
+                mUI.EditUILabelText("txt_item_name" + buyPopupName, string.Empty, kShopPrice.strName);
                 mUI.ActiveUI("txt_item_name_set" + buyPopupName, true, false);
             }
             else
@@ -695,16 +695,16 @@ public class CShopPopupManager : MonoBehaviour
                 mUI.ActiveUI("txt_item_name_set" + buyPopupName, false, false);
             }
 
-            int nGold = kShopPrice.m_iPriceGold;
-            int nGem = kShopPrice.m_iPriceCash;
-            int nBlood = kShopPrice.m_iPricePoint;
+            int nGold = kShopPrice.nGold;
+            int nGem = kShopPrice.nOdin;
+            int nBlood = kShopPrice.nBlood;
             string strGemGoldBloodNumber = string.Empty;
 
-            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
             {
-                nGem = kShopPrice.m_iSalePriceCash;
-                nGold = kShopPrice.m_iSalePriceGold;
-                nBlood = kShopPrice.m_iSalePricePoint;
+                nGem = kShopPrice.nEventOdin;
+                nGold = kShopPrice.nEventGold;
+                nBlood = kShopPrice.nEventBlood;
             }
 
             if (nGem > 0)
@@ -730,7 +730,7 @@ public class CShopPopupManager : MonoBehaviour
             if (mShopType == eShopType.cash)
             {
                 mUI.ActiveUI("popup_image_gold" + buyPopupName, false, false);
-                strGemGoldBloodNumber = kShopPrice.m_strCostText;
+                strGemGoldBloodNumber = kShopPrice.price;
             }
 
             string strImageFileName = string.Empty;
@@ -760,7 +760,7 @@ public class CShopPopupManager : MonoBehaviour
             item.type = UISprite.Type.Sliced;
 
 
-            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
             {
                 mUI.EditUILabelText("popup_txt_cost_num" + buyPopupName, strGemGoldBloodNumber);
                 mUI.SetColor("popup_txt_cost_num" + buyPopupName, new Color(0 / 255.0f, 255 / 255.0f, 108 / 255.0f));
@@ -785,7 +785,7 @@ public class CShopPopupManager : MonoBehaviour
                 case eShopType.cash: mUI.EditUISprite("cost_image_count" + buyPopupName, "image_odin_S"); break;
             }
 
-            mUI.EditUILabelText("txt_cost_count" + buyPopupName, "+" + mUI.InsertComma(kShopPrice.m_iCount.ToString()));
+            mUI.EditUILabelText("txt_cost_count" + buyPopupName, "+" + mUI.InsertComma(kShopPrice.nPoint.ToString()));
 
 
             // resize image
@@ -820,19 +820,19 @@ public class CShopPopupManager : MonoBehaviour
                     stShopPrice kShopPrice = kShopControl.GetShopGold(nIndex);
                     // An nShopIndex of 0 means no pack was found for this index, so nothing is
                     // sent and the popup stays open.
-                    if (kShopPrice.m_iIndex == 0)
+                    if (kShopPrice.nShopIndex == 0)
                         return;
                     
                     // The balance in m_bmatk is compared with the pack's nOdin cost. If it is
                     // short, the need-cash popup opens instead of an order being sent.
-                    if(CSingleton<CClient>.Instance.m_kMyInfoData.m_bmatk < kShopPrice.m_iPriceCash )
+                    if(CSingleton<CClient>.Instance.m_kMyInfoData.m_bmatk < kShopPrice.nOdin )
                     {
                         pkUI.OpenNeedCashPopup();
                         return;
                     }
 
                     CGameClient kGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                    kGameClient.SendC_GS_SHOP_GOLD(kShopPrice.m_iIndex);
+                    kGameClient.SendC_GS_SHOP_GOLD(kShopPrice.nShopIndex);
                 }
                 break;
 
@@ -840,25 +840,25 @@ public class CShopPopupManager : MonoBehaviour
                 {
                     stShopPrice kShopPrice = kShopControl.GetShopLife(nIndex);
 
-                    if (kShopPrice.m_iIndex == 0)
+                    if (kShopPrice.nShopIndex == 0)
                         return;
 
                     // Life packs priced in nBlood are never sent. The player gets a message
                     // instead.
-                    if(kShopPrice.m_iPricePoint > 0)
+                    if(kShopPrice.nBlood > 0)
                     {
                         CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("Point is low", null, "RemovePopupUI", pkUI);
                         return;
                     }
 
-                    if (CSingleton<CClient>.Instance.m_kMyInfoData.m_bmatk < kShopPrice.m_iPriceCash)
+                    if (CSingleton<CClient>.Instance.m_kMyInfoData.m_bmatk < kShopPrice.nOdin)
                     {
                         pkUI.OpenNeedCashPopup();
                         return;
                     }
 
                     CGameClient kGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                    kGameClient.SendC_GS_SHOP_LIFE(kShopPrice.m_iIndex);
+                    kGameClient.SendC_GS_SHOP_LIFE(kShopPrice.nShopIndex);
                 }
                 break;
 
@@ -867,11 +867,11 @@ public class CShopPopupManager : MonoBehaviour
                 {
                     stShopPrice kShopPrice = kShopControl.GetShopCash(nIndex);
 
-                    if (kShopPrice.m_iIndex == 0)
+                    if (kShopPrice.nShopIndex == 0)
                         return;
 
                     CGameClient kGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                    kGameClient.SendC_GS_SHOP_PURCHASE(kShopPrice.m_iIndex);
+                    kGameClient.SendC_GS_SHOP_PURCHASE(kShopPrice.nShopIndex);
                 }
                 break;
         }
@@ -923,10 +923,10 @@ public class CShopPopupManager : MonoBehaviour
                 //PacketSend                
                 CShopControl kShopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
                 // Cash packs are found by product id here, not by the button index. An id with no
-                // match comes back with m_iIndex 0.
+                // match comes back with nShopIndex 0.
                 stShopPrice kShopPrice = kShopControl.GetShopCash(strProductId);                
 
-                if (kShopPrice.m_iIndex == 0)
+                if (kShopPrice.nShopIndex == 0)
                 {
                     CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_purchase_failed"), 0, "RemovePopupUI", mUI);
                     return;
@@ -935,7 +935,7 @@ public class CShopPopupManager : MonoBehaviour
                 // Nonce, shop index and guid are added to the store reply before it is saved. The
                 // stored receipt therefore carries everything the server request below needs.
                 replyData.Add("nonce", kShopPrice.nNon.ToString());
-                replyData.Add("index", kShopPrice.m_iIndex.ToString());
+                replyData.Add("index", kShopPrice.nShopIndex.ToString());
                 replyData.Add("guid", sArray[0]);
 
                 // The receipt is written under the purchase token before the order is sent to the
@@ -943,7 +943,7 @@ public class CShopPopupManager : MonoBehaviour
                 ReceiptFile.Add(strToken, replyData.SaveToBase64());
 
                 CGameClient kGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                kGameClient.SendC_GS_SHOP_CASH(kShopPrice.m_iIndex, sArray[0], kShopPrice.nNon, string.Empty, strOrderId, strProductId, strPurchseTime, strPayload, strToken);
+                kGameClient.SendC_GS_SHOP_CASH(kShopPrice.nShopIndex, sArray[0], kShopPrice.nNon, string.Empty, strOrderId, strProductId, strPurchseTime, strPayload, strToken);
 
                 CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", mUI);
                 StartCoroutine("WaitForCloseEmpty", 10);
