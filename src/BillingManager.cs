@@ -131,12 +131,12 @@ public class BillingManager : MonoBehaviour
 		CShopControl shopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
 		stShopPrice showCash = shopControl.GetShopCash(safe16Value);
 	
-		if(showCash.m_iPriceMoney == 0 )
+		if(showCash.nPrice == 0 )
 			return;
 
 		m_PurchaseCallback = PurchaseCallback;
-		string developerPayload = itemDescription + "/" + showCash.m_strPriceCodeAndroid + "/" + CSingleton<CClient>.Instance.m_PacketControl.m_sPlayerKey + "/" + CSingleton<CNetClient>.Instance.UserSeq.ToString();
-		string itemID = showCash.m_strPriceCodeAndroid;
+		string developerPayload = itemDescription + "/" + showCash.sSku + "/" + CSingleton<CClient>.Instance.m_PacketControl.m_sPlayerKey + "/" + CSingleton<CNetClient>.Instance.UserSeq.ToString();
+		string itemID = showCash.sSku;
 	
 		// 개발중
 		if ((GOOGLE_IAP_PRODUCT_ID)ResourceSwitcher.iapProductMode != GOOGLE_IAP_PRODUCT_ID.RETAIL)

@@ -627,17 +627,17 @@ public class CGlobalUI
                 ///////////결제성공////////////
                 CShopControl coslotControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
                 stShopPrice sSP1 = coslotControl.GetShopCash(packet.pkgIdx.n);
-                // An m_iIndex of 0 means no shop entry for this index. The handler stops before any values
+                // A ࠃ of 0 means no shop entry for this index. The handler stops before any values
                 // or UI change.
-                if (sSP1.m_iIndex == 0)
+                if (sSP1.ࠃ == 0)
                 {
                     return;
                 }
 
                 ///////////////Quest
                 CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
-                // The quest progress value is the pack's count plus its bonus.
-                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.m_iCount + sSP1.m_iBonus);
+                // The quest progress value is the sum of the two price fields aym and ayn.
+                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.aym + sSP1.ayn);
 
                 CSingleton<CClient>.Instance.ࠤ.ࢶ.bgl = packet.errCode.n;
                 CSingleton<CClient>.Instance.ࠤ.ࢶ.bge = packet.wallet.n;
@@ -646,7 +646,7 @@ public class CGlobalUI
                 CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
 
                 string str = CLocalization.Get("script_format_buy_item_success");
-                str = str.Replace("%1", CLocalization.Get(sSP1.m_strName));
+                str = str.Replace("%1", CLocalization.Get(sSP1.ayj));
 
                 // By default OK leads to CheckReceiptFile. When a cash_buy event applies and its
                 // item is not yet done (ࢂ false), OK instead opens PopupEventContinue with that
@@ -714,7 +714,7 @@ public class CGlobalUI
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice sSP = cControl.GetShopGold(packet.gold.n);
-        if (sSP.m_iIndex == 0)
+        if (sSP.ࠃ == 0)
         {
             return;
         }
@@ -743,7 +743,7 @@ public class CGlobalUI
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
-        str2 = str2.Replace("%1", CLocalization.Get(sSP.m_strName));
+        str2 = str2.Replace("%1", CLocalization.Get(sSP.ayj));
         NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.etj);
 
         AddSelectCardEffect(fileControl.etj, fileControl.etj.GetUI("popup_set_ok(Clone)9999").gameObject);
@@ -761,7 +761,7 @@ public class CGlobalUI
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice slotLife = cControl.GetShopLife(packet.battery.n);
-        if (slotLife.m_iIndex == 0)
+        if (slotLife.ࠃ == 0)
         {
             return;
         }
@@ -789,7 +789,7 @@ public class CGlobalUI
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
-        str2 = str2.Replace("%1", CLocalization.Get(slotLife.m_strName));
+        str2 = str2.Replace("%1", CLocalization.Get(slotLife.ayj));
         NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.etj);
 
         AddSelectCardEffect(fileControl.etj, fileControl.etj.GetUI("popup_set_ok(Clone)9999").gameObject);
@@ -812,7 +812,7 @@ public class CGlobalUI
 
         CShopControl cControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL) as CShopControl;
         stShopPrice slotCash = cControl.GetShopCash(packet.errCode.n);
-        if (slotCash.m_iIndex == 0)
+        if (slotCash.ࠃ == 0)
         {
             return;
         }

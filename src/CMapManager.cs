@@ -1080,12 +1080,12 @@ public class CMapManager : CManager
                 for (int i = 0; i < actMonster.Values.Count; ++i)
                 {
                     stCardInfo pCardInfo = oCardControl.GetCardInfo(actMonster.Values[i]);
-                    CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.strModelNo, modelParent, true);
+                    CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.iModelResourcesID, modelParent, true);
                     if (pVisual == null)
                     {
                         continue;
                     }
-                    lstMID.Add(pCardInfo.nIndex);
+                    lstMID.Add(pCardInfo.iMID);
                     iCount = iCount + 1;
                     // The return happens once iCount exceeds LOAD_MAX_COUNT, that is at 11 models.
                     // Later actions are then not preloaded by this call.
@@ -1211,13 +1211,13 @@ public class CMapManager : CManager
                 }
 
                 stCardInfo pCardInfo = oCardControl.GetCardInfo(iMID);
-                CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.strModelNo, modelParent, true);
+                CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.iModelResourcesID, modelParent, true);
                 // Models that fail to preload are not counted and their ids are not added.
                 if (pVisual == null)
                 {
                     continue;
                 }
-                lstMID.Add(pCardInfo.nIndex);
+                lstMID.Add(pCardInfo.iMID);
                 iCount = iCount + 1;
             }
         }
@@ -1244,7 +1244,7 @@ public class CMapManager : CManager
         for (int i = 0; i < _lstMID.Count; ++i)
         {
             stCardInfo pCardInfo = oCardControl.GetCardInfo(lstMID[i]);
-            if (pCardInfo.nIndex == 0)
+            if (pCardInfo.iMID == 0)
             {
                 continue;
             }
@@ -1252,7 +1252,7 @@ public class CMapManager : CManager
             // Levels are read upward from 0 until one returns level 0, with 99 as the upper bound.
             for (int j = 0; j < 99; ++j)
             {
-                stMonsterSkillSet pMonsterLevelSkill = oCardControl.GetMonsterSkillSet(pCardInfo.nIndex, j);
+                stMonsterSkillSet pMonsterLevelSkill = oCardControl.GetMonsterSkillSet(pCardInfo.iMID, j);
                 if (pMonsterLevelSkill.iLevel == 0)
                 {
                     break;

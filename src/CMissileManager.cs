@@ -423,13 +423,13 @@ public class CMissileManager : CManager
 
             // 카드 미사일
             stCardInfo cardInfo = pCardControl.GetCardInfo(playerCardDeckList[i]);
-            // Cards whose nIndex is 0 have no monster skill set and are skipped entirely.
-            if (cardInfo.nIndex == 0)
+            // Cards whose bjy is 0 have no monster skill set and are skipped entirely.
+            if (cardInfo.bjy == 0)
             {
                 continue;
             }
 
-            stMissileInfo missileInfo = GetMissileInfo(cardInfo.nAtkMissileIndex);
+            stMissileInfo missileInfo = GetMissileInfo(cardInfo.ࢬ);
 
             visualManager.PreLoadVisual(missileInfo.ࡠ, m_ModelMissileRoot, false);
             visualManager.PreLoadVisual(missileInfo.dcu, m_ModelMissileRoot, false);
@@ -437,7 +437,7 @@ public class CMissileManager : CManager
             // Only skill set 0 is scanned.
             for (int skillIndex = 0; skillIndex < 1; skillIndex++)
             {
-                stMonsterSkillSet skillSet = pCardControl.GetMonsterSkillSet(cardInfo.nIndex, skillIndex);
+                stMonsterSkillSet skillSet = pCardControl.GetMonsterSkillSet(cardInfo.bjy, skillIndex);
                 // A skill set with ࡵ == 0 ends the scan for this card.
                 if (skillSet.ࡵ == 0)
                 {

@@ -173,9 +173,9 @@ public class CUnit
                 case e_UnitType.mercenary:
                 case e_UnitType.Object:
                     {
-                        UnitInfo.ATK    = ExcelInfo.fAtkPoint;
-                        UnitInfo.DEF    = ExcelInfo.fDef;
-                        UnitInfo.HP     = UnitInfo.MaxHP = ExcelInfo.fMaxHP;
+                        UnitInfo.ATK    = ExcelInfo.ATK;
+                        UnitInfo.DEF    = ExcelInfo.DEF;
+                        UnitInfo.HP     = UnitInfo.MaxHP = ExcelInfo.HP;
                     }
                     break;
             }
@@ -629,7 +629,7 @@ public class CUnit
                     weekPoint.transform.localRotation = Quaternion.identity;
                     // A scale of 0 in the card data means no scaling. A missing or zero thickness
                     // falls back to 0.1 on z.
-                    weekPoint.transform.localScale    = (ExcelInfo.fWeakSize != 0.0f) ? Vector3.one * ExcelInfo.fWeakSize : Vector3.one;
+                    weekPoint.transform.localScale    = (ExcelInfo.fWeekPointScale != 0.0f) ? Vector3.one * ExcelInfo.fWeekPointScale : Vector3.one;
 
                     float fWeekThickness = (iter.WEEK_THICKNESS > 0.0f) ? iter.WEEK_THICKNESS : 0.1f;
                     weekPoint.transform.localScale = new Vector3(weekPoint.transform.localScale.x, weekPoint.transform.localScale.y, fWeekThickness);
@@ -876,16 +876,16 @@ public class CUnit
     }
 
     /// <summary>
-    /// The agent height is scaled by the card's fModelScale when that is set. Users, or units without
+    /// The agent height is scaled by the card's fHeight when that is set. Users, or units without
     /// an agent, fall back to 1.5. GetRadius uses the same height factor, with a fallback of 1.0.
     /// </summary>
     public float GetHeight()
     {
         float fHeight = GetNavMeshAgentHeight();
 
-        if (ExcelInfo.fModelScale != 0.0f)
+        if (ExcelInfo.fHeight != 0.0f)
         {
-            fHeight *= ExcelInfo.fModelScale;
+            fHeight *= ExcelInfo.fHeight;
         }
 
         return (fHeight == 0) ? 1.5f : fHeight;
@@ -895,9 +895,9 @@ public class CUnit
     {
         float fRadius = GetNavMeshAgentRadius();
 
-        if (ExcelInfo.fModelScale != 0.0f)
+        if (ExcelInfo.fHeight != 0.0f)
         {
-            fRadius *= ExcelInfo.fModelScale;
+            fRadius *= ExcelInfo.fHeight;
         }
 
         return (fRadius == 0) ? 1.0f : fRadius;

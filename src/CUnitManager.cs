@@ -369,7 +369,7 @@ public class CUnitManager : CManager
         CCardControl cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
         stCardInfo cardInfo = cardControl.GetCardInfo(nMonsterCardID);
 
-        if (cardInfo.nIndex == 0)
+        if (cardInfo.nCardID == 0)
         {
             return null;
         }
