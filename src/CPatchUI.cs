@@ -219,7 +219,7 @@ public class CPatchUI : CUI
                             // m_bIsProcessFileCheck is reused here to open the popup only once.
                             // The same flag must be false again before fileCheck, or DownloadPatch
                             // never starts.
-                            if (ResourceSwitcher.LastVersion > ResourceSwitcher.GetBuildVersion())
+                            if (ResourceSwitcher.iBuildVersion > ResourceSwitcher.GetBuildVersion())
                             {
                                 if (m_bIsProcessFileCheck == false)
                                 {

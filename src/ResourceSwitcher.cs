@@ -1016,6 +1016,13 @@ public static class ResourceSwitcher
 
 		}
 	}
+	/// <summary>
+	/// Requests to the patch screen to restart the version download or the file patch; the screen
+	/// clears each one when it restarts.
+	/// </summary>
+	public static bool m_bIsReversionProcessAble = false;
+	public static bool m_bIsRepatchProcessAble = false;
+	
 	#region member variable properties
 	/// <summary>
 	/// Exposes m_Updating under this name.
@@ -1025,7 +1032,7 @@ public static class ResourceSwitcher
 		get { return m_Updating; }
 		set { m_Updating = value; }
 	}
-	public static bool bDownloadComplete 
+	public static bool bIsFileStop 
 	{
 		get { return m_downloadComplete; }
 		set { m_downloadComplete = value; }
@@ -1035,19 +1042,19 @@ public static class ResourceSwitcher
 		get { return m_checkingNewContent; }
 		set { m_checkingNewContent = value; }
 	}
-	public static string CaptionStr 
+	public static string LoadingName 
 	{
 		get { return m_CaptionStr; }
 	}
-	public static string CheckedStr 
+	public static string LoadingFileName 
 	{
 		get { return m_CheckedStr; }
 	}
-	public static float fTotalProgress 
+	public static float TotalDownloadingPercent 
 	{
 		get { return m_fTotalProgress; }
 	}
-	public static float fSubProgress 
+	public static float DownloadingPercent 
 	{
 		get { return m_fSubProgress; }
 	}
@@ -1057,7 +1064,7 @@ public static class ResourceSwitcher
 		set { m_bResourceReady = value; }
 	}
 
-	public static bool IsVersionPassed
+	public static bool bIsVersionStop
 	{
 		get { return m_bVersionPassed; }
 		set { m_bVersionPassed = value; }
