@@ -197,17 +197,16 @@ public static class ResourceSwitcher
 							if(!string.IsNullOrEmpty(index.key))
 							{
 								AssetBundle _whichPath = null; 
-								// Opened bundles are kept so each is created only once. This
-								// checks completeName, while AddAssetBundle stores by key, so the
-								// two must be equal for the reuse to hit.
-								if(false == m_dicAssetBundle.ContainsKey(index.completeName) )
+								// Opened bundles are kept so each is created only once, under
+								// the key AddAssetBundle stores them by.
+								if(false == m_dicAssetBundle.ContainsKey(index.key) )
 								{
 									_whichPath = AssetBundle.CreateFromFile( LocalAssetBundlePath + index.completeName );
 									AddAssetBundle(index, _whichPath);
 								}
 								else
 								{
-									_whichPath	= m_dicAssetBundle[index.completeName];
+									_whichPath	= m_dicAssetBundle[index.key];
 								}
 								retrunObject	= _whichPath.LoadAsset( System.IO.Path.GetFileName( pathIncludeFileName ), type );
 							}
@@ -769,15 +768,15 @@ public static class ResourceSwitcher
 						Debug.LogWarning(_tempWWW.error);
 						
 					}
-					else if(!IsInsideFolder(SavingPath, SavingPath + _listInfo.completeName))
+					else if(!IsInsideFolder(LocalAssetBundlePath, LocalAssetBundlePath + _listInfo.completeName))
 					{
 						Debug.LogWarning("invalid file path : " + _listInfo.completeName);
 					}
 					else
 					{
 						CZipFile		_compFile			= new CZipFile();
-						Debug.Log("Extracting file  ...... " + SavingPath + _listInfo.completeName);
-						Debug.Log("Error  ...... " + _compFile.in_memory(_tempWWW.bytes, SavingPath + _listInfo.completeName));
+						Debug.Log("Extracting file  ...... " + LocalAssetBundlePath + _listInfo.completeName);
+						Debug.Log("Error  ...... " + _compFile.in_memory(_tempWWW.bytes, LocalAssetBundlePath + _listInfo.completeName));
 						
 					}
 				}
@@ -799,13 +798,13 @@ public static class ResourceSwitcher
 						Debug.LogWarning(_tempWWW.error);
 						
 					}
-					else if(!IsInsideFolder(SavingPath, SavingPath + _listInfo.completeName))
+					else if(!IsInsideFolder(LocalAssetBundlePath, LocalAssetBundlePath + _listInfo.completeName))
 					{
 						Debug.LogWarning("invalid file path : " + _listInfo.completeName);
 					}
 					else
 					{
-						fileInfo	= new FileInfo(SavingPath + _listInfo.completeName);
+						fileInfo	= new FileInfo(LocalAssetBundlePath + _listInfo.completeName);
 						
 						CDefine.SecureWriteData(fileInfo, _tempWWW.bytes);
 					}
