@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -28,8 +29,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
 
         public static Object Load(string path) => Load(path, typeof(Object));
-
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         // A text file under the resources root becomes a TextAsset, an image a Texture2D; a missing
         // prefab is a blank placeholder object, other missing assets a blank one of the asked type.
@@ -62,9 +61,10 @@ namespace UnityEngine
                 GameObject go = new GameObject(name, true) { m_Placeholder = true };
                 return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
             }
-            if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            if (type.IsAssignableFrom(typeof(Texture2D))) return new Texture2D(2, 2) { name = name };
+            if (!type.IsAbstract && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
             {
-                Object asset = (Object)Activator.CreateInstance(type);
+                Object asset = (Object)Activator.CreateInstance(type, true);
                 asset.name = name;
                 return asset;
             }
@@ -116,7 +116,6 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
 
-        public string url => m_Url;
         public bool isDone => true;
         public float progress => 1f;
         public string error => m_Error;
@@ -160,7 +159,6 @@ namespace UnityEngine
         public Object[] LoadAllAssets() => new Object[0];
         public Object[] LoadAllAssets(Type type) => new Object[0];
 
-        public void Unload(bool unloadAllLoadedObjects) => m_Destroyed = true;
     }
 
     public static class Caching
@@ -168,7 +166,7 @@ namespace UnityEngine
         public static bool ready => true;
         public static int expirationDelay { get; set; }
         public static long spaceOccupied => 0;
-        public static long maximumAvailableDiskSpace { get; set; } = long.MaxValue;
+        public static long maximumAvailableDiskSpace => long.MaxValue;
 
         public static bool IsVersionCached(string url, int version) => false;
         public static bool CleanCache() => true;
