@@ -799,8 +799,8 @@ public class CAIManager : CManager
 			case stMapRegen.e_MoveAI.roaming:
             // The random radius runs from 0 up to just under fatkRange in steps of 1/10000. The
             // angle runs from -180 up to just under 180 degrees in steps of 0.01.
-            float vecRange = _unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].fatkRange * CDefine.RANDOM.Next(10000)/10000.0f;
-            float vecDegree = CDefine.RANDOM.Next(36000)/100.0f - 180f;
+            float vecRange = _unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].fatkRange * CDefine.dsr.Next(10000)/10000.0f;
+            float vecDegree = CDefine.dsr.Next(36000)/100.0f - 180f;
             Vector3 vec3 =  Quaternion.Euler(0.0f,vecDegree,0.0f) * Vector3.forward * vecRange;
 			_unit.SetDestination(vec3 + (_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].vegenPt));
 			break;
@@ -813,11 +813,11 @@ public class CAIManager : CManager
 			{
 				_unit.ac.nMonsterSaveStateCycle = _unit.ac.nMonsterStateCycle;
 				// Next with an upper bound excludes the bound, so the index stays within range.
-				_unit.ac.nMonsterStateCycle = CDefine.RANDOM.Next(0, _unit.ac.arrMapRegen.Count);// +1 포함 X
+				_unit.ac.nMonsterStateCycle = CDefine.dsr.Next(0, _unit.ac.arrMapRegen.Count);// +1 포함 X
 				_unit.ac.eDoPathActionSkill = CMonsterInfo.e_DoPathActionSkill.idle;
 				while (_unit.ac.nMonsterSaveStateCycle == _unit.ac.nMonsterStateCycle)
 				{
-					_unit.ac.nMonsterStateCycle = CDefine.RANDOM.Next(0, _unit.ac.arrMapRegen.Count);
+					_unit.ac.nMonsterStateCycle = CDefine.dsr.Next(0, _unit.ac.arrMapRegen.Count);
 				}
 				_unit.SetDestination(_unit.ac.arrMapRegen[_unit.ac.nMonsterStateCycle].vegenPt);
 			}

@@ -383,6 +383,22 @@ public class CDefine
 		return new MemoryStream(wWW.bytes);
 	}
 
+	/// <summary>
+	/// Writes a downloaded file through a temporary file that replaces the old one only once it is
+	/// fully written, so an interrupted write never leaves a half file under the real name.
+	/// </summary>
+	public static void SecureWriteData(FileInfo fileInfo, byte[] data)
+	{
+		if (!fileInfo.Directory.Exists)
+		{
+			fileInfo.Directory.Create();
+		}
+		string tempPath = fileInfo.FullName + ".tmp";
+		File.WriteAllBytes(tempPath, data);
+		File.Move(tempPath, fileInfo.FullName, true);
+		fileInfo.Refresh();
+	}
+
 	public static IEnumerator AsyncFileLoading(string strPath, Action<MemoryStream> _actCallback = null)
 	{
 		MemoryStream stream = null;
@@ -782,21 +798,5 @@ public class CDefine
 
 	public static void DebugLogWarning(object message, UnityEngine.Object context)
 	{
-	}
-
-	/// <summary>
-	/// Writes a downloaded file through a temporary file that replaces the old one only once it is
-	/// fully written, so an interrupted write never leaves a half file under the real name.
-	/// </summary>
-	public static void SecureWriteData(FileInfo fileInfo, byte[] data)
-	{
-		if (!fileInfo.Directory.Exists)
-		{
-			fileInfo.Directory.Create();
-		}
-		string tempPath = fileInfo.FullName + ".tmp";
-		File.WriteAllBytes(tempPath, data);
-		File.Move(tempPath, fileInfo.FullName, true);
-		fileInfo.Refresh();
 	}
 }

@@ -32,6 +32,8 @@ public class CItem
 
     public List<CItemControl.stOption> OPTION = new List<CItemControl.stOption>();
 
+    public bool bDie;
+
     public CItem()
     {
     }
@@ -340,8 +342,6 @@ public class CItem
         }
         return 0;
     }
-
-    public bool bDie;
 }
 public class CMessageProcess
 {
@@ -1022,6 +1022,11 @@ public class CUser
     public int MaxFatigue = 42;
 
     /// <summary>
+    /// Demo builds play the tutorial steps on their own; a normal session leaves this off.
+    /// </summary>
+    public bool demo_mode;
+
+    /// <summary>
     /// Starts with one initialised player entry so the character list is never empty.
     /// </summary>
     public CUser()
@@ -1035,11 +1040,6 @@ public class CUser
     public void OnDestroy()
     {
     }
-
-    /// <summary>
-    /// Demo builds play the tutorial steps on their own; a normal session leaves this off.
-    /// </summary>
-    public bool demo_mode;
 }
 public class CInputSynk
 {

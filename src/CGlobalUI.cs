@@ -533,7 +533,7 @@ public class CGlobalUI
             int turnType;
             // When eyv is false, the turn type is picked at random: Next(2) < 1 is a 50% chance of
             // 0, otherwise 4.
-            if (CSingleton<CClient>.Instance.eti.eyv || CDefine.RANDOM.Next(2) < 1)
+            if (CSingleton<CClient>.Instance.eti.eyv || CDefine.dsr.Next(2) < 1)
             {
                 turnType = 0;
             }

@@ -401,7 +401,7 @@ public class CMainUI : CUI {
 						RendererEnableUI( string.Empty, false, objPet );
 						UnityEngine.Object.Destroy(objPet);
 					}
-					CItemInfoPet pInfo = (CItemInfoPet)pItem.Info;
+					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
 					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.Instance.pUser.lUserID);
 					//lobby에서만 펫 그대로 남겨두기
 					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
@@ -412,7 +412,7 @@ public class CMainUI : CUI {
 				}
 				else
 				{
-					CItemInfoPet pInfo = (CItemInfoPet)pItem.Info;
+					CItemInfoPet pInfo = (CItemInfoPet)pItem.pInfo;
 					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.Instance.pUser.lUserID);
 
 					//lobby에서만 펫 그대로 남겨두기

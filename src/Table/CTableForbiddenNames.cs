@@ -68,11 +68,11 @@ namespace Table {
 
 			XmlDocument		_xmlDocer;
 
-			string filePath = ResourceSwitcher.StreamingAssetFilePath + fileName;
+			string filePath = ResourceSwitcher.efm + fileName;
 
-			// Resources mode reads the plain packaged XML. Otherwise the downloaded file is decrypted
+			// Local builds read the plain packaged XML. Otherwise the downloaded file is decrypted
 			// with a key built from a fixed prefix plus the file name.
-			if( ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
+			if( (int)ResourceSwitcher.ezx == (int)ResourceSwitcher.EAssetLoadInfoStreaming.EALIS_Local)
 			{
 				System.IO.Stream _stream = CDefine.LoadStreamingAsset( filePath );
 
@@ -84,7 +84,7 @@ namespace Table {
 			}
 			else
 			{
-				filePath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(fileName).completeName;
+				filePath = ResourceSwitcher.efl + ResourceSwitcher.GetXmlUpdateInfo(fileName).ࡋ;
 				System.IO.Stream _stream = new System.IO.MemoryStream(CEncryptor.DecryptToByte(filePath, "ENCRYPTION_KEY_PREFIX" + Path.GetFileName(fileName)));
 				
 				_xmlDocer = new XmlDocument();
