@@ -492,7 +492,7 @@ public class CItemControl : CControl
 						petInfo.model = attsInfo[attName].Value;
 					attName = "모델Size";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.fModelScale = float.Parse(attsInfo[attName].Value);
+						petInfo.m_fScale = float.Parse(attsInfo[attName].Value);
 					attName = "애니No";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						petInfo.iAnimationNumber = int.Parse(attsInfo[attName].Value);

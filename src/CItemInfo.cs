@@ -227,7 +227,10 @@ public class CItemInfoPet : CItemInfo
 	public float range;	// 0 이면 ai 공격 대상에서 제외 (일반 공격이 가능한 무기는 항시 지정)
 	public int defPreset;
 
-	public float fModelScale;		// 모델Size column
+	/// <summary>
+	/// Scale of the pet model (모델Size column); 0 keeps the default scale.
+	/// </summary>
+	public float m_fScale;
 	public int iAnimationNumber;	// 애니No column
 	public string sTextureNumber;	// 텍스쳐No column
 }
