@@ -688,7 +688,7 @@ public class CTutorialControl : CControl
 
                 // Marks a point at the target's height along the camera's up axis, then keeps the
                 // marker's own z so its UI depth does not change.
-                dest_position = target_unit.Move.CurPos  +  target_unit.GetHeight()  * camera_manager.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN).transform.up;
+                dest_position = target_unit.Move.m_Position  +  target_unit.GetHeight()  * camera_manager.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN).transform.up;
                 camera_manager.Convert3Dto2D(dest_position, ref dest_position);
                 dest_position.z = drag_ani.transform.localPosition.z;
                 drag_ani.transform.localPosition = dest_position;
@@ -710,7 +710,7 @@ public class CTutorialControl : CControl
             case e_Type.bolt:
                 {
                     CCameraManager c_camera_manager = (CCameraManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_CAMERA_MANAGER);
-                    c_camera_manager.Convert3Dto2D(target_unit.Move.CurPos, ref dest_position);
+                    c_camera_manager.Convert3Dto2D(target_unit.Move.m_Position, ref dest_position);
                     drag_ani = ui.GetUI("drag_img_ani");
                     dest_position.z = 0f;
                     drag_ani.transform.localRotation = Quaternion.FromToRotation(Vector3.down, dest_position.normalized);
