@@ -180,4 +180,6 @@ public class CGameMode
 	/// Set when another player dies outside raids; the game-over check follows.
 	/// </summary>
 	public bool m_bGameOverCheck;
+
+	public bool isReplay;	// the game being played is a replay
 }

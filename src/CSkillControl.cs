@@ -66,7 +66,7 @@ public class CSkillControl : CControl
 
         if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
         {
-            // Packed builds read the plain file from streaming assets. Otherwise the updated copy
+            // Resources mode reads the plain file from streaming assets. Otherwise the updated copy
             // is decrypted, with a key that ends in the table's file name.
             Stream sr = CDefine.LoadStreamingAsset(fullPath);
             xmlDoc.Load(sr);

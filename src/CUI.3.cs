@@ -915,7 +915,7 @@ public partial class CUI : MonoBehaviour
                 return;
             }
 
-            refrenceItem = new CItem(0, itemInfo.iGroup, itemInfo.iLevel, itemInfo.iGrade, itemInfo.iIndex, false, 0, 1);
+            refrenceItem = new CItem(0, itemInfo.iGroup, itemInfo.minLevel, itemInfo.idxRarity, itemInfo.tableIndex, false, 0, 1);
         }
 
         // A fixed suffix instead of the stack count, so only one detail popup exists; any earlier

@@ -197,17 +197,16 @@ public static class ResourceSwitcher
 							if(!string.IsNullOrEmpty(index.key))
 							{
 								AssetBundle _whichPath = null; 
-								// Opened bundles are kept so each is created only once. This
-								// checks completeName, while AddAssetBundle stores by key, so the
-								// two must be equal for the reuse to hit.
-								if(false == m_dicAssetBundle.ContainsKey(index.completeName) )
+								// Opened bundles are kept so each is created only once, under
+								// the key AddAssetBundle stores them by.
+								if(false == m_dicAssetBundle.ContainsKey(index.key) )
 								{
 									_whichPath = AssetBundle.CreateFromFile( LocalAssetBundlePath + index.completeName );
 									AddAssetBundle(index, _whichPath);
 								}
 								else
 								{
-									_whichPath	= m_dicAssetBundle[index.completeName];
+									_whichPath	= m_dicAssetBundle[index.key];
 								}
 								retrunObject	= _whichPath.LoadAsset( System.IO.Path.GetFileName( pathIncludeFileName ), type );
 							}
@@ -769,15 +768,15 @@ public static class ResourceSwitcher
 						Debug.LogWarning(_tempWWW.error);
 						
 					}
-					else if(!IsInsideFolder(SavingPath, SavingPath + _listInfo.completeName))
+					else if(!IsInsideFolder(LocalAssetBundlePath, LocalAssetBundlePath + _listInfo.completeName))
 					{
 						Debug.LogWarning("invalid file path : " + _listInfo.completeName);
 					}
 					else
 					{
 						CZipFile		_compFile			= new CZipFile();
-						Debug.Log("Extracting file  ...... " + SavingPath + _listInfo.completeName);
-						Debug.Log("Error  ...... " + _compFile.in_memory(_tempWWW.bytes, SavingPath + _listInfo.completeName));
+						Debug.Log("Extracting file  ...... " + LocalAssetBundlePath + _listInfo.completeName);
+						Debug.Log("Error  ...... " + _compFile.in_memory(_tempWWW.bytes, LocalAssetBundlePath + _listInfo.completeName));
 						
 					}
 				}
@@ -799,13 +798,13 @@ public static class ResourceSwitcher
 						Debug.LogWarning(_tempWWW.error);
 						
 					}
-					else if(!IsInsideFolder(SavingPath, SavingPath + _listInfo.completeName))
+					else if(!IsInsideFolder(LocalAssetBundlePath, LocalAssetBundlePath + _listInfo.completeName))
 					{
 						Debug.LogWarning("invalid file path : " + _listInfo.completeName);
 					}
 					else
 					{
-						fileInfo	= new FileInfo(SavingPath + _listInfo.completeName);
+						fileInfo	= new FileInfo(LocalAssetBundlePath + _listInfo.completeName);
 						
 						CDefine.SecureWriteData(fileInfo, _tempWWW.bytes);
 					}
@@ -822,6 +821,19 @@ public static class ResourceSwitcher
 		// still counts as done.
 		CacheLocalXMLFile();
 		yield break;
+	}
+	
+	/// <summary>
+	/// Once the patch files are down, the downloaded list becomes the local one, so the next check
+	/// compares the live list against the versions now on disk.
+	/// </summary>
+	private static void CacheLocalXMLFile()
+	{
+		if(System.IO.File.Exists(outPath))
+		{
+			System.IO.File.Copy(outPath, localXmlFilePath, true);
+			LoadVersionPathXML();
+		}
 	}
 	
 	public static 	void CheckSceneInvalid(string sceneKey)
@@ -1003,6 +1015,13 @@ public static class ResourceSwitcher
 
 		}
 	}
+	/// <summary>
+	/// Requests to the patch screen to restart the version download or the file patch; the screen
+	/// clears each one when it restarts.
+	/// </summary>
+	public static bool m_bIsReversionProcessAble = false;
+	public static bool m_bIsRepatchProcessAble = false;
+	
 	#region member variable properties
 	/// <summary>
 	/// Exposes m_Updating under this name.
@@ -1012,7 +1031,7 @@ public static class ResourceSwitcher
 		get { return m_Updating; }
 		set { m_Updating = value; }
 	}
-	public static bool bDownloadComplete 
+	public static bool bIsFileStop 
 	{
 		get { return m_downloadComplete; }
 		set { m_downloadComplete = value; }
@@ -1022,19 +1041,19 @@ public static class ResourceSwitcher
 		get { return m_checkingNewContent; }
 		set { m_checkingNewContent = value; }
 	}
-	public static string CaptionStr 
+	public static string LoadingName 
 	{
 		get { return m_CaptionStr; }
 	}
-	public static string CheckedStr 
+	public static string LoadingFileName 
 	{
 		get { return m_CheckedStr; }
 	}
-	public static float fTotalProgress 
+	public static float TotalDownloadingPercent 
 	{
 		get { return m_fTotalProgress; }
 	}
-	public static float fSubProgress 
+	public static float DownloadingPercent 
 	{
 		get { return m_fSubProgress; }
 	}
@@ -1044,7 +1063,7 @@ public static class ResourceSwitcher
 		set { m_bResourceReady = value; }
 	}
 
-	public static bool IsVersionPassed
+	public static bool bIsVersionStop
 	{
 		get { return m_bVersionPassed; }
 		set { m_bVersionPassed = value; }
