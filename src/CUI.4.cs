@@ -5,9 +5,9 @@ public partial class CUI : MonoBehaviour
 {
     protected void SetDetailIfomation(CItem item, string suffix, bool closeAll = false)
     {
-        var atlasPath = this.GetItemPartAtlas(item.m_ePart);
-        var partName = this.GetItemPartName(item.m_ePart);
-        var partStat = this.GetItemPartStat(item.m_ePart);
+        var atlasPath = this.GetItemPartAtlas(item.Info.partType);
+        var partName = this.GetItemPartName(item.Info.partType);
+        var partStat = this.GetItemPartStat(item.Info.partType);
 
         // The cast and GetComponent assume the prefab at atlasPath loads; a missing prefab leaves
         // atlasObject null and GetComponent throws.
@@ -15,21 +15,21 @@ public partial class CUI : MonoBehaviour
         var atlas = (UIAtlas)atlasObject.GetComponent(typeof(UIAtlas));
 
         this.EditUISpriteAtlas("prev_item_icon" + suffix, atlas);
-        this.EditUISprite("prev_item_icon" + suffix, item.m_strIcon);
+        this.EditUISprite("prev_item_icon" + suffix, item.Info.resName);
         // The grade sprite name is built from the number, so grade 3 becomes "rarity_3" and a
         // matching sprite must exist in the atlas.
-        this.EditUISprite("popup_item_grade" + suffix, "rarity_" + item.m_iGrade);
+        this.EditUISprite("popup_item_grade" + suffix, "rarity_" + item.Info.idxRarity);
         // An aura is shown only for grades 5 and above; grade 4 and below hide it.
-        this.ActiveUI("prev_item_aura" + suffix, item.m_iGrade > 4 && true, true);
+        this.ActiveUI("prev_item_aura" + suffix, item.Info.idxRarity > 4 && true, true);
 
         this.EditUILabelText("popup_item_parts" + suffix, partName);
-        this.EditUILabelText("popup_item_name" + suffix, null, item.m_strName);
+        this.EditUILabelText("popup_item_name" + suffix, null, item.Info.name);
         this.EditUILabelText("popup_item_stat" + suffix, partStat + " +" + this.CalcItemPartStat(item, -1, -1, -1));
         this.ActiveUI("popup_item_add" + suffix, false, true);
 
         // Parts not listed here keep whatever visibility the grade, stat, level and color widgets
         // had from the previous item, because nothing in this method turns them back on.
-        switch (item.m_ePart)
+        switch (item.Info.partType)
         {
             case CItemInfo.e_Part.accessory:
             case CItemInfo.e_Part.material:
@@ -62,7 +62,7 @@ public partial class CUI : MonoBehaviour
                 this.EditUISpriteAtlas("prev_item_color" + suffix, atlas);
                 this.ActiveUI("prev_item_color" + suffix, true, true);
 
-                switch (item.m_ePart)
+                switch (item.Info.partType)
                 {
                     case CItemInfo.e_Part.necklace: this.EditUISprite("prev_item_color" + suffix, "rune_color_01"); break;
                     case CItemInfo.e_Part.ring: this.EditUISprite("prev_item_color" + suffix, "rune_color_02"); break;
@@ -84,10 +84,10 @@ public partial class CUI : MonoBehaviour
             this.EditUILabelText("popup_item_option" + suffix, string.Empty);
         }
 
-        this.EditUILabelText("popup_item_etc" + suffix, null, item.m_strDesc);
+        this.EditUILabelText("popup_item_etc" + suffix, null, item.Info.desc);
 
-        this.EditUILabelText("popup_item_Lv" + suffix, "Lv." + item.m_iLevel.ToString() + " / " + item.m_Info.m_iMaxLevel.ToString());
-        this.EditUILabelText("popup_txt_item_gold_num" + suffix, this.InsertComma(item.m_iPrice.ToString()));
+        this.EditUILabelText("popup_item_Lv" + suffix, "Lv." + item.LEVEL.ToString() + " / " + item.Info.maxLevel.ToString());
+        this.EditUILabelText("popup_txt_item_gold_num" + suffix, this.InsertComma(item.Info.buyCost.ToString()));
 
         this.EditButtonLinkScript("Btt_close_detail" + suffix, this, UIButtonMessage.Trigger.OnClick);
 
@@ -106,9 +106,9 @@ public partial class CUI : MonoBehaviour
     {
         var text = string.Empty;
 
-        if (item.m_Options.Count > 0)
+        if (item.OPTION.Count > 0)
         {
-            switch (item.m_Options[0].m_eOption)
+            switch (item.OPTION[0].eOption)
             {
                 case eItemOption.aim_speed:
                     text = CLocalization.Get("script_const_player_AIM");
@@ -149,7 +149,7 @@ public partial class CUI : MonoBehaviour
 
         // The raw option number is cast straight to the enum, so a value that has no case returns
         // an empty string rather than throwing.
-        switch ((eItemOption)info.m_iOption)
+        switch ((eItemOption)info.itemOptionType)
         {
             case eItemOption.aim_speed:
                 text = CLocalization.Get("script_const_player_AIM");
@@ -194,7 +194,7 @@ public partial class CUI : MonoBehaviour
             shareRewardType = (int)shareData;
 
         string filePath = System.IO.Path.Combine(Application.persistentDataPath, "temp_screen_shot.png");
-        StartCoroutine(ShareImage(filePath, (CUnitControl.E_SHARE_REWARD_TYPE)shareRewardType));
+        StartCoroutine(ShowShareImage(filePath, (CUnitControl.E_SHARE_REWARD_TYPE)shareRewardType));
     }
 
     protected virtual void EH_btn_ShareImage_Facebook(object sender)
@@ -210,14 +210,14 @@ public partial class CUI : MonoBehaviour
         // Reward type 6 takes its title from the share manager instead of the localization table;
         // every other type reads "script_facebookshare_title_type" followed by its number.
         if (iShareRewardType == 6)
-            strTitle = CSoomlaManager.Get.m_strTitle;
+            strTitle = CSoomlaManager.Instance.m_strTitle;
         else
             strTitle = CLocalization.Get("script_facebookshare_title_type" + iShareRewardType.ToString());
 
         // The share buttons are hidden before the upload so the player cannot share twice.
         // ShareImageCallback shows them again when the result is anything but "TRUE".
         this.ActiveShareRewardButton(false);
-        CSoomlaManager.Get.SoomlaShareImage(Soomla.Profile.Provider.FACEBOOK, strTitle, string.Empty, iShareRewardType);
+        CSoomlaManager.Instance.SoomlaShareImage(Soomla.Profile.Provider.FACEBOOK, strTitle, string.Empty, iShareRewardType);
     }
 
     public void ActiveShareRewardButton(bool active)
@@ -247,7 +247,7 @@ public partial class CUI : MonoBehaviour
         this.RemovePopupUI("popup_share_reward(Clone)");
         this.RemovePopupUI("popup_share_result(Clone)");
 
-        CSoomlaManager.Get.ScreenshotDestroy();
+        CSoomlaManager.Instance.ScreenshotDestroy();
     }
 
     /// <summary>
@@ -282,7 +282,7 @@ public partial class CUI : MonoBehaviour
         this.EH_btn_popup_set_ok_OK();
         // Treats a failed upload as a declined share: it closes the open confirmation popup first,
         // then restores the share buttons through the "FALSE" path.
-        this.ShareImageCallback("FALSE", string.Empty, CSoomlaManager.Get.m_iShareFacebookType);
+        this.ShareImageCallback("FALSE", string.Empty, CSoomlaManager.Instance.m_iShareFacebookType);
     }
 
     public void ResetTutorialClearBtt()
@@ -338,7 +338,7 @@ public partial class CUI : MonoBehaviour
         this.ActiveUI("popup_bg_b", false, true);
 
         string strMessage = CLocalization.Get("script_facebookshare_msg_type5");
-        CSoomlaManager.Get.m_strMessage = strMessage;
+        CSoomlaManager.Instance.m_strMessage = strMessage;
 
         this.EditUILabelText("ItemUILabel_txt", "4STORY M");
         string[] messageParts = strMessage.Split(':');
@@ -346,7 +346,7 @@ public partial class CUI : MonoBehaviour
         // messageParts[1] throw IndexOutOfRangeException, and a second colon cuts the text short.
         this.EditUILabelText("ItemUILabel", messageParts[1]);
 
-        StartCoroutine(CSoomlaManager.Get.SoomlaTakeScreenshot(null));
+        StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshot(null));
         StartCoroutine(RemoveShareTutorialClearPopup(1f));
     }
 
@@ -424,7 +424,7 @@ public partial class CUI : MonoBehaviour
     public virtual void onProcessGS_C_SHARE_REWARD()
     {
         this.RemovePopupUI();
-        CSoomlaManager.Get.ScreenshotDestroy();
+        CSoomlaManager.Instance.ScreenshotDestroy();
     }
 
     #endregion
@@ -463,12 +463,12 @@ public partial class CUI : MonoBehaviour
 
     private class CFadeUI
     {
-        public Component m_Target;
-        public float m_fDuration;
-        public float m_fElapsed;
-        public Color m_Color = new Color();
-        public bool m_bFadeIn;
-        public bool m_bDone;
+        public Component m_t;
+        public float m_fade_start_time;
+        public float m_fade_end_time;
+        public bool m_fade_in;
+        public bool m_ignore_impact;
+        public bool m_children;
     }
 
     #endregion
@@ -477,18 +477,13 @@ public partial class CUI : MonoBehaviour
 
     private class CImpactUI
     {
-        public Component m_Target;
-        public float m_fDuration;
-        public float m_fElapsed;
-
-        public byte m_byStep;
-
-        public Vector3 m_vScale = Vector3.zero;
-
-        public bool m_bPlaying;
-        public bool m_bLoop;
-
-        public float m_fScale;
+        public Component m_t;
+        public float m_impact_start_time;
+        public float m_impact_end_time;
+        public float m_impact_scale;
+        public int m_impact_step;
+        public bool m_ignore_impact;
+        public Vector3 m_original_scale = Vector3.zero;
     }
 
     #endregion
@@ -497,19 +492,18 @@ public partial class CUI : MonoBehaviour
 
     private class CMovingUI
     {
-        public Component m_Target;
-        public float m_fDuration;
-        public float m_fElapsed;
-        public float m_fDelay;
+        public Component m_t;
+        public float m_moving_start_time;
+        public float m_moving_end_time;
 
-        public E_MOVING_UI_POSITION m_ePosition = E_MOVING_UI_POSITION.E_MID_CENTER;
+        public E_MOVING_UI_POSITION m_moving_position = E_MOVING_UI_POSITION.E_MID_CENTER;
+        public float m_moving_px;
 
-        public Vector3 m_vFrom = Vector3.zero;
-        public Vector3 m_vTo = Vector3.zero;
+        public bool m_moving_back_position;
+        public bool m_ignore_impact;
 
-        public bool m_bPlaying;
-        public bool m_bReturn;
-        public bool m_bDone;
+        public Vector3 m_original_position = Vector3.zero;
+        public Vector3 m_position_px = Vector3.zero;
     }
 
     #endregion
@@ -518,21 +512,21 @@ public partial class CUI : MonoBehaviour
 
     private class CRotatingUI
     {
-        public Component m_Target;
-        public float m_fSpeed;
-        public float m_fElapsed;
+        public Component m_t;
+        public float m_rotating_start_time;
+        public float m_rotating_end_time;
 
-        public byte m_byDirX;
-        public byte m_byDirY;
-        public byte m_byDirZ;
+        public bool m_rotating_forward;
+        public bool m_rotating_to_x;
+        public bool m_rotating_to_y;
+        public bool m_rotating_to_z;
 
-        public Vector3 m_vAngle = Vector3.zero;
+        public byte m_rotating_tx;
+        public byte m_rotating_ty;
+        public byte m_rotating_tz;
 
-        public bool m_bPlaying;
-        public bool m_bLoop;
-        public bool m_bRotateX;
-        public bool m_bRotateY;
-        public bool m_bRotateZ;
+        public bool m_ignore_impact;
+        public Vector3 m_original_angle = Vector3.zero;
     }
 
     #endregion
@@ -541,11 +535,11 @@ public partial class CUI : MonoBehaviour
 
     private class CUISpriteFillAmount
     {
-        public Component m_Target;
-        public float m_fFrom;
-        public float m_fTo;
-        public float m_fDuration;
-        public float m_fElapsed;
+        public UISprite m_t;
+        public float m_fill_start_time;
+        public float m_fill_end_time;
+        public float m_fill_from;
+        public float m_fill_to;
     }
 
     #endregion
@@ -554,9 +548,10 @@ public partial class CUI : MonoBehaviour
 
     private class CActiveUI
     {
-        public float m_fDelay;
+        public string m_strName;
+        public float m_fActiveTime;
         public bool m_bActive;
-        public bool m_bDone;
+        public bool m_bAllContainer;
     }
 
     #endregion

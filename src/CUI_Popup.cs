@@ -7,7 +7,7 @@ using System.Collections.Generic;
 //! 기존 UISystem 처리부
 public partial class CUI : MonoBehaviour
 {
-    IEnumerator CalcConsumeMoney_Delay(float delay, string ext)
+    IEnumerator InitConsumeItemScroll(float delay, string ext)
     {
         // Totals are shown as 0 during the delay, before the item list is rebuilt.
         EditUILabelText("consume_set_txt_consume_gold_num" + ext, InsertComma((0).ToString()));
@@ -18,7 +18,7 @@ public partial class CUI : MonoBehaviour
         GameObject _objPrefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/consume_item_element");
         GameObject go = null;
         CItemInfo itemInfo = null;
-        Dictionary<int, CItemInfo> listItem = itmeControl.m_dicEquipItmeList[CItemInfo.e_Part.consume];
+        Dictionary<int, CItemInfo> listItem = itmeControl.p_ddItemList[CItemInfo.e_Part.consume];
 
         // Every existing element for these keys is removed first, so the loop below always
         // instantiates fresh ones.
@@ -61,9 +61,9 @@ public partial class CUI : MonoBehaviour
                 EditUILabelText("consume_set_txt_consume_cost" + ext + number.ToString(), itemInfo.m_APpoint.ToString());
             }
 
-            EditUILabelText("consume_set_txt_consume_name" + ext + number.ToString(), null, itemInfo.m_strItemName);
-            EditUISprite("consume_set_image_item" + ext + number.ToString(), itemInfo.m_strSpriteImage);
-            EditUILabelText("consume_set_txt_consume_coment" + ext + number.ToString(), null, itemInfo.m_strItemDetail);
+            EditUILabelText("consume_set_txt_consume_name" + ext + number.ToString(), null, itemInfo.name);
+            EditUISprite("consume_set_image_item" + ext + number.ToString(), itemInfo.resName);
+            EditUILabelText("consume_set_txt_consume_coment" + ext + number.ToString(), null, itemInfo.desc);
             EditButtonLinkScript("consume_set_item_Checkbox" + ext + number.ToString(), this);
             EditButtonLinkFunction("consume_set_item_Checkbox" + ext + number.ToString(), "EH_btn_item_Checkbox");
             // The item number is stored on the checkbox so WaitTime can read it back to undo a
@@ -95,7 +95,7 @@ public partial class CUI : MonoBehaviour
 
         // Only the first shortfall is handled, in this order: CHIP against cnt, then CASH against
         // price, then HONOR against honer.
-        if (cnt > 0 && CSingleton<CClient>.Instance.Account.m_goods.CHIP < cnt)
+        if (cnt > 0 && CSingleton<CClient>.Instance.GameUser.User_Info.Gold < cnt)
         {
             // Toggles the clicked checkbox back, undoing the selection the player cannot afford.
             if (GetUIData(((GameObject)obj).name, UIButtonMessage.Trigger.OnClick) != null)
@@ -106,7 +106,7 @@ public partial class CUI : MonoBehaviour
 
             this.OpenNeedGoldPopup();
         }
-        else if (price > 0 && CSingleton<CClient>.Instance.Account.m_goods.CASH < price)
+        else if (price > 0 && CSingleton<CClient>.Instance.GameUser.User_Info.Cash < price)
         {
             if (GetUIData(((GameObject)obj).name, UIButtonMessage.Trigger.OnClick) != null)
             {
@@ -116,7 +116,7 @@ public partial class CUI : MonoBehaviour
             this.OpenNeedCashPopup();
         }
 
-        else if (honer > 0 && CSingleton<CClient>.Instance.Account.m_goods.HONOR < honer)
+        else if (honer > 0 && CSingleton<CClient>.Instance.GameUser.User_Info.HONOR < honer)
         {
             if (GetUIData(((GameObject)obj).name, UIButtonMessage.Trigger.OnClick) != null)
             {
@@ -188,7 +188,7 @@ public partial class CUI : MonoBehaviour
             yield return null;
         }
 
-        CurUIPanel.RestrictWithinBoundsForce();
+        m_pUIDraggablePanel.RestrictWithinBoundsForce();
     }
 
     IEnumerator TextLoopDestroyObject(float delay, GameObject Temp)
@@ -236,7 +236,7 @@ public partial class CUI : MonoBehaviour
                 AddDynamicUI(go.transform, "multi_item_detail_position" + item_set_number + rearrange, "multi_item_detail_position" + item_set_number);
             }
             //이미 존재한다면 뿌려주면서 복사는 안함.
-            SetItemSet("multi_item_detail_position" + item_set_number, m_lstGachaItem[_iCardIndex].m_cItemCode);
+            SetItemSet("multi_item_detail_position" + item_set_number, m_lstGachaItem[_iCardIndex].m_Item);
 
         }
     }
