@@ -165,7 +165,7 @@ public class CUnit
                         m_cUser = cControl.GetUser(m_lServerIndex);
 
                         if (m_cUser != null)
-                            m_cUser.PlayerStatus.ResetStatsPoint();
+                            m_cUser.User_Info.ResetStatsPoint();
                     }
                     break;
 
@@ -173,9 +173,9 @@ public class CUnit
                 case e_UnitType.mercenary:
                 case e_UnitType.Object:
                     {
-                        UnitInfo.ATK    = ExcelInfo.ATK;
-                        UnitInfo.DEF    = ExcelInfo.DEF;
-                        UnitInfo.HP     = UnitInfo.MaxHP = ExcelInfo.HP;
+                        UnitInfo.ATK    = ExcelInfo.fAtkPoint;
+                        UnitInfo.DEF    = ExcelInfo.fDef;
+                        UnitInfo.CUR_HP     = UnitInfo.MaxHP = ExcelInfo.fMaxHP;
                     }
                     break;
             }
@@ -242,7 +242,7 @@ public class CUnit
             if (MonsterInfo == null)
                 return new stCardInfo();
 
-            return MonsterInfo.stMonsterCardInfo;
+            return MonsterInfo.CharInfo;
         }
     }
 
@@ -311,7 +311,7 @@ public class CUnit
     {
         get
         {
-            return Move.CurPos + m_v3OffsetOrgBoundCenter;      // 현재 포지션 + bound 오프셋
+            return Move.m_Position + m_v3OffsetOrgBoundCenter;      // 현재 포지션 + bound 오프셋
         }
     }
 
@@ -365,12 +365,12 @@ public class CUnit
 
     public CAnimatorController.e_State AnimCurState
     {
-        get{ return m_cAnimatorController == null ? CAnimatorController.e_State.None : m_cAnimatorController.AnimCurState; }
+        get{ return m_cAnimatorController == null ? CAnimatorController.e_State.None : m_cAnimatorController.AnimState; }
     }
 
     public CAnimatorController.e_State AnimForceState
     {
-        get { return m_cAnimatorController == null ? CAnimatorController.e_State.None : m_cAnimatorController.AnimForceState; }
+        get { return m_cAnimatorController == null ? CAnimatorController.e_State.None : m_cAnimatorController.AnimOldState; }
     }
 
     public List<CCollisionProcess> CollisionProcess
@@ -396,7 +396,7 @@ public class CUnit
         CCameraManager cCameraMgr = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
 
         Vector3 worldPos = v3OffsetOrgBoundCenter;
-        Vector3 check    = worldPos + (fContainBoundRadius * cCameraMgr.Camera_Base.transform.up);
+        Vector3 check    = worldPos + (fContainBoundRadius * cCameraMgr.GetCamera(CCameraManager.E_CAMERA.CAMERA_MAIN).transform.up);
                 
         cCameraMgr.Convert3Dto2D(worldPos, ref worldPos);
         cCameraMgr.Convert3Dto2D(check, ref check);
@@ -447,7 +447,7 @@ public class CUnit
             Vector3 v3Total = vMax - vMin;
             v3Total /= 2.0f;
 
-            m_v3OffsetOrgBoundCenter = (vMin + v3Total) - Move.CurPos; // 중간위치를 현재 포지션의 오프셋으로 구함
+            m_v3OffsetOrgBoundCenter = (vMin + v3Total) - Move.m_Position; // 중간위치를 현재 포지션의 오프셋으로 구함
 
             m_fContainBoundRadius = v3Total.magnitude;
         }
@@ -568,26 +568,26 @@ public class CUnit
         CCameraManager cCameraMgr  = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
         List<CCollisionProcess> AllCollisionProcesses = new List<CCollisionProcess>();
 
-        CCollisionProcess[] cCollisions = Visual.m_gModel.GetComponentsInChildren<CCollisionProcess>(true);
+        CCollisionProcess[] cCollisions = Visual.cGameObj.GetComponentsInChildren<CCollisionProcess>(true);
         AllCollisionProcesses.AddRange(cCollisions.ToArray());
 
         if (UnitType == e_UnitType.user)
         {
             // user일때만 자기 pet 부분 추가한다.
-            if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+            if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
             {
                 foreach (CCollisionProcess col in AllCollisionProcesses)
                 {
                     col.COLLISION_PART = CCollisionProcess.e_CollisionPart.BODY;
-                    col.DAMAGE_PERCENT = CUnitControl.Adj_PVP_UserDamageFactor;
+                    col.DAMAGE_PERCENT = CUnitControl.fPvPDamage;
                 }
 
                 // user 자신의 pet 부분도 추가한다
-                cCollisions = PlayerInfo.SummonPet.Visual.m_gModel.GetComponentsInChildren<CCollisionProcess>(true);
+                cCollisions = PlayerInfo.m_PetInfo.m_PetModel.cGameObj.GetComponentsInChildren<CCollisionProcess>(true);
                 for (int iIndex = 0; iIndex < cCollisions.Length; iIndex++)
                 {
                     cCollisions[iIndex].COLLISION_PART = CCollisionProcess.e_CollisionPart.BODY;
-                    cCollisions[iIndex].DAMAGE_PERCENT = CUnitControl.Adj_PVP_PetDamageFactor;
+                    cCollisions[iIndex].DAMAGE_PERCENT = CUnitControl.fPvPPetDamage;
 
                     // pet 부분에 체크를 하여 카운터되어 죽는사태를 방지하기 위해.. pet부분 추가
                     cCollisions[iIndex].m_bPetPart     = true;
@@ -629,7 +629,7 @@ public class CUnit
                     weekPoint.transform.localRotation = Quaternion.identity;
                     // A scale of 0 in the card data means no scaling. A missing or zero thickness
                     // falls back to 0.1 on z.
-                    weekPoint.transform.localScale    = (ExcelInfo.fWeekPointScale != 0.0f) ? Vector3.one * ExcelInfo.fWeekPointScale : Vector3.one;
+                    weekPoint.transform.localScale    = (ExcelInfo.fWeakSize != 0.0f) ? Vector3.one * ExcelInfo.fWeakSize : Vector3.one;
 
                     float fWeekThickness = (iter.WEEK_THICKNESS > 0.0f) ? iter.WEEK_THICKNESS : 0.1f;
                     weekPoint.transform.localScale = new Vector3(weekPoint.transform.localScale.x, weekPoint.transform.localScale.y, fWeekThickness);
@@ -715,10 +715,10 @@ public class CUnit
         AnimatorController.ResetAnimSpeed((eState == CAnimatorController.e_State.None) ? AnimForceState : eState );
 
         // user의 경우 펫 액션이 독립적으로 동작해야한다.
-        if ((CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user))
+        if ((CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user))
         {
-            PlayerInfo.SummonPet.fMagnification = fMagnification;
-            PlayerInfo.SummonPet.ResetAnimSpeed();
+            PlayerInfo.m_PetInfo.m_iSpeed = fMagnification;
+            PlayerInfo.m_PetInfo.ResetAnimSpeed();
         }
     }
 
@@ -754,7 +754,7 @@ public class CUnit
         if (Visual == null)
             return Quaternion.identity;
 
-        if (Visual.m_gModel == null)
+        if (Visual.cGameObj == null)
             return Quaternion.identity;
 
         if ((v3Dst - v3Src) == Vector3.zero)
@@ -763,9 +763,9 @@ public class CUnit
         Quaternion qTgtRot = Quaternion.LookRotation(v3Dst - v3Src);
         Vector3 v3Rot      = qTgtRot.eulerAngles;
         v3Rot.x            = v3Rot.z = 0.0f;
-        Visual.m_gModel.transform.rotation = Quaternion.Euler(v3Rot);
+        Visual.cGameObj.transform.rotation = Quaternion.Euler(v3Rot);
 
-        return Visual.m_gModel.transform.rotation;
+        return Visual.cGameObj.transform.rotation;
     }
 
     public float GetStoppingDistance()
@@ -883,9 +883,9 @@ public class CUnit
     {
         float fHeight = GetNavMeshAgentHeight();
 
-        if (ExcelInfo.fHeight != 0.0f)
+        if (ExcelInfo.fModelScale != 0.0f)
         {
-            fHeight *= ExcelInfo.fHeight;
+            fHeight *= ExcelInfo.fModelScale;
         }
 
         return (fHeight == 0) ? 1.5f : fHeight;
@@ -895,9 +895,9 @@ public class CUnit
     {
         float fRadius = GetNavMeshAgentRadius();
 
-        if (ExcelInfo.fHeight != 0.0f)
+        if (ExcelInfo.fModelScale != 0.0f)
         {
-            fRadius *= ExcelInfo.fHeight;
+            fRadius *= ExcelInfo.fModelScale;
         }
 
         return (fRadius == 0) ? 1.0f : fRadius;
@@ -916,10 +916,10 @@ public class CUnit
         if (m_cUnitInfo.m_bBertha)
             return;
 
-        if (m_cUnitInfo.m_bDead)
+        if (m_cUnitInfo.m_bDie)
             return;
 
-        if (PlayerInfo.m_shCurrentHP <= 0)
+        if (PlayerInfo.CUR_HP <= 0)
             return;
 
         switch (AnimCurState)
@@ -931,24 +931,24 @@ public class CUnit
                 {
                     float fDuration = 0.0f;
 
-                    if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                     {
-                        if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
+                        if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                         {
                             CPlayerInfo.cEquipSkill cMySkill = PlayerInfo.GetUseEquipSkill();
 
                             if (cMySkill != null)
                             {
                                 CSkillControl cSkillControl          = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
-                                stSkillInfo sSkill                   = cSkillControl.GetSkillInfo(cMySkill.iSkillID);
+                                stSkillInfo sSkill                   = cSkillControl.GetSkillInfo(cMySkill.m_iSkillID);
 
-                                fDuration = sSkill.f_mss_duration;
+                                fDuration = sSkill._S_fDuration;
                             }
                         }
                     }
 
-                    if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
-                        CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_ShootReady = true;
+                    if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
+                        PlayerInfo.m_ShootReady = true;
 
                     SetAnimState(CAnimatorController.e_State.AttackReady);
                     SetAnimSubState(fDuration);
@@ -965,16 +965,16 @@ public class CUnit
         if (m_cUnitInfo.m_bBertha)
             return;
 
-        if (m_cUnitInfo.m_bDead)
+        if (m_cUnitInfo.m_bDie)
             return;
 
-        if (PlayerInfo.m_shCurrentHP <= 0)
+        if (PlayerInfo.CUR_HP <= 0)
             return;
 
         // The local player can only shoot after AttackReady has set m_ShootReady, and the shot
         // clears it again.
-        if ((lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex) && 
-            (CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_ShootReady == false))
+        if ((lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID) && 
+            (PlayerInfo.m_ShootReady == false))
             return;
 
         switch (AnimCurState)
@@ -984,9 +984,9 @@ public class CUnit
                 {
                     float fDuration = 0.0f;
 
-                    if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                     {
-                        if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
+                        if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                         {
                             CCameraManager cCameraMgr = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                             CPlayerInfo.cEquipSkill cMySkill = PlayerInfo.GetUseEquipSkill();
@@ -994,18 +994,18 @@ public class CUnit
                             if (cMySkill != null)
                             {
                                 CSkillControl cSkillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
-                                stSkillInfo sSkill = cSkillControl.GetSkillInfo(cMySkill.iSkillID);
+                                stSkillInfo sSkill = cSkillControl.GetSkillInfo(cMySkill.m_iSkillID);
 
-                                cCameraMgr.m_cPlayerSoliderAnimController.SetAnimState(CAnimatorController.e_State.AttackShoot);
-                                cCameraMgr.m_cPlayerSoliderAnimController.SetAnimSubState(sSkill.f_mss_duration);
+                                cCameraMgr.m_AnimatorCam.SetAnimState(CAnimatorController.e_State.AttackShoot);
+                                cCameraMgr.m_AnimatorCam.SetAnimSubState(sSkill._S_fDuration);
 
-                                fDuration = sSkill.f_mss_duration;
+                                fDuration = sSkill._S_fDuration;
                             }
                         }
                     }
 
-                    if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
-                        CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_ShootReady = false;
+                    if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
+                        PlayerInfo.m_ShootReady = false;
 
                     SetAnimState(CAnimatorController.e_State.AttackShoot);
                     SetAnimSubState(fDuration);
@@ -1016,7 +1016,7 @@ public class CUnit
 
     public void CancelAttack()
     {
-        if (UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || m_cUnitInfo.m_bDead || PlayerInfo.m_shCurrentHP <= 0)
+        if (UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || m_cUnitInfo.m_bDie || PlayerInfo.CUR_HP <= 0)
             return;
 
         switch (AnimForceState)
@@ -1026,12 +1026,12 @@ public class CUnit
             case CAnimatorController.e_State.AttackShoot:
             case CAnimatorController.e_State.HitByAttack:
                 {
-                    if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
+                    if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
                     {
                         CCameraManager cCameraMgr = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
 
-                        cCameraMgr.m_cPlayerSoliderAnimController.SetAnimState(CAnimatorController.e_State.Idle);
-                        cCameraMgr.m_cPlayerSoliderAnimController.SetAnimSubState(0.0f);
+                        cCameraMgr.m_AnimatorCam.SetAnimState(CAnimatorController.e_State.Idle);
+                        cCameraMgr.m_AnimatorCam.SetAnimSubState(0.0f);
 
                         cCameraMgr.ResetAimTarget();
 
@@ -1039,9 +1039,7 @@ public class CUnit
                             GetAnimatorUser().CancelAttack();
                     }
 
-                    // This clears the local player's shoot flag even when the unit being cancelled
-                    // is another user.
-                    CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_ShootReady = false;
+                    PlayerInfo.m_ShootReady = false;
                     SetAnimSubState(0.0f);
 
                     SetAnimState(CAnimatorController.e_State.Idle);
@@ -1052,10 +1050,10 @@ public class CUnit
 
     public void CancelPlayerSkill()
     {
-        if (AnimatorController == null || UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || PlayerInfo.m_shCurrentHP <= 0)
+        if (AnimatorController == null || UnitType != e_UnitType.user || m_cUnitInfo == null || m_cUnitInfo.m_bBertha || PlayerInfo.CUR_HP <= 0)
             return;
 
-        CPlayerSkill cPlayerSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_iCurrentOnSkillIndex);
+        CPlayerSkill cPlayerSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_UseSkillIndex);
         if (cPlayerSkill == null)
             return;
 
@@ -1063,13 +1061,13 @@ public class CUnit
         cPlayerSkill.CancelProcess();
         PlayerInfo.RemoveSkillLeaveMaxSkillSlot();
 
-        if (lUnitServerIndex == CSingleton<CClient>.Instance.MyCharacterInfo.lPlayerIndex)
+        if (lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             CUIManager cUIMgr = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
-            cUIMgr.m_cOriginalColors.RevertOriginalColor("skill_bar_fill" +
-                                                          cPlayerSkill.m_stSlot.m_eSkillSlot +
+            cUIMgr.evt.RevertOriginalColor("skill_bar_fill" +
+                                                          cPlayerSkill.m_EquipSkillInfo.m_iSlotNum +
                                                           "_" +
-                                                          cPlayerSkill.m_stSlot.m_eUseAbilitySlot, true);
+                                                          cPlayerSkill.m_EquipSkillInfo.m_iSkillIndex, true);
         }
     }
 
@@ -1079,7 +1077,7 @@ public class CUnit
     /// </summary>
     public bool Roll(float fDir)
     {
-        if (AnimatorController == null || m_cUnitInfo == null || m_cUnitInfo.m_bDead || m_cUnitInfo.m_bCaptured || m_cUnitInfo.m_bBertha || PlayerInfo.m_shCurrentHP <= 0)
+        if (AnimatorController == null || m_cUnitInfo == null || m_cUnitInfo.m_bDie || m_cUnitInfo.m_bCaptured || m_cUnitInfo.m_bBertha || PlayerInfo.CUR_HP <= 0)
             return false;
 
         switch (AnimCurState)
@@ -1092,9 +1090,9 @@ public class CUnit
         }
 
         CancelAttack();
-        CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_cDefaultPoint.v_foot.x = fDir;
+        PlayerInfo.m_vFoot.x = fDir;
 
-        CSingleton<CClient>.Instance.MyCharacterInfo.PlayerInfoEx.m_fAnimCoolTime = 1.0f;
+        PlayerInfo.m_fAnimCoolTime = 1.0f;
 
         AnimatorController.SetMoveX(fDir);
         m_fMoveX = fDir;
@@ -1145,7 +1143,7 @@ public class CUnit
     /// </summary>
     public void KnockDown(Vector3 dir, float limitTime, float factor)
     {
-        if ((NavMeshAgentController == null) || !NavMeshAgentController.enabled || MonsterInfo == null || (MonsterInfo.stMonsterCardInfo.f_mst_ArrowHit == 0))
+        if ((NavMeshAgentController == null) || !NavMeshAgentController.enabled || MonsterInfo == null || (MonsterInfo.CharInfo.f_mst_ArrowHit == 0))
             return;
 
         // limitTime is how long the hit state lasts. factor is how many seconds the unit is pushed
@@ -1168,7 +1166,7 @@ public class CUnit
     // ai thread에서 호출
     public void CalcKnockDown()
     {
-        if ((NavMeshAgentController == null) || !NavMeshAgentController.enabled || MonsterInfo == null || (MonsterInfo.stMonsterCardInfo.f_mst_ArrowHit == 0))
+        if ((NavMeshAgentController == null) || !NavMeshAgentController.enabled || MonsterInfo == null || (MonsterInfo.CharInfo.f_mst_ArrowHit == 0))
             return;
 
         if (m_fKnockDownLimit <= 0)
@@ -1248,7 +1246,7 @@ public class CUnit
 
         // OldPos must be saved before CalcKnockDown and before CurPos is read from the model,
         // because the move-speed delta below is CurPos - OldPos.
-        Move.OldPos    = Move.CurPos;
+        Move.m_OldPosition    = Move.m_Position;
         CalcKnockDown();
 
         switch (UnitType)
@@ -1257,8 +1255,8 @@ public class CUnit
             case e_UnitType.mercenary:
             case e_UnitType.Object:
                 {
-                    Move.CurRotEuler      = Visual.m_gModel.transform.rotation.eulerAngles;
-                    Move.CurPos           = Visual.m_gModel.transform.position;
+                    Move.CurRotEuler      = Visual.cGameObj.transform.rotation.eulerAngles;
+                    Move.m_Position           = Visual.cGameObj.transform.position;
 
                     //  bound 정보 계산
                     InitBound();
@@ -1284,8 +1282,8 @@ public class CUnit
                     // direction. The running total distance over the running time gives the
                     // average speed. For example, 0.1 then 0.2 units over two 0.05 s ticks average
                     // 0.3 / 0.1 = 3 units per second.
-                    m_v2MoveSpeed.x = Move.CurPos.x - Move.OldPos.x;
-                    m_v2MoveSpeed.y = Move.CurPos.z - Move.OldPos.z;
+                    m_v2MoveSpeed.x = Move.m_Position.x - Move.m_OldPosition.x;
+                    m_v2MoveSpeed.y = Move.m_Position.z - Move.m_OldPosition.z;
 
                     if(m_v2MoveSpeed != Vector2.zero)
                     {
@@ -1312,29 +1310,29 @@ public class CUnit
                 // The NavMesh height is taken only when it lies within 0.1 of the model's height.
                 // This avoids snapping the player to a different floor that the sample finds
                 // within 100 units.
-                if (NavMesh.SamplePosition(Move.CurPos, out hit, 100.0f, NavMesh.AllAreas))
+                if (NavMesh.SamplePosition(Move.m_Position, out hit, 100.0f, NavMesh.AllAreas))
                 {
-                    if (Mathf.Abs(Visual.m_gModel.transform.position.y - hit.position.y) < 0.1f)
+                    if (Mathf.Abs(Visual.cGameObj.transform.position.y - hit.position.y) < 0.1f)
                     {
-                        Move.CurPos.y = hit.position.y;
+                        Move.m_Position.y = hit.position.y;
                     }
                 }
 
                 // Users never move along z: depth is pinned to the spawn value every tick.
-                Move.CurPos.z = Move.InitPos.z;
+                Move.m_Position.z = Move.InitPos.z;
 
-                if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+                if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                 {               
-                    if (CSingleton<CState>.Instance.g_eState_State == CState.E_EVENT_STATES.ESTATE_PLAYING &&
-                       CSingleton<CState>.Instance.g_eState_Event != CState.E_EVENT_STATES.ESTATE_RESULT)
-                        PlayerInfo.SummonPet.Update();
+                    if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING &&
+                       CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
+                        PlayerInfo.m_PetInfo.Update();
                     
                     // In pvp the user follows its pet's "Dummy001" bone, and takes its speed from
                     // the pet. This is why the pet is updated first.
-                    Move.CurRotEuler           = cPosMgr.GetRotationBip(PlayerInfo.SummonPet.iModelShaderLayer, "Dummy001");
-                    Move.CurPos                = cPosMgr.GetPositionBip(PlayerInfo.SummonPet.iModelShaderLayer, "Dummy001");
-                    m_v2MoveSpeed              = PlayerInfo.SummonPet.v2MoveSpeed;
-                    m_fSpeedAverage            = PlayerInfo.SummonPet.fMoveSpeed;
+                    Move.CurRotEuler           = cPosMgr.GetRotationBip(PlayerInfo.m_PetInfo.m_ActiveIndex, "Dummy001");
+                    Move.m_Position                = cPosMgr.GetPositionBip(PlayerInfo.m_PetInfo.m_ActiveIndex, "Dummy001");
+                    m_v2MoveSpeed              = PlayerInfo.m_PetInfo.m_MoveDirection;
+                    m_fSpeedAverage            = PlayerInfo.m_PetInfo.m_fSpeed;
 
                     cPosMgr.SetRotation(iModelShaderLayer, Quaternion.Euler(Move.CurRotEuler));
                 }
@@ -1342,18 +1340,18 @@ public class CUnit
                 {
                     // Outside pvp, speed is the run input times the magnification. Direction is
                     // only the sign of DstDir.x.
-                    m_fSpeedAverage = fMagnification * Move.MoveX;
+                    m_fSpeedAverage = fMagnification * Move.m_Speed;
 
                     if (m_fSpeedAverage > 0.0f)
                     {
-                        m_v2MoveSpeed.x = Move.DstDir.x < 0 ? -1 : 1;
+                        m_v2MoveSpeed.x = Move.m_vDirection.x < 0 ? -1 : 1;
                         m_v2MoveSpeed.y = 0.0f;
                     }
                     else
                         ResetMoveSpeed();
                 }
 
-                cPosMgr.SetPosition(iModelShaderLayer, Move.CurPos);
+                cPosMgr.SetPosition(iModelShaderLayer, Move.m_Position);
                 // The bound is rebuilt after the position is written, so the bound offset is taken
                 // against this tick's CurPos.
                 InitBound();
@@ -1361,7 +1359,7 @@ public class CUnit
 
             default:
                 cPosMgr = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
-                cPosMgr.SetPosition(iModelShaderLayer, Move.CurPos);
+                cPosMgr.SetPosition(iModelShaderLayer, Move.m_Position);
                 ResetMoveSpeed();
                 InitBound();
                 break;
@@ -1407,13 +1405,13 @@ public class CUnit
 
         CMissileManager cMissileMng = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
 
-        CPlayerSkill cPlSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_iCurrentOnSkillIndex);
+        CPlayerSkill cPlSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_UseSkillIndex);
 
-        stMissileInfo stMissile = cMissileMng.GetMissileInfo(cPlSkill == null ? 10000 : cPlSkill.m_stExcel.iMissile_Index);
+        stMissileInfo stMissile = cMissileMng.GetMissileInfo(cPlSkill == null ? 10000 : cPlSkill.m_stInfo._S_iMissile);
         if (stMissile.f_mms_range <= 0.0f)
             return 0.0f;
 
-        stMissileInfo.e_Type eType = stMissile.eType;
+        stMissileInfo.e_Type eType = stMissile.ࡥ;
 
         switch (eType)
         {
@@ -1434,7 +1432,7 @@ public class CUnit
         CPlayerSkill cPlayerSkill = PlayerInfo.GetHavePlayerSkill(playerskill);
         if (cPlayerSkill != null)
         {
-            cPlayerSkill.m_cDamageUnit = Attacker;
+            cPlayerSkill.m_TargetUnit = Attacker;
             cPlayerSkill.DamageAfterProcess(v3Force, fDamage);
         }
     }
@@ -1444,11 +1442,11 @@ public class CUnit
         if (a == null || a.UnitInfo == null)
             return false;
 
-        if (CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
             return true;
 
         // 목표물의 위치가 우리와 같은 쪽 라인에 속하지 않는 경우
-        if (a.Move.CurPos.z < 5.0f)
+        if (a.Move.m_Position.z < 5.0f)
             return false;
 
         return true;
@@ -1461,10 +1459,10 @@ public class CUnit
 
         // Besides the unit's own shader, the pvp pet's shader is restored, both multipliers return
         // to 1, and shader and speed triggers are removed.
-        if ((CSingleton<CClient>.Instance.stMapInfo.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user)
-            && (PlayerInfo != null) && (PlayerInfo.SummonPet != null))
+        if ((CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp) && (UnitType == e_UnitType.user)
+            && (PlayerInfo != null) && (PlayerInfo.m_PetInfo != null))
         {
-            cVisualMgr.RestoreShader(PlayerInfo.SummonPet.iModelShaderLayer);
+            cVisualMgr.RestoreShader(PlayerInfo.m_PetInfo.m_ActiveIndex);
         }
 
         cVisualMgr.RestoreShader(m_iModelShaderLayer);
