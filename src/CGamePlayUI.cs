@@ -3,12 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using NetworkLibrary;
-using NetworkLibrary.Packet;
-using ServerCommon;
-using ServerEntity;
+using PKS_PACKET = NetworkLibrary.Packet.PKS_PACKET;
 using PVPServer;
 using GameServer;
-using DBServer;
 
 public class CGamePlayUI : CUI
 {
