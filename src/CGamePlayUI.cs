@@ -95,7 +95,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     public override void onTelephoneState(string p_strState)
     {
-        if (p_strState.Contains("ring") && CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork() == false)
+        if (p_strState.Contains("ring") && CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() == false)
         {
             OpenGiveUp();
         }
@@ -109,7 +109,7 @@ public class CGamePlayUI : CUI
     private bool IsAvoidArea()
     {
         float timer = fBotTimer;
-        switch (CSingleton<CClient>.Instance.m_GameMode.m_nTurnType)
+        switch (CSingleton<CClient>.Instance.GameMode.m_eCurrTurn)
         {
             case CGameMode.e_TurnType.attack:
                 // The attack clock runs down from 12, so it is turned back into elapsed time here.
@@ -146,7 +146,7 @@ public class CGamePlayUI : CUI
         this.Init3DUI();
         // Modes without PvP networking are ready at once. In PvP this stays false until
         // PVP_C_GAME_COMPLETE_LOADING arrives without an error.
-        m_bNetworkLoading = !CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork();
+        m_bNetworkLoading = !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork();
 
         // Loading UI Loading Popup
         GameObject obPopup_Loading = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/Loading_Panel"));
@@ -186,7 +186,7 @@ public class CGamePlayUI : CUI
 
         SetUIBaseSet();
         SetJoystick();
-        if (CSingleton<CClient>.Instance.m_GameMode.GetMapType() == stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             SetPvPSet();
         }
@@ -199,7 +199,7 @@ public class CGamePlayUI : CUI
         UpdateAttackButton();
         // Turn logic runs only in PvP, only while playing, and only until 8 half-turns have
         // passed. At 8, FinishPVP has already been called.
-        if (CSingleton<CClient>.Instance.m_GameMode.GetMapType() == stMapInfo.e_Type.pvp && CSingleton<CClient>.Instance.m_GameMode.m_nTurnCount < 8 && CSingleton<CState>.Instance.m_nNowGameState == CState.E_EVENT_STATES.ESTATE_PLAYING)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && CSingleton<CClient>.Instance.GameMode.m_nTurnCount < 8 && CSingleton<CState>.Instance.m_nNowGameState == CState.E_EVENT_STATES.ESTATE_PLAYING)
         {
             UpdateTurn();
         }
@@ -222,7 +222,7 @@ public class CGamePlayUI : CUI
 
         CGameMain mgrMain = (CGameMain)Manager(CManager.EManagerID.MI_GAME_MAIN);
 
-        switch (CSingleton<CClient>.Instance.m_GameMode.m_nTurnType)
+        switch (CSingleton<CClient>.Instance.GameMode.m_eCurrTurn)
         {
             case CGameMode.e_TurnType.ready_defense:
                 {
@@ -296,13 +296,13 @@ public class CGamePlayUI : CUI
                     {
                         // The defense half ends. The turn count grows by one per half-turn, so 8
                         // means four attack and four defense rounds.
-                        CSingleton<CClient>.Instance.m_GameMode.m_nTurnType = CGameMode.e_TurnType.ready_attack;
-                        CSingleton<CClient>.Instance.m_GameMode.m_nTurnCount++;
+                        CSingleton<CClient>.Instance.GameMode.m_eCurrTurn = CGameMode.e_TurnType.ready_attack;
+                        CSingleton<CClient>.Instance.GameMode.m_nTurnCount++;
 
                         this.ActiveUI("txt_avoid", false);
                         m_bAvoidArea = false;
 
-                        if (CSingleton<CClient>.Instance.m_GameMode.m_nTurnCount >= 8)
+                        if (CSingleton<CClient>.Instance.GameMode.m_nTurnCount >= 8)
                         {
                             FinishPVP();
                         }
@@ -399,12 +399,12 @@ public class CGamePlayUI : CUI
                     }
                     if (this.fBotTimer <= 0)
                     {
-                        CSingleton<CClient>.Instance.m_GameMode.m_nTurnType = CGameMode.e_TurnType.ready_defense;
-                        CSingleton<CClient>.Instance.m_GameMode.m_nTurnCount++;
+                        CSingleton<CClient>.Instance.GameMode.m_eCurrTurn = CGameMode.e_TurnType.ready_defense;
+                        CSingleton<CClient>.Instance.GameMode.m_nTurnCount++;
 
                         m_bAvoidArea = false;
 
-                        if (CSingleton<CClient>.Instance.m_GameMode.m_nTurnCount >= 8)
+                        if (CSingleton<CClient>.Instance.GameMode.m_nTurnCount >= 8)
                         {
                             FinishPVP();
                         }
@@ -434,7 +434,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     private void UpdateBotPlayer()
     {
-        if (CSingleton<CClient>.Instance.m_GameMode.GetBotGame() == false)
+        if (CSingleton<CClient>.Instance.GameMode.GetBotGame() == false)
         {
             return;
         }
@@ -611,7 +611,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     private bool CanBotAttackReady(CUnit botUnit)
     {
-        if (CSingleton<CClient>.Instance.m_GameMode.m_bIsTutorial)
+        if (CSingleton<CClient>.Instance.GameMode.m_bIsTutorial)
         {
             // Example: window 2 starts at 8 s. With a 1 s full charge, the bot holds from 6.8 s
             // until 8 s.
@@ -643,7 +643,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     private bool CanUseBotSkill()
     {
-        if (CSingleton<CClient>.Instance.m_GameMode.m_bIsTutorial)
+        if (CSingleton<CClient>.Instance.GameMode.m_bIsTutorial)
         {
             if (bBotSelectSkillCount)
             {
@@ -684,7 +684,7 @@ public class CGamePlayUI : CUI
             return;
         }
 
-        if (!CSingleton<CClient>.Instance.m_GameMode.m_bIsWinner && !CSingleton<CClient>.Instance.m_GameMode.m_bIsLoser)
+        if (!CSingleton<CClient>.Instance.GameMode.m_bIsWinner && !CSingleton<CClient>.Instance.GameMode.m_bIsLoser)
         {
             OpenGiveUp();
         }
@@ -760,7 +760,7 @@ public class CGamePlayUI : CUI
             return;
         }
 
-        if (!CSingleton<CClient>.Instance.m_GameMode.GetBotGame())
+        if (!CSingleton<CClient>.Instance.GameMode.GetBotGame())
         {
             CPVPClient netPVP = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
             netPVP.SendC_PVP_SYNK_START_ATTACK();
@@ -783,7 +783,7 @@ public class CGamePlayUI : CUI
             return;
         }
 
-        if (!CSingleton<CClient>.Instance.m_GameMode.GetBotGame())
+        if (!CSingleton<CClient>.Instance.GameMode.GetBotGame())
         {
             BeginPvPDefenseTurn();
         }
@@ -956,7 +956,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     private void UpdateAttackButton()
     {
-        if (CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork())
+        if (CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             CUnit unitUser = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit();
             if (CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagOption.m_bJoyStickUsed && unitUser != null && !GetUIButtonPressed("Joystick_attack0"))
@@ -984,7 +984,7 @@ public class CGamePlayUI : CUI
 
         // Check map info
         CMapControl ctlMap = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo tagMapInfo = ctlMap.GetMapInfo(CSingleton<CClient>.Instance.m_GameMode.m_nStageKey);
+        stMapInfo tagMapInfo = ctlMap.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
 
         UISprite ui_sprite = (UISprite)GetUI("img_rank");
 
@@ -1135,7 +1135,7 @@ public class CGamePlayUI : CUI
 
         EditUILabelText("txt_step_mission", string.Empty);
 
-        if(CSingleton<CClient>.Instance.m_GameMode.GetMapType() == stMapInfo.e_Type.pvp)
+        if(CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             ActiveUI("score_set", false);
             ActiveUI("rank_set", false);
@@ -1304,7 +1304,7 @@ public class CGamePlayUI : CUI
 
         defenseUnit.CancelAttack();
 
-        if (m_bTutorialAvoidShoot && CSingleton<CClient>.Instance.m_GameMode.m_bIsTutorial)
+        if (m_bTutorialAvoidShoot && CSingleton<CClient>.Instance.GameMode.m_bIsTutorial)
         {
             CTutorialControl ctlTutorial = (CTutorialControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
             ctlTutorial.ActivateTutorial(this, CTutorialControl.e_Type.pvp_select_avoid, 0);
@@ -1348,7 +1348,7 @@ public class CGamePlayUI : CUI
     {
         CMapManager mgrMap = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
 
-        CSingleton<CClient>.Instance.m_GameMode.m_nTurnType = CGameMode.e_TurnType.sync_defense;
+        CSingleton<CClient>.Instance.GameMode.m_eCurrTurn = CGameMode.e_TurnType.sync_defense;
         nBotAttackStep = mgrMap.TakePvPPath();
 
         this.fBotTimer = 0;
@@ -1359,7 +1359,7 @@ public class CGamePlayUI : CUI
             ResetPvPAvoid(CDefine.m_Random.Next(3), false);
         }
 
-        if (!CSingleton<CClient>.Instance.m_GameMode.GetBotGame())
+        if (!CSingleton<CClient>.Instance.GameMode.GetBotGame())
         {
             CPVPClient netPVP = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
             netPVP.SendC_PVP_SYNK_START_DEFENSE(nBotFinalAvoidStep, nBotAttackStep);
@@ -1384,7 +1384,7 @@ public class CGamePlayUI : CUI
         unitEnemy.SetAnimState(CAnimatorController.e_State.Idle);
         unitUser.SetAnimState(CAnimatorController.e_State.Select);
 
-        CSingleton<CClient>.Instance.m_GameMode.m_nTurnType = CGameMode.e_TurnType.begin_defense;
+        CSingleton<CClient>.Instance.GameMode.m_eCurrTurn = CGameMode.e_TurnType.begin_defense;
 
         this.fBotTimer = 0.0f;
 
@@ -1398,10 +1398,10 @@ public class CGamePlayUI : CUI
     /// </summary>
     private void GoPvPDefenseTurn()
     {
-        CSingleton<CClient>.Instance.m_GameMode.m_nTurnType = CGameMode.e_TurnType.defense;
+        CSingleton<CClient>.Instance.GameMode.m_eCurrTurn = CGameMode.e_TurnType.defense;
 
         // The turn count is zero-based, so the first half-turn shows "num_1".
-        this.EditUISprite("img_turn_num", "num_" + (CSingleton<CClient>.Instance.m_GameMode.m_nTurnCount + 1));
+        this.EditUISprite("img_turn_num", "num_" + (CSingleton<CClient>.Instance.GameMode.m_nTurnCount + 1));
         this.SetTweenerEnable("turn_num", true);
         UISprite img_turn_num = (UISprite)GetUI("img_turn_num");
         img_turn_num.MakePixelPerfect();
@@ -1459,10 +1459,10 @@ public class CGamePlayUI : CUI
     /// </summary>
     private void SyncPvPAttackTurn()
     {
-        CSingleton<CClient>.Instance.m_GameMode.m_nTurnType = CGameMode.e_TurnType.sync_attack;
+        CSingleton<CClient>.Instance.GameMode.m_eCurrTurn = CGameMode.e_TurnType.sync_attack;
         this.fBotTimer = 0;
 
-        if (CSingleton<CClient>.Instance.m_GameMode.GetBotGame())
+        if (CSingleton<CClient>.Instance.GameMode.GetBotGame())
         {
             CMapManager mgrMap = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
             nBotAttackStep = mgrMap.TakePvPPath();
@@ -1483,7 +1483,7 @@ public class CGamePlayUI : CUI
         unitEnemy.SetAnimState(CAnimatorController.e_State.Select);
         unitUser.SetAnimState(CAnimatorController.e_State.Idle);
 
-        CSingleton<CClient>.Instance.m_GameMode.m_nTurnType = CGameMode.e_TurnType.begin_attack;
+        CSingleton<CClient>.Instance.GameMode.m_eCurrTurn = CGameMode.e_TurnType.begin_attack;
 
         this.fBotTimer = 0.0f;
 
@@ -1498,14 +1498,14 @@ public class CGamePlayUI : CUI
     {
         CCameraManager mgrCam = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
         
-        if (bTutorialShootAP && CSingleton<CClient>.Instance.m_GameMode.m_bIsTutorial)
+        if (bTutorialShootAP && CSingleton<CClient>.Instance.GameMode.m_bIsTutorial)
         {
             CTutorialControl ctlTutorial = (CTutorialControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
             ctlTutorial.ActivateTutorial(this, CTutorialControl.e_Type.pvp_attack, 0);
             bTutorialShootAP = false;
         }
 
-        CSingleton<CClient>.Instance.m_GameMode.m_nTurnType = CGameMode.e_TurnType.attack;
+        CSingleton<CClient>.Instance.GameMode.m_eCurrTurn = CGameMode.e_TurnType.attack;
 
         this.fBotTimer = 12f;
 
@@ -1513,7 +1513,7 @@ public class CGamePlayUI : CUI
         CSingleton<CInput>.Instance.m_bEnableStop = true;
         CSingleton<CInput>.Instance.m_bEnableSkill = true;
 
-        this.EditUISprite("img_turn_num", "num_" + (CSingleton<CClient>.Instance.m_GameMode.m_nTurnCount + 1));
+        this.EditUISprite("img_turn_num", "num_" + (CSingleton<CClient>.Instance.GameMode.m_nTurnCount + 1));
         this.SetTweenerEnable("turn_num", true);
         UISprite img_turn_num = (UISprite)GetUI("img_turn_num");
         img_turn_num.MakePixelPerfect();
@@ -1546,7 +1546,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     private void UpdatePvPAvoidArea()
     {
-        if(m_bAvoidArea && this.m_bTutorialAvoidGuide && CSingleton<CClient>.Instance.m_GameMode.m_bIsTutorial)
+        if(m_bAvoidArea && this.m_bTutorialAvoidGuide && CSingleton<CClient>.Instance.GameMode.m_bIsTutorial)
         {
             CTutorialControl ctlTutorial = (CTutorialControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
             ctlTutorial.ActivateTutorial(this, CTutorialControl.e_Type.pvp_skill_avoid, 0);
@@ -1596,7 +1596,7 @@ public class CGamePlayUI : CUI
         CPVPClient netPVP = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
         netPVP.Disconnect();
 
-        CSingleton<CClient>.Instance.m_GameMode.SetMapType(stMapInfo.e_Type.pvp, 0, true);
+        CSingleton<CClient>.Instance.GameMode.SetMapType(stMapInfo.e_Type.pvp, 0, true);
     }
 
     /// <summary>
@@ -1613,7 +1613,7 @@ public class CGamePlayUI : CUI
                 step_set.gameObject.SetActive(true);
             }
             
-            this.EditUILabelText("step_txt", CLocalization.Get("script_const_round") + "  " + (CSingleton<CClient>.Instance.m_GameMode.m_nTurnCount + 1) + " / " + 8);
+            this.EditUILabelText("step_txt", CLocalization.Get("script_const_round") + "  " + (CSingleton<CClient>.Instance.GameMode.m_nTurnCount + 1) + " / " + 8);
 
             step_set.gameObject.GetComponent<Animation>().Play();
         }
@@ -1771,7 +1771,7 @@ public class CGamePlayUI : CUI
 
         EditUILabelText("txt_popup_set_ok_no_contents" + strIndex, null, "script_giveup");
 
-        if (CSingleton<CClient>.Instance.m_GameMode.GetMapType() != stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
         {
             CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
             CUnit unitUser = mgrUnit.GetUserUnit();
@@ -1790,7 +1790,7 @@ public class CGamePlayUI : CUI
     {
         CGameClient netGame = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         // give up
-        if (CSingleton<CClient>.Instance.m_GameMode.GetMapType() == stMapInfo.e_Type.pvp && CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             CPVPClient netPVP = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
             netPVP.Disconnect();
@@ -1824,7 +1824,7 @@ public class CGamePlayUI : CUI
 
         CGameClient netGame = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
   
-        if (CSingleton<CClient>.Instance.m_GameMode.GetMapType() == stMapInfo.e_Type.pvp && CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             CPVPClient netPVP = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
             netPVP.Disconnect();
@@ -1858,7 +1858,7 @@ public class CGamePlayUI : CUI
         CUnit unitUser = mgrUnit.GetUserUnit();
 
         // PvP always uses the attack camera. Other modes use it only when no skill is armed (255).
-        if (CSingleton<CClient>.Instance.m_GameMode.GetMapType() == stMapInfo.e_Type.pvp || unitUser.m_animationController.mCurSkillIdx == 255)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp || unitUser.m_animationController.mCurSkillIdx == 255)
         {
             mgrCam.m_ePCView = CCameraManager.e_PlayingCameraView.attack;
         }
@@ -1894,7 +1894,7 @@ public class CGamePlayUI : CUI
             return;
         }
 
-        if (CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             CPVPClient netPVP = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
             netPVP.SendC_PVP_SYNK_ATTACK_READY();
@@ -1926,7 +1926,7 @@ public class CGamePlayUI : CUI
             return;
         }
 
-        if (CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             CPVPClient netPVP = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
 
@@ -2015,7 +2015,7 @@ public class CGamePlayUI : CUI
             return;
         }
 
-        if (CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork())
+        if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             CPVPClient netPVP = (CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
             netPVP.SendC_PVP_SYNK_SKILL_READY((byte)nSkillIdx);
@@ -2024,7 +2024,7 @@ public class CGamePlayUI : CUI
         CAIManager mgrAI = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
         mgrAI.CreatePlayerSkill(unitUser, nSkillIdx);
 
-        if (CSingleton<CClient>.Instance.m_GameMode.GetMapType() != stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
         {
             ReleaseAttackMode();
         }
@@ -2097,7 +2097,7 @@ public class CGamePlayUI : CUI
         
 		// The charge is cancelled only when no network sync is pending or in offline modes. In a
 		// networked game with a pending sync, the charge is kept.
-		if (CPVPPacket.isNetSyncDataCheck || (!CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork()))
+		if (CPVPPacket.isNetSyncDataCheck || (!CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork()))
         {
         	unitUser.CancelAttack();
         }
@@ -2134,7 +2134,7 @@ public class CGamePlayUI : CUI
         CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
         CUnit unitUser = mgrUnit.GetUserUnit();
 
-		if (CPVPPacket.isNetSyncDataCheck || (!CSingleton<CClient>.Instance.m_GameMode.NeedPVPNetWork()))
+		if (CPVPPacket.isNetSyncDataCheck || (!CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork()))
         {
         	unitUser.CancelAttack();
         }
@@ -2147,7 +2147,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     public float OpenPVPVersusUI()
     {
-        if (CSingleton<CClient>.Instance.m_GameMode.GetMapType() != stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
         {
             return 0.0f;
         }
@@ -2301,13 +2301,13 @@ public class CGamePlayUI : CUI
     public void OpenGameOverUI()
     {
         CMapControl ctlMap = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo tagMapInfo = ctlMap.GetMapInfo(CSingleton<CClient>.Instance.m_GameMode.m_nStageKey);
+        stMapInfo tagMapInfo = ctlMap.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
 
         GameObject gameover = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/text_gameover"));
         string parentChange = "result";
 
         this.AddDynamicUI(gameover.transform, "Anchor", parentChange);
-        if (CSingleton<CClient>.Instance.m_GameMode.m_bIsWinner)
+        if (CSingleton<CClient>.Instance.GameMode.m_bIsWinner)
         {
             this.ActiveUI("text_completed_set" + parentChange, false, true);
             this.ActiveUI("text_lose" + parentChange, false, true);
@@ -2322,7 +2322,7 @@ public class CGamePlayUI : CUI
             this.ActiveUI("text_lose" + parentChange, false, true);
             this.ActiveUI("text_win" + parentChange, false, true);
         }
-        else if (CSingleton<CClient>.Instance.m_GameMode.m_bIsLoser)
+        else if (CSingleton<CClient>.Instance.GameMode.m_bIsLoser)
         {
             this.ActiveUI("text_completed_set" + parentChange, false, true);
             this.ActiveUI("text_lose" + parentChange, true, true);
@@ -2360,7 +2360,7 @@ public class CGamePlayUI : CUI
 
         this.ActiveUI("text_back" + parentChange, false, true);
 
-        if (CSingleton<CClient>.Instance.m_GameMode.m_bIsWinner)
+        if (CSingleton<CClient>.Instance.GameMode.m_bIsWinner)
         {
             this.ActiveUI("text_draw" + parentChange, false, true);
             this.ActiveUI("text_lose" + parentChange, false, true);
@@ -2369,7 +2369,7 @@ public class CGamePlayUI : CUI
             this.ActiveUI("text_win" + parentChange, true, true);
             this.EditUILabelText("txt_winner_name" + parentChange, "- " + CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.m_szNick);
         }
-        else if (CSingleton<CClient>.Instance.m_GameMode.m_bIsLoser)
+        else if (CSingleton<CClient>.Instance.GameMode.m_bIsLoser)
         {
             CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
             CUnit unitOtherUser = mgrUnit.GetOtherUserUnit(CSingleton<CClient>.Instance.m_PlayerInfoMng.m_nPlayerID);

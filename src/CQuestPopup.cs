@@ -499,7 +499,7 @@ public class CQuestPopup : MonoBehaviour
         // closes it if no reply comes.
         CGlobalUI.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", m_UI);
         CFileControl cFileControl = (CFileControl)CClient.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
-        cFileControl.Mono.StartCoroutine("WaitForCloseEmpty", 10);
+        cFileControl.UI.StartCoroutine("WaitForCloseEmpty", 10);
         CGlobalUI.Instance.AddSelectCardEffect(m_UI, obj);
     }
 

@@ -75,11 +75,11 @@ public class CSelectMissionUI : CUI
 	//prepare upgrade item
     void CanUpgradeNewItem()
     {
-        if(CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.weapon) ||
-           CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.armor) ||
-           CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.necklace) ||
-           CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.ring) ||
-           CSingleton<CClient>.Instance.GetMainUserInfo().CanUpgradeParts(CItemInfo.e_Part.earring) )
+        if(CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts(CItemInfo.e_Part.weapon) ||
+           CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts(CItemInfo.e_Part.armor) ||
+           CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts(CItemInfo.e_Part.necklace) ||
+           CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts(CItemInfo.e_Part.ring) ||
+           CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts(CItemInfo.e_Part.earring) )
         {
             ActiveUI("upgrade_info_+", true, true);
         }
@@ -220,7 +220,7 @@ public class CSelectMissionUI : CUI
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
         // 유저정보 설정
-        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
+        CUserInfo user = CSingleton<CClient>.Instance.GameUser.User_Info;
         // The clear list is rebuilt from scratch on every packet, so a stage missing from the
         // packet reads as uncleared afterward.
         user.ResetClearMapInfo();
@@ -254,9 +254,9 @@ public class CSelectMissionUI : CUI
         foreach (int key in mapControl.mapInfoDictionary.Keys)
         {
             stMapInfo mapInfo = mapControl.mapInfoDictionary[key];
-            if (mapInfo.btChapter == 1 && mapInfo.btZone > 1 && user.clearMapInfoDictionary.ContainsKey(mapInfo.iMapID))
+            if (mapInfo.btChapter == 1 && mapInfo.btZone > 1 && user.ClearMapInfos.ContainsKey(mapInfo.iMapID))
             {
-                if ((int)CUnitControl.e_Rank.C <= (int)user.clearMapInfoDictionary[mapInfo.iMapID].iRank)
+                if ((int)CUnitControl.e_Rank.C <= (int)user.ClearMapInfos[mapInfo.iMapID].iRank)
                 {
                     // Only stage buttons 02 and 03 exist here, and both were disabled just above.
                     // Each is re-enabled only when the matching zone in chapter 1 has been cleared
@@ -277,22 +277,22 @@ public class CSelectMissionUI : CUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GetMainUserInfo().life = rPacket.err_code.n;  // 사용하고 난 lp, 갱신돼면 보여지는 것이니 아무 변경도 안됨
-        CSingleton<CClient>.Instance.GetMainUserInfo().dia = rPacket.next_reward_time.n;    // 현재 남은 보유 다이아
-        CSingleton<CClient>.Instance.GetMainUserInfo().gold = rPacket.battery.n;  // 현재 남은 보유 gold 현재 남은 lp
-        CSingleton<CClient>.Instance.GetMainUserInfo().now_max_life = rPacket.level.n;
-        CSingleton<CClient>.Instance.GetMainUserInfo().battle_point = rPacket.curExp.n;  // 던전도전포인트 채우기
-        CSingleton<CClient>.Instance.GetMainUserInfo().play_key = rPacket.leftTime.str;
-        CSingleton<CClient>.Instance.GetMainUserInfo().play_time = rPacket.itemBuildTime.n;    // play_time : 시간
-        CSingleton<CClient>.Instance.GetMainUserInfo().play_server_tick = CSingleton<CClock>.Instance.ProcessTime();
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = rPacket.err_code.n;  // 사용하고 난 lp, 갱신돼면 보여지는 것이니 아무 변경도 안됨
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = rPacket.next_reward_time.n;    // 현재 남은 보유 다이아
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = rPacket.battery.n;  // 현재 남은 보유 gold 현재 남은 lp
+        CSingleton<CClient>.Instance.GameUser.User_Info.now_max_life = rPacket.level.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Point = rPacket.curExp.n;  // 던전도전포인트 채우기
+        CSingleton<CClient>.Instance.GameUser.User_Info.play_key = rPacket.leftTime.str;
+        CSingleton<CClient>.Instance.GameUser.User_Info.play_time = rPacket.itemBuildTime.n;    // play_time : 시간
+        CSingleton<CClient>.Instance.GameUser.User_Info.play_server_tick = CSingleton<CClock>.Instance.ProcessTime();
 
         // Party members from any earlier start are dropped before the new list is copied in.
-        CSingleton<CClient>.Instance.GetMainUserInfo().clientUserInfo.Clear();
+        CSingleton<CClient>.Instance.GameUser.User_Info.clientUserInfo.Clear();
         if (rPacket.history.array != null && rPacket.history.array.Length > 0)
         {
             for (int i = 0; i < rPacket.history.array.Length; i++)
             {
-                CSingleton<CClient>.Instance.GetMainUserInfo().clientUserInfo.Add(rPacket.history.array[i].n);
+                CSingleton<CClient>.Instance.GameUser.User_Info.clientUserInfo.Add(rPacket.history.array[i].n);
             }
         }
 
@@ -440,7 +440,7 @@ public class CSelectMissionUI : CUI
 
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
-        CUserInfo userInfo = CSingleton<CClient>.Instance.GetMainUserInfo();
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
 
         stMapInfo mapInfo = mapControl.GetMapInfo(iMapID);
         // GetMapInfo returns a struct with iMapID 0 for an unknown map, and the click is ignored
@@ -451,7 +451,7 @@ public class CSelectMissionUI : CUI
         }
 
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-        int nowLevel = unitControl.ExpToLevel(userInfo.play_exp);
+        int nowLevel = unitControl.ExpToLevel(userInfo.Exp);
 
         if (nowLevel < mapInfo.iRequrest_level)
         {
@@ -459,15 +459,15 @@ public class CSelectMissionUI : CUI
             return;
         }
 
-        if (userInfo.battle_point < mapInfo.iMapEnterPoint)
+        if (userInfo.Point < mapInfo.iMapEnterPoint)
         {
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.battle_point, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.Point, 0, "RemovePopupUI", this);
             return;
         }
 
-        if (mapInfo.eType == stMapInfo.e_Type.pve_cooltime && userInfo.clearMapInfoDictionary.ContainsKey(mapInfo.iMapID))
+        if (mapInfo.eType == stMapInfo.e_Type.pve_cooltime && userInfo.ClearMapInfos.ContainsKey(mapInfo.iMapID))
         {
-            stClearMapInfo info = userInfo.clearMapInfoDictionary[mapInfo.iMapID];
+            stClearMapInfo info = userInfo.ClearMapInfos[mapInfo.iMapID];
             if ((int)info.iRank >= (int)CUnitControl.e_Rank.C)
             {
                 // The AddHours result is discarded, so CoolTimetemp stays at the current time. A
@@ -476,9 +476,9 @@ public class CSelectMissionUI : CUI
                 DateTime CoolTimetemp = DateTime.Now;
                 CoolTimetemp.AddHours(-5);
 
-                if (CoolTimetemp.Year == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Year
-                    && CoolTimetemp.Month == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Month
-                    && CoolTimetemp.Day == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Day)
+                if (CoolTimetemp.Year == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Year
+                    && CoolTimetemp.Month == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Month
+                    && CoolTimetemp.Day == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Day)
                 {
                     CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("오늘은 입장 하실 수 없습니다.", 0, "RemovePopupUI", this);
                     return;
@@ -520,8 +520,8 @@ public class CSelectMissionUI : CUI
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         stMapInfo mapInfo = mapControl.GetMapInfo(iMissionNum);
         CDefine.gLevelName = mapInfo.strLevelName;
-        CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game = iMissionNum;
-        CSingleton<CClient>.Instance.GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+        CSingleton<CClient>.Instance.GameMode.m_nStageID = iMissionNum;
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.eType, mapInfo.eSubType, false);
 
         InitMissionPopup();
     }
@@ -558,16 +558,16 @@ public class CSelectMissionUI : CUI
         ActiveUI("lock_easy", false, true);
 
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
         int count = mapInfo.iDropCount;
         int UserPower = unitControl.GetBestRankPoint(true);
         int RankPoint = unitControl.GetRankBonus(CUnitControl.e_Rank.SS);
         int MissionPoint = mapInfo.iMissionReward;
 
-        if (CSingleton<CClient>.Instance.GetMainUserInfo().clearMapInfoDictionary.ContainsKey(mapInfo.iMapID) == true)
+        if (CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey(mapInfo.iMapID) == true)
         {
             // The sign page flag means the first-clear mission reward has already been given.
-            MissionPoint = (CSingleton<CClient>.Instance.GetMainUserInfo().clearMapInfoDictionary[mapInfo.iMapID].bSignPage == true) ? 0 : mapInfo.iMissionReward;
+            MissionPoint = (CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos[mapInfo.iMapID].bSignPage == true) ? 0 : mapInfo.iMissionReward;
         }
 
         // Expected reward equals (best rank point + SS rank bonus + mission reward) times drop
@@ -607,8 +607,8 @@ public class CSelectMissionUI : CUI
             }
         }
 
-        int fCompleteState = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapReward(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
-        CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapRank(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
+        int fCompleteState = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(CSingleton<CClient>.Instance.GameMode.m_nStageID);
+        CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(CSingleton<CClient>.Instance.GameMode.m_nStageID);
         int iRank = (int)eRank;
         if ((int)eRank >= (int)CUnitControl.e_Rank.C)
         {
@@ -628,7 +628,7 @@ public class CSelectMissionUI : CUI
 
 
         // The wizard room shows no consume-item list, so its cost block is hidden.
-        if (CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game != iWizardRoomNumber)
+        if (CSingleton<CClient>.Instance.GameMode.m_nStageID != iWizardRoomNumber)
         {
             StartCoroutine(InitConsumeItemScroll(0.0f, string.Empty));
         }
@@ -694,9 +694,9 @@ public class CSelectMissionUI : CUI
     private void mission_info()
     {
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-        CUserInfo userInfo = CSingleton<CClient>.Instance.GetMainUserInfo();
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
 
-        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
         if (mapInfo.iMapID == 0)
         {
             return;
@@ -719,10 +719,10 @@ public class CSelectMissionUI : CUI
         }
 
         ActiveUI("rank_class", false, true);
-        if (userInfo.clearMapInfoDictionary.ContainsKey(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game) == true)
+        if (userInfo.ClearMapInfos.ContainsKey(CSingleton<CClient>.Instance.GameMode.m_nStageID) == true)
         {
             ActiveUI("rank_class", true, true);
-            switch (userInfo.clearMapInfoDictionary[CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game].iRank)
+            switch (userInfo.ClearMapInfos[CSingleton<CClient>.Instance.GameMode.m_nStageID].iRank)
             {
                 case CUnitControl.e_Rank.F:
                     EditUISprite("rank_class", "result_rank_F");
@@ -768,13 +768,13 @@ public class CSelectMissionUI : CUI
 		
         // Gold and diamond are checked only when the selected consumables cost some, so a cost of
         // zero never blocks entry.
-        if (iMoney_0 > 0 && CSingleton<CClient>.Instance.GetMainUserInfo().gold < iMoney_0)
+        if (iMoney_0 > 0 && CSingleton<CClient>.Instance.GameUser.User_Info.Gold < iMoney_0)
         {
             OpenNeedGoldPopup();
             return;
         }
 
-        if (iMoney_1 > 0 && CSingleton<CClient>.Instance.GetMainUserInfo().dia < iMoney_1)
+        if (iMoney_1 > 0 && CSingleton<CClient>.Instance.GameUser.User_Info.Cash < iMoney_1)
         {
             OpenNeedCashPopup();
             return;
@@ -782,22 +782,22 @@ public class CSelectMissionUI : CUI
 
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
-        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
 
-        CUserInfo userInfo = CSingleton<CClient>.Instance.GetMainUserInfo();
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         if (mapInfo.iMapID == 0)
         {
             return;
         }
 
-        if (userInfo.life < mapInfo.iSpendingLife)
+        if (userInfo.Energy < mapInfo.iSpendingLife)
         {
             OpenNeedLifePopup();
             return;
         }
 
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-        int nowLevel = unitControl.ExpToLevel(userInfo.play_exp);
+        int nowLevel = unitControl.ExpToLevel(userInfo.Exp);
 
         if (nowLevel < mapInfo.iRequrest_level)
         {
@@ -805,15 +805,15 @@ public class CSelectMissionUI : CUI
             return;
         }
 
-        if (userInfo.battle_point < mapInfo.iMapEnterPoint)
+        if (userInfo.Point < mapInfo.iMapEnterPoint)
         {
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.battle_point, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.Point, 0, "RemovePopupUI", this);
             return;
         }
 
-        if (mapInfo.eType == stMapInfo.e_Type.pve_cooltime && userInfo.clearMapInfoDictionary.ContainsKey(mapInfo.iMapID))
+        if (mapInfo.eType == stMapInfo.e_Type.pve_cooltime && userInfo.ClearMapInfos.ContainsKey(mapInfo.iMapID))
         {
-            if ((int)userInfo.clearMapInfoDictionary[mapInfo.iMapID].iRank >= (int)CUnitControl.e_Rank.C)
+            if ((int)userInfo.ClearMapInfos[mapInfo.iMapID].iRank >= (int)CUnitControl.e_Rank.C)
             {
                 // This repeats the same-day cooldown check from EH_btn_GoPlayReady, because the
                 // popup can stay open across the date change, or the clear list can be refreshed
@@ -821,9 +821,9 @@ public class CSelectMissionUI : CUI
                 DateTime CoolTimetemp = DateTime.Now;
                 CoolTimetemp.AddHours(-5);
 
-                if (CoolTimetemp.Year == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Year
-                    && CoolTimetemp.Month == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Month
-                    && CoolTimetemp.Day == userInfo.clearMapInfoDictionary[mapInfo.iMapID].dtClearTime.Day)
+                if (CoolTimetemp.Year == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Year
+                    && CoolTimetemp.Month == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Month
+                    && CoolTimetemp.Day == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Day)
                 {
                     CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("오늘은 입장 하실 수 없습니다.", 0, "RemovePopupUI", this);
                     return;
@@ -866,22 +866,22 @@ public class CSelectMissionUI : CUI
             sLevelName = string.Empty;
 
             CDefine.gLevelName = mapInfo.strLevelName;
-            CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game = mapInfo.iMapID;
-            CSingleton<CClient>.Instance.GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+            CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.iMapID;
+            CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.eType, mapInfo.eSubType, false);
 
             if (mapInfo.eType == stMapInfo.e_Type.pve)
             {
                 // party_dungeon_server_dbid remembers the last pve map, which InitChapterPanel and
                 // InitScroll use to reopen on it.
-                CSingleton<CClient>.Instance.GetMainUserInfo().party_dungeon_server_dbid = iMissionNum;
+                CSingleton<CClient>.Instance.GameUser.User_Info.party_dungeon_server_dbid = iMissionNum;
             }
 
             CUserControl userControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
             // Other users are dropped before the start request, so the new session begins with
             // only the main user.
-            userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GetMainUserInfo().accountDBID);
+            userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GameUser.llUserPCID);
 
-            if (CSingleton<CClient>.Instance.GetMainUserInfo().NeedPVPNetWork() == true)
+            if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() == true)
             {
                 CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
                 gameClient.SendC_GS_PVP_REG(slotIndexList, mapInfo.iMapID, 0L);
@@ -917,12 +917,12 @@ public class CSelectMissionUI : CUI
         RemovePopupUI("popup_set_ok_no(Clone)");
 
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
 
         CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         gameClient.SendC_GS_GAME_START(mapInfo.iMapID, slotIndexList, false);
         CUserControl userControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
-        userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GetMainUserInfo().accountDBID);
+        userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GameUser.llUserPCID);
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
         StartCoroutine("WaitForCloseEmpty", 10);
     }
@@ -937,7 +937,7 @@ public class CSelectMissionUI : CUI
         yield return new WaitForSeconds(fTime);
 
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
+        CUserInfo user = CSingleton<CClient>.Instance.GameUser.User_Info;
         for (ushort i = 0; i < mapControl.mapZone.Count; i++)
         {
             ActiveUI("select_tab" + mapControl.mapZone[i], false, true);
@@ -954,9 +954,9 @@ public class CSelectMissionUI : CUI
             // order, and it falls back to 1 if nothing qualifies.
             if (CSingleton<CGlobalUI>.Instance.iChapter == 0)
             {
-                if (user.clearMapInfoDictionary.ContainsKey(key))
+                if (user.ClearMapInfos.ContainsKey(key))
                 {
-                    if ((int)CUnitControl.e_Rank.C <= (int)user.clearMapInfoDictionary[key].iRank)
+                    if ((int)CUnitControl.e_Rank.C <= (int)user.ClearMapInfos[key].iRank)
                     {
                         iLastClearChapter = mapControl.mapInfoDictionary[key].btZone;
                     }
@@ -1000,8 +1000,8 @@ public class CSelectMissionUI : CUI
                 AddDynamicUI(mission_mission_element_element.transform, "select_mission_grid", key.ToString());
             }
 
-            int fCompleteState = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapReward(mapInfo.iMapID);
-            CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapRank(mapInfo.iMapID);
+            int fCompleteState = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(mapInfo.iMapID);
+            CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(mapInfo.iMapID);
             int iRank = (int)eRank;
 
             if ((int)eRank >= (int)CUnitControl.e_Rank.C)
@@ -1028,9 +1028,9 @@ public class CSelectMissionUI : CUI
             ActiveUI("mission_bar_set" + key, mapInfo.eType == stMapInfo.e_Type.pve_gauge, true);
             // The gauge fills as battle points approach the map's entry cost. It is shown only on
             // pve_gauge stages.
-            float fNeedRate = (float)CDefine.CalPercent(mapInfo.iMapEnterPoint, user.battle_point);
+            float fNeedRate = (float)CDefine.CalPercent(mapInfo.iMapEnterPoint, user.Point);
             EditUISpriteFillAmount("uisprite_mission_bar" + key, fNeedRate);
-            EditUILabelText("txt_mission_num" + key, user.battle_point + "/" + mapInfo.iMapEnterPoint);
+            EditUILabelText("txt_mission_num" + key, user.Point + "/" + mapInfo.iMapEnterPoint);
 
             ActiveUI("txt_mission_result" + key, false, true);
             ActiveUI("txt_clear_count" + key, false, true);
@@ -1041,7 +1041,7 @@ public class CSelectMissionUI : CUI
                 EditUILabelText("txt_mission_result" + key, "입장 가능");
             }
 
-            if (user.clearMapInfoDictionary.ContainsKey(key) == true)
+            if (user.ClearMapInfos.ContainsKey(key) == true)
             {
                 if (mapInfo.eType == stMapInfo.e_Type.pve_cooltime)
                 {
@@ -1051,11 +1051,11 @@ public class CSelectMissionUI : CUI
                     DateTime CoolTimetemp = DateTime.Now;
                     CoolTimetemp.AddHours(-5);
 
-                    if (CoolTimetemp.Year == user.clearMapInfoDictionary[key].dtClearTime.Year
-                        && CoolTimetemp.Month == user.clearMapInfoDictionary[key].dtClearTime.Month
-                        && CoolTimetemp.Day == user.clearMapInfoDictionary[key].dtClearTime.Day)
+                    if (CoolTimetemp.Year == user.ClearMapInfos[key].dtClearTime.Year
+                        && CoolTimetemp.Month == user.ClearMapInfos[key].dtClearTime.Month
+                        && CoolTimetemp.Day == user.ClearMapInfos[key].dtClearTime.Day)
                     {
-                        if ((int)user.clearMapInfoDictionary[key].iRank >= (int)CUnitControl.e_Rank.C)
+                        if ((int)user.ClearMapInfos[key].iRank >= (int)CUnitControl.e_Rank.C)
                         {
                             ActiveUI("txt_mission_result" + key, true, true);
                             // The remaining time counts down to local midnight, so the label reads
@@ -1082,7 +1082,7 @@ public class CSelectMissionUI : CUI
 
                 ActiveUI("lock" + key, false, true);
 
-                if (user.clearMapInfoDictionary.ContainsKey(key))
+                if (user.ClearMapInfos.ContainsKey(key))
                 {
                     // iCheckCountTemp counts every stage shown in this chapter, cleared or not.
                     // iClearCountTemp counts only those at rank C or better. The two make the
@@ -1090,7 +1090,7 @@ public class CSelectMissionUI : CUI
                     iCheckCountTemp++; // 스크롤에 표현될 전체 체크 수
                     ActiveUI("Checklock01" + key.ToString(), false, true);
 
-                    switch (user.clearMapInfoDictionary[key].iRank)
+                    switch (user.ClearMapInfos[key].iRank)
                     {
                         case CUnitControl.e_Rank.F:
                             EditUISprite("rank_class01" + key.ToString(), "result_rank_F_s");
@@ -1151,9 +1151,9 @@ public class CSelectMissionUI : CUI
                     BoolLock = false;
                     ActiveUI("lock" + key, true, true);
                 }
-                else if (user.clearMapInfoDictionary.ContainsKey(mapInfo.iPreMapID))   //하나라도 들어가본곳이면 해제
+                else if (user.ClearMapInfos.ContainsKey(mapInfo.iPreMapID))   //하나라도 들어가본곳이면 해제
                 {
-                    if ((int)CUnitControl.e_Rank.C <= (int)user.clearMapInfoDictionary[mapInfo.iPreMapID].iRank)
+                    if ((int)CUnitControl.e_Rank.C <= (int)user.ClearMapInfos[mapInfo.iPreMapID].iRank)
                     {
                         ActiveUI("lock" + key, true, true);
                         BoolLock = false;
@@ -1223,7 +1223,7 @@ public class CSelectMissionUI : CUI
         UIGrid missionGrid = (UIGrid)GetUI("select_mission_grid");
         Vector3 missionPanelPos = GetUIDraggablePanelLastPos("select_mission_Panel");
 
-        int iLastPlayMapID = CSingleton<CClient>.Instance.GetMainUserInfo().party_dungeon_server_dbid;
+        int iLastPlayMapID = CSingleton<CClient>.Instance.GameUser.User_Info.party_dungeon_server_dbid;
         stMapInfo lastPlayMapInfo = mapControl.GetMapInfo(iLastPlayMapID);
         // When returning from the chapter of the last dungeon played, the list scrolls so that
         // stage is in view, one cellWidth per stage. The scroll is clamped so it never goes past
@@ -1298,16 +1298,16 @@ public class CSelectMissionUI : CUI
 
         // PvP picks its map from the player's reached chapter, not the one being browsed. Survival
         // checks the browsed chapter against it instead.
-        stMapInfo mapInfo = mapControl.FindPvPMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().GetPlayerChapter());
-        CSingleton<CClient>.Instance.GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
-        CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game = mapInfo.iMapID;
+        stMapInfo mapInfo = mapControl.FindPvPMapInfo(CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter());
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.iMapID;
         CDefine.gLevelName = mapInfo.strLevelName;
         InitMissionPopup();
     }
 
     void EH_btn_GoSurvivalReady(object ui)
     {
-        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
+        CUserInfo user = CSingleton<CClient>.Instance.GameUser.User_Info;
         if (iChapter > user.GetPlayerChapter())
         {
             CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_chapter_not_opened"), null, "RemovePopupUI", this);
@@ -1315,8 +1315,8 @@ public class CSelectMissionUI : CUI
         }
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         stMapInfo mapInfo = mapControl.FindSurvivalMapInfo(iChapter);
-        CSingleton<CClient>.Instance.GetMainUserInfo().SetMapType(mapInfo.eType, mapInfo.eSubType, false);
-        CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game = mapInfo.iMapID;
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.iMapID;
         CDefine.gLevelName = mapInfo.strLevelName;
         InitMissionPopup();
     }
@@ -1324,7 +1324,7 @@ public class CSelectMissionUI : CUI
     void EH_btn_GoRewardLottery()
     {
         // The reward draw opens only while some reward remains for the selected map.
-        if (CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapReward(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game) > 0)
+        if (CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(CSingleton<CClient>.Instance.GameMode.m_nStageID) > 0)
         {
             CSingleton<CGlobalUI>.Instance.iRewardType = CGlobalUI.E_REWARD_TYPE.REWARD_MISSION;
             // 보상뽑기 씬으로 전환
@@ -1338,13 +1338,13 @@ public class CSelectMissionUI : CUI
     void InitChapterPanel()
     {
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
+        CUserInfo user = CSingleton<CClient>.Instance.GameUser.User_Info;
 
         ushort chapter = (ushort)(user.GetPlayerChapter());
 
 		// A recorded last dungeon takes priority, so the screen reopens on that dungeon's chapter
 		// instead of the player's furthest chapter.
-		int play_game = CSingleton<CClient>.Instance.GetMainUserInfo().party_dungeon_server_dbid;
+		int play_game = CSingleton<CClient>.Instance.GameUser.User_Info.party_dungeon_server_dbid;
 		if(play_game > 0)
 		{
 			stMapInfo mapInfo = mapControl.GetMapInfo(play_game);
@@ -1419,28 +1419,28 @@ public class CSelectMissionUI : CUI
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 
-        EditUILabelText("Lv_count", unitControl.ExpToLevel(CSingleton<CClient>.Instance.GetMainUserInfo().play_exp).ToString());
+        EditUILabelText("Lv_count", unitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp).ToString());
 
-        int totalExp = unitControl.LevelToGainExp(CSingleton<CClient>.Instance.GetMainUserInfo().play_exp);
-        int nowExp = unitControl.LevelNeedExp(unitControl.ExpToLevel(CSingleton<CClient>.Instance.GetMainUserInfo().play_exp));
+        int totalExp = unitControl.LevelToGainExp(CSingleton<CClient>.Instance.GameUser.User_Info.Exp);
+        int nowExp = unitControl.LevelNeedExp(unitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp));
 
         float percent = CDefine.CalPercent(nowExp, totalExp);
 
         EditUILabelText("exp_count", CDefine.FloorPoint(percent * 100.0f, 1.0f) + "%");
         EditUISliderValue("exp_Prog", percent);
 
-        EditUILabelText("txt_player_name", CSingleton<CClient>.Instance.GetMainUserInfo().user_name);
+        EditUILabelText("txt_player_name", CSingleton<CClient>.Instance.GameUser.User_Info.Name);
         ResetProfileImage("img_player_profile");
 
-        if (CSingleton<CClient>.Instance.GetMainUserInfo().max_life != CSingleton<CClient>.Instance.GetMainUserInfo().now_max_life)
+        if (CSingleton<CClient>.Instance.GameUser.User_Info.max_life != CSingleton<CClient>.Instance.GameUser.User_Info.now_max_life)
         {
-            CSingleton<CClient>.Instance.GetMainUserInfo().max_life = CSingleton<CClient>.Instance.GetMainUserInfo().now_max_life;
+            CSingleton<CClient>.Instance.GameUser.User_Info.max_life = CSingleton<CClient>.Instance.GameUser.User_Info.now_max_life;
         }
 
-        if (CSingleton<CClient>.Instance.GetMainUserInfo().GetPlayerChapter() >= CSingleton<CGlobalUI>.Instance.iChapter)
+        if (CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter() >= CSingleton<CGlobalUI>.Instance.iChapter)
         {
-            ActiveUI("Btt_PvP", CSingleton<CClient>.Instance.GetMainUserInfo().EnablePVP, true);
-			CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapRank(iSurvivalRoomNumber);
+            ActiveUI("Btt_PvP", CSingleton<CClient>.Instance.GameUser.User_Info.EnablePVP, true);
+			CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(iSurvivalRoomNumber);
 			// Survival opens only after the survival room itself has been cleared at rank C or
 			// better. PvP depends on EnablePVP. Both are hidden for chapters the player has not
 			// reached.
@@ -1508,7 +1508,7 @@ public class CSelectMissionUI : CUI
     public override void onSpringPanelFinished()
     {
         bMissionListDragged = false;
-        CUserInfo user = CSingleton<CClient>.Instance.GetMainUserInfo();
+        CUserInfo user = CSingleton<CClient>.Instance.GameUser.User_Info;
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         Vector3 pos = GetUIDraggablePanelLastPos("select_chapter_Panel");
 
@@ -1638,10 +1638,10 @@ public class CSelectMissionUI : CUI
 
         // 챕터 바 인덱스 초기화
         CSingleton<CGlobalUI>.Instance.iChapter = (ushort)iChapter;
-        if (CSingleton<CClient>.Instance.GetMainUserInfo().GetPlayerChapter() >= CSingleton<CGlobalUI>.Instance.iChapter)
+        if (CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter() >= CSingleton<CGlobalUI>.Instance.iChapter)
         {
-            ActiveUI("Btt_PvP", CSingleton<CClient>.Instance.GetMainUserInfo().EnablePVP, true);
-			CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GetMainUserInfo().GetClearMapRank(iSurvivalRoomNumber);
+            ActiveUI("Btt_PvP", CSingleton<CClient>.Instance.GameUser.User_Info.EnablePVP, true);
+			CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(iSurvivalRoomNumber);
 			ActiveUI("Btt_Survival",  (int)eRank >= (int)CUnitControl.e_Rank.C && true, true);
         }
         else
@@ -1677,12 +1677,12 @@ public class CSelectMissionUI : CUI
     public string GetMissionLevel()
     {
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-        float player = unitControl.GetUserCharCoLevel(CSingleton<CClient>.Instance.GetMainUserInfo());
-        float item = unitControl.GetUserItemCoLevel(CSingleton<CClient>.Instance.GetMainUserInfo());
+        float player = unitControl.GetUserCharCoLevel(CSingleton<CClient>.Instance.GameUser.User_Info);
+        float item = unitControl.GetUserItemCoLevel(CSingleton<CClient>.Instance.GameUser.User_Info);
         player = unitControl.GetUserTotalCoLevel(player, item);
 
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GetMainUserInfo().start_play_game);
+        stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
         // The map's required difficulty is compared with the player's combined character and item
         // level. The player's score minus the required score gives the result: more than
         // iAttackPowerReward is easy, less than its negative is hard, and anything between is
@@ -1703,7 +1703,7 @@ public class CSelectMissionUI : CUI
         }
         else
         {
-            if (CSingleton<CClient>.Instance.GetMainUserInfo().GetLevel(0) < mapInfo.iAttackPower)
+            if (CSingleton<CClient>.Instance.GameUser.User_Info.GetLevel(0) < mapInfo.iAttackPower)
             {
                 SetColor("txt_Equipment_require_level", new Color(1.0f, 0.33f, 0.0f), false);
             }
