@@ -989,18 +989,18 @@ public class CGamePlayUI : CUI
         UISprite ui_sprite = (UISprite)GetUI("img_rank");
 
         // Stops when there is no rank sprite or no map entry (index 0).
-        if (ui_sprite == null || tagMapInfo.m_nIdx == 0)
+        if (ui_sprite == null || tagMapInfo.i_MapIdx == 0)
         {
             return;
         }
 
         // Survival maps always score as a first load.
-        if (tagMapInfo.m_nType == stMapInfo.e_Type.survival)
+        if (tagMapInfo.en_MapType == stMapInfo.e_Type.survival)
         {
             _bIsFirstLoad = true;
         }
 
-        int nScore = ctlUnit.GetRankPoint(tagMapInfo.m_nType, _nRescueCount, _nGearUpCount, _nGearChangeCount, _nRuneSocketingCount, _nItemMixingCount, tagMapInfo.m_nMaxStep, _bIsFirstLoad);
+        int nScore = ctlUnit.GetRankPoint(tagMapInfo.en_MapType, _nRescueCount, _nGearUpCount, _nGearChangeCount, _nRuneSocketingCount, _nItemMixingCount, tagMapInfo.m_nMaxStep, _bIsFirstLoad);
         int nBestRank = ctlUnit.GetBestRankPoint(_bIsFirstLoad);
 
         CUnitControl.e_Rank eRankOld = CUnitControl.e_Rank.Base;
@@ -2313,7 +2313,7 @@ public class CGamePlayUI : CUI
             this.ActiveUI("text_lose" + parentChange, false, true);
             this.ActiveUI("text_win" + parentChange, true, true);
         }
-        else if (tagMapInfo.m_nType == stMapInfo.e_Type.survival)
+        else if (tagMapInfo.en_MapType == stMapInfo.e_Type.survival)
         {
             CPlayerInfo playerInfo = CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.GetMainPlayer();
 

@@ -106,7 +106,7 @@ public class CSelectMissionUI : CUI
 
         // The chapter pager does not wrap visually. At the last chapter it cannot be dragged left,
         // and at chapter 1 it cannot be dragged right, so the offset snaps back to 0.
-        if (iChapter == mapControl.iZoneCnt && pos.x < 0.0f || iChapter == 1 && pos.x > 0.0f)
+        if (iChapter == mapControl.lstMapZone.Count && pos.x < 0.0f || iChapter == 1 && pos.x > 0.0f)
         {
             pos.x = 0.0f;
 
@@ -230,17 +230,17 @@ public class CSelectMissionUI : CUI
             for (int i = 0; i < rPacket.clear_map_list.array.Length; i++)
             {
                 stClearMapInfo info = new stClearMapInfo();
-                info.iMapID = rPacket.clear_map_list.array[i].idx.n;
-                info.iRank = (CUnitControl.e_Rank)rPacket.clear_map_list.array[i].star.n;
-                info.iReward = rPacket.clear_map_list.array[i].full.n;
+                info.m_iMapIdx = rPacket.clear_map_list.array[i].idx.n;
+                info.m_eRank = (CUnitControl.e_Rank)rPacket.clear_map_list.array[i].star.n;
+                info.m_iClearMapReward = rPacket.clear_map_list.array[i].full.n;
                 info.iAccounID = rPacket.clear_map_list.array[i].score.n;
-                info.dtClearTime = rPacket.clear_map_list.array[i].time.time;
+                info.m_fClearTime = rPacket.clear_map_list.array[i].time.time;
                 // A clear at rank C or better sets bSignPage. That flag removes the first-clear
                 // mission reward from the expected-reward estimate, and C or better is also the
                 // threshold that unlocks the next stage.
-                if ((int)info.iRank >= (int)CUnitControl.e_Rank.C)
+                if ((int)info.m_eRank >= (int)CUnitControl.e_Rank.C)
                 {
-                    info.bSignPage = true;
+                    info.m_bFail = true;
                 }
 
                 user.AddClearMapInfo(info);
@@ -251,17 +251,17 @@ public class CSelectMissionUI : CUI
         SetUIButtonEnabled("Btt_stage03", false, true);
 
         // 버튼 다시 활성화 검사
-        foreach (int key in mapControl.mapInfoDictionary.Keys)
+        foreach (int key in mapControl.Dic_MapInfo.Keys)
         {
-            stMapInfo mapInfo = mapControl.mapInfoDictionary[key];
-            if (mapInfo.btChapter == 1 && mapInfo.btZone > 1 && user.ClearMapInfos.ContainsKey(mapInfo.iMapID))
+            stMapInfo mapInfo = mapControl.Dic_MapInfo[key];
+            if (mapInfo.us_StageNum == 1 && mapInfo.us_ZoneNum > 1 && user.ClearMapInfos.ContainsKey(mapInfo.i_MapIdx))
             {
-                if ((int)CUnitControl.e_Rank.C <= (int)user.ClearMapInfos[mapInfo.iMapID].iRank)
+                if ((int)CUnitControl.e_Rank.C <= (int)user.ClearMapInfos[mapInfo.i_MapIdx].m_eRank)
                 {
                     // Only stage buttons 02 and 03 exist here, and both were disabled just above.
                     // Each is re-enabled only when the matching zone in chapter 1 has been cleared
                     // at rank C or better.
-                    SetUIButtonEnabled("Btt_stage0" + mapInfo.btZone, true, true);
+                    SetUIButtonEnabled("Btt_stage0" + mapInfo.us_ZoneNum, true, true);
                 }
             }
         }
@@ -445,7 +445,7 @@ public class CSelectMissionUI : CUI
         stMapInfo mapInfo = mapControl.GetMapInfo(iMapID);
         // GetMapInfo returns a struct with iMapID 0 for an unknown map, and the click is ignored
         // in that case.
-        if (mapInfo.iMapID == 0)
+        if (mapInfo.i_MapIdx == 0)
         {
             return;
         }
@@ -453,22 +453,22 @@ public class CSelectMissionUI : CUI
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
         int nowLevel = unitControl.ExpToLevel(userInfo.Exp);
 
-        if (nowLevel < mapInfo.iRequrest_level)
+        if (nowLevel < mapInfo.s_MinLv)
         {
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("레벨이 부족하여 던전에 입장 할 수 없습니다.\n제한 레벨 : " + mapInfo.iRequrest_level + "\n현재 레벨 : " + nowLevel, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("레벨이 부족하여 던전에 입장 할 수 없습니다.\n제한 레벨 : " + mapInfo.s_MinLv + "\n현재 레벨 : " + nowLevel, 0, "RemovePopupUI", this);
             return;
         }
 
-        if (userInfo.Point < mapInfo.iMapEnterPoint)
+        if (userInfo.Point < mapInfo.s_NeedMinimumPoint)
         {
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.Point, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.s_NeedMinimumPoint + "\n현재 포인트 : " + userInfo.Point, 0, "RemovePopupUI", this);
             return;
         }
 
-        if (mapInfo.eType == stMapInfo.e_Type.pve_cooltime && userInfo.ClearMapInfos.ContainsKey(mapInfo.iMapID))
+        if (mapInfo.en_MapType == stMapInfo.e_Type.pve_cooltime && userInfo.ClearMapInfos.ContainsKey(mapInfo.i_MapIdx))
         {
-            stClearMapInfo info = userInfo.ClearMapInfos[mapInfo.iMapID];
-            if ((int)info.iRank >= (int)CUnitControl.e_Rank.C)
+            stClearMapInfo info = userInfo.ClearMapInfos[mapInfo.i_MapIdx];
+            if ((int)info.m_eRank >= (int)CUnitControl.e_Rank.C)
             {
                 // The AddHours result is discarded, so CoolTimetemp stays at the current time. A
                 // cooldown stage cleared at rank C or better is refused for the rest of the same
@@ -476,9 +476,9 @@ public class CSelectMissionUI : CUI
                 DateTime CoolTimetemp = DateTime.Now;
                 CoolTimetemp.AddHours(-5);
 
-                if (CoolTimetemp.Year == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Year
-                    && CoolTimetemp.Month == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Month
-                    && CoolTimetemp.Day == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Day)
+                if (CoolTimetemp.Year == userInfo.ClearMapInfos[mapInfo.i_MapIdx].m_fClearTime.Year
+                    && CoolTimetemp.Month == userInfo.ClearMapInfos[mapInfo.i_MapIdx].m_fClearTime.Month
+                    && CoolTimetemp.Day == userInfo.ClearMapInfos[mapInfo.i_MapIdx].m_fClearTime.Day)
                 {
                     CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("오늘은 입장 하실 수 없습니다.", 0, "RemovePopupUI", this);
                     return;
@@ -490,19 +490,19 @@ public class CSelectMissionUI : CUI
 
         // Low attack or avoidance only warns. The warning popup lets the player enter anyway, so
         // this check is last, after the hard level, point and cooldown checks.
-        if (mainPlayer.fAttackPower < mapInfo.iMinAttackPower
-           || mainPlayer.fAvoidPower < mapInfo.iMinAvoidancePower)
+        if (mainPlayer.fAttackPower < mapInfo.f_minimum_attackpower
+           || mainPlayer.fAvoidPower < mapInfo.f_minimum_defensepower)
         {
             string strPlanMessage = String.Empty;
 
-            if (mainPlayer.fAttackPower < mapInfo.iMinAttackPower)
+            if (mainPlayer.fAttackPower < mapInfo.f_minimum_attackpower)
             {
-                strPlanMessage = "플레이어의 공격력이 낮습니다.  ( 최소 공격력 " + mapInfo.iMinAttackPower + " )\n";
+                strPlanMessage = "플레이어의 공격력이 낮습니다.  ( 최소 공격력 " + mapInfo.f_minimum_attackpower + " )\n";
             }
 
-            if (mainPlayer.fAvoidPower < mapInfo.iMinAvoidancePower)
+            if (mainPlayer.fAvoidPower < mapInfo.f_minimum_defensepower)
             {
-                strPlanMessage += "플레이어의 방어력이 낮습니다. ( 최소 방어력 " + mapInfo.iMinAvoidancePower + " )\n";
+                strPlanMessage += "플레이어의 방어력이 낮습니다. ( 최소 방어력 " + mapInfo.f_minimum_defensepower + " )\n";
             }
 
             strPlanMessage += "스테이지를 진행하는 데 어려울 수 있습니다.\n해당던전을 입장하시겠습니까?";
@@ -519,9 +519,9 @@ public class CSelectMissionUI : CUI
     {
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         stMapInfo mapInfo = mapControl.GetMapInfo(iMissionNum);
-        CDefine.gLevelName = mapInfo.strLevelName;
+        CDefine.gLevelName = mapInfo.sz_MapScene;
         CSingleton<CClient>.Instance.GameMode.m_nStageID = iMissionNum;
-        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, mapInfo.i_PVPMaxUser, false);
 
         InitMissionPopup();
     }
@@ -559,15 +559,15 @@ public class CSelectMissionUI : CUI
 
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
         stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
-        int count = mapInfo.iDropCount;
+        int count = mapInfo.i_gold;
         int UserPower = unitControl.GetBestRankPoint(true);
         int RankPoint = unitControl.GetRankBonus(CUnitControl.e_Rank.SS);
-        int MissionPoint = mapInfo.iMissionReward;
+        int MissionPoint = mapInfo.i_firstclear;
 
-        if (CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey(mapInfo.iMapID) == true)
+        if (CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey(mapInfo.i_MapIdx) == true)
         {
             // The sign page flag means the first-clear mission reward has already been given.
-            MissionPoint = (CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos[mapInfo.iMapID].bSignPage == true) ? 0 : mapInfo.iMissionReward;
+            MissionPoint = (CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos[mapInfo.i_MapIdx].m_bFail == true) ? 0 : mapInfo.i_firstclear;
         }
 
         // Expected reward equals (best rank point + SS rank bonus + mission reward) times drop
@@ -578,13 +578,13 @@ public class CSelectMissionUI : CUI
         EditUILabelText("txt_mission_maxgold_value", InsertComma(maxmiumcount.ToString()));
 
         sLevelName = GetMissionLevel();
-        if (mapInfo.eType == stMapInfo.e_Type.pvp || mapInfo.eType == stMapInfo.e_Type.survival)
+        if (mapInfo.en_MapType == stMapInfo.e_Type.pvp || mapInfo.en_MapType == stMapInfo.e_Type.survival)
         {
-            if (mapInfo.eType == stMapInfo.e_Type.pvp)
+            if (mapInfo.en_MapType == stMapInfo.e_Type.pvp)
             {
                 EditUILabelText("txt_mission_Difficulty", null, "script_mission_difficulty_pvp");
             }
-            if (mapInfo.eType == stMapInfo.e_Type.survival)
+            if (mapInfo.en_MapType == stMapInfo.e_Type.survival)
             {
                 EditUILabelText("txt_mission_Difficulty", null, "script_mission_difficulty_survive");
             }
@@ -697,19 +697,19 @@ public class CSelectMissionUI : CUI
         CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
 
         stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
-        if (mapInfo.iMapID == 0)
+        if (mapInfo.i_MapIdx == 0)
         {
             return;
         }
 
-        EditUILabelText("txt_mission_explain", null, mapInfo.strDetail);
-        EditUILabelText("txt_mission_name", null, mapInfo.strMissionName);
+        EditUILabelText("txt_mission_explain", null, mapInfo.szInfo);
+        EditUILabelText("txt_mission_name", null, mapInfo.sz_Name);
 
         for (int i = 1; i <= 5; ++i)
         {
-            if (i <= mapInfo.strMonsterImg.Count)
+            if (i <= mapInfo.lstMonsterSprite.Count)
             {
-                EditUISprite("image_mon_0" + i, mapInfo.strMonsterImg[i - 1]);
+                EditUISprite("image_mon_0" + i, mapInfo.lstMonsterSprite[i - 1]);
                 ActiveUI("image_mon_0" + i, true, true);
             }
             else
@@ -722,7 +722,7 @@ public class CSelectMissionUI : CUI
         if (userInfo.ClearMapInfos.ContainsKey(CSingleton<CClient>.Instance.GameMode.m_nStageID) == true)
         {
             ActiveUI("rank_class", true, true);
-            switch (userInfo.ClearMapInfos[CSingleton<CClient>.Instance.GameMode.m_nStageID].iRank)
+            switch (userInfo.ClearMapInfos[CSingleton<CClient>.Instance.GameMode.m_nStageID].m_eRank)
             {
                 case CUnitControl.e_Rank.F:
                     EditUISprite("rank_class", "result_rank_F");
@@ -785,12 +785,12 @@ public class CSelectMissionUI : CUI
         stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
 
         CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
-        if (mapInfo.iMapID == 0)
+        if (mapInfo.i_MapIdx == 0)
         {
             return;
         }
 
-        if (userInfo.Energy < mapInfo.iSpendingLife)
+        if (userInfo.Energy < mapInfo.by_ActivePower)
         {
             OpenNeedLifePopup();
             return;
@@ -799,21 +799,21 @@ public class CSelectMissionUI : CUI
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
         int nowLevel = unitControl.ExpToLevel(userInfo.Exp);
 
-        if (nowLevel < mapInfo.iRequrest_level)
+        if (nowLevel < mapInfo.s_MinLv)
         {
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("레벨이 부족하여 던전에 입장 할 수 없습니다.\n제한 레벨 : " + mapInfo.iRequrest_level + "\n현재 레벨 : " + nowLevel, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("레벨이 부족하여 던전에 입장 할 수 없습니다.\n제한 레벨 : " + mapInfo.s_MinLv + "\n현재 레벨 : " + nowLevel, 0, "RemovePopupUI", this);
             return;
         }
 
-        if (userInfo.Point < mapInfo.iMapEnterPoint)
+        if (userInfo.Point < mapInfo.s_NeedMinimumPoint)
         {
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.iMapEnterPoint + "\n현재 포인트 : " + userInfo.Point, 0, "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("던전 포인트가 부족하여 던전에 입장 할 수 없습니다.\n필요한 포인트 : " + mapInfo.s_NeedMinimumPoint + "\n현재 포인트 : " + userInfo.Point, 0, "RemovePopupUI", this);
             return;
         }
 
-        if (mapInfo.eType == stMapInfo.e_Type.pve_cooltime && userInfo.ClearMapInfos.ContainsKey(mapInfo.iMapID))
+        if (mapInfo.en_MapType == stMapInfo.e_Type.pve_cooltime && userInfo.ClearMapInfos.ContainsKey(mapInfo.i_MapIdx))
         {
-            if ((int)userInfo.ClearMapInfos[mapInfo.iMapID].iRank >= (int)CUnitControl.e_Rank.C)
+            if ((int)userInfo.ClearMapInfos[mapInfo.i_MapIdx].m_eRank >= (int)CUnitControl.e_Rank.C)
             {
                 // This repeats the same-day cooldown check from EH_btn_GoPlayReady, because the
                 // popup can stay open across the date change, or the clear list can be refreshed
@@ -821,9 +821,9 @@ public class CSelectMissionUI : CUI
                 DateTime CoolTimetemp = DateTime.Now;
                 CoolTimetemp.AddHours(-5);
 
-                if (CoolTimetemp.Year == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Year
-                    && CoolTimetemp.Month == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Month
-                    && CoolTimetemp.Day == userInfo.ClearMapInfos[mapInfo.iMapID].dtClearTime.Day)
+                if (CoolTimetemp.Year == userInfo.ClearMapInfos[mapInfo.i_MapIdx].m_fClearTime.Year
+                    && CoolTimetemp.Month == userInfo.ClearMapInfos[mapInfo.i_MapIdx].m_fClearTime.Month
+                    && CoolTimetemp.Day == userInfo.ClearMapInfos[mapInfo.i_MapIdx].m_fClearTime.Day)
                 {
                     CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("오늘은 입장 하실 수 없습니다.", 0, "RemovePopupUI", this);
                     return;
@@ -835,7 +835,7 @@ public class CSelectMissionUI : CUI
         // A hard pve stage asks for confirmation first. OK starts the game with the same slot
         // list, and No opens the growth tab. sLevelName is cleared on both paths, so the next
         // start re-rates difficulty.
-        if (sLevelName != string.Empty && sLevelName.Equals(strTemp) && mapInfo.eType == stMapInfo.e_Type.pve)
+        if (sLevelName != string.Empty && sLevelName.Equals(strTemp) && mapInfo.en_MapType == stMapInfo.e_Type.pve_normal)
         {
             RemoveDynamicUI("mission_popup_ready(Clone)");
 
@@ -865,11 +865,11 @@ public class CSelectMissionUI : CUI
         {
             sLevelName = string.Empty;
 
-            CDefine.gLevelName = mapInfo.strLevelName;
-            CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.iMapID;
-            CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.eType, mapInfo.eSubType, false);
+            CDefine.gLevelName = mapInfo.sz_MapScene;
+            CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
+            CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, mapInfo.i_PVPMaxUser, false);
 
-            if (mapInfo.eType == stMapInfo.e_Type.pve)
+            if (mapInfo.en_MapType == stMapInfo.e_Type.pve_normal)
             {
                 // party_dungeon_server_dbid remembers the last pve map, which InitChapterPanel and
                 // InitScroll use to reopen on it.
@@ -884,7 +884,7 @@ public class CSelectMissionUI : CUI
             if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() == true)
             {
                 CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                gameClient.SendC_GS_PVP_REG(slotIndexList, mapInfo.iMapID, 0L);
+                gameClient.SendC_GS_PVP_REG(slotIndexList, mapInfo.i_MapIdx, 0L);
 
                 CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
                 // WaitForCloseEmpty gets a 10-unit limit, so a missing reply does not leave the
@@ -894,7 +894,7 @@ public class CSelectMissionUI : CUI
             else
             {
                 CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                gameClient.SendC_GS_GAME_START(mapInfo.iMapID, slotIndexList, false);
+                gameClient.SendC_GS_GAME_START(mapInfo.i_MapIdx, slotIndexList, false);
                 CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
                 StartCoroutine("WaitForCloseEmpty", 10);
             }
@@ -920,7 +920,7 @@ public class CSelectMissionUI : CUI
         stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
 
         CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-        gameClient.SendC_GS_GAME_START(mapInfo.iMapID, slotIndexList, false);
+        gameClient.SendC_GS_GAME_START(mapInfo.i_MapIdx, slotIndexList, false);
         CUserControl userControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
         userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GameUser.llUserPCID);
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
@@ -938,14 +938,14 @@ public class CSelectMissionUI : CUI
 
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         CUserInfo user = CSingleton<CClient>.Instance.GameUser.User_Info;
-        for (ushort i = 0; i < mapControl.mapZone.Count; i++)
+        for (ushort i = 0; i < mapControl.lstMapZone.Count; i++)
         {
-            ActiveUI("select_tab" + mapControl.mapZone[i], false, true);
+            ActiveUI("select_tab" + mapControl.lstMapZone[i], false, true);
         }
         ActiveUI("select_tab" + CSingleton<CGlobalUI>.Instance.iChapter, true, true);
         GameObject mission_mission_element = (GameObject)ResourceSwitcher.Load("Prefabs/UI/mission_mission_element");
         GameObject mission_mission_element_element = null;
-        foreach (int key in mapControl.mapInfoDictionary.Keys)
+        foreach (int key in mapControl.Dic_MapInfo.Keys)
         {
             RemoveDynamicUI("mission_mission_element(Clone)" + key);
 
@@ -956,9 +956,9 @@ public class CSelectMissionUI : CUI
             {
                 if (user.ClearMapInfos.ContainsKey(key))
                 {
-                    if ((int)CUnitControl.e_Rank.C <= (int)user.ClearMapInfos[key].iRank)
+                    if ((int)CUnitControl.e_Rank.C <= (int)user.ClearMapInfos[key].m_eRank)
                     {
-                        iLastClearChapter = mapControl.mapInfoDictionary[key].btZone;
+                        iLastClearChapter = mapControl.Dic_MapInfo[key].us_ZoneNum;
                     }
                 }
                 CSingleton<CGlobalUI>.Instance.iChapter = iLastClearChapter;
@@ -968,25 +968,25 @@ public class CSelectMissionUI : CUI
         bool BoolLock = false;
         int iCheckCountTemp = 0;
         int iClearCountTemp = 0;
-        foreach (int key in mapControl.mapInfoDictionary.Keys)
+        foreach (int key in mapControl.Dic_MapInfo.Keys)
         {
-            stMapInfo mapInfo = mapControl.mapInfoDictionary[key];
+            stMapInfo mapInfo = mapControl.Dic_MapInfo[key];
 
-            if (mapInfo.iMapID == 0)
+            if (mapInfo.i_MapIdx == 0)
             {
                 continue;
             }
-            if (mapInfo.eType == stMapInfo.e_Type.pvp)
+            if (mapInfo.en_MapType == stMapInfo.e_Type.pvp)
             {
                 continue;
             }
-            if (mapInfo.eType == stMapInfo.e_Type.survival)
+            if (mapInfo.en_MapType == stMapInfo.e_Type.survival)
             {
                 continue;
             }
 
             // 챕터가 맞지 않으면 
-            if (mapInfo.btZone != CSingleton<CGlobalUI>.Instance.iChapter)
+            if (mapInfo.us_ZoneNum != CSingleton<CGlobalUI>.Instance.iChapter)
             {
                 continue;
             }
@@ -1000,8 +1000,8 @@ public class CSelectMissionUI : CUI
                 AddDynamicUI(mission_mission_element_element.transform, "select_mission_grid", key.ToString());
             }
 
-            int fCompleteState = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(mapInfo.iMapID);
-            CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(mapInfo.iMapID);
+            int fCompleteState = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(mapInfo.i_MapIdx);
+            CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(mapInfo.i_MapIdx);
             int iRank = (int)eRank;
 
             if ((int)eRank >= (int)CUnitControl.e_Rank.C)
@@ -1018,24 +1018,24 @@ public class CSelectMissionUI : CUI
             EditButtonLinkFunction("Btt_go_mission" + key, "EH_btn_GoPlayReady", UIButtonMessage.Trigger.OnClick);
             SetUIData("Btt_go_mission" + key, key, UIButtonMessage.Trigger.OnClick);
 
-            EditUISprite("mission_image_back" + key, mapInfo.sMissionImg);
+            EditUISprite("mission_image_back" + key, mapInfo.szUISprite);
             EditUILabelText("arrow_count" + key, "- 1");
             // iDifficulty is used as a 1-based index into the rarity images, so it must be at
             // least 1.
-            EditUISprite("image_star" + key, CDefine.cRARITY_IMAGE[mapInfo.iDifficulty - 1]);
+            EditUISprite("image_star" + key, CDefine.cRARITY_IMAGE[mapInfo.by_Degree - 1]);
             ActiveUI("mission_image_cutting" + key, false, true);
 
-            ActiveUI("mission_bar_set" + key, mapInfo.eType == stMapInfo.e_Type.pve_gauge, true);
+            ActiveUI("mission_bar_set" + key, mapInfo.en_MapType == stMapInfo.e_Type.pve_gauge, true);
             // The gauge fills as battle points approach the map's entry cost. It is shown only on
             // pve_gauge stages.
-            float fNeedRate = (float)CDefine.CalPercent(mapInfo.iMapEnterPoint, user.Point);
+            float fNeedRate = (float)CDefine.CalPercent(mapInfo.s_NeedMinimumPoint, user.Point);
             EditUISpriteFillAmount("uisprite_mission_bar" + key, fNeedRate);
-            EditUILabelText("txt_mission_num" + key, user.Point + "/" + mapInfo.iMapEnterPoint);
+            EditUILabelText("txt_mission_num" + key, user.Point + "/" + mapInfo.s_NeedMinimumPoint);
 
             ActiveUI("txt_mission_result" + key, false, true);
             ActiveUI("txt_clear_count" + key, false, true);
 
-            if (mapInfo.eType == stMapInfo.e_Type.pve_cooltime)
+            if (mapInfo.en_MapType == stMapInfo.e_Type.pve_cooltime)
             {
                 ActiveUI("txt_mission_result" + key, true, true);
                 EditUILabelText("txt_mission_result" + key, "입장 가능");
@@ -1043,7 +1043,7 @@ public class CSelectMissionUI : CUI
 
             if (user.ClearMapInfos.ContainsKey(key) == true)
             {
-                if (mapInfo.eType == stMapInfo.e_Type.pve_cooltime)
+                if (mapInfo.en_MapType == stMapInfo.e_Type.pve_cooltime)
                 {
                     // DateTime is immutable, so AddHours returns a new value, and the result is
                     // dropped here. The comparison therefore checks whether the clear happened on
@@ -1051,11 +1051,11 @@ public class CSelectMissionUI : CUI
                     DateTime CoolTimetemp = DateTime.Now;
                     CoolTimetemp.AddHours(-5);
 
-                    if (CoolTimetemp.Year == user.ClearMapInfos[key].dtClearTime.Year
-                        && CoolTimetemp.Month == user.ClearMapInfos[key].dtClearTime.Month
-                        && CoolTimetemp.Day == user.ClearMapInfos[key].dtClearTime.Day)
+                    if (CoolTimetemp.Year == user.ClearMapInfos[key].m_fClearTime.Year
+                        && CoolTimetemp.Month == user.ClearMapInfos[key].m_fClearTime.Month
+                        && CoolTimetemp.Day == user.ClearMapInfos[key].m_fClearTime.Day)
                     {
-                        if ((int)user.ClearMapInfos[key].iRank >= (int)CUnitControl.e_Rank.C)
+                        if ((int)user.ClearMapInfos[key].m_eRank >= (int)CUnitControl.e_Rank.C)
                         {
                             ActiveUI("txt_mission_result" + key, true, true);
                             // The remaining time counts down to local midnight, so the label reads
@@ -1090,7 +1090,7 @@ public class CSelectMissionUI : CUI
                     iCheckCountTemp++; // 스크롤에 표현될 전체 체크 수
                     ActiveUI("Checklock01" + key.ToString(), false, true);
 
-                    switch (user.ClearMapInfos[key].iRank)
+                    switch (user.ClearMapInfos[key].m_eRank)
                     {
                         case CUnitControl.e_Rank.F:
                             EditUISprite("rank_class01" + key.ToString(), "result_rank_F_s");
@@ -1129,7 +1129,7 @@ public class CSelectMissionUI : CUI
                     }
                     ActiveUI("rank_class01" + key.ToString(), true, true);
                 }
-                else if (mapControl.mapInfoDictionary.ContainsKey(key))
+                else if (mapControl.Dic_MapInfo.ContainsKey(key))
                 {
                     iCheckCountTemp++; // 스크롤에 표현될 전체 체크 수
                     ActiveUI("rank_class01" + key.ToString(), false, true);
@@ -1146,21 +1146,21 @@ public class CSelectMissionUI : CUI
 
                 // A stage with no previous map (iPreMapID 0) is always open. Any other uncleared
                 // stage opens only once its previous map has been cleared at rank C or better.
-                if (mapInfo.iPreMapID == 0)
+                if (mapInfo.i_IdxCondition == 0)
                 {
                     BoolLock = false;
                     ActiveUI("lock" + key, true, true);
                 }
-                else if (user.ClearMapInfos.ContainsKey(mapInfo.iPreMapID))   //하나라도 들어가본곳이면 해제
+                else if (user.ClearMapInfos.ContainsKey(mapInfo.i_IdxCondition))   //하나라도 들어가본곳이면 해제
                 {
-                    if ((int)CUnitControl.e_Rank.C <= (int)user.ClearMapInfos[mapInfo.iPreMapID].iRank)
+                    if ((int)CUnitControl.e_Rank.C <= (int)user.ClearMapInfos[mapInfo.i_IdxCondition].m_eRank)
                     {
                         ActiveUI("lock" + key, true, true);
                         BoolLock = false;
                     }
                 }
 
-                if (mapControl.mapInfoDictionary.ContainsKey(key))
+                if (mapControl.Dic_MapInfo.ContainsKey(key))
                 {
                     iCheckCountTemp++; // 스크롤에 표현될 전체 체크 수
                     // The lock checkmark is never shown in chapter 99, even for a locked stage.
@@ -1196,8 +1196,8 @@ public class CSelectMissionUI : CUI
                     SetColor("mission_image_back" + key, Color.white, false);
                 }
             }
-            EditUILabelText("mission_name" + key, mapInfo.btChapter.ToString());
-            EditUILabelText("txt_coment" + key, null, mapInfo.strComment);
+            EditUILabelText("mission_name" + key, mapInfo.us_StageNum.ToString());
+            EditUILabelText("txt_coment" + key, null, mapInfo.szAdditionInfo);
 
             // Clear rate as a percentage floored to one decimal place: 7 cleared of 9 checked
             // gives 777.7 floored to 777, then 77.7. It is recomputed inside the loop, so the last
@@ -1228,16 +1228,16 @@ public class CSelectMissionUI : CUI
         // When returning from the chapter of the last dungeon played, the list scrolls so that
         // stage is in view, one cellWidth per stage. The scroll is clamped so it never goes past
         // the last pve stage plus a 195-unit margin.
-        if (iLastPlayMapID > 0 && iChapter == lastPlayMapInfo.btZone)
+        if (iLastPlayMapID > 0 && iChapter == lastPlayMapInfo.us_ZoneNum)
         {
-            ushort iLastPlayStage = lastPlayMapInfo.btChapter;
+            ushort iLastPlayStage = lastPlayMapInfo.us_StageNum;
             missionPanelPos.x = -missionGrid.cellWidth * (iLastPlayStage - 1);
 
             int iStageCount = 0;
-            foreach (int mapKey in mapControl.mapInfoDictionary.Keys)
+            foreach (int mapKey in mapControl.Dic_MapInfo.Keys)
             {
-                if (mapControl.mapInfoDictionary[mapKey].eType == stMapInfo.e_Type.pve
-                    && mapControl.mapInfoDictionary[mapKey].btZone == lastPlayMapInfo.btZone)
+                if (mapControl.Dic_MapInfo[mapKey].en_MapType == stMapInfo.e_Type.pve_normal
+                    && mapControl.Dic_MapInfo[mapKey].us_ZoneNum == lastPlayMapInfo.us_ZoneNum)
                 {
                     iStageCount++;
                 }
@@ -1251,10 +1251,10 @@ public class CSelectMissionUI : CUI
         else
         {
             int iStageCount = 0;
-            foreach (int mapKey in mapControl.mapInfoDictionary.Keys)
+            foreach (int mapKey in mapControl.Dic_MapInfo.Keys)
             {
-                if (mapControl.mapInfoDictionary[mapKey].eType == stMapInfo.e_Type.pve
-                    && mapControl.mapInfoDictionary[mapKey].btZone == iChapter)
+                if (mapControl.Dic_MapInfo[mapKey].en_MapType == stMapInfo.e_Type.pve_normal
+                    && mapControl.Dic_MapInfo[mapKey].us_ZoneNum == iChapter)
                 {
                     iStageCount++;
                 }
@@ -1262,7 +1262,7 @@ public class CSelectMissionUI : CUI
 
             if (user.GetPlayerChapter() == iChapter)
             {
-                ushort iPlayerStage = mapControl.mapInfoDictionary[user.GetPlayerLocation()].btChapter;
+                ushort iPlayerStage = mapControl.Dic_MapInfo[user.GetPlayerLocation()].us_StageNum;
                 missionPanelPos.x = -missionGrid.cellWidth * (iPlayerStage - 1);
                 if (missionPanelPos.x < -missionGrid.cellWidth * (iStageCount - 1) + 195.0f)
                 {
@@ -1299,9 +1299,9 @@ public class CSelectMissionUI : CUI
         // PvP picks its map from the player's reached chapter, not the one being browsed. Survival
         // checks the browsed chapter against it instead.
         stMapInfo mapInfo = mapControl.FindPvPMapInfo(CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter());
-        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.eType, mapInfo.eSubType, false);
-        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.iMapID;
-        CDefine.gLevelName = mapInfo.strLevelName;
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, mapInfo.i_PVPMaxUser, false);
+        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
+        CDefine.gLevelName = mapInfo.sz_MapScene;
         InitMissionPopup();
     }
 
@@ -1315,9 +1315,9 @@ public class CSelectMissionUI : CUI
         }
         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         stMapInfo mapInfo = mapControl.FindSurvivalMapInfo(iChapter);
-        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.eType, mapInfo.eSubType, false);
-        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.iMapID;
-        CDefine.gLevelName = mapInfo.strLevelName;
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, mapInfo.i_PVPMaxUser, false);
+        CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
+        CDefine.gLevelName = mapInfo.sz_MapScene;
         InitMissionPopup();
     }
 	
@@ -1349,7 +1349,7 @@ public class CSelectMissionUI : CUI
 		{
 			stMapInfo mapInfo = mapControl.GetMapInfo(play_game);
 
-			chapter = mapInfo.btZone;
+			chapter = mapInfo.us_ZoneNum;
 		}
 
         CSingleton<CGlobalUI>.Instance.iChapter = chapter;
@@ -1360,9 +1360,9 @@ public class CSelectMissionUI : CUI
         int back_index = chapter + 1;
         if (next_index < 1)
         {
-            next_index = mapControl.iZoneCnt; ;
+            next_index = mapControl.lstMapZone.Count; ;
         }
-        if (back_index > mapControl.iZoneCnt)
+        if (back_index > mapControl.lstMapZone.Count)
         {
             back_index = 1;
         }
@@ -1461,7 +1461,7 @@ public class CSelectMissionUI : CUI
             ActiveUI("Btt_chapter_front", true, false);
         }
 
-        if (iChapter == mapControl.iZoneCnt)
+        if (iChapter == mapControl.lstMapZone.Count)
         {
             ActiveUI("Btt_chapter_back", false, false);
         }
@@ -1490,7 +1490,7 @@ public class CSelectMissionUI : CUI
             Vector3 pos = GetUIDraggablePanelLastPos("select_chapter_Panel");
 
 
-            if (CSingleton<CGlobalUI>.Instance.iChapter == 1 && pos.x < 0.0f || CSingleton<CGlobalUI>.Instance.iChapter == mapControl.iZoneCnt && pos.x > 0.0f)
+            if (CSingleton<CGlobalUI>.Instance.iChapter == 1 && pos.x < 0.0f || CSingleton<CGlobalUI>.Instance.iChapter == mapControl.lstMapZone.Count && pos.x > 0.0f)
             {
                 if (drag_center.enabled)
                 {
@@ -1498,7 +1498,7 @@ public class CSelectMissionUI : CUI
                 }
             }
 
-            if (CSingleton<CGlobalUI>.Instance.iChapter == 1 && pos.x >= 0 || CSingleton<CGlobalUI>.Instance.iChapter == mapControl.iZoneCnt && pos.x <= 0)
+            if (CSingleton<CGlobalUI>.Instance.iChapter == 1 && pos.x >= 0 || CSingleton<CGlobalUI>.Instance.iChapter == mapControl.lstMapZone.Count && pos.x <= 0)
             {
                 bMissionListDragged = false;
                 ActiveUI("select_mission_Panel", true, false);
@@ -1537,7 +1537,7 @@ public class CSelectMissionUI : CUI
                 ActiveUI("Btt_chapter_front", true, false);
             }
 
-            if (iChapter == mapControl.iZoneCnt)
+            if (iChapter == mapControl.lstMapZone.Count)
             {
                 ActiveUI("Btt_chapter_back", false, false);
             }
@@ -1558,17 +1558,17 @@ public class CSelectMissionUI : CUI
 
         // Chapters wrap at both ends: below 1 goes to iZoneCnt, and above iZoneCnt goes to 1. The
         // neighbour indices wrap the same way.
-        if (iChapter < 1) { iChapter = mapControl.iZoneCnt; }
-        if (iChapter > mapControl.iZoneCnt) { iChapter = 1; }
+        if (iChapter < 1) { iChapter = mapControl.lstMapZone.Count; }
+        if (iChapter > mapControl.lstMapZone.Count) { iChapter = 1; }
 
         // 인덱스 초기화
         int next_index = iChapter - 1;
         int back_index = iChapter + 1;
         if (next_index < 1)
         {
-            next_index = mapControl.iZoneCnt; ;
+            next_index = mapControl.lstMapZone.Count; ;
         }
-        if (back_index > mapControl.iZoneCnt)
+        if (back_index > mapControl.lstMapZone.Count)
         {
             back_index = 1;
         }
@@ -1659,7 +1659,7 @@ public class CSelectMissionUI : CUI
             ActiveUI("Btt_chapter_front", true, false);
         }
 
-        if (iChapter == mapControl.iZoneCnt)
+        if (iChapter == mapControl.lstMapZone.Count)
         {
             ActiveUI("Btt_chapter_back", false, false);
         }
@@ -1687,8 +1687,8 @@ public class CSelectMissionUI : CUI
         // level. The player's score minus the required score gives the result: more than
         // iAttackPowerReward is easy, less than its negative is hard, and anything between is
         // normal.
-        float rare = mapInfo.iAttackPower * CUnitControl.iAttackPowerReward;
-        float stage = (mapInfo.btZone - 1) * CUnitControl.iChapterResult;
+        float rare = mapInfo.by_reward_level * CUnitControl.iAttackPowerReward;
+        float stage = (mapInfo.us_ZoneNum - 1) * CUnitControl.iChapterResult;
         float percentage = (rare - stage) * 7.0f * CUnitControl.iOriginol / CUnitControl.iChapterResult;
         // The rarity icon shown is the required item score divided by iOriginol and rounded up,
         // and it is named "rarity_N".
@@ -1696,18 +1696,18 @@ public class CSelectMissionUI : CUI
         percentage = percentage + stage;
         rare = (rare + CUnitControl.iStandardItemPoint * percentage) / (1.0f + CUnitControl.iStandardItemPoint);
 
-        if (mapInfo.eType == stMapInfo.e_Type.pvp || mapInfo.eType == stMapInfo.e_Type.survival)
+        if (mapInfo.en_MapType == stMapInfo.e_Type.pvp || mapInfo.en_MapType == stMapInfo.e_Type.survival)
         {
             EditUILabelText("txt_Equipment_require_level", "Lv. ??");
             ActiveUI("img_Equipment_require_rarity", false, true);
         }
         else
         {
-            if (CSingleton<CClient>.Instance.GameUser.User_Info.GetLevel(0) < mapInfo.iAttackPower)
+            if (CSingleton<CClient>.Instance.GameUser.User_Info.GetLevel(0) < mapInfo.by_reward_level)
             {
                 SetColor("txt_Equipment_require_level", new Color(1.0f, 0.33f, 0.0f), false);
             }
-            EditUILabelText("txt_Equipment_require_level", "Lv. " + mapInfo.iAttackPower);
+            EditUILabelText("txt_Equipment_require_level", "Lv. " + mapInfo.by_reward_level);
             EditUISprite("img_Equipment_require_rarity", "rarity_" + percentagetemp);
             // The rarity icon flashes when the player's item level is below the required score.
             // Otherwise its color tween runs from orange to green.
@@ -1737,7 +1737,7 @@ public class CSelectMissionUI : CUI
             img03.MakePixelPerfect();
         }
 
-        EditUILabelText("txt_Equipment_require_rarity", "Chapter " + mapInfo.btZone);
+        EditUILabelText("txt_Equipment_require_rarity", "Chapter " + mapInfo.us_ZoneNum);
 
         player -= rare;
 

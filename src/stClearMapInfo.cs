@@ -24,4 +24,7 @@ public struct stClearMapInfo
 
 	/// <summary>The reward picks the clear left.</summary>
 	public int m_iClearMapReward;
+
+	/// <summary>The account the clear list entry was sent for.</summary>
+	public long iAccounID;
 }
