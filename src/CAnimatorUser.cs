@@ -208,7 +208,7 @@ public class CAnimatorUser : CAnimatorController {
         CAnimatorController.e_State animState = base.GetAnimState();
         // When the visual state differs, only terminal states are handled, so Die, Win, Lose and
         // UI are pushed to Max once without other effects.
-        if (cVisualControl.etj.ezf != CDefine.dry)
+        if (cVisualControl.etj.ezf != CDefine.gLevelName)
         {
             if (animState != this.eAnimState)
             {
@@ -485,7 +485,7 @@ public class CAnimatorUser : CAnimatorController {
             return;
         }
         CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL);
-        if (cVisualControl.etj.ezf != CDefine.dry)
+        if (cVisualControl.etj.ezf != CDefine.gLevelName)
         {
             return;
         }
@@ -830,7 +830,7 @@ public class CAnimatorUser : CAnimatorController {
     public void UnBeatableTimeColor()
     {
         CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL);
-        if (cVisualControl.etj.ezf != CDefine.dry)
+        if (cVisualControl.etj.ezf != CDefine.gLevelName)
         {
             return;
         }

@@ -798,4 +798,13 @@ public class CDefine
 	/// </summary>
 	public const int HOMEBUTTON = 1;
 	public const int INGAME = 2;
+
+	/// <summary>
+	/// Scene of the map being entered (stMapInfo.sz_MapScene); the loading screen loads it next.
+	/// </summary>
+	public static string gLevelName = string.Empty;
+
+	/// <summary>UI depth and graphics quality a screen copies into its own fields on Awake.</summary>
+	public static int _UI_DEPTH = 0;
+	public static int iGRAPHIC_QUALITY = 0;
 }

@@ -498,9 +498,9 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.batteryComp.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.batteryType.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.bha = packet.rivalComp.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgh = packet.name.str;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgi = packet.code.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgj = CSingleton<CClock>.Instance.ProcessTime();
+        CSingleton<CClient>.Instance.GameUser.User_Info.play_key = packet.name.str;
+        CSingleton<CClient>.Instance.GameUser.User_Info.play_time = packet.code.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.play_server_tick = CSingleton<CClock>.Instance.ProcessTime();
         // The list is cleared before refilling so values from an earlier room do not remain. An
         // empty or missing array leaves it empty.
         CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Clear();
@@ -524,7 +524,7 @@ public class CGlobalUI
             {
                 return;
             }
-            CDefine.dry = mapInfo.sz_MapScene;
+            CDefine.gLevelName = mapInfo.sz_MapScene;
             CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
             CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, 0, true);
             CSingleton<CClient>.Instance.GameUser.ࢉ = false;
@@ -589,7 +589,7 @@ public class CGlobalUI
         {
             return;
         }
-        CDefine.dry = mapInfo.sz_MapScene;
+        CDefine.gLevelName = mapInfo.sz_MapScene;
         CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
         CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, mapInfo.ࢢ, false);
         CSingleton<CClient>.Instance.GameUser.ࢉ = false;
@@ -1003,7 +1003,7 @@ public class CGlobalUI
         {
             return;
         }
-        if (cUI.m_strCurUI == CDefine.dry)
+        if (cUI.m_strCurUI == CDefine.gLevelName)
         {
             return;
         }
@@ -1198,18 +1198,18 @@ public class CGlobalUI
         // cap the time label is set to empty.
         if (arrowNumber > lifeCount)
         {
-            int bgi = CSingleton<CClient>.Instance.GameUser.User_Info.bgi;
+            int bgi = CSingleton<CClient>.Instance.GameUser.User_Info.play_time;
             long num = CSingleton<CClock>.Instance.ProcessTime();
-            float bgj = CSingleton<CClient>.Instance.GameUser.User_Info.bgj;
+            float bgj = CSingleton<CClient>.Instance.GameUser.User_Info.play_server_tick;
             // Seconds remaining = dro minus bgi minus the seconds elapsed since bgj. For example,
             // dro 600, bgi 100 and 200 s elapsed gives 300, shown as "05:00". At zero or below,
             // one is added to ࠑ, bgi is cleared and bgj restarts from now.
             int num2 = CDefine.dro - bgi - (int)(num - bgj);
             if (num2 <= 0)
             {
-                CSingleton<CClient>.Instance.GameUser.User_Info.bgi = 0;
+                CSingleton<CClient>.Instance.GameUser.User_Info.play_time = 0;
                 CSingleton<CClient>.Instance.GameUser.User_Info.Energy++;
-                CSingleton<CClient>.Instance.GameUser.User_Info.bgj = CSingleton<CClock>.Instance.ProcessTime();
+                CSingleton<CClient>.Instance.GameUser.User_Info.play_server_tick = CSingleton<CClock>.Instance.ProcessTime();
                 cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.GameUser.User_Info.Energy + "/" + arrowNumber, null);
             }
             // Minutes and seconds are each padded to two digits. For example, 65 s becomes
@@ -1685,4 +1685,9 @@ public class CGlobalUI
     public bool openSurvival = false;
     public bool firstUpgradeSkill = false;
     #endregion
+
+    /// <summary>Emptied by the mission screen when a game starts.</summary>
+    public List<GameObject> cheersCallBackObj = new List<GameObject>();
+    /// <summary>Emptied by the in-game HUD when it starts.</summary>
+    public List<string> m_listForceOffInit = new List<string>();
 }

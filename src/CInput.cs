@@ -90,7 +90,7 @@ public class CInput
 		
 		// UI button state is read before the touches so a new touch can be given to a button
 		// pressed this frame.
-		if (fc != null && fc.etj != null && fc.etj.ezf == CDefine.dry)
+		if (fc != null && fc.etj != null && fc.etj.ezf == CDefine.gLevelName)
 		{
 			GetTouch(e_Touch.move).IsUIButtonPressed = fc.etj.GetUIButtonPressed("Joystick_move");
 			GetTouch(e_Touch.attack).IsUIButtonPressed = fc.etj.GetUIButtonPressed("Joystick_attack0");
@@ -194,7 +194,7 @@ public class CInput
 
 		// Snapshot of this frame's pressed state, read next frame as "already pressed" so a held
 		// button does not grab new touches.
-		if (fc != null && fc.etj != null && fc.etj.ezf == CDefine.dry)
+		if (fc != null && fc.etj != null && fc.etj.ezf == CDefine.gLevelName)
 		{
 			GetTouch(e_Touch.move).IsFixedUIButton = GetTouch(e_Touch.move).IsUIButtonPressed;
 			GetTouch(e_Touch.attack).IsFixedUIButton = GetTouch(e_Touch.attack).IsUIButtonPressed;

@@ -75,8 +75,8 @@ public class CLoadingUI : CUI
                 // The flag is set before the check, so a scene name without "stage_" never starts
                 // a download and is not retried.
                 downloadStarted = true;
-                if (CDefine.dry.Contains("stage_") == true)
-                    StartCoroutine(ResourceSwitcher.DownLoadAssetBundleOnce(ResourceSwitcher.GetSceneUpdateInfo(CDefine.dry)));
+                if (CDefine.gLevelName.Contains("stage_") == true)
+                    StartCoroutine(ResourceSwitcher.DownLoadAssetBundleOnce(ResourceSwitcher.GetSceneUpdateInfo(CDefine.gLevelName)));
             }
 
             if (false == ResourceSwitcher.bIsFileStop)
@@ -170,6 +170,6 @@ public class CLoadingUI : CUI
 
     private void SetSceneLoad()
     {
-        StartCoroutine(LoadScene(CDefine.dry, 0.0f));
+        StartCoroutine(LoadScene(CDefine.gLevelName, 0.0f));
     }
 }

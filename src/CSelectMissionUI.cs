@@ -88,7 +88,7 @@ public class CSelectMissionUI : CUI
             ActiveUI("upgrade_info_+", false, true);
         }
 
-        if (CSingleton<CGlobalUI>.Instance.enterUIList.Count > 0)
+        if (CSingleton<CGlobalUI>.Instance.NewItems.Count > 0)
         {
             ActiveUI("new_item", true, true);
         }
@@ -286,20 +286,20 @@ public class CSelectMissionUI : CUI
         CSingleton<CClient>.Instance.GameUser.User_Info.play_time = rPacket.itemBuildTime.n;    // play_time : 시간
         CSingleton<CClient>.Instance.GameUser.User_Info.play_server_tick = CSingleton<CClock>.Instance.ProcessTime();
 
-        // Party members from any earlier start are dropped before the new list is copied in.
-        CSingleton<CClient>.Instance.GameUser.User_Info.clientUserInfo.Clear();
+        // Consumables in use from any earlier start are dropped before the new list is copied in.
+        CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Clear();
         if (rPacket.history.array != null && rPacket.history.array.Length > 0)
         {
             for (int i = 0; i < rPacket.history.array.Length; i++)
             {
-                CSingleton<CClient>.Instance.GameUser.User_Info.clientUserInfo.Add(rPacket.history.array[i].n);
+                CSingleton<CClient>.Instance.GameUser.User_Info.ConsumeItemIds.Add(rPacket.history.array[i].n);
             }
         }
 
         // 시작을 위한 각종 정보 설정
 		CSingleton<CGlobalUI>.Instance.cheersCallBackObj.Clear();
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
-        StartCoroutine(LoadScene(CDefine.ProductionLevelName, 0.0f));
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_LOADING, 0.0f));
     }
     private void ProcessGS_C_PVP_REG(CGamePacket.GS_C_PVP_REG rPacket)
     {
@@ -395,7 +395,7 @@ public class CSelectMissionUI : CUI
     protected override void EH_btn_GoBack()
     {
         // 로비로 돌아가는 씬
-        StartCoroutine(LoadScene(CDefine.LobbyPlayLevelName, 0.0f));
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_MAIN, 0.0f));
     }
     void EH_btn_ChapterBack()
     {
@@ -490,17 +490,17 @@ public class CSelectMissionUI : CUI
 
         // Low attack or avoidance only warns. The warning popup lets the player enter anyway, so
         // this check is last, after the hard level, point and cooldown checks.
-        if (mainPlayer.fAttackPower < mapInfo.f_minimum_attackpower
-           || mainPlayer.fAvoidPower < mapInfo.f_minimum_defensepower)
+        if (mainPlayer.ATK < mapInfo.f_minimum_attackpower
+           || mainPlayer.DEF < mapInfo.f_minimum_defensepower)
         {
             string strPlanMessage = String.Empty;
 
-            if (mainPlayer.fAttackPower < mapInfo.f_minimum_attackpower)
+            if (mainPlayer.ATK < mapInfo.f_minimum_attackpower)
             {
                 strPlanMessage = "플레이어의 공격력이 낮습니다.  ( 최소 공격력 " + mapInfo.f_minimum_attackpower + " )\n";
             }
 
-            if (mainPlayer.fAvoidPower < mapInfo.f_minimum_defensepower)
+            if (mainPlayer.DEF < mapInfo.f_minimum_defensepower)
             {
                 strPlanMessage += "플레이어의 방어력이 낮습니다. ( 최소 방어력 " + mapInfo.f_minimum_defensepower + " )\n";
             }
@@ -1020,9 +1020,9 @@ public class CSelectMissionUI : CUI
 
             EditUISprite("mission_image_back" + key, mapInfo.szUISprite);
             EditUILabelText("arrow_count" + key, "- 1");
-            // iDifficulty is used as a 1-based index into the rarity images, so it must be at
+            // by_Degree is used as a 1-based index into the rarity images, so it must be at
             // least 1.
-            EditUISprite("image_star" + key, CDefine.cRARITY_IMAGE[mapInfo.by_Degree - 1]);
+            EditUISprite("image_star" + key, CDefine.STR_RARITY_COLOR[mapInfo.by_Degree - 1]);
             ActiveUI("mission_image_cutting" + key, false, true);
 
             ActiveUI("mission_bar_set" + key, mapInfo.en_MapType == stMapInfo.e_Type.pve_gauge, true);
@@ -1326,9 +1326,9 @@ public class CSelectMissionUI : CUI
         // The reward draw opens only while some reward remains for the selected map.
         if (CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(CSingleton<CClient>.Instance.GameMode.m_nStageID) > 0)
         {
-            CSingleton<CGlobalUI>.Instance.iRewardType = CGlobalUI.E_REWARD_TYPE.REWARD_MISSION;
+            CSingleton<CGlobalUI>.Instance.RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_MISSION;
             // 보상뽑기 씬으로 전환
-            StartCoroutine(LoadScene(CDefine.LobbyShopPlayLevelName, 0.0f));
+            StartCoroutine(LoadScene(CDefine.SCENE_NAME_LOTTERY, 0.0f));
         }
     }
 
@@ -1685,16 +1685,16 @@ public class CSelectMissionUI : CUI
         stMapInfo mapInfo = mapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
         // The map's required difficulty is compared with the player's combined character and item
         // level. The player's score minus the required score gives the result: more than
-        // iAttackPowerReward is easy, less than its negative is hard, and anything between is
+        // iCharLevelIncrae is easy, less than its negative is hard, and anything between is
         // normal.
-        float rare = mapInfo.by_reward_level * CUnitControl.iAttackPowerReward;
-        float stage = (mapInfo.us_ZoneNum - 1) * CUnitControl.iChapterResult;
-        float percentage = (rare - stage) * 7.0f * CUnitControl.iOriginol / CUnitControl.iChapterResult;
-        // The rarity icon shown is the required item score divided by iOriginol and rounded up,
+        float rare = mapInfo.by_reward_level * CUnitControl.iCharLevelIncrae;
+        float stage = (mapInfo.us_ZoneNum - 1) * CUnitControl.iChapLevelIncrea;
+        float percentage = (rare - stage) * 7.0f * CUnitControl.iBaseLevelIncrae / CUnitControl.iChapLevelIncrea;
+        // The rarity icon shown is the required item score divided by iBaseLevelIncrae and rounded up,
         // and it is named "rarity_N".
-        int percentagetemp = Mathf.CeilToInt(percentage / CUnitControl.iOriginol);
+        int percentagetemp = Mathf.CeilToInt(percentage / CUnitControl.iBaseLevelIncrae);
         percentage = percentage + stage;
-        rare = (rare + CUnitControl.iStandardItemPoint * percentage) / (1.0f + CUnitControl.iStandardItemPoint);
+        rare = (rare + CUnitControl.fScaleBase * percentage) / (1.0f + CUnitControl.fScaleBase);
 
         if (mapInfo.en_MapType == stMapInfo.e_Type.pvp || mapInfo.en_MapType == stMapInfo.e_Type.survival)
         {
@@ -1744,12 +1744,12 @@ public class CSelectMissionUI : CUI
         String textDifficultyLevel;
          
 
-        if (player > CUnitControl.iAttackPowerReward)
+        if (player > CUnitControl.iCharLevelIncrae)
         {
             textDifficultyLevel = CLocalization.Get("script_mission_difficulty_easy");
             
         }
-        else if (player < -CUnitControl.iAttackPowerReward)
+        else if (player < -CUnitControl.iCharLevelIncrae)
         {
             textDifficultyLevel = CLocalization.Get("script_mission_difficulty_hard");
            

@@ -2065,4 +2065,8 @@ public partial class CUI : MonoBehaviour
 
         RemovePopupUI("popup_share_result(Clone)");
     }
+
+    /// <summary>UI depth and graphics quality of this screen, copied from CDefine on Awake.</summary>
+    protected int m_nDepth;
+    protected int GRAPHIC_QUALITY;
 }

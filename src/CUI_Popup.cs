@@ -7,7 +7,7 @@ using System.Collections.Generic;
 //! 기존 UISystem 처리부
 public partial class CUI : MonoBehaviour
 {
-    IEnumerator InitConsumeItemScroll(float delay, string ext)
+    protected IEnumerator InitConsumeItemScroll(float delay, string ext)
     {
         // Totals are shown as 0 during the delay, before the item list is rebuilt.
         EditUILabelText("consume_set_txt_consume_gold_num" + ext, InsertComma((0).ToString()));

@@ -1012,4 +1012,24 @@ public class CUserInfo
 		IsClearMapLoaded = false;
 		ClearMapInfos.Clear();
 	}
+
+	/// <summary>Life cap the server sent with the game start; the mission screen copies it into max_life.</summary>
+	public int now_max_life;
+
+	public int max_life;
+
+	/// <summary>Key of the running play, sent by the server with the game start.</summary>
+	public string play_key = string.Empty;
+
+	/// <summary>Seconds already counted toward the next life when play_server_tick was taken.</summary>
+	public int play_time;
+
+	/// <summary>Local clock (CClock.ProcessTime) when play_time arrived.</summary>
+	public long play_server_tick;
+
+	/// <summary>Last pve map entered; the mission screen scrolls back to it.</summary>
+	public int party_dungeon_server_dbid;
+
+	/// <summary>Shows the PvP button on the mission screen.</summary>
+	public bool EnablePVP;
 }
