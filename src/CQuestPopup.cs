@@ -111,7 +111,7 @@ public class CQuestPopup : MonoBehaviour
         // button's name.
         m_UI.SetUIData("Btt_tab_0", E_QUEST_SECTION.quest_basic, UIButtonMessage.Trigger.OnClick);
 
-        CQuestControl cQC = (CQuestControl)CClient.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
+        CQuestControl cQC = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
         List<CQuestProcess> cQProcessList = cQC.GetQuestSection(E_QUEST_SECTION.quest_daily);
         // The daily and event tabs are hidden when their section has no quests, so an empty tab
         // can never be selected.
@@ -150,11 +150,11 @@ public class CQuestPopup : MonoBehaviour
     public void ShowQuestRewardPopup(int nIndex)
     {
         // Item data comes from the control registered under CI_START_INIT.
-        CItemControl cIC = (CItemControl)CClient.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CQuestControl cQC = (CQuestControl)CClient.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
+        CItemControl cIC = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+        CQuestControl cQC = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
 
         // An unknown index shows no popup, but the list below is still refreshed.
-        if (cQC.m_mapQuestInfo.ContainsKey(nIndex))
+        if (cQC.QuestProcessList.ContainsKey(nIndex))
         {
             UnityEngine.GameObject rewardPopup = (UnityEngine.GameObject)UnityEngine.GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_set_ok_item_reward"));
             m_UI.AddDynamicUI(rewardPopup.transform, "Anchor", string.Empty);
@@ -162,66 +162,66 @@ public class CQuestPopup : MonoBehaviour
             // specifically.
             m_UI.AddPopupUI("popup_set_ok_item_reward(Clone)");
 
-            CQuestProcess cQProcess = cQC.m_mapQuestInfo[nIndex];
-            if (cQProcess.eaRewardItem.Count > 0)
+            CQuestProcess cQProcess = cQC.QuestProcessList[nIndex];
+            if (cQProcess.QuestRewardList.Count > 0)
             {
                 // Every reward writes the same icon and label, so when a quest has several rewards
                 // only the last one stays visible.
-                for (int i = 0; i < cQProcess.eaRewardItem.Count; i++)
+                for (int i = 0; i < cQProcess.QuestRewardList.Count; i++)
                 {
                     string str = string.Empty;
-                    switch (cQProcess.eaRewardItem[i].questReward)
+                    switch (cQProcess.QuestRewardList[i].Reward)
                     {
                         case E_QUEST_REWARD.cash:
                             // Cash is shown without thousands separators, while gold and points
                             // get commas.
-                            str = cQProcess.eaRewardItem[i].reward.ToString();
+                            str = cQProcess.QuestRewardList[i].RewardAmount.ToString();
                             m_UI.EditUISprite("popup_image_gold", "image_odin");
                             break;
                         case E_QUEST_REWARD.gold:
-                            str = m_UI.InsertComma(cQProcess.eaRewardItem[i].reward.ToString());
+                            str = m_UI.InsertComma(cQProcess.QuestRewardList[i].RewardAmount.ToString());
                             m_UI.EditUISprite("popup_image_gold", "image_gold");
                             break;
                         case E_QUEST_REWARD.point:
-                            str = m_UI.InsertComma(cQProcess.eaRewardItem[i].reward.ToString());
+                            str = m_UI.InsertComma(cQProcess.QuestRewardList[i].RewardAmount.ToString());
                             m_UI.EditUISprite("popup_image_gold", "AP");
                             break;
                         case E_QUEST_REWARD.gacha_point:
-                            str = "X " + cQProcess.eaRewardItem[i].reward;
+                            str = "X " + cQProcess.QuestRewardList[i].RewardAmount;
                             m_UI.EditUISprite("popup_image_gold", "itempack_coin");
                             break;
                         case E_QUEST_REWARD.gacha_cash:
-                            str = "X" + cQProcess.eaRewardItem[i].reward;
+                            str = "X" + cQProcess.QuestRewardList[i].RewardAmount;
                             m_UI.EditUISprite("popup_image_gold", "itempack_cash");
                             break;
                         case E_QUEST_REWARD.costume_weapon:
-                            Dictionary<int, CItemInfo> dicWeaponPart = cIC.dicItemPart[CItemInfo.e_Part.costume_weapon];
+                            Dictionary<int, CItemInfo> dicWeaponPart = cIC.p_ddItemList[CItemInfo.e_Part.costume_weapon];
                             // A costume id missing from the item table leaves str empty, so the
                             // label is cleared.
-                            if (dicWeaponPart.ContainsKey(cQProcess.eaRewardItem[i].reward))
+                            if (dicWeaponPart.ContainsKey(cQProcess.QuestRewardList[i].RewardAmount))
                             {
-                                str = dicWeaponPart[cQProcess.eaRewardItem[i].reward].name;
+                                str = dicWeaponPart[cQProcess.QuestRewardList[i].RewardAmount].name;
 
                                 UnityEngine.GameObject atlas_weapon = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/weapon_set", typeof(UnityEngine.GameObject));
                                 UIAtlas weaponAtlas = (UIAtlas)atlas_weapon.GetComponent(typeof(UIAtlas));
                                 m_UI.EditUISpriteAtlas("popup_image_gold", weaponAtlas);
-                                m_UI.EditUISprite("popup_image_gold", dicWeaponPart[cQProcess.eaRewardItem[i].reward].strICON_ID);
+                                m_UI.EditUISprite("popup_image_gold", dicWeaponPart[cQProcess.QuestRewardList[i].RewardAmount].resName);
                             }
                             break;
                         case E_QUEST_REWARD.costume_armor:
-                            Dictionary<int, CItemInfo> dicArmorPart = cIC.dicItemPart[CItemInfo.e_Part.costume_armor];
-                            if (dicArmorPart.ContainsKey(cQProcess.eaRewardItem[i].reward))
+                            Dictionary<int, CItemInfo> dicArmorPart = cIC.p_ddItemList[CItemInfo.e_Part.costume_armor];
+                            if (dicArmorPart.ContainsKey(cQProcess.QuestRewardList[i].RewardAmount))
                             {
-                                str = dicArmorPart[cQProcess.eaRewardItem[i].reward].name;
+                                str = dicArmorPart[cQProcess.QuestRewardList[i].RewardAmount].name;
 
                                 UnityEngine.GameObject atlas_armor = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/armor_set", typeof(UnityEngine.GameObject));
                                 UIAtlas armorAtlas = (UIAtlas)atlas_armor.GetComponent(typeof(UIAtlas));
                                 m_UI.EditUISpriteAtlas("popup_image_gold", armorAtlas);
-                                m_UI.EditUISprite("popup_image_gold", dicArmorPart[cQProcess.eaRewardItem[i].reward].strICON_ID);
+                                m_UI.EditUISprite("popup_image_gold", dicArmorPart[cQProcess.QuestRewardList[i].RewardAmount].resName);
                             }
                             break;
                         case E_QUEST_REWARD.life:
-                            str = cQProcess.eaRewardItem[i].reward.ToString();
+                            str = cQProcess.QuestRewardList[i].RewardAmount.ToString();
                             m_UI.EditUISprite("popup_image_gold", "image_arrow");
                             break;
                     }
@@ -252,8 +252,8 @@ public class CQuestPopup : MonoBehaviour
         UnityEngine.GameObject questItem = (UnityEngine.GameObject)ResourceSwitcher.Load("Prefabs/UI/quest_item");
         UnityEngine.GameObject newItem = null;
 
-        CItemControl cIC = (CItemControl)CClient.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CQuestControl cQC = (CQuestControl)CClient.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
+        CItemControl cIC = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+        CQuestControl cQC = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
         List<CQuestProcess> cQProcessList = cQC.GetQuestSection(m_eQuestSection);
 
         #region Mark
@@ -293,16 +293,16 @@ public class CQuestPopup : MonoBehaviour
                 m_UI.AddDynamicUI(newItem.transform, "quest_list_grid", nListIndex.ToString());
             }
 
-            m_UI.EditUILabelText("txt_quest_name" + nListIndex, null, cQProcessList[nListIndex].strName);
-            m_UI.EditUILabelText("txt_quest_explain" + nListIndex, null, cQProcessList[nListIndex].strContent);
+            m_UI.EditUILabelText("txt_quest_name" + nListIndex, null, cQProcessList[nListIndex].Name);
+            m_UI.EditUILabelText("txt_quest_explain" + nListIndex, null, cQProcessList[nListIndex].Info);
 
             // Achieved over required as a fraction; 3 of 4 gives 0.75, and at 1.0 or more the
             // reward button is shown.
-            float fClearNum = CDefine.CalPercent(cQProcessList[nListIndex].nAchieveNum, cQProcessList[nListIndex].nCompleteNum);
+            float fClearNum = CDefine.CalPercent(cQProcessList[nListIndex].CompleteNum, cQProcessList[nListIndex].ProgressNow);
                       
             // A rewarded quest shows as cleared even when its progress would show it ready, so
             // this check must come first.
-            if(cQProcessList[nListIndex].bRewarded == true)
+            if(cQProcessList[nListIndex].EliminateQuest == true)
             {
                 m_UI.ActiveUI("process" + nListIndex, false);
                 m_UI.ActiveUI("Btt_quest_reward" + nListIndex, false);
@@ -320,7 +320,7 @@ public class CQuestPopup : MonoBehaviour
                 // it to the server.
                 m_UI.EditButtonLinkScript("Btt_quest_reward" + nListIndex, this, UIButtonMessage.Trigger.OnClick);
                 m_UI.EditButtonLinkFunction("Btt_quest_reward" + nListIndex, "EH_btn_reward", UIButtonMessage.Trigger.OnClick);
-                m_UI.SetUIData("Btt_quest_reward" + nListIndex, cQProcessList[nListIndex].nIndex, UIButtonMessage.Trigger.OnClick);
+                m_UI.SetUIData("Btt_quest_reward" + nListIndex, cQProcessList[nListIndex].Index, UIButtonMessage.Trigger.OnClick);
             }
             else
             {
@@ -329,7 +329,7 @@ public class CQuestPopup : MonoBehaviour
                 m_UI.ActiveUI("clear" + nListIndex, false);
                 m_UI.ActiveUI("Background_questitem_complete" + nListIndex, false);
                 
-                m_UI.EditUILabelText("txt_clear_num" + nListIndex, cQProcessList[nListIndex].nAchieveNum + " / " + cQProcessList[nListIndex].nCompleteNum);
+                m_UI.EditUILabelText("txt_clear_num" + nListIndex, cQProcessList[nListIndex].ProgressNow + " / " + cQProcessList[nListIndex].CompleteNum);
                 // The fraction is scaled to percent and passed to FloorPoint with 2; 0.75 becomes
                 // 75.
                 m_UI.EditUILabelText("txt_clear_per" + nListIndex, CDefine.FloorPoint(fClearNum * 100.0f, 2) + " % Complete");
@@ -349,18 +349,18 @@ public class CQuestPopup : MonoBehaviour
             }
 
             //보상 아이템 표시
-            if (cQProcessList[nListIndex].eaRewardItem.Count > 0)
+            if (cQProcessList[nListIndex].QuestRewardList.Count > 0)
             {
                 string str = string.Empty;
                 string strRewardCount = string.Empty;
 
                 // The row shows only the last reward; the others are only counted in the label
                 // below.
-                switch (cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].questReward)
+                switch (cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].Reward)
                 {
                     case E_QUEST_REWARD.cash:
                         str = "Reward:Odin";
-                        strRewardCount = cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward.ToString();
+                        strRewardCount = cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount.ToString();
 
                         UnityEngine.GameObject atlas_item = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/item_set", typeof(UnityEngine.GameObject));
                         UIAtlas itemAtlas = (UIAtlas)atlas_item.GetComponent(typeof(UIAtlas));
@@ -369,7 +369,7 @@ public class CQuestPopup : MonoBehaviour
                         break;
                     case E_QUEST_REWARD.gold:
                         str = "Reward:Gold";
-                        strRewardCount = m_UI.InsertComma(cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward.ToString());
+                        strRewardCount = m_UI.InsertComma(cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount.ToString());
 
                         UnityEngine.GameObject atlas_item_gold = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/item_set", typeof(UnityEngine.GameObject));
                         UIAtlas itemAtlasGold = (UIAtlas)atlas_item_gold.GetComponent(typeof(UIAtlas));
@@ -378,7 +378,7 @@ public class CQuestPopup : MonoBehaviour
                         break;
                     case E_QUEST_REWARD.point:
                         str = "Reward:Honor";
-                        strRewardCount = m_UI.InsertComma(cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward.ToString());
+                        strRewardCount = m_UI.InsertComma(cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount.ToString());
 
                         UnityEngine.GameObject atlas_item_point = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/item_set", typeof(UnityEngine.GameObject));
                         UIAtlas itemAtlasPoint = (UIAtlas)atlas_item_point.GetComponent(typeof(UIAtlas));
@@ -390,7 +390,7 @@ public class CQuestPopup : MonoBehaviour
                         break;
                     case E_QUEST_REWARD.gacha_point:
                         str = "Reward:Gacha";
-                        strRewardCount = "X " + cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward;
+                        strRewardCount = "X " + cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount;
 
                         UnityEngine.GameObject atlas_item_gacha = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/item_set", typeof(UnityEngine.GameObject));
                         UIAtlas itemAtlasGacha = (UIAtlas)atlas_item_gacha.GetComponent(typeof(UIAtlas));
@@ -400,7 +400,7 @@ public class CQuestPopup : MonoBehaviour
                         break;
                     case E_QUEST_REWARD.gacha_cash:
                         str = "Reward:Gacha";
-                        strRewardCount = "X " + cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward;
+                        strRewardCount = "X " + cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount;
 
                         UnityEngine.GameObject atlas_item_ = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/item_set", typeof(UnityEngine.GameObject));
                         UIAtlas itemAtlas_ = (UIAtlas)atlas_item_.GetComponent(typeof(UIAtlas));
@@ -410,35 +410,35 @@ public class CQuestPopup : MonoBehaviour
                         break;
                     case E_QUEST_REWARD.costume_weapon:
                         str = "Reward:Weapon";
-                        Dictionary<int, CItemInfo> dicWeaponPart = cIC.dicItemPart[CItemInfo.e_Part.costume_weapon];
-                        if (dicWeaponPart.ContainsKey(cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward))
+                        Dictionary<int, CItemInfo> dicWeaponPart = cIC.p_ddItemList[CItemInfo.e_Part.costume_weapon];
+                        if (dicWeaponPart.ContainsKey(cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount))
                         {
-                            strRewardCount = dicWeaponPart[cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward].name;
+                            strRewardCount = dicWeaponPart[cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount].name;
 
                             UnityEngine.GameObject atlas_item_costume_weapon = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/item_set", typeof(UnityEngine.GameObject));
                             UIAtlas itemAtlas_costume_weapon = (UIAtlas)atlas_item_costume_weapon.GetComponent(typeof(UIAtlas));
                             m_UI.EditUISpriteAtlas("image_reward_pic" + nListIndex, itemAtlas_costume_weapon);
-                            m_UI.EditUISprite("image_reward_pic" + nListIndex, dicWeaponPart[cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward].strICON_ID);
+                            m_UI.EditUISprite("image_reward_pic" + nListIndex, dicWeaponPart[cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount].resName);
                             m_UI.SetLocalScale("image_reward_pic" + nListIndex, new Vector3(50.0f, 50.0f));
                         }
                         break;
                     case E_QUEST_REWARD.costume_armor:
                         str = "Reward:Armor";
-                        Dictionary<int, CItemInfo> dicArmorPart = cIC.dicItemPart[CItemInfo.e_Part.costume_armor];
-                        if (dicArmorPart.ContainsKey(cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward))
+                        Dictionary<int, CItemInfo> dicArmorPart = cIC.p_ddItemList[CItemInfo.e_Part.costume_armor];
+                        if (dicArmorPart.ContainsKey(cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount))
                         {
-                            strRewardCount = dicArmorPart[cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward].name;
+                            strRewardCount = dicArmorPart[cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount].name;
 
                             UnityEngine.GameObject atlas_item_costume_armor = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/item_set", typeof(UnityEngine.GameObject));
                             UIAtlas itemAtlas_costume_armor = (UIAtlas)atlas_item_costume_armor.GetComponent(typeof(UIAtlas));
                             m_UI.EditUISpriteAtlas("image_reward_pic" + nListIndex, itemAtlas_costume_armor);
-                            m_UI.EditUISprite("image_reward_pic" + nListIndex, dicArmorPart[cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward].strICON_ID);
+                            m_UI.EditUISprite("image_reward_pic" + nListIndex, dicArmorPart[cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount].resName);
                             m_UI.SetLocalScale("image_reward_pic" + nListIndex, new Vector3(50.0f, 50.0f));
                         }
                         break;
                     case E_QUEST_REWARD.life:
                         str = "Reward:Life";
-                        strRewardCount = cQProcessList[nListIndex].eaRewardItem[cQProcessList[nListIndex].eaRewardItem.Count - 1].reward.ToString();
+                        strRewardCount = cQProcessList[nListIndex].QuestRewardList[cQProcessList[nListIndex].QuestRewardList.Count - 1].RewardAmount.ToString();
 
                         UnityEngine.GameObject atlas_item_life = (UnityEngine.GameObject)ResourceSwitcher.Load("Atlas/item_set", typeof(UnityEngine.GameObject));
                         UIAtlas itemAtlas_life = (UIAtlas)atlas_item_life.GetComponent(typeof(UIAtlas));
@@ -448,11 +448,11 @@ public class CQuestPopup : MonoBehaviour
                         break;
                 }
 
-                if (cQProcessList[nListIndex].eaRewardItem.Count > 1)
+                if (cQProcessList[nListIndex].QuestRewardList.Count > 1)
                 {
                     // Adds how many more rewards there are; with 3 rewards "Reward:Gold" becomes
                     // "Reward:Gold and2".
-                    str += " and" + (cQProcessList[nListIndex].eaRewardItem.Count - 1);
+                    str += " and" + (cQProcessList[nListIndex].QuestRewardList.Count - 1);
                 }
 
                 m_UI.EditUILabelText("txt_reward_name" + nListIndex, str);
@@ -493,14 +493,14 @@ public class CQuestPopup : MonoBehaviour
         }
 
         int nIndex = (int)m_UI.GetUIData(((UnityEngine.GameObject)obj).name, UIButtonMessage.Trigger.OnClick);             
-        CGameClient cGameClient = (CGameClient)CNetClient.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        CGameClient cGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         cGameClient.SendC_GS_QUEST_REWARD(nIndex);
         // A waiting popup covers the window until the server replies; the coroutine given 10
         // closes it if no reply comes.
-        CGlobalUI.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", m_UI);
-        CFileControl cFileControl = (CFileControl)CClient.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", m_UI);
+        CFileControl cFileControl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
         cFileControl.UI.StartCoroutine("WaitForCloseEmpty", 10);
-        CGlobalUI.Instance.AddSelectCardEffect(m_UI, obj);
+        CSingleton<CGlobalUI>.Instance.AddSelectCardEffect(m_UI, obj);
     }
 
     /// <summary>
