@@ -80,14 +80,14 @@ public class CShopPopupManager : MonoBehaviour
         pkPrefab = ResourceSwitcher.Load("Prefabs/UI/inven_armor") as GameObject;
 
         //remove dynamic ui
-        foreach (int idx in kShopControl.m_kTableGold.Keys)
+        foreach (int idx in kShopControl.dicShopGold.Keys)
         {
             pkUI.RemoveDynamicUI("inven_armor(Clone)" + idx);
         }
 
-        foreach (int idx in kShopControl.m_kTableGold.Keys)
+        foreach (int idx in kShopControl.dicShopGold.Keys)
         {
-            stShopPrice kShopPrice = kShopControl.m_kTableGold[idx];
+            stShopPrice kShopPrice = kShopControl.dicShopGold[idx];
 
             // A row is only instantiated when none exists under this index. The name suffix idx
             // ties all of the row's widgets to that table key.
@@ -99,13 +99,13 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("inven_armor(Clone)" + idx, true);
             }
 
-            if (kShopPrice.nBonusXP == 0)
+            if (kShopPrice.m_iBonus == 0)
             {
                 pkUI.EditUILabelText("txt_item_option" + idx, string.Empty);
             }
             else
             {
-                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.nBonusXP.ToString()));
+                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.m_iBonus.ToString()));
             }
 
             // btt event
@@ -118,11 +118,11 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.ActiveUI("panel_cash_count" + idx, true);
             pkUI.EditUISprite("cost_image_count" + idx, "image_gold_s");
             pkUI.EditUILabelText("txt_item_stat" + idx, string.Empty);
-            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.nPoint.ToString()));
+            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.m_iCount.ToString()));
 
             pkUI.ActiveUI("image_grade" + idx, false);
-            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + kShopPrice.nHonor);
-            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.nHonor > 0);
+            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + kShopPrice.m_iPricePresentPoint);
+            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.m_iPricePresentPoint > 0);
 
             int nImageIndex = idx;
 
@@ -142,9 +142,9 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.ActiveUI("txt_item_title" + idx, false, false);
 
             // The name label is only shown when the localization key resolves to text.
-            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.strName)))
+            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.m_strName)))
             {
-                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.strName);
+                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.m_strName);
                 pkUI.ActiveUI("txt_item_name_set" + idx, true, false);
             }
             else
@@ -153,7 +153,7 @@ public class CShopPopupManager : MonoBehaviour
             }
 
             // Event types not listed here leave the badge in its prefab state.
-            switch (kShopPrice.e_EventType)
+            switch (kShopPrice.m_eEventType)
             {
                 case CItemInfo.e_EventType.none:
                     pkUI.ActiveUI("effect_new" + idx, false);
@@ -176,17 +176,17 @@ public class CShopPopupManager : MonoBehaviour
             }
 
             int nImage = 0;
-            int nShopCost = kShopPrice.nOdin;
-            int nGold = kShopPrice.nGold;
-            int nBlood = kShopPrice.nBlood;
+            int nShopCost = kShopPrice.m_iPriceCash;
+            int nGold = kShopPrice.m_iPriceGold;
+            int nBlood = kShopPrice.m_iPricePoint;
 
             // During a sale, all three event prices replace the normal ones, including those that
             // are 0.
-            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
             {
-                nShopCost = kShopPrice.nEventOdin;
-                nGold = kShopPrice.nEventGold;
-                nBlood = kShopPrice.nEventBlood;
+                nShopCost = kShopPrice.m_iSalePriceCash;
+                nGold = kShopPrice.m_iSalePriceGold;
+                nBlood = kShopPrice.m_iSalePricePoint;
             }
 
             // Priority is premium, then gold, then blood, so only the first positive price is
@@ -207,7 +207,7 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.EditUISprite("cost_image" + idx, "image_gold_s");
             }
 
-            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
             {
                 pkUI.EditUILabelText("txt_cost" + idx, pkUI.InsertComma(nImage.ToString()));
                 // Sale prices are drawn in green: RGB 0, 255, 108 gives roughly (0, 1, 0.42).
@@ -226,11 +226,11 @@ public class CShopPopupManager : MonoBehaviour
             if (kEventControl.CheckEventEnable(E_EVENT_TYPE.gold_buy) == true)
             {
                 CEventProcess eventProcess = kEventControl.GetEventItem(idx, 0, 0);
-                if (eventProcess.bComplete == false)
+                if (eventProcess.isEnd == false)
                 {
                     GameObject dynamicGO = Instantiate(ResourceSwitcher.Load("Prefabs/UI/event_item")) as GameObject;
                     pkUI.AddDynamicUI(dynamicGO.transform, "inven_armor(Clone)" + idx, idx.ToString());
-                    pkUI.EditUILabelText("event_text" + idx, eventProcess.m_strEvent);
+                    pkUI.EditUILabelText("event_text" + idx, eventProcess.name);
                 }
             }
 
@@ -296,14 +296,14 @@ public class CShopPopupManager : MonoBehaviour
         pkPrefab = ResourceSwitcher.Load("Prefabs/UI/inven_armor") as GameObject;
 
         //remove dynamic ui
-        foreach (int idx in kShopControl.m_kTableLife.Keys)
+        foreach (int idx in kShopControl.dicShopLife.Keys)
         {
             pkUI.RemoveDynamicUI("inven_armor(Clone)" + idx);
         }
 
-        foreach (int idx in kShopControl.m_kTableLife.Keys)
+        foreach (int idx in kShopControl.dicShopLife.Keys)
         {
-            stShopPrice kShopPrice = kShopControl.m_kTableLife[idx];
+            stShopPrice kShopPrice = kShopControl.dicShopLife[idx];
 
             if (pkUI.GetUI("inven_armor(Clone)" + idx) == null)
             {
@@ -313,13 +313,13 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("inven_armor(Clone)" + idx, true);
             }
 
-            if (kShopPrice.nBonusXP == 0)
+            if (kShopPrice.m_iBonus == 0)
             {
                 pkUI.EditUILabelText("txt_item_option" + idx, string.Empty);
             }
             else
             {
-                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.nBonusXP.ToString()));
+                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.m_iBonus.ToString()));
             }
 
             // btt event
@@ -330,10 +330,10 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.ActiveUI("panel_cash_count" + idx, true);
             pkUI.EditUISprite("cost_image_count" + idx, "image_arrow_s");
             pkUI.EditUILabelText("txt_item_stat" + idx, string.Empty);
-            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.nPoint.ToString()));
+            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.m_iCount.ToString()));
             // Unlike the gold shop, the point amount here is comma-separated.
-            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + pkUI.InsertComma(kShopPrice.nHonor.ToString()));
-            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.nHonor > 0);
+            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + pkUI.InsertComma(kShopPrice.m_iPricePresentPoint.ToString()));
+            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.m_iPricePresentPoint > 0);
 
             int nImageIndex = idx;
 
@@ -347,9 +347,9 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.SetLocalPosition("image_item" + idx, vec);
             pkUI.ActiveUI("txt_item_title" + idx, false, false);
 
-            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.strName)))
+            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.m_strName)))
             {
-                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.strName);
+                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.m_strName);
                 pkUI.ActiveUI("txt_item_name_set" + idx, true, false);
             }
             else
@@ -357,7 +357,7 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("txt_item_name_set" + idx, false, false);
             }
 
-            switch (kShopPrice.e_EventType)
+            switch (kShopPrice.m_eEventType)
             {
                 case CItemInfo.e_EventType.none:
                     pkUI.ActiveUI("effect_new" + idx, false);
@@ -381,15 +381,15 @@ public class CShopPopupManager : MonoBehaviour
 
             int nImage = 0;
 
-            int nShopCost = kShopPrice.nOdin;
-            int nGold = kShopPrice.nGold;
-            int nBlood = kShopPrice.nBlood;
+            int nShopCost = kShopPrice.m_iPriceCash;
+            int nGold = kShopPrice.m_iPriceGold;
+            int nBlood = kShopPrice.m_iPricePoint;
 
-            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
             {
-                nShopCost = kShopPrice.nEventOdin;
-                nGold = kShopPrice.nEventGold;
-                nBlood = kShopPrice.nEventBlood;
+                nShopCost = kShopPrice.m_iSalePriceCash;
+                nGold = kShopPrice.m_iSalePriceGold;
+                nBlood = kShopPrice.m_iSalePricePoint;
             }
 
             if (nShopCost > 0)
@@ -408,7 +408,7 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.EditUISprite("cost_image" + idx, "image_gold_s");
             }
 
-            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
             {
                 pkUI.EditUILabelText("txt_cost" + idx, pkUI.InsertComma(nImage.ToString()));
                 pkUI.SetColor("txt_cost" + idx, new Color(0 / 255.0f, 255 / 255.0f, 108 / 255.0f));
@@ -423,11 +423,11 @@ public class CShopPopupManager : MonoBehaviour
             if (kEventControl.CheckEventEnable(E_EVENT_TYPE.life_buy) == true)
             {
                 CEventProcess eventProcess = kEventControl.GetEventItem(idx, 0, 0);
-                if (eventProcess.bComplete == false)
+                if (eventProcess.isEnd == false)
                 {
                     GameObject dynamicGO = Instantiate(ResourceSwitcher.Load("Prefabs/UI/event_item")) as GameObject;
                     pkUI.AddDynamicUI(dynamicGO.transform, "inven_armor(Clone)" + idx, idx.ToString());
-                    pkUI.EditUILabelText("event_text" + idx, eventProcess.m_strEvent);
+                    pkUI.EditUILabelText("event_text" + idx, eventProcess.name);
                 }
             }
 
@@ -502,14 +502,14 @@ public class CShopPopupManager : MonoBehaviour
         pkPrefab = ResourceSwitcher.Load("Prefabs/UI/inven_armor") as GameObject;
 
         //remove dynamic ui
-        foreach (int idx in kShopControl.m_kTableCash.Keys)
+        foreach (int idx in kShopControl.dicShopCash.Keys)
         {
             pkUI.RemoveDynamicUI("inven_armor(Clone)" + idx);
         }
 
-        foreach (int idx in kShopControl.m_kTableCash.Keys)
+        foreach (int idx in kShopControl.dicShopCash.Keys)
         {
-            stShopPrice kShopPrice = kShopControl.m_kTableCash[idx];
+            stShopPrice kShopPrice = kShopControl.dicShopCash[idx];
 
             if (pkUI.GetUI("inven_armor(Clone)" + idx) == null)
             {
@@ -519,13 +519,13 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("inven_armor(Clone)" + idx, true);
             }
 
-            if (kShopPrice.nBonusXP == 0)
+            if (kShopPrice.m_iBonus == 0)
             {
                 pkUI.EditUILabelText("txt_item_option" + idx, string.Empty);
             }
             else
             {
-                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.nBonusXP.ToString()));
+                pkUI.EditUILabelText("txt_item_option" + idx, "Bonus  +" + pkUI.InsertComma(kShopPrice.m_iBonus.ToString()));
             }
             int nImageIndex = idx;
 
@@ -539,9 +539,9 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.SetLocalPosition("image_item" + idx, vec);
             pkUI.ActiveUI("txt_item_title" + idx, false, false);
 
-            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.strName)))
+            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.m_strName)))
             {
-                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.strName);
+                pkUI.EditUILabelText("txt_item_name" + idx, string.Empty, kShopPrice.m_strName);
                 pkUI.ActiveUI("txt_item_name_set" + idx, true, false);
             }
             else
@@ -549,7 +549,7 @@ public class CShopPopupManager : MonoBehaviour
                 pkUI.ActiveUI("txt_item_name_set" + idx, false, false);
             }
 
-            switch (kShopPrice.e_EventType)
+            switch (kShopPrice.m_eEventType)
             {
                 case CItemInfo.e_EventType.none:
                     pkUI.ActiveUI("effect_new" + idx, false);
@@ -578,23 +578,23 @@ public class CShopPopupManager : MonoBehaviour
             pkUI.ActiveUI("panel_cash_count" + idx, true);
             pkUI.EditUISprite("cost_image_count" + idx, "image_odin_S");
             pkUI.EditUILabelText("txt_item_stat" + idx, string.Empty);
-            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.nPoint.ToString()));
-            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + pkUI.InsertComma(kShopPrice.nHonor.ToString()));
-            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.nHonor > 0);
+            pkUI.EditUILabelText("txt_cost_count" + idx, "+" + pkUI.InsertComma(kShopPrice.m_iCount.ToString()));
+            pkUI.EditUILabelText("txt_item_Rarity" + idx, "Point + " + pkUI.InsertComma(kShopPrice.m_iPricePresentPoint.ToString()));
+            pkUI.ActiveUI("txt_item_Rarity" + idx, kShopPrice.m_iPricePresentPoint > 0);
 
             // The price is the store's formatted string and is shown as is, without commas or a
             // sale colour.
-            pkUI.EditUILabelText("txt_cost" + idx, kShopPrice.price);
+            pkUI.EditUILabelText("txt_cost" + idx, kShopPrice.m_strCostText);
             pkUI.ActiveUI("cost_image" + idx, false, false);
 
             if (kEventControl.CheckEventEnable(E_EVENT_TYPE.cash_buy) == true)
             {
                 CEventProcess eventProcess = kEventControl.GetEventItem(idx, 0, 0);
-                if (eventProcess.bComplete == false)
+                if (eventProcess.isEnd == false)
                 {
                     GameObject dynamicGO = Instantiate(ResourceSwitcher.Load("Prefabs/UI/event_item")) as GameObject;
                     pkUI.AddDynamicUI(dynamicGO.transform, "inven_armor(Clone)" + idx, idx.ToString());
-                    pkUI.EditUILabelText("event_text" + idx, eventProcess.m_strEvent);
+                    pkUI.EditUILabelText("event_text" + idx, eventProcess.name);
                 }
             }
 
@@ -649,12 +649,12 @@ public class CShopPopupManager : MonoBehaviour
         CShopControl kShopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
         // Index 1 must exist in the gold table, because this lookup runs for every shop type. The
         // value is then replaced by the entry from the table matching mShopType.
-        stShopPrice kShopPrice = kShopControl.m_kTableGold[1];
+        stShopPrice kShopPrice = kShopControl.dicShopGold[1];
         switch (mShopType)
         {
-            case eShopType.gold: kShopPrice = kShopControl.m_kTableGold[nIndex]; break;
-            case eShopType.life: kShopPrice = kShopControl.m_kTableLife[nIndex]; break;
-            case eShopType.cash: kShopPrice = kShopControl.m_kTableCash[nIndex]; break;
+            case eShopType.gold: kShopPrice = kShopControl.dicShopGold[nIndex]; break;
+            case eShopType.life: kShopPrice = kShopControl.dicShopLife[nIndex]; break;
+            case eShopType.cash: kShopPrice = kShopControl.dicShopCash[nIndex]; break;
         }
 
         // popup
@@ -685,9 +685,9 @@ public class CShopPopupManager : MonoBehaviour
             mUI.EditUILabelText("popup_txt_message" + buyPopupName, null, "script_const_immediately_buy_txt");
             mUI.ActiveUI("txt_item_stat_set" + buyPopupName, false);
 
-            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.strName)))
+            if (!string.IsNullOrEmpty(CLocalization.Get(kShopPrice.m_strName)))
             {
-                mUI.EditUILabelText("txt_item_name" + buyPopupName, string.Empty, kShopPrice.strName);
+                mUI.EditUILabelText("txt_item_name" + buyPopupName, string.Empty, kShopPrice.m_strName);
                 mUI.ActiveUI("txt_item_name_set" + buyPopupName, true, false);
             }
             else
@@ -695,16 +695,16 @@ public class CShopPopupManager : MonoBehaviour
                 mUI.ActiveUI("txt_item_name_set" + buyPopupName, false, false);
             }
 
-            int nGold = kShopPrice.nGold;
-            int nGem = kShopPrice.nOdin;
-            int nBlood = kShopPrice.nBlood;
+            int nGold = kShopPrice.m_iPriceGold;
+            int nGem = kShopPrice.m_iPriceCash;
+            int nBlood = kShopPrice.m_iPricePoint;
             string strGemGoldBloodNumber = string.Empty;
 
-            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
             {
-                nGem = kShopPrice.nEventOdin;
-                nGold = kShopPrice.nEventGold;
-                nBlood = kShopPrice.nEventBlood;
+                nGem = kShopPrice.m_iSalePriceCash;
+                nGold = kShopPrice.m_iSalePriceGold;
+                nBlood = kShopPrice.m_iSalePricePoint;
             }
 
             if (nGem > 0)
@@ -730,7 +730,7 @@ public class CShopPopupManager : MonoBehaviour
             if (mShopType == eShopType.cash)
             {
                 mUI.ActiveUI("popup_image_gold" + buyPopupName, false, false);
-                strGemGoldBloodNumber = kShopPrice.price;
+                strGemGoldBloodNumber = kShopPrice.m_strCostText;
             }
 
             string strImageFileName = string.Empty;
@@ -760,7 +760,7 @@ public class CShopPopupManager : MonoBehaviour
             item.type = UISprite.Type.Sliced;
 
 
-            if (kShopPrice.e_EventType == CItemInfo.e_EventType.sale)
+            if (kShopPrice.m_eEventType == CItemInfo.e_EventType.sale)
             {
                 mUI.EditUILabelText("popup_txt_cost_num" + buyPopupName, strGemGoldBloodNumber);
                 mUI.SetColor("popup_txt_cost_num" + buyPopupName, new Color(0 / 255.0f, 255 / 255.0f, 108 / 255.0f));
@@ -785,7 +785,7 @@ public class CShopPopupManager : MonoBehaviour
                 case eShopType.cash: mUI.EditUISprite("cost_image_count" + buyPopupName, "image_odin_S"); break;
             }
 
-            mUI.EditUILabelText("txt_cost_count" + buyPopupName, "+" + mUI.InsertComma(kShopPrice.nPoint.ToString()));
+            mUI.EditUILabelText("txt_cost_count" + buyPopupName, "+" + mUI.InsertComma(kShopPrice.m_iCount.ToString()));
 
 
             // resize image
@@ -818,21 +818,21 @@ public class CShopPopupManager : MonoBehaviour
             case eShopType.gold:
                 {
                     stShopPrice kShopPrice = kShopControl.GetShopGold(nIndex);
-                    // An nShopIndex of 0 means no pack was found for this index, so nothing is
+                    // An m_iIndex of 0 means no pack was found for this index, so nothing is
                     // sent and the popup stays open.
-                    if (kShopPrice.nShopIndex == 0)
+                    if (kShopPrice.m_iIndex == 0)
                         return;
                     
-                    // The balance in m_bmatk is compared with the pack's nOdin cost. If it is
+                    // The Cash balance is compared with the pack's m_iPriceCash cost. If it is
                     // short, the need-cash popup opens instead of an order being sent.
-                    if(CSingleton<CClient>.Instance.m_kMyInfoData.m_bmatk < kShopPrice.nOdin )
+                    if(CSingleton<CClient>.Instance.GameUser.User_Info.Cash < kShopPrice.m_iPriceCash )
                     {
                         pkUI.OpenNeedCashPopup();
                         return;
                     }
 
                     CGameClient kGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                    kGameClient.SendC_GS_SHOP_GOLD(kShopPrice.nShopIndex);
+                    kGameClient.SendC_GS_SHOP_GOLD(kShopPrice.m_iIndex);
                 }
                 break;
 
@@ -840,25 +840,25 @@ public class CShopPopupManager : MonoBehaviour
                 {
                     stShopPrice kShopPrice = kShopControl.GetShopLife(nIndex);
 
-                    if (kShopPrice.nShopIndex == 0)
+                    if (kShopPrice.m_iIndex == 0)
                         return;
 
-                    // Life packs priced in nBlood are never sent. The player gets a message
+                    // Life packs priced in m_iPricePoint are never sent. The player gets a message
                     // instead.
-                    if(kShopPrice.nBlood > 0)
+                    if(kShopPrice.m_iPricePoint > 0)
                     {
                         CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("Point is low", null, "RemovePopupUI", pkUI);
                         return;
                     }
 
-                    if (CSingleton<CClient>.Instance.m_kMyInfoData.m_bmatk < kShopPrice.nOdin)
+                    if (CSingleton<CClient>.Instance.GameUser.User_Info.Cash < kShopPrice.m_iPriceCash)
                     {
                         pkUI.OpenNeedCashPopup();
                         return;
                     }
 
                     CGameClient kGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                    kGameClient.SendC_GS_SHOP_LIFE(kShopPrice.nShopIndex);
+                    kGameClient.SendC_GS_SHOP_LIFE(kShopPrice.m_iIndex);
                 }
                 break;
 
@@ -867,11 +867,11 @@ public class CShopPopupManager : MonoBehaviour
                 {
                     stShopPrice kShopPrice = kShopControl.GetShopCash(nIndex);
 
-                    if (kShopPrice.nShopIndex == 0)
+                    if (kShopPrice.m_iIndex == 0)
                         return;
 
                     CGameClient kGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                    kGameClient.SendC_GS_SHOP_PURCHASE(kShopPrice.nShopIndex);
+                    kGameClient.SendC_GS_SHOP_PURCHASE(kShopPrice.m_iIndex);
                 }
                 break;
         }
@@ -923,10 +923,10 @@ public class CShopPopupManager : MonoBehaviour
                 //PacketSend                
                 CShopControl kShopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
                 // Cash packs are found by product id here, not by the button index. An id with no
-                // match comes back with nShopIndex 0.
+                // match comes back with m_iIndex 0.
                 stShopPrice kShopPrice = kShopControl.GetShopCash(strProductId);                
 
-                if (kShopPrice.nShopIndex == 0)
+                if (kShopPrice.m_iIndex == 0)
                 {
                     CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_purchase_failed"), 0, "RemovePopupUI", mUI);
                     return;
@@ -934,8 +934,8 @@ public class CShopPopupManager : MonoBehaviour
 
                 // Nonce, shop index and guid are added to the store reply before it is saved. The
                 // stored receipt therefore carries everything the server request below needs.
-                replyData.Add("nonce", kShopPrice.nNon.ToString());
-                replyData.Add("index", kShopPrice.nShopIndex.ToString());
+                replyData.Add("nonce", kShopPrice.m_iPriceMoney.ToString());
+                replyData.Add("index", kShopPrice.m_iIndex.ToString());
                 replyData.Add("guid", sArray[0]);
 
                 // The receipt is written under the purchase token before the order is sent to the
@@ -943,7 +943,7 @@ public class CShopPopupManager : MonoBehaviour
                 ReceiptFile.Add(strToken, replyData.SaveToBase64());
 
                 CGameClient kGameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-                kGameClient.SendC_GS_SHOP_CASH(kShopPrice.nShopIndex, sArray[0], kShopPrice.nNon, string.Empty, strOrderId, strProductId, strPurchseTime, strPayload, strToken);
+                kGameClient.SendC_GS_SHOP_CASH(kShopPrice.m_iIndex, sArray[0], kShopPrice.m_iPriceMoney, string.Empty, strOrderId, strProductId, strPurchseTime, strPayload, strToken);
 
                 CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", mUI);
                 StartCoroutine("WaitForCloseEmpty", 10);

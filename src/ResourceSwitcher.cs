@@ -1088,5 +1088,15 @@ public static class ResourceSwitcher
 	/// real shop SKU; the others swap in the store's static test ids.
 	/// </summary>
 	public static int iapProductMode = 0;
-	
+
+	/// <summary>
+	/// Store region of the build. Outside the global build (TW/SG) the purchase payload carries
+	/// the product id after the '/'.
+	/// </summary>
+	public enum eCountryCode
+	{
+		global,
+	}
+
+	public static eCountryCode RealCountryRegion = eCountryCode.global;
 }
