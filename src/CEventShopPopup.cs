@@ -98,8 +98,8 @@ public class CEventShopPopup : MonoBehaviour
         for (int i = 0; i < lstEventItem.Count; i++)
         {
             CItem cItem = lstEventItem[i];
-            CItemInfo itemInfo = cItem.m_clsItemInfo;
-            if (itemInfo.m_eShopType == CItemInfo.e_ShopType.eNone)
+            CItemInfo itemInfo = cItem.Info;
+            if (itemInfo.shopType == CItemInfo.e_ShopType.none)
                 continue;
 
             GameObject armorItemGroup = null;
@@ -122,7 +122,7 @@ public class CEventShopPopup : MonoBehaviour
             // 아이템 구매 버튼 이벤트 등록
             FC.UI.EditButtonLinkFunction("Btt_inven" + nameNum + i.ToString(), "EH_btn_shop_item_buy_event", UIButtonMessage.Trigger.OnClick);
             FC.UI.EditButtonLinkScript("Btt_inven" + nameNum + i.ToString(), this, UIButtonMessage.Trigger.OnClick);
-            FC.UI.SetUIData("Btt_inven" + nameNum + i.ToString(), itemInfo.m_iItemType, UIButtonMessage.Trigger.OnClick);
+            FC.UI.SetUIData("Btt_inven" + nameNum + i.ToString(), itemInfo.tableIndex, UIButtonMessage.Trigger.OnClick);
         }
 
         UIGrid ui_grid = (UIGrid)FC.UI.GetUI("select_shop_grid" + nameNum);
@@ -154,44 +154,44 @@ public class CEventShopPopup : MonoBehaviour
 
         FC.UI.ActiveUI("txt_item_Rarity" + uiNum, false, true);
         FC.UI.ActiveUI("image_grade" + uiNum, true, true);
-        FC.UI.EditUISprite("image_grade" + uiNum, "rarity_" + _clsItemInfo.m_eRarity.ToString());
+        FC.UI.EditUISprite("image_grade" + uiNum, "rarity_" + _clsItemInfo.Info.idxRarity.ToString());
         ((UISprite)FC.UI.GetUI("image_grade" + uiNum)).MakePixelPerfect();
 
-        FC.UI.EditUISprite("image_item" + uiNum, _clsItemInfo.m_clsItemInfo.m_sRscreFilename);
+        FC.UI.EditUISprite("image_item" + uiNum, _clsItemInfo.Info.resName);
 
         // 티어 이미지 처리
-        if (lstEventItem[nIdx].m_clsItemInfo.m_eShopType == CItemInfo.e_ShopType.odin)
+        if (lstEventItem[nIdx].Info.shopType == CItemInfo.e_ShopType.odin)
             FC.UI.EditUISprite("cost_image" + uiNum, "image_odin_S");
         else
             FC.UI.EditUISprite("cost_image" + uiNum, "image_gold_s");
 
 
-        switch (lstEventItem[nIdx].m_eIvenType)
+        switch (lstEventItem[nIdx].Part)
         {
             case CItemInfo.e_Part.necklace:
-                string tier1 = (lstEventItem[nIdx].m_clsItemInfo.m_eShopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
-                FC.UI.EditUISprite("image_item" + uiNum, "amulet_" + tier1 + "_0" + lstEventItem[nIdx].m_clsItemInfo.m_sRscreFilename.Substring(10));
+                string tier1 = (lstEventItem[nIdx].Info.shopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
+                FC.UI.EditUISprite("image_item" + uiNum, "amulet_" + tier1 + "_0" + lstEventItem[nIdx].Info.resName.Substring(10));
                 FC.UI.ActiveUI("image_rune" + uiNum, true, true);
-                FC.UI.EditUISprite("image_rune" + uiNum, lstEventItem[nIdx].m_clsItemInfo.m_sRscreFilename);
+                FC.UI.EditUISprite("image_rune" + uiNum, lstEventItem[nIdx].Info.resName);
                 FC.UI.ActiveUI("rune_circle" + uiNum, true, true);
                 break;
 
             case CItemInfo.e_Part.ring:
-                int tier = lstEventItem[nIdx].m_clsItemInfo.m_iItemType / 100 % 10;
-                string tier2 = (lstEventItem[nIdx].m_clsItemInfo.m_eShopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
+                int tier = lstEventItem[nIdx].Info.tableIndex / 100 % 10;
+                string tier2 = (lstEventItem[nIdx].Info.shopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
 
-                FC.UI.EditUISprite("image_item" + uiNum, "ring_" + tier2 + "_0" + lstEventItem[nIdx].m_clsItemInfo.m_sRscreFilename.Substring(10));
+                FC.UI.EditUISprite("image_item" + uiNum, "ring_" + tier2 + "_0" + lstEventItem[nIdx].Info.resName.Substring(10));
                 FC.UI.ActiveUI("image_rune" + uiNum, true, true);
-                FC.UI.EditUISprite("image_rune" + uiNum, lstEventItem[nIdx].m_clsItemInfo.m_sRscreFilename);
+                FC.UI.EditUISprite("image_rune" + uiNum, lstEventItem[nIdx].Info.resName);
                 FC.UI.ActiveUI("rune_circle" + uiNum, true, true);
                 break;
 
             case CItemInfo.e_Part.earring:
-                tier = lstEventItem[nIdx].m_clsItemInfo.m_iItemType / 100 % 10;
-                string tier3 = (lstEventItem[nIdx].m_clsItemInfo.m_eShopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
-                FC.UI.EditUISprite("image_item" + uiNum, "earring_" + tier3 + "_0" + lstEventItem[nIdx].m_clsItemInfo.m_sRscreFilename.Substring(10));
+                tier = lstEventItem[nIdx].Info.tableIndex / 100 % 10;
+                string tier3 = (lstEventItem[nIdx].Info.shopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
+                FC.UI.EditUISprite("image_item" + uiNum, "earring_" + tier3 + "_0" + lstEventItem[nIdx].Info.resName.Substring(10));
                 FC.UI.ActiveUI("image_rune" + uiNum, true, true);
-                FC.UI.EditUISprite("image_rune" + uiNum, lstEventItem[nIdx].m_clsItemInfo.m_sRscreFilename);
+                FC.UI.EditUISprite("image_rune" + uiNum, lstEventItem[nIdx].Info.resName);
                 FC.UI.ActiveUI("rune_circle" + uiNum, true, true);
                 break;
 
@@ -203,11 +203,11 @@ public class CEventShopPopup : MonoBehaviour
         FC.UI.ActiveUI("txt_item_lv" + uiNum, false, true);
         FC.UI.ActiveUI("txt_item_stat" + uiNum, true, true);
         FC.UI.ActiveUI("txt_item_name_set" + uiNum, false, false);
-        FC.UI.EditUILabelText("txt_item_g_num" + uiNum, _clsItemInfo.m_iGrade.ToString(), null);
-        FC.UI.EditUILabelText("txt_item_title" + uiNum, null, _clsItemInfo.m_sItemName);
+        FC.UI.EditUILabelText("txt_item_g_num" + uiNum, _clsItemInfo.ENHANCE.ToString(), null);
+        FC.UI.EditUILabelText("txt_item_title" + uiNum, null, _clsItemInfo.Name);
 
-        FC.UI.EditUILabelText("txt_cost" + uiNum, FC.UI.InsertComma(lstEventItem[nIdx].m_nPrice.ToString()), null);
-        FC.UI.EditUILabelText("txt_item_stat" + uiNum, FC.UI.GetItemPartStat(_clsItemInfo.m_eIvenType) + " +" + FC.UI.CalcItemPartStat(_clsItemInfo, -1, -1, -1), null);
+        FC.UI.EditUILabelText("txt_cost" + uiNum, FC.UI.InsertComma(lstEventItem[nIdx].Info.buyCost.ToString()), null);
+        FC.UI.EditUILabelText("txt_item_stat" + uiNum, FC.UI.GetItemPartStat(_clsItemInfo.Part) + " +" + FC.UI.CalcItemPartStat(_clsItemInfo, -1, -1, -1), null);
 
         // Option이 있으면 txt 표시 처리
         if (_clsItemInfo.GetOptionValue() != 0)
@@ -244,7 +244,7 @@ public class CEventShopPopup : MonoBehaviour
         FC.UI.ActiveUI("Panel_disable" + uiNum, false, true);
 
         // costume Armor, weapon
-        if (_clsItemInfo.m_eIvenType == CItemInfo.e_Part.costume_armor || _clsItemInfo.m_eIvenType == CItemInfo.e_Part.costume_weapon || _clsItemInfo.m_eIvenType == CItemInfo.e_Part.pet)
+        if (_clsItemInfo.Part == CItemInfo.e_Part.costume_armor || _clsItemInfo.Part == CItemInfo.e_Part.costume_weapon || _clsItemInfo.Part == CItemInfo.e_Part.pet)
         {
             FC.UI.ActiveUI("txt_item_g_num" + uiNum, false, true);
             FC.UI.ActiveUI("img_chapter_bg" + uiNum, false, true);
@@ -256,7 +256,7 @@ public class CEventShopPopup : MonoBehaviour
             FC.UI.ActiveUI("txt_item_stat" + uiNum, true, true);
             FC.UI.EditUILabelText("txt_item_stat" + uiNum, "Costume", null);
 
-            if (_clsItemInfo.m_eIvenType == CItemInfo.e_Part.pet)
+            if (_clsItemInfo.Part == CItemInfo.e_Part.pet)
                 FC.UI.EditUILabelText("txt_item_stat" + uiNum, "Pet", null);
 
             if (_clsItemInfo.GetOptionValue() > 0)
@@ -268,10 +268,10 @@ public class CEventShopPopup : MonoBehaviour
 
         // CPO Rare Item 구현
         CItemControl clsItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        if (_clsItemInfo.m_iGrade > 0 && _clsItemInfo.m_aryOption.Count > 0 && _clsItemInfo.m_clsItemInfo.ContentTypeFromPartType(_clsItemInfo.m_eIvenType) < 9)
+        if (_clsItemInfo.ENHANCE > 0 && _clsItemInfo.OPTION.Count > 0 && _clsItemInfo.Info.ContentTypeFromPartType(_clsItemInfo.Part) < 9)
         {
-            CLotteryOption stTempOptionInfo = clsItemControl.GetLotteryOption(_clsItemInfo.m_iGrade, _clsItemInfo.m_clsItemInfo.ContentTypeFromPartType(_clsItemInfo.m_eIvenType), _clsItemInfo.GetOptionType());
-            float optionPercent = (((_clsItemInfo.GetOptionValue() - stTempOptionInfo.m_nMinValue) / (stTempOptionInfo.m_nMaxValue - stTempOptionInfo.m_nMinValue)) * 100f);
+            CLotteryOption stTempOptionInfo = clsItemControl.GetLotteryOption(_clsItemInfo.ENHANCE, _clsItemInfo.Info.ContentTypeFromPartType(_clsItemInfo.Part), _clsItemInfo.GetOptionType());
+            float optionPercent = (((_clsItemInfo.GetOptionValue() - stTempOptionInfo.p_iMin) / (stTempOptionInfo.p_iMax - stTempOptionInfo.p_iMin)) * 100f);
             if (optionPercent > RARE_ITEM_OPTION_PIVOT)
             {
                 FC.UI.ActiveUI("item_rare" + uiNum, true, true);
@@ -301,8 +301,8 @@ public class CEventShopPopup : MonoBehaviour
             string nameNum = "_event";
 
             string find_button = "Btt_inven" + nameNum + i.ToString();
-            CItemInfo boughtItemInfo = lstEventItem[i].m_clsItemInfo;
-            if (boughtItemInfo.m_eShopType == CItemInfo.e_ShopType.eNone)
+            CItemInfo boughtItemInfo = lstEventItem[i].Info;
+            if (boughtItemInfo.shopType == CItemInfo.e_ShopType.none)
                 continue;
 
             if (find_button == btt_name)
@@ -317,18 +317,18 @@ public class CEventShopPopup : MonoBehaviour
     {
         CFileControl FC = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
         CItemControl clsItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CUserInfo user_info = CSingleton<CClient>.Instance.m_clsSessionInfo.m_clsMyInfo;
+        CUserInfo user_info = CSingleton<CClient>.Instance.GameUser.User_Info;
 
-        CItemInfo clsItemInfo = lstEventItem[nIdx].m_clsItemInfo;
+        CItemInfo clsItemInfo = lstEventItem[nIdx].Info;
         if (clsItemInfo == null)
             return;
 
-        if (clsItemInfo.m_eShopType == CItemInfo.e_ShopType.odin && lstEventItem[nIdx].m_nPrice > user_info.m_nCash)
+        if (clsItemInfo.shopType == CItemInfo.e_ShopType.odin && lstEventItem[nIdx].Info.buyCost > user_info.Cash)
         {
             FC.UI.OpenNeedCashPopup();
             return;
         }
-        if (clsItemInfo.m_eShopType == CItemInfo.e_ShopType.coin && lstEventItem[nIdx].m_nPrice > user_info.m_nGold)
+        if (clsItemInfo.shopType == CItemInfo.e_ShopType.coin && lstEventItem[nIdx].Info.buyCost > user_info.Gold)
         {
             FC.UI.OpenNeedGoldPopup();
             return;
@@ -339,9 +339,9 @@ public class CEventShopPopup : MonoBehaviour
         FC.UI.AddDynamicUI(popupPrefab.transform, "Anchor", string.Empty);
         FC.UI.AddPopupUI("popup_buy_equip_item_Panel(Clone)");
 
-        int nCost = lstEventItem[nIdx].m_nPrice;
+        int nCost = lstEventItem[nIdx].Info.buyCost;
 
-        switch (clsItemInfo.m_eShopType)
+        switch (clsItemInfo.shopType)
         {
             case CItemInfo.e_ShopType.odin: FC.UI.EditUISprite("popup_image_gold", "image_odin_S"); break;
             case CItemInfo.e_ShopType.coin: FC.UI.EditUISprite("popup_image_gold", "image_gold_s"); break;
@@ -349,15 +349,15 @@ public class CEventShopPopup : MonoBehaviour
         }
 
         FC.UI.EditUILabelText("popup_txt_message", null, "script_const_immediately_buy_txt");
-        FC.UI.EditUILabelText("popup_txt_stat01", FC.UI.GetItemPartStat(lstEventItem[nIdx].m_eIvenType) + " +" + FC.UI.CalcItemPartStat(lstEventItem[nIdx], -1, -1, -1), null);
+        FC.UI.EditUILabelText("popup_txt_stat01", FC.UI.GetItemPartStat(lstEventItem[nIdx].Part) + " +" + FC.UI.CalcItemPartStat(lstEventItem[nIdx], -1, -1, -1), null);
         FC.UI.EditUILabelText("popup_txt_cost_num", FC.UI.InsertComma(nCost.ToString()), null);
-        FC.UI.EditUILabelText("popup_item_name", null, lstEventItem[nIdx].m_sItemName);
-        FC.UI.EditUISprite("popup_item", lstEventItem[nIdx].m_sRscreFilename);
+        FC.UI.EditUILabelText("popup_item_name", null, lstEventItem[nIdx].Name);
+        FC.UI.EditUISprite("popup_item", lstEventItem[nIdx].Info.resName);
         FC.UI.ActiveUI("txt_item_stat_set", true, true);
 
         FC.UI.ActiveUI("popup_txt_message", false, true);
 
-        switch (lstEventItem[nIdx].m_eIvenType)
+        switch (lstEventItem[nIdx].Part)
         {
             case CItemInfo.e_Part.costume_weapon:
             case CItemInfo.e_Part.costume_armor:
@@ -390,7 +390,7 @@ public class CEventShopPopup : MonoBehaviour
                 FC.UI.ActiveUI("popup_txt_item_Rarity", false, true);
 
                 UISprite rarity_sprite = (UISprite)FC.UI.GetUI("popup_rarity_num");
-                rarity_sprite.spriteName = "rarity_" + lstEventItem[nIdx].m_eRarity;
+                rarity_sprite.spriteName = "rarity_" + lstEventItem[nIdx].Info.idxRarity;
                 rarity_sprite.type = UISprite.Type.Simple;
                 rarity_sprite.MakePixelPerfect();
 
@@ -404,7 +404,7 @@ public class CEventShopPopup : MonoBehaviour
                 break;
             case CItemInfo.e_Part.necklace:
                 // 목걸이
-                string tier6 = (clsItemInfo.m_eShopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
+                string tier6 = (clsItemInfo.shopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
                 FC.UI.ActiveUI("popup_rune_circle", true, true);
                 FC.UI.ActiveUI("popup_item_rune", true, true);
 
@@ -412,12 +412,12 @@ public class CEventShopPopup : MonoBehaviour
                 FC.UI.ActiveUI("popup_txt_item_Rarity", false, true);
 
                 UISprite rarity_sprite2 = (UISprite)FC.UI.GetUI("popup_rarity_num");
-                rarity_sprite2.spriteName = "rarity_" + lstEventItem[nIdx].m_eRarity;
+                rarity_sprite2.spriteName = "rarity_" + lstEventItem[nIdx].Info.idxRarity;
                 rarity_sprite2.type = UISprite.Type.Simple;
                 rarity_sprite2.MakePixelPerfect();
 
-                FC.UI.EditUISprite("popup_item", "amulet_" + tier6 + "_0" + lstEventItem[nIdx].m_sRscreFilename.Substring(10));
-                FC.UI.EditUISprite("popup_item_rune", lstEventItem[nIdx].m_sRscreFilename);
+                FC.UI.EditUISprite("popup_item", "amulet_" + tier6 + "_0" + lstEventItem[nIdx].Info.resName.Substring(10));
+                FC.UI.EditUISprite("popup_item_rune", lstEventItem[nIdx].Info.resName);
 
                 FC.UI.EditUILabelText("popup_txt_item_g_num", FC.UI.GetUILabelText("txt_item_g_num" + uiNum), null);
                 FC.UI.EditUILabelText("popup_txt_item_stat", FC.UI.GetUILabelText("txt_item_stat" + uiNum), null);
@@ -430,7 +430,7 @@ public class CEventShopPopup : MonoBehaviour
 
             case CItemInfo.e_Part.ring:
                 // 반지
-                string tier5 = (clsItemInfo.m_eShopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
+                string tier5 = (clsItemInfo.shopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
                 FC.UI.ActiveUI("popup_rune_circle", true, true);
                 FC.UI.ActiveUI("popup_item_rune", true, true);
 
@@ -438,12 +438,12 @@ public class CEventShopPopup : MonoBehaviour
                 FC.UI.ActiveUI("popup_txt_item_Rarity", false, true);
 
                 UISprite rarity_sprite3 = (UISprite)FC.UI.GetUI("popup_rarity_num");
-                rarity_sprite3.spriteName = "rarity_" + lstEventItem[nIdx].m_eRarity;
+                rarity_sprite3.spriteName = "rarity_" + lstEventItem[nIdx].Info.idxRarity;
                 rarity_sprite3.type = UISprite.Type.Simple;
                 rarity_sprite3.MakePixelPerfect();
 
-                FC.UI.EditUISprite("popup_item", "ring_" + tier5 + "_0" + lstEventItem[nIdx].m_sRscreFilename.Substring(10));
-                FC.UI.EditUISprite("popup_item_rune", lstEventItem[nIdx].m_sRscreFilename);
+                FC.UI.EditUISprite("popup_item", "ring_" + tier5 + "_0" + lstEventItem[nIdx].Info.resName.Substring(10));
+                FC.UI.EditUISprite("popup_item_rune", lstEventItem[nIdx].Info.resName);
 
                 FC.UI.EditUILabelText("popup_txt_item_g_num", FC.UI.GetUILabelText("txt_item_g_num" + uiNum), null);
                 FC.UI.EditUILabelText("popup_txt_item_stat", FC.UI.GetUILabelText("txt_item_stat" + uiNum), null);
@@ -456,7 +456,7 @@ public class CEventShopPopup : MonoBehaviour
 
             case CItemInfo.e_Part.earring:
                 // 귀걸이
-                string tier7 = (clsItemInfo.m_eShopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
+                string tier7 = (clsItemInfo.shopType == CItemInfo.e_ShopType.odin) ? "S" : "A";
                 FC.UI.ActiveUI("popup_rune_circle", true, true);
                 FC.UI.ActiveUI("popup_item_rune", true, true);
 
@@ -464,12 +464,12 @@ public class CEventShopPopup : MonoBehaviour
                 FC.UI.ActiveUI("popup_txt_item_Rarity", false, true);
 
                 UISprite rarity_sprite4 = (UISprite)FC.UI.GetUI("popup_rarity_num");
-                rarity_sprite4.spriteName = "rarity_" + lstEventItem[nIdx].m_eRarity;
+                rarity_sprite4.spriteName = "rarity_" + lstEventItem[nIdx].Info.idxRarity;
                 rarity_sprite4.type = UISprite.Type.Simple;
                 rarity_sprite4.MakePixelPerfect();
 
-                FC.UI.EditUISprite("popup_item", "earring_" + tier7 + "_0" + lstEventItem[nIdx].m_sRscreFilename.Substring(10));
-                FC.UI.EditUISprite("popup_item_rune", lstEventItem[nIdx].m_sRscreFilename);
+                FC.UI.EditUISprite("popup_item", "earring_" + tier7 + "_0" + lstEventItem[nIdx].Info.resName.Substring(10));
+                FC.UI.EditUISprite("popup_item_rune", lstEventItem[nIdx].Info.resName);
 
                 FC.UI.EditUILabelText("popup_txt_item_g_num", FC.UI.GetUILabelText("txt_item_g_num" + uiNum), null);
                 FC.UI.EditUILabelText("popup_txt_item_stat", FC.UI.GetUILabelText("txt_item_stat" + uiNum), null);
@@ -528,18 +528,18 @@ public class CEventShopPopup : MonoBehaviour
             for (int i = 0; i < 12; i++)
             {
                 CItemControl clsItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                Dictionary<int, CItemInfo> dicItemList = clsItemControl.m_dicItemGarage[(CItemInfo.e_Part)i];
+                Dictionary<int, CItemInfo> dicItemList = clsItemControl.p_ddItemList[(CItemInfo.e_Part)i];
 
                 for (int j = 0; j < lstEventItem.Count; j++)
                 {
-                    CItemInfo clsItemInfo = lstEventItem[j].m_clsItemInfo;
-                    if (clsItemInfo.m_eShopType == CItemInfo.e_ShopType.eNone)
+                    CItemInfo clsItemInfo = lstEventItem[j].Info;
+                    if (clsItemInfo.shopType == CItemInfo.e_ShopType.none)
                         continue;
 
                     if (lstEventItem[j].GetOptionValue() <= 0)
                         continue;
 
-                    if (clsItemInfo.m_eIvenType == CItemInfo.e_Part.costume_weapon || clsItemInfo.m_eIvenType == CItemInfo.e_Part.costume_armor || clsItemInfo.m_eIvenType == CItemInfo.e_Part.pet)
+                    if (clsItemInfo.partType == CItemInfo.e_Part.costume_weapon || clsItemInfo.partType == CItemInfo.e_Part.costume_armor || clsItemInfo.partType == CItemInfo.e_Part.pet)
                         continue;
 
                     FC.UI.ActiveUI("txt_item_option_event" + j, false, true);
@@ -566,18 +566,18 @@ public class CEventShopPopup : MonoBehaviour
             for (int i = 0; i < 12; i++)
             {
                 CItemControl clsItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                Dictionary<int, CItemInfo> dicItemList = clsItemControl.m_dicItemGarage[(CItemInfo.e_Part)i];
+                Dictionary<int, CItemInfo> dicItemList = clsItemControl.p_ddItemList[(CItemInfo.e_Part)i];
 
                 for (int j = 0; j < lstEventItem.Count; j++)
                 {
-                    CItemInfo clsItemInfo = lstEventItem[j].m_clsItemInfo;
-                    if (clsItemInfo.m_eShopType == CItemInfo.e_ShopType.eNone)
+                    CItemInfo clsItemInfo = lstEventItem[j].Info;
+                    if (clsItemInfo.shopType == CItemInfo.e_ShopType.none)
                         continue;
 
                     if (lstEventItem[j].GetOptionValue() <= 0)
                         continue;
 
-                    if (clsItemInfo.m_eIvenType == CItemInfo.e_Part.costume_weapon || clsItemInfo.m_eIvenType == CItemInfo.e_Part.costume_armor || clsItemInfo.m_eIvenType == CItemInfo.e_Part.pet)
+                    if (clsItemInfo.partType == CItemInfo.e_Part.costume_weapon || clsItemInfo.partType == CItemInfo.e_Part.costume_armor || clsItemInfo.partType == CItemInfo.e_Part.pet)
                         continue;
 
                     FC.UI.ActiveUI("txt_item_option_event" + j, true, true);
