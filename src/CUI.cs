@@ -803,8 +803,6 @@ public partial class CUI : MonoBehaviour
         CSingleton<CGlobalUI>.Instance.NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
         NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
 
-        PostPacket.Dispose();
-
         if (m_pGameClient.ExistsErrorPacket() == true)
         {
             //error
@@ -814,6 +812,8 @@ public partial class CUI : MonoBehaviour
             
             NetworkPacketError((ErrorNum)PostPacket.sError);                            //NetErrorString
         }
+
+        PostPacket.Dispose();
         if (m_pGameClient.ExistLastPacket() == true)
         {
             StopCoroutine("WaitForCloseEmpty");
@@ -1098,6 +1098,9 @@ public partial class CUI : MonoBehaviour
 
     //param:button data "object name, trigger, data"
     Dictionary<string, Dictionary<UIButtonMessage.Trigger, object>> m_UIDataList = new Dictionary<string, Dictionary<UIButtonMessage.Trigger, object>>();
+
+    //life-time state of this screen, compared by CClient with CDefine.HOMEBUTTON / INGAME
+    public int nowLifeTime = 0;
 
     //suffix counters for effects added more than once under one name
     int m_iRotatingUICount = 0;
