@@ -11,7 +11,7 @@ public class CGamePlayUI : CUI
 {
     /// <summary>
     /// The shown code never reads this constant; the rolling buttons are governed by
-    /// CInput.m_bEnableRoll instead.
+    /// CInput.EnableMove instead.
     /// </summary>
     private const int ROLL_COUNT = 3;
 
@@ -140,7 +140,7 @@ public class CGamePlayUI : CUI
     void Awake()
     {
         m_nDepth = CDefine._UI_DEPTH;
-        CSingleton<CState>.Instance.m_nGameState = CState.GAME_STATE.GAME_STATE_PLAY;
+        CSingleton<CState>.Instance.game_state = CState.GAME_STATE.GAME_STATE_PLAY;
         CSingleton<CClient>.Instance.Init();
         this.InitUI();
         this.Init3DUI();
@@ -199,7 +199,7 @@ public class CGamePlayUI : CUI
         UpdateAttackButton();
         // Turn logic runs only in PvP, only while playing, and only until 8 half-turns have
         // passed. At 8, FinishPVP has already been called.
-        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && CSingleton<CClient>.Instance.GameMode.m_nTurnCount < 8 && CSingleton<CState>.Instance.m_nNowGameState == CState.E_EVENT_STATES.ESTATE_PLAYING)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp && CSingleton<CClient>.Instance.GameMode.m_nTurnCount < 8 && CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING)
         {
             UpdateTurn();
         }
@@ -215,7 +215,7 @@ public class CGamePlayUI : CUI
         CReplayManager mgrReplay = (CReplayManager)Manager(CManager.EManagerID.MI_REPLAY_MANAGER);
         // Turn timing stops while a replay is playing, so the clock does not advance under a
         // replay.
-        if (mgrReplay.m_eReplayState != CReplayManager.E_REPLAY_STATE.NORMAL)
+        if (mgrReplay.m_eReplayState != E_REPLAY_STATES.REPLAY_NONE)
         {
             return;
         }
@@ -241,7 +241,7 @@ public class CGamePlayUI : CUI
 
                         return;
                     }
-                    else if (!mgrMain.m_bGameStop)
+                    else if (!mgrMain.IsManualPause)
                     {
                         this.fBotTimer += Time.deltaTime;
                     }
@@ -256,7 +256,7 @@ public class CGamePlayUI : CUI
                 break;
             case CGameMode.e_TurnType.sync_defense:
                 {
-                    if (!mgrMain.m_bGameStop)
+                    if (!mgrMain.IsManualPause)
                     {
                         this.fBotTimer += Time.deltaTime;
                     }
@@ -274,7 +274,7 @@ public class CGamePlayUI : CUI
                 break;
             case CGameMode.e_TurnType.begin_defense:
                 {
-                    if (!mgrMain.m_bGameStop)
+                    if (!mgrMain.IsManualPause)
                     {
                         this.fBotTimer += Time.deltaTime;
                     }
@@ -287,7 +287,7 @@ public class CGamePlayUI : CUI
                 break;
             case CGameMode.e_TurnType.defense:
                 {
-                    if (!mgrMain.m_bGameStop)
+                    if (!mgrMain.IsManualPause)
                     {
                         this.fBotTimer += Time.deltaTime;
                     }
@@ -344,7 +344,7 @@ public class CGamePlayUI : CUI
 
                         return;
                     }
-                    else if (!mgrMain.m_bGameStop)
+                    else if (!mgrMain.IsManualPause)
                     {
                         this.fBotTimer += Time.deltaTime;
                     }
@@ -360,7 +360,7 @@ public class CGamePlayUI : CUI
                 break;
             case CGameMode.e_TurnType.sync_attack:
                 {
-                    if (!mgrMain.m_bGameStop)
+                    if (!mgrMain.IsManualPause)
                     {
                         this.fBotTimer += Time.deltaTime;
                     }
@@ -372,14 +372,14 @@ public class CGamePlayUI : CUI
                     {
                         ChangeToBotGame();
 
-                        nBotFinalAvoidStep = CDefine.m_Random.Next(3);
+                        nBotFinalAvoidStep = CDefine.RANDOM.Next(3);
                         BeginPvPAttackTurn();
                     }
                 }
                 break;
             case CGameMode.e_TurnType.begin_attack:
                 {
-                    if (!mgrMain.m_bGameStop)
+                    if (!mgrMain.IsManualPause)
                     {
                         this.fBotTimer += Time.deltaTime;
                     }
@@ -392,7 +392,7 @@ public class CGamePlayUI : CUI
                 break;
             case CGameMode.e_TurnType.attack:
                 {
-                    if (!mgrMain.m_bGameStop)
+                    if (!mgrMain.IsManualPause)
                     {
                         // The attack clock counts down, starting from 12 set in GoPvPAttackTurn.
                         this.fBotTimer -= Time.deltaTime;
@@ -440,7 +440,7 @@ public class CGamePlayUI : CUI
         }
 
         CGameMain mgrMain = (CGameMain)Manager(CManager.EManagerID.MI_GAME_MAIN);
-        if (mgrMain.m_bGameStop == true)
+        if (mgrMain.IsManualPause == true)
         {
             return;
         }
@@ -460,7 +460,7 @@ public class CGamePlayUI : CUI
         }
 
         CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit botUnit = mgrUnit.GetOtherUserUnit(CSingleton<CClient>.Instance.m_PlayerInfoMng.m_nPlayerID);
+        CUnit botUnit = mgrUnit.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID);
         if (botUnit == null)
         {
             return;
@@ -470,7 +470,7 @@ public class CGamePlayUI : CUI
         // would be 3, but by then the defense phase has already ended.
         nBotShootCount = (int)(3 * fBotTimer / 12f);
 
-        switch (botUnit.m_eAnimState)
+        switch (botUnit.AnimCurState)
         {
             case CAnimatorController.e_State.Idle:
                 // wait attack
@@ -482,15 +482,15 @@ public class CGamePlayUI : CUI
                     if (CanUseBotSkill())
                     {
                         List<byte> listSkillID = new List<byte>();
-                        if (CanSelectSkill(botUnit, 0, botUnit.m_UnitInfo.m_PlayerInfo.m_nItemSocketElement))
+                        if (CanSelectSkill(botUnit, 0, botUnit.cUser.User_Info.EquipNecklaceId))
                         {
                             listSkillID.Add(0);
                         }
-                        if (CanSelectSkill(botUnit, 1, botUnit.m_UnitInfo.m_PlayerInfo.m_nItemSocketRune1))
+                        if (CanSelectSkill(botUnit, 1, botUnit.cUser.User_Info.EquipRingId))
                         {
                             listSkillID.Add(1);
                         }
-                        if (CanSelectSkill(botUnit, 2, botUnit.m_UnitInfo.m_PlayerInfo.m_nItemSocketRune2))
+                        if (CanSelectSkill(botUnit, 2, botUnit.cUser.User_Info.EquipEarringId))
                         {
                             listSkillID.Add(2);
                         }
@@ -499,7 +499,7 @@ public class CGamePlayUI : CUI
                         // qualify, the bot falls back to a plain shot.
                         if (listSkillID.Count > 0)
                         {
-                            nSkillID = listSkillID[CDefine.m_Random.Next(listSkillID.Count)];
+                            nSkillID = listSkillID[CDefine.RANDOM.Next(listSkillID.Count)];
                         }
                     }
 
@@ -509,10 +509,10 @@ public class CGamePlayUI : CUI
                         // chance of 1 in nRandomShootCount. Otherwise it is 0.5 during the
                         // tutorial select step, or a value from 0.50 to 0.99 with the default
                         // success rate of 50.
-                        fBotShootCharge = CDefine.m_Random.Next(nRandomShootCount) == 0 ?
+                        fBotShootCharge = CDefine.RANDOM.Next(nRandomShootCount) == 0 ?
                             1.0f :
-                            (bBotSelectSkillCount ? 0.5f : (nShootSuccessRate + CDefine.m_Random.Next(100 - nShootSuccessRate)) / 100.0f);
-                        botUnit.m_fAttackTimer = 0;
+                            (bBotSelectSkillCount ? 0.5f : (nShootSuccessRate + CDefine.RANDOM.Next(100 - nShootSuccessRate)) / 100.0f);
+                        botUnit.fAimPercent = 0;
                         fBotChargeTimer = 0;
                     }
                     else
@@ -538,37 +538,37 @@ public class CGamePlayUI : CUI
                     fBotChargeTimer += Time.deltaTime;
                     // Charge fraction equals elapsed charge time divided by the full charge time,
                     // capped at 1. For example, 0.45 s over a 0.9 s maximum gives 0.5.
-                    botUnit.m_fAttackTimer = fBotChargeTimer / botUnit.m_animationController.m_fMaxTimer;
-                    if (botUnit.m_fAttackTimer > 1)
+                    botUnit.fAimPercent = fBotChargeTimer / botUnit.AnimatorController.m_fMaxTimer;
+                    if (botUnit.fAimPercent > 1)
                     {
-                        botUnit.m_fAttackTimer = 1;
+                        botUnit.fAimPercent = 1;
                     }
-                    if (botUnit.m_fAttackTimer >= fBotShootCharge)
+                    if (botUnit.fAimPercent >= fBotShootCharge)
                     {
                         // 255 means no skill is armed, so this is a plain shot.
-                        if (botUnit.m_animationController.mCurSkillIdx == 255)
+                        if (botUnit.PlayerInfo.m_UseSkillIndex == 255)
                         {
                             Vector3 error = Vector3.zero;
                             // Off-target shots are skipped during the tutorial select step.
                             // Otherwise the aim is moved by up to fBotRange in a random direction
                             // around the X axis. For example, a roll of 40 gives 3.5 * 40 / 100 =
                             // 1.4 units.
-                            if (!bBotSelectSkillCount && CDefine.m_Random.Next(nSelectSkillCount) == 0)
+                            if (!bBotSelectSkillCount && CDefine.RANDOM.Next(nSelectSkillCount) == 0)
                             {
-                                float distance = fBotRange * CDefine.m_Random.Next(101) / 100;
-                                float angle = CDefine.m_Random.Next(360);
+                                float distance = fBotRange * CDefine.RANDOM.Next(101) / 100;
+                                float angle = CDefine.RANDOM.Next(360);
                                 error = Quaternion.AngleAxis(angle, Vector3.right) * Vector3.forward * distance;
                             }
 
-                            botUnit.m_vTargetPos = userUnit.m_vShotTarget + error;
+                            botUnit.v3PlayersVec = userUnit.v3OffsetOrgBoundCenter + error;
                         }
                         else
                         {
-                            botUnit.m_vTargetPos = userUnit.m_vShotTarget;
+                            botUnit.v3PlayersVec = userUnit.v3OffsetOrgBoundCenter;
 
                             // A skill shot keeps the defender as its target. This matches what the
                             // network side does when nEffectSkill is set.
-                            botUnit.m_UnitTarget = userUnit;
+                            botUnit.cOtherAttackUnit = userUnit;
 
                             // Records the window of this skill shot. Inside the dodge window it
                             // blocks further skills for the rest of that window. Outside, the
@@ -616,7 +616,7 @@ public class CGamePlayUI : CUI
             // Example: window 2 starts at 8 s. With a 1 s full charge, the bot holds from 6.8 s
             // until 8 s.
             float fAvoidStep = nBotFinalAvoidStep * 12f / 3;
-            if (fBotTimer < fAvoidStep && fAvoidStep - fBotTimer <= botUnit.m_animationController.m_fMaxTimer + 0.2f)
+            if (fBotTimer < fAvoidStep && fAvoidStep - fBotTimer <= botUnit.AnimatorController.m_fMaxTimer + 0.2f)
             {
                 return false;
             }
@@ -658,7 +658,7 @@ public class CGamePlayUI : CUI
                 return false;
             }
         }
-        return nBotChangeToAttackStep != nBotShootCount && CDefine.m_Random.Next(nSelectEffectCount) == 0 && true;
+        return nBotChangeToAttackStep != nBotShootCount && CDefine.RANDOM.Next(nSelectEffectCount) == 0 && true;
     }
 
     private void UpdateAPBar(float fTime)
@@ -675,11 +675,11 @@ public class CGamePlayUI : CUI
     /// </summary>
     void EH_btn_Pause()
     {
-        if (CSingleton<CState>.Instance.m_nNowGameState != CState.E_EVENT_STATES.ESTATE_PLAYING)
+        if (CSingleton<CState>.Instance.curState != CState.E_EVENT_STATES.ESTATE_PLAYING)
         {
             return;
         }
-        if (CSingleton<CState>.Instance.m_nPostGameState == CState.E_EVENT_STATES.ESTATE_RESULT)
+        if (CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT)
         {
             return;
         }
@@ -852,15 +852,15 @@ public class CGamePlayUI : CUI
                     // nEffectSkill marks a skill shot, which keeps a direct target on the unit.
                     if (ansPacket.is_range.b)
                     {
-                        unitAttack.m_UnitTarget = unitTarget;
+                        unitAttack.cOtherAttackUnit = unitTarget;
                     }
                     // The packet carries the aim as an offset from the target unit. The sender
                     // builds that offset in EH_btn_OnRelease_Attack0.
-                    unitAttack.m_vTargetPos = unitTarget.m_vTransform.position + ansPacket.position.Vector3();
+                    unitAttack.v3PlayersVec = unitTarget.Move.m_Position + ansPacket.position.Vector3();
                     // The sender's seed and charge are used here, so the replayed shot takes the
                     // same path it did on the sender's side.
                     unitAttack.m_nSeed = ansPacket.angle.n;
-                    unitAttack.m_fAttackTimer = ansPacket.exhausting_hp.f;
+                    unitAttack.fAimPercent = ansPacket.exhausting_hp.f;
 
                     unitAttack.AttackShoot();
                 }
@@ -891,7 +891,7 @@ public class CGamePlayUI : CUI
 
         // Hit position is the arrow's offset plus the arrow unit's position. The damage numbers
         // are applied as the packet states them.
-        mgrUnit.DamageProcess(unitUser, unitMonster, ansPacket.tagDamage.vArrowPos.Vector3() + unitMonster.m_vTransform.position, ansPacket.tagDamage.fSpeed.f, ansPacket.tagDamage.bSkill.b, (CCollisionProcess.e_CollisionPart)ansPacket.tagDamage.nCollisionPart.n, ansPacket.tagDamage.fHPDamage.f, ansPacket.tagDamage.fCriticalDamage.f, ansPacket.tagDamage.nApplyStatus.n, ansPacket.tagDamage.nEffectSkillSeed.n, ansPacket.tagDamage.fApplyStatusProb.f, ansPacket.tagDamage.fEvasionProb.f, ansPacket.tagDamage.nTurn.n, true);
+        mgrUnit.DamageProcess(unitUser, unitMonster, ansPacket.tagDamage.vArrowPos.Vector3() + unitMonster.Move.m_Position, ansPacket.tagDamage.fSpeed.f, ansPacket.tagDamage.bSkill.b, (CCollisionProcess.e_CollisionPart)ansPacket.tagDamage.nCollisionPart.n, ansPacket.tagDamage.fHPDamage.f, ansPacket.tagDamage.fCriticalDamage.f, ansPacket.tagDamage.nApplyStatus.n, ansPacket.tagDamage.nEffectSkillSeed.n, ansPacket.tagDamage.fApplyStatusProb.f, ansPacket.tagDamage.fEvasionProb.f, ansPacket.tagDamage.nTurn.n, true);
     }
 
     private void ProcessPVP_C_SYNK_CREATE_MONSTER(CPVPPacket.PVP_C_SYNK_CREATE_MONSTER ansPacket)
@@ -917,18 +917,18 @@ public class CGamePlayUI : CUI
         CMapAction mapAction = mgrMap.GetMapAction(ansPacket.isLeft.n);
 
         // The new unit's key is recorded on its map action. Other action types keep nothing.
-        switch (mapAction.m_eActionType)
+        switch (mapAction.Index)
         {
             case CMapAction.e_Action.createMonster:
                 {
                     CMapActCreateMonster actCreateMonster = (CMapActCreateMonster)mapAction;
-                    actCreateMonster.SetSaveUnit(unitMonster.m_nKey);
+                    actCreateMonster.SetSaveUnit(unitMonster.iUnitID);
                 }
                 break;
             case CMapAction.e_Action.waveInvoke:
                 {
                     CMapActWaveInvoke actWaveInvoke = (CMapActWaveInvoke)mapAction;
-                    actWaveInvoke.SetSaveUnit(unitMonster.m_nKey, ansPacket.index.n);
+                    actWaveInvoke.SetSaveUnit(unitMonster.iUnitID, ansPacket.index.n);
                 }
                 break;
         }
@@ -961,7 +961,7 @@ public class CGamePlayUI : CUI
             CUnit unitUser = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit();
             if (CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagOption.m_bJoyStickUsed && unitUser != null && !GetUIButtonPressed("Joystick_attack0"))
             {
-                switch (unitUser.m_eAnimState)
+                switch (unitUser.AnimCurState)
                 {
                     case CAnimatorController.e_State.AttackReady:
                     case CAnimatorController.e_State.AttackIdle:
@@ -1187,10 +1187,10 @@ public class CGamePlayUI : CUI
         EditButtonLinkScript("btt_skill_set2", this, UIButtonMessage.Trigger.OnPress);
         EditButtonLinkFunction("btt_skill_set2", "EH_btn_ClickSkill2", UIButtonMessage.Trigger.OnPress);
 
-        CSingleton<CInput>.Instance.m_bEnableRoll = false;
-        CSingleton<CInput>.Instance.m_bEnableStop = false;
-        CSingleton<CInput>.Instance.m_bEnableAim = false;
-        CSingleton<CInput>.Instance.m_bEnableSkill = false;
+        CSingleton<CInput>.Instance.EnableMove = false;
+        CSingleton<CInput>.Instance.EnableAttack = false;
+        CSingleton<CInput>.Instance.EnableAttack = false;
+        CSingleton<CInput>.Instance.EnableSkill = false;
 
         this.ActiveUI("btt_auto_fire0_set", false, true);
         this.ActiveUI("btt_auto_fire1_set", false, true);
@@ -1201,12 +1201,12 @@ public class CGamePlayUI : CUI
 
         CSkillControl ctlSkill = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
 
-        List<CItem> listSocket = CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.m_listSocketItems;
+        List<CItem> listSocket = CSingleton<CClient>.Instance.GameUser.User_Info.Items;
         foreach (CItem item in listSocket)
         {
             // Only necklace, ring and earring items can fill a skill socket.
-            if (item.m_eItemType != CItemInfo.e_Part.necklace && item.m_eItemType != CItemInfo.e_Part.ring && 
-                item.m_eItemType != CItemInfo.e_Part.earring)
+            if (item.Part != CItemInfo.e_Part.necklace && item.Part != CItemInfo.e_Part.ring && 
+                item.Part != CItemInfo.e_Part.earring)
             {
                 continue;
             }
@@ -1215,17 +1215,17 @@ public class CGamePlayUI : CUI
             int nPosition = 0;
             // Slot 0 is the element socket and slots 1 and 2 are the rune sockets. This matches
             // EH_btn_ClickSkill0 to EH_btn_ClickSkill2.
-            if (item.m_nItemID == CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.m_nItemSocketElement)
+            if (item.ID == CSingleton<CClient>.Instance.GameUser.User_Info.EquipNecklaceId)
             {
                 bExist = true;
                 nPosition = 0;
             }
-            else if (item.m_nItemID == CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.m_nItemSocketRune1)
+            else if (item.ID == CSingleton<CClient>.Instance.GameUser.User_Info.EquipRingId)
             {
                 bExist = true;
                 nPosition = 1;
             }
-            else if (item.m_nItemID == CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.m_nItemSocketRune2)
+            else if (item.ID == CSingleton<CClient>.Instance.GameUser.User_Info.EquipEarringId)
             {
                 bExist = true;
                 nPosition = 2;
@@ -1233,8 +1233,8 @@ public class CGamePlayUI : CUI
 
             if (bExist)
             {
-                stSkillInfo tagSkillInfo = ctlSkill.GetSkillInfo(item.m_nSkillID);
-                if (tagSkillInfo.m_nSkillID != 0)
+                stSkillInfo tagSkillInfo = ctlSkill.GetSkillInfo(item.Skill._S_iIndex);
+                if (tagSkillInfo._S_iIndex != 0)
                 {
                     this.ActiveUI("btt_skill_set" + nPosition, true, true);
                     // The attention animation plays only until the player has used a skill once.
@@ -1247,8 +1247,8 @@ public class CGamePlayUI : CUI
                     {
                     	this.ActiveUI("skill_bar_fill" + nPosition + "_" + (i+1), false);
                     }
-                    this.ActiveUI("ui_btt_skill_icon" + nPosition, !string.IsNullOrEmpty(item.m_strSocketIconPath));
-                    this.EditUISprite("ui_btt_skill_icon" + nPosition, item.m_strSocketIconPath);
+                    this.ActiveUI("ui_btt_skill_icon" + nPosition, !string.IsNullOrEmpty(item.Skill._S_sIconFile));
+                    this.EditUISprite("ui_btt_skill_icon" + nPosition, item.Skill._S_sIconFile);
                     this.ActiveUI("ui_btt_skill_color" + nPosition, false, true);
                     this.ActiveUI("select_toggle_set" + nPosition, false, true);
                 }
@@ -1291,11 +1291,11 @@ public class CGamePlayUI : CUI
         CUnitManager mgrUnit = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
         CUnit defenseUnit = mgrUnit.GetUserUnit();
-        CUnit attackUnit = mgrUnit.GetOtherUserUnit(defenseUnit.m_nPlayerID);
+        CUnit attackUnit = mgrUnit.GetOtherUserUnit(defenseUnit.lUnitServerIndex);
 
-        CSingleton<CInput>.Instance.m_bEnableAim = false;
-        CSingleton<CInput>.Instance.m_bEnableStop = false;
-        CSingleton<CInput>.Instance.m_bEnableSkill = false;
+        CSingleton<CInput>.Instance.EnableAttack = false;
+        CSingleton<CInput>.Instance.EnableAttack = false;
+        CSingleton<CInput>.Instance.EnableSkill = false;
 
         attackUnit.RemoveSkillEffectTrigger();
         defenseUnit.RemoveSkillEffectTrigger();
@@ -1325,7 +1325,7 @@ public class CGamePlayUI : CUI
             this.AddFadeUI("txt_avoid_" + i, 0.3f, 0.3f, true);
         }
 
-        mgrCam.m_IngameCamera.m_TargetFocusTransform = attackUnit;
+        mgrCam.mGamecam.lockUnit = attackUnit;
 
         // -1 with colliders on reopens all three dodge choices with nothing selected.
         ResetPvPAvoid(-1, true);
@@ -1335,8 +1335,8 @@ public class CGamePlayUI : CUI
         attackUnit.SetAnimState(CAnimatorController.e_State.Idle);
         defenseUnit.SetAnimState(CAnimatorController.e_State.Select);
 
-        attackUnit.m_animationController.m_PathController.ResetPath("w1");
-        defenseUnit.m_animationController.m_PathController.ResetPath("w2");
+        attackUnit.AnimatorController.m_PathController.ResetPath("w1");
+        defenseUnit.AnimatorController.m_PathController.ResetPath("w2");
     }
 
     /// <summary>
@@ -1356,7 +1356,7 @@ public class CGamePlayUI : CUI
         // The player did not press a dodge button within 5 s, so a random window is used.
         if (nBotFinalAvoidStep == -1)
         {
-            ResetPvPAvoid(CDefine.m_Random.Next(3), false);
+            ResetPvPAvoid(CDefine.RANDOM.Next(3), false);
         }
 
         if (!CSingleton<CClient>.Instance.GameMode.GetBotGame())
@@ -1379,7 +1379,7 @@ public class CGamePlayUI : CUI
         CUnitManager mgrUnit = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
         CUnit unitUser = mgrUnit.GetUserUnit();
-        CUnit unitEnemy = mgrUnit.GetOtherUserUnit(unitUser.m_nPlayerID);
+        CUnit unitEnemy = mgrUnit.GetOtherUserUnit(unitUser.lUnitServerIndex);
 
         unitEnemy.SetAnimState(CAnimatorController.e_State.Idle);
         unitUser.SetAnimState(CAnimatorController.e_State.Select);
@@ -1414,12 +1414,12 @@ public class CGamePlayUI : CUI
             CUnitManager mgrUnit = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
             CUnit user = mgrUnit.GetUserUnit();
-            CUnit other = mgrUnit.GetOtherUserUnit(user.m_nPlayerID);
+            CUnit other = mgrUnit.GetOtherUserUnit(user.lUnitServerIndex);
 
             // The attacker always walks path 100+N and the defender path N, so both clients place
             // the units the same way.
-            other.m_animationController.m_PathController.ResetPath((100 + nBotAttackStep).ToString());
-            user.m_animationController.m_PathController.ResetPath(nBotAttackStep.ToString());
+            other.AnimatorController.m_PathController.ResetPath((100 + nBotAttackStep).ToString());
+            user.AnimatorController.m_PathController.ResetPath(nBotAttackStep.ToString());
         }
     }
 
@@ -1432,7 +1432,7 @@ public class CGamePlayUI : CUI
         CUnitManager mgrUnit = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
         CUnit unitUser = mgrUnit.GetUserUnit();
-        CUnit unitEnemy = mgrUnit.GetOtherUserUnit(unitUser.m_nPlayerID);
+        CUnit unitEnemy = mgrUnit.GetOtherUserUnit(unitUser.lUnitServerIndex);
 
         unitEnemy.RemoveSkillEffectTrigger();
         unitUser.RemoveSkillEffectTrigger();
@@ -1446,8 +1446,8 @@ public class CGamePlayUI : CUI
         unitEnemy.SetAnimState(CAnimatorController.e_State.Select);
         unitUser.SetAnimState(CAnimatorController.e_State.Idle);
 
-        unitEnemy.m_animationController.m_PathController.ResetPath("w2");
-        unitUser.m_animationController.m_PathController.ResetPath("w1");
+        unitEnemy.AnimatorController.m_PathController.ResetPath("w2");
+        unitUser.AnimatorController.m_PathController.ResetPath("w1");
 
         this.AddFadeUI("avoid_sel_set", 0, 0.3f);
     }
@@ -1467,7 +1467,7 @@ public class CGamePlayUI : CUI
             CMapManager mgrMap = (CMapManager)this.Manager(CManager.EManagerID.MI_MAP_MANAGER);
             nBotAttackStep = mgrMap.TakePvPPath();
 
-            nBotFinalAvoidStep = CDefine.m_Random.Next(3);
+            nBotFinalAvoidStep = CDefine.RANDOM.Next(3);
 
             BeginPvPAttackTurn();
         }
@@ -1478,7 +1478,7 @@ public class CGamePlayUI : CUI
         CUnitManager mgrUnit = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
         CUnit unitUser = mgrUnit.GetUserUnit();
-        CUnit unitEnemy = mgrUnit.GetOtherUserUnit(unitUser.m_nPlayerID);
+        CUnit unitEnemy = mgrUnit.GetOtherUserUnit(unitUser.lUnitServerIndex);
 
         unitEnemy.SetAnimState(CAnimatorController.e_State.Select);
         unitUser.SetAnimState(CAnimatorController.e_State.Idle);
@@ -1509,9 +1509,9 @@ public class CGamePlayUI : CUI
 
         this.fBotTimer = 12f;
 
-        CSingleton<CInput>.Instance.m_bEnableAim = true;
-        CSingleton<CInput>.Instance.m_bEnableStop = true;
-        CSingleton<CInput>.Instance.m_bEnableSkill = true;
+        CSingleton<CInput>.Instance.EnableAttack = true;
+        CSingleton<CInput>.Instance.EnableAttack = true;
+        CSingleton<CInput>.Instance.EnableSkill = true;
 
         this.EditUISprite("img_turn_num", "num_" + (CSingleton<CClient>.Instance.GameMode.m_nTurnCount + 1));
         this.SetTweenerEnable("turn_num", true);
@@ -1524,7 +1524,7 @@ public class CGamePlayUI : CUI
         this.AddFadeUI("aim_round", 0, 0.3f, true);
 
         // A null focus frees the camera from the opponent for aiming.
-        mgrCam.m_IngameCamera.m_TargetFocusTransform = null;
+        mgrCam.mGamecam.lockUnit = null;
 
         ResetAttackMode();
 
@@ -1533,10 +1533,10 @@ public class CGamePlayUI : CUI
             CUnitManager mgrUnit = (CUnitManager)this.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
             CUnit user = mgrUnit.GetUserUnit();
-            CUnit other = mgrUnit.GetOtherUserUnit(user.m_nPlayerID);
+            CUnit other = mgrUnit.GetOtherUserUnit(user.lUnitServerIndex);
 
-            user.m_animationController.m_PathController.ResetPath((100 + nBotAttackStep).ToString());
-            other.m_animationController.m_PathController.ResetPath(nBotAttackStep.ToString());
+            user.AnimatorController.m_PathController.ResetPath((100 + nBotAttackStep).ToString());
+            other.AnimatorController.m_PathController.ResetPath(nBotAttackStep.ToString());
         }
     }
 
@@ -1684,9 +1684,9 @@ public class CGamePlayUI : CUI
         GameObject obTemp = null;
 
         CSkillControl ctlSkill = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
-        foreach (int nKey in ctlSkill.m_mapSkillList.Keys)
+        foreach (int nKey in ctlSkill.Table.Keys)
         {
-            stSkillInfo tagSkillInfo = ctlSkill.m_mapSkillList[nKey];
+            stSkillInfo tagSkillInfo = ctlSkill.Table[nKey];
 
             if (GetUI("ui_skill_element(Clone)" + nKey) == null)
             {
@@ -1695,10 +1695,10 @@ public class CGamePlayUI : CUI
             }
 
             EditButtonLinkScript("btt_skill_element" + nKey, this, UIButtonMessage.Trigger.OnClick);
-            SetUIData("btt_skill_element" + nKey, tagSkillInfo.m_nSkillID, UIButtonMessage.Trigger.OnClick);
+            SetUIData("btt_skill_element" + nKey, tagSkillInfo._S_iIndex, UIButtonMessage.Trigger.OnClick);
             EditButtonLinkFunction("btt_skill_element" + nKey, "EH_btn_btt_skill_element", UIButtonMessage.Trigger.OnClick);
 
-            EditUILabelText("txt_skill_element" + nKey, tagSkillInfo.m_nSkillID + " : " + tagSkillInfo.m_strName);
+            EditUILabelText("txt_skill_element" + nKey, tagSkillInfo._S_iIndex + " : " + tagSkillInfo._S_sSkillName);
         }
         this.SetUIGridRepositionNow("skill_List_grid", true);
 
@@ -1721,9 +1721,9 @@ public class CGamePlayUI : CUI
 
         stSkillInfo tagSkillInfo = ctlSkill.GetSkillInfo(nSkillID);
 
-        if (tagSkillInfo.m_nSkillID != 0)
+        if (tagSkillInfo._S_iIndex != 0)
         {
-            EditUILabelText("txt_skill_element_main", tagSkillInfo.m_nSkillID + " : " + tagSkillInfo.m_strName);
+            EditUILabelText("txt_skill_element_main", tagSkillInfo._S_iIndex + " : " + tagSkillInfo._S_sSkillName);
             ActiveUI("btt_skill_element_main", true, true);
             ActiveUI("skill_List_grid", false, true);
 
@@ -1731,7 +1731,7 @@ public class CGamePlayUI : CUI
             UIAtlas thisAtlas = (UIAtlas)obTemp.GetComponent(typeof(UIAtlas));
 
             this.EditUISpriteAtlas("ui_btt_skill0_color", thisAtlas);
-            EditUISprite("ui_btt_skill0_color", tagSkillInfo.m_strColorPath);
+            EditUISprite("ui_btt_skill0_color", tagSkillInfo._S_sIconFile);
         }
     }
 
@@ -1807,7 +1807,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     private void FinishPVP()
     {
-        if (CSingleton<CState>.Instance.m_nNowGameState == CState.E_EVENT_STATES.ESTATE_PLAYING && CSingleton<CState>.Instance.m_nPostGameState != CState.E_EVENT_STATES.ESTATE_RESULT)
+        if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING && CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
         {
             CReplayManager mgrReplay = (CReplayManager)Manager(CManager.EManagerID.MI_REPLAY_MANAGER);
             mgrReplay.StartFinalShoot(CMapCondition.e_Condition.none, true);
@@ -1858,7 +1858,7 @@ public class CGamePlayUI : CUI
         CUnit unitUser = mgrUnit.GetUserUnit();
 
         // PvP always uses the attack camera. Other modes use it only when no skill is armed (255).
-        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp || unitUser.m_animationController.mCurSkillIdx == 255)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp || unitUser.PlayerInfo.m_UseSkillIndex == 255)
         {
             mgrCam.m_ePCView = CCameraManager.e_PlayingCameraView.attack;
         }
@@ -1880,16 +1880,16 @@ public class CGamePlayUI : CUI
     /// </summary>
     public void EH_btn_OnPress_Attack0()
     {
-        if (CSingleton<CState>.Instance.m_nNowGameState != CState.E_EVENT_STATES.ESTATE_PLAYING)
+        if (CSingleton<CState>.Instance.curState != CState.E_EVENT_STATES.ESTATE_PLAYING)
         {
             return;
         }
-        if (CSingleton<CState>.Instance.m_nPostGameState == CState.E_EVENT_STATES.ESTATE_RESULT)
+        if (CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT)
         {
             return;
         }
 
-        if (!CSingleton<CInput>.Instance.m_bEnableStop)
+        if (!CSingleton<CInput>.Instance.EnableAttack)
         {
             return;
         }
@@ -1914,7 +1914,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     public void EH_btn_OnRelease_Attack0()
     {
-        if (CSingleton<CState>.Instance.m_nNowGameState != CState.E_EVENT_STATES.ESTATE_PLAYING || CSingleton<CState>.Instance.m_nPostGameState == CState.E_EVENT_STATES.ESTATE_RESULT)
+        if (CSingleton<CState>.Instance.curState != CState.E_EVENT_STATES.ESTATE_PLAYING || CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT)
         {
             return;
         }
@@ -1932,23 +1932,23 @@ public class CGamePlayUI : CUI
 
             // The skill target is used if one is set, otherwise the opponent. The unit itself is
             // the last fallback, so the offset always has a base.
-            CUnit targetUnit = unitUser.m_UnitTarget != null ? unitUser.m_UnitTarget : mgrUnit.GetOtherUserUnit(unitUser.m_nPlayerID);
+            CUnit targetUnit = unitUser.cOtherAttackUnit != null ? unitUser.cOtherAttackUnit : mgrUnit.GetOtherUserUnit(unitUser.lUnitServerIndex);
 
             if (targetUnit == null)
             {
                 targetUnit = unitUser;
             }
-            Vector3 targetPos = unitUser.m_vTargetPos - targetUnit.m_vTransform.position;
+            Vector3 targetPos = unitUser.v3PlayersVec - targetUnit.Move.m_Position;
             targetPos.z = -targetPos.z;
 
-            unitUser.m_nSeed = CDefine.m_Random.Next();
+            unitUser.m_nSeed = CDefine.RANDOM.Next();
 
             netPVP.SendC_PVP_SYNK_ATTACK_SHOOT(targetPos,
                                                 unitUser.m_nSeed,
-                                                unitUser.m_fAttackTimer,
+                                                unitUser.fAimPercent,
                                                 CUnit.e_UnitType.user,
-                                                targetUnit.m_nPlayerID,
-                                                unitUser.m_UnitTarget != null);
+                                                targetUnit.lUnitServerIndex,
+                                                unitUser.cOtherAttackUnit != null);
         }
 
         unitUser.AttackShoot();
@@ -1962,12 +1962,12 @@ public class CGamePlayUI : CUI
     /// </summary>
     private bool CanSelectSkill(CUnit unit, byte nSkillIdx, long nItemID)
     {
-        if (unit == null || unit.m_ActionEventManager == null || unit.m_ActionEventManager.m_bCurrentAction || unit.m_animationController.mHp <= 0)
+        if (unit == null || unit.m_ActionEventManager == null || unit.m_ActionEventManager.m_bCurrentAction || unit.PlayerInfo.CUR_HP <= 0)
         {
             return false;
         }
 
-        switch (unit.m_eAnimState)
+        switch (unit.AnimCurState)
         {
             case CAnimatorController.e_State.AttackReady:
             case CAnimatorController.e_State.AttackIdle:
@@ -1975,17 +1975,17 @@ public class CGamePlayUI : CUI
                 return false;
             default:
                 {
-                    if (unit.m_UnitInfo.m_PlayerInfo.GetItem(nItemID) == null)
+                    if (unit.cUser.User_Info.GetItem(nItemID) == null)
                     {
                         return false;
                     }
 
-                    if (unit.m_animationController.IsPossibleActiveSkill(nSkillIdx) == false)
+                    if (unit.PlayerInfo.IsPossibleActiveSkill(nSkillIdx) == false)
                     {
                         return false;
                     }
 
-                    byte nSkillIdx_Prev = unit.m_animationController.mCurSkillIdx;
+                    byte nSkillIdx_Prev = unit.PlayerInfo.m_UseSkillIndex;
                     unit.CancelPlayerSkill();
                     return nSkillIdx_Prev != nSkillIdx;
                 }
@@ -1998,11 +1998,11 @@ public class CGamePlayUI : CUI
     /// </summary>
     private void OnClickSkill(byte nSkillIdx, long nItemID)
     {
-        if (CSingleton<CState>.Instance.m_nNowGameState != CState.E_EVENT_STATES.ESTATE_PLAYING)
+        if (CSingleton<CState>.Instance.curState != CState.E_EVENT_STATES.ESTATE_PLAYING)
         {
             return;
         }
-        if (CSingleton<CState>.Instance.m_nPostGameState == CState.E_EVENT_STATES.ESTATE_RESULT)
+        if (CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT)
         {
             return;
         }
@@ -2041,17 +2041,17 @@ public class CGamePlayUI : CUI
 
     public void EH_btn_ClickSkill0(object ob)
     {
-        this.OnClickSkill(0, CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.m_nItemSocketElement);
+        this.OnClickSkill(0, CSingleton<CClient>.Instance.GameUser.User_Info.EquipNecklaceId);
     }
 
     public void EH_btn_ClickSkill1(object ob)
     {
-        this.OnClickSkill(1, CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.m_nItemSocketRune1);
+        this.OnClickSkill(1, CSingleton<CClient>.Instance.GameUser.User_Info.EquipRingId);
     }
 
     public void EH_btn_ClickSkill2(object ob)
     {
-        this.OnClickSkill(2, CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.m_nItemSocketRune2);
+        this.OnClickSkill(2, CSingleton<CClient>.Instance.GameUser.User_Info.EquipEarringId);
     }
 
     public void EH_btn_ClickRight()
@@ -2069,7 +2069,7 @@ public class CGamePlayUI : CUI
     /// </summary>
     public void EH_btn_OnRoll(float val)
     {
-        if (CSingleton<CState>.Instance.m_nPostGameState == CState.E_EVENT_STATES.ESTATE_RESULT || CSingleton<CState>.Instance.m_nNowGameState != CState.E_EVENT_STATES.ESTATE_PLAYING || !CSingleton<CInput>.Instance.m_bEnableRoll)
+        if (CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT || CSingleton<CState>.Instance.curState != CState.E_EVENT_STATES.ESTATE_PLAYING || !CSingleton<CInput>.Instance.EnableMove)
         {
             return;
         }
@@ -2083,11 +2083,11 @@ public class CGamePlayUI : CUI
 
     public void EH_btn_OnMove()
     {
-        if (CSingleton<CState>.Instance.m_nPostGameState == CState.E_EVENT_STATES.ESTATE_RESULT)
+        if (CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT)
         {
             return;
         }
-        if (CSingleton<CState>.Instance.m_nNowGameState != CState.E_EVENT_STATES.ESTATE_PLAYING)
+        if (CSingleton<CState>.Instance.curState != CState.E_EVENT_STATES.ESTATE_PLAYING)
         {
             return;
         }
@@ -2109,11 +2109,11 @@ public class CGamePlayUI : CUI
     /// </summary>
     public void EH_btn_OnStop()
     {
-        if (CSingleton<CState>.Instance.m_nNowGameState != CState.E_EVENT_STATES.ESTATE_PLAYING)
+        if (CSingleton<CState>.Instance.curState != CState.E_EVENT_STATES.ESTATE_PLAYING)
         {
             return;
         }
-        if (CSingleton<CState>.Instance.m_nPostGameState == CState.E_EVENT_STATES.ESTATE_RESULT)
+        if (CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT)
         {
             return;
         }
@@ -2121,12 +2121,12 @@ public class CGamePlayUI : CUI
 
     public void OnDisableInput()
     {
-        if (CSingleton<CState>.Instance.m_nPostGameState == CState.E_EVENT_STATES.ESTATE_RESULT)
+        if (CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT)
         {
             return;
         }
 
-        if (CSingleton<CState>.Instance.m_nNowGameState != CState.E_EVENT_STATES.ESTATE_PLAYING)
+        if (CSingleton<CState>.Instance.curState != CState.E_EVENT_STATES.ESTATE_PLAYING)
         {
             return;
         }
@@ -2156,13 +2156,13 @@ public class CGamePlayUI : CUI
 
         GameObject obVersus = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_VS"));
 
-        CUnit unitOther = mgrUnit.GetOtherUserUnit(CSingleton<CClient>.Instance.m_PlayerInfoMng.m_nPlayerID);
+        CUnit unitOther = mgrUnit.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID);
         CUnit unitUser = mgrUnit.GetUserUnit();
 
         this.AddDynamicUI(obVersus.transform, "Anchor");
 
         this.EditUILabelText("vs_player_name01", CSingleton<CNetClient>.Instance.m_strNickName);
-        this.EditUILabelText("vs_player_name02", unitOther.m_UnitInfo.m_PlayerInfo.m_szNick);
+        this.EditUILabelText("vs_player_name02", unitOther.cUser.Name);
 
         this.AddPopupUI(obVersus.transform.name);
         
@@ -2178,33 +2178,33 @@ public class CGamePlayUI : CUI
             return;
         }
 
-        int nNormalChapter = CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.GetPlayerChapter();
+        int nNormalChapter = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter();
 
         CUnitControl ctlUnit = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
         CShopControl ctlShop = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
 
         GameObject ang_Introduce = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/" + strPath));
         this.AddDynamicUI(ang_Introduce.transform, "Anchor");
-        this.EditUILabelText("player_Lv01_num", ctlUnit.ExpToLevel(cUnit.m_UnitInfo.m_PlayerInfo.m_nLevel).ToString());
+        this.EditUILabelText("player_Lv01_num", ctlUnit.ExpToLevel(cUnit.cUser.User_Info.Exp).ToString());
 
         // 플레이어 닉네임
-        if (cUnit.m_nPlayerID == CSingleton<CClient>.Instance.m_PlayerInfoMng.m_nPlayerID)
+        if (cUnit.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             // 자기 자신 PVP시 닉네임
             this.EditUILabelText("player_name01", CSingleton<CNetClient>.Instance.m_strNickName);
         }
         else
         {
-            this.EditUILabelText("player_name01", cUnit.m_UnitInfo.m_PlayerInfo.m_szNick);
+            this.EditUILabelText("player_name01", cUnit.cUser.Name);
         }
 
         // 랭킹 정보
-        if (cUnit.m_UnitInfo.m_PlayerInfo.m_uPvPWinCount > 0 || cUnit.m_UnitInfo.m_PlayerInfo.m_uPvPLooseCount > 0)
+        if (cUnit.cUser.User_Info.WinCount > 0 || cUnit.cUser.User_Info.LoseCount > 0)
         {
             // Win rate as a percent of all games. For example, 30 wins out of 40 gives 75 %. It is
             // computed only when at least one game was played.
-            float fRat = CDefine.CalPercent(cUnit.m_UnitInfo.m_PlayerInfo.m_uPvPWinCount + cUnit.m_UnitInfo.m_PlayerInfo.m_uPvPLooseCount, cUnit.m_UnitInfo.m_PlayerInfo.m_uPvPWinCount) * 100;
-            this.EditUILabelText("player_Entirely_num", "W : " + InsertComma(cUnit.m_UnitInfo.m_PlayerInfo.m_uPvPWinCount.ToString()) + " L : " + InsertComma(cUnit.m_UnitInfo.m_PlayerInfo.m_uPvPLooseCount.ToString()) + " (" + CDefine.FloorPoint(fRat, 0) + " %)");
+            float fRat = CDefine.CalPercent(cUnit.cUser.User_Info.WinCount + cUnit.cUser.User_Info.LoseCount, cUnit.cUser.User_Info.WinCount) * 100;
+            this.EditUILabelText("player_Entirely_num", "W : " + InsertComma(cUnit.cUser.User_Info.WinCount.ToString()) + " L : " + InsertComma(cUnit.cUser.User_Info.LoseCount.ToString()) + " (" + CDefine.FloorPoint(fRat, 0) + " %)");
         }
         else
         {
@@ -2212,11 +2212,11 @@ public class CGamePlayUI : CUI
         }
 
         // 보유무기
-        CItem tagPlayerItem = cUnit.m_UnitInfo.m_PlayerInfo.GetItemParts(CItemInfo.e_Part.weapon);
+        CItem tagPlayerItem = cUnit.cUser.User_Info.GetItemParts(CItemInfo.e_Part.weapon);
 
         // A missing item counts as chapter 1 and rarity 1.
-        int nChapter = tagPlayerItem != null ? tagPlayerItem.m_nMaxReqLv : 1;
-        int nRarity = tagPlayerItem != null ? tagPlayerItem.m_nMaxRarity : 1;
+        int nChapter = tagPlayerItem != null ? tagPlayerItem.ENHANCE : 1;
+        int nRarity = tagPlayerItem != null ? tagPlayerItem.Info.idxRarity : 1;
 
         UISprite ui_sprite = (UISprite)GetUI("player_weapon_num");
 
@@ -2228,11 +2228,11 @@ public class CGamePlayUI : CUI
         {
             this.SetColor("player_weapon_num", Color.black, false);
         }
-        this.EditUILabelText("player_weapon_g_num", tagPlayerItem.m_nMaxReqLv.ToString());
+        this.EditUILabelText("player_weapon_g_num", tagPlayerItem.ENHANCE.ToString());
 
-        tagPlayerItem = cUnit.m_UnitInfo.m_PlayerInfo.GetItemParts(CItemInfo.e_Part.armor);
-        nChapter = tagPlayerItem != null ? tagPlayerItem.m_nMaxReqLv : 1;
-        nRarity = tagPlayerItem != null ? tagPlayerItem.m_nMaxRarity : 1;
+        tagPlayerItem = cUnit.cUser.User_Info.GetItemParts(CItemInfo.e_Part.armor);
+        nChapter = tagPlayerItem != null ? tagPlayerItem.ENHANCE : 1;
+        nRarity = tagPlayerItem != null ? tagPlayerItem.Info.idxRarity : 1;
 
         ui_sprite = (UISprite)GetUI("player_armor_num");
 
@@ -2243,7 +2243,7 @@ public class CGamePlayUI : CUI
         {
             this.SetColor("player_armor_num", Color.black, false);
         }
-        this.EditUILabelText("player_armor_g_num", tagPlayerItem.m_nMaxReqLv.ToString());
+        this.EditUILabelText("player_armor_g_num", tagPlayerItem.ENHANCE.ToString());
 
         //보유 장신구
 
@@ -2252,14 +2252,14 @@ public class CGamePlayUI : CUI
         // Averages the rarity over the accessory parts. A missing part counts as 1, and the sum is
         // divided by 3. For example, 2 + 3 + 1 = 6 gives rarity 2. The lowest chapter among them
         // decides the black tint.
-        for (CItemInfo.e_Part i = CItemInfo.e_Part.necklace; i < CItemInfo.e_Part.decoration; ++i)
+        for (CItemInfo.e_Part i = CItemInfo.e_Part.necklace; i < CItemInfo.e_Part.accessory; ++i)
         {
-            tagPlayerItem = cUnit.m_UnitInfo.m_PlayerInfo.GetItemParts(i);
-            nRarity += tagPlayerItem != null ? tagPlayerItem.m_nMaxRarity : 1;
+            tagPlayerItem = cUnit.cUser.User_Info.GetItemParts(i);
+            nRarity += tagPlayerItem != null ? tagPlayerItem.Info.idxRarity : 1;
 
-            if (tagPlayerItem != null && tagPlayerItem.m_nMaxReqLv < nChapter)
+            if (tagPlayerItem != null && tagPlayerItem.ENHANCE < nChapter)
             {
-                nChapter = tagPlayerItem.m_nMaxReqLv;
+                nChapter = tagPlayerItem.ENHANCE;
             }
         }
         nRarity = nRarity / 3;
@@ -2315,7 +2315,7 @@ public class CGamePlayUI : CUI
         }
         else if (tagMapInfo.en_MapType == stMapInfo.e_Type.survival)
         {
-            CPlayerInfo playerInfo = CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.GetMainPlayer();
+            CPlayerInfo playerInfo = CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer();
 
             this.EditUILabelText("text_step" + parentChange, CLocalization.Get("script_text_step") + " " + playerInfo.m_nMapID + " / " + tagMapInfo.m_nMaxStep);
             this.ActiveUI("text_completed_set" + parentChange, true, true);
@@ -2367,18 +2367,18 @@ public class CGamePlayUI : CUI
             this.ActiveUI("text_back" + parentChange, false, true);
 
             this.ActiveUI("text_win" + parentChange, true, true);
-            this.EditUILabelText("txt_winner_name" + parentChange, "- " + CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagFullSet.m_szNick);
+            this.EditUILabelText("txt_winner_name" + parentChange, "- " + CSingleton<CClient>.Instance.GameUser.Name);
         }
         else if (CSingleton<CClient>.Instance.GameMode.m_bIsLoser)
         {
             CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-            CUnit unitOtherUser = mgrUnit.GetOtherUserUnit(CSingleton<CClient>.Instance.m_PlayerInfoMng.m_nPlayerID);
+            CUnit unitOtherUser = mgrUnit.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID);
 
             this.ActiveUI("text_draw" + parentChange, false, true);
             this.ActiveUI("text_win" + parentChange, false, true);
 
             this.ActiveUI("text_lose" + parentChange, true, true);
-            this.EditUILabelText("txt_winner_name" + parentChange, "- " + unitOtherUser.m_UnitInfo.m_PlayerInfo.m_szNick);
+            this.EditUILabelText("txt_winner_name" + parentChange, "- " + unitOtherUser.cUser.Name);
         }
         else
         {

@@ -51,7 +51,7 @@ public abstract class CMapAction
 
 	public int				Cardinal; // 선택 인덱스
 
-	protected e_Action		Index = CMapAction.e_Action.win;
+	public e_Action		Index = CMapAction.e_Action.win;
 	
 	protected bool			bStart;
 
