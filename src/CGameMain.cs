@@ -40,7 +40,7 @@ public class CGameMain : CManager
         this.managers.Add(new CEventStateManager(CManager.EManagerID.MI_EVENT_STATE_MANAGER, 0f));
         // The shared list is handed to each child in Init, so any manager can look up the others
         // by ID.
-        m_Manager = this.managers;
+        ManagerList = this.managers;
     }
 
     private void ClearManager()
@@ -101,7 +101,7 @@ public class CGameMain : CManager
     {
         for (int i = 1; i < this.managers.Count; i++)
         {
-            this.managers[i].m_Manager = this.managers;
+            this.managers[i].ManagerList = this.managers;
             this.managers[i].Init();
         }
     }
@@ -112,7 +112,7 @@ public class CGameMain : CManager
     /// </summary>
     private void InitGameTime()
     {
-        if ((((CSingleton<CState>.Instance.CURRENT_STATE == CState.E_EVENT_STATES.ESTATE_PLAYING) && (CSingleton<CState>.Instance.NEXT_STATE != CState.E_EVENT_STATES.ESTATE_RESULT)) && (CSingletonMono<CGamePlay>.Instance.WaitingTime <= 0f)) && (this.startTime == 0f))
+        if ((((CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING) && (CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)) && (CSingletonMono<CGamePlay>.Instance.WaitingTime <= 0f)) && (this.startTime == 0f))
         {
             this.startTime = Time.time;
             this.resumeBaseTime = this.startTime;
@@ -187,7 +187,7 @@ public class CGameMain : CManager
 
     private void UpdateGameTime()
     {
-        if ((CSingleton<CState>.Instance.CURRENT_STATE == CState.E_EVENT_STATES.ESTATE_PLAYING) && (CSingleton<CState>.Instance.NEXT_STATE != CState.E_EVENT_STATES.ESTATE_RESULT))
+        if ((CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING) && (CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT))
         {
             this.gameTime = Time.time - this.startTime;
         }

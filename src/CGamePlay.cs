@@ -90,7 +90,7 @@ public class CGamePlay : MonoBehaviour
 
     private void LateUpdate()
     {
-        if ((CSingleton<CState>.Instance.curPlayState == CState.GAME_STATE.GAME_STATE_PLAY) && (this.gameMain != null))
+        if ((CSingleton<CState>.Instance.game_state == CState.GAME_STATE.GAME_STATE_PLAY) && (this.gameMain != null))
         {
             this.gameMain.LateUpdate();
         }
@@ -100,9 +100,9 @@ public class CGamePlay : MonoBehaviour
     {
         CGameMain main = (CGameMain) this.Manager(CManager.EManagerID.MI_GAME_MAIN);
         // Starts at 0, so CGameMain's own LoadFromFile also runs and counts itself as loaded.
-        for (int i = 0; i < main.m_Manager.Count; i++)
+        for (int i = 0; i < main.ManagerList.Count; i++)
         {
-            main.m_Manager[i].LoadFromFile();
+            main.ManagerList[i].LoadFromFile();
         }
     }
 
@@ -237,7 +237,7 @@ public class CGamePlay : MonoBehaviour
 
     private void Update()
     {
-        if ((CSingleton<CState>.Instance.curPlayState == CState.GAME_STATE.GAME_STATE_PLAY) && (this.gameMain != null))
+        if ((CSingleton<CState>.Instance.game_state == CState.GAME_STATE.GAME_STATE_PLAY) && (this.gameMain != null))
         {
             this.gameMain.Update();
         }

@@ -39,7 +39,7 @@ public class CInputManager : CManager
     void UpdateEventState()
     {
         CUIManager uim = (CUIManager)Manager(EManagerID.MI_UI_MANAGER);
-        switch (CSingleton<CState>.Instance.CurrentState)
+        switch (CSingleton<CState>.Instance.curState)
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
                 {
@@ -187,7 +187,7 @@ public class CInputManager : CManager
 
                     // On the way to the result state the unit's direction and force are zeroed,
                     // overriding values written above.
-                    if (CSingleton<CState>.Instance.NextState == CState.E_EVENT_STATES.ESTATE_RESULT)
+                    if (CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT)
                     {
                         AutoUnit.m_Header.dJoyAngle = Vector3.zero;
                         AutoUnit.m_Header.pow = 0;

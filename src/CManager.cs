@@ -30,6 +30,7 @@ public enum EManagerID
 		MI_MAX
 	}
 	bool m_bInit;
+	bool m_bUpdateEvent;
 
 	public abstract void OnDestroy();
 
@@ -56,6 +57,15 @@ public enum EManagerID
     }
 
 
+
+    /// <summary>
+    /// Set by CGameMain when this manager got an Update this frame; its LateUpdate runs only then.
+    /// </summary>
+    public bool IsUpdateEvent
+    {
+        get { return m_bUpdateEvent; }
+        set { m_bUpdateEvent = value; }
+    }
 
     public List<CManager> ManagerList
     {

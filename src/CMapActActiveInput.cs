@@ -13,7 +13,7 @@ public class CMapActActiveInput : CMapAction
 	// Method
 	public CMapActActiveInput(bool bActive, CInput.e_InputType eInputType)
 	{
-		this.meAction = e_Action.ActiveInput;
+		this.Index = e_Action.ActiveInput;
 		this.mbActive2 = bActive;
 		this.mInputType = eInputType;
 	}

@@ -17,7 +17,7 @@ public class CMapActActiveUI : CMapAction
 	// Method
 	public CMapActActiveUI(string strKey, bool bActive, bool bAll)
 	{
-		this.meAction = e_Action.ActiveUI;
+		this.Index = e_Action.ActiveUI;
 		this.mbActive2 = bActive;
 		this.mbOtherStop = bAll;
 		this.mstrKey = strKey;

@@ -9,16 +9,16 @@ public class CMapActContinueAllMonster : CMapAction
 	// Method
 	public CMapActContinueAllMonster()
 	{
-		this.meAction = e_Action.ContinueAllMonster;
+		this.Index = e_Action.ContinueAllMonster;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
 		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
-			mbActive = true;
+			WTime = gameMain.GameTime();
+			bStart = true;
 		}
 
 		mapManager.ContinueAllMonster(true);

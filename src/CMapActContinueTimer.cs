@@ -14,16 +14,16 @@ public class CMapActContinueTimer : CMapAction
 	// Method
 	public CMapActContinueTimer(List<int> lstKey)
 	{
-		this.meAction = e_Action.ContinueTimer;
+		this.Index = e_Action.ContinueTimer;
 		this.mlstKey = lstKey;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
-			mbActive = true;
+			WTime = gameMain.GameTime();
+			bStart = true;
 		}
 		
 		// Continue only clears the pause flag, because the timer end was already pushed forward

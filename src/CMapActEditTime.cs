@@ -18,7 +18,7 @@ public class CMapActEditTime : CMapAction
 	// Method
 	public CMapActEditTime(List<int> lstKey, float nMaxTime, float nConstantTime)
 	{
-		this.meAction = e_Action.EditTime;
+		this.Index = e_Action.EditTime;
 		this.mnConstantTime = nConstantTime;
 		this.mnMaxTime = nMaxTime;
 		this.mlstKey = lstKey;
@@ -26,10 +26,10 @@ public class CMapActEditTime : CMapAction
 
 	public override void Action(CGameMain gameMain)
 	{
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
-			mbActive = true;
+			WTime = gameMain.GameTime();
+			bStart = true;
 		}
 		
 		if(mlstKey == null) return;

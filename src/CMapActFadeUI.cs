@@ -15,7 +15,7 @@ public class CMapActFadeUI : CMapAction
 	// Method
 	public CMapActFadeUI(string strKey, float nTime, bool nFromTo, bool nChildren)
 	{
-		this.meAction = e_Action.FadeUI;
+		this.Index = e_Action.FadeUI;
 		this.mfTime = nTime;
 		this.mbFromTo = nFromTo;
 		this.mbChildren = nChildren;

@@ -9,16 +9,16 @@ public class CMapActGotoNextStep : CMapAction
 	// Method
 	public CMapActGotoNextStep()
 	{
-		this.meAction = e_Action.GotoNextStep;
+		this.Index = e_Action.GotoNextStep;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
 		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
-			mbActive = true;
+			WTime = gameMain.GameTime();
+			bStart = true;
 		}
 
 		mapManager.GotoNextStep();

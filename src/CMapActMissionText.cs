@@ -13,7 +13,7 @@ public class CMapActMissionText : CMapAction
 	// Method
 	public CMapActMissionText(string strMissionText)
 	{
-		this.meAction = e_Action.MissionText;
+		this.Index = e_Action.MissionText;
 		this.mstrMissionText = strMissionText;
 	}
 
@@ -22,11 +22,11 @@ public class CMapActMissionText : CMapAction
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
 		Component comp = uiManager.mEvtManager.GetUI("txt_step_mission");
 		
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
+			WTime = gameMain.GameTime();
 
-			mbActive = true;
+			bStart = true;
 		}
 		
 		if(comp == null)

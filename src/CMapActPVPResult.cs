@@ -10,15 +10,15 @@ public class CMapActPVPResult : CMapAction
 	// Method
 	public CMapActPVPResult()
 	{
-		this.meAction = e_Action.pvpResult;
+		this.Index = e_Action.pvpResult;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mbActive = true;
-			mnStartTime = gameMain.GameTime();
+			bStart = true;
+			WTime = gameMain.GameTime();
 		}
 
 		CSingleton<CClient>.Instance.mState.mResultData.mbEnd = true;

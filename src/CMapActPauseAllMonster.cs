@@ -10,16 +10,16 @@ public class CMapActPauseAllMonster : CMapAction
 
 	public CMapActPauseAllMonster()
 	{
-		this.meAction = e_Action.PauseAllMonster;
+		this.Index = e_Action.PauseAllMonster;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
 		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
-			mbActive = true;
+			WTime = gameMain.GameTime();
+			bStart = true;
 		}
 
 		mapManager.PauseAllMonster(false, true);

@@ -14,16 +14,16 @@ public class CMapActPauseTimer : CMapAction
 	// Method
 	public CMapActPauseTimer(List<int> lstKey)
 	{
-		this.meAction = e_Action.PauseTimer;
+		this.Index = e_Action.PauseTimer;
 		this.mlstKey = lstKey;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
-			mbActive = true;
+			WTime = gameMain.GameTime();
+			bStart = true;
 		}
 		
 		// A null list does nothing, but the action still counts as active.

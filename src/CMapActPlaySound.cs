@@ -10,7 +10,7 @@ public class CMapActPlaySound : CMapAction
 	// Method
 	public CMapActPlaySound(string strKey)
 	{
-		this.meAction = e_Action.PlaySound;
+		this.Index = e_Action.PlaySound;
 		this.mstrKey = strKey;
 	}
 

@@ -13,7 +13,7 @@ public class CMapActPlayStepMessage : CMapAction
 	// Method
 	public CMapActPlayStepMessage(string strText)
 	{
-		this.meAction = e_Action.PlayStepMessage;
+		this.Index = e_Action.PlayStepMessage;
 		this.mstrText = strText;
 	}
 
@@ -22,11 +22,11 @@ public class CMapActPlayStepMessage : CMapAction
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
 		Component comp = uiManager.mEvtManager.GetUI("step_set");
 		
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
+			WTime = gameMain.GameTime();
 
-			mbActive = true;
+			bStart = true;
 		}
 		
 		if(comp == null)

@@ -12,16 +12,16 @@ public class CMapActReStartAct : CMapAction
 	// Method
 	public CMapActReStartAct(int nRestart)
 	{
-		this.meAction = e_Action.ReStartAct;
+		this.Index = e_Action.ReStartAct;
 		this.mnRestart = nRestart;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
 		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
-		if(mapManager.mdicScript.ContainsKey(mnRestart))
+		if(mapManager.MapActions.ContainsKey(mnRestart))
 		{
-			mapManager.mdicScript[mnRestart].mbStop = false;
+			mapManager.MapActions[mnRestart].IsComplete = false;
 		}
 	}
 }

@@ -13,7 +13,7 @@ public class CMapActResetCam : CMapAction
 	// Method
 	public CMapActResetCam(float nHorizontal, float nVertical)
 	{
-		this.meAction = e_Action.ResetCam;
+		this.Index = e_Action.ResetCam;
 		this.mnHorizontal = nHorizontal;
 		this.mnVertical = nVertical;
 	}

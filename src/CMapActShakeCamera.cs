@@ -13,7 +13,7 @@ public class CMapActShakeCamera : CMapAction
 	// Method
 	public CMapActShakeCamera(int nType, float nForce)
 	{
-		this.meAction = e_Action.ShakeCamera;
+		this.Index = e_Action.ShakeCamera;
 		this.mnType = nType;
 		this.mnForce = nForce;
 	}

@@ -17,17 +17,17 @@ public class CMapActSkillMonster : CMapAction
 	// Method
 	public CMapActSkillMonster(List<int> lstItemUnit, List<int> lstSkillKey)
 	{
-		this.meAction = e_Action.skillMonster;
+		this.Index = e_Action.skillMonster;
 		this.mlstItemUnit = lstItemUnit;
 		this.mlstSkillKey = lstSkillKey;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mbActive = true;
-			mnStartTime = gameMain.GameTime();
+			bStart = true;
+			WTime = gameMain.GameTime();
 		}
 
 		CAIManager	aiManager = (CAIManager)gameMain.Manager(CManager.EManagerID.MI_AI_MANAGER);

@@ -9,7 +9,7 @@ public class CMapActStepComplete : CMapAction
 	// Method
 	public CMapActStepComplete()
 	{
-		this.meAction = e_Action.StepComplete;
+		this.Index = e_Action.StepComplete;
 	}
 
 	public override void Action(CGameMain gameMain)

@@ -13,7 +13,7 @@ public class CMapActTutorial : CMapAction
 	// Method
 	public CMapActTutorial(int Type, int nOption)
 	{
-		this.meAction = e_Action.Tutorial;
+		this.Index = e_Action.Tutorial;
 		// The integer is cast straight to the enum, so unlisted values are not rejected.
 		this.meType = (CTutorialControl.e_Type)Type;
 		this.mnOption = nOption;

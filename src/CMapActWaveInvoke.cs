@@ -26,7 +26,7 @@ public class CMapActWaveInvoke : CMapAction
 	// Method
 	public CMapActWaveInvoke(int nKey)
 	{
-		this.meAction = e_Action.waveInvoke;
+		this.Index = e_Action.waveInvoke;
 		this.mnKey = nKey;
 	}
 
@@ -35,14 +35,14 @@ public class CMapActWaveInvoke : CMapAction
 		// 몬스터 사망확인
 		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
 		// A missing wave key leaves the action inert, so it never activates or stops.
-		if(mapManager.mdicWaveInfo.ContainsKey(mnKey) == false)	return;
-		stWaveInfo waveInfo = mapManager.mdicWaveInfo[mnKey];
+		if(mapManager.WaveInfo.ContainsKey(mnKey) == false)	return;
+		stWaveInfo waveInfo = mapManager.WaveInfo[mnKey];
 
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mbActive = true;
-			mnStartTime = gameMain.GameTime();
-			mbStart= true;
+			bStart = true;
+			WTime = gameMain.GameTime();
+			bStart= true;
 		}
 
 		// 1초 간격 Update
@@ -244,14 +244,14 @@ public class CMapActWaveInvoke : CMapAction
 					CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 					// The slot index i is passed so the created unit can be stored back through
 					// SetSaveUnit.
-					unitManager.ReserveCreateMonster(miAgent, i, sCardInfo.mnKey, lstMapRegen[0].mstrPos, false);
+					unitManager.ReserveCreateMonster(Cardinal, i, sCardInfo.mnKey, lstMapRegen[0].mstrPos, false);
 				}
 			}
 			// WaveInfo 소환 제한 카운트 초과
 			else if(0 < waveInfo.mnMaxSummonCount)
 			{
 				// Stops this action once the wave limit is reached.
-				mbStop = true;
+				bRestart = true;
 			}
 		}
 	}

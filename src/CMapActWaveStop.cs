@@ -14,16 +14,16 @@ public class CMapActWaveStop : CMapAction
 	// Method
 	public CMapActWaveStop(int nKey)
 	{
-		this.meAction = e_Action.waveStop;
+		this.Index = e_Action.waveStop;
 		this.mnKey = nKey;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mbActive = true;
-			mnStartTime = gameMain.GameTime();
+			bStart = true;
+			WTime = gameMain.GameTime();
 		}
 
 		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);

@@ -86,16 +86,27 @@ public abstract class CMapAction
 	}
 	
 	/// <summary>
-	/// Returns the restart flag, not the finish flag.
+	/// Returns the restart flag, not the finish flag. Set when the action is stopped (wave limit
+	/// reached, WaveStop); ReStartAct clears it so the action runs again.
 	/// </summary>
-	public bool IsFinshed
+	public bool IsComplete
 	{
 		get { return bRestart; }
+		set { bRestart = value; }
 	}
 	
 	public bool IsFinish
 	{
 		get { return bFinish; }
+	}
+
+	/// <summary>
+	/// Monster spawns and waves keep working after their condition fired, so the map manager runs
+	/// them again every frame until they are complete.
+	/// </summary>
+	public bool IsReservedAction
+	{
+		get { return Index == CMapAction.e_Action.createMonster || Index == CMapAction.e_Action.waveInvoke; }
 	}
 
 	public bool IsUseStepTimeout

@@ -27,13 +27,25 @@ public abstract class CMapCondition
 	public List<int>			mlstMonsterKey = new List<int>();
 	public bool					mbIgnore;
 	public bool					mIsMonsterPause;
-	public List<int>			mlstNextScript;
+	public List<int>			mlstNextScript = new List<int>();
 	public string		mstrExp = string.Empty;
 	protected e_Condition		meCondition;
 	/// <summary>
 	/// Subclasses set this back to true whenever their counted value changes.
 	/// </summary>
 	public bool mbExpFirst = true;
+	/// <summary>
+	/// The condition's own index in the map script.
+	/// </summary>
+	public int Step;
+	/// <summary>
+	/// The step the condition is checked in; 0 means every step.
+	/// </summary>
+	public int StepCondition;
+	/// <summary>
+	/// Conditions that must be complete before this one is checked; null when there are none.
+	/// </summary>
+	public List<int> FirstConditionIndexes;
 
 	// Methods
 

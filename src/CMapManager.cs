@@ -431,13 +431,13 @@ public class CMapManager : CManager
                             // number it belongs to, where 0 means every step.
                             newMapCondition.Step = iIndex;
                             newMapCondition.StepCondition = iStep;
-                            newMapCondition.Progress = sProgress;
+                            newMapCondition.mstrExp = sProgress;
 
                             byCount = 1;
                             sKey = "action" + byCount;
                             while (attrs[sKey] != null && attrs[sKey].Value != string.Empty)
                             {
-                                newMapCondition.Actions.Add(int.Parse(attrs[sKey].Value));
+                                newMapCondition.mlstNextScript.Add(int.Parse(attrs[sKey].Value));
                                 sKey = "action" + (++byCount);
                             }
 
@@ -707,14 +707,14 @@ public class CMapManager : CManager
                             {
                                 // Reverse holds the AND/OR mode UpdateMapCondition uses when the
                                 // action lists two or more conditions.
-                                pMapAction.Reverse = eAndOr;
+                                pMapAction.AndOr = eAndOr;
 
                                 byCount = 1;
                                 {
                                     sKey = "condition" + byCount;
                                     while (attrs[sKey] != null && attrs[sKey].Value != string.Empty)
                                     {
-                                        pMapAction.Conditions.Add(int.Parse(attrs[sKey].Value));
+                                        pMapAction.Belong.Add(int.Parse(attrs[sKey].Value));
                                         sKey = "condition" + (++byCount);
                                     }
                                 }
@@ -1073,13 +1073,13 @@ public class CMapManager : CManager
                 continue;
             }
 
-            if (pMapAction.ActionType == CMapAction.e_Action.createMonster)
+            if (pMapAction.Type == CMapAction.e_Action.createMonster)
             {
                 CMapActCreateMonster actMonster = (CMapActCreateMonster)pMapAction;
 
-                for (int i = 0; i < actMonster.Values.Count; ++i)
+                for (int i = 0; i < actMonster.GetCards.Count; ++i)
                 {
-                    stCardInfo pCardInfo = oCardControl.GetCardInfo(actMonster.Values[i]);
+                    stCardInfo pCardInfo = oCardControl.GetCardInfo(actMonster.GetCards[i]);
                     CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.iModelResourcesID, modelParent, true);
                     if (pVisual == null)
                     {
@@ -1095,12 +1095,12 @@ public class CMapManager : CManager
                     }
                 }
             }
-            else if (pMapAction.ActionType == CMapAction.e_Action.waveInvoke)
+            else if (pMapAction.Type == CMapAction.e_Action.waveInvoke)
             {
                 CMapActWaveInvoke actWave = (CMapActWaveInvoke)pMapAction;
                 // Waves reached this way share lstPreMapKey with the skill scan in
                 // LoadPreSpawnMonster, so a wave is never preloaded twice across both.
-                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, actWave.WaveIndex, ref iCount);
+                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, actWave.nKey, ref iCount);
             }
         }
     }
@@ -1384,7 +1384,7 @@ public class CMapManager : CManager
         }
 
         // Conditions are evaluated only when the current state equals the next state.
-        if (CSingleton<CState>.Instance.currentState == CSingleton<CState>.Instance.nextState)
+        if (CSingleton<CState>.Instance.curState == CSingleton<CState>.Instance.changeState)
         {
             UpdateEventState();
         }
@@ -1468,7 +1468,7 @@ public class CMapManager : CManager
                     continue;
                 }
 
-                if (temp.IsComplete == false)
+                if (temp.mbIgnore == false)
                 {
                     bEvent = false;
                     break;
@@ -1499,7 +1499,7 @@ public class CMapManager : CManager
 
         foreach (CMapCondition condition in lstTmpCurrentControl)
         {
-            if (condition == null || condition.IsComplete)
+            if (condition == null || condition.mbIgnore)
             {
                 continue;
             }
@@ -1510,9 +1510,9 @@ public class CMapManager : CManager
             {
                 // The condition is marked complete before its actions run. It therefore counts as
                 // complete in the AND/OR checks of those same actions, and it never fires twice.
-                condition.IsComplete = true;
+                condition.mbIgnore = true;
 
-                foreach (int i in condition.Actions)
+                foreach (int i in condition.mlstNextScript)
                 {
                     if (m_dicActions.ContainsKey(i))
                     {
@@ -1524,22 +1524,22 @@ public class CMapManager : CManager
                             // The AND/OR check applies only to actions listing two or more
                             // conditions. With zero or one, the triggering condition alone is
                             // enough.
-                            if (1 < pMapAction.Conditions.Count)
+                            if (1 < pMapAction.Belong.Count)
                             {
                                 CMapCondition actionConditon = null;
-                                switch (pMapAction.Reverse)
+                                switch (pMapAction.AndOr)
                                 {
                                     case CMapAction.e_AndOr.and:
                                         {
-                                            for (int j = 0; j < pMapAction.Conditions.Count; ++j)
+                                            for (int j = 0; j < pMapAction.Belong.Count; ++j)
                                             {
                                                 // Listed condition indexes that were never loaded
                                                 // are skipped. Under AND they do not block; under OR
                                                 // they cannot satisfy.
-                                                if (m_dicMapCondition.ContainsKey(pMapAction.Conditions[j]))
+                                                if (m_dicMapCondition.ContainsKey(pMapAction.Belong[j]))
                                                 {
-                                                    actionConditon = m_dicMapCondition[pMapAction.Conditions[j]];
-                                                    if (actionConditon.IsComplete == false)
+                                                    actionConditon = m_dicMapCondition[pMapAction.Belong[j]];
+                                                    if (actionConditon.mbIgnore == false)
                                                     {
                                                         bEvent = false;
                                                         break;
@@ -1552,12 +1552,12 @@ public class CMapManager : CManager
                                     case CMapAction.e_AndOr.or:
                                         {
                                             bool bCount = false;
-                                            for (int j = 0; j < pMapAction.Conditions.Count; ++j)
+                                            for (int j = 0; j < pMapAction.Belong.Count; ++j)
                                             {
-                                                if (m_dicMapCondition.ContainsKey(pMapAction.Conditions[j]))
+                                                if (m_dicMapCondition.ContainsKey(pMapAction.Belong[j]))
                                                 {
-                                                    actionConditon = m_dicMapCondition[pMapAction.Conditions[j]];
-                                                    if (actionConditon.IsComplete)
+                                                    actionConditon = m_dicMapCondition[pMapAction.Belong[j]];
+                                                    if (actionConditon.mbIgnore)
                                                     {
                                                         bCount = true;
                                                         break;
@@ -1572,7 +1572,7 @@ public class CMapManager : CManager
 
                             if (bEvent)
                             {
-                                switch (pMapAction.ActionType)
+                                switch (pMapAction.Type)
                                 {
                                     // Win and lose get this extra presentation before the shared
                                     // Action call below, which still runs even when the flags skip
@@ -1581,7 +1581,7 @@ public class CMapManager : CManager
                                         if (CSingleton<CClient>.Instance.NoReal == false)
                                         {
                                             CReplayManager p = (CReplayManager)Manager(CManager.EManagerID.MI_REPLAY_MANAGER);
-                                            p.StartFinalShoot(condition.ConditionType, false);
+                                            p.StartFinalShoot(condition.mCondition, false);
                                         }
 
                                         break;
@@ -1608,7 +1608,7 @@ public class CMapManager : CManager
         foreach (int i in m_dicActions.Keys)    // 스텝 클리어에 무관하게 돌아야함.
         {
             pMapAction = m_dicActions[i];
-            if (pMapAction != null && pMapAction.IsReservedAction && pMapAction.IsReservedExcute && !pMapAction.IsComplete)
+            if (pMapAction != null && pMapAction.IsReservedAction && pMapAction.IsStart && !pMapAction.IsComplete)
             {
                 pMapAction.Action(gameMain);
             }
@@ -1617,7 +1617,7 @@ public class CMapManager : CManager
 
     void UpdateEventState()
     {
-        switch (CSingleton<CState>.Instance.currentState)
+        switch (CSingleton<CState>.Instance.curState)
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
                 break;
@@ -2023,7 +2023,7 @@ public class CMapManager : CManager
     {
         foreach (int key in m_dicActions.Keys)
         {
-            if (m_dicActions[key].ActionType != CMapAction.e_Action.waveInvoke)
+            if (m_dicActions[key].Type != CMapAction.e_Action.waveInvoke)
             {
                 continue;
             }
@@ -2033,7 +2033,7 @@ public class CMapManager : CManager
             {
                 continue;
             }
-            if (act.WaveIndex != iWave)
+            if (act.nKey != iWave)
             {
                 continue;
             }
@@ -2064,7 +2064,7 @@ public class CMapManager : CManager
 
         foreach (CMapCondition mapCondition in m_lstCurrentControl)
         {
-            if (mapCondition != null && !string.IsNullOrEmpty(mapCondition.Progress))
+            if (mapCondition != null && !string.IsNullOrEmpty(mapCondition.mstrExp))
             {
                 lstMapCondition.Add(mapCondition);
             }
@@ -2100,7 +2100,7 @@ public class CMapManager : CManager
     {
         if (!m_dicActions.ContainsKey(iIndex))
         {
-            transferCtrl.Index = iIndex;
+            transferCtrl.Cardinal = iIndex;
             m_dicActions.Add(iIndex, transferCtrl);
 
             return true;
@@ -2144,10 +2144,10 @@ public class CMapManager : CManager
 					// current game time, so it counts from when the step starts. Example: Timer 30
 					// entered at game time 95 becomes 125. Step-0 "always" conditions are not
 					// shifted.
-					if (m_dicMapCondition[key].ConditionType == CMapCondition.e_Condition.time && m_dicMapCondition[key].IsComplete == false && m_dicMapCondition[key].StepCondition == m_iStepIndex)
+					if (m_dicMapCondition[key].mCondition == CMapCondition.e_Condition.time && m_dicMapCondition[key].mbIgnore == false && m_dicMapCondition[key].StepCondition == m_iStepIndex)
 					{
 						CGameMain pMain = (CGameMain)(CManager)Manager(CManager.EManagerID.MI_GAME_MAIN);
-						((CMapConTime)m_dicMapCondition[key]).Timer += pMain.GameTime();
+						((CMapConTime)m_dicMapCondition[key]).nTime += pMain.GameTime();
 					}
                 	m_lstCurrentControl.Add(m_dicMapCondition[key]);
             	}

@@ -57,7 +57,7 @@ public class CSimulationManager : CManager
 
         // State work runs only once a requested state change has taken effect, so a pending
         // transition is never acted on twice.
-        if( CSingleton< CState >.Instance.m_eEventState == CSingleton< CState >.Instance.m_eChangeEventState )
+        if( CSingleton< CState >.Instance.curState == CSingleton< CState >.Instance.changeState )
         {
             UpdateEventState();
         }
@@ -65,7 +65,7 @@ public class CSimulationManager : CManager
 
     private void UpdateEventState()
     {
-        switch( CSingleton< CState >.Instance.m_eEventState )
+        switch( CSingleton< CState >.Instance.curState )
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
             {

@@ -13,7 +13,7 @@ public class CTriggerAddRemoveCount : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if(unit != null)
         {

@@ -29,7 +29,7 @@ public class CTriggerAddStunStar : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit != null)
         {

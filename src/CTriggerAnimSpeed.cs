@@ -23,7 +23,7 @@ public class CTriggerAnimSpeed : CTrigger
     public override void OnDestroy()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;
@@ -38,7 +38,7 @@ public class CTriggerAnimSpeed : CTrigger
     public override void FinishUpdate()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;

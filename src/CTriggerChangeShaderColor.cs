@@ -35,10 +35,10 @@ public class CTriggerChangeShaderColor : CTrigger
         {
             var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
             // The unit is not null-checked here, so in PvP the source unit must still exist.
-            var unit = unitManager.GetUnit(iSourceUnitId);
+            var unit = unitManager.GetUnit(Index);
 
             // 캐릭터고 아이템이 있으면.
-            if(unit.unitType == CUnit.e_UnitType.Character 
+            if(unit.unitType == CUnit.e_UnitType.user 
                 && unit.character != null
                 && unit.character.userData != null)
             {

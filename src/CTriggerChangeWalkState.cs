@@ -17,12 +17,12 @@ public class CTriggerChangeWalkState : CTrigger
     public override void Start()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;
 
-        if (unit.unitType == CUnit.e_UnitType.Character)
+        if (unit.unitType == CUnit.e_UnitType.user)
             return;
 
         if (unit.monster == null)

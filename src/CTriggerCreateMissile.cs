@@ -21,7 +21,7 @@ public class CTriggerCreateMissile : CTrigger
 
     // iOffsetDistance = 공격할 대상과의 몇 cm 거리인가?
     public CTriggerCreateMissile(float fTriggerTime, int iSourceUnitId, int iDefenceUnitId, Vector3 vecRelativePos, int iMissileType, int iSkillInfoIndex, string strPropertyId, int iOffsetDistance, float fSpeed, float fLifeTime
-        , float fScale = 1.0f, string strBindLocalName = "", CUnit.e_UnitType eSpawnClassType = CUnit.e_UnitType.Character, Vector3 vecRelativeScale = default(Vector3)) : base(fTriggerTime, 0.0f, iSourceUnitId)
+        , float fScale = 1.0f, string strBindLocalName = "", CUnit.e_UnitType eSpawnClassType = CUnit.e_UnitType.user, Vector3 vecRelativeScale = default(Vector3)) : base(fTriggerTime, 0.0f, iSourceUnitId)
     {
         _strPropertyId = strPropertyId;
         _strBindLocalName = strBindLocalName;
@@ -40,7 +40,7 @@ public class CTriggerCreateMissile : CTrigger
     public override void Start()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;

@@ -23,10 +23,10 @@ public class CTriggerCreateMonsterSkill : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         // Characters never get monster skills from this trigger; every other unit type does.
-        if(unit != null && unit.unitType != CUnit.e_UnitType.Character)
+        if(unit != null && unit.unitType != CUnit.e_UnitType.user)
         {
             var aiManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 

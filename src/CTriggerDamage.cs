@@ -31,7 +31,7 @@ public class CTriggerDamage : CTrigger
 
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-        CUnit unit = unitManager.GetUnit(iSourceUnitId);
+        CUnit unit = unitManager.GetUnit(Index);
         if (unit == null)
             return;
 

@@ -28,7 +28,7 @@ public class CTriggerImmediateRotation : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if(unit != null)
             unit.euler = _vecEndRotation;

@@ -62,19 +62,19 @@ public class CTriggerManager : CManager
             for( int i = 0 ; i < _trigger.Count ; )
             {
                 cTrig = _trigger[i];
-                if( cTrig.m_fNextTriggerTime < Time.time )
+                if( cTrig.StartTime < Time.time )
                 {
                     // Start runs once, on the first update after the trigger time has passed.
-                    if( cTrig.m_bInit == false )
+                    if( cTrig.IsDone == false )
                     {
                         cTrig.Start();
-                        cTrig.m_bInit = true;
+                        cTrig.IsDone = true;
                     }
 
                     cTrig.Update();
 
                     //Destroy trigger
-                    if( cTrig.m_fAutoDestoryTime < Time.time )
+                    if( cTrig.FinishTime < Time.time )
                     {
                         _trigger.Remove( cTrig );
                         cTrig.OnDestroy();
@@ -97,8 +97,8 @@ public class CTriggerManager : CManager
             // paused time does not count toward firing or expiry.
             foreach( CTrigger cTrigger in _trigger )
             {
-                cTrigger.m_fNextTriggerTime += Time.deltaTime;
-                cTrigger.m_fAutoDestoryTime += Time.deltaTime;
+                cTrigger.StartTime += Time.deltaTime;
+                cTrigger.FinishTime += Time.deltaTime;
             }
         }
     }
@@ -114,7 +114,7 @@ public class CTriggerManager : CManager
                 return;
         }
 
-        _trigger.m_nOwner = OwnerUID;
+        _trigger.ManagerList = ManagerList;
         this._trigger.Add( _trigger );
     }
 
@@ -130,9 +130,9 @@ public class CTriggerManager : CManager
             cTrig = _trigger[i];
             if( cTrig.GetType() == typeof( CTriggerImmediateRotation ) )
             {
-                if( ( ( CTriggerImmediateRotation )( cTrig ) ).m_nIndex == _nIndex )
+                if( ( ( CTriggerImmediateRotation )( cTrig ) ).Index == _nIndex )
                 {
-                    CDefine.g_strDir = ( ( CTriggerImmediateRotation )( cTrig ) ).m_strDir;
+                    CDefine.g_strDir = ( ( CTriggerImmediateRotation )( cTrig ) ).meshLocalName;
 
                     if( CDefine.g_strDir == _strDir )
                     {
@@ -156,7 +156,7 @@ public class CTriggerManager : CManager
     {
         for( int i = 0 ; i < _trigger.Count ; )
         {
-            if( _trigger[i].m_nIndex == _nIndex )
+            if( _trigger[i].Index == _nIndex )
             {
                 _trigger[i].OnDestroy();
                 _trigger.RemoveAt( i );
@@ -184,7 +184,7 @@ public class CTriggerManager : CManager
     {
         for( int i = 0 ; i < _trigger.Count ; )
         {
-            if( _trigger[i].GetType() == type && _trigger[i].m_nIndex == _nIndex )
+            if( _trigger[i].GetType() == type && _trigger[i].Index == _nIndex )
             {
                 _trigger[i].OnDestroy();
                 _trigger.RemoveAt( i );

@@ -11,7 +11,7 @@ public class CTriggerMotionStop : CTrigger
     public override void Start()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit unit = unitManager.GetUnit(iSourceUnitId);
+        CUnit unit = unitManager.GetUnit(Index);
         if (unit == null)
             return;
 
@@ -20,7 +20,7 @@ public class CTriggerMotionStop : CTrigger
 
         unit.visual.isMotionStop = true;
 
-        if(unit.unitType != CUnit.e_UnitType.Character)
+        if(unit.unitType != CUnit.e_UnitType.user)
         {
             // Clears the monster's do-not-move skill when its motion is stopped.
             unit.monster.ClearDontMoveSkill();
@@ -30,7 +30,7 @@ public class CTriggerMotionStop : CTrigger
     public override void OnDestroy()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit unit = unitManager.GetUnit(iSourceUnitId);
+        CUnit unit = unitManager.GetUnit(Index);
         if (unit == null)
             return;
 
@@ -40,7 +40,7 @@ public class CTriggerMotionStop : CTrigger
         unit.visual.isMotionStop = false;
 
         // 몬스터일 경우 제어 스킬 사용.
-        if (unit.unitType != CUnit.e_UnitType.Character)
+        if (unit.unitType != CUnit.e_UnitType.user)
         {
             var aiManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 

@@ -42,7 +42,7 @@ public class CTriggerMove : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit != null)
         {
@@ -76,7 +76,7 @@ public class CTriggerMove : CTrigger
                         else
                         {
                             // Otherwise the path is blocked, so the trigger ends at once.
-                            endTime = Time.time;
+                            FinishTime = Time.time;
                         }
                     }
                 }
@@ -92,7 +92,7 @@ public class CTriggerMove : CTrigger
 
                 // The fraction of the lifetime elapsed since triggerTime; halfway through, the
                 // unit lies midway between the start and target points.
-                CDefine.s_fPercent = CDefine.CalPercent(endTime - triggerTime, Time.time - triggerTime);
+                CDefine.s_fPercent = CDefine.CalPercent(FinishTime - StartTime, Time.time - StartTime);
                 CDefine.s_vecShared = _vecStartPos + ((_vecTargetPos - _vecStartPos) * CDefine.s_fPercent);
 
 
@@ -112,7 +112,7 @@ public class CTriggerMove : CTrigger
                         }
                         else
                         {
-                            endTime = Time.time;
+                            FinishTime = Time.time;
                         }
                     }
                 }

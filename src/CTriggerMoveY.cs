@@ -21,7 +21,7 @@ public class CTriggerMoveY : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit != null)
         {
@@ -32,7 +32,7 @@ public class CTriggerMoveY : CTrigger
                 _vecStartPos = unit.position;
             }
 
-            CDefine.s_fPercent = CDefine.CalPercent(endTime - triggerTime, Time.time - triggerTime);
+            CDefine.s_fPercent = CDefine.CalPercent(FinishTime - StartTime, Time.time - StartTime);
             CDefine.s_vecShared = _vecStartPos + ((_vecTargetPos - _vecStartPos) * CDefine.s_fPercent);
 
             // Only the visual transform moves and unit.position is left as it was; units that are

@@ -16,7 +16,7 @@ public class CTriggerNavMeshAgentEnable : CTrigger
     public override void Start()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
         if (unit == null)
             return;
 

@@ -13,6 +13,6 @@ public class CTriggerRemoveUnit : CTrigger
     public override void Start()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        unitManager.RemoveUnit(iSourceUnitId);
+        unitManager.RemoveUnit(Index);
     }
 }

@@ -15,7 +15,7 @@ public class CTriggerRemoveUnitAddRemoveCount : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;
@@ -28,6 +28,6 @@ public class CTriggerRemoveUnitAddRemoveCount : CTrigger
             mapManager.AddRemoveCount(unit.monster.iMonsterID, 1);
         }
 
-        unitManager.RemoveUnit(iSourceUnitId);
+        unitManager.RemoveUnit(Index);
     }
 }

@@ -23,10 +23,10 @@ public class CTriggerRestoreShader : CTrigger
             var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
             // On PvP maps the unit is used without a null check, so the source unit must still
             // exist.
-            var unit = unitManager.GetUnit(iSourceUnitId);
+            var unit = unitManager.GetUnit(Index);
 
             // 캐릭터고 아이템이 있으면.
-            if (unit.unitType == CUnit.e_UnitType.Character
+            if (unit.unitType == CUnit.e_UnitType.user
                 && unit.character != null
                 && unit.character.userData != null)
             {

@@ -18,8 +18,8 @@ public class CTriggerSetSkinnedMeshTextureAlphaFadeIn : CTrigger
     public override void OnDestroy() { }
     public override void Update()
     {
-        float fDuration     = endTime - triggerTime;
-        float fTriggerTime  = Time.time - triggerTime;
+        float fDuration     = FinishTime - StartTime;
+        float fTriggerTime  = Time.time - StartTime;
 
         // Example: with a 2 second lifetime and 0.5 seconds elapsed, the value passed on is
         // CalPercent(2, 0.5).

@@ -19,8 +19,8 @@ public class CTriggerSetSkinnedMeshTextureAlphaFadeOut : CTrigger
     public override void OnDestroy() { }
     public override void Update()
     {
-        float fDuration     = endTime - triggerTime;
-        float fTriggerTime  = Time.time - triggerTime;
+        float fDuration     = FinishTime - StartTime;
+        float fTriggerTime  = Time.time - StartTime;
 
         // Example: with a 2 second lifetime and 0.5 seconds elapsed, the value passed on is
         // CalPercent(2, 1.5).

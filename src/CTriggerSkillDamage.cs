@@ -40,7 +40,7 @@ public class CTriggerSkillDamage : CTrigger
 
         CUnitManager unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-        CUnit unit = unitManager.GetUnit(iSourceUnitId);
+        CUnit unit = unitManager.GetUnit(Index);
         // Either unit missing skips this tick only; the trigger keeps running until it expires.
         if (unit == null)
             return;
