@@ -155,7 +155,7 @@ public class CGameMain : CManager
     /// </summary>
     private void StopTime()
     {
-        if (!CSingleton<CClient>.Instance.m_CType.NeedPVPNetWork() && (CSingleton<CClient>.Instance.m_CNetWork.PAKER.GetMainPlayer().IsManualPause || this.isPaused))
+        if (!CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() && (CSingleton<CClient>.Instance.m_CNetWork.PAKER.GetMainPlayer().IsManualPause || this.isPaused))
         {
             if (this.time == 0f)
             {

@@ -76,6 +76,9 @@ public class CGameMode
 		m_bIsResultSent = false;
 		m_bIsGameOver = false;
 		m_bIsRetry = false;
+		m_bWin = false;
+		m_bLose = false;
+		m_bTimeClear = false;
 
 		m_byDifficulty = 1;
 	}
@@ -170,4 +173,14 @@ public class CGameMode
 	{
 		return m_IsNetworkMode;
 	}
+
+	// Win and loss flags: the first outcome set by the map script or the final shot sticks.
+	public bool m_bWin;
+	public bool m_bLose;
+
+	// A time condition of the map script has run out.
+	public bool m_bTimeClear;
+
+	// Watching another user's match; the replay camera then follows the other user's unit.
+	public bool IsObserver;
 }

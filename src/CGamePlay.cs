@@ -149,7 +149,7 @@ public class CGamePlay : MonoBehaviour
                             if (!this.isPlayUISet)
                             {
                                 CMapControl control = (CMapControl) CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-                                stMapInfo mapInfo = control.GetMapInfo(CSingleton<CClient>.Instance.m_CType.MapIDX);
+                                stMapInfo mapInfo = control.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
                                 manager.m_UI.RemoveDynamicUI("Loading_Panel(Clone)");
                                 manager.m_UI.ActiveUI("play_base_set(Clone)", true, false);
                                 if (mapInfo.bStickMove)

@@ -160,7 +160,7 @@ public class CInputManager : CManager
 
                     // The unit's header is written only once the PVP session is set up, or when
                     // this net state needs no PVP network.
-                    if (PVPServer.CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.curNetStateMachine.NeedPVPNetWork())
+                    if (PVPServer.CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
                     {
                         AutoUnit.m_Header.dJoyAngle = CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.Vector2();
                         AutoUnit.m_Header.pow = CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce;

@@ -21,7 +21,7 @@ public class CMapActPVPResult : CMapAction
 			WTime = gameMain.GameTime();
 		}
 
-		CSingleton<CClient>.Instance.mState.mResultData.mbEnd = true;
+		CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
 
 		CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 		CUnit unit = unitManager.GetUserUnit();
@@ -30,7 +30,7 @@ public class CMapActPVPResult : CMapAction
 		// If no other player unit is found, the local player wins.
 		if(otherUnit == null)
 		{
-			CSingleton<CClient>.Instance.mState.mResultData.mbVictory = true;
+			CSingleton<CClient>.Instance.GameMode.m_bWin = true;
 		}
 		else
 		{
@@ -39,11 +39,11 @@ public class CMapActPVPResult : CMapAction
 			
 			if(nPercent > nOtherPercent)
 			{
-				CSingleton<CClient>.Instance.mState.mResultData.mbVictory = true;
+				CSingleton<CClient>.Instance.GameMode.m_bWin = true;
 			}
 			else if(nPercent < nOtherPercent)
 			{
-				CSingleton<CClient>.Instance.mState.mResultData.mbLoser = true;
+				CSingleton<CClient>.Instance.GameMode.m_bLose = true;
 			}
 		}
 

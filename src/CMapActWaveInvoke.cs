@@ -60,17 +60,17 @@ public class CMapActWaveInvoke : CMapAction
 				mbInvoking = true;
 
 				// Sized by summon count, so SetSaveUnit ignores any index at or past mnSummonNum.
-				marrSaveUnit = new int[waveInfo.mnSummonNum];
-				marrMonsterUsing = new bool[waveInfo.mlstRegen.Count];
+				marrSaveUnit = new int[waveInfo.byCount];
+				marrMonsterUsing = new bool[waveInfo.lstRegenKeys.Count];
 				mnChkTime = gameMain.GameTime();
 			}
-			else if(waveInfo.mnRemove == stWaveInfo.e_RemoveMonster.dieAll)
+			else if(waveInfo.eRemoveMonster == stWaveInfo.e_RemoveMonster.dieAll)
 			{
 				mbInvoking = true;
 
 				// 모든 몬스터가 죽었는지 체크
 				CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-				for(int i = 0; i < waveInfo.mnSummonNum; ++i)
+				for(int i = 0; i < waveInfo.byCount; ++i)
 				{
 					// A saved key of zero or a unit already gone counts as dead; any living unit
 					// delays the next wave.
@@ -85,11 +85,11 @@ public class CMapActWaveInvoke : CMapAction
 				{
 					// The next wave waits a full phase time after the last kill rather than
 					// spawning at once.
-					mnChkTime = gameMain.GameTime() + waveInfo.mnPhaseTime;
+					mnChkTime = gameMain.GameTime() + waveInfo.fRegenDelay;
 
 				}
 			}
-			else if(mnChkTime + waveInfo.mnPhaseTime < gameMain.GameTime())
+			else if(mnChkTime + waveInfo.fRegenDelay < gameMain.GameTime())
 			{
 				mnChkTime = gameMain.GameTime();
 				mbInvoking = true;
@@ -97,7 +97,7 @@ public class CMapActWaveInvoke : CMapAction
 				//웨이브 체크타임 리무브 타입이 remove일 경우
 				CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-				if (waveInfo.mnRemove == stWaveInfo.e_RemoveMonster.@remove) // waveInfo.mnRemove 은 리무브 타입
+				if (waveInfo.eRemoveMonster == stWaveInfo.e_RemoveMonster.@remove) // waveInfo.mnRemove 은 리무브 타입
 				{
 					CUnit unit;
 					for(int i = 0; i < marrSaveUnit.Length; ++i)
@@ -135,15 +135,15 @@ public class CMapActWaveInvoke : CMapAction
 			&& mnChkTime <= gameMain.GameTime())
 		{
 			mbInvoking = false;
-			for(int i = 0; i < waveInfo.mlstRegen.Count; ++i)
+			for(int i = 0; i < waveInfo.lstRegenKeys.Count; ++i)
 			{
 				// Every regen point becomes free again at the start of each wave.
 				marrMonsterUsing[i] = false;
 			}
 
 			// 모든 몬스터를 소환했는지 체크
-			if(mnWaveCount < waveInfo.mnMaxSummonCount
-				|| waveInfo.mnMaxSummonCount == 0)
+			if(mnWaveCount < waveInfo.wWaveCount
+				|| waveInfo.wWaveCount == 0)
 			{
 				mnWaveCount++;
 				cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
@@ -151,40 +151,40 @@ public class CMapActWaveInvoke : CMapAction
 			
 				int nCardKey = 0;
 				int nRegenKey = 0;
-				for(byte i = 0; i < waveInfo.mnSummonNum; ++i)
+				for(byte i = 0; i < waveInfo.byCount; ++i)
 				{
-					if(waveInfo.mRandomPlace == stWaveInfo.e_RandomPlace.locked)
+					if(waveInfo.eRandomPlace == stWaveInfo.e_RandomPlace.locked)
 					{
-						if(waveInfo.mlstSummonKey.Count <= i)
+						if(waveInfo.lstMID.Count <= i)
 						{
 							// With fewer card keys than summons, the extra summons reuse the first
 							// key.
-							nCardKey = waveInfo.mlstSummonKey[0];
+							nCardKey = waveInfo.lstMID[0];
 						}
 						else
 						{
-							nCardKey = waveInfo.mlstSummonKey[i];
+							nCardKey = waveInfo.lstMID[i];
 						}
 						nRegenKey = 0;
 					}
-					else if(waveInfo.mRandomPlace == stWaveInfo.e_RandomPlace.random)
+					else if(waveInfo.eRandomPlace == stWaveInfo.e_RandomPlace.random)
 					{
-						nCardKey = waveInfo.mlstSummonKey[CDefine.dsr.Next(0, waveInfo.mlstSummonKey.Count)];
+						nCardKey = waveInfo.lstMID[CDefine.dsr.Next(0, waveInfo.lstMID.Count)];
 						// The range shrinks by i because each earlier summon in this wave has
 						// already used one regen point.
-						nRegenKey = CDefine.dsr.Next(0, waveInfo.mlstRegen.Count - i);
+						nRegenKey = CDefine.dsr.Next(0, waveInfo.lstRegenKeys.Count - i);
 					}
-					else if(waveInfo.mRandomPlace == stWaveInfo.e_RandomPlace.random_place)
+					else if(waveInfo.eRandomPlace == stWaveInfo.e_RandomPlace.random_place)
 					{
-						if(waveInfo.mlstSummonKey.Count <= i)
+						if(waveInfo.lstMID.Count <= i)
 						{
-							nCardKey = waveInfo.mlstSummonKey[0];
+							nCardKey = waveInfo.lstMID[0];
 						}
 						else
 						{
-							nCardKey = waveInfo.mlstSummonKey[i];
+							nCardKey = waveInfo.lstMID[i];
 						}
-						nRegenKey = CDefine.dsr.Next(0, waveInfo.mlstRegen.Count - i);
+						nRegenKey = CDefine.dsr.Next(0, waveInfo.lstRegenKeys.Count - i);
 					}
 
 					stCardInfo sCardInfo = cardControl.GetCardInfo(nCardKey);
@@ -198,7 +198,7 @@ public class CMapActWaveInvoke : CMapAction
 					int	nIndex = 0;
 
 					// 사용하지 않은 몬스터 중 카운트
-					for(int j = 0; j < waveInfo.mlstRegen.Count; ++j)
+					for(int j = 0; j < waveInfo.lstRegenKeys.Count; ++j)
 					{
 						if(marrMonsterUsing[j] == false)
 						{
@@ -207,7 +207,7 @@ public class CMapActWaveInvoke : CMapAction
 						if(nRegenKey == nIndex - 1)
 						{
 							marrMonsterUsing[j] = true;
-							lstMapRegen = mapManager.GetlstMapRegen(waveInfo.mlstRegen[j]);
+							lstMapRegen = mapManager.GetlstMapRegen(waveInfo.lstRegenKeys[j]);
 							break;
 						}
 					}
@@ -215,12 +215,12 @@ public class CMapActWaveInvoke : CMapAction
 					// 모든 몬스터를 사용했을 경우
 					if(nIndex == 0)
 					{
-						for(int j = 0; j < waveInfo.mlstRegen.Count; ++j)
+						for(int j = 0; j < waveInfo.lstRegenKeys.Count; ++j)
 						{
 							marrMonsterUsing[j] = false;
 						}
 
-						for(int j = 0; j < waveInfo.mlstRegen.Count; ++j)
+						for(int j = 0; j < waveInfo.lstRegenKeys.Count; ++j)
 						{
 							if(marrMonsterUsing[j] == false)
 							{
@@ -229,7 +229,7 @@ public class CMapActWaveInvoke : CMapAction
 							if(nRegenKey == nIndex - 1)
 							{
 								marrMonsterUsing[j] = true;
-								lstMapRegen = mapManager.GetlstMapRegen(waveInfo.mlstRegen[j]);
+								lstMapRegen = mapManager.GetlstMapRegen(waveInfo.lstRegenKeys[j]);
 								break;
 							}
 						}
@@ -244,11 +244,11 @@ public class CMapActWaveInvoke : CMapAction
 					CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 					// The slot index i is passed so the created unit can be stored back through
 					// SetSaveUnit.
-					unitManager.ReserveCreateMonster(Cardinal, i, sCardInfo.mnKey, lstMapRegen[0].mstrPos, false);
+					unitManager.ReserveCreateMonster(Cardinal, i, sCardInfo.mnKey, lstMapRegen[0].iIndex, false);
 				}
 			}
 			// WaveInfo 소환 제한 카운트 초과
-			else if(0 < waveInfo.mnMaxSummonCount)
+			else if(0 < waveInfo.wWaveCount)
 			{
 				// Stops this action once the wave limit is reached.
 				bRestart = true;

@@ -140,7 +140,7 @@ public class CMapActWin : CMapAction
 	{
 		// A win is ignored once the loss flag is set, and a loss once the win flag is set, so only
 		// the first outcome sticks.
-		if ((CSingleton<CClient>.Instance.eti.ࡊ))
+		if ((CSingleton<CClient>.Instance.GameMode.m_bLose))
 			return;
 
 		// Start time is recorded only on the first call; later calls set the flags again.
@@ -151,8 +151,8 @@ public class CMapActWin : CMapAction
 			bStart = true;
 		}
 
-		CSingleton<CClient>.Instance.eti.ࣅ = true;
-		CSingleton<CClient>.Instance.eti.dui = true;
+		CSingleton<CClient>.Instance.GameMode.m_bWin = true;
+		CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
 	}
 }
 
@@ -166,7 +166,7 @@ public class CMapActLose : CMapAction
 
 	public override void Action(CGameMain gameMain)
 	{
-		if ((CSingleton<CClient>.Instance.eti.ࣅ))
+		if ((CSingleton<CClient>.Instance.GameMode.m_bWin))
 			return;
 
 		CMissileManager mm = (CMissileManager)gameMain.Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
@@ -189,8 +189,8 @@ public class CMapActLose : CMapAction
 		
 		mm.ClearMissile();
 
-		CSingleton<CClient>.Instance.eti.ࡊ = true;
-		CSingleton<CClient>.Instance.eti.dui = true;
+		CSingleton<CClient>.Instance.GameMode.m_bLose = true;
+		CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
 		CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
 		CSingleton<CState>.Instance.AddEventStateChangeTime(0f, true);
 	}
@@ -312,7 +312,7 @@ public class CMapActCreateMonster : CMapAction
 
 			// Only the first regen entry for the chosen key gives the spawn place.
 			um.ReserveCreateMonster( Cardinal, 0, 
-									c.bjy, lRegen[0].ࣂ, false);
+									c.bjy, lRegen[0].iIndex, false);
 
 			if (regenType == stMapRegen.e_RegenType.once)
 				bFinish = false;

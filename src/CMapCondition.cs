@@ -214,7 +214,7 @@ public class CMapConTime : CMapCondition
 		}
 
 		// Also writes the result flag, so each check overwrites the time clear state.
-		CSingleton<CClient>.Instance.mState.mResultData.mbTimeClear
+		CSingleton<CClient>.Instance.GameMode.m_bTimeClear
 			= mnTime < gameMain.GameTime();
 		return mnTime < gameMain.GameTime();
 	}
@@ -298,7 +298,7 @@ public class CMapConPlace : CMapCondition
 		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
 		stMapRegen mapRegen = mapManager.GetMapRegen(mstrKey);
 		// Position strings mark a regen as valid; the check itself uses mvecPos.
-		if(mapRegen.mstrPos == null || mapRegen.mstrPos == string.Empty)
+		if(mapRegen.iIndex == null || mapRegen.iIndex == string.Empty)
 		{
 			return false;
 		}
@@ -314,18 +314,18 @@ public class CMapConPlace : CMapCondition
 
 			if(mbArea == true)
 			{
-				if(unit.miSetTransform.position.x >= mapRegen.mvecPos.x - unit.GetStoppingDistance()
-					&& unit.miSetTransform.position.x <= mapRegen.mvecPos.x + unit.GetStoppingDistance()
-					&& unit.miSetTransform.position.z >= mapRegen.mvecPos.z - unit.GetStoppingDistance()
-					&& unit.miSetTransform.position.z <= mapRegen.mvecPos.z + unit.GetStoppingDistance())
+				if(unit.miSetTransform.position.x >= mapRegen.vecPosition.x - unit.GetStoppingDistance()
+					&& unit.miSetTransform.position.x <= mapRegen.vecPosition.x + unit.GetStoppingDistance()
+					&& unit.miSetTransform.position.z >= mapRegen.vecPosition.z - unit.GetStoppingDistance()
+					&& unit.miSetTransform.position.z <= mapRegen.vecPosition.z + unit.GetStoppingDistance())
 				{
 					return true;
 				}
 			}
-			else if(unit.miSetTransform.position.x >= mapRegen.mvecPos.x - (unit.GetStoppingDistance() + 5.0f)
-				&& unit.miSetTransform.position.x <= mapRegen.mvecPos.x + unit.GetStoppingDistance() + 5.0f
-				&& unit.miSetTransform.position.z >= mapRegen.mvecPos.z - (unit.GetStoppingDistance() + 5.0f)
-				&& unit.miSetTransform.position.z <= mapRegen.mvecPos.z + unit.GetStoppingDistance() + 5.0f)
+			else if(unit.miSetTransform.position.x >= mapRegen.vecPosition.x - (unit.GetStoppingDistance() + 5.0f)
+				&& unit.miSetTransform.position.x <= mapRegen.vecPosition.x + unit.GetStoppingDistance() + 5.0f
+				&& unit.miSetTransform.position.z >= mapRegen.vecPosition.z - (unit.GetStoppingDistance() + 5.0f)
+				&& unit.miSetTransform.position.z <= mapRegen.vecPosition.z + unit.GetStoppingDistance() + 5.0f)
 			{
 				bInOut = true;
 			}

@@ -69,18 +69,18 @@ public class CMapControl : CControl
         // With no resolver set, the loader does not fetch external DTDs or entities while parsing
         // the table.
         loadPackData.XmlResolver = null;
-        string filePath = ResourceSwitcher.XmlDir + stage_table;
+        string filePath = ResourceSwitcher.StreamingAssetFilePath + stage_table;
         // Test data is read as a plain file from streaming assets; any other mode reads the
         // updated copy, whose file name comes from the update info and which is decrypted before
         // parsing.
-        if (ResourceSwitcher.ResourceMode == ResourceSwitcher.EResourceMode.TestData)
+        if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
 		{
 			Stream stream = CDefine.LoadStreamingAsset(filePath);
 			loadPackData.Load(stream);
 		}
 		else
 		{
-			filePath = ResourceSwitcher.XmlUpdatedDir + ResourceSwitcher.GetXmlUpdateInfo(stage_table).FileName;
+			filePath = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(stage_table).completeName;
 			// The decryption key is the fixed prefix joined with the bare table file name, so
 			// renaming the table changes the key.
 			Stream stream = new MemoryStream(CEncryptor.DecryptToByte(filePath, "KEY_PREFIX_PLACEHOLDER" + Path.GetFileName(stage_table)));

@@ -199,30 +199,30 @@ public class CMapManager : CManager
         CControl pMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         CMapControl oMapControl = (CMapControl)pMapControl;
 
-        m_MapInfo = oMapControl.GetMapInfo(CSingleton<CClient>.Instance.MapType);
+        m_MapInfo = oMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
         // An unknown map type is only logged. Loading continues with the default map info and its
         // file name.
         if (m_MapInfo.index == 0)
         {
-            CDefine.DebugLog("Error iSelectMap: " + CSingleton<CClient>.Instance.MapType);
+            CDefine.DebugLog("Error iSelectMap: " + CSingleton<CClient>.Instance.GameMode.m_nStageID);
         }
 
         {
             // 맵 데이터
             string filename = m_MapInfo.sFile + ".xml";
             XmlDocument doc = new XmlDocument();
-            var path = ResourceSwitcher.enableBundlePath + filename;
+            var path = ResourceSwitcher.StreamingAssetFilePath + filename;
             // In Asset mode the XML is read from streaming assets. Otherwise the file is read from
             // the update path under its bundle name and decrypted with a key built from the prefix
             // and file name.
-            if (ResourceSwitcher.enableType == ResourceSwitcher.EnableType.Asset)
+            if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
             {
                 Stream stream = CDefine.LoadStreamingAsset(path);
                 doc.Load(stream);
             }
             else
             {
-                path = ResourceSwitcher.enableUpdatePath + ResourceSwitcher.GetXmlUpdateInfo(filename).sAssetBundleName;
+                path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(filename).completeName;
                 Stream reader = new MemoryStream(CEncryptor.DecryptToByte(path, ASSET_KEY_PREFIX + Path.GetFileName(filename)));
                 doc.Load(reader);
             }
@@ -233,15 +233,15 @@ public class CMapManager : CManager
             // 웨이브 데이터
             string filename = "Map/wave_table.xml";
             XmlDocument doc = new XmlDocument();
-            var path = ResourceSwitcher.enableBundlePath + filename;
-            if (ResourceSwitcher.enableType == ResourceSwitcher.EnableType.Asset)
+            var path = ResourceSwitcher.StreamingAssetFilePath + filename;
+            if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
             {
                 Stream stream = CDefine.LoadStreamingAsset(path);
                 doc.Load(stream);
             }
             else
             {
-                path = ResourceSwitcher.enableUpdatePath + ResourceSwitcher.GetXmlUpdateInfo(filename).sAssetBundleName;
+                path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(filename).completeName;
                 Stream reader = new MemoryStream(CEncryptor.DecryptToByte(path, ASSET_KEY_PREFIX + Path.GetFileName(filename)));
                 doc.Load(reader);
             }
@@ -1343,7 +1343,7 @@ public class CMapManager : CManager
     /// </summary>
     public override void Update()
     {
-        if (CSingleton<CClient>.Instance.MapType == stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             CGameMain pGMain = (CGameMain)(CManager)Manager(CManager.EManagerID.MI_GAME_MAIN);
 

@@ -87,10 +87,10 @@ public class CReplayManager : CManager
                     CSingleton<CState>.Instance.AddEventStateChangeTime(0.0f, true);
 
                     // Outside PVP maps, dui and ࣅ are also set.
-                    if (CSingleton<CClient>.Instance.eti.GetMapType() != stMapInfo.e_Type.pvp)
+                    if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                     {
-                        CSingleton<CClient>.Instance.eti.dui = true;
-                        CSingleton<CClient>.Instance.eti.ࣅ = true;
+                        CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
+                        CSingleton<CClient>.Instance.GameMode.m_bWin = true;
                     }
 
                     konState = E_REPLAY_STATES.REPLAY_NONE;

@@ -49,7 +49,7 @@ public class CSimulationManager : CManager
     {
         // In pvp, positions are updated every frame whatever the event state; other modes update
         // them only while playing or continuing.
-        if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.pvp )
+        if( CSingleton< CClient >.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
         {
             CUnitManager cunitManager = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
             cunitManager.UpdatePosition();
@@ -85,7 +85,7 @@ public class CSimulationManager : CManager
                     CUIManager cUIManager = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
                     // The loading-complete message goes to the pvp server only once; m_bAddProc
                     // guards against re-sending on every update while waiting.
-                    if( true == CSingleton< CClient >.Instance.m_cGameInfo.NeedPVPNetWork()
+                    if( true == CSingleton< CClient >.Instance.GameMode.NeedPVPNetWork()
                             && cUIManager.m_cEvent.m_bAddProc == false )
                     {
                         cUIManager.m_cEvent.m_bAddProc = true;
@@ -98,7 +98,7 @@ public class CSimulationManager : CManager
                         break;
 
                     //Intro Boss
-                    if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.pvp )
+                    if( CSingleton< CClient >.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
                     {
                         CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_PVP_INTRODUCE );
                         CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
@@ -124,8 +124,8 @@ public class CSimulationManager : CManager
 
                 // The motion-sound index is the user's slot number plus one, so slot 0 plays the
                 // sounds for index 1.
-                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() != stMapInfo.e_Type.pvp )
-                    csoundManager.PlayMotionSound( CSingleton< CClient >.Instance.m_cUser.m_cPlayerInfo.m_iSlotNumber + 1, "시작대사" );
+                if( CSingleton< CClient >.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp )
+                    csoundManager.PlayMotionSound( CSingleton< CClient >.Instance.GameUser.m_cPlayerInfo.m_iSlotNumber + 1, "시작대사" );
 
                 CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_PLAYING );
                 CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
@@ -137,7 +137,7 @@ public class CSimulationManager : CManager
             break;
             case CState.E_EVENT_STATES.ESTATE_PLAYING:
             {
-                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() != stMapInfo.e_Type.pvp )
+                if( CSingleton< CClient >.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp )
                 {
                     CUnitManager cunitManager
                         = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
@@ -149,7 +149,7 @@ public class CSimulationManager : CManager
             case CState.E_EVENT_STATES.ESTATE_RESULT:
             {
                 // Missiles are cleared only when the match does not need the pvp network.
-                if( false == CSingleton< CClient >.Instance.m_cGameInfo.NeedPVPNetWork() )
+                if( false == CSingleton< CClient >.Instance.GameMode.NeedPVPNetWork() )
                 {
                     //Remove all missile
                     CMissileManager cmissileManager
@@ -174,7 +174,7 @@ public class CSimulationManager : CManager
 
                 cunitManager.AllMonsterMotionStop();
 
-                if( true == CSingleton< CClient >.Instance.m_cGameInfo.m_bWin )
+                if( true == CSingleton< CClient >.Instance.GameMode.m_bWin )
                 {
                     // A locked motion is not overridden by the win or lose animation.
                     if( false == NpcUnit.m_cMotionState.m_bMotionLock )
@@ -184,11 +184,11 @@ public class CSimulationManager : CManager
                 }
                 else
                 {
-                    if( true == CSingleton< CClient >.Instance.m_cGameInfo.m_bLose )
+                    if( true == CSingleton< CClient >.Instance.GameMode.m_bLose )
                     {
                         // In survival mode a loss still plays the success sound and the UI
                         // animation, and the motion lock is ignored.
-                        if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.survival )
+                        if( CSingleton< CClient >.Instance.GameMode.GetMapType() == stMapInfo.e_Type.survival )
                         {
                             cunitManager.GetUserUnit().SetAnimState( CAnimatorController.e_State.UI, false, false );
                             csoundControl.Play( "fx_ui_success" );
@@ -208,7 +208,7 @@ public class CSimulationManager : CManager
                     }
                 }
 
-                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.pvp )
+                if( CSingleton< CClient >.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
                 {
                     //Result보여주기
                     CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_END_GAME );
@@ -248,7 +248,7 @@ public class CSimulationManager : CManager
             case CState.E_EVENT_STATES.ESTATE_CONTINUE:
             {
                 //Work state
-                if( CSingleton< CClient >.Instance.m_cGameInfo.IsMultiRaidGame() )
+                if( CSingleton< CClient >.Instance.GameMode.IsMultiRaidGame() )
                 {
                     CUnitManager cunitManager
                         = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
@@ -278,7 +278,7 @@ public class CSimulationManager : CManager
             = ( CMapControl )CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
 
         //Retrieve map info
-        stMapInfo stM_Info = cmapControl.GetMapInfo( CSingleton< CClient >.Instance.m_cGameInfo.m_nForceStageID );
+        stMapInfo stM_Info = cmapControl.GetMapInfo( CSingleton< CClient >.Instance.GameMode.m_nStageID );
 
         //Initialize UI
         CUIManager cuiManager
@@ -365,9 +365,9 @@ public class CSimulationManager : CManager
             }
 
             //UI Event
-            if( cUser.m_uidMember != CSingleton< CClient >.Instance.m_cUser.m_uidMember )
+            if( cUser.m_uidMember != CSingleton< CClient >.Instance.GameUser.m_uidMember )
             {
-                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() != stMapInfo.e_Type.pvp )
+                if( CSingleton< CClient >.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp )
                 {
                     cuiManager.m_cEvent.ActiveUI( "team_hp_bar", true, true );
                     cuiManager.m_cEvent.EditUILabelText( "team_name", cUser.m_cPlayerInfo.m_strUserID, null );
@@ -391,7 +391,7 @@ public class CSimulationManager : CManager
         cCameraManager.m_cIso.Start();
 
         //Clear Mode
-        CSingleton< CClient >.Instance.m_cGameInfo.ClearMode();
+        CSingleton< CClient >.Instance.GameMode.ClearMode();
 
         //Clear sound
         CSoundControl cSoundControl = ( CSoundControl )CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );

@@ -174,7 +174,7 @@ public class CSoldierCamera
 		get
 		{
 			float result = 60f;
-			if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+			if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 			{
 				result = 90f;
 			}
@@ -187,7 +187,7 @@ public class CSoldierCamera
 		get
 		{
 			float result = -60f;
-			if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+			if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 			{
 				result = -90f;
 			}
@@ -200,7 +200,7 @@ public class CSoldierCamera
 		get
 		{
 			float result = 35f;
-			if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+			if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 			{
 				result = 30f;
 			}
@@ -216,7 +216,7 @@ public class CSoldierCamera
 		get
 		{
 			float result = 2.7f;
-			if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+			if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 			{
 				result = 7.5f;
 			}
@@ -277,7 +277,7 @@ public class CSoldierCamera
 
 	public void StartReplay()
 	{
-		if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+		if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 		{
 			StartReplayPvP();
 		}
@@ -289,7 +289,7 @@ public class CSoldierCamera
 
 	public void Replay()
 	{
-		if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+		if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 		{
 			ReplayPvP();
 		}
@@ -357,7 +357,7 @@ public class CSoldierCamera
 		CUnitManager cUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 		CUnit unit = cUnitManager.GetUserUnit();
 		// Observers replay toward the other user's unit and take 1.4 s; players take 0.8 s.
-		if (CSingleton<CClient>.Instance.MapInfo.IsObserver)
+		if (CSingleton<CClient>.Instance.GameMode.IsObserver)
 		{
 			unit = cUnitManager.GetOtherUserUnit(unit.UnitIndex);
 			_fReplayReverseTime = 1.4f;
@@ -443,7 +443,7 @@ public class CSoldierCamera
 		}
 		// The unit fades to 0.8 alpha as the view mode blend reaches 1.
 		cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.SkinnedMesh, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
-		if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+		if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 		{
 			cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.Equipment.Visual.SkinnedMesh, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
 		}

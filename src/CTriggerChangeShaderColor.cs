@@ -31,7 +31,7 @@ public class CTriggerChangeShaderColor : CTrigger
         var visualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
 
         // Only PvP maps also recolour the character's left-hand item visual.
-        if(CSingleton<CClient>.Instance.map.GetMapType() == stMapInfo.e_Type.pvp)
+        if(CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
             // The unit is not null-checked here, so in PvP the source unit must still exist.

@@ -18,7 +18,7 @@ public class CTriggerRestoreShader : CTrigger
     {
         var visualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
 
-        if (CSingleton<CClient>.Instance.map.GetMapType() == stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
             // On PvP maps the unit is used without a null check, so the source unit must still
