@@ -188,7 +188,7 @@ public class CMapActWaveInvoke : CMapAction
 					}
 
 					stCardInfo sCardInfo = cardControl.GetCardInfo(nCardKey);
-					if(sCardInfo.mnKey == 0)
+					if(sCardInfo.nIndex == 0)
 					{
 						CDefine.DebugLogError("sCardInfo null: " + nCardKey);
 						break;
@@ -244,7 +244,7 @@ public class CMapActWaveInvoke : CMapAction
 					CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 					// The slot index i is passed so the created unit can be stored back through
 					// SetSaveUnit.
-					unitManager.ReserveCreateMonster(Cardinal, i, sCardInfo.mnKey, lstMapRegen[0].iIndex, false);
+					unitManager.ReserveCreateMonster(Cardinal, i, sCardInfo.nIndex, lstMapRegen[0].iIndex, false);
 				}
 			}
 			// WaveInfo 소환 제한 카운트 초과

@@ -300,7 +300,7 @@ public class CMapActCreateMonster : CMapAction
 			stCardInfo c = cc.GetCardInfo(Cards[i]);
 
 			// 카드에 인덱스가 없는 경우에는 생성 하지 않는다.
-			if (c.bjy == 0) return;
+			if (c.nIndex == 0) return;
 			
 			CUnitManager um = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
@@ -312,7 +312,7 @@ public class CMapActCreateMonster : CMapAction
 
 			// Only the first regen entry for the chosen key gives the spawn place.
 			um.ReserveCreateMonster( Cardinal, 0, 
-									c.bjy, lRegen[0].iIndex, false);
+									c.nIndex, lRegen[0].iIndex, false);
 
 			if (regenType == stMapRegen.e_RegenType.once)
 				bFinish = false;

@@ -202,14 +202,14 @@ public class CMapManager : CManager
         m_MapInfo = oMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
         // An unknown map type is only logged. Loading continues with the default map info and its
         // file name.
-        if (m_MapInfo.index == 0)
+        if (m_MapInfo.i_MapIdx == 0)
         {
             CDefine.DebugLog("Error iSelectMap: " + CSingleton<CClient>.Instance.GameMode.m_nStageID);
         }
 
         {
             // 맵 데이터
-            string filename = m_MapInfo.sFile + ".xml";
+            string filename = m_MapInfo.szMapFile + ".xml";
             XmlDocument doc = new XmlDocument();
             var path = ResourceSwitcher.StreamingAssetFilePath + filename;
             // In Asset mode the XML is read from streaming assets. Otherwise the file is read from
@@ -1080,12 +1080,12 @@ public class CMapManager : CManager
                 for (int i = 0; i < actMonster.GetCards.Count; ++i)
                 {
                     stCardInfo pCardInfo = oCardControl.GetCardInfo(actMonster.GetCards[i]);
-                    CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.iModelResourcesID, modelParent, true);
+                    CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.strModelNo, modelParent, true);
                     if (pVisual == null)
                     {
                         continue;
                     }
-                    lstMID.Add(pCardInfo.iMID);
+                    lstMID.Add(pCardInfo.nIndex);
                     iCount = iCount + 1;
                     // The return happens once iCount exceeds LOAD_MAX_COUNT, that is at 11 models.
                     // Later actions are then not preloaded by this call.
@@ -1211,13 +1211,13 @@ public class CMapManager : CManager
                 }
 
                 stCardInfo pCardInfo = oCardControl.GetCardInfo(iMID);
-                CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.iModelResourcesID, modelParent, true);
+                CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.strModelNo, modelParent, true);
                 // Models that fail to preload are not counted and their ids are not added.
                 if (pVisual == null)
                 {
                     continue;
                 }
-                lstMID.Add(pCardInfo.iMID);
+                lstMID.Add(pCardInfo.nIndex);
                 iCount = iCount + 1;
             }
         }
@@ -1244,7 +1244,7 @@ public class CMapManager : CManager
         for (int i = 0; i < _lstMID.Count; ++i)
         {
             stCardInfo pCardInfo = oCardControl.GetCardInfo(lstMID[i]);
-            if (pCardInfo.iMID == 0)
+            if (pCardInfo.nIndex == 0)
             {
                 continue;
             }
@@ -1252,82 +1252,82 @@ public class CMapManager : CManager
             // Levels are read upward from 0 until one returns level 0, with 99 as the upper bound.
             for (int j = 0; j < 99; ++j)
             {
-                stMonsterSkillSet pMonsterLevelSkill = oCardControl.GetMonsterSkillSet(pCardInfo.iMID, j);
-                if (pMonsterLevelSkill.iLevel == 0)
+                stMonsterSkillSet pMonsterLevelSkill = oCardControl.GetMonsterSkillSet(pCardInfo.nIndex, j);
+                if (pMonsterLevelSkill.nMonIndex == 0)
                 {
                     break;
                 }
 
-                if (pMonsterLevelSkill.lstSkillSetInfo != null)
+                if (pMonsterLevelSkill.listActiveSkill != null)
                 {
-                    for (int s = 0; s < pMonsterLevelSkill.lstSkillSetInfo.Count; ++s)
+                    for (int s = 0; s < pMonsterLevelSkill.listActiveSkill.Count; ++s)
                     {
-                        for (int k = 0; k < pMonsterLevelSkill.lstSkillSetInfo[s].lstSkillIndex.Count; ++k)
+                        for (int k = 0; k < pMonsterLevelSkill.listActiveSkill[s].listActiveSkill.Count; ++k)
                         {
-                            stMonsterSkill pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterLevelSkill.lstSkillSetInfo[s].lstSkillIndex[k]);
-                            if (pMonsterSkill.index == 0)
+                            stMonsterSkill pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterLevelSkill.listActiveSkill[s].listActiveSkill[k]);
+                            if (pMonsterSkill.nSkillIndex == 0)
                             {
                                 continue;
                             }
 
                             if (pMonsterSkill.eType == stMonsterSkill.e_Type.waveInvoke)
                             {
-                                for (int l = 0; l < pMonsterSkill.lstEffectValue.Count; ++l)
+                                for (int l = 0; l < pMonsterSkill.listSummonWaveIndex.Count; ++l)
                                 {
-                                    LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.lstEffectValue[l], ref iCount);
+                                    LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.listSummonWaveIndex[l], ref iCount);
                                 }
                             }
 
                             // Only one iHPDownNext link is followed per skill. A skill reached
                             // that way is not chained further.
-                            pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterSkill.iHPDownNext);
-                            if (pMonsterSkill.index == 0)
+                            pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterSkill.nChildIndex);
+                            if (pMonsterSkill.nSkillIndex == 0)
                             {
                                 continue;
                             }
 
                             if (pMonsterSkill.eType == stMonsterSkill.e_Type.waveInvoke)
                             {
-                                for (int l = 0; l < pMonsterSkill.lstEffectValue.Count; ++l)
+                                for (int l = 0; l < pMonsterSkill.listSummonWaveIndex.Count; ++l)
                                 {
-                                    LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.lstEffectValue[l], ref iCount);
+                                    LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.listSummonWaveIndex[l], ref iCount);
                                 }
                             }
                         }
                     }
                 }
 
-                if (pMonsterLevelSkill.lstTimeSetInfo != null)
+                if (pMonsterLevelSkill.listHPSkill != null)
                 {
-                    for (int t = 0; t < pMonsterLevelSkill.lstTimeSetInfo.Count; ++t)
+                    for (int t = 0; t < pMonsterLevelSkill.listHPSkill.Count; ++t)
                     {
-                        stMonsterSkill pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterLevelSkill.lstTimeSetInfo[t].iSkillIndex);
-                        if (pMonsterSkill.index == 0)
+                        stMonsterSkill pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterLevelSkill.listHPSkill[t].nIndex);
+                        if (pMonsterSkill.nSkillIndex == 0)
                         {
                             continue;
                         }
 
                         if (pMonsterSkill.eType == stMonsterSkill.e_Type.waveInvoke)
                         {
-                            for (int l = 0; l < pMonsterSkill.lstEffectValue.Count; ++l)
+                            for (int l = 0; l < pMonsterSkill.listSummonWaveIndex.Count; ++l)
                             {
-                                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.lstEffectValue[l], ref iCount);
+                                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.listSummonWaveIndex[l], ref iCount);
                             }
                         }
 
                         // HP 이후 스킬 사용
-                        pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterSkill.iHPDownNext);
+                        pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterSkill.nChildIndex);
 
-                        if (pMonsterSkill.index == 0)
+                        if (pMonsterSkill.nSkillIndex == 0)
                         {
                             continue;
                         }
 
                         if (pMonsterSkill.eType == stMonsterSkill.e_Type.waveInvoke)
                         {
-                            for (int l = 0; l < pMonsterSkill.lstEffectValue.Count; ++l)
+                            for (int l = 0; l < pMonsterSkill.listSummonWaveIndex.Count; ++l)
                             {
-                                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.lstEffectValue[l], ref iCount);
+                                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.listSummonWaveIndex[l], ref iCount);
                             }
                         }
                     }

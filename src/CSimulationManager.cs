@@ -397,7 +397,7 @@ public class CSimulationManager : CManager
         CSoundControl cSoundControl = ( CSoundControl )CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
         cSoundControl.m_strLastPlayFan = string.Empty;
 
-        if( stM_Info.m_nType != stMapInfo.e_Type.pvp )
+        if( stM_Info.en_MapType != stMapInfo.e_Type.pvp )
         {
             //Retrieve first regenerate card info
             CCardControl cardControl = ( CCardControl )CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_CARD_CONTROL );
@@ -410,7 +410,7 @@ public class CSimulationManager : CManager
             // Outside pvp, a monster from the first card is spawned, damaged, killed and removed
             // straight away. Afterwards the user's hit and kill counters and the damage UI are
             // reset, so this step leaves no score behind.
-            CUnit terminate = cunitMgr.CreateMonster( 0, 0, stCard.m_iNumber, strRegenerateType, true );
+            CUnit terminate = cunitMgr.CreateMonster( 0, 0, stCard.nIndex, strRegenerateType, true );
             CUnit user = cunitMgr.GetUserUnit();
             cunitMgr.DamageProcess( user, terminate, Vector3.zero, 0, false, CCollisionProcess.e_CollisionPart.BODY, 0.0f, 0.0f, 0, 0, 0.0f, 1.0f, 0, false );
             cunitMgr.lackProcess( terminate );

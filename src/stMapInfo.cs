@@ -91,4 +91,14 @@ public struct stMapInfo
 	public List<string> lstMonsterSprite;
 
 	public List<string> lstBgm;
+
+	/// <summary>
+	/// Whether the stage shows the stick controls; no column of the map table fills it.
+	/// </summary>
+	public bool bStickMove;
+
+	/// <summary>
+	/// Revives each user gets, 0 meaning unlimited; no column of the map table fills it.
+	/// </summary>
+	public int m_nUserRevive;
 }
