@@ -169,10 +169,10 @@ public class CMapActWaveInvoke : CMapAction
 					}
 					else if(waveInfo.eRandomPlace == stWaveInfo.e_RandomPlace.random)
 					{
-						nCardKey = waveInfo.lstMID[CDefine.dsr.Next(0, waveInfo.lstMID.Count)];
+						nCardKey = waveInfo.lstMID[CDefine.RANDOM.Next(0, waveInfo.lstMID.Count)];
 						// The range shrinks by i because each earlier summon in this wave has
 						// already used one regen point.
-						nRegenKey = CDefine.dsr.Next(0, waveInfo.lstRegenKeys.Count - i);
+						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.lstRegenKeys.Count - i);
 					}
 					else if(waveInfo.eRandomPlace == stWaveInfo.e_RandomPlace.random_place)
 					{
@@ -184,7 +184,7 @@ public class CMapActWaveInvoke : CMapAction
 						{
 							nCardKey = waveInfo.lstMID[i];
 						}
-						nRegenKey = CDefine.dsr.Next(0, waveInfo.lstRegenKeys.Count - i);
+						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.lstRegenKeys.Count - i);
 					}
 
 					stCardInfo sCardInfo = cardControl.GetCardInfo(nCardKey);

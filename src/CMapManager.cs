@@ -1853,7 +1853,7 @@ public class CMapManager : CManager
                     ++iCount;
                 }
             }
-            int iGetRandom = CDefine.dsRandom.Next(0, iCount);
+            int iGetRandom = CDefine.RANDOM.Next(0, iCount);
             int iStack = 0;
             foreach (string key in m_dicReges.Keys)
             {
@@ -1892,7 +1892,7 @@ public class CMapManager : CManager
                     ++iCount;
                 }
             }
-            int iGetRandom = CDefine.dsRandom.Next(0, iCount);
+            int iGetRandom = CDefine.RANDOM.Next(0, iCount);
             int iStack = 0;
             foreach (string key in m_dicReges.Keys)
             {
@@ -1941,7 +1941,7 @@ public class CMapManager : CManager
 
         if (iRealKey > 0)
         {
-            int iGetRandom = CDefine.dsRandom.Next(iRealKey);
+            int iGetRandom = CDefine.RANDOM.Next(iRealKey);
             iRealKey = 0;
 
             foreach (string key in m_dicReges.Keys)

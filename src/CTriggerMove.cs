@@ -65,12 +65,12 @@ public class CTriggerMove : CTrigger
                 {
                     // If no navmesh point lies within 100 units, the unit stays put and the
                     // trigger keeps running.
-                    if (NavMesh.SamplePosition(CDefine.s_vecShared, out CDefine.s_rayHit, 100.0f, NavMesh.AllAreas))
+                    if (NavMesh.SamplePosition(CDefine.s_vecShared, out CDefine.NAVMESH_HIT, 100.0f, NavMesh.AllAreas))
                     {
                         // 움직일 수 있는 좌표가 있으면.
-                        if (CDefine.GetDistance2D(CDefine.s_vecShared, CDefine.s_rayHit.position) < 0.1f)
+                        if (CDefine.GetDistance2D(CDefine.s_vecShared, CDefine.NAVMESH_HIT.position) < 0.1f)
                         {
-                            CDefine.s_vecShared = CDefine.s_rayHit.position;
+                            CDefine.s_vecShared = CDefine.NAVMESH_HIT.position;
                             unit.visual.objParent.transform.position = unit.position = CDefine.s_vecShared;
                         }
                         else
@@ -102,11 +102,11 @@ public class CTriggerMove : CTrigger
                 }
                 else
                 {
-                    if (NavMesh.SamplePosition(CDefine.s_vecShared, out CDefine.s_rayHit, 100.0f, NavMesh.AllAreas))
+                    if (NavMesh.SamplePosition(CDefine.s_vecShared, out CDefine.NAVMESH_HIT, 100.0f, NavMesh.AllAreas))
                     {
-                        if (CDefine.GetDistance2D(CDefine.s_vecShared, CDefine.s_rayHit.position) < 0.1f)
+                        if (CDefine.GetDistance2D(CDefine.s_vecShared, CDefine.NAVMESH_HIT.position) < 0.1f)
                         {
-                            CDefine.s_vecShared = CDefine.s_rayHit.position;
+                            CDefine.s_vecShared = CDefine.NAVMESH_HIT.position;
 
                             unit.visual.objParent.transform.position = unit.position = CDefine.s_vecShared;
                         }
