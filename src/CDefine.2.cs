@@ -783,4 +783,28 @@ public class CDefine
 	public static void DebugLogWarning(object message, UnityEngine.Object context)
 	{
 	}
+
+	/// <summary>
+	/// Seconds left until the free lottery and until the arrows are full again; PushManager sets
+	/// its local alarms from them when the app pauses or quits.
+	/// </summary>
+	public static long m_LottoRemainTime = 0;
+	public static long m_ArrowRemainTime = 0;
+
+	/// <summary>
+	/// Life-time marks of a screen, compared with CGlobalUI.MainLifeTime and CUI.nowLifeTime (0 is
+	/// the ordinary state): HOMEBUTTON when the app comes back from the home button, INGAME while
+	/// the game scene runs.
+	/// </summary>
+	public const int HOMEBUTTON = 1;
+	public const int INGAME = 2;
+
+	/// <summary>
+	/// Scene of the map being entered (stMapInfo.sz_MapScene); the loading screen loads it next.
+	/// </summary>
+	public static string gLevelName = string.Empty;
+
+	/// <summary>UI depth and graphics quality a screen copies into its own fields on Awake.</summary>
+	public static int _UI_DEPTH = 0;
+	public static int iGRAPHIC_QUALITY = 0;
 }

@@ -340,6 +340,11 @@ public class CItem
         }
         return 0;
     }
+
+    /// <summary>
+    /// True while the item is worn; CUserInfo keeps at most one equipped item per part.
+    /// </summary>
+    public bool m_bEquip;
 }
 public class CMessageProcess
 {
@@ -968,6 +973,30 @@ public class CUnitInfo
         }
         return true;
     }
+
+    public float ATK;
+
+    public float DEF;
+
+    public float MaxHP;
+
+    public bool m_bDie;
+
+    public bool m_bHit;
+
+    public bool m_bBertha;
+
+    public bool m_bCaptured;
+
+    public bool m_bMotionStop;
+
+    public float m_fCrashDelayTime;
+
+    public float m_fUnbeatableTime;
+
+    public int m_nAttackerInstanceID;
+
+    public int m_nAttackSkillCardID;
 }
 public class CUser
 {
@@ -1033,6 +1062,22 @@ public class CUser
     public void OnDestroy()
     {
     }
+
+    /// <summary>
+    /// Key of this user in CUserControl's user table: a local seq from CreateUserSeq until
+    /// EditUserSeq swaps in the server's id.
+    /// </summary>
+    public long llUserPCID;
+
+    public string szUID = string.Empty;
+
+    public bool bIsDisconnect;
+
+    /// <summary>
+    /// Last time this user was refreshed; RemoveUserDisconnect drops connected users idle for more
+    /// than 1800 seconds after it.
+    /// </summary>
+    public DateTime updateTick = DateTime.Now;
 }
 public class CInputSynk
 {

@@ -77,7 +77,7 @@ public class CFileControl : CControl
         // FormatException, which stops the load and leaves every later setting unchanged.
         if (attr[_find] != null)
             if (!attr[_find].Value.Equals(string.Empty))
-                CSingleton<CGlobalUI>.Instance.accountTerm = bool.Parse(attr[_find].Value);
+                CSingleton<CGlobalUI>.Instance.bIsTermsAcceptedValue = bool.Parse(attr[_find].Value);
         _find = "PLAYPVP";
         if (attr[_find] != null)
             if (!attr[_find].Value.Equals(string.Empty))
@@ -121,7 +121,7 @@ public class CFileControl : CControl
                         
                         bool b = bool.Parse(attr[_find].Value);
                         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-                        oC.bgm = b ? COptionControl.E_SOUND.SOUND_ON : COptionControl.E_SOUND.SOUND_OFF;
+                        oC.ESound = b ? COptionControl.E_SOUND.SOUND_ON : COptionControl.E_SOUND.SOUND_OFF;
                     }
                 _find = "SFX";
                 if (attr[_find] != null)
@@ -129,7 +129,7 @@ public class CFileControl : CControl
                     {
                         bool b = bool.Parse(attr[_find].Value);
                         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-                        oC.sfx = b ? COptionControl.E_FX.FX_ON : COptionControl.E_FX.FX_OFF;
+                        oC.EFx = b ? COptionControl.E_FX.FX_ON : COptionControl.E_FX.FX_OFF;
                     }
                 _find = "LANGUAGE";
                 if (attr[_find] != null)
@@ -137,7 +137,7 @@ public class CFileControl : CControl
                     {
                         string s = attr[_find].Value;
                         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-                        oC.language = s;
+                        oC.Language = s;
                     }
                 _find = "VIBRATE";
                 if (attr[_find] != null)
@@ -145,7 +145,7 @@ public class CFileControl : CControl
                     {
                         bool b = bool.Parse(attr[_find].Value);
                         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-                        oC.vibrate = b ? COptionControl.E_VIBRATE.VIBRATE_ON : COptionControl.E_VIBRATE.VIBRATE_OFF;
+                        oC.EVibrate = b ? COptionControl.E_VIBRATE.VIBRATE_ON : COptionControl.E_VIBRATE.VIBRATE_OFF;
                     }
                 _find = "GOOGLE";
                 if (attr[_find] != null)
@@ -172,7 +172,7 @@ public class CFileControl : CControl
             {
                 // The list is replaced, not merged. It is cleared only when a "newitem" element
                 // exists, so a file without one keeps the current list.
-                CSingleton<CGlobalUI>.Instance.itemNew.Clear();
+                CSingleton<CGlobalUI>.Instance.NewItems.Clear();
                 // Only attribute names ID0 up to ID(count-1) are looked up. For example, with
                 // three attributes, the names checked are ID0, ID1 and ID2.
                 for (int i = 0; i < attr.Count; i++)
@@ -181,7 +181,7 @@ public class CFileControl : CControl
                     // entries that have a value.
                     if (attr["ID" + i.ToString()] != null)
                         if (!attr["ID" + i.ToString()].Value.Equals(string.Empty) && !attr["ID" + i.ToString()].Value.Equals("0"))
-                            CSingleton<CGlobalUI>.Instance.itemNew.Add(i, attr["ID" + i.ToString()].Value);
+                            CSingleton<CGlobalUI>.Instance.NewItems.Add(i, attr["ID" + i.ToString()].Value);
                 }
             }
         }
@@ -200,7 +200,7 @@ public class CFileControl : CControl
         XmlElement xmlRoot = xmlDoc.CreateElement("root");
 
         XmlElement xmlElem = xmlDoc.CreateElement("save");
-        xmlElem.SetAttribute("AccountTerm", CSingleton<CGlobalUI>.Instance.accountTerm.ToString());
+        xmlElem.SetAttribute("AccountTerm", CSingleton<CGlobalUI>.Instance.bIsTermsAcceptedValue.ToString());
         xmlElem.SetAttribute("PLAYPVP", CSingleton<CGlobalUI>.Instance.playPvp.ToString());
         xmlElem.SetAttribute("PLAYSURVIVAL", CSingleton<CGlobalUI>.Instance.playSurvival.ToString());
         xmlElem.SetAttribute("LOGINMSG", CSingleton<CGlobalUI>.Instance.loginMessage.ToString());
@@ -211,13 +211,13 @@ public class CFileControl : CControl
         xmlRoot.AppendChild(xmlElem);
 
         xmlElem = xmlDoc.CreateElement("option");
-        xmlElem.SetAttribute("BGM", CSingleton<CGlobalUI>.Instance.bgm.ToString());
-        xmlElem.SetAttribute("SFX", CSingleton<CGlobalUI>.Instance.sfx.ToString());
+        xmlElem.SetAttribute("BGM", CSingleton<CGlobalUI>.Instance.IsSoundOn.ToString());
+        xmlElem.SetAttribute("SFX", CSingleton<CGlobalUI>.Instance.IsFXOn.ToString());
         COptionControl oC = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-        xmlElem.SetAttribute("LANGUAGE", oC.language);
+        xmlElem.SetAttribute("LANGUAGE", oC.Language);
         // The literal "True" and "False" match what bool.ToString writes for the other flags, so
         // LoadFile can parse all of them the same way.
-        xmlElem.SetAttribute("VIBRATE", (oC.vibrate == COptionControl.E_VIBRATE.VIBRATE_ON ? "True" : "False"));
+        xmlElem.SetAttribute("VIBRATE", (oC.EVibrate == COptionControl.E_VIBRATE.VIBRATE_ON ? "True" : "False"));
         xmlElem.SetAttribute("GOOGLE", (oC.isAchievementShowed ? "True" : "False"));
         xmlElem.SetAttribute("FACEBOOK", (oC.isFacebookShowed ? "True" : "False"));
         xmlRoot.AppendChild(xmlElem);
@@ -225,8 +225,8 @@ public class CFileControl : CControl
         xmlElem = xmlDoc.CreateElement("newitem");
         // Each key becomes an attribute named "ID" followed by the key, for example key 5 becomes
         // ID5. LoadFile reads these names back.
-        foreach (int i in CSingleton<CGlobalUI>.Instance.itemNew.Keys)
-            xmlElem.SetAttribute("ID"+i.ToString(), CSingleton<CGlobalUI>.Instance.itemNew[i]);
+        foreach (int i in CSingleton<CGlobalUI>.Instance.NewItems.Keys)
+            xmlElem.SetAttribute("ID"+i.ToString(), CSingleton<CGlobalUI>.Instance.NewItems[i]);
         xmlRoot.AppendChild(xmlElem);
 
         xmlDoc.AppendChild(xmlRoot);

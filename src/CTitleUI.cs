@@ -19,8 +19,8 @@ public class CTitleUI : CUI
 
 	void Awake()
 	{
-		m_eResource = CDefine.eTitleResource;
-		CSingleton<CState>.Instance.gameState = CState.GAME_STATE.GAME_STATS_TITLE;
+		m_strCurUI = CDefine.SCENE_NAME_TITLE;
+		CSingleton<CState>.Instance.game_state = CState.GAME_STATE.GAME_STATS_TITLE;
 		CSingleton<CClient>.Instance.Init();
 		CLocalization.Initialize();
 		
@@ -70,9 +70,9 @@ public class CTitleUI : CUI
 		// starts. That keeps a later visit to the title screen from logging in again.
 		if(optionControl.m_bFBLogin)
 		{
-			AccountManager.instance.SetAuthAccountCallback(OptionManager.instance.AuthAccountCallback);
+			AccountManager.Instance.SetAuthAccountCallback(OptionManager.Instance.AuthAccountCallback);
 			optionControl.m_bFBLogin = false;
-			CSoomlaManager.instance.SoomlaLoginGoogle();
+			CSoomlaManager.Instance.SoomlaLoginGoogle();
 		}
 
 		// This is read on every Start, so the option screen reflects the current Google login
@@ -291,19 +291,19 @@ public class CTitleUI : CUI
 		EH_btn_popup_empty();
 	
 		//타이틀 화면으로 이동.
-		CSingleton<CState>.Instance.ePatchState = CState.E_PATCH_STATE.companyLogo;
-		CSingleton<CState>.Instance.nextState = CState.E_PATCH_STATE.companyLogo;
-		CSingleton<CState>.Instance.currentAlpha = 0;
-		StartCoroutine(LoadScene(CDefine.LogoScene, 0.0f));
+		CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.companyLogo;
+		CSingleton<CState>.Instance.prePatchState = CState.E_PATCH_STATE.companyLogo;
+		CSingleton<CState>.Instance.fPatch_ShowUI_time = 0;
+		StartCoroutine(LoadScene(CDefine.SCENE_NAME_PATCH, 0.0f));
 	}
 	
 	#endregion
 
 	void Block_Out()
 	{
-		CSingleton<CState>.Instance.ePatchState = CState.E_PATCH_STATE.companyLogo;
-		CSingleton<CState>.Instance.nextState = CState.E_PATCH_STATE.companyLogo;
-		CSingleton<CState>.Instance.currentAlpha = 0;
-		StartCoroutine(LoadScene(CDefine.LogoScene, 0.0f));
+		CSingleton<CState>.Instance.curPatchState = CState.E_PATCH_STATE.companyLogo;
+		CSingleton<CState>.Instance.prePatchState = CState.E_PATCH_STATE.companyLogo;
+		CSingleton<CState>.Instance.fPatch_ShowUI_time = 0;
+		StartCoroutine(LoadScene(CDefine.SCENE_NAME_PATCH, 0.0f));
 	}
 }

@@ -101,18 +101,18 @@ public class CVisualControl : CControl
 		string fileName = "anim_table.xml";
 
 		XmlDocument xml = new XmlDocument();
-		string path = ResourceSwitcher.ANIM_TABLE_PATH + fileName;
+		string path = ResourceSwitcher.StreamingAssetFilePath + fileName;
 
-		// NOUPDATE reads the plain XML bundled as a streaming asset. Any other mode reads the
+		// Resources mode reads the plain XML bundled as a streaming asset. Any other mode reads the
 		// update pack, which is decrypted with a key built from the file name.
-		if (ResourceSwitcher.UPDATE_MODE == ResourceSwitcher.E_UPDATE_MODE.NOUPDATE)
+		if (ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources)
 		{
 			Stream kStream = CDefine.LoadStreamingAsset(path);
 			xml.Load(kStream);
 		}
 		else
 		{
-			path = ResourceSwitcher.ANIM_TABLE_UPDATE_PATH + ResourceSwitcher.GetXmlUpdateInfo(fileName).m_strPackName;
+			path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo(fileName).completeName;
 			Stream kStream = new MemoryStream(CEncryptor.DecryptToByte(path, "XML_KEY_PLACEHOLDER" + Path.GetFileName(fileName)));
 			xml.Load(kStream);
 		}
@@ -149,13 +149,13 @@ public class CVisualControl : CControl
 							if (collection[inx] == null || collection[inx].Value == string.Empty) continue;
 
 							CAnimInfo.stAnimMotion animMotion = new CAnimInfo.stAnimMotion();
-							animMotion.m_lstAnimName = new List<string>();
+							animMotion.AnimNames = new List<string>();
 
 							inx = "index";
 							if (collection[inx] != null && collection[inx].Value != string.Empty)
 							{
 								// Parsed as a byte, so a state index outside 0..255 throws.
-								animMotion.m_eState = (CAnimatorController.e_State)(byte.Parse(collection[inx].Value));
+								animMotion.StateType = (CAnimatorController.e_State)(byte.Parse(collection[inx].Value));
 							}
 
 							byte idx = 1;
@@ -165,12 +165,12 @@ public class CVisualControl : CControl
 							// attribute. A gap in the numbering drops every later name.
 							while (collection[inx] != null && collection[inx].Value != string.Empty)
 							{
-								animMotion.m_lstAnimName.Add(collection[inx].Value);
+								animMotion.AnimNames.Add(collection[inx].Value);
 								inx = "motion" + (++idx);
 							}
 
 							// Dictionary.Add throws if two rows share a state index.
-							m_dicAnimMotion.Add(animMotion.m_eState, animMotion);
+							m_dicAnimMotion.Add(animMotion.StateType, animMotion);
 						}
 					}
 					break;
@@ -198,28 +198,28 @@ public class CVisualControl : CControl
 							// misses. States above 119 get no speeds.
 							for (int a = 0; a < 120; ++a)
 							{
-								if (info.m_dicAnimSpeed.ContainsKey((CAnimatorController.e_State)a) == false)
-									info.m_dicAnimSpeed.Add((CAnimatorController.e_State)a, new Dictionary<string, float>());
+								if (info.StoreAnimSpeed.ContainsKey((CAnimatorController.e_State)a) == false)
+									info.StoreAnimSpeed.Add((CAnimatorController.e_State)a, new Dictionary<string, float>());
 							}
 
 							inx = "index";
 							if (collection[inx] != null && collection[inx].Value != string.Empty)
 							{
-								info.m_nIndex = int.Parse(collection[inx].Value);
+								info.ActionID = int.Parse(collection[inx].Value);
 							}
 
 							for (int a = 0; a < 120; ++a)
 							{
 								if (m_dicAnimMotion.ContainsKey((CAnimatorController.e_State)a))
 								{
-									for (int c = 0; c < m_dicAnimMotion[(CAnimatorController.e_State)a].m_lstAnimName.Count; ++c)
+									for (int c = 0; c < m_dicAnimMotion[(CAnimatorController.e_State)a].AnimNames.Count; ++c)
 									{
-										inx = m_dicAnimMotion[(CAnimatorController.e_State)a].m_lstAnimName[c];
+										inx = m_dicAnimMotion[(CAnimatorController.e_State)a].AnimNames[c];
 										// 애니메이션 모션 명과 xmlnode의 속성으로 넣어준 모션명이 일치할 때
 										if (collection[inx] != null && collection[inx].Value != string.Empty)
 										{
-											if (info.m_dicAnimSpeed[(CAnimatorController.e_State)a].ContainsKey(inx) == false)
-												info.m_dicAnimSpeed[(CAnimatorController.e_State)a].Add(inx, float.Parse(collection[inx].Value));
+											if (info.StoreAnimSpeed[(CAnimatorController.e_State)a].ContainsKey(inx) == false)
+												info.StoreAnimSpeed[(CAnimatorController.e_State)a].Add(inx, float.Parse(collection[inx].Value));
 										}
 									}
 								}
@@ -227,11 +227,11 @@ public class CVisualControl : CControl
 
 							// A later row with the same index replaces the stored CAnimInfo. Since
 							// the existing object was reused above, the speeds merge into it.
-							if (m_dicAnimInfo.ContainsKey(info.m_nIndex))
+							if (m_dicAnimInfo.ContainsKey(info.ActionID))
 							{
-								m_dicAnimInfo.Remove(info.m_nIndex);
+								m_dicAnimInfo.Remove(info.ActionID);
 							}
-							m_dicAnimInfo.Add(info.m_nIndex, info);
+							m_dicAnimInfo.Add(info.ActionID, info);
 						}
 					}
 					break;
@@ -458,10 +458,10 @@ public class CVisualControl : CControl
 	{
 		foreach (CAnimatorController.e_State enumKey in m_dicAnimMotion.Keys)
 		{
-			for (int i = 0; i < m_dicAnimMotion[enumKey].m_lstAnimName.Count; ++i)
+			for (int i = 0; i < m_dicAnimMotion[enumKey].AnimNames.Count; ++i)
 			{
 				CAnimInfo.stAnimMotion value = m_dicAnimMotion[enumKey];
-				if (value.m_lstAnimName[i].Contains(_name))
+				if (value.AnimNames[i].Contains(_name))
 				{
 					return enumKey;
 				}
@@ -518,7 +518,7 @@ public class CVisualControl : CControl
         {
             // Picks a key from 1 to Count. Lobby motion indices must run 1..N without gaps, or
             // some picks find nothing and retry on the next update.
-            int _rand = CDefine.Random.Next(0, m_dicLobbyMotion.Count) + 1;
+            int _rand = CDefine.RANDOM.Next(0, m_dicLobbyMotion.Count) + 1;
             if (m_dicLobbyMotion.ContainsKey(_rand))
             {
                 m_curLobbyMotion = m_dicLobbyMotion[_rand];
