@@ -131,7 +131,7 @@ public class CGamePlay : MonoBehaviour
         if (this.gameMain != null && this.gameMain.IsManagerLoadComplete())
         {
             CUIManager manager = (CUIManager) this.Manager(CManager.EManagerID.MI_UI_MANAGER);
-            if (manager.m_UI.bl_UIManager)
+            if (manager.evt.bl_UIManager)
             {
                 float a = 0f;
                 switch (this.backColorMode)
@@ -150,11 +150,11 @@ public class CGamePlay : MonoBehaviour
                             {
                                 CMapControl control = (CMapControl) CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
                                 stMapInfo mapInfo = control.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
-                                manager.m_UI.RemoveDynamicUI("Loading_Panel(Clone)");
-                                manager.m_UI.ActiveUI("play_base_set(Clone)", true, false);
+                                manager.evt.RemoveDynamicUI("Loading_Panel(Clone)");
+                                manager.evt.ActiveUI("play_base_set(Clone)", true, false);
                                 if (mapInfo.bStickMove)
                                 {
-                                    manager.m_UI.ActiveUI("play_stick_set(Clone)", true, false);
+                                    manager.evt.ActiveUI("play_stick_set(Clone)", true, false);
                                     CSingleton<CInput>.Instance.IsActiveJSInputX = true;
                                     CSingleton<CInput>.Instance.IsActiveJSInputY = true;
                                     CSingleton<CInput>.Instance.IsActiveKeyInputY = true;

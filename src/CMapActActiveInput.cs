@@ -23,7 +23,7 @@ public class CMapActActiveInput : CMapAction
 		if(mbActive2 == false)
 		{
 			CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
-			uiManager.mEvtManager.OnDisableInput();
+			uiManager.evt.OnDisableInput();
 		}
 
 		// Types not listed here change nothing beyond that hook.

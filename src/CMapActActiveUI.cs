@@ -26,6 +26,6 @@ public class CMapActActiveUI : CMapAction
 	public override void Action(CGameMain gameMain)
 	{
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
-		uiManager.mEvtManager.ActiveUI(mstrKey, mbActive2, mbOtherStop);
+		uiManager.evt.ActiveUI(mstrKey, mbActive2, mbOtherStop);
 	}
 }

@@ -26,6 +26,6 @@ public class CMapActFadeUI : CMapAction
 	{
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
 		// The direction comes from mbFromTo; the fixed flags are the same on every call.
-		uiManager.mEvtManager.AddFadeUI(mstrKey, 0.0f, mfTime, mbFromTo, false, mbChildren, true);
+		uiManager.evt.AddFadeUI(mstrKey, 0.0f, mfTime, mbFromTo, false, mbChildren, true);
 	}
 }

@@ -20,7 +20,7 @@ public class CMapActMissionText : CMapAction
 	public override void Action(CGameMain gameMain)
 	{
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
-		Component comp = uiManager.mEvtManager.GetUI("txt_step_mission");
+		Component comp = uiManager.evt.GetUI("txt_step_mission");
 		
 		if(bStart == false)
 		{
@@ -40,7 +40,7 @@ public class CMapActMissionText : CMapAction
 			return;
 		}
 		
-		uiManager.mEvtManager.EditUILabelText("txt_step_mission", null, mstrMissionText);
+		uiManager.evt.EditUILabelText("txt_step_mission", null, mstrMissionText);
 		// Reset before Play so the fade runs again from the start each time.
 		tA.Reset(false);
 		tA.Play(true);

@@ -20,7 +20,7 @@ public class CMapActPlayStepMessage : CMapAction
 	public override void Action(CGameMain gameMain)
 	{
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
-		Component comp = uiManager.mEvtManager.GetUI("step_set");
+		Component comp = uiManager.evt.GetUI("step_set");
 		
 		if(bStart == false)
 		{
@@ -44,7 +44,7 @@ public class CMapActPlayStepMessage : CMapAction
 			comp.gameObject.SetActive(true);
 		}
 		
-		uiManager.mEvtManager.EditUILabelText("step_txt", null, mstrText);
+		uiManager.evt.EditUILabelText("step_txt", null, mstrText);
 		comp.gameObject.GetComponent<Animation>().Play();
 	}
 }

@@ -23,6 +23,6 @@ public class CMapActTutorial : CMapAction
 	{
 		CTutorialControl tutorialControl = (CTutorialControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
-		tutorialControl.ActivateTutorial(uiManager.mEvtManager, meType, mnOption);
+		tutorialControl.ActivateTutorial(uiManager.evt, meType, mnOption);
 	}
 }

@@ -1671,8 +1671,8 @@ public class CMapManager : CManager
 
         pUnit.UnitData.totalRemoveCount = GetRemoveCount(0);
         pUnit.UnitData.totalKillCount = GetKillCount(0);
-        pUI.m_oEventObserver.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
-        pUI.m_oEventObserver.ResetKillCountUI(pUnit.UnitData.totalKillCount, true);
+        pUI.evt.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
+        pUI.evt.ResetKillCountUI(pUnit.UnitData.totalKillCount, true);
     }
     /// <summary>
     /// Team 0 returns the sum over all teams. An unknown team returns 0.
@@ -1723,8 +1723,8 @@ public class CMapManager : CManager
 
         pUnit.UnitData.totalRemoveCount = GetRemoveCount(0);
         pUnit.UnitData.totalKillCount = GetKillCount(0);
-        pUI.m_oEventObserver.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
-        pUI.m_oEventObserver.ResetLostCountUI(pUnit.UnitData.totalRemoveCount, true);
+        pUI.evt.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
+        pUI.evt.ResetLostCountUI(pUnit.UnitData.totalRemoveCount, true);
     }
 
     public int GetRemoveCount(int iTeamID)

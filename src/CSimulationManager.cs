@@ -86,15 +86,15 @@ public class CSimulationManager : CManager
                     // The loading-complete message goes to the pvp server only once; m_bAddProc
                     // guards against re-sending on every update while waiting.
                     if( true == CSingleton< CClient >.Instance.GameMode.NeedPVPNetWork()
-                            && cUIManager.m_cEvent.m_bAddProc == false )
+                            && cUIManager.evt.m_bAddProc == false )
                     {
-                        cUIManager.m_cEvent.m_bAddProc = true;
+                        cUIManager.evt.m_bAddProc = true;
                         CPVPClient client = ( CPVPClient )CSingleton< CNetClient >.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_PVP );
                         client.SendC_PVP_GAME_COMPLETE_LOADING();
                     }
 
                     //Check server process complete
-                    if( false == cUIManager.m_cEvent.m_bAddProcComplete )
+                    if( false == cUIManager.evt.m_bAddProcComplete )
                         break;
 
                     //Intro Boss
@@ -199,7 +199,7 @@ public class CSimulationManager : CManager
                             csoundControl.Play( "fx_ui_fail" );
                         }
 
-                        cuiManager.m_cEvent.ResetRankPointUI( ( int )NpcUnit.m_cState.nHitPoint,
+                        cuiManager.evt.ResetRankPointUI( ( int )NpcUnit.m_cState.nHitPoint,
                                                          ( int )NpcUnit.m_cState.nKillPoint,
                                                          NpcUnit.m_cState.fTime_Play_Min,
                                                          NpcUnit.m_cState.fTime_Play_Sec,
@@ -216,11 +216,11 @@ public class CSimulationManager : CManager
                     // 30 second delay while the game-over UI is shown.
                     CSingleton< CState >.Instance.AddEventStateChangeTime( 3.5f );
 
-                    cuiManager.m_cEvent.ActiveUI( cuiManager.m_strObjPath + "(Clone)boss", false, true );
-                    cuiManager.m_cEvent.ActiveUI( "play_stick_set(Clone)", false, true );
-                    cuiManager.m_cEvent.ActiveUI( "play_pvp_set(Clone)", false, true );
+                    cuiManager.evt.ActiveUI( cuiManager.m_strObjPath + "(Clone)boss", false, true );
+                    cuiManager.evt.ActiveUI( "play_stick_set(Clone)", false, true );
+                    cuiManager.evt.ActiveUI( "play_pvp_set(Clone)", false, true );
 
-                    cuiManager.m_cEvent.OpenPVPResultUI();
+                    cuiManager.evt.OpenPVPResultUI();
                 }
                 else
                 {
@@ -228,7 +228,7 @@ public class CSimulationManager : CManager
                     CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_END_GAME );
                     CSingleton< CState >.Instance.AddEventStateChangeTime( 30.0f );
 
-                    cuiManager.m_cEvent.OpenGameOverUI();
+                    cuiManager.evt.OpenGameOverUI();
                 }
             }
             break;
@@ -236,7 +236,7 @@ public class CSimulationManager : CManager
             {
                 CUIManager cUIManager
                     = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
-                cUIManager.m_cEvent.StartCoroutine( cUIManager.m_cEvent.GoResult( 0.0f ) );
+                cUIManager.evt.StartCoroutine( cUIManager.evt.GoResult( 0.0f ) );
 
                 // After the result coroutine starts, the state goes to none, so the end-game work
                 // runs only once.
@@ -283,7 +283,7 @@ public class CSimulationManager : CManager
         //Initialize UI
         CUIManager cuiManager
             = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
-        cuiManager.m_cEvent.ActiveUI( "team_hp_bar", false, true );
+        cuiManager.evt.ActiveUI( "team_hp_bar", false, true );
 
         //Unit Manage
         CUnitManager cunitMgr
@@ -369,8 +369,8 @@ public class CSimulationManager : CManager
             {
                 if( CSingleton< CClient >.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp )
                 {
-                    cuiManager.m_cEvent.ActiveUI( "team_hp_bar", true, true );
-                    cuiManager.m_cEvent.EditUILabelText( "team_name", cUser.m_cPlayerInfo.m_strUserID, null );
+                    cuiManager.evt.ActiveUI( "team_hp_bar", true, true );
+                    cuiManager.evt.EditUILabelText( "team_name", cUser.m_cPlayerInfo.m_strUserID, null );
                 }
                 else
                 {
