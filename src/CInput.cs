@@ -49,6 +49,8 @@ public class CInput
 	bool m_bEnableMove = true;
 	bool m_bEnableAttack = true;
 	bool m_bEnableSkill = true;
+	bool m_bEnableAim = true;
+	bool m_bAutoAimInput = true;
 
 	cTouch		m_TempCTouch;
 
@@ -387,4 +389,31 @@ public class CInput
 		get { return m_bEnableSkill; }
 		set { m_bEnableSkill = value; }
 	}
+
+	/// <summary>
+	/// Aiming input; the map script's ActiveInput action switches it (CInput.e_InputType.aim).
+	/// </summary>
+	public bool EnableAim
+	{
+		get { return m_bEnableAim; }
+		set { m_bEnableAim = value; }
+	}
+
+	/// <summary>
+	/// Whether the camera snaps onto a target near the aim; the map script's ActiveInput action
+	/// switches it (CInput.e_InputType.snap).
+	/// </summary>
+	public bool IsAutoAimInput
+	{
+		get { return m_bAutoAimInput; }
+		set { m_bAutoAimInput = value; }
+	}
+
+	/// <summary>
+	/// Stick controls of a stage that uses them; CGamePlay turns them on with the stick UI.
+	/// </summary>
+	public bool IsActiveJSInputX { get; set; }
+	public bool IsActiveJSInputY { get; set; }
+	public bool IsActiveKeyInputY { get; set; }
+	public bool IsActiveSkillStickInput { get; set; }
 }

@@ -119,7 +119,7 @@ public class CInputManager : CManager
 
                     // Movement is dropped whenever the one-shot move permission is off, even if
                     // the joystick is held.
-                    if (!CSingleton<CInput>.Instance.can_move_one_shot)
+                    if (!CSingleton<CInput>.Instance.EnableMove)
                     {
                         m_IsJoystickMove = false;
                     }

@@ -30,16 +30,16 @@ public class CMapActActiveInput : CMapAction
 		switch(mInputType)
 		{
 		case CInput.e_InputType.move:
-			CSingleton<CInput>.Instance.mIsMove = mbActive2;
+			CSingleton<CInput>.Instance.EnableMove = mbActive2;
 			break;
 		case CInput.e_InputType.aim:
-			CSingleton<CInput>.Instance.mIsAiming = mbActive2;
+			CSingleton<CInput>.Instance.EnableAim = mbActive2;
 			break;
 		case CInput.e_InputType.snap:
-			CSingleton<CInput>.Instance.mIsSnap = mbActive2;
+			CSingleton<CInput>.Instance.IsAutoAimInput = mbActive2;
 			break;
 		case CInput.e_InputType.shot:
-			CSingleton<CInput>.Instance.mIsShot = mbActive2;
+			CSingleton<CInput>.Instance.EnableAttack = mbActive2;
 			break;
 		}
 	}

@@ -191,14 +191,14 @@ public class CReplayManager : CManager
         CCameraManager pCameraManager = (CCameraManager)Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
         CUIManager pUIManager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
 
-        pCameraManager.ࢰ = CCameraManager.e_PlayingCameraView.normal;
-        pCameraManager.ࡅ = 0.0f;
+        pCameraManager.m_ePCView = CCameraManager.e_PlayingCameraView.normal;
+        pCameraManager.fLerpValue = 0.0f;
 
         // 무조건 입력을 제한
-        CSingleton<CInput>.Instance.ࡧ = false;
-        CSingleton<CInput>.Instance.evz = false;
-        CSingleton<CInput>.Instance.ewa = false;
-        CSingleton<CInput>.Instance.ewb = false;
+        CSingleton<CInput>.Instance.EnableInput = false;
+        CSingleton<CInput>.Instance.EnableMove = false;
+        CSingleton<CInput>.Instance.EnableAttack = false;
+        CSingleton<CInput>.Instance.EnableSkill = false;
         pUIManager.evt.OnDisableInput();
 
         #region Finisher Shot 없애기
@@ -211,7 +211,7 @@ public class CReplayManager : CManager
 
 
         CMapManager pMapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
-        pCameraManager.clu.StartReplay();
+        pCameraManager.mGamecam.StartReplay();
         pMapManager.PauseAllMonster(true, false);
 
         // 피니쉬 슛시 Hit fx 숨김

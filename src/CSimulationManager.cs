@@ -86,15 +86,15 @@ public class CSimulationManager : CManager
                     // The loading-complete message goes to the pvp server only once; m_bAddProc
                     // guards against re-sending on every update while waiting.
                     if( true == CSingleton< CClient >.Instance.GameMode.NeedPVPNetWork()
-                            && cUIManager.evt.m_bAddProc == false )
+                            && cUIManager.evt.GameReady == false )
                     {
-                        cUIManager.evt.m_bAddProc = true;
+                        cUIManager.evt.GameReady = true;
                         CPVPClient client = ( CPVPClient )CSingleton< CNetClient >.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_PVP );
                         client.SendC_PVP_GAME_COMPLETE_LOADING();
                     }
 
                     //Check server process complete
-                    if( false == cUIManager.evt.m_bAddProcComplete )
+                    if( false == cUIManager.evt.NetworkLoading )
                         break;
 
                     //Intro Boss
@@ -107,7 +107,7 @@ public class CSimulationManager : CManager
                     {
                         // Outside pvp, the intro waits until m_fTimer2 has run down to zero or
                         // below.
-                        if( CSingletonMono< CGamePlay >.Instance.m_fTimer2 <= 0.0f )
+                        if( CSingletonMono< CGamePlay >.Instance.WaitingTime <= 0.0f )
                         {
                             CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_INTRO );
                             CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
@@ -382,13 +382,13 @@ public class CSimulationManager : CManager
         }
 
         CCameraManager cCameraManager = ( CCameraManager )Manager( CManager.EManagerID.MI_CAMERA_MANAGER );
-        cCameraManager.m_cIso.cam = cCameraManager.GetCamera( CCameraManager.E_CAMERA.CAMERA_MAIN );
+        cCameraManager.mGamecam._mainCamera = cCameraManager.GetCamera( CCameraManager.E_CAMERA.CAMERA_MAIN );
         // The camera follows the local user unit, so this needs the players created in the loop
         // above.
-        cCameraManager.m_cIso.targetPoint = cunitMgr.GetUserUnit().m_cVisual.uiSpine.transform;
+        cCameraManager.mGamecam._mouseLookBone = cunitMgr.GetUserUnit().m_cVisual.uiSpine.transform;
 
-        cCameraManager.m_cIso.target = ( Transform )GameObject.Find( "CameraTarget" ).GetComponent( typeof( Transform ) );
-        cCameraManager.m_cIso.Start();
+        cCameraManager.mGamecam._mouseLook = ( Transform )GameObject.Find( "CameraTarget" ).GetComponent( typeof( Transform ) );
+        cCameraManager.mGamecam.Start();
 
         //Clear Mode
         CSingleton< CClient >.Instance.GameMode.ClearMode();

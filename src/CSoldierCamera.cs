@@ -404,7 +404,7 @@ public class CSoldierCamera
 		CVisualManager cVisualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
 		// Mode 0 blends back toward aim mode at 2 per second; any other mode blends toward view
 		// mode at 3.5 per second, so fLerpValue stays in 0 to 1.
-		if (cCameraManager.CameraMode == 0)
+		if (cCameraManager.m_ePCView == 0)
 		{
 			cCameraManager.fLerpValue -= Time.deltaTime * 2f;
 			if (cCameraManager.fLerpValue < 0f)
@@ -675,7 +675,7 @@ public class CSoldierCamera
 		{
 			return;
 		}
-		if (!_isVisible || !CSingleton<CInput>.Instance.IsPressed || !CSingleton<CInput>.Instance.IsCanScreen())
+		if (!_isVisible || !CSingleton<CInput>.Instance.IsTouch || !CSingleton<CInput>.Instance.IsCanScreen())
 		{
 			return;
 		}
