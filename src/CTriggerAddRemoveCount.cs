@@ -18,11 +18,11 @@ public class CTriggerAddRemoveCount : CTrigger
         if(unit != null)
         {
             // Only monsters flagged with bRemoveCount are counted.
-            if(unit.monster.bRemoveCount == true)
+            if(unit.ExcelInfo.bCount == true)
             {
                 var mapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 
-                mapManager.AddRemoveCount(unit.monster.iMonsterID, 1);
+                mapManager.AddRemoveCount(unit.ExcelInfo.nIndex, 1);
             }
         }
     }

@@ -36,7 +36,7 @@ public class CTriggerAddStunStar : CTrigger
             var uiManager = (CUIManager)Manager(CManager.EManagerID.MI_UI_MANAGER);
             // Uses the unit's position when Update runs, so a unit that moves gets the icon at its
             // current spot.
-            uiManager.AddStunStar(unit, _strIconResourceKey, unit.position, _fMaxSpawnYPos, _strBoneName, _fPositionMagnification);
+            uiManager.AddStunStar(unit, _strIconResourceKey, unit.Move.m_Position, _fMaxSpawnYPos, _strBoneName, _fPositionMagnification);
         }
     }
 }

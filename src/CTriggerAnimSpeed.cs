@@ -29,7 +29,7 @@ public class CTriggerAnimSpeed : CTrigger
             return;
 
         // Putting the speed back to normal needs ResetAnimSpeed to take effect on the unit.
-        unit.visual.animSpeed = 1.0f;
+        unit.fAnimMagnificationAccel = 1.0f;
         unit.ResetAnimSpeed();
     }
 
@@ -46,16 +46,16 @@ public class CTriggerAnimSpeed : CTrigger
         // 스피드 증가 상태일 시.
         if (_fEndSpeed > 1.0f)
         {
-            if (unit.visual.animSpeed < 1.0f || unit.visual.animSpeed >= _fEndSpeed)
+            if (unit.fAnimMagnificationAccel < 1.0f || unit.fAnimMagnificationAccel >= _fEndSpeed)
                 return;
         }
 
         // A slow-down target does not apply if the unit is already at or below it.
         if (_fEndSpeed < 1.0f
-            && unit.visual.animSpeed <= _fEndSpeed)
+            && unit.fAnimMagnificationAccel <= _fEndSpeed)
             return;
 
-        unit.visual.animSpeed = _fEndSpeed;
+        unit.fAnimMagnificationAccel = _fEndSpeed;
         unit.ResetAnimSpeed();
     }
 }

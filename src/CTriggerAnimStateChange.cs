@@ -25,7 +25,7 @@ public class CTriggerAnimStateChange : CTrigger
         {
             // A unit at zero or negative hp keeps its current animation, so this never overrides a
             // death pose.
-            if (unit.visual.hp <= 0.0f)
+            if (unit.UnitInfo.CUR_HP <= 0.0f)
                 return;
 
             unit.SetAnimState(_iState, _bForceAction);

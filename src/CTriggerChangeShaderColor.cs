@@ -38,7 +38,7 @@ public class CTriggerChangeShaderColor : CTrigger
             var unit = unitManager.GetUnit(Index);
 
             // 캐릭터고 아이템이 있으면.
-            if(unit.unitType == CUnit.e_UnitType.user 
+            if(unit.UnitType == CUnit.e_UnitType.user 
                 && unit.character != null
                 && unit.character.userData != null)
             {

@@ -22,12 +22,12 @@ public class CTriggerChangeWalkState : CTrigger
         if (unit == null)
             return;
 
-        if (unit.unitType == CUnit.e_UnitType.user)
+        if (unit.UnitType == CUnit.e_UnitType.user)
             return;
 
-        if (unit.monster == null)
+        if (unit.MonsterInfo == null)
             return;
-        unit.monster.eWalkState = _eState;
+        unit.MonsterInfo.m_eWalkState = _eState;
     }
     public override void OnDestroy() { }
     public override void Update() { }

@@ -46,10 +46,10 @@ public class CTriggerCreateMissile : CTrigger
             return;
 
         // No missile spawns from a unit that has no visual or is dead.
-        if (unit.visual == null)
+        if (unit.Visual == null)
             return;
 
-        if (unit.visual.isDead)
+        if (unit.UnitInfo.m_bDie)
             return;
 
         var missileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);

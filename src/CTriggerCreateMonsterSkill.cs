@@ -26,7 +26,7 @@ public class CTriggerCreateMonsterSkill : CTrigger
         var unit = unitManager.GetUnit(Index);
 
         // Characters never get monster skills from this trigger; every other unit type does.
-        if(unit != null && unit.unitType != CUnit.e_UnitType.user)
+        if(unit != null && unit.UnitType != CUnit.e_UnitType.user)
         {
             var aiManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 

@@ -42,7 +42,7 @@ public class CTriggerDamage : CTrigger
         // Damage only lands while the attacker can still attack this target.
         if (unitManager.AttackAble(unit, defenceUnit, true, true))
         {
-            unitManager.DamageProcess(unit, defenceUnit, defenceUnit.position + new Vector3(0.0f, defenceUnit.GetHeight(), 0.0f), _fDamage
+            unitManager.DamageProcess(unit, defenceUnit, defenceUnit.Move.m_Position + new Vector3(0.0f, defenceUnit.GetHeight(), 0.0f), _fDamage
                 , false, CCollisionProcess.e_CollisionPart.BODY, 0.0f, 0.0f, 0, 0, 0.0f, 1.0f, 0);
         }
     }

@@ -31,6 +31,6 @@ public class CTriggerImmediateRotation : CTrigger
         var unit = unitManager.GetUnit(Index);
 
         if(unit != null)
-            unit.euler = _vecEndRotation;
+            unit.Move.CurRotEuler = _vecEndRotation;
     }
 }

@@ -15,15 +15,15 @@ public class CTriggerMotionStop : CTrigger
         if (unit == null)
             return;
 
-        if (unit.visual == null)
+        if (unit.Visual == null)
             return;
 
-        unit.visual.isMotionStop = true;
+        unit.UnitInfo.m_bMotionStop = true;
 
-        if(unit.unitType != CUnit.e_UnitType.user)
+        if(unit.UnitType != CUnit.e_UnitType.user)
         {
             // Clears the monster's do-not-move skill when its motion is stopped.
-            unit.monster.ClearDontMoveSkill();
+            unit.MonsterInfo.ClearDontMoveSkill();
         }
     }
 
@@ -34,13 +34,13 @@ public class CTriggerMotionStop : CTrigger
         if (unit == null)
             return;
 
-        if(unit.visual == null)
+        if(unit.Visual == null)
             return;
 
-        unit.visual.isMotionStop = false;
+        unit.UnitInfo.m_bMotionStop = false;
 
         // 몬스터일 경우 제어 스킬 사용.
-        if (unit.unitType != CUnit.e_UnitType.user)
+        if (unit.UnitType != CUnit.e_UnitType.user)
         {
             var aiManager = (CAIManager)Manager(CManager.EManagerID.MI_AI_MANAGER);
 

@@ -53,13 +53,13 @@ public class CTriggerMove : CTrigger
                 CDefine.s_vecShared = Vector3.zero;
                 // Example: fDistance 5, fRotation 0 and deltaTime 0.02 shift x by -0.1 and leave z
                 // unchanged.
-                CDefine.s_vecShared.x = unit.position.x - (_fDistance * Mathf.Cos(_fRotation) * Time.deltaTime);
-                CDefine.s_vecShared.z = unit.position.z + (_fDistance * Mathf.Sin(_fRotation) * Time.deltaTime);
+                CDefine.s_vecShared.x = unit.Move.m_Position.x - (_fDistance * Mathf.Cos(_fRotation) * Time.deltaTime);
+                CDefine.s_vecShared.z = unit.Move.m_Position.z + (_fDistance * Mathf.Sin(_fRotation) * Time.deltaTime);
 
                 // Object units move without a navmesh check; other units stay on the navmesh.
-                if (unit.unitType == CUnit.e_UnitType.Object)
+                if (unit.UnitType == CUnit.e_UnitType.Object)
                 {
-                    unit.visual.objParent.transform.position = CDefine.s_vecShared;
+                    unit.Visual.cGameObj.transform.position = CDefine.s_vecShared;
                 }
                 else
                 {
@@ -71,7 +71,7 @@ public class CTriggerMove : CTrigger
                         if (CDefine.GetDistance2D(CDefine.s_vecShared, CDefine.NAVMESH_HIT.position) < 0.1f)
                         {
                             CDefine.s_vecShared = CDefine.NAVMESH_HIT.position;
-                            unit.visual.objParent.transform.position = unit.position = CDefine.s_vecShared;
+                            unit.Visual.cGameObj.transform.position = unit.Move.m_Position = CDefine.s_vecShared;
                         }
                         else
                         {
@@ -87,7 +87,7 @@ public class CTriggerMove : CTrigger
                 // is replaced by the current position.
                 if (_vecStartPos.Equals(Vector3.zero))
                 {
-                    _vecStartPos = unit.position;
+                    _vecStartPos = unit.Move.m_Position;
                 }
 
                 // The fraction of the lifetime elapsed since triggerTime; halfway through, the
@@ -96,9 +96,9 @@ public class CTriggerMove : CTrigger
                 CDefine.s_vecShared = _vecStartPos + ((_vecTargetPos - _vecStartPos) * CDefine.s_fPercent);
 
 
-                if (unit.unitType == CUnit.e_UnitType.Object)
+                if (unit.UnitType == CUnit.e_UnitType.Object)
                 {
-                    unit.visual.objParent.transform.position = CDefine.s_vecShared;
+                    unit.Visual.cGameObj.transform.position = CDefine.s_vecShared;
                 }
                 else
                 {
@@ -108,7 +108,7 @@ public class CTriggerMove : CTrigger
                         {
                             CDefine.s_vecShared = CDefine.NAVMESH_HIT.position;
 
-                            unit.visual.objParent.transform.position = unit.position = CDefine.s_vecShared;
+                            unit.Visual.cGameObj.transform.position = unit.Move.m_Position = CDefine.s_vecShared;
                         }
                         else
                         {

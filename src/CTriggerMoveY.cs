@@ -29,7 +29,7 @@ public class CTriggerMoveY : CTrigger
             // on the first Update.
             if (_vecStartPos.Equals(Vector3.zero))
             {
-                _vecStartPos = unit.position;
+                _vecStartPos = unit.Move.m_Position;
             }
 
             CDefine.s_fPercent = CDefine.CalPercent(FinishTime - StartTime, Time.time - StartTime);
@@ -37,9 +37,9 @@ public class CTriggerMoveY : CTrigger
 
             // Only the visual transform moves and unit.position is left as it was; units that are
             // not monsters do not move at all.
-            if (unit.unitType == CUnit.e_UnitType.monster)
+            if (unit.UnitType == CUnit.e_UnitType.monster)
             {
-                unit.visual.objParent.transform.position = CDefine.s_vecShared;
+                unit.Visual.cGameObj.transform.position = CDefine.s_vecShared;
             }
         }
     }

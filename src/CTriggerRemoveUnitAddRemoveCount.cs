@@ -21,11 +21,11 @@ public class CTriggerRemoveUnitAddRemoveCount : CTrigger
             return;
 
         // The count goes up before the unit is removed, while its monster data can still be read.
-        if(unit.monster.bRemoveCount == true)
+        if(unit.ExcelInfo.bCount == true)
         {
             var mapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 
-            mapManager.AddRemoveCount(unit.monster.iMonsterID, 1);
+            mapManager.AddRemoveCount(unit.ExcelInfo.nIndex, 1);
         }
 
         unitManager.RemoveUnit(Index);

@@ -58,8 +58,8 @@ public class CTriggerRotation : CTrigger
 			{
 				// Rotation is reset first so the Euler angles are absolute, not added to the
 				// current rotation.
-				visual.Root.transform.rotation = Quaternion.identity;
-				visual.Root.transform.Rotate(_eulerAngles);
+				visual.cGameObj.transform.rotation = Quaternion.identity;
+				visual.cGameObj.transform.Rotate(_eulerAngles);
 			}
 		}
 		else
@@ -67,11 +67,11 @@ public class CTriggerRotation : CTrigger
 			CUnit unit = cUnitManager.GetUnit(Index);
 			if (unit != null)
 			{
-				unit.UnitTransform.EulerAngles = _eulerAngles;
+				unit.Move.CurRotEuler = _eulerAngles;
 				if (unit.Visual != null)
 				{
-					unit.Visual.Root.transform.rotation = Quaternion.identity;
-					unit.Visual.Root.transform.Rotate(_eulerAngles);
+					unit.Visual.cGameObj.transform.rotation = Quaternion.identity;
+					unit.Visual.cGameObj.transform.Rotate(_eulerAngles);
 				}
 			}
 		}
