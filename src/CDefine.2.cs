@@ -807,4 +807,14 @@ public class CDefine
 	/// <summary>UI depth and graphics quality a screen copies into its own fields on Awake.</summary>
 	public static int _UI_DEPTH = 0;
 	public static int iGRAPHIC_QUALITY = 0;
+
+	/// <summary>
+	/// Shared scratch values of the per-frame code: the elapsed fraction of a timed move, the
+	/// aim's screen offset and its squared length while the camera snaps to a target, and the
+	/// direction name of the rotation trigger being run.
+	/// </summary>
+	public static float s_fPercent = 0f;
+	public static Vector2 m_Mouse = Vector2.zero;
+	public static float snapSqrMagnitude = 0f;
+	public static string g_strDir = string.Empty;
 }

@@ -997,6 +997,12 @@ public class CUnitInfo
     public int m_nAttackerInstanceID;
 
     public int m_nAttackSkillCardID;
+
+    /// <summary>
+    /// Set when the map script takes the unit off the field (destroyMonster, a removed wave); it
+    /// fades out and is removed a moment later.
+    /// </summary>
+    public bool m_bRemove;
 }
 public class CUser
 {

@@ -213,7 +213,7 @@ public class CGamePlay : MonoBehaviour
     private void Start()
     {
         COptionControl control = (COptionControl) CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-        switch (control.graphics)
+        switch (control.EGraphic)
         {
             case COptionControl.E_GRAPHIC.GRAPHIC_HIGH:
                 RenderSettings.fog = true;

@@ -25,7 +25,7 @@ public class CMapActPVPResult : CMapAction
 
 		CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 		CUnit unit = unitManager.GetUserUnit();
-		CUnit otherUnit = unitManager.GetOtherUserUnit(CSingleton<CClient>.Instance.mClientInfo.mnUserID);
+		CUnit otherUnit = unitManager.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID);
 		
 		// If no other player unit is found, the local player wins.
 		if(otherUnit == null)
@@ -34,8 +34,8 @@ public class CMapActPVPResult : CMapAction
 		}
 		else
 		{
-			float nPercent = CDefine.CalPercent(unit.miObjectData.mstCharacterInfo.mnCurHP, unit.miObjectData.mstCharacterInfo.mnTotHP);
-			float nOtherPercent = CDefine.CalPercent(otherUnit.miObjectData.mstCharacterInfo.mnCurHP, otherUnit.miObjectData.mstCharacterInfo.mnTotHP);
+			float nPercent = CDefine.CalPercent(unit.UnitInfo.MaxHP, unit.UnitInfo.CUR_HP);
+			float nOtherPercent = CDefine.CalPercent(otherUnit.UnitInfo.MaxHP, otherUnit.UnitInfo.CUR_HP);
 			
 			if(nPercent > nOtherPercent)
 			{

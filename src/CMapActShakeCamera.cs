@@ -25,7 +25,7 @@ public class CMapActShakeCamera : CMapAction
 		cameraManager.SetShakeOption(0.05f, 30.0f);
 		COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 		// The device vibrates only when the vibration option value is zero.
-		if((int)optionControl.meVibe == 0)
+		if((int)optionControl.EVibrate == 0)
 		{
 			Handheld.Vibrate();
 		}

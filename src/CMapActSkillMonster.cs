@@ -35,18 +35,18 @@ public class CMapActSkillMonster : CMapAction
 		
 		// 가지고 있는 몬스터 체크
 		CUnit	unit;
-		for(int i = 0; i < unitManager.mlstMonsterUnit.Count; ++i)
+		for(int i = 0; i < unitManager.duListUser.Count; ++i)
 		{
-			unit = unitManager.mlstMonsterUnit[i];
+			unit = unitManager.duListUser[i];
 			if(unit == null) continue;
 			// Units with type value zero or no object data are skipped.
-			if((int)unit.meUnitType == 0) continue;
-			if(unit.miObjectData == null) continue;
+			if((int)unit.UnitType == 0) continue;
+			if(unit.UnitInfo == null) continue;
 			
 			// 비교
 			for(int j = 0; j < mlstItemUnit.Count; ++j)
 			{
-				if(unit.miObjectData.mstAgentInfo.mnMapItemUnit == mlstItemUnit[j])
+				if(unit.ExcelInfo.nIndex == mlstItemUnit[j])
 				{
 					// 스킬 사용
 					for(int k = 0; k < mlstSkillKey.Count; ++k)

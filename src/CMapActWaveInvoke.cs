@@ -106,22 +106,22 @@ public class CMapActWaveInvoke : CMapAction
 						if(unit == null) continue;
 						// Skips units whose type value is zero, matching the filter used for
 						// monster skills.
-						if((int)unit.meUnitType == 0) continue;
-						if(unit.miObjectData == null) continue;
+						if((int)unit.UnitType == 0) continue;
+						if(unit.UnitInfo == null) continue;
 
-						unit.miObjectData.mbRemove = true;
+						unit.UnitInfo.m_bRemove = true;
 						unit.Idle(false);
 						float fDelay = 1.3f;
-						if(unit.meUnitType == CUnit.e_UnitType.Object)
+						if(unit.UnitType == CUnit.e_UnitType.Object)
 						{
 							fDelay = 1.3f;
 						}
 
 						CTriggerManager triggerManager = (CTriggerManager)gameMain.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-						triggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time + fDelay, 0.0f, unit.mnUnitKey));
+						triggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time + fDelay, 0.0f, unit.iUnitID));
 						// The fade starts one second before removal, so with a 1.3 second delay it
 						// begins 0.3 seconds from now.
-						triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + fDelay - 1.0f, 1.0f, unit.miGameObject, "_Color"));
+						triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + fDelay - 1.0f, 1.0f, unit.iModelShaderLayer, "_Color"));
 					}
 					// Holds the next summon 1.5 seconds so the removal fade finishes before new
 					// units appear.

@@ -266,7 +266,7 @@ public class CMapActCreateMonster : CMapAction
 				
 				CUnit unit = um.GetUnit(iBoss);
 				// 알 수 없는 이유로 유닛매니저에 의해 유닛이 RemoveUnit 된 경우 참조문제가 발생하여 처리 루틴 추가.
-				if (unit == null || (unit != null && unit.exr != null && unit.exr.ࠏ == true))
+				if (unit == null || (unit != null && unit.UnitInfo != null && unit.UnitInfo.m_bDie == true))
 				{
 					bBossDead = true;
 					ATimer = gameMain.GameTime();
@@ -359,33 +359,33 @@ public class CMapActDestroyMonster : CMapAction
 		CTriggerManager tm = (CTriggerManager)gameMain.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 		CUnitManager um = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-		foreach(CUnit unit in um.evu)
+		foreach(CUnit unit in um.duListUser)
 		{
 			if (unit == null)
 				continue;
 
-			if (unit.exy == CUnit.e_UnitKind.player)
+			if (unit.UnitType == CUnit.e_UnitType.user)
 				continue;
 
-			if (unit.ࡳ == null)
+			if (unit.UnitInfo == null)
 				continue;
 
-			if(unit.exr.ࠏ)
+			if(unit.UnitInfo.m_bDie)
 				continue;
 
 			// An empty list removes every living non-player monster; otherwise only those whose
 			// card index is listed.
-			if (Index.Count <= 0 || Index.Contains(unit.ࡳ.ࡥ.bjy))
+			if (Index.Count <= 0 || Index.Contains(unit.ExcelInfo.nIndex))
 			{
-				unit.ࡳ.bfh = true;
+				unit.UnitInfo.m_bRemove = true;
 				unit.Idle(false);
 
 				// Fade starts after 0.3 s and the unit is removed at 1.3 s, after the 1 s fade
 				// ends.
-				tm.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + 0.3f, 1.0f, unit.exo, "_Color"));
-				tm.CreateTrigger(new CTriggerRemoveUnit(Time.time + 1.3f, 0.0f, unit.ࡧ));
+				tm.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + 0.3f, 1.0f, unit.iModelShaderLayer, "_Color"));
+				tm.CreateTrigger(new CTriggerRemoveUnit(Time.time + 1.3f, 0.0f, unit.iUnitID));
 
-				tm.RemoveTrigger(unit.ࡧ, typeof(CTriggerCreateMissile));
+				tm.RemoveTrigger(unit.iUnitID, typeof(CTriggerCreateMissile));
 			}
 		}
 

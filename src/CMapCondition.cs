@@ -309,23 +309,23 @@ public class CMapConPlace : CMapCondition
 		{
 			unit = lstUnit[i];
 			if(unit == null) continue;
-			if(unit.miSetTransform == null) continue;		// 언로딩일 경우 Exception
-			if(unit.miObjectData.mstAgentInfo.mbDeadObj) continue;	// 모션대기 또는 죽었을 경우
+			if(unit.Visual == null) continue;		// 언로딩일 경우 Exception
+			if(unit.UnitInfo.m_bDie) continue;	// 모션대기 또는 죽었을 경우
 
 			if(mbArea == true)
 			{
-				if(unit.miSetTransform.position.x >= mapRegen.vecPosition.x - unit.GetStoppingDistance()
-					&& unit.miSetTransform.position.x <= mapRegen.vecPosition.x + unit.GetStoppingDistance()
-					&& unit.miSetTransform.position.z >= mapRegen.vecPosition.z - unit.GetStoppingDistance()
-					&& unit.miSetTransform.position.z <= mapRegen.vecPosition.z + unit.GetStoppingDistance())
+				if(unit.Move.m_Position.x >= mapRegen.vecPosition.x - unit.GetStoppingDistance()
+					&& unit.Move.m_Position.x <= mapRegen.vecPosition.x + unit.GetStoppingDistance()
+					&& unit.Move.m_Position.z >= mapRegen.vecPosition.z - unit.GetStoppingDistance()
+					&& unit.Move.m_Position.z <= mapRegen.vecPosition.z + unit.GetStoppingDistance())
 				{
 					return true;
 				}
 			}
-			else if(unit.miSetTransform.position.x >= mapRegen.vecPosition.x - (unit.GetStoppingDistance() + 5.0f)
-				&& unit.miSetTransform.position.x <= mapRegen.vecPosition.x + unit.GetStoppingDistance() + 5.0f
-				&& unit.miSetTransform.position.z >= mapRegen.vecPosition.z - (unit.GetStoppingDistance() + 5.0f)
-				&& unit.miSetTransform.position.z <= mapRegen.vecPosition.z + unit.GetStoppingDistance() + 5.0f)
+			else if(unit.Move.m_Position.x >= mapRegen.vecPosition.x - (unit.GetStoppingDistance() + 5.0f)
+				&& unit.Move.m_Position.x <= mapRegen.vecPosition.x + unit.GetStoppingDistance() + 5.0f
+				&& unit.Move.m_Position.z >= mapRegen.vecPosition.z - (unit.GetStoppingDistance() + 5.0f)
+				&& unit.Move.m_Position.z <= mapRegen.vecPosition.z + unit.GetStoppingDistance() + 5.0f)
 			{
 				bInOut = true;
 			}

@@ -506,12 +506,12 @@ public class CSoldierCamera
 
 	public void RestoreCamera()
 	{
-		CDefine.m_Result = _cameraDistance * _cameraOffset;
-		_mainCamera.transform.position = _mouseLookBonePosition + CDefine.m_Result;
+		CDefine.VEC3_ADD = _cameraDistance * _cameraOffset;
+		_mainCamera.transform.position = _mouseLookBonePosition + CDefine.VEC3_ADD;
 		_mainCamera.fieldOfView = _fieldOfView;
 		// The look point is shifted sideways by the camera's right offset so the view stays
 		// parallel to the aim line rather than centered on the unit.
-		_mainCamera.transform.LookAt(_mouseLookBonePosition + _mouseLook.right * Vector3.Dot(CDefine.m_Result, _mouseLook.right));
+		_mainCamera.transform.LookAt(_mouseLookBonePosition + _mouseLook.right * Vector3.Dot(CDefine.VEC3_ADD, _mouseLook.right));
 	}
 
 	public void ResetY(float fY, float fSpeed = 30f)

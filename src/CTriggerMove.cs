@@ -50,28 +50,28 @@ public class CTriggerMove : CTrigger
             // heading cannot be used.
             if (_fDistance != 0.0f)
             {
-                CDefine.s_vecShared = Vector3.zero;
+                CDefine.VEC3_MOVE = Vector3.zero;
                 // Example: fDistance 5, fRotation 0 and deltaTime 0.02 shift x by -0.1 and leave z
                 // unchanged.
-                CDefine.s_vecShared.x = unit.Move.m_Position.x - (_fDistance * Mathf.Cos(_fRotation) * Time.deltaTime);
-                CDefine.s_vecShared.z = unit.Move.m_Position.z + (_fDistance * Mathf.Sin(_fRotation) * Time.deltaTime);
+                CDefine.VEC3_MOVE.x = unit.Move.m_Position.x - (_fDistance * Mathf.Cos(_fRotation) * Time.deltaTime);
+                CDefine.VEC3_MOVE.z = unit.Move.m_Position.z + (_fDistance * Mathf.Sin(_fRotation) * Time.deltaTime);
 
                 // Object units move without a navmesh check; other units stay on the navmesh.
                 if (unit.UnitType == CUnit.e_UnitType.Object)
                 {
-                    unit.Visual.cGameObj.transform.position = CDefine.s_vecShared;
+                    unit.Visual.cGameObj.transform.position = CDefine.VEC3_MOVE;
                 }
                 else
                 {
                     // If no navmesh point lies within 100 units, the unit stays put and the
                     // trigger keeps running.
-                    if (NavMesh.SamplePosition(CDefine.s_vecShared, out CDefine.NAVMESH_HIT, 100.0f, NavMesh.AllAreas))
+                    if (NavMesh.SamplePosition(CDefine.VEC3_MOVE, out CDefine.NAVMESH_HIT, 100.0f, NavMesh.AllAreas))
                     {
                         // 움직일 수 있는 좌표가 있으면.
-                        if (CDefine.GetDistance2D(CDefine.s_vecShared, CDefine.NAVMESH_HIT.position) < 0.1f)
+                        if (CDefine.GetDistance2D(CDefine.VEC3_MOVE, CDefine.NAVMESH_HIT.position) < 0.1f)
                         {
-                            CDefine.s_vecShared = CDefine.NAVMESH_HIT.position;
-                            unit.Visual.cGameObj.transform.position = unit.Move.m_Position = CDefine.s_vecShared;
+                            CDefine.VEC3_MOVE = CDefine.NAVMESH_HIT.position;
+                            unit.Visual.cGameObj.transform.position = unit.Move.m_Position = CDefine.VEC3_MOVE;
                         }
                         else
                         {
@@ -93,22 +93,22 @@ public class CTriggerMove : CTrigger
                 // The fraction of the lifetime elapsed since triggerTime; halfway through, the
                 // unit lies midway between the start and target points.
                 CDefine.s_fPercent = CDefine.CalPercent(FinishTime - StartTime, Time.time - StartTime);
-                CDefine.s_vecShared = _vecStartPos + ((_vecTargetPos - _vecStartPos) * CDefine.s_fPercent);
+                CDefine.VEC3_MOVE = _vecStartPos + ((_vecTargetPos - _vecStartPos) * CDefine.s_fPercent);
 
 
                 if (unit.UnitType == CUnit.e_UnitType.Object)
                 {
-                    unit.Visual.cGameObj.transform.position = CDefine.s_vecShared;
+                    unit.Visual.cGameObj.transform.position = CDefine.VEC3_MOVE;
                 }
                 else
                 {
-                    if (NavMesh.SamplePosition(CDefine.s_vecShared, out CDefine.NAVMESH_HIT, 100.0f, NavMesh.AllAreas))
+                    if (NavMesh.SamplePosition(CDefine.VEC3_MOVE, out CDefine.NAVMESH_HIT, 100.0f, NavMesh.AllAreas))
                     {
-                        if (CDefine.GetDistance2D(CDefine.s_vecShared, CDefine.NAVMESH_HIT.position) < 0.1f)
+                        if (CDefine.GetDistance2D(CDefine.VEC3_MOVE, CDefine.NAVMESH_HIT.position) < 0.1f)
                         {
-                            CDefine.s_vecShared = CDefine.NAVMESH_HIT.position;
+                            CDefine.VEC3_MOVE = CDefine.NAVMESH_HIT.position;
 
-                            unit.Visual.cGameObj.transform.position = unit.Move.m_Position = CDefine.s_vecShared;
+                            unit.Visual.cGameObj.transform.position = unit.Move.m_Position = CDefine.VEC3_MOVE;
                         }
                         else
                         {

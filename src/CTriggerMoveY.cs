@@ -33,13 +33,13 @@ public class CTriggerMoveY : CTrigger
             }
 
             CDefine.s_fPercent = CDefine.CalPercent(FinishTime - StartTime, Time.time - StartTime);
-            CDefine.s_vecShared = _vecStartPos + ((_vecTargetPos - _vecStartPos) * CDefine.s_fPercent);
+            CDefine.VEC3_MOVE = _vecStartPos + ((_vecTargetPos - _vecStartPos) * CDefine.s_fPercent);
 
             // Only the visual transform moves and unit.position is left as it was; units that are
             // not monsters do not move at all.
             if (unit.UnitType == CUnit.e_UnitType.monster)
             {
-                unit.Visual.cGameObj.transform.position = CDefine.s_vecShared;
+                unit.Visual.cGameObj.transform.position = CDefine.VEC3_MOVE;
             }
         }
     }
