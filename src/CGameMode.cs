@@ -76,6 +76,9 @@ public class CGameMode
 		m_bIsResultSent = false;
 		m_bIsGameOver = false;
 		m_bIsRetry = false;
+		m_bWin = false;
+		m_bLose = false;
+		m_bTimeClear = false;
 
 		m_byDifficulty = 1;
 	}
@@ -180,4 +183,14 @@ public class CGameMode
 	/// Set when another player dies outside raids; the game-over check follows.
 	/// </summary>
 	public bool m_bGameOverCheck;
+
+	// Win and loss flags: the first outcome set by the map script or the final shot sticks.
+	public bool m_bWin;
+	public bool m_bLose;
+
+	// A time condition of the map script has run out.
+	public bool m_bTimeClear;
+
+	// Watching another user's match; the replay camera then follows the other user's unit.
+	public bool IsObserver;
 }

@@ -39,7 +39,7 @@ public class CInputManager : CManager
     void UpdateEventState()
     {
         CUIManager uim = (CUIManager)Manager(EManagerID.MI_UI_MANAGER);
-        switch (CSingleton<CState>.Instance.CurrentState)
+        switch (CSingleton<CState>.Instance.curState)
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
                 {
@@ -119,7 +119,7 @@ public class CInputManager : CManager
 
                     // Movement is dropped whenever the one-shot move permission is off, even if
                     // the joystick is held.
-                    if (!CSingleton<CInput>.Instance.can_move_one_shot)
+                    if (!CSingleton<CInput>.Instance.EnableMove)
                     {
                         m_IsJoystickMove = false;
                     }
@@ -160,7 +160,7 @@ public class CInputManager : CManager
 
                     // The unit's header is written only once the PVP session is set up, or when
                     // this net state needs no PVP network.
-                    if (PVPServer.CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.curNetStateMachine.NeedPVPNetWork())
+                    if (PVPServer.CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
                     {
                         AutoUnit.m_Header.dJoyAngle = CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.Vector2();
                         AutoUnit.m_Header.pow = CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce;
@@ -187,7 +187,7 @@ public class CInputManager : CManager
 
                     // On the way to the result state the unit's direction and force are zeroed,
                     // overriding values written above.
-                    if (CSingleton<CState>.Instance.NextState == CState.E_EVENT_STATES.ESTATE_RESULT)
+                    if (CSingleton<CState>.Instance.changeState == CState.E_EVENT_STATES.ESTATE_RESULT)
                     {
                         AutoUnit.m_Header.dJoyAngle = Vector3.zero;
                         AutoUnit.m_Header.pow = 0;

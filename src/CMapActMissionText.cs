@@ -13,20 +13,20 @@ public class CMapActMissionText : CMapAction
 	// Method
 	public CMapActMissionText(string strMissionText)
 	{
-		this.meAction = e_Action.MissionText;
+		this.Index = e_Action.MissionText;
 		this.mstrMissionText = strMissionText;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
-		Component comp = uiManager.mEvtManager.GetUI("txt_step_mission");
+		Component comp = uiManager.evt.GetUI("txt_step_mission");
 		
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
+			WTime = gameMain.GameTime();
 
-			mbActive = true;
+			bStart = true;
 		}
 		
 		if(comp == null)
@@ -40,7 +40,7 @@ public class CMapActMissionText : CMapAction
 			return;
 		}
 		
-		uiManager.mEvtManager.EditUILabelText("txt_step_mission", null, mstrMissionText);
+		uiManager.evt.EditUILabelText("txt_step_mission", null, mstrMissionText);
 		// Reset before Play so the fade runs again from the start each time.
 		tA.Reset(false);
 		tA.Play(true);

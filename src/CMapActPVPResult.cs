@@ -10,40 +10,40 @@ public class CMapActPVPResult : CMapAction
 	// Method
 	public CMapActPVPResult()
 	{
-		this.meAction = e_Action.pvpResult;
+		this.Index = e_Action.pvpResult;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mbActive = true;
-			mnStartTime = gameMain.GameTime();
+			bStart = true;
+			WTime = gameMain.GameTime();
 		}
 
-		CSingleton<CClient>.Instance.mState.mResultData.mbEnd = true;
+		CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
 
 		CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 		CUnit unit = unitManager.GetUserUnit();
-		CUnit otherUnit = unitManager.GetOtherUserUnit(CSingleton<CClient>.Instance.mClientInfo.mnUserID);
+		CUnit otherUnit = unitManager.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID);
 		
 		// If no other player unit is found, the local player wins.
 		if(otherUnit == null)
 		{
-			CSingleton<CClient>.Instance.mState.mResultData.mbVictory = true;
+			CSingleton<CClient>.Instance.GameMode.m_bWin = true;
 		}
 		else
 		{
-			float nPercent = CDefine.CalPercent(unit.miObjectData.mstCharacterInfo.mnCurHP, unit.miObjectData.mstCharacterInfo.mnTotHP);
-			float nOtherPercent = CDefine.CalPercent(otherUnit.miObjectData.mstCharacterInfo.mnCurHP, otherUnit.miObjectData.mstCharacterInfo.mnTotHP);
+			float nPercent = CDefine.CalPercent(unit.UnitInfo.MaxHP, unit.UnitInfo.CUR_HP);
+			float nOtherPercent = CDefine.CalPercent(otherUnit.UnitInfo.MaxHP, otherUnit.UnitInfo.CUR_HP);
 			
 			if(nPercent > nOtherPercent)
 			{
-				CSingleton<CClient>.Instance.mState.mResultData.mbVictory = true;
+				CSingleton<CClient>.Instance.GameMode.m_bWin = true;
 			}
 			else if(nPercent < nOtherPercent)
 			{
-				CSingleton<CClient>.Instance.mState.mResultData.mbLoser = true;
+				CSingleton<CClient>.Instance.GameMode.m_bLose = true;
 			}
 		}
 

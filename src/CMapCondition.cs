@@ -27,13 +27,25 @@ public abstract class CMapCondition
 	public List<int>			mlstMonsterKey = new List<int>();
 	public bool					mbIgnore;
 	public bool					mIsMonsterPause;
-	public List<int>			mlstNextScript;
+	public List<int>			mlstNextScript = new List<int>();
 	public string		mstrExp = string.Empty;
 	protected e_Condition		meCondition;
 	/// <summary>
 	/// Subclasses set this back to true whenever their counted value changes.
 	/// </summary>
 	public bool mbExpFirst = true;
+	/// <summary>
+	/// The condition's own index in the map script.
+	/// </summary>
+	public int Step;
+	/// <summary>
+	/// The step the condition is checked in; 0 means every step.
+	/// </summary>
+	public int StepCondition;
+	/// <summary>
+	/// Conditions that must be complete before this one is checked; null when there are none.
+	/// </summary>
+	public List<int> FirstConditionIndexes;
 
 	// Methods
 
@@ -202,7 +214,7 @@ public class CMapConTime : CMapCondition
 		}
 
 		// Also writes the result flag, so each check overwrites the time clear state.
-		CSingleton<CClient>.Instance.mState.mResultData.mbTimeClear
+		CSingleton<CClient>.Instance.GameMode.m_bTimeClear
 			= mnTime < gameMain.GameTime();
 		return mnTime < gameMain.GameTime();
 	}
@@ -286,7 +298,7 @@ public class CMapConPlace : CMapCondition
 		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
 		stMapRegen mapRegen = mapManager.GetMapRegen(mstrKey);
 		// Position strings mark a regen as valid; the check itself uses mvecPos.
-		if(mapRegen.mstrPos == null || mapRegen.mstrPos == string.Empty)
+		if(mapRegen.iIndex == null || mapRegen.iIndex == string.Empty)
 		{
 			return false;
 		}
@@ -297,23 +309,23 @@ public class CMapConPlace : CMapCondition
 		{
 			unit = lstUnit[i];
 			if(unit == null) continue;
-			if(unit.miSetTransform == null) continue;		// 언로딩일 경우 Exception
-			if(unit.miObjectData.mstAgentInfo.mbDeadObj) continue;	// 모션대기 또는 죽었을 경우
+			if(unit.Visual == null) continue;		// 언로딩일 경우 Exception
+			if(unit.UnitInfo.m_bDie) continue;	// 모션대기 또는 죽었을 경우
 
 			if(mbArea == true)
 			{
-				if(unit.miSetTransform.position.x >= mapRegen.mvecPos.x - unit.GetStoppingDistance()
-					&& unit.miSetTransform.position.x <= mapRegen.mvecPos.x + unit.GetStoppingDistance()
-					&& unit.miSetTransform.position.z >= mapRegen.mvecPos.z - unit.GetStoppingDistance()
-					&& unit.miSetTransform.position.z <= mapRegen.mvecPos.z + unit.GetStoppingDistance())
+				if(unit.Move.m_Position.x >= mapRegen.vecPosition.x - unit.GetStoppingDistance()
+					&& unit.Move.m_Position.x <= mapRegen.vecPosition.x + unit.GetStoppingDistance()
+					&& unit.Move.m_Position.z >= mapRegen.vecPosition.z - unit.GetStoppingDistance()
+					&& unit.Move.m_Position.z <= mapRegen.vecPosition.z + unit.GetStoppingDistance())
 				{
 					return true;
 				}
 			}
-			else if(unit.miSetTransform.position.x >= mapRegen.mvecPos.x - (unit.GetStoppingDistance() + 5.0f)
-				&& unit.miSetTransform.position.x <= mapRegen.mvecPos.x + unit.GetStoppingDistance() + 5.0f
-				&& unit.miSetTransform.position.z >= mapRegen.mvecPos.z - (unit.GetStoppingDistance() + 5.0f)
-				&& unit.miSetTransform.position.z <= mapRegen.mvecPos.z + unit.GetStoppingDistance() + 5.0f)
+			else if(unit.Move.m_Position.x >= mapRegen.vecPosition.x - (unit.GetStoppingDistance() + 5.0f)
+				&& unit.Move.m_Position.x <= mapRegen.vecPosition.x + unit.GetStoppingDistance() + 5.0f
+				&& unit.Move.m_Position.z >= mapRegen.vecPosition.z - (unit.GetStoppingDistance() + 5.0f)
+				&& unit.Move.m_Position.z <= mapRegen.vecPosition.z + unit.GetStoppingDistance() + 5.0f)
 			{
 				bInOut = true;
 			}

@@ -23,13 +23,13 @@ public class CTriggerAnimSpeed : CTrigger
     public override void OnDestroy()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;
 
         // Putting the speed back to normal needs ResetAnimSpeed to take effect on the unit.
-        unit.visual.animSpeed = 1.0f;
+        unit.fAnimMagnificationAccel = 1.0f;
         unit.ResetAnimSpeed();
     }
 
@@ -38,7 +38,7 @@ public class CTriggerAnimSpeed : CTrigger
     public override void FinishUpdate()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;
@@ -46,16 +46,16 @@ public class CTriggerAnimSpeed : CTrigger
         // 스피드 증가 상태일 시.
         if (_fEndSpeed > 1.0f)
         {
-            if (unit.visual.animSpeed < 1.0f || unit.visual.animSpeed >= _fEndSpeed)
+            if (unit.fAnimMagnificationAccel < 1.0f || unit.fAnimMagnificationAccel >= _fEndSpeed)
                 return;
         }
 
         // A slow-down target does not apply if the unit is already at or below it.
         if (_fEndSpeed < 1.0f
-            && unit.visual.animSpeed <= _fEndSpeed)
+            && unit.fAnimMagnificationAccel <= _fEndSpeed)
             return;
 
-        unit.visual.animSpeed = _fEndSpeed;
+        unit.fAnimMagnificationAccel = _fEndSpeed;
         unit.ResetAnimSpeed();
     }
 }

@@ -31,14 +31,14 @@ public class CTriggerChangeShaderColor : CTrigger
         var visualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
 
         // Only PvP maps also recolour the character's left-hand item visual.
-        if(CSingleton<CClient>.Instance.map.GetMapType() == stMapInfo.e_Type.pvp)
+        if(CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
             // The unit is not null-checked here, so in PvP the source unit must still exist.
-            var unit = unitManager.GetUnit(iSourceUnitId);
+            var unit = unitManager.GetUnit(Index);
 
             // 캐릭터고 아이템이 있으면.
-            if(unit.unitType == CUnit.e_UnitType.Character 
+            if(unit.UnitType == CUnit.e_UnitType.user 
                 && unit.character != null
                 && unit.character.userData != null)
             {

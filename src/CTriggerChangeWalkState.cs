@@ -17,17 +17,17 @@ public class CTriggerChangeWalkState : CTrigger
     public override void Start()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;
 
-        if (unit.unitType == CUnit.e_UnitType.Character)
+        if (unit.UnitType == CUnit.e_UnitType.user)
             return;
 
-        if (unit.monster == null)
+        if (unit.MonsterInfo == null)
             return;
-        unit.monster.eWalkState = _eState;
+        unit.MonsterInfo.m_eWalkState = _eState;
     }
     public override void OnDestroy() { }
     public override void Update() { }

@@ -21,7 +21,7 @@ public class CTriggerCreateMissile : CTrigger
 
     // iOffsetDistance = 공격할 대상과의 몇 cm 거리인가?
     public CTriggerCreateMissile(float fTriggerTime, int iSourceUnitId, int iDefenceUnitId, Vector3 vecRelativePos, int iMissileType, int iSkillInfoIndex, string strPropertyId, int iOffsetDistance, float fSpeed, float fLifeTime
-        , float fScale = 1.0f, string strBindLocalName = "", CUnit.e_UnitType eSpawnClassType = CUnit.e_UnitType.Character, Vector3 vecRelativeScale = default(Vector3)) : base(fTriggerTime, 0.0f, iSourceUnitId)
+        , float fScale = 1.0f, string strBindLocalName = "", CUnit.e_UnitType eSpawnClassType = CUnit.e_UnitType.user, Vector3 vecRelativeScale = default(Vector3)) : base(fTriggerTime, 0.0f, iSourceUnitId)
     {
         _strPropertyId = strPropertyId;
         _strBindLocalName = strBindLocalName;
@@ -40,16 +40,16 @@ public class CTriggerCreateMissile : CTrigger
     public override void Start()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;
 
         // No missile spawns from a unit that has no visual or is dead.
-        if (unit.visual == null)
+        if (unit.Visual == null)
             return;
 
-        if (unit.visual.isDead)
+        if (unit.UnitInfo.m_bDie)
             return;
 
         var missileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);

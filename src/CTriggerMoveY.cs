@@ -21,7 +21,7 @@ public class CTriggerMoveY : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit != null)
         {
@@ -29,17 +29,17 @@ public class CTriggerMoveY : CTrigger
             // on the first Update.
             if (_vecStartPos.Equals(Vector3.zero))
             {
-                _vecStartPos = unit.position;
+                _vecStartPos = unit.Move.m_Position;
             }
 
-            CDefine.s_fPercent = CDefine.CalPercent(endTime - triggerTime, Time.time - triggerTime);
-            CDefine.s_vecShared = _vecStartPos + ((_vecTargetPos - _vecStartPos) * CDefine.s_fPercent);
+            CDefine.s_fPercent = CDefine.CalPercent(FinishTime - StartTime, Time.time - StartTime);
+            CDefine.VEC3_MOVE = _vecStartPos + ((_vecTargetPos - _vecStartPos) * CDefine.s_fPercent);
 
             // Only the visual transform moves and unit.position is left as it was; units that are
             // not monsters do not move at all.
-            if (unit.unitType == CUnit.e_UnitType.monster)
+            if (unit.UnitType == CUnit.e_UnitType.monster)
             {
-                unit.visual.objParent.transform.position = CDefine.s_vecShared;
+                unit.Visual.cGameObj.transform.position = CDefine.VEC3_MOVE;
             }
         }
     }

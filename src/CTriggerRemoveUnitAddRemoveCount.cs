@@ -15,19 +15,19 @@ public class CTriggerRemoveUnitAddRemoveCount : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if (unit == null)
             return;
 
         // The count goes up before the unit is removed, while its monster data can still be read.
-        if(unit.monster.bRemoveCount == true)
+        if(unit.ExcelInfo.bCount == true)
         {
             var mapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 
-            mapManager.AddRemoveCount(unit.monster.iMonsterID, 1);
+            mapManager.AddRemoveCount(unit.ExcelInfo.nIndex, 1);
         }
 
-        unitManager.RemoveUnit(iSourceUnitId);
+        unitManager.RemoveUnit(Index);
     }
 }
