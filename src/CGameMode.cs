@@ -193,4 +193,7 @@ public class CGameMode
 
 	// Watching another user's match; the replay camera then follows the other user's unit.
 	public bool IsObserver;
+
+	// A PvP tutorial match: the in-game HUD runs the dodge and shoot guides.
+	public bool m_bIsTutorial;
 }

@@ -538,7 +538,7 @@ public class CGamePlayUI : CUI
                     fBotChargeTimer += Time.deltaTime;
                     // Charge fraction equals elapsed charge time divided by the full charge time,
                     // capped at 1. For example, 0.45 s over a 0.9 s maximum gives 0.5.
-                    botUnit.fAimPercent = fBotChargeTimer / botUnit.AnimatorController.m_fMaxTimer;
+                    botUnit.fAimPercent = fBotChargeTimer / botUnit.PlayerInfo.fAimSpread;
                     if (botUnit.fAimPercent > 1)
                     {
                         botUnit.fAimPercent = 1;
@@ -616,7 +616,7 @@ public class CGamePlayUI : CUI
             // Example: window 2 starts at 8 s. With a 1 s full charge, the bot holds from 6.8 s
             // until 8 s.
             float fAvoidStep = nBotFinalAvoidStep * 12f / 3;
-            if (fBotTimer < fAvoidStep && fAvoidStep - fBotTimer <= botUnit.AnimatorController.m_fMaxTimer + 0.2f)
+            if (fBotTimer < fAvoidStep && fAvoidStep - fBotTimer <= botUnit.PlayerInfo.fAimSpread + 0.2f)
             {
                 return false;
             }
@@ -684,7 +684,7 @@ public class CGamePlayUI : CUI
             return;
         }
 
-        if (!CSingleton<CClient>.Instance.GameMode.m_bIsWinner && !CSingleton<CClient>.Instance.GameMode.m_bIsLoser)
+        if (!CSingleton<CClient>.Instance.GameMode.m_bWin && !CSingleton<CClient>.Instance.GameMode.m_bLose)
         {
             OpenGiveUp();
         }
@@ -876,14 +876,14 @@ public class CGamePlayUI : CUI
         }
 
         CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit unitUser = mgrUnit.FindUserUnit(ansPacket.tagDamage.nPlayerID.n);
+        CUnit unitUser = mgrUnit.FindUserUnit(ansPacket.packDamage.toUserID.n);
         if (unitUser == null)
         {
             return;
         }
 
         // The arrow is looked up with the same user-unit lookup as the player.
-        CUnit unitMonster = mgrUnit.FindUserUnit(ansPacket.tagDamage.nArrowID.n);
+        CUnit unitMonster = mgrUnit.FindUserUnit(ansPacket.packDamage.targetID.n);
         if (unitMonster == null)
         {
             return;
@@ -891,7 +891,7 @@ public class CGamePlayUI : CUI
 
         // Hit position is the arrow's offset plus the arrow unit's position. The damage numbers
         // are applied as the packet states them.
-        mgrUnit.DamageProcess(unitUser, unitMonster, ansPacket.tagDamage.vArrowPos.Vector3() + unitMonster.Move.m_Position, ansPacket.tagDamage.fSpeed.f, ansPacket.tagDamage.bSkill.b, (CCollisionProcess.e_CollisionPart)ansPacket.tagDamage.nCollisionPart.n, ansPacket.tagDamage.fHPDamage.f, ansPacket.tagDamage.fCriticalDamage.f, ansPacket.tagDamage.nApplyStatus.n, ansPacket.tagDamage.nEffectSkillSeed.n, ansPacket.tagDamage.fApplyStatusProb.f, ansPacket.tagDamage.fEvasionProb.f, ansPacket.tagDamage.nTurn.n, true);
+        mgrUnit.DamageProcess(unitUser, unitMonster, ansPacket.packDamage.position.Vector3() + unitMonster.Move.m_Position, ansPacket.packDamage.angle.f, ansPacket.packDamage.isUser.b, (CCollisionProcess.e_CollisionPart)ansPacket.packDamage.state.n, ansPacket.packDamage.currentHp.f, ansPacket.packDamage.maxHp.f, ansPacket.packDamage.monsterType.n, ansPacket.packDamage.exhaustingHp.n, ansPacket.packDamage.turret_angle.f, ansPacket.packDamage.target_vec_length.f, ansPacket.packDamage.bullet_type.n, true);
     }
 
     private void ProcessPVP_C_SYNK_CREATE_MONSTER(CPVPPacket.PVP_C_SYNK_CREATE_MONSTER ansPacket)
@@ -906,7 +906,7 @@ public class CGamePlayUI : CUI
         CSingleton<CRandomTable>.Instance.SetRandomSeed(ansPacket.runtimeIndex.n);
 
         CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        CUnit unitMonster = mgrUnit.CreateMonster(ansPacket.isLeft.n, ansPacket.index.n, ansPacket.type.n, ansPacket.name.str, true);
+        CUnit unitMonster = mgrUnit.CreateMonster(ansPacket.isLeft.n, (byte)ansPacket.index.n, ansPacket.type.n, ansPacket.name.str, true);
 
         if (unitMonster == null)
         {
@@ -928,7 +928,7 @@ public class CGamePlayUI : CUI
             case CMapAction.e_Action.waveInvoke:
                 {
                     CMapActWaveInvoke actWaveInvoke = (CMapActWaveInvoke)mapAction;
-                    actWaveInvoke.SetSaveUnit(unitMonster.iUnitID, ansPacket.index.n);
+                    actWaveInvoke.SetSaveUnit(unitMonster.iUnitID, (byte)ansPacket.index.n);
                 }
                 break;
         }
@@ -959,7 +959,7 @@ public class CGamePlayUI : CUI
         if (CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
         {
             CUnit unitUser = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit();
-            if (CSingleton<CClient>.Instance.m_PlayerInfoMng.m_tagOption.m_bJoyStickUsed && unitUser != null && !GetUIButtonPressed("Joystick_attack0"))
+            if (CSingleton<CInput>.Instance.IsActiveJSInputX && unitUser != null && !GetUIButtonPressed("Joystick_attack0"))
             {
                 switch (unitUser.AnimCurState)
                 {
@@ -1000,7 +1000,7 @@ public class CGamePlayUI : CUI
             _bIsFirstLoad = true;
         }
 
-        int nScore = ctlUnit.GetRankPoint(tagMapInfo.en_MapType, _nRescueCount, _nGearUpCount, _nGearChangeCount, _nRuneSocketingCount, _nItemMixingCount, tagMapInfo.m_nMaxStep, _bIsFirstLoad);
+        int nScore = ctlUnit.GetRankPoint(tagMapInfo.en_MapType, _nRescueCount, _nGearUpCount, _nGearChangeCount, _nRuneSocketingCount, _nItemMixingCount, ctlMap.MaxSurvivalZone, _bIsFirstLoad);
         int nBestRank = ctlUnit.GetBestRankPoint(_bIsFirstLoad);
 
         CUnitControl.e_Rank eRankOld = CUnitControl.e_Rank.Base;
@@ -1189,7 +1189,7 @@ public class CGamePlayUI : CUI
 
         CSingleton<CInput>.Instance.EnableMove = false;
         CSingleton<CInput>.Instance.EnableAttack = false;
-        CSingleton<CInput>.Instance.EnableAttack = false;
+        CSingleton<CInput>.Instance.EnableAim = false;
         CSingleton<CInput>.Instance.EnableSkill = false;
 
         this.ActiveUI("btt_auto_fire0_set", false, true);
@@ -1293,7 +1293,7 @@ public class CGamePlayUI : CUI
         CUnit defenseUnit = mgrUnit.GetUserUnit();
         CUnit attackUnit = mgrUnit.GetOtherUserUnit(defenseUnit.lUnitServerIndex);
 
-        CSingleton<CInput>.Instance.EnableAttack = false;
+        CSingleton<CInput>.Instance.EnableAim = false;
         CSingleton<CInput>.Instance.EnableAttack = false;
         CSingleton<CInput>.Instance.EnableSkill = false;
 
@@ -1509,7 +1509,7 @@ public class CGamePlayUI : CUI
 
         this.fBotTimer = 12f;
 
-        CSingleton<CInput>.Instance.EnableAttack = true;
+        CSingleton<CInput>.Instance.EnableAim = true;
         CSingleton<CInput>.Instance.EnableAttack = true;
         CSingleton<CInput>.Instance.EnableSkill = true;
 
@@ -2307,7 +2307,7 @@ public class CGamePlayUI : CUI
         string parentChange = "result";
 
         this.AddDynamicUI(gameover.transform, "Anchor", parentChange);
-        if (CSingleton<CClient>.Instance.GameMode.m_bIsWinner)
+        if (CSingleton<CClient>.Instance.GameMode.m_bWin)
         {
             this.ActiveUI("text_completed_set" + parentChange, false, true);
             this.ActiveUI("text_lose" + parentChange, false, true);
@@ -2317,12 +2317,12 @@ public class CGamePlayUI : CUI
         {
             CPlayerInfo playerInfo = CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer();
 
-            this.EditUILabelText("text_step" + parentChange, CLocalization.Get("script_text_step") + " " + playerInfo.m_nMapID + " / " + tagMapInfo.m_nMaxStep);
+            this.EditUILabelText("text_step" + parentChange, CLocalization.Get("script_text_step") + " " + tagMapInfo.us_ZoneNum + " / " + ctlMap.MaxSurvivalZone);
             this.ActiveUI("text_completed_set" + parentChange, true, true);
             this.ActiveUI("text_lose" + parentChange, false, true);
             this.ActiveUI("text_win" + parentChange, false, true);
         }
-        else if (CSingleton<CClient>.Instance.GameMode.m_bIsLoser)
+        else if (CSingleton<CClient>.Instance.GameMode.m_bLose)
         {
             this.ActiveUI("text_completed_set" + parentChange, false, true);
             this.ActiveUI("text_lose" + parentChange, true, true);
@@ -2360,7 +2360,7 @@ public class CGamePlayUI : CUI
 
         this.ActiveUI("text_back" + parentChange, false, true);
 
-        if (CSingleton<CClient>.Instance.GameMode.m_bIsWinner)
+        if (CSingleton<CClient>.Instance.GameMode.m_bWin)
         {
             this.ActiveUI("text_draw" + parentChange, false, true);
             this.ActiveUI("text_lose" + parentChange, false, true);
@@ -2369,7 +2369,7 @@ public class CGamePlayUI : CUI
             this.ActiveUI("text_win" + parentChange, true, true);
             this.EditUILabelText("txt_winner_name" + parentChange, "- " + CSingleton<CClient>.Instance.GameUser.Name);
         }
-        else if (CSingleton<CClient>.Instance.GameMode.m_bIsLoser)
+        else if (CSingleton<CClient>.Instance.GameMode.m_bLose)
         {
             CUnitManager mgrUnit = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
             CUnit unitOtherUser = mgrUnit.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID);

@@ -2072,4 +2072,9 @@ public partial class CUI : MonoBehaviour
     /// <summary>UI depth and graphics quality of this screen, copied from CDefine on Awake.</summary>
     protected int m_nDepth;
     protected int GRAPHIC_QUALITY;
+
+    protected void EH_btn_GoResult()
+    {
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_RESULT, 0.0f));
+    }
 }

@@ -1506,5 +1506,8 @@ public class CUnit
 
     #endregion
 
-    
+    /// <summary>
+    /// Random seed of the shot being fired; the PvP shot packet carries it to the other client.
+    /// </summary>
+    public int m_nSeed;
 }
