@@ -946,7 +946,7 @@ public class CShopPopupManager : MonoBehaviour
                 kGameClient.SendC_GS_SHOP_CASH(kShopPrice.m_iIndex, sArray[0], kShopPrice.m_iPriceMoney, string.Empty, strOrderId, strProductId, strPurchseTime, strPayload, strToken);
 
                 CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", mUI);
-                StartCoroutine("WaitForCloseEmpty", 10);
+                mUI.StartCoroutine("WaitForCloseEmpty", 10);
 
                 break;
             case BillingManager.GOOGLE_IAB_PURCHASE_RESULT.CANCELED:
