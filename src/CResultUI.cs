@@ -584,7 +584,7 @@ public class CResultUI : CUI
 
 		// The mission-clear flag is set only when the played map is the selected mission and this
 		// run first lifts it to C or better.
-		if (	CSelectMissionUI.g_iSelectMission == stClearMapInfo.m_iMapIdx &&
+		if (	CSingleton<CClient>.Instance.GameMode.m_nStageID == stClearMapInfo.m_iMapIdx &&
 				( ePrevRank < CUnitControl.e_Rank.C) &&
 				stClearMapInfo.m_eRank >= CUnitControl.e_Rank.C )
 		{

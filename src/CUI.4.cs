@@ -296,7 +296,7 @@ public partial class CUI : MonoBehaviour
         {
             // The share button appears only for a clear rank of 4 or higher on the selected map;
             // every other case leaves visible false.
-            if ((int)CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(CSelectMissionUI.m_iSelectMapIndex) >= 4)
+            if ((int)CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(CSingleton<CClient>.Instance.GameMode.m_nStageID) >= 4)
             {
                 visible = true;
                 this.EditButtonLinkScript("Btt_facebook_share_player", this, UIButtonMessage.Trigger.OnClick);
