@@ -171,10 +171,10 @@ public class CMainUI : CUI {
 			}
 
 			// event 시간체크
-			if( CEventShopPopup.Instance.iState > 0 )
+			if( CEventShopPopup.Instance.EventID > 0 )
 			{
 				ActiveUI("Btt_event", true, true);
-				TimeSpan  eventTime = CEventShopPopup.Instance.tExpireTime.Subtract( System.DateTime.Now );
+				TimeSpan  eventTime = CEventShopPopup.Instance.ExpireDateTime.Subtract( System.DateTime.Now );
 				// The days part of the TimeSpan is dropped here too. Once the expiry passes,
 				// TotalSeconds is 0 or less and the button is hidden.
 				string text_event_time = string.Format("{0:00}:{1:00}:{2:00}", eventTime.Hours, eventTime.Minutes, eventTime.Seconds);
@@ -548,7 +548,7 @@ public class CMainUI : CUI {
 			pGameClient.SendC_GS_DAILY_CHECK();
 
 			// 이벤트 상점 체크
-			CEventShopPopup.Instance.iState          = pPacket.eventShopState.n;
+			CEventShopPopup.Instance.EventID          = pPacket.eventShopState.n;
 			CEventShopPopup.Instance.SetExpireDateTime( pPacket.eventShopExpire.n );
 			// An expiry of 0 or less means no shop data is valid, so the shop contents are
 			// requested again.
@@ -906,7 +906,7 @@ public class CMainUI : CUI {
 				return;
 			}
 			
-			CEventShopPopup.Instance.iState = pPacket.eventFailIdx.n;
+			CEventShopPopup.Instance.EventID = pPacket.eventFailIdx.n;
 			// The expire time is set from the reply's seconds. The Update timer then hides the
 			// button when it runs out.
 			CEventShopPopup.Instance.SetExpireDateTime( pPacket.getNum.n );
@@ -930,7 +930,7 @@ public class CMainUI : CUI {
 						iIndex++;
 					}
 					// 상점이 열려있다면, 상품을 추가/삭제 해준다.
-					if( CEventShopPopup.Instance.iState > 0 )
+					if( CEventShopPopup.Instance.EventID > 0 )
 					{
 						CEventShopPopup.Instance.ShowEventShopPopup();
 					}
