@@ -2367,7 +2367,7 @@ public class CGamePlayUI : CUI
             this.ActiveUI("text_back" + parentChange, false, true);
 
             this.ActiveUI("text_win" + parentChange, true, true);
-            this.EditUILabelText("txt_winner_name" + parentChange, "- " + CSingleton<CClient>.Instance.GameUser.Name);
+            this.EditUILabelText("txt_winner_name" + parentChange, "- " + CSingleton<CClient>.Instance.GameUser.User_Info.Name);
         }
         else if (CSingleton<CClient>.Instance.GameMode.m_bLose)
         {
