@@ -208,7 +208,7 @@ public class CGamePlayUI : CUI
     /// <summary>
     /// Drives one half-turn per phase chain: ready (5 s to pick) -&gt; sync (up to 3 s waiting for
     /// the opponent) -&gt; begin (2.5 s round banner) -&gt; defense or attack (12 s). A paused game
-    /// (m_bGameStop) freezes every phase clock.
+    /// (IsManualPause) freezes every phase clock.
     /// </summary>
     private void UpdateTurn()
     {
@@ -567,7 +567,7 @@ public class CGamePlayUI : CUI
                             botUnit.v3PlayersVec = userUnit.v3OffsetOrgBoundCenter;
 
                             // A skill shot keeps the defender as its target. This matches what the
-                            // network side does when nEffectSkill is set.
+                            // network side does when is_range is set.
                             botUnit.cOtherAttackUnit = userUnit;
 
                             // Records the window of this skill shot. Inside the dodge window it
@@ -849,7 +849,7 @@ public class CGamePlayUI : CUI
                         return;
                     }
 
-                    // nEffectSkill marks a skill shot, which keeps a direct target on the unit.
+                    // is_range marks a skill shot, which keeps a direct target on the unit.
                     if (ansPacket.is_range.b)
                     {
                         unitAttack.cOtherAttackUnit = unitTarget;

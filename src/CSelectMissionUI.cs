@@ -235,7 +235,7 @@ public class CSelectMissionUI : CUI
                 info.m_iClearMapReward = rPacket.clear_map_list.array[i].full.n;
                 info.iAccounID = rPacket.clear_map_list.array[i].score.n;
                 info.m_fClearTime = rPacket.clear_map_list.array[i].time.time;
-                // A clear at rank C or better sets bSignPage. That flag removes the first-clear
+                // A clear at rank C or better sets m_bFail. That flag removes the first-clear
                 // mission reward from the expected-reward estimate, and C or better is also the
                 // threshold that unlocks the next stage.
                 if ((int)info.m_eRank >= (int)CUnitControl.e_Rank.C)
@@ -1144,7 +1144,7 @@ public class CSelectMissionUI : CUI
             {
                 BoolLock = true;
 
-                // A stage with no previous map (iPreMapID 0) is always open. Any other uncleared
+                // A stage with no previous map (i_IdxCondition 0) is always open. Any other uncleared
                 // stage opens only once its previous map has been cleared at rank C or better.
                 if (mapInfo.i_IdxCondition == 0)
                 {
@@ -1556,7 +1556,7 @@ public class CSelectMissionUI : CUI
         pos.z = -1.0f;
         SetUIDraggablePanelLastPos("select_chapter_Panel", pos);
 
-        // Chapters wrap at both ends: below 1 goes to iZoneCnt, and above iZoneCnt goes to 1. The
+        // Chapters wrap at both ends: below 1 goes to the zone count, and above it goes to 1. The
         // neighbour indices wrap the same way.
         if (iChapter < 1) { iChapter = mapControl.lstMapZone.Count; }
         if (iChapter > mapControl.lstMapZone.Count) { iChapter = 1; }
