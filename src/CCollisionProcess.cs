@@ -243,7 +243,7 @@ public class CCollisionProcess : MonoBehaviour
 		{
 			if (m_nSkillIndex != 0 && cp.m_Unit != null)
 			{
-				if (ui.evt.ࢫ)
+				if (ui.evt.AvoidArea)
 				{
 					return;
 				}

@@ -131,7 +131,7 @@ public class CGamePlay : MonoBehaviour
         if (this.gameMain != null && this.gameMain.IsManagerLoadComplete())
         {
             CUIManager manager = (CUIManager) this.Manager(CManager.EManagerID.MI_UI_MANAGER);
-            if (manager.evt.bl_UIManager)
+            if (manager.evt.NetworkLoading)
             {
                 float a = 0f;
                 switch (this.backColorMode)
