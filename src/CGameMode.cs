@@ -76,6 +76,9 @@ public class CGameMode
 		m_bIsResultSent = false;
 		m_bIsGameOver = false;
 		m_bIsRetry = false;
+		m_bWin = false;
+		m_bLose = false;
+		m_bTimeClear = false;
 
 		m_byDifficulty = 1;
 	}
@@ -182,4 +185,17 @@ public class CGameMode
 	public bool m_bGameOverCheck;
 
 	public bool isReplay;	// the game being played is a replay
+
+	// Win and loss flags: the first outcome set by the map script or the final shot sticks.
+	public bool m_bWin;
+	public bool m_bLose;
+
+	// A time condition of the map script has run out.
+	public bool m_bTimeClear;
+
+	// Watching another user's match; the replay camera then follows the other user's unit.
+	public bool IsObserver;
+
+	// A PvP tutorial match: the in-game HUD runs the dodge and shoot guides.
+	public bool m_bIsTutorial;
 }

@@ -90,7 +90,7 @@ public class CGamePlay : MonoBehaviour
 
     private void LateUpdate()
     {
-        if ((CSingleton<CState>.Instance.curPlayState == CState.GAME_STATE.GAME_STATE_PLAY) && (this.gameMain != null))
+        if ((CSingleton<CState>.Instance.game_state == CState.GAME_STATE.GAME_STATE_PLAY) && (this.gameMain != null))
         {
             this.gameMain.LateUpdate();
         }
@@ -100,9 +100,9 @@ public class CGamePlay : MonoBehaviour
     {
         CGameMain main = (CGameMain) this.Manager(CManager.EManagerID.MI_GAME_MAIN);
         // Starts at 0, so CGameMain's own LoadFromFile also runs and counts itself as loaded.
-        for (int i = 0; i < main.m_Manager.Count; i++)
+        for (int i = 0; i < main.ManagerList.Count; i++)
         {
-            main.m_Manager[i].LoadFromFile();
+            main.ManagerList[i].LoadFromFile();
         }
     }
 
@@ -131,7 +131,7 @@ public class CGamePlay : MonoBehaviour
         if (this.gameMain != null && this.gameMain.IsManagerLoadComplete())
         {
             CUIManager manager = (CUIManager) this.Manager(CManager.EManagerID.MI_UI_MANAGER);
-            if (manager.m_UI.bl_UIManager)
+            if (manager.evt.NetworkLoading)
             {
                 float a = 0f;
                 switch (this.backColorMode)
@@ -149,12 +149,12 @@ public class CGamePlay : MonoBehaviour
                             if (!this.isPlayUISet)
                             {
                                 CMapControl control = (CMapControl) CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-                                stMapInfo mapInfo = control.GetMapInfo(CSingleton<CClient>.Instance.m_CType.MapIDX);
-                                manager.m_UI.RemoveDynamicUI("Loading_Panel(Clone)");
-                                manager.m_UI.ActiveUI("play_base_set(Clone)", true, false);
+                                stMapInfo mapInfo = control.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
+                                manager.evt.RemoveDynamicUI("Loading_Panel(Clone)");
+                                manager.evt.ActiveUI("play_base_set(Clone)", true, false);
                                 if (mapInfo.bStickMove)
                                 {
-                                    manager.m_UI.ActiveUI("play_stick_set(Clone)", true, false);
+                                    manager.evt.ActiveUI("play_stick_set(Clone)", true, false);
                                     CSingleton<CInput>.Instance.IsActiveJSInputX = true;
                                     CSingleton<CInput>.Instance.IsActiveJSInputY = true;
                                     CSingleton<CInput>.Instance.IsActiveKeyInputY = true;
@@ -213,7 +213,7 @@ public class CGamePlay : MonoBehaviour
     private void Start()
     {
         COptionControl control = (COptionControl) CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
-        switch (control.graphics)
+        switch (control.EGraphic)
         {
             case COptionControl.E_GRAPHIC.GRAPHIC_HIGH:
                 RenderSettings.fog = true;
@@ -237,7 +237,7 @@ public class CGamePlay : MonoBehaviour
 
     private void Update()
     {
-        if ((CSingleton<CState>.Instance.curPlayState == CState.GAME_STATE.GAME_STATE_PLAY) && (this.gameMain != null))
+        if ((CSingleton<CState>.Instance.game_state == CState.GAME_STATE.GAME_STATE_PLAY) && (this.gameMain != null))
         {
             this.gameMain.Update();
         }

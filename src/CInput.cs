@@ -49,6 +49,8 @@ public class CInput
 	bool m_bEnableMove = true;
 	bool m_bEnableAttack = true;
 	bool m_bEnableSkill = true;
+	bool m_bEnableAim = true;
+	bool m_bAutoAimInput = true;
 
 	cTouch		m_TempCTouch;
 
@@ -90,14 +92,14 @@ public class CInput
 		
 		// UI button state is read before the touches so a new touch can be given to a button
 		// pressed this frame.
-		if (fc != null && fc.etj != null && fc.etj.ezf == CDefine.dry)
+		if (fc != null && fc.UI != null && fc.UI.m_strCurUI == CDefine.gLevelName)
 		{
-			GetTouch(e_Touch.move).IsUIButtonPressed = fc.etj.GetUIButtonPressed("Joystick_move");
-			GetTouch(e_Touch.attack).IsUIButtonPressed = fc.etj.GetUIButtonPressed("Joystick_attack0");
-			GetTouch(e_Touch.roll).IsUIButtonPressed = fc.etj.GetUIButtonPressed("btt_attack1_set");
-			GetTouch(e_Touch.skill).IsUIButtonPressed = fc.etj.GetUIButtonPressed("btt_skill_set0");
-			GetTouch(e_Touch.skill2).IsUIButtonPressed = fc.etj.GetUIButtonPressed("btt_skill_set1");
-			GetTouch(e_Touch.skill3).IsUIButtonPressed = fc.etj.GetUIButtonPressed("btt_skill_set2");
+			GetTouch(e_Touch.move).IsUIButtonPressed = fc.UI.GetUIButtonPressed("Joystick_move");
+			GetTouch(e_Touch.attack).IsUIButtonPressed = fc.UI.GetUIButtonPressed("Joystick_attack0");
+			GetTouch(e_Touch.roll).IsUIButtonPressed = fc.UI.GetUIButtonPressed("btt_attack1_set");
+			GetTouch(e_Touch.skill).IsUIButtonPressed = fc.UI.GetUIButtonPressed("btt_skill_set0");
+			GetTouch(e_Touch.skill2).IsUIButtonPressed = fc.UI.GetUIButtonPressed("btt_skill_set1");
+			GetTouch(e_Touch.skill3).IsUIButtonPressed = fc.UI.GetUIButtonPressed("btt_skill_set2");
 		}
 		
 		// 터치
@@ -194,7 +196,7 @@ public class CInput
 
 		// Snapshot of this frame's pressed state, read next frame as "already pressed" so a held
 		// button does not grab new touches.
-		if (fc != null && fc.etj != null && fc.etj.ezf == CDefine.dry)
+		if (fc != null && fc.UI != null && fc.UI.m_strCurUI == CDefine.gLevelName)
 		{
 			GetTouch(e_Touch.move).IsFixedUIButton = GetTouch(e_Touch.move).IsUIButtonPressed;
 			GetTouch(e_Touch.attack).IsFixedUIButton = GetTouch(e_Touch.attack).IsUIButtonPressed;
@@ -387,4 +389,31 @@ public class CInput
 		get { return m_bEnableSkill; }
 		set { m_bEnableSkill = value; }
 	}
+
+	/// <summary>
+	/// Aiming input; the map script's ActiveInput action switches it (CInput.e_InputType.aim).
+	/// </summary>
+	public bool EnableAim
+	{
+		get { return m_bEnableAim; }
+		set { m_bEnableAim = value; }
+	}
+
+	/// <summary>
+	/// Whether the camera snaps onto a target near the aim; the map script's ActiveInput action
+	/// switches it (CInput.e_InputType.snap).
+	/// </summary>
+	public bool IsAutoAimInput
+	{
+		get { return m_bAutoAimInput; }
+		set { m_bAutoAimInput = value; }
+	}
+
+	/// <summary>
+	/// Stick controls of a stage that uses them; CGamePlay turns them on with the stick UI.
+	/// </summary>
+	public bool IsActiveJSInputX { get; set; }
+	public bool IsActiveJSInputY { get; set; }
+	public bool IsActiveKeyInputY { get; set; }
+	public bool IsActiveSkillStickInput { get; set; }
 }

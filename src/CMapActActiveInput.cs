@@ -13,7 +13,7 @@ public class CMapActActiveInput : CMapAction
 	// Method
 	public CMapActActiveInput(bool bActive, CInput.e_InputType eInputType)
 	{
-		this.meAction = e_Action.ActiveInput;
+		this.Index = e_Action.ActiveInput;
 		this.mbActive2 = bActive;
 		this.mInputType = eInputType;
 	}
@@ -23,23 +23,23 @@ public class CMapActActiveInput : CMapAction
 		if(mbActive2 == false)
 		{
 			CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
-			uiManager.mEvtManager.OnDisableInput();
+			uiManager.evt.OnDisableInput();
 		}
 
 		// Types not listed here change nothing beyond that hook.
 		switch(mInputType)
 		{
 		case CInput.e_InputType.move:
-			CSingleton<CInput>.Instance.mIsMove = mbActive2;
+			CSingleton<CInput>.Instance.EnableMove = mbActive2;
 			break;
 		case CInput.e_InputType.aim:
-			CSingleton<CInput>.Instance.mIsAiming = mbActive2;
+			CSingleton<CInput>.Instance.EnableAim = mbActive2;
 			break;
 		case CInput.e_InputType.snap:
-			CSingleton<CInput>.Instance.mIsSnap = mbActive2;
+			CSingleton<CInput>.Instance.IsAutoAimInput = mbActive2;
 			break;
 		case CInput.e_InputType.shot:
-			CSingleton<CInput>.Instance.mIsShot = mbActive2;
+			CSingleton<CInput>.Instance.EnableAttack = mbActive2;
 			break;
 		}
 	}

@@ -17,7 +17,7 @@ public class CMapActActiveUI : CMapAction
 	// Method
 	public CMapActActiveUI(string strKey, bool bActive, bool bAll)
 	{
-		this.meAction = e_Action.ActiveUI;
+		this.Index = e_Action.ActiveUI;
 		this.mbActive2 = bActive;
 		this.mbOtherStop = bAll;
 		this.mstrKey = strKey;
@@ -26,6 +26,6 @@ public class CMapActActiveUI : CMapAction
 	public override void Action(CGameMain gameMain)
 	{
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
-		uiManager.mEvtManager.ActiveUI(mstrKey, mbActive2, mbOtherStop);
+		uiManager.evt.ActiveUI(mstrKey, mbActive2, mbOtherStop);
 	}
 }

@@ -13,20 +13,20 @@ public class CMapActPlayStepMessage : CMapAction
 	// Method
 	public CMapActPlayStepMessage(string strText)
 	{
-		this.meAction = e_Action.PlayStepMessage;
+		this.Index = e_Action.PlayStepMessage;
 		this.mstrText = strText;
 	}
 
 	public override void Action(CGameMain gameMain)
 	{
 		CUIManager uiManager = (CUIManager)gameMain.Manager(CManager.EManagerID.MI_UI_MANAGER);
-		Component comp = uiManager.mEvtManager.GetUI("step_set");
+		Component comp = uiManager.evt.GetUI("step_set");
 		
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mnStartTime = gameMain.GameTime();
+			WTime = gameMain.GameTime();
 
-			mbActive = true;
+			bStart = true;
 		}
 		
 		if(comp == null)
@@ -44,7 +44,7 @@ public class CMapActPlayStepMessage : CMapAction
 			comp.gameObject.SetActive(true);
 		}
 		
-		uiManager.mEvtManager.EditUILabelText("step_txt", null, mstrText);
+		uiManager.evt.EditUILabelText("step_txt", null, mstrText);
 		comp.gameObject.GetComponent<Animation>().Play();
 	}
 }

@@ -26,7 +26,7 @@ public class CMapActWaveInvoke : CMapAction
 	// Method
 	public CMapActWaveInvoke(int nKey)
 	{
-		this.meAction = e_Action.waveInvoke;
+		this.Index = e_Action.waveInvoke;
 		this.mnKey = nKey;
 	}
 
@@ -35,14 +35,14 @@ public class CMapActWaveInvoke : CMapAction
 		// 몬스터 사망확인
 		CMapManager mapManager = (CMapManager)gameMain.Manager(CManager.EManagerID.MI_MAP_MANAGER);
 		// A missing wave key leaves the action inert, so it never activates or stops.
-		if(mapManager.mdicWaveInfo.ContainsKey(mnKey) == false)	return;
-		stWaveInfo waveInfo = mapManager.mdicWaveInfo[mnKey];
+		if(mapManager.WaveInfo.ContainsKey(mnKey) == false)	return;
+		stWaveInfo waveInfo = mapManager.WaveInfo[mnKey];
 
-		if(mbActive == false)
+		if(bStart == false)
 		{
-			mbActive = true;
-			mnStartTime = gameMain.GameTime();
-			mbStart= true;
+			bStart = true;
+			WTime = gameMain.GameTime();
+			bStart= true;
 		}
 
 		// 1초 간격 Update
@@ -60,17 +60,17 @@ public class CMapActWaveInvoke : CMapAction
 				mbInvoking = true;
 
 				// Sized by summon count, so SetSaveUnit ignores any index at or past mnSummonNum.
-				marrSaveUnit = new int[waveInfo.mnSummonNum];
-				marrMonsterUsing = new bool[waveInfo.mlstRegen.Count];
+				marrSaveUnit = new int[waveInfo.byCount];
+				marrMonsterUsing = new bool[waveInfo.lstRegenKeys.Count];
 				mnChkTime = gameMain.GameTime();
 			}
-			else if(waveInfo.mnRemove == stWaveInfo.e_RemoveMonster.dieAll)
+			else if(waveInfo.eRemoveMonster == stWaveInfo.e_RemoveMonster.dieAll)
 			{
 				mbInvoking = true;
 
 				// 모든 몬스터가 죽었는지 체크
 				CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-				for(int i = 0; i < waveInfo.mnSummonNum; ++i)
+				for(int i = 0; i < waveInfo.byCount; ++i)
 				{
 					// A saved key of zero or a unit already gone counts as dead; any living unit
 					// delays the next wave.
@@ -85,11 +85,11 @@ public class CMapActWaveInvoke : CMapAction
 				{
 					// The next wave waits a full phase time after the last kill rather than
 					// spawning at once.
-					mnChkTime = gameMain.GameTime() + waveInfo.mnPhaseTime;
+					mnChkTime = gameMain.GameTime() + waveInfo.fRegenDelay;
 
 				}
 			}
-			else if(mnChkTime + waveInfo.mnPhaseTime < gameMain.GameTime())
+			else if(mnChkTime + waveInfo.fRegenDelay < gameMain.GameTime())
 			{
 				mnChkTime = gameMain.GameTime();
 				mbInvoking = true;
@@ -97,7 +97,7 @@ public class CMapActWaveInvoke : CMapAction
 				//웨이브 체크타임 리무브 타입이 remove일 경우
 				CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-				if (waveInfo.mnRemove == stWaveInfo.e_RemoveMonster.@remove) // waveInfo.mnRemove 은 리무브 타입
+				if (waveInfo.eRemoveMonster == stWaveInfo.e_RemoveMonster.@remove) // waveInfo.mnRemove 은 리무브 타입
 				{
 					CUnit unit;
 					for(int i = 0; i < marrSaveUnit.Length; ++i)
@@ -106,22 +106,22 @@ public class CMapActWaveInvoke : CMapAction
 						if(unit == null) continue;
 						// Skips units whose type value is zero, matching the filter used for
 						// monster skills.
-						if((int)unit.meUnitType == 0) continue;
-						if(unit.miObjectData == null) continue;
+						if((int)unit.UnitType == 0) continue;
+						if(unit.UnitInfo == null) continue;
 
-						unit.miObjectData.mbRemove = true;
+						unit.UnitInfo.m_bRemove = true;
 						unit.Idle(false);
 						float fDelay = 1.3f;
-						if(unit.meUnitType == CUnit.e_UnitType.Object)
+						if(unit.UnitType == CUnit.e_UnitType.Object)
 						{
 							fDelay = 1.3f;
 						}
 
 						CTriggerManager triggerManager = (CTriggerManager)gameMain.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
-						triggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time + fDelay, 0.0f, unit.mnUnitKey));
+						triggerManager.CreateTrigger(new CTriggerRemoveUnitAddRemoveCount(Time.time + fDelay, 0.0f, unit.iUnitID));
 						// The fade starts one second before removal, so with a 1.3 second delay it
 						// begins 0.3 seconds from now.
-						triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + fDelay - 1.0f, 1.0f, unit.miGameObject, "_Color"));
+						triggerManager.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + fDelay - 1.0f, 1.0f, unit.iModelShaderLayer, "_Color"));
 					}
 					// Holds the next summon 1.5 seconds so the removal fade finishes before new
 					// units appear.
@@ -135,15 +135,15 @@ public class CMapActWaveInvoke : CMapAction
 			&& mnChkTime <= gameMain.GameTime())
 		{
 			mbInvoking = false;
-			for(int i = 0; i < waveInfo.mlstRegen.Count; ++i)
+			for(int i = 0; i < waveInfo.lstRegenKeys.Count; ++i)
 			{
 				// Every regen point becomes free again at the start of each wave.
 				marrMonsterUsing[i] = false;
 			}
 
 			// 모든 몬스터를 소환했는지 체크
-			if(mnWaveCount < waveInfo.mnMaxSummonCount
-				|| waveInfo.mnMaxSummonCount == 0)
+			if(mnWaveCount < waveInfo.wWaveCount
+				|| waveInfo.wWaveCount == 0)
 			{
 				mnWaveCount++;
 				cardControl = (CCardControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_CARD_CONTROL);
@@ -151,44 +151,44 @@ public class CMapActWaveInvoke : CMapAction
 			
 				int nCardKey = 0;
 				int nRegenKey = 0;
-				for(byte i = 0; i < waveInfo.mnSummonNum; ++i)
+				for(byte i = 0; i < waveInfo.byCount; ++i)
 				{
-					if(waveInfo.mRandomPlace == stWaveInfo.e_RandomPlace.locked)
+					if(waveInfo.eRandomPlace == stWaveInfo.e_RandomPlace.locked)
 					{
-						if(waveInfo.mlstSummonKey.Count <= i)
+						if(waveInfo.lstMID.Count <= i)
 						{
 							// With fewer card keys than summons, the extra summons reuse the first
 							// key.
-							nCardKey = waveInfo.mlstSummonKey[0];
+							nCardKey = waveInfo.lstMID[0];
 						}
 						else
 						{
-							nCardKey = waveInfo.mlstSummonKey[i];
+							nCardKey = waveInfo.lstMID[i];
 						}
 						nRegenKey = 0;
 					}
-					else if(waveInfo.mRandomPlace == stWaveInfo.e_RandomPlace.random)
+					else if(waveInfo.eRandomPlace == stWaveInfo.e_RandomPlace.random)
 					{
-						nCardKey = waveInfo.mlstSummonKey[CDefine.RANDOM.Next(0, waveInfo.mlstSummonKey.Count)];
+						nCardKey = waveInfo.lstMID[CDefine.RANDOM.Next(0, waveInfo.lstMID.Count)];
 						// The range shrinks by i because each earlier summon in this wave has
 						// already used one regen point.
-						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.mlstRegen.Count - i);
+						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.lstRegenKeys.Count - i);
 					}
-					else if(waveInfo.mRandomPlace == stWaveInfo.e_RandomPlace.random_place)
+					else if(waveInfo.eRandomPlace == stWaveInfo.e_RandomPlace.random_place)
 					{
-						if(waveInfo.mlstSummonKey.Count <= i)
+						if(waveInfo.lstMID.Count <= i)
 						{
-							nCardKey = waveInfo.mlstSummonKey[0];
+							nCardKey = waveInfo.lstMID[0];
 						}
 						else
 						{
-							nCardKey = waveInfo.mlstSummonKey[i];
+							nCardKey = waveInfo.lstMID[i];
 						}
-						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.mlstRegen.Count - i);
+						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.lstRegenKeys.Count - i);
 					}
 
 					stCardInfo sCardInfo = cardControl.GetCardInfo(nCardKey);
-					if(sCardInfo.mnKey == 0)
+					if(sCardInfo.nIndex == 0)
 					{
 						CDefine.DebugLogError("sCardInfo null: " + nCardKey);
 						break;
@@ -198,7 +198,7 @@ public class CMapActWaveInvoke : CMapAction
 					int	nIndex = 0;
 
 					// 사용하지 않은 몬스터 중 카운트
-					for(int j = 0; j < waveInfo.mlstRegen.Count; ++j)
+					for(int j = 0; j < waveInfo.lstRegenKeys.Count; ++j)
 					{
 						if(marrMonsterUsing[j] == false)
 						{
@@ -207,7 +207,7 @@ public class CMapActWaveInvoke : CMapAction
 						if(nRegenKey == nIndex - 1)
 						{
 							marrMonsterUsing[j] = true;
-							lstMapRegen = mapManager.GetlstMapRegen(waveInfo.mlstRegen[j]);
+							lstMapRegen = mapManager.GetlstMapRegen(waveInfo.lstRegenKeys[j]);
 							break;
 						}
 					}
@@ -215,12 +215,12 @@ public class CMapActWaveInvoke : CMapAction
 					// 모든 몬스터를 사용했을 경우
 					if(nIndex == 0)
 					{
-						for(int j = 0; j < waveInfo.mlstRegen.Count; ++j)
+						for(int j = 0; j < waveInfo.lstRegenKeys.Count; ++j)
 						{
 							marrMonsterUsing[j] = false;
 						}
 
-						for(int j = 0; j < waveInfo.mlstRegen.Count; ++j)
+						for(int j = 0; j < waveInfo.lstRegenKeys.Count; ++j)
 						{
 							if(marrMonsterUsing[j] == false)
 							{
@@ -229,7 +229,7 @@ public class CMapActWaveInvoke : CMapAction
 							if(nRegenKey == nIndex - 1)
 							{
 								marrMonsterUsing[j] = true;
-								lstMapRegen = mapManager.GetlstMapRegen(waveInfo.mlstRegen[j]);
+								lstMapRegen = mapManager.GetlstMapRegen(waveInfo.lstRegenKeys[j]);
 								break;
 							}
 						}
@@ -244,14 +244,14 @@ public class CMapActWaveInvoke : CMapAction
 					CUnitManager unitManager = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 					// The slot index i is passed so the created unit can be stored back through
 					// SetSaveUnit.
-					unitManager.ReserveCreateMonster(miAgent, i, sCardInfo.mnKey, lstMapRegen[0].mstrPos, false);
+					unitManager.ReserveCreateMonster(Cardinal, i, sCardInfo.nIndex, lstMapRegen[0].iIndex, false);
 				}
 			}
 			// WaveInfo 소환 제한 카운트 초과
-			else if(0 < waveInfo.mnMaxSummonCount)
+			else if(0 < waveInfo.wWaveCount)
 			{
 				// Stops this action once the wave limit is reached.
-				mbStop = true;
+				bRestart = true;
 			}
 		}
 	}

@@ -51,7 +51,7 @@ public abstract class CMapAction
 
 	public int				Cardinal; // 선택 인덱스
 
-	protected e_Action		Index = CMapAction.e_Action.win;
+	public e_Action		Index = CMapAction.e_Action.win;
 	
 	protected bool			bStart;
 
@@ -86,16 +86,27 @@ public abstract class CMapAction
 	}
 	
 	/// <summary>
-	/// Returns the restart flag, not the finish flag.
+	/// Returns the restart flag, not the finish flag. Set when the action is stopped (wave limit
+	/// reached, WaveStop); ReStartAct clears it so the action runs again.
 	/// </summary>
-	public bool IsFinshed
+	public bool IsComplete
 	{
 		get { return bRestart; }
+		set { bRestart = value; }
 	}
 	
 	public bool IsFinish
 	{
 		get { return bFinish; }
+	}
+
+	/// <summary>
+	/// Monster spawns and waves keep working after their condition fired, so the map manager runs
+	/// them again every frame until they are complete.
+	/// </summary>
+	public bool IsReservedAction
+	{
+		get { return Index == CMapAction.e_Action.createMonster || Index == CMapAction.e_Action.waveInvoke; }
 	}
 
 	public bool IsUseStepTimeout
@@ -129,7 +140,7 @@ public class CMapActWin : CMapAction
 	{
 		// A win is ignored once the loss flag is set, and a loss once the win flag is set, so only
 		// the first outcome sticks.
-		if ((CSingleton<CClient>.Instance.eti.ࡊ))
+		if ((CSingleton<CClient>.Instance.GameMode.m_bLose))
 			return;
 
 		// Start time is recorded only on the first call; later calls set the flags again.
@@ -140,8 +151,8 @@ public class CMapActWin : CMapAction
 			bStart = true;
 		}
 
-		CSingleton<CClient>.Instance.eti.ࣅ = true;
-		CSingleton<CClient>.Instance.eti.dui = true;
+		CSingleton<CClient>.Instance.GameMode.m_bWin = true;
+		CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
 	}
 }
 
@@ -155,7 +166,7 @@ public class CMapActLose : CMapAction
 
 	public override void Action(CGameMain gameMain)
 	{
-		if ((CSingleton<CClient>.Instance.eti.ࣅ))
+		if ((CSingleton<CClient>.Instance.GameMode.m_bWin))
 			return;
 
 		CMissileManager mm = (CMissileManager)gameMain.Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
@@ -178,8 +189,8 @@ public class CMapActLose : CMapAction
 		
 		mm.ClearMissile();
 
-		CSingleton<CClient>.Instance.eti.ࡊ = true;
-		CSingleton<CClient>.Instance.eti.dui = true;
+		CSingleton<CClient>.Instance.GameMode.m_bLose = true;
+		CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
 		CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
 		CSingleton<CState>.Instance.AddEventStateChangeTime(0f, true);
 	}
@@ -255,7 +266,7 @@ public class CMapActCreateMonster : CMapAction
 				
 				CUnit unit = um.GetUnit(iBoss);
 				// 알 수 없는 이유로 유닛매니저에 의해 유닛이 RemoveUnit 된 경우 참조문제가 발생하여 처리 루틴 추가.
-				if (unit == null || (unit != null && unit.exr != null && unit.exr.ࠏ == true))
+				if (unit == null || (unit != null && unit.UnitInfo != null && unit.UnitInfo.m_bDie == true))
 				{
 					bBossDead = true;
 					ATimer = gameMain.GameTime();
@@ -289,7 +300,7 @@ public class CMapActCreateMonster : CMapAction
 			stCardInfo c = cc.GetCardInfo(Cards[i]);
 
 			// 카드에 인덱스가 없는 경우에는 생성 하지 않는다.
-			if (c.bjy == 0) return;
+			if (c.nIndex == 0) return;
 			
 			CUnitManager um = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
@@ -301,7 +312,7 @@ public class CMapActCreateMonster : CMapAction
 
 			// Only the first regen entry for the chosen key gives the spawn place.
 			um.ReserveCreateMonster( Cardinal, 0, 
-									c.bjy, lRegen[0].ࣂ, false);
+									c.nIndex, lRegen[0].iIndex, false);
 
 			if (regenType == stMapRegen.e_RegenType.once)
 				bFinish = false;
@@ -348,33 +359,33 @@ public class CMapActDestroyMonster : CMapAction
 		CTriggerManager tm = (CTriggerManager)gameMain.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 		CUnitManager um = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-		foreach(CUnit unit in um.evu)
+		foreach(CUnit unit in um.duListUser)
 		{
 			if (unit == null)
 				continue;
 
-			if (unit.exy == CUnit.e_UnitKind.player)
+			if (unit.UnitType == CUnit.e_UnitType.user)
 				continue;
 
-			if (unit.ࡳ == null)
+			if (unit.UnitInfo == null)
 				continue;
 
-			if(unit.exr.ࠏ)
+			if(unit.UnitInfo.m_bDie)
 				continue;
 
 			// An empty list removes every living non-player monster; otherwise only those whose
 			// card index is listed.
-			if (Index.Count <= 0 || Index.Contains(unit.ࡳ.ࡥ.bjy))
+			if (Index.Count <= 0 || Index.Contains(unit.ExcelInfo.nIndex))
 			{
-				unit.ࡳ.bfh = true;
+				unit.UnitInfo.m_bRemove = true;
 				unit.Idle(false);
 
 				// Fade starts after 0.3 s and the unit is removed at 1.3 s, after the 1 s fade
 				// ends.
-				tm.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + 0.3f, 1.0f, unit.exo, "_Color"));
-				tm.CreateTrigger(new CTriggerRemoveUnit(Time.time + 1.3f, 0.0f, unit.ࡧ));
+				tm.CreateTrigger(new CTriggerSetSkinnedMeshTextureAlphaFadeOut(Time.time + 0.3f, 1.0f, unit.iModelShaderLayer, "_Color"));
+				tm.CreateTrigger(new CTriggerRemoveUnit(Time.time + 1.3f, 0.0f, unit.iUnitID));
 
-				tm.RemoveTrigger(unit.ࡧ, typeof(CTriggerCreateMissile));
+				tm.RemoveTrigger(unit.iUnitID, typeof(CTriggerCreateMissile));
 			}
 		}
 

@@ -199,17 +199,17 @@ public class CMapManager : CManager
         CControl pMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
         CMapControl oMapControl = (CMapControl)pMapControl;
 
-        m_MapInfo = oMapControl.GetMapInfo(CSingleton<CClient>.Instance.MapType);
+        m_MapInfo = oMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
         // An unknown map type is only logged. Loading continues with the default map info and its
         // file name.
-        if (m_MapInfo.index == 0)
+        if (m_MapInfo.i_MapIdx == 0)
         {
-            CDefine.DebugLog("Error iSelectMap: " + CSingleton<CClient>.Instance.MapType);
+            CDefine.DebugLog("Error iSelectMap: " + CSingleton<CClient>.Instance.GameMode.m_nStageID);
         }
 
         {
             // 맵 데이터
-            string filename = m_MapInfo.sFile + ".xml";
+            string filename = m_MapInfo.szMapFile + ".xml";
             XmlDocument doc = new XmlDocument();
             var path = ResourceSwitcher.StreamingAssetFilePath + filename;
             // In Resources mode the XML is read from streaming assets. Otherwise the file is read from
@@ -431,13 +431,13 @@ public class CMapManager : CManager
                             // number it belongs to, where 0 means every step.
                             newMapCondition.Step = iIndex;
                             newMapCondition.StepCondition = iStep;
-                            newMapCondition.Progress = sProgress;
+                            newMapCondition.mstrExp = sProgress;
 
                             byCount = 1;
                             sKey = "action" + byCount;
                             while (attrs[sKey] != null && attrs[sKey].Value != string.Empty)
                             {
-                                newMapCondition.Actions.Add(int.Parse(attrs[sKey].Value));
+                                newMapCondition.mlstNextScript.Add(int.Parse(attrs[sKey].Value));
                                 sKey = "action" + (++byCount);
                             }
 
@@ -707,14 +707,14 @@ public class CMapManager : CManager
                             {
                                 // Reverse holds the AND/OR mode UpdateMapCondition uses when the
                                 // action lists two or more conditions.
-                                pMapAction.Reverse = eAndOr;
+                                pMapAction.AndOr = eAndOr;
 
                                 byCount = 1;
                                 {
                                     sKey = "condition" + byCount;
                                     while (attrs[sKey] != null && attrs[sKey].Value != string.Empty)
                                     {
-                                        pMapAction.Conditions.Add(int.Parse(attrs[sKey].Value));
+                                        pMapAction.Belong.Add(int.Parse(attrs[sKey].Value));
                                         sKey = "condition" + (++byCount);
                                     }
                                 }
@@ -1073,19 +1073,19 @@ public class CMapManager : CManager
                 continue;
             }
 
-            if (pMapAction.ActionType == CMapAction.e_Action.createMonster)
+            if (pMapAction.Type == CMapAction.e_Action.createMonster)
             {
                 CMapActCreateMonster actMonster = (CMapActCreateMonster)pMapAction;
 
-                for (int i = 0; i < actMonster.Values.Count; ++i)
+                for (int i = 0; i < actMonster.GetCards.Count; ++i)
                 {
-                    stCardInfo pCardInfo = oCardControl.GetCardInfo(actMonster.Values[i]);
-                    CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.iModelResourcesID, modelParent, true);
+                    stCardInfo pCardInfo = oCardControl.GetCardInfo(actMonster.GetCards[i]);
+                    CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.strModelNo, modelParent, true);
                     if (pVisual == null)
                     {
                         continue;
                     }
-                    lstMID.Add(pCardInfo.iMID);
+                    lstMID.Add(pCardInfo.nIndex);
                     iCount = iCount + 1;
                     // The return happens once iCount exceeds LOAD_MAX_COUNT, that is at 11 models.
                     // Later actions are then not preloaded by this call.
@@ -1095,12 +1095,12 @@ public class CMapManager : CManager
                     }
                 }
             }
-            else if (pMapAction.ActionType == CMapAction.e_Action.waveInvoke)
+            else if (pMapAction.Type == CMapAction.e_Action.waveInvoke)
             {
                 CMapActWaveInvoke actWave = (CMapActWaveInvoke)pMapAction;
                 // Waves reached this way share lstPreMapKey with the skill scan in
                 // LoadPreSpawnMonster, so a wave is never preloaded twice across both.
-                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, actWave.WaveIndex, ref iCount);
+                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, actWave.nKey, ref iCount);
             }
         }
     }
@@ -1211,13 +1211,13 @@ public class CMapManager : CManager
                 }
 
                 stCardInfo pCardInfo = oCardControl.GetCardInfo(iMID);
-                CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.iModelResourcesID, modelParent, true);
+                CVisual pVisual = pVisualManager.PreLoadVisual(pCardInfo.strModelNo, modelParent, true);
                 // Models that fail to preload are not counted and their ids are not added.
                 if (pVisual == null)
                 {
                     continue;
                 }
-                lstMID.Add(pCardInfo.iMID);
+                lstMID.Add(pCardInfo.nIndex);
                 iCount = iCount + 1;
             }
         }
@@ -1244,7 +1244,7 @@ public class CMapManager : CManager
         for (int i = 0; i < _lstMID.Count; ++i)
         {
             stCardInfo pCardInfo = oCardControl.GetCardInfo(lstMID[i]);
-            if (pCardInfo.iMID == 0)
+            if (pCardInfo.nIndex == 0)
             {
                 continue;
             }
@@ -1252,82 +1252,82 @@ public class CMapManager : CManager
             // Levels are read upward from 0 until one returns level 0, with 99 as the upper bound.
             for (int j = 0; j < 99; ++j)
             {
-                stMonsterSkillSet pMonsterLevelSkill = oCardControl.GetMonsterSkillSet(pCardInfo.iMID, j);
-                if (pMonsterLevelSkill.iLevel == 0)
+                stMonsterSkillSet pMonsterLevelSkill = oCardControl.GetMonsterSkillSet(pCardInfo.nIndex, j);
+                if (pMonsterLevelSkill.nMonIndex == 0)
                 {
                     break;
                 }
 
-                if (pMonsterLevelSkill.lstSkillSetInfo != null)
+                if (pMonsterLevelSkill.listActiveSkill != null)
                 {
-                    for (int s = 0; s < pMonsterLevelSkill.lstSkillSetInfo.Count; ++s)
+                    for (int s = 0; s < pMonsterLevelSkill.listActiveSkill.Count; ++s)
                     {
-                        for (int k = 0; k < pMonsterLevelSkill.lstSkillSetInfo[s].lstSkillIndex.Count; ++k)
+                        for (int k = 0; k < pMonsterLevelSkill.listActiveSkill[s].listActiveSkill.Count; ++k)
                         {
-                            stMonsterSkill pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterLevelSkill.lstSkillSetInfo[s].lstSkillIndex[k]);
-                            if (pMonsterSkill.index == 0)
+                            stMonsterSkill pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterLevelSkill.listActiveSkill[s].listActiveSkill[k]);
+                            if (pMonsterSkill.nSkillIndex == 0)
                             {
                                 continue;
                             }
 
                             if (pMonsterSkill.eType == stMonsterSkill.e_Type.waveInvoke)
                             {
-                                for (int l = 0; l < pMonsterSkill.lstEffectValue.Count; ++l)
+                                for (int l = 0; l < pMonsterSkill.listSummonWaveIndex.Count; ++l)
                                 {
-                                    LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.lstEffectValue[l], ref iCount);
+                                    LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.listSummonWaveIndex[l], ref iCount);
                                 }
                             }
 
                             // Only one iHPDownNext link is followed per skill. A skill reached
                             // that way is not chained further.
-                            pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterSkill.iHPDownNext);
-                            if (pMonsterSkill.index == 0)
+                            pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterSkill.nChildIndex);
+                            if (pMonsterSkill.nSkillIndex == 0)
                             {
                                 continue;
                             }
 
                             if (pMonsterSkill.eType == stMonsterSkill.e_Type.waveInvoke)
                             {
-                                for (int l = 0; l < pMonsterSkill.lstEffectValue.Count; ++l)
+                                for (int l = 0; l < pMonsterSkill.listSummonWaveIndex.Count; ++l)
                                 {
-                                    LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.lstEffectValue[l], ref iCount);
+                                    LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.listSummonWaveIndex[l], ref iCount);
                                 }
                             }
                         }
                     }
                 }
 
-                if (pMonsterLevelSkill.lstTimeSetInfo != null)
+                if (pMonsterLevelSkill.listHPSkill != null)
                 {
-                    for (int t = 0; t < pMonsterLevelSkill.lstTimeSetInfo.Count; ++t)
+                    for (int t = 0; t < pMonsterLevelSkill.listHPSkill.Count; ++t)
                     {
-                        stMonsterSkill pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterLevelSkill.lstTimeSetInfo[t].iSkillIndex);
-                        if (pMonsterSkill.index == 0)
+                        stMonsterSkill pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterLevelSkill.listHPSkill[t].nIndex);
+                        if (pMonsterSkill.nSkillIndex == 0)
                         {
                             continue;
                         }
 
                         if (pMonsterSkill.eType == stMonsterSkill.e_Type.waveInvoke)
                         {
-                            for (int l = 0; l < pMonsterSkill.lstEffectValue.Count; ++l)
+                            for (int l = 0; l < pMonsterSkill.listSummonWaveIndex.Count; ++l)
                             {
-                                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.lstEffectValue[l], ref iCount);
+                                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.listSummonWaveIndex[l], ref iCount);
                             }
                         }
 
                         // HP 이후 스킬 사용
-                        pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterSkill.iHPDownNext);
+                        pMonsterSkill = oCardControl.GetMonsterSkill(pMonsterSkill.nChildIndex);
 
-                        if (pMonsterSkill.index == 0)
+                        if (pMonsterSkill.nSkillIndex == 0)
                         {
                             continue;
                         }
 
                         if (pMonsterSkill.eType == stMonsterSkill.e_Type.waveInvoke)
                         {
-                            for (int l = 0; l < pMonsterSkill.lstEffectValue.Count; ++l)
+                            for (int l = 0; l < pMonsterSkill.listSummonWaveIndex.Count; ++l)
                             {
-                                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.lstEffectValue[l], ref iCount);
+                                LoadPreWaveMonster(ref lstMID, ref lstPreMapKey, pMonsterSkill.listSummonWaveIndex[l], ref iCount);
                             }
                         }
                     }
@@ -1343,7 +1343,7 @@ public class CMapManager : CManager
     /// </summary>
     public override void Update()
     {
-        if (CSingleton<CClient>.Instance.MapType == stMapInfo.e_Type.pvp)
+        if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             CGameMain pGMain = (CGameMain)(CManager)Manager(CManager.EManagerID.MI_GAME_MAIN);
 
@@ -1384,7 +1384,7 @@ public class CMapManager : CManager
         }
 
         // Conditions are evaluated only when the current state equals the next state.
-        if (CSingleton<CState>.Instance.currentState == CSingleton<CState>.Instance.nextState)
+        if (CSingleton<CState>.Instance.curState == CSingleton<CState>.Instance.changeState)
         {
             UpdateEventState();
         }
@@ -1468,7 +1468,7 @@ public class CMapManager : CManager
                     continue;
                 }
 
-                if (temp.IsComplete == false)
+                if (temp.mbIgnore == false)
                 {
                     bEvent = false;
                     break;
@@ -1499,7 +1499,7 @@ public class CMapManager : CManager
 
         foreach (CMapCondition condition in lstTmpCurrentControl)
         {
-            if (condition == null || condition.IsComplete)
+            if (condition == null || condition.mbIgnore)
             {
                 continue;
             }
@@ -1510,9 +1510,9 @@ public class CMapManager : CManager
             {
                 // The condition is marked complete before its actions run. It therefore counts as
                 // complete in the AND/OR checks of those same actions, and it never fires twice.
-                condition.IsComplete = true;
+                condition.mbIgnore = true;
 
-                foreach (int i in condition.Actions)
+                foreach (int i in condition.mlstNextScript)
                 {
                     if (m_dicActions.ContainsKey(i))
                     {
@@ -1524,22 +1524,22 @@ public class CMapManager : CManager
                             // The AND/OR check applies only to actions listing two or more
                             // conditions. With zero or one, the triggering condition alone is
                             // enough.
-                            if (1 < pMapAction.Conditions.Count)
+                            if (1 < pMapAction.Belong.Count)
                             {
                                 CMapCondition actionConditon = null;
-                                switch (pMapAction.Reverse)
+                                switch (pMapAction.AndOr)
                                 {
                                     case CMapAction.e_AndOr.and:
                                         {
-                                            for (int j = 0; j < pMapAction.Conditions.Count; ++j)
+                                            for (int j = 0; j < pMapAction.Belong.Count; ++j)
                                             {
                                                 // Listed condition indexes that were never loaded
                                                 // are skipped. Under AND they do not block; under OR
                                                 // they cannot satisfy.
-                                                if (m_dicMapCondition.ContainsKey(pMapAction.Conditions[j]))
+                                                if (m_dicMapCondition.ContainsKey(pMapAction.Belong[j]))
                                                 {
-                                                    actionConditon = m_dicMapCondition[pMapAction.Conditions[j]];
-                                                    if (actionConditon.IsComplete == false)
+                                                    actionConditon = m_dicMapCondition[pMapAction.Belong[j]];
+                                                    if (actionConditon.mbIgnore == false)
                                                     {
                                                         bEvent = false;
                                                         break;
@@ -1552,12 +1552,12 @@ public class CMapManager : CManager
                                     case CMapAction.e_AndOr.or:
                                         {
                                             bool bCount = false;
-                                            for (int j = 0; j < pMapAction.Conditions.Count; ++j)
+                                            for (int j = 0; j < pMapAction.Belong.Count; ++j)
                                             {
-                                                if (m_dicMapCondition.ContainsKey(pMapAction.Conditions[j]))
+                                                if (m_dicMapCondition.ContainsKey(pMapAction.Belong[j]))
                                                 {
-                                                    actionConditon = m_dicMapCondition[pMapAction.Conditions[j]];
-                                                    if (actionConditon.IsComplete)
+                                                    actionConditon = m_dicMapCondition[pMapAction.Belong[j]];
+                                                    if (actionConditon.mbIgnore)
                                                     {
                                                         bCount = true;
                                                         break;
@@ -1572,7 +1572,7 @@ public class CMapManager : CManager
 
                             if (bEvent)
                             {
-                                switch (pMapAction.ActionType)
+                                switch (pMapAction.Type)
                                 {
                                     // Win and lose get this extra presentation before the shared
                                     // Action call below, which still runs even when the flags skip
@@ -1581,7 +1581,7 @@ public class CMapManager : CManager
                                         if (CSingleton<CClient>.Instance.NoReal == false)
                                         {
                                             CReplayManager p = (CReplayManager)Manager(CManager.EManagerID.MI_REPLAY_MANAGER);
-                                            p.StartFinalShoot(condition.ConditionType, false);
+                                            p.StartFinalShoot(condition.mCondition, false);
                                         }
 
                                         break;
@@ -1608,7 +1608,7 @@ public class CMapManager : CManager
         foreach (int i in m_dicActions.Keys)    // 스텝 클리어에 무관하게 돌아야함.
         {
             pMapAction = m_dicActions[i];
-            if (pMapAction != null && pMapAction.IsReservedAction && pMapAction.IsReservedExcute && !pMapAction.IsComplete)
+            if (pMapAction != null && pMapAction.IsReservedAction && pMapAction.IsStart && !pMapAction.IsComplete)
             {
                 pMapAction.Action(gameMain);
             }
@@ -1617,7 +1617,7 @@ public class CMapManager : CManager
 
     void UpdateEventState()
     {
-        switch (CSingleton<CState>.Instance.currentState)
+        switch (CSingleton<CState>.Instance.curState)
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
                 break;
@@ -1671,8 +1671,8 @@ public class CMapManager : CManager
 
         pUnit.UnitData.totalRemoveCount = GetRemoveCount(0);
         pUnit.UnitData.totalKillCount = GetKillCount(0);
-        pUI.m_oEventObserver.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
-        pUI.m_oEventObserver.ResetKillCountUI(pUnit.UnitData.totalKillCount, true);
+        pUI.evt.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
+        pUI.evt.ResetKillCountUI(pUnit.UnitData.totalKillCount, true);
     }
     /// <summary>
     /// Team 0 returns the sum over all teams. An unknown team returns 0.
@@ -1723,8 +1723,8 @@ public class CMapManager : CManager
 
         pUnit.UnitData.totalRemoveCount = GetRemoveCount(0);
         pUnit.UnitData.totalKillCount = GetKillCount(0);
-        pUI.m_oEventObserver.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
-        pUI.m_oEventObserver.ResetLostCountUI(pUnit.UnitData.totalRemoveCount, true);
+        pUI.evt.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
+        pUI.evt.ResetLostCountUI(pUnit.UnitData.totalRemoveCount, true);
     }
 
     public int GetRemoveCount(int iTeamID)
@@ -1853,7 +1853,7 @@ public class CMapManager : CManager
                     ++iCount;
                 }
             }
-            int iGetRandom = CDefine.dsRandom.Next(0, iCount);
+            int iGetRandom = CDefine.RANDOM.Next(0, iCount);
             int iStack = 0;
             foreach (string key in m_dicReges.Keys)
             {
@@ -1892,7 +1892,7 @@ public class CMapManager : CManager
                     ++iCount;
                 }
             }
-            int iGetRandom = CDefine.dsRandom.Next(0, iCount);
+            int iGetRandom = CDefine.RANDOM.Next(0, iCount);
             int iStack = 0;
             foreach (string key in m_dicReges.Keys)
             {
@@ -1941,7 +1941,7 @@ public class CMapManager : CManager
 
         if (iRealKey > 0)
         {
-            int iGetRandom = CDefine.dsRandom.Next(iRealKey);
+            int iGetRandom = CDefine.RANDOM.Next(iRealKey);
             iRealKey = 0;
 
             foreach (string key in m_dicReges.Keys)
@@ -2023,7 +2023,7 @@ public class CMapManager : CManager
     {
         foreach (int key in m_dicActions.Keys)
         {
-            if (m_dicActions[key].ActionType != CMapAction.e_Action.waveInvoke)
+            if (m_dicActions[key].Type != CMapAction.e_Action.waveInvoke)
             {
                 continue;
             }
@@ -2033,7 +2033,7 @@ public class CMapManager : CManager
             {
                 continue;
             }
-            if (act.WaveIndex != iWave)
+            if (act.nKey != iWave)
             {
                 continue;
             }
@@ -2064,7 +2064,7 @@ public class CMapManager : CManager
 
         foreach (CMapCondition mapCondition in m_lstCurrentControl)
         {
-            if (mapCondition != null && !string.IsNullOrEmpty(mapCondition.Progress))
+            if (mapCondition != null && !string.IsNullOrEmpty(mapCondition.mstrExp))
             {
                 lstMapCondition.Add(mapCondition);
             }
@@ -2100,7 +2100,7 @@ public class CMapManager : CManager
     {
         if (!m_dicActions.ContainsKey(iIndex))
         {
-            transferCtrl.Index = iIndex;
+            transferCtrl.Cardinal = iIndex;
             m_dicActions.Add(iIndex, transferCtrl);
 
             return true;
@@ -2144,10 +2144,10 @@ public class CMapManager : CManager
 					// current game time, so it counts from when the step starts. Example: Timer 30
 					// entered at game time 95 becomes 125. Step-0 "always" conditions are not
 					// shifted.
-					if (m_dicMapCondition[key].ConditionType == CMapCondition.e_Condition.time && m_dicMapCondition[key].IsComplete == false && m_dicMapCondition[key].StepCondition == m_iStepIndex)
+					if (m_dicMapCondition[key].mCondition == CMapCondition.e_Condition.time && m_dicMapCondition[key].mbIgnore == false && m_dicMapCondition[key].StepCondition == m_iStepIndex)
 					{
 						CGameMain pMain = (CGameMain)(CManager)Manager(CManager.EManagerID.MI_GAME_MAIN);
-						((CMapConTime)m_dicMapCondition[key]).Timer += pMain.GameTime();
+						((CMapConTime)m_dicMapCondition[key]).nTime += pMain.GameTime();
 					}
                 	m_lstCurrentControl.Add(m_dicMapCondition[key]);
             	}

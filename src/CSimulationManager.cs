@@ -49,7 +49,7 @@ public class CSimulationManager : CManager
     {
         // In pvp, positions are updated every frame whatever the event state; other modes update
         // them only while playing or continuing.
-        if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.pvp )
+        if( CSingleton< CClient >.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
         {
             CUnitManager cunitManager = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
             cunitManager.UpdatePosition();
@@ -57,7 +57,7 @@ public class CSimulationManager : CManager
 
         // State work runs only once a requested state change has taken effect, so a pending
         // transition is never acted on twice.
-        if( CSingleton< CState >.Instance.m_eEventState == CSingleton< CState >.Instance.m_eChangeEventState )
+        if( CSingleton< CState >.Instance.curState == CSingleton< CState >.Instance.changeState )
         {
             UpdateEventState();
         }
@@ -65,7 +65,7 @@ public class CSimulationManager : CManager
 
     private void UpdateEventState()
     {
-        switch( CSingleton< CState >.Instance.m_eEventState )
+        switch( CSingleton< CState >.Instance.curState )
         {
             case CState.E_EVENT_STATES.ESTATE_INIT:
             {
@@ -85,20 +85,20 @@ public class CSimulationManager : CManager
                     CUIManager cUIManager = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
                     // The loading-complete message goes to the pvp server only once; m_bAddProc
                     // guards against re-sending on every update while waiting.
-                    if( true == CSingleton< CClient >.Instance.m_cGameInfo.NeedPVPNetWork()
-                            && cUIManager.m_cEvent.m_bAddProc == false )
+                    if( true == CSingleton< CClient >.Instance.GameMode.NeedPVPNetWork()
+                            && cUIManager.evt.GameReady == false )
                     {
-                        cUIManager.m_cEvent.m_bAddProc = true;
+                        cUIManager.evt.GameReady = true;
                         CPVPClient client = ( CPVPClient )CSingleton< CNetClient >.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_PVP );
                         client.SendC_PVP_GAME_COMPLETE_LOADING();
                     }
 
                     //Check server process complete
-                    if( false == cUIManager.m_cEvent.m_bAddProcComplete )
+                    if( false == cUIManager.evt.NetworkLoading )
                         break;
 
                     //Intro Boss
-                    if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.pvp )
+                    if( CSingleton< CClient >.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
                     {
                         CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_PVP_INTRODUCE );
                         CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
@@ -107,7 +107,7 @@ public class CSimulationManager : CManager
                     {
                         // Outside pvp, the intro waits until m_fTimer2 has run down to zero or
                         // below.
-                        if( CSingletonMono< CGamePlay >.Instance.m_fTimer2 <= 0.0f )
+                        if( CSingletonMono< CGamePlay >.Instance.WaitingTime <= 0.0f )
                         {
                             CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_INTRO );
                             CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
@@ -124,8 +124,8 @@ public class CSimulationManager : CManager
 
                 // The motion-sound index is the user's slot number plus one, so slot 0 plays the
                 // sounds for index 1.
-                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() != stMapInfo.e_Type.pvp )
-                    csoundManager.PlayMotionSound( CSingleton< CClient >.Instance.m_cUser.m_cPlayerInfo.m_iSlotNumber + 1, "시작대사" );
+                if( CSingleton< CClient >.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp )
+                    csoundManager.PlayMotionSound( CSingleton< CClient >.Instance.GameUser.m_cPlayerInfo.m_iSlotNumber + 1, "시작대사" );
 
                 CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_PLAYING );
                 CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
@@ -137,7 +137,7 @@ public class CSimulationManager : CManager
             break;
             case CState.E_EVENT_STATES.ESTATE_PLAYING:
             {
-                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() != stMapInfo.e_Type.pvp )
+                if( CSingleton< CClient >.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp )
                 {
                     CUnitManager cunitManager
                         = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
@@ -149,7 +149,7 @@ public class CSimulationManager : CManager
             case CState.E_EVENT_STATES.ESTATE_RESULT:
             {
                 // Missiles are cleared only when the match does not need the pvp network.
-                if( false == CSingleton< CClient >.Instance.m_cGameInfo.NeedPVPNetWork() )
+                if( false == CSingleton< CClient >.Instance.GameMode.NeedPVPNetWork() )
                 {
                     //Remove all missile
                     CMissileManager cmissileManager
@@ -174,7 +174,7 @@ public class CSimulationManager : CManager
 
                 cunitManager.AllMonsterMotionStop();
 
-                if( true == CSingleton< CClient >.Instance.m_cGameInfo.m_bWin )
+                if( true == CSingleton< CClient >.Instance.GameMode.m_bWin )
                 {
                     // A locked motion is not overridden by the win or lose animation.
                     if( false == NpcUnit.m_cMotionState.m_bMotionLock )
@@ -184,11 +184,11 @@ public class CSimulationManager : CManager
                 }
                 else
                 {
-                    if( true == CSingleton< CClient >.Instance.m_cGameInfo.m_bLose )
+                    if( true == CSingleton< CClient >.Instance.GameMode.m_bLose )
                     {
                         // In survival mode a loss still plays the success sound and the UI
                         // animation, and the motion lock is ignored.
-                        if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.survival )
+                        if( CSingleton< CClient >.Instance.GameMode.GetMapType() == stMapInfo.e_Type.survival )
                         {
                             cunitManager.GetUserUnit().SetAnimState( CAnimatorController.e_State.UI, false, false );
                             csoundControl.Play( "fx_ui_success" );
@@ -199,7 +199,7 @@ public class CSimulationManager : CManager
                             csoundControl.Play( "fx_ui_fail" );
                         }
 
-                        cuiManager.m_cEvent.ResetRankPointUI( ( int )NpcUnit.m_cState.nHitPoint,
+                        cuiManager.evt.ResetRankPointUI( ( int )NpcUnit.m_cState.nHitPoint,
                                                          ( int )NpcUnit.m_cState.nKillPoint,
                                                          NpcUnit.m_cState.fTime_Play_Min,
                                                          NpcUnit.m_cState.fTime_Play_Sec,
@@ -208,7 +208,7 @@ public class CSimulationManager : CManager
                     }
                 }
 
-                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() == stMapInfo.e_Type.pvp )
+                if( CSingleton< CClient >.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
                 {
                     //Result보여주기
                     CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_END_GAME );
@@ -216,11 +216,11 @@ public class CSimulationManager : CManager
                     // 30 second delay while the game-over UI is shown.
                     CSingleton< CState >.Instance.AddEventStateChangeTime( 3.5f );
 
-                    cuiManager.m_cEvent.ActiveUI( cuiManager.m_strObjPath + "(Clone)boss", false, true );
-                    cuiManager.m_cEvent.ActiveUI( "play_stick_set(Clone)", false, true );
-                    cuiManager.m_cEvent.ActiveUI( "play_pvp_set(Clone)", false, true );
+                    cuiManager.evt.ActiveUI( cuiManager.m_strObjPath + "(Clone)boss", false, true );
+                    cuiManager.evt.ActiveUI( "play_stick_set(Clone)", false, true );
+                    cuiManager.evt.ActiveUI( "play_pvp_set(Clone)", false, true );
 
-                    cuiManager.m_cEvent.OpenPVPResultUI();
+                    cuiManager.evt.OpenPVPResultUI();
                 }
                 else
                 {
@@ -228,7 +228,7 @@ public class CSimulationManager : CManager
                     CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_END_GAME );
                     CSingleton< CState >.Instance.AddEventStateChangeTime( 30.0f );
 
-                    cuiManager.m_cEvent.OpenGameOverUI();
+                    cuiManager.evt.OpenGameOverUI();
                 }
             }
             break;
@@ -236,7 +236,7 @@ public class CSimulationManager : CManager
             {
                 CUIManager cUIManager
                     = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
-                cUIManager.m_cEvent.StartCoroutine( cUIManager.m_cEvent.GoResult( 0.0f ) );
+                cUIManager.evt.StartCoroutine( cUIManager.evt.GoResult( 0.0f ) );
 
                 // After the result coroutine starts, the state goes to none, so the end-game work
                 // runs only once.
@@ -248,7 +248,7 @@ public class CSimulationManager : CManager
             case CState.E_EVENT_STATES.ESTATE_CONTINUE:
             {
                 //Work state
-                if( CSingleton< CClient >.Instance.m_cGameInfo.IsMultiRaidGame() )
+                if( CSingleton< CClient >.Instance.GameMode.IsMultiRaidGame() )
                 {
                     CUnitManager cunitManager
                         = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
@@ -278,12 +278,12 @@ public class CSimulationManager : CManager
             = ( CMapControl )CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
 
         //Retrieve map info
-        stMapInfo stM_Info = cmapControl.GetMapInfo( CSingleton< CClient >.Instance.m_cGameInfo.m_nForceStageID );
+        stMapInfo stM_Info = cmapControl.GetMapInfo( CSingleton< CClient >.Instance.GameMode.m_nStageID );
 
         //Initialize UI
         CUIManager cuiManager
             = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
-        cuiManager.m_cEvent.ActiveUI( "team_hp_bar", false, true );
+        cuiManager.evt.ActiveUI( "team_hp_bar", false, true );
 
         //Unit Manage
         CUnitManager cunitMgr
@@ -365,12 +365,12 @@ public class CSimulationManager : CManager
             }
 
             //UI Event
-            if( cUser.m_uidMember != CSingleton< CClient >.Instance.m_cUser.m_uidMember )
+            if( cUser.m_uidMember != CSingleton< CClient >.Instance.GameUser.m_uidMember )
             {
-                if( CSingleton< CClient >.Instance.m_cGameInfo.GetMapType() != stMapInfo.e_Type.pvp )
+                if( CSingleton< CClient >.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp )
                 {
-                    cuiManager.m_cEvent.ActiveUI( "team_hp_bar", true, true );
-                    cuiManager.m_cEvent.EditUILabelText( "team_name", cUser.m_cPlayerInfo.m_strUserID, null );
+                    cuiManager.evt.ActiveUI( "team_hp_bar", true, true );
+                    cuiManager.evt.EditUILabelText( "team_name", cUser.m_cPlayerInfo.m_strUserID, null );
                 }
                 else
                 {
@@ -382,22 +382,22 @@ public class CSimulationManager : CManager
         }
 
         CCameraManager cCameraManager = ( CCameraManager )Manager( CManager.EManagerID.MI_CAMERA_MANAGER );
-        cCameraManager.m_cIso.cam = cCameraManager.GetCamera( CCameraManager.E_CAMERA.CAMERA_MAIN );
+        cCameraManager.mGamecam._mainCamera = cCameraManager.GetCamera( CCameraManager.E_CAMERA.CAMERA_MAIN );
         // The camera follows the local user unit, so this needs the players created in the loop
         // above.
-        cCameraManager.m_cIso.targetPoint = cunitMgr.GetUserUnit().m_cVisual.uiSpine.transform;
+        cCameraManager.mGamecam._mouseLookBone = cunitMgr.GetUserUnit().m_cVisual.uiSpine.transform;
 
-        cCameraManager.m_cIso.target = ( Transform )GameObject.Find( "CameraTarget" ).GetComponent( typeof( Transform ) );
-        cCameraManager.m_cIso.Start();
+        cCameraManager.mGamecam._mouseLook = ( Transform )GameObject.Find( "CameraTarget" ).GetComponent( typeof( Transform ) );
+        cCameraManager.mGamecam.Start();
 
         //Clear Mode
-        CSingleton< CClient >.Instance.m_cGameInfo.ClearMode();
+        CSingleton< CClient >.Instance.GameMode.ClearMode();
 
         //Clear sound
         CSoundControl cSoundControl = ( CSoundControl )CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
         cSoundControl.m_strLastPlayFan = string.Empty;
 
-        if( stM_Info.m_nType != stMapInfo.e_Type.pvp )
+        if( stM_Info.en_MapType != stMapInfo.e_Type.pvp )
         {
             //Retrieve first regenerate card info
             CCardControl cardControl = ( CCardControl )CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_CARD_CONTROL );
@@ -410,7 +410,7 @@ public class CSimulationManager : CManager
             // Outside pvp, a monster from the first card is spawned, damaged, killed and removed
             // straight away. Afterwards the user's hit and kill counters and the damage UI are
             // reset, so this step leaves no score behind.
-            CUnit terminate = cunitMgr.CreateMonster( 0, 0, stCard.m_iNumber, strRegenerateType, true );
+            CUnit terminate = cunitMgr.CreateMonster( 0, 0, stCard.nIndex, strRegenerateType, true );
             CUnit user = cunitMgr.GetUserUnit();
             cunitMgr.DamageProcess( user, terminate, Vector3.zero, 0, false, CCollisionProcess.e_CollisionPart.BODY, 0.0f, 0.0f, 0, 0, 0.0f, 1.0f, 0, false );
             cunitMgr.lackProcess( terminate );

@@ -174,7 +174,7 @@ public class CSoldierCamera
 		get
 		{
 			float result = 60f;
-			if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+			if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 			{
 				result = 90f;
 			}
@@ -187,7 +187,7 @@ public class CSoldierCamera
 		get
 		{
 			float result = -60f;
-			if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+			if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 			{
 				result = -90f;
 			}
@@ -200,7 +200,7 @@ public class CSoldierCamera
 		get
 		{
 			float result = 35f;
-			if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+			if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 			{
 				result = 30f;
 			}
@@ -216,7 +216,7 @@ public class CSoldierCamera
 		get
 		{
 			float result = 2.7f;
-			if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+			if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 			{
 				result = 7.5f;
 			}
@@ -277,7 +277,7 @@ public class CSoldierCamera
 
 	public void StartReplay()
 	{
-		if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+		if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 		{
 			StartReplayPvP();
 		}
@@ -289,7 +289,7 @@ public class CSoldierCamera
 
 	public void Replay()
 	{
-		if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+		if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 		{
 			ReplayPvP();
 		}
@@ -357,7 +357,7 @@ public class CSoldierCamera
 		CUnitManager cUnitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 		CUnit unit = cUnitManager.GetUserUnit();
 		// Observers replay toward the other user's unit and take 1.4 s; players take 0.8 s.
-		if (CSingleton<CClient>.Instance.MapInfo.IsObserver)
+		if (CSingleton<CClient>.Instance.GameMode.IsObserver)
 		{
 			unit = cUnitManager.GetOtherUserUnit(unit.UnitIndex);
 			_fReplayReverseTime = 1.4f;
@@ -404,7 +404,7 @@ public class CSoldierCamera
 		CVisualManager cVisualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
 		// Mode 0 blends back toward aim mode at 2 per second; any other mode blends toward view
 		// mode at 3.5 per second, so fLerpValue stays in 0 to 1.
-		if (cCameraManager.CameraMode == 0)
+		if (cCameraManager.m_ePCView == 0)
 		{
 			cCameraManager.fLerpValue -= Time.deltaTime * 2f;
 			if (cCameraManager.fLerpValue < 0f)
@@ -443,7 +443,7 @@ public class CSoldierCamera
 		}
 		// The unit fades to 0.8 alpha as the view mode blend reaches 1.
 		cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.SkinnedMesh, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
-		if (CSingleton<CClient>.Instance.MapInfo.GetMapType() == stMapInfo.e_Type.pvp)
+		if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 		{
 			cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.Equipment.Visual.SkinnedMesh, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
 		}
@@ -506,12 +506,12 @@ public class CSoldierCamera
 
 	public void RestoreCamera()
 	{
-		CDefine.m_Result = _cameraDistance * _cameraOffset;
-		_mainCamera.transform.position = _mouseLookBonePosition + CDefine.m_Result;
+		CDefine.VEC3_ADD = _cameraDistance * _cameraOffset;
+		_mainCamera.transform.position = _mouseLookBonePosition + CDefine.VEC3_ADD;
 		_mainCamera.fieldOfView = _fieldOfView;
 		// The look point is shifted sideways by the camera's right offset so the view stays
 		// parallel to the aim line rather than centered on the unit.
-		_mainCamera.transform.LookAt(_mouseLookBonePosition + _mouseLook.right * Vector3.Dot(CDefine.m_Result, _mouseLook.right));
+		_mainCamera.transform.LookAt(_mouseLookBonePosition + _mouseLook.right * Vector3.Dot(CDefine.VEC3_ADD, _mouseLook.right));
 	}
 
 	public void ResetY(float fY, float fSpeed = 30f)
@@ -675,7 +675,7 @@ public class CSoldierCamera
 		{
 			return;
 		}
-		if (!_isVisible || !CSingleton<CInput>.Instance.IsPressed || !CSingleton<CInput>.Instance.IsCanScreen())
+		if (!_isVisible || !CSingleton<CInput>.Instance.IsTouch || !CSingleton<CInput>.Instance.IsCanScreen())
 		{
 			return;
 		}

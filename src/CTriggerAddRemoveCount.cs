@@ -13,16 +13,16 @@ public class CTriggerAddRemoveCount : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if(unit != null)
         {
             // Only monsters flagged with bRemoveCount are counted.
-            if(unit.monster.bRemoveCount == true)
+            if(unit.ExcelInfo.bCount == true)
             {
                 var mapManager = (CMapManager)Manager(CManager.EManagerID.MI_MAP_MANAGER);
 
-                mapManager.AddRemoveCount(unit.monster.iMonsterID, 1);
+                mapManager.AddRemoveCount(unit.ExcelInfo.nIndex, 1);
             }
         }
     }

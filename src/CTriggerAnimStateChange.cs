@@ -19,13 +19,13 @@ public class CTriggerAnimStateChange : CTrigger
     public override void Update()
     {
         var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        var unit = unitManager.GetUnit(iSourceUnitId);
+        var unit = unitManager.GetUnit(Index);
 
         if(unit != null)
         {
             // A unit at zero or negative hp keeps its current animation, so this never overrides a
             // death pose.
-            if (unit.visual.hp <= 0.0f)
+            if (unit.UnitInfo.CUR_HP <= 0.0f)
                 return;
 
             unit.SetAnimState(_iState, _bForceAction);

@@ -2068,4 +2068,13 @@ public partial class CUI : MonoBehaviour
 
         RemovePopupUI("popup_share_result(Clone)");
     }
+
+    /// <summary>UI depth and graphics quality of this screen, copied from CDefine on Awake.</summary>
+    protected int m_nDepth;
+    protected int GRAPHIC_QUALITY;
+
+    protected void EH_btn_GoResult()
+    {
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_RESULT, 0.0f));
+    }
 }
