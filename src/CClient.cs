@@ -344,4 +344,9 @@ public class CClient
 	// Other users taking part in the current battle session; a bot game with none runs as a local
 	// game. Nothing assigns it, so it stays 0.
 	public int BattleUserCount = 0;
+	//--------------------------------------------------
+	// Map script switches: with NoReal a win skips the finishing-shot replay, with
+	// SkipLoseCondition a loss skips the lose-condition popup. Nothing sets them, so both stay off.
+	public bool NoReal = false;
+	public bool SkipLoseCondition = false;
 }

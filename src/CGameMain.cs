@@ -155,7 +155,7 @@ public class CGameMain : CManager
     /// </summary>
     private void StopTime()
     {
-        if (!CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() && (CSingleton<CClient>.Instance.m_CNetWork.PAKER.GetMainPlayer().IsManualPause || this.isPaused))
+        if (!CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() && (CSingleton<CClient>.Instance.GameMode.m_bIsPaused || this.isPaused))
         {
             if (this.time == 0f)
             {
@@ -218,4 +218,9 @@ public class CGameMain : CManager
             return this.isPaused;
         }
     }
+
+    /// <summary>
+    /// Left false: the orbit camera then sways the equipment while it keeps a locked target.
+    /// </summary>
+    public bool isBuilt;
 }

@@ -1377,7 +1377,7 @@ public class CMapManager : CManager
                 camera.enabled = true;
             }
 
-            if (pGMain.GameEnd == false)
+            if (CSingleton<CClient>.Instance.GameMode.m_bIsGameOver == false)
             {
                 UpdatePVPMap();
             }
@@ -1634,7 +1634,7 @@ public class CMapManager : CManager
 
             case CState.E_EVENT_STATES.ESTATE_CONTINUE:
                 // During continue, conditions keep running only in multi-raid games.
-                if (CSingleton<CClient>.Instance.IsMultiRaidGame())
+                if (CSingleton<CClient>.Instance.GameMode.IsMultiRaidGame())
                 {
                     UpdateMapCondition();
                 }

@@ -177,7 +177,7 @@ public class CSimulationManager : CManager
                 if( true == CSingleton< CClient >.Instance.GameMode.m_bWin )
                 {
                     // A locked motion is not overridden by the win or lose animation.
-                    if( false == NpcUnit.m_cMotionState.m_bMotionLock )
+                    if( false == NpcUnit.UnitInfo.m_bMotionStop )
                         NpcUnit.SetAnimState( CAnimatorController.e_State.Win, false, false );
 
                     csoundControl.Play( "fx_ui_success" );
@@ -193,7 +193,7 @@ public class CSimulationManager : CManager
                             cunitManager.GetUserUnit().SetAnimState( CAnimatorController.e_State.UI, false, false );
                             csoundControl.Play( "fx_ui_success" );
                         }
-                        else if( false == NpcUnit.m_cMotionState.m_bMotionLock )
+                        else if( false == NpcUnit.UnitInfo.m_bMotionStop )
                         {
                             cunitManager.GetUserUnit().SetAnimState( CAnimatorController.e_State.Lose, false, false );
                             csoundControl.Play( "fx_ui_fail" );
@@ -216,7 +216,7 @@ public class CSimulationManager : CManager
                     // 30 second delay while the game-over UI is shown.
                     CSingleton< CState >.Instance.AddEventStateChangeTime( 3.5f );
 
-                    cuiManager.evt.ActiveUI( cuiManager.m_strObjPath + "(Clone)boss", false, true );
+                    cuiManager.evt.ActiveUI( cuiManager.bossHpUI + "(Clone)boss", false, true );
                     cuiManager.evt.ActiveUI( "play_stick_set(Clone)", false, true );
                     cuiManager.evt.ActiveUI( "play_pvp_set(Clone)", false, true );
 
@@ -312,20 +312,20 @@ public class CSimulationManager : CManager
 
 
             //Clear kill score
-            cunit.m_cState.ClearHitCount();
-            cunit.m_cState.ClearKillPoint();
+            cunit.PlayerInfo.ClearHitCount();
+            cunit.PlayerInfo.ClearKillPoint();
 
 
             //Registe default skill
-            cunit.m_cState.m_cEquipSkill.Clear();
+            cunit.PlayerInfo.m_EquipSkillList.Clear();
 
             CItem csAG = cUser.m_cPlayerInfo.GetItem( cUser.m_cPlayerInfo.m_uidDefAverageGun );
 
             if( null != csAG )
             {
                 CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
-                skill.m_uidItem = cUser.m_cPlayerInfo.m_uidDefAverageGun;
-                skill.m_nSkillIndex = csAG.m_cItem.m_nSkillIndex;
+                skill.m_lItemID = cUser.m_cPlayerInfo.m_uidDefAverageGun;
+                skill.m_iSkillIndex = csAG.m_cItem.m_nSkillIndex;
                 // The bonus level is added and then cast to byte, so a sum above 255 wraps around.
                 // For example, 250 plus 10 becomes 4.
                 skill.m_nSkillLevel = ( byte )( csAG.m_cItem.m_nSkillLevel + cunit.m_cState.m_nPlusAverageGunLevel );
@@ -333,9 +333,9 @@ public class CSimulationManager : CManager
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
                 // Slot 0 holds the average gun, slot 1 the wave gun and slot 2 the utility item. A
                 // missing item leaves its slot empty.
-                skill.m_nSlotNumber = 0;
+                skill.m_iSlotNum = 0;
 
-                cunit.m_cState.m_cEquipSkill.Add( skill );
+                cunit.PlayerInfo.m_EquipSkillList.Add( skill );
             }
 
             csAG = cUser.m_cPlayerInfo.GetItem( cUser.m_cPlayerInfo.m_uidDefWaveGun );
@@ -343,12 +343,12 @@ public class CSimulationManager : CManager
             if( null != csAG )
             {
                 CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
-                skill.m_uidItem = cUser.m_cPlayerInfo.m_uidDefWaveGun;
-                skill.m_nSkillIndex = csAG.m_cItem.m_nSkillIndex;
+                skill.m_lItemID = cUser.m_cPlayerInfo.m_uidDefWaveGun;
+                skill.m_iSkillIndex = csAG.m_cItem.m_nSkillIndex;
                 skill.m_nSkillLevel = ( byte )( csAG.m_cItem.m_nSkillLevel + cunit.m_cState.m_nPlusWaveGunLevel );
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
-                skill.m_nSlotNumber = 1;
-                cunit.m_cState.m_cEquipSkill.Add( skill );
+                skill.m_iSlotNum = 1;
+                cunit.PlayerInfo.m_EquipSkillList.Add( skill );
             }
 
             csAG = cUser.m_cPlayerInfo.GetItem( cUser.m_cPlayerInfo.m_uidDefUtill );
@@ -356,12 +356,12 @@ public class CSimulationManager : CManager
             if( null != csAG )
             {
                 CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
-                skill.m_uidItem = cUser.m_cPlayerInfo.m_uidDefUtill;
-                skill.m_nSkillIndex = csAG.m_cItem.m_nSkillIndex;
+                skill.m_lItemID = cUser.m_cPlayerInfo.m_uidDefUtill;
+                skill.m_iSkillIndex = csAG.m_cItem.m_nSkillIndex;
                 skill.m_nSkillLevel = ( byte )( csAG.m_cItem.m_nSkillLevel + cunit.m_cState.m_nPlusUtillLevel );
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
-                skill.m_nSlotNumber = 2;
-                cunit.m_cState.m_cEquipSkill.Add( skill );
+                skill.m_iSlotNum = 2;
+                cunit.PlayerInfo.m_EquipSkillList.Add( skill );
             }
 
             //UI Event
@@ -385,7 +385,7 @@ public class CSimulationManager : CManager
         cCameraManager.mGamecam._mainCamera = cCameraManager.GetCamera( CCameraManager.E_CAMERA.CAMERA_MAIN );
         // The camera follows the local user unit, so this needs the players created in the loop
         // above.
-        cCameraManager.mGamecam._mouseLookBone = cunitMgr.GetUserUnit().m_cVisual.uiSpine.transform;
+        cCameraManager.mGamecam._mouseLookBone = cunitMgr.GetUserUnit().Visual.uiSpine.transform;
 
         cCameraManager.mGamecam._mouseLook = ( Transform )GameObject.Find( "CameraTarget" ).GetComponent( typeof( Transform ) );
         cCameraManager.mGamecam.Start();
@@ -420,14 +420,14 @@ public class CSimulationManager : CManager
             // with it.
             if( null != terminate )
             {
-                terminateUID = terminate.m_uidVisual;
-                cunitMgr.RemoveUnit( terminate.m_uidUnit, true );
+                terminateUID = terminate.iModelShaderLayer;
+                cunitMgr.RemoveUnit( terminate.iUnitID, true );
             }
 
             CVisualManager cVisualMgr = ( CVisualManager )Manager( CManager.EManagerID.MI_START_INIT );
             cVisualMgr.DestroyVisual( terminateUID );
-            user.m_cState.ClearHitCount();
-            user.m_cState.ClearKillPoint();
+            user.PlayerInfo.ClearHitCount();
+            user.PlayerInfo.ClearKillPoint();
             cuiManager.ClearDamageUI();
         }
 

@@ -35,7 +35,7 @@ public class CTriggerSkillDamage : CTrigger
         var skillInfo = skillControl.GetSkillInfo(_iSkillInfoIndex);
 
         // A skill whose m_iParamFloat2 is zero deals no periodic damage.
-        if (skillInfo.m_iParamFloat2 == 0)
+        if (skillInfo._S_fAttr == 0)
             return;
 
         CUnitManager unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
@@ -53,23 +53,23 @@ public class CTriggerSkillDamage : CTrigger
         {
             // The damage is worked out again on each tick, so changes to either unit's stats take
             // effect straight away.
-            var fDamage = unitManager.CalcDamage(unit, defenceUnit, 0.0f, CUnitManager.e_CriticalType.none, 0.0f, skillInfo.m_iMissileID, _iSkillInfoIndex, 0.0f, 1);
+            var fDamage = unitManager.CalcDamage(unit, defenceUnit, 0.0f, CUnitManager.e_CriticalType.none, 0.0f, skillInfo._S_iMissile, _iSkillInfoIndex, 0.0f, 1);
 
             // 타격 시킴.
-            unitManager.DamageProcess(unit, defenceUnit, defenceUnit.position + new Vector3(0.0f, defenceUnit.GetHeight(), 0.0f), fDamage
+            unitManager.DamageProcess(unit, defenceUnit, defenceUnit.Move.m_Position + new Vector3(0.0f, defenceUnit.GetHeight(), 0.0f), fDamage
                 , false, CCollisionProcess.e_CollisionPart.BODY, 0.0f, 0.0f, 0, 0, 0.0f, 1.0f, 0);
 
             var missileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
-            var missileInfo = missileManager.GetMissileInfo(skillInfo.m_iMissileID);
+            var missileInfo = missileManager.GetMissileInfo(skillInfo._S_iMissile);
             // Missile type zero means the hit lands without an explosion effect or sound.
-            if (missileInfo.m_iMissileType == 0)
+            if (missileInfo.ࡥ == 0)
                 return;
 
             // UI 매니저를 통해 붐 이펙트를 표시함.
-            uiManager.AddMissileBoom(missileInfo.m_strPropertyID, defenceUnit.position, missileInfo.m_fDuration);
+            uiManager.AddMissileBoom(missileInfo.dcu, defenceUnit.Move.m_Position, missileInfo.dda);
 
             // 사운드 출력.
-            soundManager.AddPlay(missileInfo.m_strBoomSoundResourceKey);
+            soundManager.AddPlay(missileInfo.dct);
         }
     }
 }
