@@ -147,14 +147,14 @@ public class CReplayManager : CManager
         float fLastDistance = 0.0f;
 
         // 타겟 포인트를 검사
-        foreach (string key in pTargetUnit.ࢦ.dce.Keys)
+        foreach (string key in pTargetUnit.Visual.bipSockets.Keys)
         {
-            if (pTargetUnit.ࢦ.dce[key] == null)
+            if (pTargetUnit.Visual.bipSockets[key] == null)
             {
                 continue;
             }
 
-            fDistance = Vector3.Distance(pTargetUnit.ࢦ.dce[key].position, vHitPoint);
+            fDistance = Vector3.Distance(pTargetUnit.Visual.bipSockets[key].position, vHitPoint);
 
 
             // 가장 먼저 검사한 것이거나 가장 짧은 거리에 있을 경우 
@@ -178,9 +178,9 @@ public class CReplayManager : CManager
             kmTargetInfoList.Add(kTargetInfo);
 
             // 플레이어에게 타격이 적용되었는지 체크
-            if (kTargetInfo.kmTargetUnit.exr.bfc <= 0)
+            if (kTargetInfo.kmTargetUnit.UnitInfo.CUR_HP <= 0)
             {
-                knmDamageFxEffectLayer = kTargetInfo.kmTargetUnit.ࢦ.ࡇ;
+                knmDamageFxEffectLayer = kTargetInfo.kmTargetUnit.iModelShaderLayer;
             }
         }
     }
@@ -236,14 +236,14 @@ public class CReplayManager : CManager
         {
             if (kmTargetInfoList[i].kmTargetUnit != null)
             {
-                kofSkillVolumeScale = kmTargetInfoList[i].kmTargetUnit.eyc;
+                kofSkillVolumeScale = kmTargetInfoList[i].kmTargetUnit.fContainBoundRadius;
                 targetPosition = kmTargetInfoList[i].kmTargetPosition;
 
                 #region Finisher Shot 없애기
 
-                if (kmTargetInfoList[i].kmTargetUnit.exy != CUnit.e_UnitType.e_Player)
+                if (kmTargetInfoList[i].kmTargetUnit.UnitType != CUnit.e_UnitType.user)
                 {
-                    kopTimeScale = kmTargetInfoList[i].kmTargetUnit.exv.bkh;
+                    kopTimeScale = kmTargetInfoList[i].kmTargetUnit.ExcelInfo.fDieTime;
                 }
                 else
                 {
@@ -251,14 +251,14 @@ public class CReplayManager : CManager
                     kopTimeScale = 1.2f;
                 }
 
-                if (kmTargetInfoList[i].kmTargetUnit.exr != null)
+                if (kmTargetInfoList[i].kmTargetUnit.UnitInfo != null)
                 {
                     // Forces the target's bfc to 0 and sets ࠏ, so the unit shown in the shot
                     // counts as finished.
-                    if (kmTargetInfoList[i].kmTargetUnit.exr.bfc > 0)
+                    if (kmTargetInfoList[i].kmTargetUnit.UnitInfo.CUR_HP > 0)
                     {
-                        kmTargetInfoList[i].kmTargetUnit.exr.ࠏ = true;
-                        kmTargetInfoList[i].kmTargetUnit.exr.bfc = 0;
+                        kmTargetInfoList[i].kmTargetUnit.UnitInfo.m_bDie = true;
+                        kmTargetInfoList[i].kmTargetUnit.UnitInfo.CUR_HP = 0;
                     }
                 }
                 #endregion
@@ -307,7 +307,7 @@ public class CReplayManager : CManager
 
         foreach (st3DText st in km3DTextInfo)
         {
-            uiCtrl.SetAlpha(st.knnTrueHPText + st.knnTrueHPText, 0.0f, false);
+            uiCtrl.SetAlpha(st.knoAdd + st.knnTrueHPText, 0.0f, false);
         }
     }
 
@@ -323,7 +323,7 @@ public class CReplayManager : CManager
         get { return konState; }
         set { konState = value; }
     }
-    public float evs
+    public float _fShootingChecker
     {
         get { return kopTimeScale; }
         set { kopTimeScale = value; }

@@ -158,7 +158,7 @@ public class CSoldierCamera
 		{
 			if (_movedUnit != null)
 			{
-				_playerPosition = _movedUnit.UnitTransform.Position;
+				_playerPosition = _movedUnit.Move.m_Position;
 				_equipmentSwayTime = 0f;
 			}
 			_lockUnit = value;
@@ -359,7 +359,7 @@ public class CSoldierCamera
 		// Observers replay toward the other user's unit and take 1.4 s; players take 0.8 s.
 		if (CSingleton<CClient>.Instance.GameMode.IsObserver)
 		{
-			unit = cUnitManager.GetOtherUserUnit(unit.UnitIndex);
+			unit = cUnitManager.GetOtherUserUnit(unit.lUnitServerIndex);
 			_fReplayReverseTime = 1.4f;
 		}
 		else
@@ -367,7 +367,7 @@ public class CSoldierCamera
 			_fReplayReverseTime = 0.8f;
 		}
 		_cameraReplayStartPosition = _mainCamera.transform.position;
-		_targetPosition = unit.CenterPosition;
+		_targetPosition = unit.v3OffsetOrgBoundCenter;
 		_direction = _cameraReplayStartPosition - _targetPosition;
 		_direction.Normalize();
 		// End position sits 6.5 units from the target along the line back to the starting camera.
@@ -442,7 +442,7 @@ public class CSoldierCamera
 			_fieldOfView = Mathf.Lerp(shootModeFOV, ShootFOV, cCameraManager.fLerpValue);
 		}
 		// The unit fades to 0.8 alpha as the view mode blend reaches 1.
-		cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.SkinnedMesh, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
+		cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.iModelShaderLayer, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
 		if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 		{
 			cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.Equipment.Visual.SkinnedMesh, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
@@ -486,7 +486,7 @@ public class CSoldierCamera
 				_equipmentSwayOffset = Vector3.zero;
 			}
 		}
-		_playerPosition = _movedUnit.UnitTransform.Position + _equipmentSwayOffset;
+		_playerPosition = _movedUnit.Move.m_Position + _equipmentSwayOffset;
 		_cameraOffset = _cameraOffsetMode.x * _mouseLook.forward + _cameraOffsetMode.z * _mouseLook.right;
 		_cameraOffset = _cameraOffset.normalized;
 		_mouseLookBonePosition = _playerPosition + _mouseLookPosition;
@@ -559,7 +559,7 @@ public class CSoldierCamera
 		}
 		// Angles are taken from the camera position, not the look point, so the lock aims the
 		// actual view at the unit.
-		Vector3 eulerAngles = Quaternion.LookRotation(_lockUnit.UnitTransform.Position - _mouseLookBonePosition - _cameraDistance * _cameraOffset).eulerAngles;
+		Vector3 eulerAngles = Quaternion.LookRotation(_lockUnit.Move.m_Position - _mouseLookBonePosition - _cameraDistance * _cameraOffset).eulerAngles;
 		eulerAngles.x = ClampAngle(eulerAngles.x + _lockTargetAdjustment.x, -45f, 45f);
 		eulerAngles.y = ClampAngle(eulerAngles.y, MinAngleY, MaxAngleY);
 		// Yaw is pulled toward zero by 12 percent of its size, e.g. 50 degrees becomes 44.
@@ -599,7 +599,7 @@ public class CSoldierCamera
 
 	private bool ProcessAutoTarget()
 	{
-		if (!CSingleton<CInput>.Instance.IsAutoAimInput || _nearUnit == null || _nearUnit.Info == null || !CSingleton<CClient>.Instance.Option.Setting.AutoTarget || !_isVisible)
+		if (!CSingleton<CInput>.Instance.IsAutoAimInput || _nearUnit == null || _nearUnit.UnitInfo == null || !CSingleton<CClient>.Instance.Option.Setting.AutoTarget || !_isVisible)
 		{
 			_nearUnit = null;
 			return false;
