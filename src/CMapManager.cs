@@ -1664,15 +1664,15 @@ public class CMapManager : CManager
             m_dicMonsterKillCount.Add(iOwnerTeamID, iCount);
         }
 
-        if (pUnit == null || pUnit.UnitData == null)
+        if (pUnit == null || pUnit.PlayerInfo == null)
         {
             return;
         }
 
-        pUnit.UnitData.totalRemoveCount = GetRemoveCount(0);
-        pUnit.UnitData.totalKillCount = GetKillCount(0);
-        pUI.evt.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
-        pUI.evt.ResetKillCountUI(pUnit.UnitData.totalKillCount, true);
+        pUnit.PlayerInfo.totalRemoveCount = GetRemoveCount(0);
+        pUnit.PlayerInfo.totalKillCount = GetKillCount(0);
+        pUI.evt.ResetRankPointUI((int)pUnit.PlayerInfo.iRankRP, (int)pUnit.PlayerInfo.iRankPoint, pUnit.PlayerInfo.totalKillCount, pUnit.PlayerInfo.totalRemoveCount, pUnit.PlayerInfo.m_iCurKillPoint, true, true);
+        pUI.evt.ResetKillCountUI(pUnit.PlayerInfo.totalKillCount, true);
     }
     /// <summary>
     /// Team 0 returns the sum over all teams. An unknown team returns 0.
@@ -1716,15 +1716,15 @@ public class CMapManager : CManager
             m_dicMonsterRemoveCount.Add(iOwnerTeamID, iCount);
         }
 
-        if (pUnit == null || pUnit.UnitData == null)
+        if (pUnit == null || pUnit.PlayerInfo == null)
         {
             return;
         }
 
-        pUnit.UnitData.totalRemoveCount = GetRemoveCount(0);
-        pUnit.UnitData.totalKillCount = GetKillCount(0);
-        pUI.evt.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
-        pUI.evt.ResetLostCountUI(pUnit.UnitData.totalRemoveCount, true);
+        pUnit.PlayerInfo.totalRemoveCount = GetRemoveCount(0);
+        pUnit.PlayerInfo.totalKillCount = GetKillCount(0);
+        pUI.evt.ResetRankPointUI((int)pUnit.PlayerInfo.iRankRP, (int)pUnit.PlayerInfo.iRankPoint, pUnit.PlayerInfo.totalKillCount, pUnit.PlayerInfo.totalRemoveCount, pUnit.PlayerInfo.m_iCurKillPoint, true, true);
+        pUI.evt.ResetLostCountUI(pUnit.PlayerInfo.totalRemoveCount, true);
     }
 
     public int GetRemoveCount(int iTeamID)

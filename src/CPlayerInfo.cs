@@ -296,4 +296,13 @@ public class CPlayerInfo : CUnitInfo
     /// Rolls forced on this player by the opponent's PvP skill shots.
     /// </summary>
     public int m_iAvoidCount;
+
+    /// <summary>
+    /// This play's score as the map manager keeps it on the user's unit: kills and removed
+    /// monsters of all teams, and the rank values shown next to them.
+    /// </summary>
+    public int totalKillCount;
+    public int totalRemoveCount;
+    public int iRankRP;
+    public int iRankPoint;
 }

@@ -291,17 +291,17 @@ public class CSimulationManager : CManager
 
         //Create user unit from players
         CUser cUser = null;
-        foreach( long key in cuserControl.m_htUsers.Keys )
+        foreach( long key in cuserControl._UserSlotDic.Keys )
         {
-            cUser = cuserControl.m_htUsers[key];
+            cUser = cuserControl._UserSlotDic[key];
 
             if( cUser == null )
                 continue;
 
             //Create player
-            cunitMgr.CreateUser( cUser.m_cPlayerInfo.GetMainPlayer(), cUser.m_uidMember, cUser.m_cPlayerInfo.m_iSlotNumber );
+            cunitMgr.CreateUser( cUser.User_Info.GetMainPlayer(), cUser.AccountID, cUser.m_cPlayerInfo.m_iSlotNumber );
 
-            CUnit cunit = cunitMgr.FindUserUnit( cUser.m_uidMember );
+            CUnit cunit = cunitMgr.FindUserUnit( cUser.AccountID );
 
             // When the map's revive count is zero, revives are unlimited (int.MaxValue). Otherwise
             // the map value is used.
@@ -365,12 +365,12 @@ public class CSimulationManager : CManager
             }
 
             //UI Event
-            if( cUser.m_uidMember != CSingleton< CClient >.Instance.GameUser.m_uidMember )
+            if( cUser.AccountID != CSingleton< CClient >.Instance.GameUser.AccountID )
             {
                 if( CSingleton< CClient >.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp )
                 {
                     cuiManager.evt.ActiveUI( "team_hp_bar", true, true );
-                    cuiManager.evt.EditUILabelText( "team_name", cUser.m_cPlayerInfo.m_strUserID, null );
+                    cuiManager.evt.EditUILabelText( "team_name", cUser.Name, null );
                 }
                 else
                 {
