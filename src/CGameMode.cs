@@ -174,6 +174,16 @@ public class CGameMode
 		return m_IsNetworkMode;
 	}
 
+	/// <summary>
+	/// Set when the local player dies in a multi-player game.
+	/// </summary>
+	public bool m_bMultiPlayGameOver;
+
+	/// <summary>
+	/// Set when another player dies outside raids; the game-over check follows.
+	/// </summary>
+	public bool m_bGameOverCheck;
+
 	// Win and loss flags: the first outcome set by the map script or the final shot sticks.
 	public bool m_bWin;
 	public bool m_bLose;
@@ -183,4 +193,7 @@ public class CGameMode
 
 	// Watching another user's match; the replay camera then follows the other user's unit.
 	public bool IsObserver;
+
+	// A PvP tutorial match: the in-game HUD runs the dodge and shoot guides.
+	public bool m_bIsTutorial;
 }

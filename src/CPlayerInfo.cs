@@ -298,6 +298,12 @@ public class CPlayerInfo : CUnitInfo
     public int m_iAvoidCount;
 
     /// <summary>
+    /// Super-critical hits and normal (non-skill) hits landed while playing.
+    /// </summary>
+    public int m_nSuperCritical;
+    public int m_nCriticalNormalAttack;
+
+    /// <summary>
     /// This play's score as the map manager keeps it on the user's unit: kills and removed
     /// monsters of all teams, and the rank values shown next to them.
     /// </summary>

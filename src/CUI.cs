@@ -803,8 +803,6 @@ public partial class CUI : MonoBehaviour
         CSingleton<CGlobalUI>.Instance.NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
         NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
 
-        PostPacket.Dispose();
-
         if (m_pGameClient.ExistsErrorPacket() == true)
         {
             //error
@@ -814,6 +812,8 @@ public partial class CUI : MonoBehaviour
             
             NetworkPacketError((ErrorNum)PostPacket.sError);                            //NetErrorString
         }
+
+        PostPacket.Dispose();
         if (m_pGameClient.ExistLastPacket() == true)
         {
             StopCoroutine("WaitForCloseEmpty");
@@ -1098,6 +1098,9 @@ public partial class CUI : MonoBehaviour
 
     //param:button data "object name, trigger, data"
     Dictionary<string, Dictionary<UIButtonMessage.Trigger, object>> m_UIDataList = new Dictionary<string, Dictionary<UIButtonMessage.Trigger, object>>();
+
+    //life-time state of this screen, compared by CClient with CDefine.HOMEBUTTON / INGAME
+    public int nowLifeTime = 0;
 
     //suffix counters for effects added more than once under one name
     int m_iRotatingUICount = 0;
@@ -2069,4 +2072,9 @@ public partial class CUI : MonoBehaviour
     /// <summary>UI depth and graphics quality of this screen, copied from CDefine on Awake.</summary>
     protected int m_nDepth;
     protected int GRAPHIC_QUALITY;
+
+    protected void EH_btn_GoResult()
+    {
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_RESULT, 0.0f));
+    }
 }

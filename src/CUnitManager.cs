@@ -189,7 +189,7 @@ public class CUnitManager : CManager
 
             COptionControl optionCtrl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 
-            if (optionCtrl.m_eShadowType == COptionControl.e_ShadowType.Medium)
+            if (optionCtrl.EGraphic == COptionControl.E_GRAPHIC.GRAPHIC_NORMAL)
             {
                 Projector projector = (Projector)userInfo.Visual.cGameObj.GetComponentInChildren(typeof(Projector));
 
@@ -217,7 +217,7 @@ public class CUnitManager : CManager
         if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             CPetInfo pet = new CPetInfo();
-            pet.m_nLandID = m_nLandID;
+            pet.m_manager = ManagerList;
             userInfo.PlayerInfo.m_PetInfo = pet;
 
             CItem item = userInfo.cUser.User_Info.GetItemParts(CItemInfo.e_Part.pet);
@@ -243,7 +243,7 @@ public class CUnitManager : CManager
 
             pet.m_PetModel.cGameObj.name = "pet:" + pdbID + "c" + pgIndex;
             pet.m_goFollowPoint = pos;
-            pet.m_vCurrentPos = pos;
+            pet.m_Position = pos;
             pet.m_ActiveIndex = pet.m_PetModel.IDVisual;
             
             pet.m_PetModel.cGameObj.transform.localScale = pet.m_PetModel.originalScale * fScale;
@@ -256,7 +256,7 @@ public class CUnitManager : CManager
 
                 COptionControl optionCtrl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 
-                if (optionCtrl.m_eShadowType == COptionControl.e_ShadowType.Medium)
+                if (optionCtrl.EGraphic == COptionControl.E_GRAPHIC.GRAPHIC_NORMAL)
                 {
                     Projector projector = (Projector)pet.m_PetModel.cGameObj.GetComponentInChildren(typeof(Projector));
 
@@ -492,7 +492,7 @@ public class CUnitManager : CManager
 
             COptionControl optionCtrl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
 
-            if (optionCtrl.m_eShadowType == COptionControl.e_ShadowType.Medium)
+            if (optionCtrl.EGraphic == COptionControl.E_GRAPHIC.GRAPHIC_NORMAL)
             {
                 Projector projector = (Projector)monsterInfo.Visual.cGameObj.GetComponentInChildren(typeof(Projector));
 
@@ -967,7 +967,7 @@ public class CUnitManager : CManager
                 // count as enemies, even in PvP.
                 if (from.UnitType == CUnit.e_UnitType.user &&
                     to.UnitType == CUnit.e_UnitType.user &&
-                    from.cUser.User_Info.m_pdbTeamLeader != to.cUser.User_Info.m_pdbTeamLeader)
+                    from.cUser.User_Info.Team != to.cUser.User_Info.Team)
                 {
                     return true;
                 }
@@ -1403,7 +1403,7 @@ public class CUnitManager : CManager
 
         // While a replay is running, no damage is applied. Only the attacker and skill bookkeeping
         // above happens.
-        if (replayManager.m_eReplayState != CReplayManager.e_ReplayState.NONE)
+        if (replayManager.m_eReplayState != E_REPLAY_STATES.REPLAY_NONE)
         {
             return false;
         }
@@ -1620,7 +1620,7 @@ public class CUnitManager : CManager
                 }
                 else
                 {
-                    soundManager.PlayMotionSound(attacker.cUser.User_Info.m_pgDefault + 1, "공격", false);
+                    soundManager.PlayMotionSound(attacker.cUser.User_Info.AvatarId + 1, "공격", false);
                 }
             }
             else
@@ -1654,7 +1654,7 @@ public class CUnitManager : CManager
             CMissileManager missileManager = (CMissileManager)Manager(EManagerID.MI_MISSILE_MANAGER);
             stMissileInfo missileInfo = missileManager.GetMissileInfo(nHitEffectID);
 
-            if (missileInfo.szPrefabs == null || missileInfo.szPrefabs == string.Empty)
+            if (missileInfo.ࡠ == null || missileInfo.ࡠ == string.Empty)
             {
                 uiManager.AddDamageFX(hitFxStr, hitPoint, false);
             }
@@ -1911,17 +1911,17 @@ public class CUnitManager : CManager
                     if (enemy.UnitType != CUnit.e_UnitType.user)
                     {
                         // 몬스터 헌트 퀘스트 OK
-                        if (CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.ContainsKey(enemy.MonsterInfo.CharInfo.nIndex))
+                        if (CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster.ContainsKey(enemy.MonsterInfo.CharInfo.nIndex))
                         {
-                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nIndex] = CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest[enemy.MonsterInfo.CharInfo.nIndex] + 1;
+                            CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[enemy.MonsterInfo.CharInfo.nIndex] = CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[enemy.MonsterInfo.CharInfo.nIndex] + 1;
                         }
                         else
                         {
-                            CSingleton<CGlobalUI>.Instance.duListKillMonsterForQuest.Add(enemy.MonsterInfo.CharInfo.nIndex, 1);
+                            CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster.Add(enemy.MonsterInfo.CharInfo.nIndex, 1);
                         }
 
                         CQuestControl QuestCtrl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.GameMode.eTypeCurrentPlay, enemy.MonsterInfo.CharInfo.nIndex);
+                        QuestCtrl.HuntQuestMessage(CSingleton<CClient>.Instance.GameMode.m_nStageID, enemy.MonsterInfo.CharInfo.nIndex);
                         //
 
                     }
@@ -1932,7 +1932,7 @@ public class CUnitManager : CManager
                         CSoomlaManager.Instance.m_strMessage = msg;
 
                         CFileControl cfileCtrl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
-                        cfileCtrl.m_coroutineRunner.StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshotDelay(1f, "uilabel_nameboss", false));
+                        cfileCtrl.Mono.StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshotDelay(1f, "uilabel_nameboss", false));
                     }
 
                     DieProcess(attacker, enemy, afterProcess);
@@ -2034,14 +2034,14 @@ public class CUnitManager : CManager
             CMissileManager missileManager = (CMissileManager)Manager(EManagerID.MI_MISSILE_MANAGER);
             stMissileInfo missileInfo = missileManager.GetMissileInfo(nHitEffectID);
 
-            if (missileInfo.nHitMultipleValue != 0)
+            if (missileInfo.ࣄ != 0)
             {
                 // Both the count field and the multiplier must be nonzero before the missile
                 // multiplier applies. A zero multiplier is treated as "not set" rather than as
                 // zero damage.
-                if (missileInfo.fHitMultipleValue != 0f)
+                if (missileInfo.dcw != 0f)
                 {
-                    fRealDamage = fRealDamage * missileInfo.fHitMultipleValue;
+                    fRealDamage = fRealDamage * missileInfo.dcw;
                 }
             }
         }
@@ -2082,26 +2082,26 @@ public class CUnitManager : CManager
         float realDamage = (criticalModifier * (skillDamage == 0 ? (damage - defence) * multipleDefence : skillDamage));
 
         if (attacker.UnitType == CUnit.e_UnitType.user &&
-            attacker.PlayerInfo.m_motionExAttackDamage > 0f)
+            attacker.PlayerInfo.m_fDamageUp > 0f)
         {
-            realDamage += attacker.PlayerInfo.m_motionExAttackDamage;
+            realDamage += attacker.PlayerInfo.m_fDamageUp;
         }
         //
 
         if (attacker.UnitType == CUnit.e_UnitType.user &&
-            attacker.PlayerInfo.m_motionDamageAddAmount > 0f &&
+            attacker.PlayerInfo.m_fCriticalDamage > 0f &&
             criticalType != e_CriticalType.none)
         {
-            realDamage += attacker.PlayerInfo.m_motionDamageAddAmount;
+            realDamage += attacker.PlayerInfo.m_fCriticalDamage;
         }
         //
 
         if (enemy.UnitType == CUnit.e_UnitType.user &&
-            enemy.PlayerInfo.m_motionDamageCutPercent > 0f)
+            enemy.PlayerInfo.m_fDamageDown > 0f)
         {
             // The cut percent is on a 0–100 scale. A cut of 25 turns 180 into 180 - 45 = 135. It
             // is applied after the flat additions, so those are cut as well.
-            realDamage = realDamage - realDamage * (enemy.PlayerInfo.m_motionDamageCutPercent / 100);
+            realDamage = realDamage - realDamage * (enemy.PlayerInfo.m_fDamageDown / 100);
         }
         //
 
@@ -2137,7 +2137,7 @@ public class CUnitManager : CManager
                 }
 
                 // A player kill scores a flat 100 points, only against another team.
-                if (enemy.UnitType == CUnit.e_UnitType.user && attacker.cUser.User_Info.m_pdbTeamLeader != enemy.cUser.User_Info.m_pdbTeamLeader)
+                if (enemy.UnitType == CUnit.e_UnitType.user && attacker.cUser.User_Info.Team != enemy.cUser.User_Info.Team)
                 {
                     attacker.PlayerInfo.AddKillPoint(0, 100);
                 }
@@ -2178,7 +2178,7 @@ public class CUnitManager : CManager
 
                 if (!m_bTestCollisionView)
                 {
-                    soundManager.PlayMotionSound(enemy.cUser.User_Info.m_pgDefault + 1, "사망", false);
+                    soundManager.PlayMotionSound(enemy.cUser.User_Info.AvatarId + 1, "사망", false);
                 }
 
                 // In multi-raid games, only the local player's death ends the game, after 1 s.
