@@ -3,11 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 
 using NetworkLibrary;
-using NetworkLibrary.Packet;
+using PKS_PACKET = NetworkLibrary.Packet.PKS_PACKET;
 using NetworkLibrary.P2P;
 using GameServer;
 
-using Define;
 using UnityEngine;
 
 public class CInvenPartUI : CUI

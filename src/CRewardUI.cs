@@ -4,7 +4,7 @@ using System;
 using UnityEngine;
 using GameServer;
 using NetworkLibrary;
-using NetworkLibrary.Packet;
+using PKS_PACKET = NetworkLibrary.Packet.PKS_PACKET;
 
 public class CRewardUI : CUI
 {
