@@ -242,7 +242,7 @@ public class CGlobalUI
                 // so it cannot stay in the list.
                 if (itemInfo != null)
                 {
-                    string message = "#y" + this.getItemMessages[i].userName + "#w님이 " + itemInfo.bdl + "(#r" + itemInfo.bds + "성급#w) 을(를) 획득했습니다!!";
+                    string message = "#y" + this.getItemMessages[i].userName + "#w님이 " + itemInfo.name + "(#r" + itemInfo.idxRarity + "성급#w) 을(를) 획득했습니다!!";
                     messageControl.Add(E_SYS_MESSAGE.getItem, 5f, message);
                 }
                 this.getItemMessages.RemoveAt(i);
@@ -533,7 +533,7 @@ public class CGlobalUI
             int turnType;
             // When eyv is false, the turn type is picked at random: Next(2) < 1 is a 50% chance of
             // 0, otherwise 4.
-            if (CSingleton<CClient>.Instance.GameMode.eyv || CDefine.dsr.Next(2) < 1)
+            if (CSingleton<CClient>.Instance.GameMode.eyv || CDefine.RANDOM.Next(2) < 1)
             {
                 turnType = 0;
             }
@@ -549,7 +549,7 @@ public class CGlobalUI
             // A bot user built from the player's own data is added before the scene load starts.
             userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, packet.invite.str));
 
-            fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
+            fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
         }
         else
         {
@@ -595,7 +595,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.ࢉ = false;
         CSingleton<CClient>.Instance.GameUser.bfw = false;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.ࡷ, 0f));
+        fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
     }
     private void ProcessGS_C_SHOP_CASH(CGamePacket.GS_C_SHOP_CASH packet)
     {
@@ -953,7 +953,7 @@ public class CGlobalUI
 
         // Only in the inventory scene is the list rebuilt and the new item equipped. The equip
         // request uses value 1 and shows a waiting popup that receives 10.
-        if (fileControl.UI.m_strCurUI == CDefine.dsb)
+        if (fileControl.UI.m_strCurUI == CDefine.SCENE_NAME_INVENITEM)
         {
             fileControl.UI.StartCoroutine((fileControl.UI as CInvenPartUI).InitScroll(0f, false));
             (fileControl.UI as CInvenPartUI).ExistNewItem();
@@ -995,7 +995,7 @@ public class CGlobalUI
         {
             return;
         }
-        if (cUI.m_strCurUI == CDefine.ࡷ)
+        if (cUI.m_strCurUI == CDefine.SCENE_NAME_LOADING)
         {
             return;
         }
@@ -1121,8 +1121,13 @@ public class CGlobalUI
     #endregion
 
     #region LoadingNumber
+    /// <summary>
+    /// Marks the screen that is handing over to a scene load. When that screen is destroyed by the
+    /// load, CUI.OnDestroy sees its name here and keeps the client alive.
+    /// </summary>
     public void LoadingNumber(CUI fadeButton)
     {
+        this.m_LoadingUI = fadeButton.m_strCurUI;
     }
     #endregion
 
@@ -1153,7 +1158,7 @@ public class CGlobalUI
         COptionControl optionControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL) as COptionControl;
         // With effects off, the effect is still created but every AudioSource in it, including
         // inactive ones, is muted.
-        if (optionControl.eue == COptionControl.E_FX.FX_OFF)
+        if (optionControl.EFx == COptionControl.E_FX.FX_OFF)
         {
             Component[] audioSources = effect.GetComponentsInChildren(typeof(AudioSource), true);
             foreach (Component source in audioSources)
@@ -1261,14 +1266,14 @@ public class CGlobalUI
     #region Pet
     public static CPetInfo MakeUserPet(CUI cUI, CItemInfoPet cItemInfoPet, Vector3 vPos, float fScale = 1f, bool bLayer = true, bool bMultiCreate = false, string strName = "")
     {
-        GameObject gameObject = UnityEngine.Object.Instantiate(ResourceSwitcher.Load(cItemInfoPet.bec, typeof(GameObject)), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject gameObject = UnityEngine.Object.Instantiate(ResourceSwitcher.Load(cItemInfoPet.model, typeof(GameObject)), Vector3.zero, Quaternion.identity) as GameObject;
         if (!string.IsNullOrEmpty(strName))
         {
             gameObject.name = strName;
         }
         else
         {
-            gameObject.name = "pet" + cItemInfoPet.bdk;
+            gameObject.name = "pet" + cItemInfoPet.tableIndex;
         }
         cUI.SetLocalPosition(gameObject.name, vPos, gameObject);
         cUI.SetLocalScale(gameObject.name, new Vector3(fScale, fScale, fScale), gameObject);
@@ -1276,12 +1281,12 @@ public class CGlobalUI
         cUI.RendererEnableUI(string.Empty, true, gameObject);
 
         CPetInfo petInfo = new CPetInfo();
-        petInfo.ewv = new CVisual();
-        petInfo.ewv.dcc = gameObject;
+        petInfo.m_PetModel = new CVisual();
+        petInfo.m_PetModel.cGameObj = gameObject;
         // The visual is initialised from the same resource path the model was loaded from.
-        petInfo.ewv.Init(cItemInfoPet.bec, true);
-        petInfo.ewu = gameObject.GetComponentInChildren<CAnimatorPet>();
-        petInfo.ewu.SetPetInfo(petInfo, CAnimatorController.e_State.mon_crying);
+        petInfo.m_PetModel.Init(cItemInfoPet.model, true);
+        petInfo.m_AnimUpdater = gameObject.GetComponentInChildren<CAnimatorPet>();
+        petInfo.m_AnimUpdater.SetPetInfo(petInfo, CAnimatorController.e_State.mon_crying);
 
         // Layer 8 is applied to the whole hierarchy only when bLayer is set.
         if (bLayer)
@@ -1355,15 +1360,15 @@ public class CGlobalUI
         cUI.RendererEnableUI("arrow01", false, GameObject.Find("arrow01"));
 
         CUnit cUnit = new CUnit();
-        cUnit.exy = CUnit.e_UnitType.user;
-        cUnit.exr = cUser.User_Info.GetMainPlayer();
-        cUnit.exn = cUser.AccountID;
+        cUnit.UnitType = CUnit.e_UnitType.user;
+        cUnit.PlayerInfo = cUser.User_Info.GetMainPlayer();
+        cUnit.lUnitServerIndex = cUser.AccountID;
         cUnit.InitUnit();
 
-        cUnit.ࢦ = new CVisual();
-        cUnit.ࢦ.dcc = gameObject;
-        cUnit.ࢦ.Init(path, true);
-        cUnit.ext = gameObject.GetComponentInChildren<CAnimatorUser>();
+        cUnit.Visual = new CVisual();
+        cUnit.Visual.cGameObj = gameObject;
+        cUnit.Visual.Init(path, true);
+        cUnit.AnimatorController = gameObject.GetComponentInChildren<CAnimatorUser>();
         cUnit.GetAnimatorUser().SetUnit(cUnit);
 
         CharacterController component = gameObject.GetComponentInChildren<CharacterController>();
