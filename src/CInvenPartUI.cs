@@ -116,11 +116,11 @@ public class CInvenPartUI : CUI
         ActiveUI("new_item_armor_cos", false);
         ActiveUI("new_item_bow_cos", false);
         ActiveUI("new_item_dragon", false);
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-        EditUILabelText("Lv_count", unitControl.ExpToLevel(myInfo.m_fExp).ToString());
-        int gainExp = unitControl.LevelToGainExp(myInfo.m_fExp);
-        int needExp = unitControl.LevelNeedExp(unitControl.ExpToLevel(myInfo.m_fExp));
+        EditUILabelText("Lv_count", unitControl.ExpToLevel(myInfo.Exp).ToString());
+        int gainExp = unitControl.LevelToGainExp(myInfo.Exp);
+        int needExp = unitControl.LevelNeedExp(unitControl.ExpToLevel(myInfo.Exp));
         float expRate = CDefine.CalPercent(needExp, gainExp);
         EditUILabelText("exp_count", CDefine.FloorPoint(expRate * 100f, 1f) + "%");
         EditUISliderValue("exp_Prog", expRate);
@@ -146,8 +146,8 @@ public class CInvenPartUI : CUI
         client.SendC_GS_TYPE_ITEM((byte)m_eSelectPart);
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
         StartCoroutine("WaitForCloseEmpty", 10);
-        CSingleton<CClient>.Instance.MapInfo.SetMapType(stMapInfo.e_Type.normal, 0, false);
-        int curLv = unitControl.ExpToLevel(myInfo.m_fExp);
+        CSingleton<CClient>.Instance.GameMode.SetMapType(stMapInfo.e_Type.normal, 0, false);
+        int curLv = unitControl.ExpToLevel(myInfo.Exp);
         // The chapter-clear notice is shown only below level 5 or once the achievement is taken,
         // and only while the global flag is set.
         if (curLv < 5 || myInfo.IsGetAchieve)
@@ -174,7 +174,7 @@ public class CInvenPartUI : CUI
                 CSingleton<CGlobalUI>.Instance.m_bItemReset = false;
                 // The old preview object is found by player name + "c0". It is destroyed before a
                 // new one is made, so two models never show at once.
-                GameObject oldPreview = GameObject.Find(CSingleton<CClient>.Instance.MyPlayer.m_sName + "c" + 0);
+                GameObject oldPreview = GameObject.Find(CSingleton<CClient>.Instance.GameUser.Name + "c" + 0);
                 if (oldPreview != null)
                 {
                     RendererEnableUI(string.Empty, false, oldPreview);
@@ -288,7 +288,7 @@ public class CInvenPartUI : CUI
             {
                 m_bRenderEnable = true;
                 RendererEnableUI("arrow01", false, GameObject.Find("arrow01"));
-                if (CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iAnimState == 0)
+                if (CSingleton<CClient>.Instance.GameUser.User_Info.m_iAnimState == 0)
                 {
                     m_listPreviewUnit[0].UnitModel.SetAnimState(CAnimatorController.e_State.Select, false, false);
                 }
@@ -380,7 +380,7 @@ public class CInvenPartUI : CUI
         m_sMainUnitStat = GetItemPartStat(m_eSelectPart);
         m_iPreviewItemIndex = 0;
         m_iPreviewCostumeIndex = 0;
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem kItem = null;
         kItem = myInfo.GetItemParts(CItemInfo.e_Part.weapon);
         if (myInfo.GetItemParts(CItemInfo.e_Part.costume_weapon) != null)
@@ -389,7 +389,7 @@ public class CInvenPartUI : CUI
         }
         if (kItem != null)
         {
-            m_iPreviewItemIndex = kItem.m_iItemIndex;
+            m_iPreviewItemIndex = kItem.Code;
         }
         kItem = myInfo.GetItemParts(CItemInfo.e_Part.armor);
         if(myInfo.GetItemParts(CItemInfo.e_Part.costume_armor) != null)
@@ -398,7 +398,7 @@ public class CInvenPartUI : CUI
         }
         if (kItem != null)
         {
-            m_iPreviewCostumeIndex = kItem.m_iItemIndex;
+            m_iPreviewCostumeIndex = kItem.Code;
         }
 
         // Items of the chosen part are dropped before the reply is merged, so the server list
@@ -442,7 +442,7 @@ public class CInvenPartUI : CUI
         m_listCheckItem.Clear();
         string previewKey = string.Empty;
 
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem checkItem = myInfo.GetItem(p.uidx.n);
         if (checkItem != null)
         {
@@ -481,11 +481,11 @@ public class CInvenPartUI : CUI
         {
             return;
         }
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         // The gained amount is the new total minus the old one. For example, 1,200 before and
         // 1,750 after shows 550 gold.
-        int addCount = p.price.n - myInfo.m_iGold;
-        myInfo.m_iGold = p.price.n;
+        int addCount = p.price.n - myInfo.Gold;
+        myInfo.Gold = p.price.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("Sell your equipment and has obtained a " + InsertComma(addCount.ToString()) + "gold.", 0, "RemovePopupUI", this);
 
@@ -514,13 +514,13 @@ public class CInvenPartUI : CUI
         fc.SaveFile();
 
         DestroyTweenType("Btt_inven_rarity_Set", typeof(TweenScale));
-        CItem cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(p.item.uidx.n);
+        CItem cItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(p.item.uidx.n);
         cItem.Copy(p.item);
-        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iGold = p.price.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = p.price.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         foreach (int key in m_listInvenItem.Keys)
         {
-            if (m_listInvenItem[key] == cItem.m_iItemKey)
+            if (m_listInvenItem[key] == cItem.ID)
             {
                 SetItemUI(cItem, key.ToString());
                 InitEquipItem();
@@ -543,11 +543,11 @@ public class CInvenPartUI : CUI
         fc.SaveFile();
 
         DestroyTweenType("Btt_inven_rarity_Set", typeof(TweenScale));
-        CItem cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(p.item.uidx.n);
+        CItem cItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(p.item.uidx.n);
         cItem.Copy(p.item);
         cItem.m_iRateCount = p.price.n;
-        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iCash = p.up_pay.n;
-        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iGold = p.is_status.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = p.up_pay.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = p.is_status.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         EndRarityUp(cItem, p.is_upgrade.b);
     }
@@ -563,10 +563,10 @@ public class CInvenPartUI : CUI
         SetUIDraggablePanelLastPos("select_inven_Panel", GetOriginalUIPosition("select_inven_Panel"));
         m_iClickCount = 0;
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-        int curLv = unitControl.ExpToLevel(CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_fExp);
+        int curLv = unitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp);
         // From level 5, players without the achievement are sent to the main scene instead of
         // seeing the upgrade hints.
-        if (curLv >= 5 && !CSingleton<CClient>.Instance.MyPlayer.MyInfo.IsGetAchieve)
+        if (curLv >= 5 && !CSingleton<CClient>.Instance.GameUser.User_Info.IsGetAchieve)
         {
             string popupText = CLocalization.Get("script_enable_pvp_gomain");
             popupText = popupText.Replace("%1", curLv.ToString());
@@ -580,13 +580,13 @@ public class CInvenPartUI : CUI
         }
         else
         {
-            if (CSingleton<CClient>.Instance.MyPlayer.MyInfo.CanUpgradeParts(m_eSelectPart))
+            if (CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts(m_eSelectPart))
             {
                 bool start = (CSingleton<CGlobalUI>.Instance.m_bRarityUpResult)
                     ? false : true;
                 if(!CSingleton<CGlobalUI>.Instance.m_bChapterupResult)
                 {
-                    int current_location = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerLocation();
+                    int current_location = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerLocation();
                     if (current_location > 0)
                     {
                         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
@@ -643,7 +643,7 @@ public class CInvenPartUI : CUI
     {
         GameObject original = ResourceSwitcher.Load("Prefabs/UI/inven_armor") as GameObject;
         GameObject newObject = null;
-        List<CItem> inven = CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_listItem;
+        List<CItem> inven = CSingleton<CClient>.Instance.GameUser.User_Info.Items;
         inven.Sort(
             delegate(CItem p1, CItem p2)
             {
@@ -655,7 +655,7 @@ public class CInvenPartUI : CUI
             );
         
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         Dictionary<int, CItemInfo> shopItems = itemControl.m_dicItemList[m_eSelectPart];
         int userChapter = myInfo.GetPlayerChapter();
         
@@ -679,7 +679,7 @@ public class CInvenPartUI : CUI
             {
                 newObject = Instantiate(original) as GameObject;
                 AddDynamicUI(newObject.transform, "select_inven_grid", invenIndex.ToString());
-                m_listInvenItem.Add(invenIndex, cItem.m_iItemKey);
+                m_listInvenItem.Add(invenIndex, cItem.ID);
             }
             ActiveUI("rune_circle" + invenIndex, false);
             ActiveUI("select_box" + invenIndex, false);
@@ -690,7 +690,7 @@ public class CInvenPartUI : CUI
             // This reverse map (item key to slot key) is rebuilt on each InitInven and is what
             // GetItemKey reads. Dictionary.Add throws if the same item key appears twice in the
             // list.
-            m_listInvenItemKeys.Add(cItem.m_iItemKey, invenIndex);
+            m_listInvenItemKeys.Add(cItem.ID, invenIndex);
             invenIndex++;
         }
 
@@ -704,7 +704,7 @@ public class CInvenPartUI : CUI
             // Chapter outweighs grade. For example, chapter 2 grade 1 against chapter 1 grade 5
             // gives (2-1)*1000 + 1 - 5 = 996 > 0, so the chapter-2 item sorts later. This holds
             // only while grade differences stay under 1000.
-            return (p1.m_iIndexChapter - p2.m_iIndexChapter) * 1000 + p1.m_iGrade - p2.m_iGrade;
+            return (p1.m_iIndexChapter - p2.m_iIndexChapter) * 1000 + p1.ENHANCE_PLUS - p2.ENHANCE_PLUS;
         });
 
         foreach (CItemInfo info in sortItemList)
@@ -772,7 +772,7 @@ public class CInvenPartUI : CUI
 
     void InitEquipItem()
     {
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem kItem = myInfo.GetItemParts(m_eSelectPart);
         if (kItem == null)
         {
@@ -784,7 +784,7 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_item_g_equip", false);
         ActiveUI("txt_item_lv_equip", false);
         ActiveUI("txt_item_Rarity_equip", false);
-        EditUISprite("image_grade_equip", "rarity_" + kItem.m_iRarity);
+        EditUISprite("image_grade_equip", "rarity_" + kItem.ENHANCE_PLUS);
         (GetUI("image_grade_equip") as UISprite).MakePixelPerfect();
         EditUISprite("image_item_equip", kItem.m_sKey);
         EditUILabelText("txt_item_stat_equip", m_sMainUnitStat + " +" + CalcItemPartStat(kItem));
@@ -800,7 +800,7 @@ public class CInvenPartUI : CUI
                 break;
             case CItemInfo.e_Part.necklace:
                 string type;
-                if (kItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (kItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -810,13 +810,13 @@ public class CInvenPartUI : CUI
                 }
                 // The icon key must be at least 10 characters long. Its tail past index 10 picks
                 // the numbered accessory sprite, with S for premium shop items and A for the rest.
-                EditUISprite("image_item_equip", "amulet_" + type + "_0" + kItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item_equip", "amulet_" + type + "_0" + kItem.Info.m_sIconKeyName.Substring(10));
                 ActiveUI("image_rune_equip", true);
-                EditUISprite("image_rune_equip", kItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune_equip", kItem.Info.m_sIconKeyName);
                 ActiveUI("rune_circle_equip", true);
                 break;
             case CItemInfo.e_Part.ring:
-                if (kItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (kItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -824,13 +824,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item_equip", "ring_" + type + "_0" + kItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item_equip", "ring_" + type + "_0" + kItem.Info.m_sIconKeyName.Substring(10));
                 ActiveUI("image_rune_equip", true);
-                EditUISprite("image_rune_equip", kItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune_equip", kItem.Info.m_sIconKeyName);
                 ActiveUI("rune_circle_equip", true);
                 break;
             case CItemInfo.e_Part.earring:
-                if (kItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (kItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -838,22 +838,22 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item_equip", "earring_" + type + "_0" + kItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item_equip", "earring_" + type + "_0" + kItem.Info.m_sIconKeyName.Substring(10));
                 ActiveUI("image_rune_equip", true);
-                EditUISprite("image_rune_equip", kItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune_equip", kItem.Info.m_sIconKeyName);
                 ActiveUI("rune_circle_equip", true);
                 break;
         }
         if (GetOptionStringKey(kItem).Length > 0)
         {
             string isFloat = string.Empty;
-            if (kItem.m_aOption[0].m_eOption == eItemOption.aim_speed ||
-                kItem.m_aOption[0].m_eOption == eItemOption.critical_rate ||
-                kItem.m_aOption[0].m_eOption == eItemOption.damage_down)
+            if (kItem.OPTION[0].eOption == eItemOption.aim_speed ||
+                kItem.OPTION[0].eOption == eItemOption.critical_rate ||
+                kItem.OPTION[0].eOption == eItemOption.damage_down)
             {
                 isFloat = " %";
             }
-            EditUILabelText("txt_item_option_equip", GetOptionStringKey(kItem) + " +" + kItem.m_aOption[0].m_iOption.ToString() + isFloat);
+            EditUILabelText("txt_item_option_equip", GetOptionStringKey(kItem) + " +" + kItem.OPTION[0].m_iOption.ToString() + isFloat);
         }
         else
         {
@@ -912,7 +912,7 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_buy" + viewIndex, false);
         ActiveUI("txt_item_Rarity" + viewIndex, false);
         ActiveUI("image_grade" + viewIndex, true);
-        EditUISprite("image_grade" + viewIndex, "rarity_" + item.m_iGrade);
+        EditUISprite("image_grade" + viewIndex, "rarity_" + item.ENHANCE_PLUS);
         (GetUI("image_grade" + viewIndex) as UISprite).MakePixelPerfect();
         EditUISprite("image_item" + viewIndex, item.m_sIconKeyName);
 
@@ -1166,10 +1166,10 @@ public class CInvenPartUI : CUI
         ActiveUI("slot_check" + key, false);
         EditUISprite("image_item" + key, cItem.m_sKey);
         ActiveUI("txt_item_Rarity" + key, false);
-        EditUISprite("image_grade" + key, "rarity_" + cItem.m_iRarity);
+        EditUISprite("image_grade" + key, "rarity_" + cItem.ENHANCE_PLUS);
         (GetUI("image_grade" + key) as UISprite).MakePixelPerfect();
         // The aura shows only above rarity 4.
-        ActiveUI("item_aura" + key, cItem.m_iRarity > 4);
+        ActiveUI("item_aura" + key, cItem.ENHANCE_PLUS > 4);
         ActiveUI("txt_item_lv" + key, false);
         ActiveUI("txt_item_stat" + key, true);
         ActiveUI("txt_item_name_set" + key, false, false);
@@ -1187,7 +1187,7 @@ public class CInvenPartUI : CUI
                 break;
             case CItemInfo.e_Part.necklace:
                 string type;
-                if (cItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (cItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -1195,13 +1195,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + key, "amulet_" + type + "_0" + cItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + key, "amulet_" + type + "_0" + cItem.Info.m_sIconKeyName.Substring(10));
                 ActiveUI("image_rune" + key, true);
-                EditUISprite("image_rune" + key, cItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune" + key, cItem.Info.m_sIconKeyName);
                 ActiveUI("rune_circle" + key, true);
                 break;
             case CItemInfo.e_Part.ring:
-                if (cItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (cItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -1209,13 +1209,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + key, "ring_" + type + "_0" + cItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + key, "ring_" + type + "_0" + cItem.Info.m_sIconKeyName.Substring(10));
                 ActiveUI("image_rune" + key, true);
-                EditUISprite("image_rune" + key, cItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune" + key, cItem.Info.m_sIconKeyName);
                 ActiveUI("rune_circle" + key, true);
                 break;
             case CItemInfo.e_Part.earring:
-                if (cItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (cItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -1223,14 +1223,14 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + key, "earring_" + type + "_0" + cItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + key, "earring_" + type + "_0" + cItem.Info.m_sIconKeyName.Substring(10));
                 ActiveUI("image_rune" + key, true);
-                EditUISprite("image_rune" + key, cItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune" + key, cItem.Info.m_sIconKeyName);
                 ActiveUI("rune_circle" + key, true);
                 break;
         }
 
-        if (cItem.m_aOption.Count > 0)
+        if (cItem.OPTION.Count > 0)
         {
             ActiveUI("txt_item_option" + key, true);
             ActiveUI("txt_item_g_num" + key, false);
@@ -1240,13 +1240,13 @@ public class CInvenPartUI : CUI
             ActiveUI("image_grade" + key, false);
             ActiveUI("txt_item_stat" + key, false);
             string isFloat = string.Empty;
-            if (cItem.m_aOption[0].m_eOption == eItemOption.aim_speed ||
-                cItem.m_aOption[0].m_eOption == eItemOption.critical_rate ||
-                cItem.m_aOption[0].m_eOption == eItemOption.damage_down)
+            if (cItem.OPTION[0].eOption == eItemOption.aim_speed ||
+                cItem.OPTION[0].eOption == eItemOption.critical_rate ||
+                cItem.OPTION[0].eOption == eItemOption.damage_down)
             {
                 isFloat = " %";
             }
-            EditUILabelText("txt_item_option" + key, GetOptionStringKey(cItem) + " + " + cItem.m_aOption[0].m_iOption.ToString() + isFloat);
+            EditUILabelText("txt_item_option" + key, GetOptionStringKey(cItem) + " + " + cItem.OPTION[0].m_iOption.ToString() + isFloat);
         }
         else
         {
@@ -1255,7 +1255,7 @@ public class CInvenPartUI : CUI
 
         EditButtonLinkScript("Btt_inven" + key, this, UIButtonMessage.Trigger.OnLongPress);
         EditButtonLinkFunction("Btt_inven" + key, "SetItemInfomation", UIButtonMessage.Trigger.OnLongPress);
-        SetUIData("Btt_inven" + key, cItem.m_iItemKey, UIButtonMessage.Trigger.OnLongPress);
+        SetUIData("Btt_inven" + key, cItem.ID, UIButtonMessage.Trigger.OnLongPress);
 
         UISprite iconImage = GetUI("image_item" + key) as UISprite;
         iconImage.type = UISprite.Type.Simple;
@@ -1280,7 +1280,7 @@ public class CInvenPartUI : CUI
             {
                 EditUILabelText("txt_item_stat" + key, "Pet");
             }
-            if (cItem.m_aOption.Count > 0)
+            if (cItem.OPTION.Count > 0)
             {
                 ActiveUI("txt_item_option" + key, true);
             }
@@ -1290,12 +1290,12 @@ public class CInvenPartUI : CUI
         SetUISpriteColor("Background" + key, GetOriginalUIColor("Background" + key));
 
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        if (cItem.m_iChapter > 0 && cItem.m_aOption.Count > 0 && cItem.m_cItemInfo.ContentTypeFromPartType(cItem.m_iPartType) < 9)
+        if (cItem.m_iChapter > 0 && cItem.OPTION.Count > 0 && cItem.Info.ContentTypeFromPartType(cItem.m_iPartType) < 9)
         {
-            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(cItem.m_iChapter, cItem.m_cItemInfo.ContentTypeFromPartType(cItem.m_iPartType), (int)cItem.m_aOption[0].m_eOption);
+            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(cItem.m_iChapter, cItem.Info.ContentTypeFromPartType(cItem.m_iPartType), (int)cItem.OPTION[0].eOption);
             // Same rare test as in SetShopItem, applied to the owned item's first option and its
             // current chapter.
-            float ratePer = (cItem.m_aOption[0].m_iOption - lotteryMinMax.m_iMinOption) / (lotteryMinMax.m_iMaxOption - lotteryMinMax.m_iMinOption) * 100f;
+            float ratePer = (cItem.OPTION[0].m_iOption - lotteryMinMax.m_iMinOption) / (lotteryMinMax.m_iMaxOption - lotteryMinMax.m_iMinOption) * 100f;
             if (ratePer > RARE_OPTION_RATE)
             {
                 ActiveUI("item_rare" + key, true);
@@ -1310,7 +1310,7 @@ public class CInvenPartUI : CUI
         if (m_iClickCount > 0 && m_eForceAlign == ListMode.inven)
         {
             long itemkey = m_listInvenItem[m_iClickCount];
-            if (!CSingleton<CClient>.Instance.MyPlayer.MyInfo.IsEquipItem(itemkey))
+            if (!CSingleton<CClient>.Instance.GameUser.User_Info.IsEquipItem(itemkey))
             {
                 CGameClient client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
                 client.SendC_GS_EQUIP_ITEM(itemkey, 1);
@@ -1326,7 +1326,7 @@ public class CInvenPartUI : CUI
         if (m_iClickCount > 0 && m_eForceAlign == ListMode.inven)
         {
             long itemkey = m_listInvenItem[m_iClickCount];
-            if (CSingleton<CClient>.Instance.MyPlayer.MyInfo.IsEquipItem(itemkey))
+            if (CSingleton<CClient>.Instance.GameUser.User_Info.IsEquipItem(itemkey))
             {
                 CGameClient client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
                 client.SendC_GS_EQUIP_ITEM(itemkey, 1);
@@ -1350,11 +1350,11 @@ public class CInvenPartUI : CUI
         {
             CItem listItem = null;
             long itemkey = m_listInvenItem[m_iClickCount];
-            listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(itemkey);
+            listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(itemkey);
             if (listItem != null)
             {
                 CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                CItemPrice itemPrices = itemControl.GetItemPrice(listItem.m_iRarity, listItem.m_iChapter, listItem.m_iItemLevel);
+                CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.m_iChapter, listItem.LEVEL);
                 EditUILabelText("popup_txt_cost_num", InsertComma(itemPrices.GetSell(listItem.m_iPartType).ToString()));
                 SetUIButtonEnabled("Btt_sell", true);
                 EditButtonLinkScript("Btt_sell", this);
@@ -1362,9 +1362,9 @@ public class CInvenPartUI : CUI
                 EditButtonLinkScript("Btt_close_sell", this);
                 EditButtonLinkFunction("Btt_close_sell", "Close_AllPopup");
 
-                EditUILabelText("popup_txt_item_name", null, listItem.m_cItemInfo.m_sName);
-                EditUISprite("popup_rarity_num", "rarity_" + listItem.m_iRarity);
-                EditUISprite("popup_item", listItem.m_cItemInfo.m_sIconKeyName);
+                EditUILabelText("popup_txt_item_name", null, listItem.Info.m_sName);
+                EditUISprite("popup_rarity_num", "rarity_" + listItem.ENHANCE_PLUS);
+                EditUISprite("popup_item", listItem.Info.m_sIconKeyName);
                 if (m_eSelectPart == CItemInfo.e_Part.weapon || m_eSelectPart == CItemInfo.e_Part.armor ||
                     m_eSelectPart == CItemInfo.e_Part.necklace || m_eSelectPart == CItemInfo.e_Part.ring ||
                     m_eSelectPart == CItemInfo.e_Part.earring)
@@ -1391,7 +1391,7 @@ public class CInvenPartUI : CUI
                         break;
                     case CItemInfo.e_Part.necklace:
                         string type;
-                        if (listItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                        if (listItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
                         {
                             type = "S";
                         }
@@ -1399,12 +1399,12 @@ public class CInvenPartUI : CUI
                         {
                             type = "A";
                         }
-                        EditUISprite("popup_item_rune", "amulet_" + type + "_0" + listItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                        EditUISprite("popup_item_rune", "amulet_" + type + "_0" + listItem.Info.m_sIconKeyName.Substring(10));
                         ActiveUI("popup_item_rune", true);
                         ActiveUI("popup_rune_circle", true);
                         break;
                     case CItemInfo.e_Part.ring:
-                        if (listItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                        if (listItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
                         {
                             type = "S";
                         }
@@ -1412,12 +1412,12 @@ public class CInvenPartUI : CUI
                         {
                             type = "A";
                         }
-                        EditUISprite("popup_item_rune", "ring_" + type + "_0" + listItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                        EditUISprite("popup_item_rune", "ring_" + type + "_0" + listItem.Info.m_sIconKeyName.Substring(10));
                         ActiveUI("popup_item_rune", true);
                         ActiveUI("popup_rune_circle", true);
                         break;
                     case CItemInfo.e_Part.earring:
-                        if (listItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                        if (listItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
                         {
                             type = "S";
                         }
@@ -1425,7 +1425,7 @@ public class CInvenPartUI : CUI
                         {
                             type = "A";
                         }
-                        EditUISprite("popup_item_rune", "earring_" + type + "_0" + listItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                        EditUISprite("popup_item_rune", "earring_" + type + "_0" + listItem.Info.m_sIconKeyName.Substring(10));
                         ActiveUI("popup_item_rune", true);
                         ActiveUI("popup_rune_circle", true);
                         break;
@@ -1475,18 +1475,18 @@ public class CInvenPartUI : CUI
 
         foreach (int key in m_listInvenItem.Keys)
         {
-            if (m_listInvenItem[key] == cItem.m_iItemKey)
+            if (m_listInvenItem[key] == cItem.ID)
             {
                 CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                CItemPrice itemPrices = itemControl.GetItemPrice(cItem.m_iRarity, cItem.m_iChapter, cItem.m_iItemLevel);
+                CItemPrice itemPrices = itemControl.GetItemPrice(cItem.ENHANCE_PLUS, cItem.m_iChapter, cItem.LEVEL);
                 int preChapter = cItem.m_iChapter;
-                int preRatarity = cItem.m_iRarity;
+                int preRatarity = cItem.ENHANCE_PLUS;
 
                 SetItemUI(cItem, key.ToString());
                 // An item whose chapter is behind the player's is offered a chapter-up before any
                 // rarity-up. Both buttons show 100% success, and the preview resets rarity to 1 at
                 // chapter + 1.
-                if (cItem.m_iChapter < CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                if (cItem.m_iChapter < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                 {
                     EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(cItem.m_iPartType).ToString()));
                     EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(cItem.m_iPartType).ToString()));
@@ -1499,10 +1499,10 @@ public class CInvenPartUI : CUI
 
                     EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_ChapterUp_Odin");
                     EditButtonLinkScript("Btt_rarity_up_odin", this);
-                    SetUIData("Btt_rarity_up_odin", cItem.m_iItemKey);
+                    SetUIData("Btt_rarity_up_odin", cItem.ID);
                     EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_ChapterUp_Gold");
                     EditButtonLinkScript("Btt_rarity_up_gold", this);
-                    SetUIData("Btt_rarity_up_gold", cItem.m_iItemKey);
+                    SetUIData("Btt_rarity_up_gold", cItem.ID);
 
                     ActiveUI("result_chapter_set", true, false);
                     ActiveUI("prev_chapter_set", true, false);
@@ -1546,11 +1546,11 @@ public class CInvenPartUI : CUI
 
                     EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_Rarity_Odin");
                     EditButtonLinkScript("Btt_rarity_up_odin", this);
-                    SetUIData("Btt_rarity_up_odin", cItem.m_iItemKey);
+                    SetUIData("Btt_rarity_up_odin", cItem.ID);
 
                     // Gold can only raise rarity up to GOLD. Above that, only the premium button
                     // stays, which matches the check in EH_btn_Rarity_SendPacket.
-                    if (cItem.m_iRarity <= (int)CItemInfo.e_Rarity.GOLD)
+                    if (cItem.ENHANCE_PLUS <= (int)CItemInfo.e_Rarity.GOLD)
                     {
                         ActiveUI("Btt_rarity_up_gold", true);
                         EditUILabelText("popup_txt_Probability_of_success_gold",
@@ -1575,7 +1575,7 @@ public class CInvenPartUI : CUI
                         EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(cItem.m_iPartType).ToString()));
                         EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_Rarity_Gold");
                         EditButtonLinkScript("Btt_rarity_up_gold", this);
-                        SetUIData("Btt_rarity_up_gold", cItem.m_iItemKey);
+                        SetUIData("Btt_rarity_up_gold", cItem.ID);
                     }
                     else
                     {
@@ -1602,7 +1602,7 @@ public class CInvenPartUI : CUI
                 EditUILabelText("txt_item_stat_result", GetItemPartStat(m_eSelectPart) + "\n+ " + CalcItemPartStat(cItem, preRatarity, preChapter));
                 EditUILabelText("txt_item_stat_prev", GetItemPartStat(m_eSelectPart) + "\n+ " + CalcItemPartStat(cItem));
                 EditUISprite("popup_item_after_grade", "rarity_" + preRatarity);
-                EditUISprite("popup_item_pre_grade", "rarity_" + cItem.m_iRarity);
+                EditUISprite("popup_item_pre_grade", "rarity_" + cItem.ENHANCE_PLUS);
                 UISprite image = GetUI("popup_item_after_grade") as UISprite;
                 image.type = UISprite.Type.Simple;
                 image.MakePixelPerfect();
@@ -1624,7 +1624,7 @@ public class CInvenPartUI : CUI
             RemovePopupUI("popup_equipment_levelup(Clone)");
             RemovePopupUI("popup_equipment_levelup_fail(Clone)");
             RemovePopupUI("popup_share_reward(Clone)");
-            if (cItem.m_iRarity > (int)CItemInfo.e_Rarity.GOLD)
+            if (cItem.ENHANCE_PLUS > (int)CItemInfo.e_Rarity.GOLD)
             {
                 GameObject popupShareReward = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_share_reward"));
                 AddDynamicUI(popupShareReward.transform, "Anchor", string.Empty);
@@ -1643,8 +1643,8 @@ public class CInvenPartUI : CUI
                 AddDynamicUI(fakeItem.transform, "Item_panel", "_share");
 
                 string imageShare = CLocalization.Get("script_facebookshare_msg_type4");
-                imageShare = imageShare.Replace("%1", cItem.m_iRarity.ToString());
-                CSoomlaManager.Singleton.m_strMessage = imageShare;
+                imageShare = imageShare.Replace("%1", cItem.ENHANCE_PLUS.ToString());
+                CSoomlaManager.Instance.m_strMessage = imageShare;
                 StartCoroutine(RemoveShareEffect(1f));
             }
             else
@@ -1717,11 +1717,11 @@ public class CInvenPartUI : CUI
         if (questType != E_QUEST_TYPE.none)
         {
             CQuestControl cQuestControl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-            cQuestControl.CheckQuestMessage(questType, cItem.m_iRarity, 0, 1);
+            cQuestControl.CheckQuestMessage(questType, cItem.ENHANCE_PLUS, 0, 1);
 
             if (success)
             {
-                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.rarityup_success, cItem.m_iRarity, 0, 1);
+                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.rarityup_success, cItem.ENHANCE_PLUS, 0, 1);
             }
         }
     }
@@ -1740,13 +1740,13 @@ public class CInvenPartUI : CUI
     IEnumerator RemoveShareEffect(float time)
     {
         yield return new WaitForSeconds(time);
-        StartCoroutine(CSoomlaManager.Singleton.SoomlaTakeScreenshot(null));
+        StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshot(null));
         StartCoroutine(EnableShareEffectFinished(0.5f));
     }
     public override void onProcessGS_C_SHARE_REWARD()
     {
         RemovePopupUI();
-        CSoomlaManager.Singleton.ScreenshotDestroy();
+        CSoomlaManager.Instance.ScreenshotDestroy();
     }
     IEnumerator EnableShareEffectFinished(float time)
     {
@@ -1787,7 +1787,7 @@ public class CInvenPartUI : CUI
             if (questType != E_QUEST_TYPE.none)
             {
                 CQuestControl cQuestControl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-                cQuestControl.CheckQuestMessage(questType, cItem.m_iItemLevel, 0, 1);
+                cQuestControl.CheckQuestMessage(questType, cItem.LEVEL, 0, 1);
             }
 
             CSingleton<CGlobalUI>.Instance.AddSelectCardEffect(this, GetUI("popup_item_after_Lv").gameObject, null);
@@ -1797,11 +1797,11 @@ public class CInvenPartUI : CUI
         int curPower = itemControl.CalcItemPower(cItem);
         int targetChapter = 0;
         int targetLevel = cItem.m_iChapter;
-        int targetRarity = cItem.m_iRarity;
-        int targetItemLv = cItem.m_iItemLevel;
+        int targetRarity = cItem.ENHANCE_PLUS;
+        int targetItemLv = cItem.LEVEL;
         int resultPower = curPower;
 
-        CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         itemControl.CalcItemLevelup(cItem, userInfo.GetPlayerChapter(),
             ref targetRarity, ref targetLevel, ref targetItemLv, ref resultPower, ref targetChapter);
 
@@ -1825,20 +1825,20 @@ public class CInvenPartUI : CUI
         ActiveUI("upgrade_result", true, false);
         ActiveUI("upgrade_prev", true, false);
         SetTweenerEnable("popup_item_after_Lv", true);
-        EditUILabelText("popup_item_after_Lv", "Lv  +" + cItem.m_iItemLevel + " / " + cItem.m_cItemInfo.m_iLevelCap);
+        EditUILabelText("popup_item_after_Lv", "Lv  +" + cItem.LEVEL + " / " + cItem.Info.m_iLevelCap);
         
         foreach (int key in m_listInvenItem.Keys)
         {
-            if (m_listInvenItem[key] == cItem.m_iItemKey)
+            if (m_listInvenItem[key] == cItem.ID)
             {
                 SetItemUI(cItem, key.ToString());
-                CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+                CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
                 CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
                 int curPower = itemControl.CalcItemPower(cItem);
                 int targetChapter = 0;
                 int targetLevel = cItem.m_iChapter;
-                int targetRarity = cItem.m_iRarity;
-                int targetItemLv = cItem.m_iItemLevel;
+                int targetRarity = cItem.ENHANCE_PLUS;
+                int targetItemLv = cItem.LEVEL;
                 int resultPower = curPower;
 
                 itemControl.CalcItemLevelup(cItem, userInfo.GetPlayerChapter(),
@@ -1873,7 +1873,7 @@ public class CInvenPartUI : CUI
         {
             CItem listItem = null;
             long itemkey = m_listInvenItem[m_iClickCount];
-            listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(itemkey);
+            listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(itemkey);
             if (listItem == null)
             {
                 Close_AllPopup();
@@ -1883,26 +1883,26 @@ public class CInvenPartUI : CUI
             int curPower = itemControl.CalcItemPower(listItem);
             int targetChapter = 0;
             int targetLevel = listItem.m_iChapter;
-            int targetRarity = listItem.m_iRarity;
-            int targetItemLv = listItem.m_iItemLevel;
+            int targetRarity = listItem.ENHANCE_PLUS;
+            int targetItemLv = listItem.LEVEL;
             int resultPower = curPower;
 
-            CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+            CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
             itemControl.CalcItemLevelup(listItem, userInfo.GetPlayerChapter(),
                 ref targetRarity, ref targetLevel, ref targetItemLv, ref resultPower, ref targetChapter);
 
-            EditUILabelText("popup_item_pre_Lv", "Lv  +" + listItem.m_iItemLevel + " / " + listItem.m_cItemInfo.m_iLevelCap);
+            EditUILabelText("popup_item_pre_Lv", "Lv  +" + listItem.LEVEL + " / " + listItem.Info.m_iLevelCap);
             ActiveUI("upgrade_prev", true, false);
             SetTweenerEnable("popup_item_pre_Lv", false);
 
-            EditUILabelText("popup_item_after_Lv", "Lv  +" + targetItemLv + " / " + listItem.m_cItemInfo.m_iLevelCap);
+            EditUILabelText("popup_item_after_Lv", "Lv  +" + targetItemLv + " / " + listItem.Info.m_iLevelCap);
             ActiveUI("upgrade_result", false, false);
             EditUILabelText("txt_item_stat_prev", GetUILabelText("txt_item_stat" + m_iClickCount) + "(+" + resultPower.ToString() + ")");
             EditUILabelText("txt_item_stat_result", "(+" + resultPower.ToString() + ")");
             EditUILabelText("popup_txt_cost_num", InsertComma(targetChapter.ToString()));
             EditButtonLinkFunction("Btt_upgrade", "EH_btn_Upgrade_SendPacket");
             EditButtonLinkScript("Btt_upgrade", this);
-            SetUIData("Btt_upgrade", listItem.m_iItemKey);
+            SetUIData("Btt_upgrade", listItem.ID);
             EditButtonLinkFunction("Btt_close_upgrade", "Close_AllPopup");
             EditButtonLinkScript("Btt_close_upgrade", this);
         }
@@ -1929,18 +1929,18 @@ public class CInvenPartUI : CUI
         m_bRarityPreview = true;
         if (m_iClickCount > 0 && m_eForceAlign == ListMode.inven)
         {
-            CItem listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(m_listInvenItem[m_iClickCount]);
+            CItem listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(m_listInvenItem[m_iClickCount]);
             if (listItem == null)
             {
                 Close_AllPopup();
                 return;
             }
             CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-            CItemPrice itemPrices = itemControl.GetItemPrice(listItem.m_iRarity, listItem.m_iChapter, listItem.m_iItemLevel);
+            CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.m_iChapter, listItem.LEVEL);
             int preChapter = listItem.m_iChapter;
-            int preRatarity = listItem.m_iRarity;
+            int preRatarity = listItem.ENHANCE_PLUS;
 
-            if (listItem.m_iChapter < CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+            if (listItem.m_iChapter < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
             {
                 EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(listItem.m_iPartType).ToString()));
                 EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(listItem.m_iPartType).ToString()));
@@ -1953,10 +1953,10 @@ public class CInvenPartUI : CUI
 
                 EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_ChapterUp_Odin");
                 EditButtonLinkScript("Btt_rarity_up_odin", this);
-                SetUIData("Btt_rarity_up_odin", listItem.m_iItemKey);
+                SetUIData("Btt_rarity_up_odin", listItem.ID);
                 EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_ChapterUp_Gold");
                 EditButtonLinkScript("Btt_rarity_up_gold", this);
-                SetUIData("Btt_rarity_up_gold", listItem.m_iItemKey);
+                SetUIData("Btt_rarity_up_gold", listItem.ID);
 
                 ActiveUI("result_chapter_set", true, false);
                 ActiveUI("prev_chapter_set", true, false);
@@ -1990,9 +1990,9 @@ public class CInvenPartUI : CUI
 
                 EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_Rarity_Odin");
                 EditButtonLinkScript("Btt_rarity_up_odin", this);
-                SetUIData("Btt_rarity_up_odin", listItem.m_iItemKey);
+                SetUIData("Btt_rarity_up_odin", listItem.ID);
 
-                if(listItem.m_iRarity <= (int)CItemInfo.e_Rarity.GOLD)
+                if(listItem.ENHANCE_PLUS <= (int)CItemInfo.e_Rarity.GOLD)
                 {
                     ActiveUI("Btt_rarity_up_gold", true);
                     EditUILabelText("popup_txt_Probability_of_success_gold",
@@ -2016,7 +2016,7 @@ public class CInvenPartUI : CUI
                     EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(listItem.m_iPartType).ToString()));
                     EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_Rarity_Gold");
                     EditButtonLinkScript("Btt_rarity_up_gold", this);
-                    SetUIData("Btt_rarity_up_gold", listItem.m_iItemKey);
+                    SetUIData("Btt_rarity_up_gold", listItem.ID);
                 }
                 else
                 {
@@ -2042,7 +2042,7 @@ public class CInvenPartUI : CUI
             SetTweenerEnable("popup_item_pre_grade", false);
             ActiveUI("upgrade_prev", true, false);
             EditUILabelText("txt_item_stat_prev", GetItemPartStat(m_eSelectPart) + "\n+ " + CalcItemPartStat(listItem));
-            EditUISprite("popup_item_pre_grade", "rarity_" + listItem.m_iRarity);
+            EditUISprite("popup_item_pre_grade", "rarity_" + listItem.ENHANCE_PLUS);
             EditUISpriteFillAmount("Upgrade_arrow", 0f);
             UISprite image = GetUI("popup_item_after_grade") as UISprite;
             image.type = UISprite.Type.Simple;
@@ -2144,13 +2144,13 @@ public class CInvenPartUI : CUI
         }
         else
         {
-            listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItemParts(m_eSelectPart);
+            listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItemParts(m_eSelectPart);
             if (listItem == null)
             {
                 return;
             }
-            ActiveUI("select_box" + GetItemKey(listItem.m_iItemKey), false);
-            m_listCheckItem.Add(listItem.m_iItemKey);
+            ActiveUI("select_box" + GetItemKey(listItem.ID), false);
+            m_listCheckItem.Add(listItem.ID);
         }
 
         if (listItem == null)
@@ -2165,7 +2165,7 @@ public class CInvenPartUI : CUI
     {
         CItem listItem = null;
         long itemkey = m_listInvenItem[m_iClickCount];
-        listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(itemkey);
+        listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(itemkey);
         if (listItem == null)
         {
             return;
@@ -2181,7 +2181,7 @@ public class CInvenPartUI : CUI
 
     void EH_btn_Rarity_SendPacket(long key, bool isCashPurchase)
     {
-        CUserInfo userinfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userinfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem listItem = userinfo.GetItem(key);
         if (listItem == null)
         {
@@ -2190,7 +2190,7 @@ public class CInvenPartUI : CUI
 
         // The item is re-checked at send time, because the popup may show an item that has since
         // reached MAX_RARITY.
-        if (listItem.m_iRarity >= (int)CItemInfo.e_Rarity.MAX_RARITY)
+        if (listItem.ENHANCE_PLUS >= (int)CItemInfo.e_Rarity.MAX_RARITY)
         {
             string message = CLocalization.Get("script_const_cannot_upgrade_rarity");
             CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(message, null, "RemovePopupUI", this);
@@ -2198,22 +2198,22 @@ public class CInvenPartUI : CUI
         }
         // The gold path is limited to rarity GOLD and below. Beyond that, it returns silently,
         // with no popup.
-        if (!isCashPurchase && listItem.m_iRarity > (int)CItemInfo.e_Rarity.GOLD)
+        if (!isCashPurchase && listItem.ENHANCE_PLUS > (int)CItemInfo.e_Rarity.GOLD)
         {
             return;
         }
 
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.m_iRarity, listItem.m_iChapter, listItem.m_iItemLevel);
+        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.m_iChapter, listItem.LEVEL);
 
         // Balances are checked on the client only to show the top-up popup early. The server reply
         // still sets the final cash and gold.
-        if (isCashPurchase && userinfo.m_iCash < itemPrices.GetRarityUpCash(listItem.m_iPartType))
+        if (isCashPurchase && userinfo.Cash < itemPrices.GetRarityUpCash(listItem.m_iPartType))
         {
             OpenNeedCashPopup();
             return;
         }
-        if (!isCashPurchase && userinfo.m_iGold < itemPrices.GetRarityUpGold(listItem.m_iPartType))
+        if (!isCashPurchase && userinfo.Gold < itemPrices.GetRarityUpGold(listItem.m_iPartType))
         {
             OpenNeedGoldPopup();
             return;
@@ -2234,7 +2234,7 @@ public class CInvenPartUI : CUI
 
     void EH_btn_UpgradeChapter_SendPacket(long key, bool isCashPurchase)
     {
-        CUserInfo userinfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userinfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem listItem = userinfo.GetItem(key);
         if (listItem == null)
         {
@@ -2242,14 +2242,14 @@ public class CInvenPartUI : CUI
         }
 
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.m_iRarity, listItem.m_iChapter, listItem.m_iItemLevel);
+        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.m_iChapter, listItem.LEVEL);
 
-        if (isCashPurchase && userinfo.m_iCash < itemPrices.GetChapterupCash(listItem.m_iPartType))
+        if (isCashPurchase && userinfo.Cash < itemPrices.GetChapterupCash(listItem.m_iPartType))
         {
             OpenNeedCashPopup();
             return;
         }
-        if (!isCashPurchase && userinfo.m_iGold < itemPrices.GetChapterup(listItem.m_iPartType))
+        if (!isCashPurchase && userinfo.Gold < itemPrices.GetChapterup(listItem.m_iPartType))
         {
             OpenNeedGoldPopup();
             return;
@@ -2277,15 +2277,15 @@ public class CInvenPartUI : CUI
         }
         long key = (long)data;
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem useItem = userInfo.GetItem(key);
         if (useItem == null)
         {
             return;
         }
         int targetChapter = useItem.m_iChapter;
-        int targetRarity = useItem.m_iRarity;
-        int targetItemLv = useItem.m_iItemLevel;
+        int targetRarity = useItem.ENHANCE_PLUS;
+        int targetItemLv = useItem.LEVEL;
         int resultPower = 0;
         int resultGold = 0;
         
@@ -2307,7 +2307,7 @@ public class CInvenPartUI : CUI
             return;
         }
         // The cost compared here is the gold figure that CalcItemLevelup wrote into resultGold.
-        if (userInfo.m_iGold < resultGold)
+        if (userInfo.Gold < resultGold)
         {
             OpenNeedGoldPopup();
             return;
@@ -2334,7 +2334,7 @@ public class CInvenPartUI : CUI
         // GetUIData is read twice; the data must be a boxed int that matches an e_Align value.
         e_Align align = (e_Align)(int)GetUIData(((GameObject)obj).name);
 
-        List<CItem> _listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_listItem;
+        List<CItem> _listItem = CSingleton<CClient>.Instance.GameUser.User_Info.Items;
         if (_listItem.Count > 1)
         {
             switch (align)
@@ -2370,10 +2370,10 @@ public class CInvenPartUI : CUI
                     }
                     break;
             }
-            CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_listItem = _listItem;
+            CSingleton<CClient>.Instance.GameUser.User_Info.Items = _listItem;
             foreach (var Item in _listItem)
             {
-                CDefine.DebugLog("align : " + Item.m_iItemKey);
+                CDefine.DebugLog("align : " + Item.ID);
             }
 
             StartCoroutine(InitScroll(0f, false));
@@ -2407,19 +2407,19 @@ public class CInvenPartUI : CUI
     void ShowShopitemBuyPopup(string txtKey, int itemKey)
     {
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItemInfo BuyItem = itemControl.GetItemInfo(itemKey);
 
         if (BuyItem == null)
         {
             return;
         }
-        if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin && BuyItem.m_iShopCost > userInfo.m_iCash)
+        if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin && BuyItem.m_iShopCost > userInfo.Cash)
         {
             OpenNeedCashPopup();
             return;
         }
-        if (BuyItem.m_iShopType == CItemInfo.e_ShopType.coin && BuyItem.m_iShopCost > userInfo.m_iGold)
+        if (BuyItem.m_iShopType == CItemInfo.e_ShopType.coin && BuyItem.m_iShopCost > userInfo.Gold)
         {
             OpenNeedGoldPopup();
             return;
@@ -2480,7 +2480,7 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity = GetUI("popup_rarity_num") as UISprite;
-                rarity.spriteName = "rarity_" + BuyItem.m_iGrade;
+                rarity.spriteName = "rarity_" + BuyItem.ENHANCE_PLUS;
                 rarity.type = UISprite.Type.Simple;
                 rarity.MakePixelPerfect();
                 EditUILabelText("popup_txt_item_g_num", GetUILabelText("txt_item_g_num" + txtKey));
@@ -2509,7 +2509,7 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity2 = GetUI("popup_rarity_num") as UISprite;
-                rarity2.spriteName = "rarity_" + BuyItem.m_iGrade;
+                rarity2.spriteName = "rarity_" + BuyItem.ENHANCE_PLUS;
                 rarity2.type = UISprite.Type.Simple;
                 rarity2.MakePixelPerfect();
                 EditUISprite("popup_item", "amulet_" + type + "_0" + BuyItem.m_sIconKeyName.Substring(10));
@@ -2539,7 +2539,7 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity3 = GetUI("popup_rarity_num") as UISprite;
-                rarity3.spriteName = "rarity_" + BuyItem.m_iGrade;
+                rarity3.spriteName = "rarity_" + BuyItem.ENHANCE_PLUS;
                 rarity3.type = UISprite.Type.Simple;
                 rarity3.MakePixelPerfect();
                 EditUISprite("popup_item", "ring_" + type + "_0" + BuyItem.m_sIconKeyName.Substring(10));
@@ -2569,7 +2569,7 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity4 = GetUI("popup_rarity_num") as UISprite;
-                rarity4.spriteName = "rarity_" + BuyItem.m_iGrade;
+                rarity4.spriteName = "rarity_" + BuyItem.ENHANCE_PLUS;
                 rarity4.type = UISprite.Type.Simple;
                 rarity4.MakePixelPerfect();
                 EditUISprite("popup_item", "earring_" + type + "_0" + BuyItem.m_sIconKeyName.Substring(10));
@@ -2661,9 +2661,9 @@ public class CInvenPartUI : CUI
             {
                 // This is a linear search per checked key. Checked keys equal to exceptKey are
                 // skipped.
-                foreach (var item in CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_listItem)
+                foreach (var item in CSingleton<CClient>.Instance.GameUser.User_Info.Items)
                 {
-                    if (selectedItemKey == item.m_iItemKey)
+                    if (selectedItemKey == item.ID)
                     {
                         returnList.Add(item);
                         break;
@@ -2986,7 +2986,7 @@ public class CInvenPartUI : CUI
                 {
                     CItem cItem = null;
                     long key = m_listInvenItem[m_iClickCount];
-                    cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(key);
+                    cItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(key);
 
                     if (cItem != null)
                     {
@@ -2994,22 +2994,22 @@ public class CInvenPartUI : CUI
                         {
                             case CItemInfo.e_Part.weapon:
                             case CItemInfo.e_Part.costume_weapon:
-                                m_iPreviewItemIndex = cItem.m_iItemIndex;
+                                m_iPreviewItemIndex = cItem.Code;
                                 break;
                             case CItemInfo.e_Part.armor:
                             case CItemInfo.e_Part.costume_armor:
-                                m_iPreviewCostumeIndex = cItem.m_iItemIndex;
+                                m_iPreviewCostumeIndex = cItem.Code;
                                 break;
                         }
                         ResetPreviewModel();
                         if (m_eSelectPart != CItemInfo.e_Part.costume_armor && 
                             m_eSelectPart != CItemInfo.e_Part.costume_weapon && m_eSelectPart != CItemInfo.e_Part.pet)
                         {
-                            if (cItem.m_iChapter < CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter() ||
-                                cItem.m_iRarity < (int)CItemInfo.e_Rarity.MAX_RARITY)
+                            if (cItem.m_iChapter < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter() ||
+                                cItem.ENHANCE_PLUS < (int)CItemInfo.e_Rarity.MAX_RARITY)
                             {
                                 ActiveUI("Btt_inven_rarity", true);
-                                if (cItem.m_iChapter < CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                                if (cItem.m_iChapter < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                                 {
                                     EditUILabelText("txt_rarityup_num", CLocalization.Get("script_const_chapter") + "\n" +
                                         CLocalization.Get("inven_item_re_txt_rarityup_num"));
@@ -3054,7 +3054,7 @@ public class CInvenPartUI : CUI
 
                         // The "new" badge shows once for this view, and then the item is cleared
                         // from the new-item set.
-                        if (CSingleton<CGlobalUI>.Instance.m_dicEffectItem.ContainsValue(key.ToString()))
+                        if (CSingleton<CGlobalUI>.Instance.NewItems.ContainsValue(key.ToString()))
                         {
                             ActiveUI("effect_new" + m_iClickCount, true);
                             CSingleton<CGlobalUI>.Instance.ClearNewItem(key.ToString());
@@ -3065,7 +3065,7 @@ public class CInvenPartUI : CUI
                             ActiveUI("effect_new" + m_iClickCount, false);
                         }
                         
-                        if (cItem.m_aOption.Count > 0 && m_eSelectPart != CItemInfo.e_Part.costume_armor &&
+                        if (cItem.OPTION.Count > 0 && m_eSelectPart != CItemInfo.e_Part.costume_armor &&
                             m_eSelectPart != CItemInfo.e_Part.costume_weapon && m_eSelectPart != CItemInfo.e_Part.pet)
                         {
                             start = true;
@@ -3090,7 +3090,7 @@ public class CInvenPartUI : CUI
                             break;
                     }
                     CItemInfo listItem = itemControl.GetItemInfo(shopKey);
-                    CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+                    CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
                     int userChapter = userInfo.GetPlayerChapter();
 
                     if (listItem != null)
@@ -3157,7 +3157,7 @@ public class CInvenPartUI : CUI
                     {
                         continue;
                     }
-                    if (info.m_iIndexChapter != CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                    if (info.m_iIndexChapter != CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                     {
                         continue;
                     }
@@ -3211,7 +3211,7 @@ public class CInvenPartUI : CUI
                     {
                         continue;
                     }
-                    if (info.m_iIndexChapter != CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                    if (info.m_iIndexChapter != CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                     {
                         continue;
                     }
@@ -3243,7 +3243,7 @@ public class CInvenPartUI : CUI
     void CurrentItemStatView()
     {
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem kItem = myInfo.GetItemParts(m_eSelectPart);
         if (kItem == null || m_eSelectPart == CItemInfo.e_Part.costume_armor 
             || m_eSelectPart == CItemInfo.e_Part.costume_weapon || m_eSelectPart == CItemInfo.e_Part.pet)
@@ -3270,7 +3270,7 @@ public class CInvenPartUI : CUI
             {
                 long key = m_listInvenItem[m_iClickCount];
                 cCItem = myInfo.GetItem(key);
-                cItem = cCItem.m_cItemInfo;
+                cItem = cCItem.Info;
             }
             else
             {
@@ -3281,7 +3281,7 @@ public class CInvenPartUI : CUI
         
         // When the selected item is the one already equipped, there is nothing to compare, so the
         // diff labels are cleared.
-        if (cCItem != null && cCItem.m_iItemKey == kItem.m_iItemKey)
+        if (cCItem != null && cCItem.ID == kItem.ID)
         {
             EditUILabelText("txt_character_info_attack_value", string.Empty);
             EditUILabelText("txt_character_info_defence_value", string.Empty);
@@ -3294,13 +3294,13 @@ public class CInvenPartUI : CUI
         List<CItem> testList = new List<CItem>();
         if (cItem != null)
         {
-            foreach (var item in myInfo.m_listItem)
+            foreach (var item in myInfo.Items)
             {
-                if (item.m_iItemKey != kItem.m_iItemKey)
+                if (item.ID != kItem.ID)
                 {
-                    CItem tempItemParts = new CItem(item.m_iItemKey, item.m_iItemIndex,
-                                                    item.m_iRarity, item.m_iChapter,
-                                                    item.m_iItemLevel, true, 0, 1);
+                    CItem tempItemParts = new CItem(item.ID, item.Code,
+                                                    item.ENHANCE_PLUS, item.m_iChapter,
+                                                    item.LEVEL, true, 0, 1);
                     testList.Add(item);
                 }
             }
@@ -3308,15 +3308,15 @@ public class CInvenPartUI : CUI
             {
                 // An unowned shop item gets a trial entry with key long.MaxValue and level 1, so
                 // it cannot collide with a real item key.
-                CItem tempItemParts = new CItem(long.MaxValue, cItem.m_iIndex, cItem.m_iGrade, cItem.m_iIndexChapter, 
+                CItem tempItemParts = new CItem(long.MaxValue, cItem.m_iIndex, cItem.ENHANCE_PLUS, cItem.m_iIndexChapter, 
                                                 1, true, 0, 1);
                 testList.Add(tempItemParts);
             }
             else
             {
-                CItem tempItemParts = new CItem(cCItem.m_iItemKey, cCItem.m_iItemIndex,
-                                                cCItem.m_iRarity, cCItem.m_iChapter,
-                                                cCItem.m_iItemLevel, true, 0, 1);
+                CItem tempItemParts = new CItem(cCItem.ID, cCItem.Code,
+                                                cCItem.ENHANCE_PLUS, cCItem.m_iChapter,
+                                                cCItem.LEVEL, true, 0, 1);
                 testList.Add(tempItemParts);
             }
         }
@@ -3388,7 +3388,7 @@ public class CInvenPartUI : CUI
     }
     void CanUpgrade()
     {
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         if (myInfo.CanUpgradeParts(m_eSelectPart))
         {
             ActiveUI("upgrade_info_+_rarity", GetActiveUI("Btt_inven_rarity"));
@@ -3446,7 +3446,7 @@ public class CInvenPartUI : CUI
 
     public void ExistNewItem()
     {
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         if (myInfo.ExistNewItem(CItemInfo.e_Part.weapon)
             && m_iMenuView == 0)
         {
@@ -3574,7 +3574,7 @@ public class CInvenPartUI : CUI
                 {
                     continue;
                 }
-                if (info.m_iIndexChapter != CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                if (info.m_iIndexChapter != CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                 {
                     continue;
                 }
@@ -3613,16 +3613,16 @@ public class CInvenPartUI : CUI
     #region helper_class
     /// <summary>
     /// Despite the ASC in its name, this comparer puts higher rarity first: x ranks before y when
-    /// x.m_iRarity is larger. The grade_desc state gets the other order by calling Reverse() after
+    /// x.ENHANCE_PLUS is larger. The grade_desc state gets the other order by calling Reverse() after
     /// sorting.
     /// </summary>
     public class sortOnGradeASC : IComparer<CItem>
     {
         public int Compare(CItem x, CItem y)
         {
-            if (x.m_iRarity > y.m_iRarity)
+            if (x.ENHANCE_PLUS > y.ENHANCE_PLUS)
                 return -1;
-            else if (x.m_iRarity < y.m_iRarity)
+            else if (x.ENHANCE_PLUS < y.ENHANCE_PLUS)
                 return 1;
             else
                 return 0;
@@ -3636,8 +3636,8 @@ public class CInvenPartUI : CUI
     {
         public int Compare(CItem x, CItem y)
         {
-            int temp = x.m_aOption.Count > 0 ? x.m_aOption[0].m_iOptionID : 0;
-            int temp2 = y.m_aOption.Count > 0 ? y.m_aOption[0].m_iOptionID : 0;
+            int temp = x.OPTION.Count > 0 ? x.OPTION[0].option : 0;
+            int temp2 = y.OPTION.Count > 0 ? y.OPTION[0].option : 0;
             if (temp > temp2)
                 return -1;
             else if (temp < temp2)
@@ -3655,9 +3655,9 @@ public class CInvenPartUI : CUI
     {
         public int Compare(CItem x, CItem y)
         {
-            if (x.m_iItemIndex > y.m_iItemIndex)
+            if (x.Code > y.Code)
                 return -1;
-            else if (x.m_iItemIndex < y.m_iItemIndex)
+            else if (x.Code < y.Code)
                 return 1;
             else
                 return 0;

@@ -50,13 +50,13 @@ public class CResultUI : CUI
 		control.Clear(E_SYS_MESSAGE.dropitem);
 
 		GameServer.CGameClient oGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-		CPlayerInfo playerInfo = CSingleton<CClient>.Instance.m_oGame.m_oBattleInfo.GetMainPlayer();
+		CPlayerInfo playerInfo = CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer();
 		// PvP and stage results use different packets and different label sets. Each request is
 		// answered by the matching case in NetworkMessageParser.
-		if ( CSingleton<CClient>.Instance.m_oCurrentMap.GetMapType() == stMapInfo.e_Type.pvp )
+		if ( CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
 		{
-			oGameClient.SendC_GS_PVP_GAME_RESULT(	CSingleton<CClient>.Instance.m_oCurrentMap.m_iIndex,
-													CSingleton<CClient>.Instance.m_oCurrentMap.m_iDifficulty,
+			oGameClient.SendC_GS_PVP_GAME_RESULT(	CSingleton<CClient>.Instance.GameMode.m_nStageID,
+													CSingleton<CClient>.Instance.GameMode.m_byDifficulty,
 													CSingleton<CClient>.Instance.m_oCurrentMap.m_iMonsterCount,
 													playerInfo.m_iKillSeries);
 
@@ -78,8 +78,8 @@ public class CResultUI : CUI
 		}
 		else
 		{
-			oGameClient.SendC_GS_GAME_RESULT(	CSingleton<CClient>.Instance.m_oCurrentMap.m_iIndex,
-												CSingleton<CClient>.Instance.m_oCurrentMap.m_iDifficulty,
+			oGameClient.SendC_GS_GAME_RESULT(	CSingleton<CClient>.Instance.GameMode.m_nStageID,
+												CSingleton<CClient>.Instance.GameMode.m_byDifficulty,
 												playerInfo.m_iMissionScore,
 												(int)playerInfo.m_ushAssistCount,
 												(int)playerInfo.m_ushFallCount,
@@ -139,7 +139,7 @@ public class CResultUI : CUI
 	public void FinishRankAni()
 	{
 		COptionControl option = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-		if (option.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+		if (option.ESound == COptionControl.E_SOUND.SOUND_ON)
 		{
 			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 1.1f);
@@ -185,26 +185,26 @@ public class CResultUI : CUI
 		}
 
 		COptionControl	optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-		CUserInfo oUserInfo = CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo;
+		CUserInfo oUserInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
 
 		// Kept before the totals are overwritten, so the bar can animate from the old experience
 		// to the new one.
-		int iSavePrevExp = oUserInfo.m_iUserExp;
+		int iSavePrevExp = oUserInfo.Exp;
 
-		if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+		if (optionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
 		{
 			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 1.3f);
 		}
 
 		// The server totals replace the local values rather than being added to them.
-		oUserInfo.m_iUserExp	= rev.m_iTotalExp.n;
-		oUserInfo.m_iUserGold	= rev.m_iTotalGold.n;
-		oUserInfo.m_iPoint		= rev.m_iKeyPoint.n;
+		oUserInfo.Exp	= rev.m_iTotalExp.n;
+		oUserInfo.Gold	= rev.m_iTotalGold.n;
+		oUserInfo.Point		= rev.m_iKeyPoint.n;
 		oUserInfo.m_iCharacterId= rev.m_iCharacterId.n;
 		oUserInfo.m_iMatchDraw	= rev.m_iTotalMatchDraw.n;
-		oUserInfo.m_iMatchWin	= rev.m_iTotalMatchWin.n;
-		oUserInfo.m_iMatchLose	= rev.m_iTotalMatchLose.n;
+		oUserInfo.WinCount	= rev.m_iTotalMatchWin.n;
+		oUserInfo.LoseCount	= rev.m_iTotalMatchLose.n;
 		oUserInfo.m_iMatchRate	= rev.m_iTotalMatchRate.n;
 
 		m_bShowShareRewardPopup	= rev.m_IsShareReward.b;
@@ -249,9 +249,9 @@ public class CResultUI : CUI
 		// Integer percentage over wins and losses only; draws are not counted. For example, 7 wins
 		// and 3 losses show "70 %". With no wins or losses the "none" text is shown, which avoids
 		// dividing by zero.
-		EditUILabelText( "number_pvp_rate", (( oUserInfo.m_iMatchWin + oUserInfo.m_iMatchLose) > 0) ? InsertComma((((100 * (oUserInfo.m_iMatchWin)) / (oUserInfo.m_iMatchWin + oUserInfo.m_iMatchLose))).ToString())+" %" :  CLocalization.Get( "script_const_none" ), null );
-		EditUILabelText( "number_pvp_lose", InsertComma(oUserInfo.m_iMatchLose.ToString()), null );
-		EditUILabelText( "number_pvp_win", InsertComma(oUserInfo.m_iMatchWin.ToString()), null );	
+		EditUILabelText( "number_pvp_rate", (( oUserInfo.WinCount + oUserInfo.LoseCount) > 0) ? InsertComma((((100 * (oUserInfo.WinCount)) / (oUserInfo.WinCount + oUserInfo.LoseCount))).ToString())+" %" :  CLocalization.Get( "script_const_none" ), null );
+		EditUILabelText( "number_pvp_lose", InsertComma(oUserInfo.LoseCount.ToString()), null );
+		EditUILabelText( "number_pvp_win", InsertComma(oUserInfo.WinCount.ToString()), null );	
 		if ( rev.m_iEventUserGold.n > 0 )
 		{	// 이벤트 골드
 			EditUILabelText( "number_event_gold", InsertComma(rev.m_iEventUserGold.n.ToString()), null );
@@ -287,8 +287,8 @@ public class CResultUI : CUI
 		EditUILabelText( "txt_exp_num", (Mathf.Floor(prevLevelAmount * 1000) / 10).ToString() + "%", null );
 		EditUISpriteFillAmount( "uisprite_exp_bar", prevLevelAmount);
 		
-		int endLevelStart		= unit.ExpToLevel(oUserInfo.m_iUserExp);
-		int endLevelExp			= unit.LevelToGainExp(oUserInfo.m_iUserExp);
+		int endLevelStart		= unit.ExpToLevel(oUserInfo.Exp);
+		int endLevelExp			= unit.LevelToGainExp(oUserInfo.Exp);
 		int endLevelNextExp		= unit.LevelNeedExp(endLevelStart);
 		float endLevelAmount	= CDefine.CalPercent(endLevelNextExp, endLevelExp);
 		
@@ -308,7 +308,7 @@ public class CResultUI : CUI
 		m_iLevelDifference = endLevelStart - prevLevelStart;
 		
 		m_iPlayerPrevExp= iSavePrevExp;
-		m_iPlayerExp	= oUserInfo.m_iUserExp;
+		m_iPlayerExp	= oUserInfo.Exp;
 		
 		CQuestControl qc = (CQuestControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_QUEST_CONTROL );
 		CFileControl fc = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
@@ -331,18 +331,18 @@ public class CResultUI : CUI
 			return;
 		}
 		
-		CUserInfo oUserInfo = CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo;
+		CUserInfo oUserInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
 		
 		// Read before UpdateClearMapInfo replaces it. The chapter-clear, prev-rank and
 		// mission-clear checks below all need the rank held before this run.
 		CUnitControl.e_Rank ePrevRank = oUserInfo.GetClearMapRank(rev.m_stMap.m_iMapIdx.n);
 		
-		int iSavePrevExp = oUserInfo.m_iUserExp;
+		int iSavePrevExp = oUserInfo.Exp;
 		
-		oUserInfo.m_iUserExp	= rev.m_iTotalExp.n;
+		oUserInfo.Exp	= rev.m_iTotalExp.n;
 		oUserInfo.m_iKeyCount	= rev.m_iKeyCount.n;
-		oUserInfo.m_iUserGold	= rev.m_iTotalGold.n;
-		oUserInfo.m_iPoint		= rev.m_iPoint.n;
+		oUserInfo.Gold	= rev.m_iTotalGold.n;
+		oUserInfo.Point		= rev.m_iPoint.n;
 		
 		CMapControl map = (CMapControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
 		stMapInfo oMapInfo = map.GetMapInfo(rev.m_stMap.m_iMapIdx.n);
@@ -381,7 +381,7 @@ public class CResultUI : CUI
 		// user's clear table; otherwise it is reset to 0.
 		if ( oMapInfo.m_eType == stMapInfo.e_Type.normal )
 		{	// 캠페인에서만 보물 아닌 노말에서만
-			if ( CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo.m_dicMapInfoClear.ContainsKey( oMapInfo.m_iZoneIdx + 1 ) == true )
+			if ( CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey( oMapInfo.m_iZoneIdx + 1 ) == true )
 			{
 				CSingleton<CClient>.Instance.m_oCurrentMap.m_iMapInfoSelect = oMapInfo.m_iZoneIdx + 1;
 			}
@@ -544,8 +544,8 @@ public class CResultUI : CUI
 		EditUILabelText("txt_exp_num", (Mathf.Floor(prevLevelAmount * 1000) / 10).ToString() + "%", null );
 		EditUISpriteFillAmount("uisprite_exp_bar", prevLevelAmount );
 		
-		int endLevelStart		= unit.ExpToLevel(oUserInfo.m_iUserExp);
-		int endLevelExp			= unit.LevelToGainExp(oUserInfo.m_iUserExp);
+		int endLevelStart		= unit.ExpToLevel(oUserInfo.Exp);
+		int endLevelExp			= unit.LevelToGainExp(oUserInfo.Exp);
 		int endLevelNextExp		= unit.LevelNeedExp(endLevelStart);
 		float endLevelAmount	= CDefine.CalPercent(endLevelNextExp,endLevelExp);
 		
@@ -563,7 +563,7 @@ public class CResultUI : CUI
 		m_iLevelDifference = endLevelStart - prevLevelStart;
 
 		m_iPlayerPrevExp= iSavePrevExp;
-		m_iPlayerExp	= oUserInfo.m_iUserExp;
+		m_iPlayerExp	= oUserInfo.Exp;
 
 		// Reward points equal the raw rank value minus 3; ranks at or below 3 give no points. The
 		// old rank is converted the same way, and only when it was D or better. For example, new
@@ -607,7 +607,7 @@ public class CResultUI : CUI
 		if ( iRank <= 0)
 		{	// 0이하
 			COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-			if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+			if (optionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
 			{
 				CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 				soundControl.Play("ui_button4", 0.3f);
@@ -678,7 +678,7 @@ public class CResultUI : CUI
 	private void PlayRewardPointSound()
 	{
 		COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-		if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+		if (optionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
 		{
 			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 0f);
@@ -692,7 +692,7 @@ public class CResultUI : CUI
 	private void FinishedRewardPointEffect()
 	{
 		COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-		if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+		if (optionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
 		{
 			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 0.3f);
@@ -859,12 +859,12 @@ public class CResultUI : CUI
 		CMapControl mc									= (CMapControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
 		CUnitControl unitC								= (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
 		CSystemMessageControl systemMessageControl		= (CSystemMessageControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
-		CUserInfo oUserInfo								= CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo;
+		CUserInfo oUserInfo								= CSingleton<CClient>.Instance.GameUser.User_Info;
 	
 		// 캐릭터 레벨업 퀘스트 활성화
 		List<CQuestProcess> list = qc.TypeQuestList(E_QUEST_TYPE.character_levelup);
 		// Level-up quests with status 0 advance when the new level reaches their target level.
-		int playerLevel = unitC.ExpToLevel(oUserInfo.m_iUserExp);
+		int playerLevel = unitC.ExpToLevel(oUserInfo.Exp);
 		if ( list.Count > 0 )
 		{
 			foreach( CQuestProcess levelUpQuest in list )
@@ -935,7 +935,7 @@ public class CResultUI : CUI
 			qc.CheckQuestMessage( E_QUEST_TYPE.mission_clear, m_iSaveClearedMapIndex, 0, 1);
 			
 			// 아이템 사용
-			if ( oUserInfo.m_listUsedMissionUsedItem.Count > 0 )
+			if ( oUserInfo.ConsumeItemIds.Count > 0 )
 			{
 				eQeustType = E_QUEST_TYPE.mission_useitem;
 				list = qc.CheckQuestList(eQeustType, m_iSaveClearedMapIndex, 0);
@@ -956,9 +956,9 @@ public class CResultUI : CUI
 						}
 						else
 						{
-							for ( int i=0; i<oUserInfo.m_listUsedMissionUsedItem.Count; i++ )
+							for ( int i=0; i<oUserInfo.ConsumeItemIds.Count; i++ )
 							{														
-								if ( oUserInfo.m_listUsedMissionUsedItem[i] == quest.iInitTargetSet)
+								if ( oUserInfo.ConsumeItemIds[i] == quest.iInitTargetSet)
 								{
 									oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, 1 );
 									quest.QuestProcess(1);
@@ -973,7 +973,7 @@ public class CResultUI : CUI
 				}
 				// The used-item list is cleared only when this block runs, which needs rank C or
 				// better and the map present in the map table.
-				oUserInfo.m_listUsedMissionUsedItem.Clear();
+				oUserInfo.ConsumeItemIds.Clear();
 			}
 		}
 		
@@ -1008,9 +1008,9 @@ public class CResultUI : CUI
 						dicCheckMapCountSS.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
 					}
 					dicCheckMapCount[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-					if (oUserInfo.m_dicMapInfoClear.ContainsKey(mapIndex) == true)
+					if (oUserInfo.ClearMapInfos.ContainsKey(mapIndex) == true)
 					{
-						switch (oUserInfo.m_dicMapInfoClear[mapIndex].m_eRank)
+						switch (oUserInfo.ClearMapInfos[mapIndex].m_eRank)
 						{
 							case CUnitControl.e_Rank.C:
 								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
@@ -1102,13 +1102,13 @@ public class CResultUI : CUI
 		ActiveUI ( "Facebook_event_chapter"  + sPre, false, true );
 
 		// 챕터 보스 활성화
-		int playerChapter = CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo.GetPlayerChapter()-1;
+		int playerChapter = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter()-1;
 		ActiveUI( "chapter_boss_0"+playerChapter.ToString() + sPre, true , true );
 
 		// 메세지
 		string msg = CLocalization.Get( "script_facebookshare_msg_type2" );
 		msg = msg.Replace("%1", playerChapter.ToString() );
-		CSoomlaManager.Singleton.m_strMessage = msg;
+		CSoomlaManager.Instance.m_strMessage = msg;
 
 		// 제목
 		string szTitle = CLocalization.Get( "script_facebookshare_title_type2" );
@@ -1123,7 +1123,7 @@ public class CResultUI : CUI
 
 		// The screenshot is taken before the share buttons are shown. The buttons appear 1 s
 		// later.
-		StartCoroutine( CSoomlaManager.Singleton.SoomlaTakeScreenshot( null ) );
+		StartCoroutine( CSoomlaManager.Instance.SoomlaTakeScreenshot( null ) );
 		StartCoroutine( EnableShareChapterClearPopup( 1.0f ) );
 	}
 
@@ -1194,7 +1194,7 @@ public class CResultUI : CUI
 			msg += " " + pszMsg[i];
 		}
 		msg += (int)m_iShowShareRewardLevelupPopup;
-		CSoomlaManager.Singleton.m_strMessage = msg;
+		CSoomlaManager.Instance.m_strMessage = msg;
 		
 		// 제목
 		string szTitle = CLocalization.Get( "quests_table_quests_Name_61" );
@@ -1210,12 +1210,12 @@ public class CResultUI : CUI
 			szTitle += " " + pszTitle[i];
 		}
 		szTitle += (int)m_iShowShareRewardLevelupPopup;
-		CSoomlaManager.Singleton.m_strTitle = szTitle;
+		CSoomlaManager.Instance.m_strTitle = szTitle;
 
-		EditUILabelText( "ItemUILabel"  + sPre,CSoomlaManager.Singleton.m_strMessage);
-		EditUILabelText( "ItemUILabel_txt"		+ sPre, CSoomlaManager.Singleton.m_strTitle);
+		EditUILabelText( "ItemUILabel"  + sPre,CSoomlaManager.Instance.m_strMessage);
+		EditUILabelText( "ItemUILabel_txt"		+ sPre, CSoomlaManager.Instance.m_strTitle);
 
-		StartCoroutine( CSoomlaManager.Singleton.SoomlaTakeScreenshot( null ) );
+		StartCoroutine( CSoomlaManager.Instance.SoomlaTakeScreenshot( null ) );
 		StartCoroutine( EnableShareLevelupPopup( 1.0f ) );
 	}
 
@@ -1276,7 +1276,7 @@ public class CResultUI : CUI
 		ActiveUI( "Background", false, true);
 		
 		// 실루엣 이미지 등록
-		if ( CSoomlaManager.Singleton.m_tex != null )
+		if ( CSoomlaManager.Instance.m_tex != null )
 		{
 			Component bg_texture = GetUI("bg_texture");
 			if ( bg_texture != null)
@@ -1284,12 +1284,12 @@ public class CResultUI : CUI
 				UITexture texture = bg_texture.GetComponent<UITexture>();
 				if ( texture != null )
 				{
-					texture.mainTexture = CSoomlaManager.Singleton.m_tex;
+					texture.mainTexture = CSoomlaManager.Instance.m_tex;
 				}
 			}
 		}
 		
-		StartCoroutine( CSoomlaManager.Singleton.SoomlaTakeScreenshot( null ) );
+		StartCoroutine( CSoomlaManager.Instance.SoomlaTakeScreenshot( null ) );
 		StartCoroutine( EnableSharePopup( 1.0f ) );
 	}
 
@@ -1324,7 +1324,7 @@ public class CResultUI : CUI
 		//다시 결과창으로
 		EH_btn_GoReward();
 
-		CSoomlaManager.Singleton.ScreenshotDestroy();
+		CSoomlaManager.Instance.ScreenshotDestroy();
 	}
 	
 	/// <summary>
@@ -1335,6 +1335,6 @@ public class CResultUI : CUI
 		RemovePopupUI();
 	//다시 결과창으로
 		EH_btn_GoReward();
-		CSoomlaManager.Singleton.ScreenshotDestroy();
+		CSoomlaManager.Instance.ScreenshotDestroy();
 	}
 }

@@ -178,21 +178,21 @@ public class CRewardUI : CUI
 		private void Start(){
 
 			CGameClient rkGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
-			switch (CSingleton<CGlobalUI>.Instance.m_eRewardType)
+			switch (CSingleton<CGlobalUI>.Instance.RewardType)
 			{
 			case CGlobalUI.E_REWARD_TYPE.REWARD_MISSION:
 				ActiveUI("Btt_pick", false);
 				EditUILabelText("price_pick_00", string.Empty);
 				EditUILabelText("pick_count_00", null, "script_remain_point");
                 EditUILabelText("txt_tag", null, "lottery_txt_tag");
-				rkGameClient.SendC_GS_SELECT_REWARD(CSingleton<CClient>.Instance.m_kStageInfo.m_iClearStage, 0, 0);
+				rkGameClient.SendC_GS_SELECT_REWARD(CSingleton<CClient>.Instance.GameMode.m_nStageID, 0, 0);
 				break;
 			case CGlobalUI.E_REWARD_TYPE.REWARD_PVP :
 			case CGlobalUI.E_REWARD_TYPE.REWARD_GACHA :
 				bool bPassChangeRoulette = false;
 				// When the free timer has already expired on entry, the coming board reply plays
 				// the full reel spin.
-				if (CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_dtNextRouletteTime.Ticks < DateTime.Now.Ticks)
+				if (CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime.Ticks < DateTime.Now.Ticks)
 				{
 					bPassChangeRoulette = true;
 				}
@@ -228,7 +228,7 @@ public class CRewardUI : CUI
             {
                 return;
             }
-            if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+            if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
             {
                 if (!IsExistPopUIName("popup_lotto_result(Clone)"))
                 {
@@ -252,11 +252,11 @@ public class CRewardUI : CUI
 			}
         }
 
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
         {
-            TimeSpan ts = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_dtNextRouletteTime.Subtract(DateTime.Now);
+            TimeSpan ts = CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime.Subtract(DateTime.Now);
             string tickingTime = String.Format("{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds);
-            if (CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_dtNextRouletteTime.Ticks < DateTime.Now.Ticks)
+            if (CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime.Ticks < DateTime.Now.Ticks)
             {
                 EditUILabelText("pick_count_num_00", "00:00:00");
 
@@ -355,11 +355,11 @@ public class CRewardUI : CUI
         m_bShuffleResult = false;
         // Snaps all reels to the prize card at once and zeroes their mix timers.
         InitLotteryBoardSlot();
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
         {
             StartCoroutine(SetRewardBoardPanel(0.5f));
         }
-        else if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+        else if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
         {
             StartCoroutine(SetLotteryBoardPanel(0.5f));
         }
@@ -437,9 +437,9 @@ public class CRewardUI : CUI
 		for (int i = 0; i < kResult.aiResultType.Array.Length; ++i)
 		{
 			CLotteryItem lotteryItem = new CLotteryItem();		
-			lotteryItem.m_iIndex = kResult.aiResultType.Array[i].Value;
+			lotteryItem.iType = kResult.aiResultType.Array[i].Value;
 		
-			switch (lotteryItem.m_eContentType)
+			switch (lotteryItem.type)
 			{
 				case eContentType.weapon:
 				case eContentType.armor:
@@ -447,34 +447,34 @@ public class CRewardUI : CUI
 				case eContentType.weapon_costume:
 				case eContentType.armor_costume:
 				case eContentType.pet:
-				lotteryItem.m_kItem = new CItem(kResult.aItems.Array[idxItem]);
+				lotteryItem.itemInfo = new CItem(kResult.aItems.Array[idxItem]);
 				++idxItem;
 				break;
 				
 				default:
-				lotteryItem.m_iResultPrice = kResult.aiResult.Array[idxGold].Value;
+				lotteryItem.nonItemValue = kResult.aiResult.Array[idxGold].Value;
 				++idxGold;
 				break;
 			}
 			m_dicLotteryBoard.Add(i, lotteryItem);
 		}
 		
-		if( CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_dicClearMapInfo.ContainsKey(kResult.iStage.Value))
+		if( CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey(kResult.iStage.Value))
 		{
-			stClearMapInfo kClearMapInfo = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_dicClearMapInfo[kResult.iStage.Value];
+			stClearMapInfo kClearMapInfo = CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos[kResult.iStage.Value];
 			kClearMapInfo.m_iClearMapReward = kResult.iReward.Value;
-			CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.UpdateClearMapInfo(kClearMapInfo);
+			CSingleton<CClient>.Instance.GameUser.User_Info.UpdateClearMapInfo(kClearMapInfo);
 			m_iClearMapNumber = kResult.iStage.Value;
-			int iTempClearMapReward = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetClearMapReward(m_iClearMapNumber);
+			int iTempClearMapReward = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(m_iClearMapNumber);
 			EditUILabelText("pick_count_num_00", iTempClearMapReward.ToString());
 		}
 		
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_ucLife = kResult.ucLeftLife.Value;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iCash = kResult.iCash.Value;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iGold = kResult.iGold.Value;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iPointCount = kResult.iPointCount.Value;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_ucSkillPoint = kResult.ucSkillPoint.Value;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iItemGold = kResult.iItemGold.Value;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = kResult.ucLeftLife.Value;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = kResult.iCash.Value;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = kResult.iGold.Value;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Point = kResult.iPointCount.Value;
+        CSingleton<CClient>.Instance.GameUser.User_Info.m_ucSkillPoint = kResult.ucSkillPoint.Value;
+        CSingleton<CClient>.Instance.GameUser.User_Info.m_iItemGold = kResult.iItemGold.Value;
         m_bLotteryBoardSlot = true;
 
         m_sSelectCard = kResult.sResult.Value;
@@ -485,25 +485,25 @@ public class CRewardUI : CUI
         // inventory and new-item list are left untouched.
         if (0 <= m_sSelectCard && i64NewItemId > 0)
         {
-            if (m_dicLotteryBoard[m_sSelectCard] != null && m_dicLotteryBoard[m_sSelectCard].m_kItem != null)
+            if (m_dicLotteryBoard[m_sSelectCard] != null && m_dicLotteryBoard[m_sSelectCard].itemInfo != null)
             {
-                m_dicLotteryBoard[m_sSelectCard].m_kItem.m_nID = i64NewItemId;
-                CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.AddItem(m_dicLotteryBoard[m_sSelectCard].m_kItem); //클라 인벤에 아이템 넣기(DB넣는 동작 X)
+                m_dicLotteryBoard[m_sSelectCard].itemInfo.ID = i64NewItemId;
+                CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(m_dicLotteryBoard[m_sSelectCard].itemInfo); //클라 인벤에 아이템 넣기(DB넣는 동작 X)
             }
             // New item IDs are keyed by the current count, so entries are added in order with keys
             // 0, 1, 2 and so on. The list is saved to file straight away.
-            CSingleton<CGlobalUI>.Instance.dicNewItemIndex.Add(CSingleton<CGlobalUI>.Instance.dicNewItemIndex.Count, i64NewItemId.ToString());
+            CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, i64NewItemId.ToString());
             CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
             fileControl.SaveFile();
         }
 
-		int ChapterRewardCount = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetClearMapReward(CSingleton<CClient>.Instance.m_kStageInfo.m_iClearStage);
-		CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetClearMapRank(CSingleton<CClient>.Instance.m_kStageInfo.m_iClearStage);
+		int ChapterRewardCount = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(CSingleton<CClient>.Instance.GameMode.m_nStageID);
+		CUnitControl.e_Rank eRank = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(CSingleton<CClient>.Instance.GameMode.m_nStageID);
 		int nCurRank = (int)eRank;
 		ActiveUI("reward_lottery_set", true, true);
 		// Reward points are shown only from rank B upward; EffectRewardPoint itself also needs a
 		// value of at least 4.
-		if( eRank >= CUnitControl.e_Rank.RANK_B )
+		if( eRank >= CUnitControl.e_Rank.B )
 		{
 			EffectRewardPoint(nCurRank, ChapterRewardCount);
 		}
@@ -534,10 +534,10 @@ public class CRewardUI : CUI
         EditUILabelText("Label_pick_00", null, "script_pick_it");
         EditButtonLinkFunction("Btt_pick", "EH_btn_RewardStart", UIButtonMessage.Trigger.OnClick);
 
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_ucLife = kResult.battery.n;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iCash = kResult.curhave.n;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iGold = kResult.hit.n;
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iPointCount = kResult.itemIdx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = kResult.battery.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = kResult.curhave.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = kResult.hit.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Point = kResult.itemIdx.n;
 
         m_bLotteryBoardSlot = true;
 
@@ -614,12 +614,12 @@ public class CRewardUI : CUI
         Int64 i64NewItemId = kResult.isEvent.n; //해당 아이템의 DB Id를 부여함.
         if (0 <= m_sSelectCard && i64NewItemId > 0)
         {
-            if (m_dicLotteryBoard[m_sSelectCard] != null && m_dicLotteryBoard[m_sSelectCard].m_kItem != null)
+            if (m_dicLotteryBoard[m_sSelectCard] != null && m_dicLotteryBoard[m_sSelectCard].itemInfo != null)
             {
-                m_dicLotteryBoard[m_sSelectCard].m_kItem.m_nID = i64NewItemId;
-                CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.AddItem(m_dicLotteryBoard[m_sSelectCard].m_kItem); //클라 인벤에 아이템 넣기(DB넣는 동작 X)
+                m_dicLotteryBoard[m_sSelectCard].itemInfo.ID = i64NewItemId;
+                CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(m_dicLotteryBoard[m_sSelectCard].itemInfo); //클라 인벤에 아이템 넣기(DB넣는 동작 X)
             }
-            CSingleton<CGlobalUI>.Instance.dicNewItemIndex.Add(CSingleton<CGlobalUI>.Instance.dicNewItemIndex.Count, i64NewItemId.ToString());
+            CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, i64NewItemId.ToString());
             CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
             fileControl.SaveFile();
         }
@@ -656,7 +656,7 @@ public class CRewardUI : CUI
 
         int idxGold = 0;
         int idxItem = 0;
-        int nPlayerChapter = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetPlayerChapter();
+        int nPlayerChapter = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter();
         CItemControl kItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 
         // Same split as the mission reply: item cards read aItems in order, currency cards read
@@ -665,9 +665,9 @@ public class CRewardUI : CUI
         {
             CLotteryItem lotteryItem = new CLotteryItem();      
             lotteryItem.m_iPickState = kResult.aiPickState.Array[i].Value;
-            lotteryItem.m_iIndex = kResult.aiResultType.Array[i].Value;
+            lotteryItem.iType = kResult.aiResultType.Array[i].Value;
 
-            switch (lotteryItem.m_eContentType)
+            switch (lotteryItem.type)
             {
                 case eContentType.weapon:
                 case eContentType.armor:
@@ -675,12 +675,12 @@ public class CRewardUI : CUI
                 case eContentType.weapon_costume:
                 case eContentType.armor_costume:
                 case eContentType.pet:
-                    lotteryItem.m_kItem = new CItem(kResult.aItems.Array[idxItem]);
+                    lotteryItem.itemInfo = new CItem(kResult.aItems.Array[idxItem]);
                     ++idxItem;
                     break;
 
                 default:
-                    lotteryItem.m_iResultPrice = kResult.aiResult.Array[idxGold].Value;
+                    lotteryItem.nonItemValue = kResult.aiResult.Array[idxGold].Value;
                     ++idxGold;
                     break;
             }
@@ -717,9 +717,9 @@ public class CRewardUI : CUI
 
 		int iTickingTime = kResult.iTickingTime.Value;
         DateTime _rouletteTicking = DateTime.Now.AddSeconds(iTickingTime);
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_dtNextRouletteTime = _rouletteTicking;        
-        CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iCash = kResult.iCash.Value;		        
-		CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iGold = kResult.iGold.Value;		
+        CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime = _rouletteTicking;        
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = kResult.iCash.Value;		        
+		CSingleton<CClient>.Instance.GameUser.User_Info.Gold = kResult.iGold.Value;		
 
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);		
 		
@@ -730,10 +730,10 @@ public class CRewardUI : CUI
 		
 		// A full reel spin plays only after a reset, or when the player's data asks for it.
 		// Otherwise the board is laid out straight away.
-		if( m_bIsResetLottery == true || CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_bNeedUpdateRoulette == true)
+		if( m_bIsResetLottery == true || CSingleton<CClient>.Instance.GameUser.User_Info.m_bNeedUpdateRoulette == true)
 		{
 			StartLotteryBoardSlot();
-			CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_bNeedUpdateRoulette = false;
+			CSingleton<CClient>.Instance.GameUser.User_Info.m_bNeedUpdateRoulette = false;
 		}
 		else
 		{
@@ -746,16 +746,16 @@ public class CRewardUI : CUI
 		
 		for (int i = 0; i < 3; ++i)
 		{
-			switch (m_dicLotteryBoard[i].m_eContentType)
+			switch (m_dicLotteryBoard[i].type)
 			{
 				case eContentType.weapon:
 				case eContentType.armor:
 				case eContentType.skill:
 				{
-					CItem kItem = m_dicLotteryBoard[i].m_kItem;
+					CItem kItem = m_dicLotteryBoard[i].itemInfo;
 					if (kItem != null)
 					{
-						CItemPrice kItemPrice = kItemControl.GetItemPrice(kItem.m_iGrade, kItem.m_iChapter, kItem.m_iEnforce);
+						CItemPrice kItemPrice = kItemControl.GetItemPrice(kItem.ENHANCE_PLUS, kItem.ENHANCE, kItem.LEVEL);
 						if (kItemPrice != null)
 						{
 							int index = 0;
@@ -763,7 +763,7 @@ public class CRewardUI : CUI
 							if( i == 1 ) index = SLOT_2_OBJECT_ID;
 							if( i == 2 ) index = SLOT_3_OBJECT_ID;
 
-							EditUILabelText("txt_cost" + index, kItemPrice.GetLotteryCash(kItem.m_ePart).ToString());
+							EditUILabelText("txt_cost" + index, kItemPrice.GetLotteryCash(kItem.Part).ToString());
 						}
 					}
 				}
@@ -781,7 +781,7 @@ public class CRewardUI : CUI
 						
 						// Non-item cards take their cash price from the chapter's type-rate table,
 						// indexed by the card's m_iIndex.
-						EditUILabelText("txt_cost" + index, kTypeRate[m_dicLotteryBoard[i].m_iIndex].m_iCost.ToString());
+						EditUILabelText("txt_cost" + index, kTypeRate[m_dicLotteryBoard[i].iType].m_iCost.ToString());
 					}
 				}
 				break;
@@ -852,16 +852,16 @@ public class CRewardUI : CUI
     {
 		ActiveUI("txt_reward_count", false, true);
 		
-        CUserInfo kUserInfo = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo;
+        CUserInfo kUserInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         int nPlayerChapter = kUserInfo.GetPlayerChapter();
         CItemControl kItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         CLotteryPrice kPriceData = kItemControl.GetLotteryPrice(nPlayerChapter);
 
         // Lacking gold blocks a reset only while the free timer is still running; once it has
         // expired, the reset goes through regardless of gold.
-        if (kUserInfo.m_iGold < kPriceData.m_iGoldReset)
+        if (kUserInfo.Gold < kPriceData.m_iGoldReset)
         {
-            if (CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_dtNextRouletteTime.Ticks > DateTime.Now.Ticks)
+            if (CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime.Ticks > DateTime.Now.Ticks)
             {
                 OpenNeedGoldPopup();
                 return;
@@ -869,7 +869,7 @@ public class CRewardUI : CUI
         }
 
         CGameClient rkGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
-        CGlobalUI.E_REWARD_TYPE eRewardType = CSingleton<CGlobalUI>.Instance.m_eRewardType;
+        CGlobalUI.E_REWARD_TYPE eRewardType = CSingleton<CGlobalUI>.Instance.RewardType;
         if (eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
         {
             rkGameClient.SendC_GS_GET_LOTTERYBOARD(true);
@@ -879,7 +879,7 @@ public class CRewardUI : CUI
         {
             ActiveUI("Btt_pick", false);
             m_dicLotteryBoardSlot1Temp.Clear();
-            rkGameClient.SendC_GS_SELECT_REWARD(CSingleton<CClient>.Instance.m_kStageInfo.m_iClearStage, 0, 0);
+            rkGameClient.SendC_GS_SELECT_REWARD(CSingleton<CClient>.Instance.GameMode.m_nStageID, 0, 0);
         }
 
 		RemovePopupUI();
@@ -891,7 +891,7 @@ public class CRewardUI : CUI
     {
 		ActiveUI("txt_reward_count", false, true);
 		
-        int nPlayerChapter = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetPlayerChapter();
+        int nPlayerChapter = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter();
         CItemControl kItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         CLotteryPrice kPriceData = kItemControl.GetLotteryPrice(nPlayerChapter);
         int nRemainCount = kPriceData.m_iGoldResult - m_iRemainCount;
@@ -916,7 +916,7 @@ public class CRewardUI : CUI
 	
 	void RewardOnemore()
 	{
-        int nPlayerChapter = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetPlayerChapter();
+        int nPlayerChapter = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter();
         CItemControl kItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         CLotteryPrice kPriceData = kItemControl.GetLotteryPrice(nPlayerChapter);
 
@@ -941,7 +941,7 @@ public class CRewardUI : CUI
 				EditButtonLinkFunction("Btt_pick", "GachaFinish", UIButtonMessage.Trigger.OnClick);
 			}
 		}
-		else if (CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetClearMapReward(m_iClearMapNumber) > 0)
+		else if (CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(m_iClearMapNumber) > 0)
 		{
             ActiveUI("price_pick_00", false, true);
             ActiveUI("price_pick_img_00", false, true);
@@ -976,7 +976,7 @@ public class CRewardUI : CUI
             return;
         }        
 
-        int nPlayerChapter = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetPlayerChapter();
+        int nPlayerChapter = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter();
         CItemControl kItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         CLotteryPrice kPriceData = kItemControl.GetLotteryPrice(nPlayerChapter);
         // Here "nRemainCount" is the number of picks already made, so the price formula matches
@@ -984,7 +984,7 @@ public class CRewardUI : CUI
         int nRemainCount = kPriceData.m_iGoldResult - m_iRemainCount;        
 		int nGold = kPriceData.m_iGoldValue + kPriceData.m_iGoldPlus * nRemainCount;
 				
-		if (CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iGold < nGold)
+		if (CSingleton<CClient>.Instance.GameUser.User_Info.Gold < nGold)
         {
             OpenNeedGoldPopup();
             return;
@@ -992,7 +992,7 @@ public class CRewardUI : CUI
 
 		// Gold is taken locally before the request, and the reply later overwrites it with the
 		// server's value.
-		CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iGold -= nGold;
+		CSingleton<CClient>.Instance.GameUser.User_Info.Gold -= nGold;
 		CSingleton<CGlobalUI>.Instance.SetMainUI(this);
 		
 		m_bIsGachaPick = true;
@@ -1065,15 +1065,15 @@ public class CRewardUI : CUI
 		if( m_sSelectCard >= 0 && m_sSelectCard < m_dicLotteryBoard.Count && CardSelected == 0)
 		{
 			CLotteryItem item = m_dicLotteryBoard[m_sSelectCard];
-			if (item.m_eContentType == eContentType.gold)
+			if (item.type == eContentType.gold)
 			{
 				SetTweenerEnable("Btt_gold_set", true);
 			}
-			else if (item.m_eContentType == eContentType.cash)
+			else if (item.type == eContentType.cash)
 			{
 				SetTweenerEnable("Btt_cash_set", true);
 			}
-			else if (item.m_eContentType == eContentType.life)
+			else if (item.type == eContentType.life)
 			{
 				SetTweenerEnable("Btt_life_set", true);
 			}
@@ -1132,7 +1132,7 @@ public class CRewardUI : CUI
 		// The price is read back from the card's own cost label. int.Parse throws if that label
 		// does not hold a plain integer.
 		ITEM_COST = int.Parse(temp);
-		if (CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.m_iCash < ITEM_COST)
+		if (CSingleton<CClient>.Instance.GameUser.User_Info.Cash < ITEM_COST)
         {
             OpenNeedCashPopup();
             return;
@@ -1168,7 +1168,7 @@ public class CRewardUI : CUI
 
         EditUISprite("popup_item_rune" + prefix, GetUISpriteName("image_rune" + IDX));
         CLotteryItem item = m_dicLotteryBoard[idx];
-        if( item.m_kItem == null)
+        if( item.itemInfo == null)
 		{
 			string text = string.Empty;
 			
@@ -1176,7 +1176,7 @@ public class CRewardUI : CUI
 			ActiveUI( "popup_rarity_num" + prefix, false, true );
 			ActiveUI( "popup_item_rune" + prefix, false, true );
 			ActiveUI( "popup_txt_cost" + prefix, false, true);
-			switch( item.m_eContentType )
+			switch( item.type )
 			{
 				case eContentType.life:
 				text = CLocalization.Get("script_const_life");
@@ -1198,7 +1198,7 @@ public class CRewardUI : CUI
 		{
 			ActiveUI("txt_item_stat_set" + prefix, true, true);
 			ActiveUI("popup_txt_message" + prefix, false, true);
-			switch (item.m_kItem.m_ePart)
+			switch (item.itemInfo.Part)
 			{
 				case CItemInfo.e_Part.costume_weapon: // 코스튬 무기
 				case CItemInfo.e_Part.costume_armor: // 코스튬 방어구
@@ -1325,7 +1325,7 @@ public class CRewardUI : CUI
         SetUIData("Btt_inven" + nIndex, nIndex, UIButtonMessage.Trigger.OnClick);
 		
 		CGameClient rkGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
-        CGlobalUI.E_REWARD_TYPE eRewardType = CSingleton<CGlobalUI>.Instance.m_eRewardType;
+        CGlobalUI.E_REWARD_TYPE eRewardType = CSingleton<CGlobalUI>.Instance.RewardType;
         if (eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
         {
             ActiveUI("panel_cash" + nIndex, false, true);			
@@ -1361,13 +1361,13 @@ public class CRewardUI : CUI
 			m_bOptionEnabled2 = false;
 		}
 
-        switch (kLotteryItem.m_eContentType)
+        switch (kLotteryItem.type)
         {
             case eContentType.life:
                 ActiveUI("panel_cash_count" + nIndex, true, true);
 
                 EditUILabelText("txt_item_stat" + nIndex, string.Empty);
-                EditUILabelText("txt_cost_count" + nIndex, "+" + kLotteryItem.m_iResultPrice.ToString());
+                EditUILabelText("txt_cost_count" + nIndex, "+" + kLotteryItem.nonItemValue.ToString());
                 EditUISprite("cost_image_count" + nIndex, "image_arrow_s");
                 ActiveUI("image_grade" + nIndex, false, true);
                 ActiveUI("txt_item_Rarity" + nIndex, false, true);
@@ -1381,19 +1381,19 @@ public class CRewardUI : CUI
 
                 // The arrow sprite grows with the amount: above 17 → 006, 15–17 → 005, 10–14 →
                 // 004, 5–9 → 003, otherwise 002.
-                if (kLotteryItem.m_iResultPrice > 17)
+                if (kLotteryItem.nonItemValue > 17)
                 {                    
                     EditUISprite("image_item" + nIndex, "arrow_006"); //새로 찍은화살(인벤에서 사용하지 않는 것)
                 }
-				else if (kLotteryItem.m_iResultPrice > 14)
+				else if (kLotteryItem.nonItemValue > 14)
 				{
 					EditUISprite("image_item" + nIndex, "arrow_005"); //새로 찍은화살(인벤에서 사용하지 않는 것)
 				}
-                else if (kLotteryItem.m_iResultPrice > 9)
+                else if (kLotteryItem.nonItemValue > 9)
                 {
 					EditUISprite("image_item" + nIndex, "arrow_004"); //새로 찍은화살(인벤에서 사용하지 않는 것)
                 }
-                else if (kLotteryItem.m_iResultPrice > 4)
+                else if (kLotteryItem.nonItemValue > 4)
                 {
 					EditUISprite("image_item" + nIndex, "arrow_003"); //새로 찍은화살(인벤에서 사용하지 않는 것)
                 }
@@ -1411,7 +1411,7 @@ public class CRewardUI : CUI
                 ActiveUI("panel_cash_count" + nIndex, true, true);
 
                 EditUILabelText("txt_item_stat" + nIndex, string.Empty);
-                EditUILabelText("txt_cost_count" + nIndex, "+" + kLotteryItem.m_iResultPrice.ToString());
+                EditUILabelText("txt_cost_count" + nIndex, "+" + kLotteryItem.nonItemValue.ToString());
                 EditUISprite("cost_image_count" + nIndex, "image_gold_s");
                 ActiveUI("image_grade" + nIndex, false, true);
                 ActiveUI("txt_item_Rarity" + nIndex, false, true);
@@ -1424,19 +1424,19 @@ public class CRewardUI : CUI
                 ActiveUI("item_rare" + nIndex, false, true);
 
                 // The gold sprite steps at 100, 200, 500 and 1000; every limit is exclusive.
-                if (kLotteryItem.m_iResultPrice > 1000)
+                if (kLotteryItem.nonItemValue > 1000)
                 {
 					EditUISprite("image_item" + nIndex, "gold_006"); //새로 찍은금(인벤에서 사용하지 않는 것)
                 }
-                else if (kLotteryItem.m_iResultPrice > 500)
+                else if (kLotteryItem.nonItemValue > 500)
                 {
 					EditUISprite("image_item" + nIndex, "gold_005"); //새로 찍은금(인벤에서 사용하지 않는 것)
                 }
-                else if (kLotteryItem.m_iResultPrice > 200)
+                else if (kLotteryItem.nonItemValue > 200)
                 {
 					EditUISprite("image_item" + nIndex, "gold_004"); //새로 찍은금(인벤에서 사용하지 않는 것)
                 }
-                else if (kLotteryItem.m_iResultPrice > 100)
+                else if (kLotteryItem.nonItemValue > 100)
                 {                    
 					EditUISprite("image_item" + nIndex, "gold_003"); //새로 찍은금(인벤에서 사용하지 않는 것)
                 }
@@ -1453,7 +1453,7 @@ public class CRewardUI : CUI
                 ActiveUI("panel_cash_count" + nIndex, true, true);
 
                 EditUILabelText("txt_item_stat" + nIndex, string.Empty);
-                EditUILabelText("txt_cost_count" + nIndex, "+" + kLotteryItem.m_iResultPrice.ToString());
+                EditUILabelText("txt_cost_count" + nIndex, "+" + kLotteryItem.nonItemValue.ToString());
                 EditUISprite("cost_image_count" + nIndex, "image_odin_S");
                 ActiveUI("image_grade" + nIndex, false, true);
                 ActiveUI("txt_item_Rarity" + nIndex, false, true);
@@ -1466,19 +1466,19 @@ public class CRewardUI : CUI
                 ActiveUI("item_rare" + nIndex, false, true);
 
                 // The odin sprite steps at 10, 30, 50 and 70; every limit is exclusive.
-                if (kLotteryItem.m_iResultPrice > 70)
+                if (kLotteryItem.nonItemValue > 70)
                 {                    
 					EditUISprite("image_item" + nIndex, "odin_006"); //새로 찍은오딘(인벤에서 사용하지 않는 이미지)
                 }
-				else if (kLotteryItem.m_iResultPrice > 50)
+				else if (kLotteryItem.nonItemValue > 50)
 				{
 					EditUISprite("image_item" + nIndex, "odin_005"); //새로 찍은오딘(인벤에서 사용하지 않는 이미지)
 				}
-                else if (kLotteryItem.m_iResultPrice > 30)
+                else if (kLotteryItem.nonItemValue > 30)
                 {
 					EditUISprite("image_item" + nIndex, "odin_004"); //새로 찍은오딘(인벤에서 사용하지 않는 이미지)
                 }
-                else if (kLotteryItem.m_iResultPrice > 10)
+                else if (kLotteryItem.nonItemValue > 10)
                 {
 					EditUISprite("image_item" + nIndex, "odin_003"); //새로 찍은오딘(인벤에서 사용하지 않는 이미지)
                 }
@@ -1494,18 +1494,18 @@ public class CRewardUI : CUI
 
 			default:
            
-				EditUISprite("image_item" + nIndex, kLotteryItem.m_kItem.m_strSlot);
-				switch (kLotteryItem.m_kItem.m_ePart)
+				EditUISprite("image_item" + nIndex, kLotteryItem.itemInfo.m_strSlot);
+				switch (kLotteryItem.itemInfo.Part)
 				{				
 					case CItemInfo.e_Part.weapon:
 					{
-						EditUILabelText("txt_item_stat" + nIndex, CLocalization.Get("script_const_attack") + " +" + InsertComma(kLotteryItem.m_kItem.Attack().ToString()));
+						EditUILabelText("txt_item_stat" + nIndex, CLocalization.Get("script_const_attack") + " +" + InsertComma(kLotteryItem.itemInfo.Attack().ToString()));
 					}
 					break;
 
 					case CItemInfo.e_Part.armor: // 방어구
 					{
-						EditUILabelText("txt_item_stat" + nIndex, CLocalization.Get("script_const_shield") + " +" + InsertComma(kLotteryItem.m_kItem.Deffence().ToString()));
+						EditUILabelText("txt_item_stat" + nIndex, CLocalization.Get("script_const_shield") + " +" + InsertComma(kLotteryItem.itemInfo.Deffence().ToString()));
 					}
 					break;
 
@@ -1520,66 +1520,66 @@ public class CRewardUI : CUI
 					{
 						ActiveUI("image_rune" + nIndex, true, true);
 						ActiveUI("rune_circle" + nIndex, true, true);
-						switch (kLotteryItem.m_kItem.m_ePart)
+						switch (kLotteryItem.itemInfo.Part)
 						{		
 							case CItemInfo.e_Part.necklace:
                             string TempNS;
-                            if (kLotteryItem.m_kItem.m_kItemInfo.m_eShopType == CItemInfo.e_ShopType.odin)
+                            if (kLotteryItem.itemInfo.Info.m_eShopType == CItemInfo.e_ShopType.odin)
                                 TempNS = "S";
                             else
                                 TempNS = "A";
-							EditUISprite("image_item" + nIndex, "amulet_" + TempNS + "_0" + kLotteryItem.m_kItem.m_kItemInfo.m_sprite.Substring(10));
+							EditUISprite("image_item" + nIndex, "amulet_" + TempNS + "_0" + kLotteryItem.itemInfo.Info.m_sprite.Substring(10));
 							ActiveUI("image_rune" + nIndex, true, true);
-							EditUISprite("image_rune" + nIndex, kLotteryItem.m_kItem.m_kItemInfo.m_sprite);
+							EditUISprite("image_rune" + nIndex, kLotteryItem.itemInfo.Info.m_sprite);
 							break;
 
 							case CItemInfo.e_Part.ring:
                             string TempRS;
-                            if(kLotteryItem.m_kItem.m_kItemInfo.m_eShopType == CItemInfo.e_ShopType.odin)
+                            if(kLotteryItem.itemInfo.Info.m_eShopType == CItemInfo.e_ShopType.odin)
                                 TempRS = "S";
                             else
                                 TempRS = "A";
-							EditUISprite("image_item" + nIndex, "ring_"+ TempRS + "_0" + kLotteryItem.m_kItem.m_kItemInfo.m_sprite.Substring(10));
+							EditUISprite("image_item" + nIndex, "ring_"+ TempRS + "_0" + kLotteryItem.itemInfo.Info.m_sprite.Substring(10));
 							ActiveUI("image_rune" + nIndex, true, true);
-							EditUISprite("image_rune" + nIndex, kLotteryItem.m_kItem.m_kItemInfo.m_sprite);
+							EditUISprite("image_rune" + nIndex, kLotteryItem.itemInfo.Info.m_sprite);
 							break;
 
 							case CItemInfo.e_Part.earring:
                             string TempES;
-                            if (kLotteryItem.m_kItem.m_kItemInfo.m_eShopType == CItemInfo.e_ShopType.odin)
+                            if (kLotteryItem.itemInfo.Info.m_eShopType == CItemInfo.e_ShopType.odin)
                                 TempES = "S";
                             else
                                 TempES = "A";
-							EditUISprite("image_item" + nIndex, "earring_" + TempES + "_0" + kLotteryItem.m_kItem.m_kItemInfo.m_sprite.Substring(10));
+							EditUISprite("image_item" + nIndex, "earring_" + TempES + "_0" + kLotteryItem.itemInfo.Info.m_sprite.Substring(10));
 							ActiveUI("image_rune" + nIndex, true, true);
-							EditUISprite("image_rune" + nIndex, kLotteryItem.m_kItem.m_kItemInfo.m_sprite);
+							EditUISprite("image_rune" + nIndex, kLotteryItem.itemInfo.Info.m_sprite);
 							break;
 						}
 
 						EditUILabelText("item_slot_stat0" + nIndex, string.Empty);
-						EditUILabelText("txt_item_stat" + nIndex, CLocalization.Get("script_const_player_skill_attack_add") + " +" + InsertComma(kLotteryItem.m_kItem.RuneStat().ToString()));
+						EditUILabelText("txt_item_stat" + nIndex, CLocalization.Get("script_const_player_skill_attack_add") + " +" + InsertComma(kLotteryItem.itemInfo.RuneStat().ToString()));
 					}
 					break;
 				}
 
-				EditUILabelText("txt_item_title" + nIndex, null, kLotteryItem.m_kItem.m_strName);
-				EditUISprite("image_grade" + nIndex, CDefine.m_asGradeUI[kLotteryItem.m_kItem.m_iGrade]);
+				EditUILabelText("txt_item_title" + nIndex, null, kLotteryItem.itemInfo.Name);
+				EditUISprite("image_grade" + nIndex, CDefine.m_asGradeUI[kLotteryItem.itemInfo.ENHANCE_PLUS]);
 				((UISprite)GetUI("image_grade" + nIndex)).MakePixelPerfect();
 				ActiveUI("txt_item_Rarity" + nIndex, false, true);
-				EditUILabelText("txt_item_g_num" + nIndex, kLotteryItem.m_kItem.m_iChapter.ToString());
-				EditUILabelText("txt_item_title" + nIndex, null, kLotteryItem.m_kItem.m_kItemInfo.m_cstrName);
+				EditUILabelText("txt_item_g_num" + nIndex, kLotteryItem.itemInfo.ENHANCE.ToString());
+				EditUILabelText("txt_item_title" + nIndex, null, kLotteryItem.itemInfo.Info.m_cstrName);
 				ActiveUI("txt_item_lv" + nIndex, false, true);
 				ActiveUI("txt_item_name_set" + nIndex, false, false);
 
-				if (kLotteryItem.m_kItem.dicOption.Count > 0)
+				if (kLotteryItem.itemInfo.OPTION.Count > 0)
 				{
 					string sTemp = string.Empty;
-					if (kLotteryItem.m_kItem.dicOption[0].m_eType == eItemOption.aim_speed || kLotteryItem.m_kItem.dicOption[0].m_eType == eItemOption.critical_rate || kLotteryItem.m_kItem.dicOption[0].m_eType == eItemOption.damage_down)
+					if (kLotteryItem.itemInfo.OPTION[0].eOption == eItemOption.aim_speed || kLotteryItem.itemInfo.OPTION[0].eOption == eItemOption.critical_rate || kLotteryItem.itemInfo.OPTION[0].eOption == eItemOption.damage_down)
 					{
 						sTemp = " %";
 					}
-					EditUILabelText("txt_item_option" + nIndex, GetOptionStringKey(kLotteryItem.m_kItem) + " + " + kLotteryItem.m_kItem.dicOption[0].m_fValue.ToString() + sTemp);
-					if (kLotteryItem.m_kItem.m_ePart != CItemInfo.e_Part.costume_armor && kLotteryItem.m_kItem.m_ePart != CItemInfo.e_Part.costume_weapon && kLotteryItem.m_kItem.m_ePart != CItemInfo.e_Part.pet)
+					EditUILabelText("txt_item_option" + nIndex, GetOptionStringKey(kLotteryItem.itemInfo) + " + " + kLotteryItem.itemInfo.OPTION[0].fValue.ToString() + sTemp);
+					if (kLotteryItem.itemInfo.Part != CItemInfo.e_Part.costume_armor && kLotteryItem.itemInfo.Part != CItemInfo.e_Part.costume_weapon && kLotteryItem.itemInfo.Part != CItemInfo.e_Part.pet)
                     {
 						if (nIndex == SLOT_1_OBJECT_ID)
 						{		
@@ -1602,8 +1602,8 @@ public class CRewardUI : CUI
 					ActiveUI("txt_item_option" + nIndex, false, true);
 				}
 				//코스튬은 grade, 단계 숨김
-				if (kLotteryItem.m_kItem.m_ePart == CItemInfo.e_Part.costume_armor || kLotteryItem.m_kItem.m_ePart == CItemInfo.e_Part.costume_weapon ||
-                    kLotteryItem.m_kItem.m_ePart == CItemInfo.e_Part.pet)
+				if (kLotteryItem.itemInfo.Part == CItemInfo.e_Part.costume_armor || kLotteryItem.itemInfo.Part == CItemInfo.e_Part.costume_weapon ||
+                    kLotteryItem.itemInfo.Part == CItemInfo.e_Part.pet)
 				{
 					ActiveUI("txt_item_g_num" + nIndex, false, true);
 					ActiveUI("img_chapter_bg" + nIndex, false, true);
@@ -1614,11 +1614,11 @@ public class CRewardUI : CUI
 					ActiveUI("txt_item_lv" + nIndex, false, true);
 					ActiveUI("txt_item_stat" + nIndex, true, true);
                     EditUILabelText("txt_item_stat" + nIndex, "Costume");
-                    if (kLotteryItem.m_kItem.m_ePart == CItemInfo.e_Part.pet)
+                    if (kLotteryItem.itemInfo.Part == CItemInfo.e_Part.pet)
                     {
                         EditUILabelText("txt_item_stat" + nIndex, "Pet");
                     }
-					if (kLotteryItem.m_kItem.dicOption.Count > 0)
+					if (kLotteryItem.itemInfo.OPTION.Count > 0)
 					{
 						ActiveUI("txt_item_option" + nIndex, true, true);
 					}		
@@ -1627,14 +1627,14 @@ public class CRewardUI : CUI
 				SetUISpriteColor("Background" + nIndex, GetOriginalUIColor("Background" + nIndex));
 
 				CItemControl kItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-				if (kLotteryItem.m_kItem.dicOption.Count > 0)
+				if (kLotteryItem.itemInfo.OPTION.Count > 0)
 				{
-					float fOptionValue =  kLotteryItem.m_kItem.dicOption[0].m_fValue;
-					CLotteryOption lotteryOption = kItemControl.GetLotteryOption(kLotteryItem.m_kItem.m_iChapter, kLotteryItem.m_iIndex, (int)kLotteryItem.m_kItem.dicOption[0].m_eType);
+					float fOptionValue =  kLotteryItem.itemInfo.OPTION[0].fValue;
+					CLotteryOption lotteryOption = kItemControl.GetLotteryOption(kLotteryItem.itemInfo.ENHANCE, kLotteryItem.iType, (int)kLotteryItem.itemInfo.OPTION[0].eOption);
 					// Where the option value falls inside its lottery range, as a percentage. For
 					// example, min 10, max 20, value 19 gives 90. Above 80, the card is marked
 					// rare and tinted orange (255, 174, 0).
-					float per = ((kLotteryItem.m_kItem.dicOption[0].m_fValue - lotteryOption.m_PerMin) / (lotteryOption.m_Per - lotteryOption.m_PerMin) * 100);
+					float per = ((kLotteryItem.itemInfo.OPTION[0].fValue - lotteryOption.m_iMinOption) / (lotteryOption.m_iMaxOption - lotteryOption.m_iMinOption) * 100);
 
 					if (per > 80)
 					{
@@ -1666,7 +1666,7 @@ public class CRewardUI : CUI
 
         COptionControl l_pkOptionControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL) as COptionControl;
         // With effects off, the prefab's own audio sources are muted before the popup is shown.
-        if (l_pkOptionControl.m_eFx == COptionControl.E_FX.FX_OFF)
+        if (l_pkOptionControl.EFx == COptionControl.E_FX.FX_OFF)
         {
             Component kComponent = GetUI("Fx_card_select" + myTag);
             if (kComponent != null)
@@ -1743,7 +1743,7 @@ public class CRewardUI : CUI
         ActiveUI("Btt_popup_share_continue" + myStr, false);
         ActiveUI("Btt_popup_share_reward" + myStr, false);
 
-        switch (CSingleton<CGlobalUI>.Instance.m_eRewardType)
+        switch (CSingleton<CGlobalUI>.Instance.RewardType)
         {
 			case CGlobalUI.E_REWARD_TYPE.REWARD_MISSION: // 미션 보상
 			RemoveResultPopup();
@@ -1789,7 +1789,7 @@ public class CRewardUI : CUI
 
         if (lotteryItem != null)
         {
-            switch (lotteryItem.m_eContentType)
+            switch (lotteryItem.type)
             {
                 case eContentType.life:
                     typeText = CLocalization.Get("script_const_life");
@@ -1806,7 +1806,7 @@ public class CRewardUI : CUI
                 case eContentType.weapon_costume:
                 case eContentType.armor_costume:
                 case eContentType.pet:
-                    typeText = CLocalization.Get(lotteryItem.m_kItem.m_strName);
+                    typeText = CLocalization.Get(lotteryItem.itemInfo.Name);
                     break;
             }
             string _Message = CLocalization.Get("script_format_buy_item_success");
@@ -1858,8 +1858,8 @@ public class CRewardUI : CUI
             CLotteryItem lotteryItem = new CLotteryItem();
             // Dummy cards use the reel number minus one as the item part, so every reel shows
             // random items of one part.
-            lotteryItem.m_iIndex = nSlot - 1;
-            CItemInfo.e_Part ePart = (CItemInfo.e_Part)lotteryItem.m_iIndex;
+            lotteryItem.iType = nSlot - 1;
+            CItemInfo.e_Part ePart = (CItemInfo.e_Part)lotteryItem.iType;
             Dictionary<int, CItemInfo> dicItemInfo = kItemControl.m_dicPartItemInfo[ePart];
             foreach (int key in dicItemInfo.Keys)
             {
@@ -1875,7 +1875,7 @@ public class CRewardUI : CUI
                 CItemInfo kItemInfo = dicItemInfo[itemKeys[nRandom]];
                 // Dummies get long.MaxValue as their ID; this is never a server item ID assigned
                 // by the pick replies.
-                lotteryItem.m_kItem = new CItem(long.MaxValue, kItemInfo.m_iScriptIndex, kItemInfo.m_iGrade, kItemInfo.m_iChapter, kItemInfo.m_iEnforce, true, 0, 1);
+                lotteryItem.itemInfo = new CItem(long.MaxValue, kItemInfo.m_iScriptIndex, kItemInfo.ENHANCE_PLUS, kItemInfo.m_iChapter, kItemInfo.LEVEL, true, 0, 1);
                 if (nSlot == 1)
                 {
                     m_dicLotteryBoardSlot1.Add(SLOT_1_OBJECT_ID + i, lotteryItem);
@@ -1894,8 +1894,8 @@ public class CRewardUI : CUI
         // The closing card (206/306/406) gets a random value from 0 to 49 and an index of nSlot +
         // 2.
         CLotteryItem lastItem = new CLotteryItem();
-        lastItem.m_iResultPrice = UnityEngine.Random.Range(0, 50);
-        lastItem.m_iIndex = nSlot + 2;
+        lastItem.nonItemValue = UnityEngine.Random.Range(0, 50);
+        lastItem.iType = nSlot + 2;
 
         if (nSlot == 1)
         {
@@ -2128,7 +2128,7 @@ public class CRewardUI : CUI
         {
             EditUILabelText("txt_popup_set_empty_contentsReward", "Setting is over.\nLet's start!!!");
             m_bShuffleResult = false;
-            CGlobalUI.E_REWARD_TYPE eRewardType = CSingleton<CGlobalUI>.Instance.m_eRewardType;
+            CGlobalUI.E_REWARD_TYPE eRewardType = CSingleton<CGlobalUI>.Instance.RewardType;
             if (eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
             {
                 StartCoroutine(SetRewardBoardPanel(1.0f));
@@ -2211,7 +2211,7 @@ public class CRewardUI : CUI
 
         // GetClearMapReward + 1 > 0 is true for any count of zero or more, so a pick starts right
         // away unless the stored count is negative.
-        if (CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetClearMapReward(m_iClearMapNumber) + 1 > 0)
+        if (CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(m_iClearMapNumber) + 1 > 0)
         {
             EditUILabelText("Label_pick_00", null, "script_pick_it");
             EditButtonLinkFunction("Btt_pick", "EH_btn_RewardStart", UIButtonMessage.Trigger.OnClick);
@@ -2517,7 +2517,7 @@ public class CRewardUI : CUI
         SetColor("Background" + myTag, new Color(0f, 0f, 0f, 0f), false);
 
         COptionControl l_pkOptionControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL) as COptionControl;
-        if (l_pkOptionControl.m_eFx == COptionControl.E_FX.FX_OFF)
+        if (l_pkOptionControl.EFx == COptionControl.E_FX.FX_OFF)
         {
             Component kComponent = GetUI("Fx_card_select" + myTag);
             if (kComponent != null)
@@ -2556,26 +2556,26 @@ public class CRewardUI : CUI
 
         StartCoroutine(RemoveResultEffect(2.8f, myTag));
 
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
         {
             EditButtonLinkScript("Btt_popup_set_ok_no_ok" + myTag, this, UIButtonMessage.Trigger.OnClick);
             EditButtonLinkFunction("Btt_popup_set_ok_no_ok" + myTag, "RouletteFinished", UIButtonMessage.Trigger.OnClick);
             ActiveUI("Btt_popup_set_ok_no_ok" + myTag, false, true);
         }
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
         {
             ActiveUI("Btt_popup_set_ok_no_ok" + myTag, false, true);
         }
 
         CItemControl kItemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        int nPlayerChapter = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetPlayerChapter();
+        int nPlayerChapter = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter();
         CLotteryPrice kPriceData = kItemControl.GetLotteryPrice(nPlayerChapter);
         EditUILabelText("price_reset_00" + myTag, kPriceData.m_iGoldReset.ToString());
         EditButtonLinkScript("Btt_GoBack_result" + myTag, this, UIButtonMessage.Trigger.OnClick);
         EditButtonLinkFunction("Btt_GoBack_result" + myTag, "EH_btn_GoBack", UIButtonMessage.Trigger.OnClick);
         EditButtonLinkScript("Btt_popup_set_ok_no_no" + myTag, this, UIButtonMessage.Trigger.OnClick);
 
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
         {
             EditButtonLinkFunction("Btt_popup_set_ok_no_no" + myTag, "RouletteFinished", UIButtonMessage.Trigger.OnClick);
             EditUILabelText("txt_Cancel_popup_x" + myTag, null, "script_get_reward");
@@ -2583,9 +2583,9 @@ public class CRewardUI : CUI
             ActiveUI("popup_image_gold" + myTag, false, true);
         }
 
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
         {
-            int nRemainReward = CSingleton<CClient>.Instance.m_kPlayer.m_kUserInfo.GetClearMapReward(m_iClearMapNumber);
+            int nRemainReward = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(m_iClearMapNumber);
             if (nRemainReward > 0)
             {
                 EditButtonLinkScript("Btt_close" + myTag, this, UIButtonMessage.Trigger.OnClick);
@@ -2616,9 +2616,9 @@ public class CRewardUI : CUI
         if (m_sSelectCard >= 0 && m_sSelectCard < m_dicLotteryBoard.Count && nPrevPickState == 0)
         {
             CLotteryItem item = m_dicLotteryBoard[m_sSelectCard];
-            if (item.m_eContentType != eContentType.life && item.m_eContentType != eContentType.gold && item.m_eContentType != eContentType.cash)
+            if (item.type != eContentType.life && item.type != eContentType.gold && item.type != eContentType.cash)
             {
-                EditUILabelText("txt_popup_set_ok_no_name" + myTag, item.m_kItem.m_kItemInfo.m_cstrName);
+                EditUILabelText("txt_popup_set_ok_no_name" + myTag, item.itemInfo.Info.m_cstrName);
                 if (GetActiveUI("item_rare" + idx))
                 {
                     EditButtonLinkScript("Btt_close" + myTag, this, UIButtonMessage.Trigger.OnClick);
@@ -2642,7 +2642,7 @@ public class CRewardUI : CUI
             ActiveUI("popup_rune_circle" + myTag, false, true);
         }
 
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
         {
             ActiveUI("Btt_popup_set_ok_no_ok" + myTag, false, true);
             ActiveUI("Btt_popup_set_ok_no_no" + myTag, false, true);
@@ -2666,7 +2666,7 @@ public class CRewardUI : CUI
 		if( m_sSelectCard == 2 )
 			CardSelected = m_iPrevPickState2;
 
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
 		{
 			if (m_SelectedValue > 0)
 			{
@@ -2681,11 +2681,11 @@ public class CRewardUI : CUI
 			if( m_sSelectCard >= 0 && m_sSelectCard < m_dicLotteryBoard.Count && CardSelected == 0 )
 			{
 				CLotteryItem item = m_dicLotteryBoard[m_sSelectCard];
-				if (item.m_eContentType == eContentType.gold)
+				if (item.type == eContentType.gold)
 					SetTweenerEnable("Btt_gold_set", true);
-				if (item.m_eContentType == eContentType.cash)
+				if (item.type == eContentType.cash)
 					SetTweenerEnable("Btt_cash_set", true);
-				if (item.m_eContentType == eContentType.life)
+				if (item.type == eContentType.life)
 					SetTweenerEnable("Btt_life_set", true);
 			}
 			CSingleton<CGlobalUI>.Instance.SetMainUI(this);
@@ -2708,9 +2708,9 @@ public class CRewardUI : CUI
         // The share buttons appear only for a newly won item card marked rare; otherwise the popup
         // goes straight to its normal buttons.
         if (m_sSelectCard >= 0 && CardSelected == 0 && m_dicLotteryBoard[m_sSelectCard] != null
-            && m_dicLotteryBoard[m_sSelectCard].m_eContentType != eContentType.life
-            && m_dicLotteryBoard[m_sSelectCard].m_eContentType != eContentType.gold
-            && m_dicLotteryBoard[m_sSelectCard].m_eContentType != eContentType.cash
+            && m_dicLotteryBoard[m_sSelectCard].type != eContentType.life
+            && m_dicLotteryBoard[m_sSelectCard].type != eContentType.gold
+            && m_dicLotteryBoard[m_sSelectCard].type != eContentType.cash
             && GetActiveUI("item_rare" + idx))
         {
             ActiveUI("Btt_popup_share_reward" + myTag, true, true);
@@ -2731,7 +2731,7 @@ public class CRewardUI : CUI
     {
         string myStr = "Winning";
 
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
         {
             ActiveUI("Btt_popup_set_ok_no_no" + myStr, true, true);
             ActiveUI("Btt_GoBack_result" + myStr, true, true); // 뽑기 게임 종료
@@ -2739,7 +2739,7 @@ public class CRewardUI : CUI
 			ActiveUI("popup_image_gold" + myStr, false, true);            
         }
 
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
         {
             ActiveUI("Btt_popup_set_ok_no_no" + myStr, true, true);
             ActiveUI("Btt_GoBack_result" + myStr, true, true); // 뽑기 게임 종료
@@ -2761,13 +2761,13 @@ public class CRewardUI : CUI
 
     void EH_btn_OnceMore()
     {
-		if( CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+		if( CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
 		{
 			RewardStart_Finished();
 			EH_btn_GachaStart();
 		}
 		
-		if( CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
+		if( CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
 		{
 			SetUIButtonEnabled("Btt_pick", true);
 			ActiveUI("Btt_pick", true);
@@ -2790,7 +2790,7 @@ public class CRewardUI : CUI
 			RewardOnemore();
 			
 			CGameClient rkGameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as CGameClient;
-			rkGameClient.SendC_GS_SELECT_REWARD(CSingleton<CClient>.Instance.m_kStageInfo.m_iClearStage, 0, 0);
+			rkGameClient.SendC_GS_SELECT_REWARD(CSingleton<CClient>.Instance.GameMode.m_nStageID, 0, 0);
 			ActiveUI("Btt_pick", false);
 
 			RemovePopupUI();
@@ -2994,7 +2994,7 @@ public class CRewardUI : CUI
     void PlaySound(string name)
     {
         COptionControl l_pkOptionControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL) as COptionControl;
-        if (l_pkOptionControl.m_eFx == COptionControl.E_FX.FX_ON)
+        if (l_pkOptionControl.EFx == COptionControl.E_FX.FX_ON)
         {
             if (name.Equals("fx_reel"))
             {
@@ -3147,7 +3147,7 @@ public class CRewardUI : CUI
 	{
         yield return new WaitForSeconds(time);
 		
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
 		{
 			if (m_bFxSelect == false)
 			{
@@ -3183,7 +3183,7 @@ public class CRewardUI : CUI
 	IEnumerator BuyTween(float time)
 	{			
         yield return new WaitForSeconds(time);
-        if (CSingleton<CGlobalUI>.Instance.m_eRewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
+        if (CSingleton<CGlobalUI>.Instance.RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
 		{
 			if (m_bFxSelect == false)
 			{
