@@ -345,6 +345,11 @@ public class CItem
     /// True while the item is worn; CUserInfo keeps at most one equipped item per part.
     /// </summary>
     public bool m_bEquip;
+
+    /// <summary>
+    /// Failed rarity-up tries on this item; each one raises the next try's success rate.
+    /// </summary>
+    public int m_iRateCount;
 }
 public class CMessageProcess
 {

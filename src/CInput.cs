@@ -387,4 +387,10 @@ public class CInput
 		get { return m_bEnableSkill; }
 		set { m_bEnableSkill = value; }
 	}
+
+	/// <summary>
+	/// A back request that does not come from the keyboard; screens read it together with
+	/// KeyCode.Escape.
+	/// </summary>
+	public bool m_bEscape;
 }

@@ -100,7 +100,7 @@ public class CInvenPartUI : CUI
 
     void Awake()
     {
-        m_sSceneName = CDefine.SCENE_INVEN_PART;
+        m_strCurUI = CDefine.SCENE_NAME_INVENITEM;
         CSingleton<CClient>.Instance.Init();
         InitUI();
         Init3DUI();
@@ -260,7 +260,7 @@ public class CInvenPartUI : CUI
             {
                 return;
             }
-            if (CSingleton<CInput>.Instance.IsCanScreen() && !RestPopupUI() && m_listPreviewUnit[0].UnitModel != null)
+            if (CSingleton<CInput>.Instance.IsCanScreen() && !RestPopupUI() && m_listPreviewUnit[0].Visual.cGameObj != null)
             {
                 Vector2 touchPos = CSingleton<CInput>.Instance.GetStartPosition();
                 if (m_vTouchOld != touchPos)
@@ -278,19 +278,19 @@ public class CInvenPartUI : CUI
                     // to 1000, about 16.7 degrees per frame at 60 fps.
                     m_fSpeedX = Mathf.Clamp(Input.GetAxis("Mouse X") * m_vLimit.x, -m_vMouseMoveMaxValue.x, m_vMouseMoveMaxValue.x) * Time.deltaTime;
                     m_fSpeedY = Mathf.Clamp(Input.GetAxis("Mouse Y") * m_vLimit.y, -m_vMouseMoveMaxValue.y, m_vMouseMoveMaxValue.y) * Time.deltaTime;
-                    m_listPreviewUnit[0].UnitModel.gameObject.transform.Rotate(Vector3.up * -m_fSpeedX);
+                    m_listPreviewUnit[0].Visual.cGameObj.transform.Rotate(Vector3.up * -m_fSpeedX);
                 }
                 m_vTouchOld = touchPos;
             }
             // The preview model moves to layer 8 once, after it finishes loading. m_bRenderEnable
             // keeps this from repeating every frame until ResetPreviewModel clears it.
-            if (!m_bRenderEnable && SetLayer(string.Empty, 8, true, m_listPreviewUnit[0].UnitModel.gameObject))
+            if (!m_bRenderEnable && SetLayer(string.Empty, 8, true, m_listPreviewUnit[0].Visual.cGameObj))
             {
                 m_bRenderEnable = true;
                 RendererEnableUI("arrow01", false, GameObject.Find("arrow01"));
                 if (CSingleton<CClient>.Instance.GameUser.User_Info.m_iAnimState == 0)
                 {
-                    m_listPreviewUnit[0].UnitModel.SetAnimState(CAnimatorController.e_State.Select, false, false);
+                    m_listPreviewUnit[0].SetAnimState(CAnimatorController.e_State.Select, false, false);
                 }
             }
         }
@@ -460,7 +460,7 @@ public class CInvenPartUI : CUI
 
                 checkItem = myInfo.GetItemParts(m_eSelectPart);
 
-                if (previewKey == string.Empty || previewKey != checkItem.m_sKey)
+                if (previewKey == string.Empty || previewKey != checkItem.Info.resName)
                 {
                     m_iPreviewItemIndex = 0;
                     m_iPreviewCostumeIndex = 0;
@@ -593,7 +593,7 @@ public class CInvenPartUI : CUI
                         stMapInfo current_stage = mapControl.GetMapInfo(current_location);
                         // The one-time upgrade notice appears only past area 1 or beyond stage 3.
                         // m_bChapterupResult is then saved, so it never repeats.
-                        if (current_stage.m_iMapArea > 1 || current_stage.m_iMapStage > 3)
+                        if (current_stage.us_ZoneNum > 1 || current_stage.us_StageNum > 3)
                         {
                             GameObject popUp = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_set_ok"));
                             AddDynamicUI(popUp.transform, "Anchor", string.Empty);
@@ -620,7 +620,7 @@ public class CInvenPartUI : CUI
 
     void EH_btn_GoMain()
     {
-        StartCoroutine(LoadScene(CDefine.SCENE_MAIN, 0f));
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_MAIN, 0f));
     }
 
     void ClearGridElement(string gridName, string elementName)
@@ -656,7 +656,7 @@ public class CInvenPartUI : CUI
         
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
-        Dictionary<int, CItemInfo> shopItems = itemControl.m_dicItemList[m_eSelectPart];
+        Dictionary<int, CItemInfo> shopItems = itemControl.p_ddItemList[m_eSelectPart];
         int userChapter = myInfo.GetPlayerChapter();
         
         GameObject shopItem = null;
@@ -668,7 +668,7 @@ public class CInvenPartUI : CUI
         for (int i = 0; i < inven.Count; i++)
         {
             CItem cItem = inven[i];
-            if (cItem.m_iPartType != m_eSelectPart)
+            if (cItem.Part != m_eSelectPart)
             {
                 continue;
             }
@@ -704,7 +704,7 @@ public class CInvenPartUI : CUI
             // Chapter outweighs grade. For example, chapter 2 grade 1 against chapter 1 grade 5
             // gives (2-1)*1000 + 1 - 5 = 996 > 0, so the chapter-2 item sorts later. This holds
             // only while grade differences stay under 1000.
-            return (p1.m_iIndexChapter - p2.m_iIndexChapter) * 1000 + p1.ENHANCE_PLUS - p2.ENHANCE_PLUS;
+            return (p1.m_iIndexChapter - p2.m_iIndexChapter) * 1000 + p1.idxRarity - p2.idxRarity;
         });
 
         foreach (CItemInfo info in sortItemList)
@@ -712,18 +712,18 @@ public class CInvenPartUI : CUI
             // Weapon shop rows are offset by m_iShopStartID so their keys land at or above 1000
             // and GetCurrentComponentListType sees them as shop. Other parts use the catalog index
             // unchanged.
-            int viewIndex = info.m_iIndex;
+            int viewIndex = info.tableIndex;
             if (m_eSelectPart == CItemInfo.e_Part.weapon)
             {
                 viewIndex += m_iShopStartID;
             }
-            if (info.m_iShopType == CItemInfo.e_ShopType.none)
+            if (info.shopType == CItemInfo.e_ShopType.none)
             {
                 continue;
             }
             // Catalog items the player already owns are left out of the shop list, so each item
             // shows either as owned or as for sale, never both.
-            if (myInfo.ExistItem(info.m_iIndex))
+            if (myInfo.ExistItem(info.tableIndex))
             {
                 continue;
             }
@@ -732,7 +732,7 @@ public class CInvenPartUI : CUI
             {
                 shopItem = Instantiate(original) as GameObject;
                 AddDynamicUI(shopItem.transform, "select_inven_grid", viewIndex.ToString());
-                m_listShopItem.Add(viewIndex, info.m_iIndex);
+                m_listShopItem.Add(viewIndex, info.tableIndex);
             }
             
             GameObject bow = ResourceSwitcher.Load(m_sMainUnitAtlas, typeof(GameObject)) as GameObject;
@@ -779,14 +779,14 @@ public class CInvenPartUI : CUI
             return;
         }
         ActiveUI("txt_equip_equip", kItem.m_bEquip);
-        EditUILabelText("txt_item_name_equip", null, kItem.m_sName);
-        EditUILabelText("txt_item_g_num_equip", kItem.m_iChapter.ToString());
+        EditUILabelText("txt_item_name_equip", null, kItem.Name);
+        EditUILabelText("txt_item_g_num_equip", kItem.ENHANCE.ToString());
         ActiveUI("txt_item_g_equip", false);
         ActiveUI("txt_item_lv_equip", false);
         ActiveUI("txt_item_Rarity_equip", false);
         EditUISprite("image_grade_equip", "rarity_" + kItem.ENHANCE_PLUS);
         (GetUI("image_grade_equip") as UISprite).MakePixelPerfect();
-        EditUISprite("image_item_equip", kItem.m_sKey);
+        EditUISprite("image_item_equip", kItem.Info.resName);
         EditUILabelText("txt_item_stat_equip", m_sMainUnitStat + " +" + CalcItemPartStat(kItem));
         switch (m_eSelectPart)
         {
@@ -800,7 +800,7 @@ public class CInvenPartUI : CUI
                 break;
             case CItemInfo.e_Part.necklace:
                 string type;
-                if (kItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (kItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -810,13 +810,13 @@ public class CInvenPartUI : CUI
                 }
                 // The icon key must be at least 10 characters long. Its tail past index 10 picks
                 // the numbered accessory sprite, with S for premium shop items and A for the rest.
-                EditUISprite("image_item_equip", "amulet_" + type + "_0" + kItem.Info.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item_equip", "amulet_" + type + "_0" + kItem.Info.resName.Substring(10));
                 ActiveUI("image_rune_equip", true);
-                EditUISprite("image_rune_equip", kItem.Info.m_sIconKeyName);
+                EditUISprite("image_rune_equip", kItem.Info.resName);
                 ActiveUI("rune_circle_equip", true);
                 break;
             case CItemInfo.e_Part.ring:
-                if (kItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (kItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -824,13 +824,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item_equip", "ring_" + type + "_0" + kItem.Info.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item_equip", "ring_" + type + "_0" + kItem.Info.resName.Substring(10));
                 ActiveUI("image_rune_equip", true);
-                EditUISprite("image_rune_equip", kItem.Info.m_sIconKeyName);
+                EditUISprite("image_rune_equip", kItem.Info.resName);
                 ActiveUI("rune_circle_equip", true);
                 break;
             case CItemInfo.e_Part.earring:
-                if (kItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (kItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -838,9 +838,9 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item_equip", "earring_" + type + "_0" + kItem.Info.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item_equip", "earring_" + type + "_0" + kItem.Info.resName.Substring(10));
                 ActiveUI("image_rune_equip", true);
-                EditUISprite("image_rune_equip", kItem.Info.m_sIconKeyName);
+                EditUISprite("image_rune_equip", kItem.Info.resName);
                 ActiveUI("rune_circle_equip", true);
                 break;
         }
@@ -853,7 +853,7 @@ public class CInvenPartUI : CUI
             {
                 isFloat = " %";
             }
-            EditUILabelText("txt_item_option_equip", GetOptionStringKey(kItem) + " +" + kItem.OPTION[0].m_iOption.ToString() + isFloat);
+            EditUILabelText("txt_item_option_equip", GetOptionStringKey(kItem) + " +" + kItem.OPTION[0].fValue.ToString() + isFloat);
         }
         else
         {
@@ -862,15 +862,15 @@ public class CInvenPartUI : CUI
 
         EditUILabelText("txt_character_info_attack",
              "ATTACK : " + InsertComma(
-                 Mathf.FloorToInt(myInfo.GetMainPlayer().m_fAttack).ToString()));
+                 Mathf.FloorToInt(myInfo.GetMainPlayer().ATK).ToString()));
         EditUILabelText("txt_character_info_defence",
                         "DEFENCE : " + InsertComma(
-                           Mathf.FloorToInt(myInfo.GetMainPlayer().m_fDefense).ToString()));
+                           Mathf.FloorToInt(myInfo.GetMainPlayer().DEF).ToString()));
         EditUILabelText("txt_character_info_attack_value", string.Empty);
         EditUILabelText("txt_character_info_defence_value", string.Empty);
         if (myInfo.GetItemParts(CItemInfo.e_Part.earring) != null)
         {
-            EditUILabelText("txt_skill_info_fire", null, myInfo.GetItemParts(CItemInfo.e_Part.earring).m_sName);
+            EditUILabelText("txt_skill_info_fire", null, myInfo.GetItemParts(CItemInfo.e_Part.earring).Name);
             EditUILabelText("txt_skill_info_fire_value", "+" + CalcItemPartStat(myInfo.GetItemParts(CItemInfo.e_Part.earring)));
         }
         else
@@ -880,7 +880,7 @@ public class CInvenPartUI : CUI
         }
         if (myInfo.GetItemParts(CItemInfo.e_Part.necklace) != null)
         {
-            EditUILabelText("txt_skill_info_holy", null, myInfo.GetItemParts(CItemInfo.e_Part.necklace).m_sName);
+            EditUILabelText("txt_skill_info_holy", null, myInfo.GetItemParts(CItemInfo.e_Part.necklace).Name);
             EditUILabelText("txt_skill_info_holy_value", "+" + CalcItemPartStat(myInfo.GetItemParts(CItemInfo.e_Part.necklace)));
         }
         else
@@ -890,7 +890,7 @@ public class CInvenPartUI : CUI
         }
         if (myInfo.GetItemParts(CItemInfo.e_Part.ring) != null)
         {
-            EditUILabelText("txt_skill_info_light", null, myInfo.GetItemParts(CItemInfo.e_Part.ring).m_sName);
+            EditUILabelText("txt_skill_info_light", null, myInfo.GetItemParts(CItemInfo.e_Part.ring).Name);
             EditUILabelText("txt_skill_info_light_value", "+" + CalcItemPartStat(myInfo.GetItemParts(CItemInfo.e_Part.ring)));
         }
         else
@@ -912,11 +912,11 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_buy" + viewIndex, false);
         ActiveUI("txt_item_Rarity" + viewIndex, false);
         ActiveUI("image_grade" + viewIndex, true);
-        EditUISprite("image_grade" + viewIndex, "rarity_" + item.ENHANCE_PLUS);
+        EditUISprite("image_grade" + viewIndex, "rarity_" + item.idxRarity);
         (GetUI("image_grade" + viewIndex) as UISprite).MakePixelPerfect();
-        EditUISprite("image_item" + viewIndex, item.m_sIconKeyName);
+        EditUISprite("image_item" + viewIndex, item.resName);
 
-        if (item.m_iShopType == CItemInfo.e_ShopType.odin)
+        if (item.shopType == CItemInfo.e_ShopType.odin)
         {
             EditUISprite("cost_image" + viewIndex, "image_odin_S");
         }
@@ -924,11 +924,11 @@ public class CInvenPartUI : CUI
         {
             EditUISprite("cost_image" + viewIndex, "image_gold_s");
         }
-        switch (item.m_eType)
+        switch (item.partType)
         {
             case CItemInfo.e_Part.necklace:
                 string type;
-                if(item.m_iShopType == CItemInfo.e_ShopType.odin)
+                if(item.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -936,13 +936,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + viewIndex, "amulet_" + type + "_0" + item.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + viewIndex, "amulet_" + type + "_0" + item.resName.Substring(10));
                 ActiveUI("image_rune" + viewIndex, true);
-                EditUISprite("image_rune" + viewIndex, item.m_sIconKeyName);
+                EditUISprite("image_rune" + viewIndex, item.resName);
                 ActiveUI("rune_circle" + viewIndex, true);
                 break;
             case CItemInfo.e_Part.ring:
-                if (item.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (item.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -950,13 +950,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + viewIndex, "ring_" + type + "_0" + item.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + viewIndex, "ring_" + type + "_0" + item.resName.Substring(10));
                 ActiveUI("image_rune" + viewIndex, true);
-                EditUISprite("image_rune" + viewIndex, item.m_sIconKeyName);
+                EditUISprite("image_rune" + viewIndex, item.resName);
                 ActiveUI("rune_circle" + viewIndex, true);
                 break;
             case CItemInfo.e_Part.earring:
-                if (item.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (item.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -964,9 +964,9 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + viewIndex, "earring_" + type + "_0" + item.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + viewIndex, "earring_" + type + "_0" + item.resName.Substring(10));
                 ActiveUI("image_rune" + viewIndex, true);
-                EditUISprite("image_rune" + viewIndex, item.m_sIconKeyName);
+                EditUISprite("image_rune" + viewIndex, item.resName);
                 ActiveUI("rune_circle" + viewIndex, true);
                 break;
             default:
@@ -977,9 +977,9 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_item_stat" + viewIndex, true);
         ActiveUI("txt_item_name_set" + viewIndex, false, false);
         EditUILabelText("txt_item_g_num" + viewIndex, item.m_iIndexChapter.ToString());
-        EditUILabelText("txt_item_title" + viewIndex, null, item.m_sName);
-        EditUILabelText("txt_cost" + viewIndex, InsertComma(item.m_iShopCost.ToString()));
-        EditUILabelText("txt_item_stat" + viewIndex, GetItemPartStat(item.m_eType) + " +" + CalcItemPartStat(item));
+        EditUILabelText("txt_item_title" + viewIndex, null, item.name);
+        EditUILabelText("txt_cost" + viewIndex, InsertComma(item.buyCost.ToString()));
+        EditUILabelText("txt_item_stat" + viewIndex, GetItemPartStat(item.partType) + " +" + CalcItemPartStat(item));
         if (item.m_iOption != 0)
         {
             ActiveUI("txt_item_option" + viewIndex, true);
@@ -1014,8 +1014,8 @@ public class CInvenPartUI : CUI
         ActiveUI("Background-in" + viewIndex, true);
         ActiveUI("Panel_disable" + viewIndex, false);
 
-        if(item.m_eType == CItemInfo.e_Part.costume_armor || item.m_eType == CItemInfo.e_Part.costume_weapon
-            || item.m_eType == CItemInfo.e_Part.pet)
+        if(item.partType == CItemInfo.e_Part.costume_armor || item.partType == CItemInfo.e_Part.costume_weapon
+            || item.partType == CItemInfo.e_Part.pet)
         {
             ActiveUI("txt_item_g_num" + viewIndex, false);
             ActiveUI("img_chapter_bg" + viewIndex, false);
@@ -1026,7 +1026,7 @@ public class CInvenPartUI : CUI
             ActiveUI("txt_item_stat" + viewIndex, true);
 
             EditUILabelText("txt_item_stat" + viewIndex, "Costume");
-            if (item.m_eType == CItemInfo.e_Part.pet)
+            if (item.partType == CItemInfo.e_Part.pet)
             {
                 EditUILabelText("txt_item_stat" + viewIndex, "Pet");
             }
@@ -1042,9 +1042,9 @@ public class CInvenPartUI : CUI
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         // Rarity is judged only for items with a chapter, a nonzero option and a content type
         // below 9. Other items keep the plain background set just above.
-        if (item.m_iIndexChapter > 0 && item.m_iOption > 0 && item.ContentTypeFromPartType(item.m_eType) < 9)
+        if (item.m_iIndexChapter > 0 && item.m_iOption > 0 && item.ContentTypeFromPartType(item.partType) < 9)
         {
-            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(item.m_iIndexChapter, item.ContentTypeFromPartType(item.m_eType), item.m_iOptionType);
+            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(item.m_iIndexChapter, item.ContentTypeFromPartType(item.partType), item.m_iOptionType);
             // This is the option value's position within the lottery min..max range for its
             // chapter, content type and option, as a percentage. Anything above RARE_OPTION_RATE
             // (80) gets the rare marker and the orange background.
@@ -1074,8 +1074,8 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_item_stat" + ivewIndex, false);
         ActiveUI("txt_item_option" + ivewIndex, false);
         ActiveUI("txt_item_name_set" + ivewIndex, false, false);
-        EditUILabelText("txt_item_title" + ivewIndex, null, item.m_sName);
-        EditUISprite("image_item" + ivewIndex, item.m_sIconKeyName);
+        EditUILabelText("txt_item_title" + ivewIndex, null, item.name);
+        EditUISprite("image_item" + ivewIndex, item.resName);
         UISprite iconImage = GetUI("image_item" + ivewIndex) as UISprite;
         UISprite iconShopImage = GetUI("Background" + ivewIndex) as UISprite;
         iconImage.type = UISprite.Type.Simple;
@@ -1164,7 +1164,7 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_equip" + key, cItem.m_bEquip);
         ActiveUI("cost_back" + key, cItem.m_bEquip);
         ActiveUI("slot_check" + key, false);
-        EditUISprite("image_item" + key, cItem.m_sKey);
+        EditUISprite("image_item" + key, cItem.Info.resName);
         ActiveUI("txt_item_Rarity" + key, false);
         EditUISprite("image_grade" + key, "rarity_" + cItem.ENHANCE_PLUS);
         (GetUI("image_grade" + key) as UISprite).MakePixelPerfect();
@@ -1173,8 +1173,8 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_item_lv" + key, false);
         ActiveUI("txt_item_stat" + key, true);
         ActiveUI("txt_item_name_set" + key, false, false);
-        EditUILabelText("txt_item_g_num" + key, cItem.m_iChapter.ToString());
-        EditUILabelText("txt_item_title" + key, null, cItem.m_sName);
+        EditUILabelText("txt_item_g_num" + key, cItem.ENHANCE.ToString());
+        EditUILabelText("txt_item_title" + key, null, cItem.Name);
         EditUILabelText("txt_item_stat" + key, m_sMainUnitStat + " +" + CalcItemPartStat(cItem));
         switch (m_eSelectPart)
         {
@@ -1187,7 +1187,7 @@ public class CInvenPartUI : CUI
                 break;
             case CItemInfo.e_Part.necklace:
                 string type;
-                if (cItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (cItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -1195,13 +1195,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + key, "amulet_" + type + "_0" + cItem.Info.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + key, "amulet_" + type + "_0" + cItem.Info.resName.Substring(10));
                 ActiveUI("image_rune" + key, true);
-                EditUISprite("image_rune" + key, cItem.Info.m_sIconKeyName);
+                EditUISprite("image_rune" + key, cItem.Info.resName);
                 ActiveUI("rune_circle" + key, true);
                 break;
             case CItemInfo.e_Part.ring:
-                if (cItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (cItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -1209,13 +1209,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + key, "ring_" + type + "_0" + cItem.Info.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + key, "ring_" + type + "_0" + cItem.Info.resName.Substring(10));
                 ActiveUI("image_rune" + key, true);
-                EditUISprite("image_rune" + key, cItem.Info.m_sIconKeyName);
+                EditUISprite("image_rune" + key, cItem.Info.resName);
                 ActiveUI("rune_circle" + key, true);
                 break;
             case CItemInfo.e_Part.earring:
-                if (cItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (cItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -1223,9 +1223,9 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + key, "earring_" + type + "_0" + cItem.Info.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + key, "earring_" + type + "_0" + cItem.Info.resName.Substring(10));
                 ActiveUI("image_rune" + key, true);
-                EditUISprite("image_rune" + key, cItem.Info.m_sIconKeyName);
+                EditUISprite("image_rune" + key, cItem.Info.resName);
                 ActiveUI("rune_circle" + key, true);
                 break;
         }
@@ -1246,7 +1246,7 @@ public class CInvenPartUI : CUI
             {
                 isFloat = " %";
             }
-            EditUILabelText("txt_item_option" + key, GetOptionStringKey(cItem) + " + " + cItem.OPTION[0].m_iOption.ToString() + isFloat);
+            EditUILabelText("txt_item_option" + key, GetOptionStringKey(cItem) + " + " + cItem.OPTION[0].fValue.ToString() + isFloat);
         }
         else
         {
@@ -1264,8 +1264,8 @@ public class CInvenPartUI : CUI
         ActiveUI("Background-sel" + key, false);
         ActiveUI("Panel_disable" + key, false);
 
-        if (cItem.m_iPartType == CItemInfo.e_Part.costume_armor || cItem.m_iPartType == CItemInfo.e_Part.costume_weapon
-            || cItem.m_iPartType == CItemInfo.e_Part.pet)
+        if (cItem.Part == CItemInfo.e_Part.costume_armor || cItem.Part == CItemInfo.e_Part.costume_weapon
+            || cItem.Part == CItemInfo.e_Part.pet)
         {
             ActiveUI("txt_item_g_num" + key, false);
             ActiveUI("img_chapter_bg" + key, false);
@@ -1276,7 +1276,7 @@ public class CInvenPartUI : CUI
             ActiveUI("txt_item_stat" + key, true);
 
             EditUILabelText("txt_item_stat" + key, "Costume");
-            if (cItem.m_iPartType == CItemInfo.e_Part.pet)
+            if (cItem.Part == CItemInfo.e_Part.pet)
             {
                 EditUILabelText("txt_item_stat" + key, "Pet");
             }
@@ -1290,12 +1290,12 @@ public class CInvenPartUI : CUI
         SetUISpriteColor("Background" + key, GetOriginalUIColor("Background" + key));
 
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        if (cItem.m_iChapter > 0 && cItem.OPTION.Count > 0 && cItem.Info.ContentTypeFromPartType(cItem.m_iPartType) < 9)
+        if (cItem.ENHANCE > 0 && cItem.OPTION.Count > 0 && cItem.Info.ContentTypeFromPartType(cItem.Part) < 9)
         {
-            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(cItem.m_iChapter, cItem.Info.ContentTypeFromPartType(cItem.m_iPartType), (int)cItem.OPTION[0].eOption);
+            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(cItem.ENHANCE, cItem.Info.ContentTypeFromPartType(cItem.Part), (int)cItem.OPTION[0].eOption);
             // Same rare test as in SetShopItem, applied to the owned item's first option and its
             // current chapter.
-            float ratePer = (cItem.OPTION[0].m_iOption - lotteryMinMax.m_iMinOption) / (lotteryMinMax.m_iMaxOption - lotteryMinMax.m_iMinOption) * 100f;
+            float ratePer = (cItem.OPTION[0].fValue - lotteryMinMax.m_iMinOption) / (lotteryMinMax.m_iMaxOption - lotteryMinMax.m_iMinOption) * 100f;
             if (ratePer > RARE_OPTION_RATE)
             {
                 ActiveUI("item_rare" + key, true);
@@ -1354,24 +1354,24 @@ public class CInvenPartUI : CUI
             if (listItem != null)
             {
                 CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.m_iChapter, listItem.LEVEL);
-                EditUILabelText("popup_txt_cost_num", InsertComma(itemPrices.GetSell(listItem.m_iPartType).ToString()));
+                CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.ENHANCE, listItem.LEVEL);
+                EditUILabelText("popup_txt_cost_num", InsertComma(itemPrices.GetSell(listItem.Part).ToString()));
                 SetUIButtonEnabled("Btt_sell", true);
                 EditButtonLinkScript("Btt_sell", this);
                 EditButtonLinkFunction("Btt_sell", "EH_btn_Sell_SendPacket");
                 EditButtonLinkScript("Btt_close_sell", this);
                 EditButtonLinkFunction("Btt_close_sell", "Close_AllPopup");
 
-                EditUILabelText("popup_txt_item_name", null, listItem.Info.m_sName);
+                EditUILabelText("popup_txt_item_name", null, listItem.Info.name);
                 EditUISprite("popup_rarity_num", "rarity_" + listItem.ENHANCE_PLUS);
-                EditUISprite("popup_item", listItem.Info.m_sIconKeyName);
+                EditUISprite("popup_item", listItem.Info.resName);
                 if (m_eSelectPart == CItemInfo.e_Part.weapon || m_eSelectPart == CItemInfo.e_Part.armor ||
                     m_eSelectPart == CItemInfo.e_Part.necklace || m_eSelectPart == CItemInfo.e_Part.ring ||
                     m_eSelectPart == CItemInfo.e_Part.earring)
                 {
                     ActiveUI("popup_txt_item_g_num", true);
                     ActiveUI("popup_img_chapter_bg", true);
-                    EditUILabelText("popup_txt_item_g_num", listItem.m_iChapter.ToString());
+                    EditUILabelText("popup_txt_item_g_num", listItem.ENHANCE.ToString());
                 }
                 else
                 {
@@ -1391,7 +1391,7 @@ public class CInvenPartUI : CUI
                         break;
                     case CItemInfo.e_Part.necklace:
                         string type;
-                        if (listItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
+                        if (listItem.Info.shopType == CItemInfo.e_ShopType.odin)
                         {
                             type = "S";
                         }
@@ -1399,12 +1399,12 @@ public class CInvenPartUI : CUI
                         {
                             type = "A";
                         }
-                        EditUISprite("popup_item_rune", "amulet_" + type + "_0" + listItem.Info.m_sIconKeyName.Substring(10));
+                        EditUISprite("popup_item_rune", "amulet_" + type + "_0" + listItem.Info.resName.Substring(10));
                         ActiveUI("popup_item_rune", true);
                         ActiveUI("popup_rune_circle", true);
                         break;
                     case CItemInfo.e_Part.ring:
-                        if (listItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
+                        if (listItem.Info.shopType == CItemInfo.e_ShopType.odin)
                         {
                             type = "S";
                         }
@@ -1412,12 +1412,12 @@ public class CInvenPartUI : CUI
                         {
                             type = "A";
                         }
-                        EditUISprite("popup_item_rune", "ring_" + type + "_0" + listItem.Info.m_sIconKeyName.Substring(10));
+                        EditUISprite("popup_item_rune", "ring_" + type + "_0" + listItem.Info.resName.Substring(10));
                         ActiveUI("popup_item_rune", true);
                         ActiveUI("popup_rune_circle", true);
                         break;
                     case CItemInfo.e_Part.earring:
-                        if (listItem.Info.m_iShopType == CItemInfo.e_ShopType.odin)
+                        if (listItem.Info.shopType == CItemInfo.e_ShopType.odin)
                         {
                             type = "S";
                         }
@@ -1425,7 +1425,7 @@ public class CInvenPartUI : CUI
                         {
                             type = "A";
                         }
-                        EditUISprite("popup_item_rune", "earring_" + type + "_0" + listItem.Info.m_sIconKeyName.Substring(10));
+                        EditUISprite("popup_item_rune", "earring_" + type + "_0" + listItem.Info.resName.Substring(10));
                         ActiveUI("popup_item_rune", true);
                         ActiveUI("popup_rune_circle", true);
                         break;
@@ -1478,24 +1478,24 @@ public class CInvenPartUI : CUI
             if (m_listInvenItem[key] == cItem.ID)
             {
                 CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                CItemPrice itemPrices = itemControl.GetItemPrice(cItem.ENHANCE_PLUS, cItem.m_iChapter, cItem.LEVEL);
-                int preChapter = cItem.m_iChapter;
+                CItemPrice itemPrices = itemControl.GetItemPrice(cItem.ENHANCE_PLUS, cItem.ENHANCE, cItem.LEVEL);
+                int preChapter = cItem.ENHANCE;
                 int preRatarity = cItem.ENHANCE_PLUS;
 
                 SetItemUI(cItem, key.ToString());
                 // An item whose chapter is behind the player's is offered a chapter-up before any
                 // rarity-up. Both buttons show 100% success, and the preview resets rarity to 1 at
                 // chapter + 1.
-                if (cItem.m_iChapter < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
+                if (cItem.ENHANCE < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                 {
-                    EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(cItem.m_iPartType).ToString()));
-                    EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(cItem.m_iPartType).ToString()));
+                    EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(cItem.Part).ToString()));
+                    EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(cItem.Part).ToString()));
                     EditUILabelText("popup_txt_Probability_of_success_gold", "100 %");
                     EditUILabelText("popup_txt_Probability_of_success_odin", "100 %");
                     preChapter++;
                     preRatarity = 1;
                     EditUILabelText("result_chapter_txt", preChapter.ToString());
-                    EditUILabelText("prev_chapter_txt", cItem.m_iChapter.ToString());
+                    EditUILabelText("prev_chapter_txt", cItem.ENHANCE.ToString());
 
                     EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_ChapterUp_Odin");
                     EditButtonLinkScript("Btt_rarity_up_odin", this);
@@ -1541,7 +1541,7 @@ public class CInvenPartUI : CUI
                     {
                         ActiveUI("popup_txt_Probability_of_success_odin_add", false);
                     }
-                    EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetRarityUpCash(cItem.m_iPartType).ToString()));
+                    EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetRarityUpCash(cItem.Part).ToString()));
                     preRatarity++;
 
                     EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_Rarity_Odin");
@@ -1572,7 +1572,7 @@ public class CInvenPartUI : CUI
                         {
                             ActiveUI("popup_txt_Probability_of_success_gold_add", false);
                         }
-                        EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(cItem.m_iPartType).ToString()));
+                        EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(cItem.Part).ToString()));
                         EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_Rarity_Gold");
                         EditButtonLinkScript("Btt_rarity_up_gold", this);
                         SetUIData("Btt_rarity_up_gold", cItem.ID);
@@ -1584,8 +1584,8 @@ public class CInvenPartUI : CUI
                     ActiveUI("result_chapter_set", true, false);
                     ActiveUI("prev_chapter_set", true, false);
 
-                    EditUILabelText("result_chapter_txt", cItem.m_iChapter.ToString());
-                    EditUILabelText("prev_chapter_txt", cItem.m_iChapter.ToString());
+                    EditUILabelText("result_chapter_txt", cItem.ENHANCE.ToString());
+                    EditUILabelText("prev_chapter_txt", cItem.ENHANCE.ToString());
 
                     EditUILabelText("txt_rarityup_num", CLocalization.Get("inven_item_re_txt_rarityup_num"));
                     Vector3 scale = this.GetLocalScale("Background_rarity");
@@ -1674,7 +1674,7 @@ public class CInvenPartUI : CUI
         E_QUEST_TYPE questType = E_QUEST_TYPE.none;
         if (success)
         {
-            switch (cItem.m_iPartType)
+            switch (cItem.Part)
             {
                 case CItemInfo.e_Part.weapon:
                     questType = E_QUEST_TYPE.weapon_rarityup;
@@ -1695,7 +1695,7 @@ public class CInvenPartUI : CUI
         }
         else
         {
-            switch (cItem.m_iPartType)
+            switch (cItem.Part)
             {
                 case CItemInfo.e_Part.weapon:
                     questType = E_QUEST_TYPE.weapon_rarityup_failed;
@@ -1766,7 +1766,7 @@ public class CInvenPartUI : CUI
         if (cItem != null)
         {
             E_QUEST_TYPE questType = E_QUEST_TYPE.none;
-            switch (cItem.m_iPartType)
+            switch (cItem.Part)
             {
                 case CItemInfo.e_Part.weapon:
                     questType = E_QUEST_TYPE.weapon_levelup;
@@ -1796,7 +1796,7 @@ public class CInvenPartUI : CUI
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         int curPower = itemControl.CalcItemPower(cItem);
         int targetChapter = 0;
-        int targetLevel = cItem.m_iChapter;
+        int targetLevel = cItem.ENHANCE;
         int targetRarity = cItem.ENHANCE_PLUS;
         int targetItemLv = cItem.LEVEL;
         int resultPower = curPower;
@@ -1825,7 +1825,7 @@ public class CInvenPartUI : CUI
         ActiveUI("upgrade_result", true, false);
         ActiveUI("upgrade_prev", true, false);
         SetTweenerEnable("popup_item_after_Lv", true);
-        EditUILabelText("popup_item_after_Lv", "Lv  +" + cItem.LEVEL + " / " + cItem.Info.m_iLevelCap);
+        EditUILabelText("popup_item_after_Lv", "Lv  +" + cItem.LEVEL + " / " + cItem.Info.maxLevel);
         
         foreach (int key in m_listInvenItem.Keys)
         {
@@ -1836,7 +1836,7 @@ public class CInvenPartUI : CUI
                 CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
                 int curPower = itemControl.CalcItemPower(cItem);
                 int targetChapter = 0;
-                int targetLevel = cItem.m_iChapter;
+                int targetLevel = cItem.ENHANCE;
                 int targetRarity = cItem.ENHANCE_PLUS;
                 int targetItemLv = cItem.LEVEL;
                 int resultPower = curPower;
@@ -1882,7 +1882,7 @@ public class CInvenPartUI : CUI
             CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
             int curPower = itemControl.CalcItemPower(listItem);
             int targetChapter = 0;
-            int targetLevel = listItem.m_iChapter;
+            int targetLevel = listItem.ENHANCE;
             int targetRarity = listItem.ENHANCE_PLUS;
             int targetItemLv = listItem.LEVEL;
             int resultPower = curPower;
@@ -1891,11 +1891,11 @@ public class CInvenPartUI : CUI
             itemControl.CalcItemLevelup(listItem, userInfo.GetPlayerChapter(),
                 ref targetRarity, ref targetLevel, ref targetItemLv, ref resultPower, ref targetChapter);
 
-            EditUILabelText("popup_item_pre_Lv", "Lv  +" + listItem.LEVEL + " / " + listItem.Info.m_iLevelCap);
+            EditUILabelText("popup_item_pre_Lv", "Lv  +" + listItem.LEVEL + " / " + listItem.Info.maxLevel);
             ActiveUI("upgrade_prev", true, false);
             SetTweenerEnable("popup_item_pre_Lv", false);
 
-            EditUILabelText("popup_item_after_Lv", "Lv  +" + targetItemLv + " / " + listItem.Info.m_iLevelCap);
+            EditUILabelText("popup_item_after_Lv", "Lv  +" + targetItemLv + " / " + listItem.Info.maxLevel);
             ActiveUI("upgrade_result", false, false);
             EditUILabelText("txt_item_stat_prev", GetUILabelText("txt_item_stat" + m_iClickCount) + "(+" + resultPower.ToString() + ")");
             EditUILabelText("txt_item_stat_result", "(+" + resultPower.ToString() + ")");
@@ -1936,20 +1936,20 @@ public class CInvenPartUI : CUI
                 return;
             }
             CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-            CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.m_iChapter, listItem.LEVEL);
-            int preChapter = listItem.m_iChapter;
+            CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.ENHANCE, listItem.LEVEL);
+            int preChapter = listItem.ENHANCE;
             int preRatarity = listItem.ENHANCE_PLUS;
 
-            if (listItem.m_iChapter < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
+            if (listItem.ENHANCE < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
             {
-                EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(listItem.m_iPartType).ToString()));
-                EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(listItem.m_iPartType).ToString()));
+                EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(listItem.Part).ToString()));
+                EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(listItem.Part).ToString()));
                 EditUILabelText("popup_txt_Probability_of_success_gold", "100 %");
                 EditUILabelText("popup_txt_Probability_of_success_odin", "100 %");
                 preChapter++;
                 preRatarity = 1;
                 EditUILabelText("result_chapter_txt", preChapter.ToString());
-                EditUILabelText("prev_chapter_txt", listItem.m_iChapter.ToString());
+                EditUILabelText("prev_chapter_txt", listItem.ENHANCE.ToString());
 
                 EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_ChapterUp_Odin");
                 EditButtonLinkScript("Btt_rarity_up_odin", this);
@@ -1985,7 +1985,7 @@ public class CInvenPartUI : CUI
                 {
                     ActiveUI("popup_txt_Probability_of_success_odin_add", false);
                 }
-                EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetRarityUpCash(listItem.m_iPartType).ToString()));
+                EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetRarityUpCash(listItem.Part).ToString()));
                 preRatarity++;
 
                 EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_Rarity_Odin");
@@ -2013,7 +2013,7 @@ public class CInvenPartUI : CUI
                     {
                         ActiveUI("popup_txt_Probability_of_success_gold_add", false);
                     }
-                    EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(listItem.m_iPartType).ToString()));
+                    EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(listItem.Part).ToString()));
                     EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_Rarity_Gold");
                     EditButtonLinkScript("Btt_rarity_up_gold", this);
                     SetUIData("Btt_rarity_up_gold", listItem.ID);
@@ -2025,8 +2025,8 @@ public class CInvenPartUI : CUI
                 ActiveUI("result_chapter_set", true, false);
                 ActiveUI("prev_chapter_set", true, false);
 
-                EditUILabelText("result_chapter_txt", listItem.m_iChapter.ToString());
-                EditUILabelText("prev_chapter_txt", listItem.m_iChapter.ToString());
+                EditUILabelText("result_chapter_txt", listItem.ENHANCE.ToString());
+                EditUILabelText("prev_chapter_txt", listItem.ENHANCE.ToString());
             }
             else
             {
@@ -2204,16 +2204,16 @@ public class CInvenPartUI : CUI
         }
 
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.m_iChapter, listItem.LEVEL);
+        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.ENHANCE, listItem.LEVEL);
 
         // Balances are checked on the client only to show the top-up popup early. The server reply
         // still sets the final cash and gold.
-        if (isCashPurchase && userinfo.Cash < itemPrices.GetRarityUpCash(listItem.m_iPartType))
+        if (isCashPurchase && userinfo.Cash < itemPrices.GetRarityUpCash(listItem.Part))
         {
             OpenNeedCashPopup();
             return;
         }
-        if (!isCashPurchase && userinfo.Gold < itemPrices.GetRarityUpGold(listItem.m_iPartType))
+        if (!isCashPurchase && userinfo.Gold < itemPrices.GetRarityUpGold(listItem.Part))
         {
             OpenNeedGoldPopup();
             return;
@@ -2242,14 +2242,14 @@ public class CInvenPartUI : CUI
         }
 
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.m_iChapter, listItem.LEVEL);
+        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.ENHANCE, listItem.LEVEL);
 
-        if (isCashPurchase && userinfo.Cash < itemPrices.GetChapterupCash(listItem.m_iPartType))
+        if (isCashPurchase && userinfo.Cash < itemPrices.GetChapterupCash(listItem.Part))
         {
             OpenNeedCashPopup();
             return;
         }
-        if (!isCashPurchase && userinfo.Gold < itemPrices.GetChapterup(listItem.m_iPartType))
+        if (!isCashPurchase && userinfo.Gold < itemPrices.GetChapterup(listItem.Part))
         {
             OpenNeedGoldPopup();
             return;
@@ -2283,7 +2283,7 @@ public class CInvenPartUI : CUI
         {
             return;
         }
-        int targetChapter = useItem.m_iChapter;
+        int targetChapter = useItem.ENHANCE;
         int targetRarity = useItem.ENHANCE_PLUS;
         int targetItemLv = useItem.LEVEL;
         int resultPower = 0;
@@ -2300,7 +2300,7 @@ public class CInvenPartUI : CUI
         }
         // If levelling would need a higher chapter, the player is asked to confirm a chapter-up
         // first, and no upgrade packet is sent.
-        if (useItem.m_iChapter < targetChapter)
+        if (useItem.ENHANCE < targetChapter)
         {
             string message = CLocalization.Get("script_const_chapter_levelup");
             CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo(message, key, "EH_btn_UpgradeChapter_SendPacket", "RemovePopupUI", this);
@@ -2414,12 +2414,12 @@ public class CInvenPartUI : CUI
         {
             return;
         }
-        if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin && BuyItem.m_iShopCost > userInfo.Cash)
+        if (BuyItem.shopType == CItemInfo.e_ShopType.odin && BuyItem.buyCost > userInfo.Cash)
         {
             OpenNeedCashPopup();
             return;
         }
-        if (BuyItem.m_iShopType == CItemInfo.e_ShopType.coin && BuyItem.m_iShopCost > userInfo.Gold)
+        if (BuyItem.shopType == CItemInfo.e_ShopType.coin && BuyItem.buyCost > userInfo.Gold)
         {
             OpenNeedGoldPopup();
             return;
@@ -2431,8 +2431,8 @@ public class CInvenPartUI : CUI
         AddDynamicUI(pObject.transform, "Anchor", string.Empty);
         AddPopupUI("popup_buy_equip_item_Panel(Clone)");
 
-        int cashCount = BuyItem.m_iShopCost;
-        switch (BuyItem.m_iShopType)
+        int cashCount = BuyItem.buyCost;
+        switch (BuyItem.shopType)
         {
             case CItemInfo.e_ShopType.odin:
                 EditUISprite("popup_image_gold", "image_odin_S");
@@ -2444,13 +2444,13 @@ public class CInvenPartUI : CUI
         EditUILabelText("popup_txt_message", null, "script_const_immediately_buy_txt");
         EditUILabelText("popup_txt_stat01", GetItemPartStat(m_eSelectPart) + " +" + CalcItemPartStat(BuyItem));
         EditUILabelText("popup_txt_cost_num", InsertComma(cashCount.ToString()));
-        EditUILabelText("popup_item_name", null, BuyItem.m_sName);
-        EditUISprite("popup_item", BuyItem.m_sIconKeyName);
+        EditUILabelText("popup_item_name", null, BuyItem.name);
+        EditUISprite("popup_item", BuyItem.resName);
         
         ActiveUI("txt_item_stat_set", true);
         ActiveUI("popup_txt_message", false);
         
-        switch (BuyItem.m_eType)
+        switch (BuyItem.partType)
         {
             case CItemInfo.e_Part.costume_weapon:
             case CItemInfo.e_Part.costume_armor:
@@ -2480,7 +2480,7 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity = GetUI("popup_rarity_num") as UISprite;
-                rarity.spriteName = "rarity_" + BuyItem.ENHANCE_PLUS;
+                rarity.spriteName = "rarity_" + BuyItem.idxRarity;
                 rarity.type = UISprite.Type.Simple;
                 rarity.MakePixelPerfect();
                 EditUILabelText("popup_txt_item_g_num", GetUILabelText("txt_item_g_num" + txtKey));
@@ -2496,7 +2496,7 @@ public class CInvenPartUI : CUI
                 break;
             case CItemInfo.e_Part.necklace:
                 string type;
-                if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (BuyItem.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -2509,11 +2509,11 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity2 = GetUI("popup_rarity_num") as UISprite;
-                rarity2.spriteName = "rarity_" + BuyItem.ENHANCE_PLUS;
+                rarity2.spriteName = "rarity_" + BuyItem.idxRarity;
                 rarity2.type = UISprite.Type.Simple;
                 rarity2.MakePixelPerfect();
-                EditUISprite("popup_item", "amulet_" + type + "_0" + BuyItem.m_sIconKeyName.Substring(10));
-                EditUISprite("popup_item_rune", BuyItem.m_sIconKeyName);
+                EditUISprite("popup_item", "amulet_" + type + "_0" + BuyItem.resName.Substring(10));
+                EditUISprite("popup_item_rune", BuyItem.resName);
                 EditUILabelText("popup_txt_item_g_num", GetUILabelText("txt_item_g_num" + txtKey));
                 EditUILabelText("popup_txt_item_stat", GetUILabelText("txt_item_stat" + txtKey));
                 if (BuyItem.m_iOption > 0)
@@ -2526,7 +2526,7 @@ public class CInvenPartUI : CUI
                 }
                 break;
             case CItemInfo.e_Part.ring:
-                if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (BuyItem.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -2539,11 +2539,11 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity3 = GetUI("popup_rarity_num") as UISprite;
-                rarity3.spriteName = "rarity_" + BuyItem.ENHANCE_PLUS;
+                rarity3.spriteName = "rarity_" + BuyItem.idxRarity;
                 rarity3.type = UISprite.Type.Simple;
                 rarity3.MakePixelPerfect();
-                EditUISprite("popup_item", "ring_" + type + "_0" + BuyItem.m_sIconKeyName.Substring(10));
-                EditUISprite("popup_item_rune", BuyItem.m_sIconKeyName);
+                EditUISprite("popup_item", "ring_" + type + "_0" + BuyItem.resName.Substring(10));
+                EditUISprite("popup_item_rune", BuyItem.resName);
                 EditUILabelText("popup_txt_item_g_num", GetUILabelText("txt_item_g_num" + txtKey));
                 EditUILabelText("popup_txt_item_stat", GetUILabelText("txt_item_stat" + txtKey));
                 if (BuyItem.m_iOption > 0)
@@ -2556,7 +2556,7 @@ public class CInvenPartUI : CUI
                 }
                 break;
             case CItemInfo.e_Part.earring:
-                if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (BuyItem.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -2569,11 +2569,11 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity4 = GetUI("popup_rarity_num") as UISprite;
-                rarity4.spriteName = "rarity_" + BuyItem.ENHANCE_PLUS;
+                rarity4.spriteName = "rarity_" + BuyItem.idxRarity;
                 rarity4.type = UISprite.Type.Simple;
                 rarity4.MakePixelPerfect();
-                EditUISprite("popup_item", "earring_" + type + "_0" + BuyItem.m_sIconKeyName.Substring(10));
-                EditUISprite("popup_item_rune", BuyItem.m_sIconKeyName);
+                EditUISprite("popup_item", "earring_" + type + "_0" + BuyItem.resName.Substring(10));
+                EditUISprite("popup_item_rune", BuyItem.resName);
                 EditUILabelText("popup_txt_item_g_num", GetUILabelText("txt_item_g_num" + txtKey));
                 EditUILabelText("popup_txt_item_stat", GetUILabelText("txt_item_stat" + txtKey));
                 if (BuyItem.m_iOption > 0)
@@ -2642,7 +2642,7 @@ public class CInvenPartUI : CUI
         {
             // The current model is destroyed and rebuilt with the latest item and costume indices.
             // m_bItemReset tells MakePreviewUnit this is a rebuild.
-            UnityEngine.Object.Destroy(m_listPreviewUnit[0].UnitModel.gameObject);
+            UnityEngine.Object.Destroy(m_listPreviewUnit[0].Visual.cGameObj);
             m_listPreviewUnit.RemoveAt(0);
             CSingleton<CGlobalUI>.Instance.m_bItemReset = true;
             m_bRenderEnable = false;
@@ -2990,7 +2990,7 @@ public class CInvenPartUI : CUI
 
                     if (cItem != null)
                     {
-                        switch ((CItemInfo.e_Part)cItem.m_iItemType)
+                        switch ((CItemInfo.e_Part)cItem.Part)
                         {
                             case CItemInfo.e_Part.weapon:
                             case CItemInfo.e_Part.costume_weapon:
@@ -3005,11 +3005,11 @@ public class CInvenPartUI : CUI
                         if (m_eSelectPart != CItemInfo.e_Part.costume_armor && 
                             m_eSelectPart != CItemInfo.e_Part.costume_weapon && m_eSelectPart != CItemInfo.e_Part.pet)
                         {
-                            if (cItem.m_iChapter < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter() ||
+                            if (cItem.ENHANCE < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter() ||
                                 cItem.ENHANCE_PLUS < (int)CItemInfo.e_Rarity.MAX_RARITY)
                             {
                                 ActiveUI("Btt_inven_rarity", true);
-                                if (cItem.m_iChapter < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
+                                if (cItem.ENHANCE < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                                 {
                                     EditUILabelText("txt_rarityup_num", CLocalization.Get("script_const_chapter") + "\n" +
                                         CLocalization.Get("inven_item_re_txt_rarityup_num"));
@@ -3146,14 +3146,14 @@ public class CInvenPartUI : CUI
         // open.
         if (GetActiveUI("popup_event_item_Panel(Clone)_event"))
         {
-            for (int i = 0; i < (int)CItemInfo.e_Part.MAX_COUNT; i++)
+            for (int i = 0; i < (int)CItemInfo.e_Part.max; i++)
             {
                 CItemControl _itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                Dictionary<int, CItemInfo> shopItems = _itemControl.m_dicItemList[(CItemInfo.e_Part)i];
+                Dictionary<int, CItemInfo> shopItems = _itemControl.p_ddItemList[(CItemInfo.e_Part)i];
                 foreach (int key in shopItems.Keys)
                 {
                     CItemInfo info = shopItems[key];
-                    if (info.m_iShopType == CItemInfo.e_ShopType.none)
+                    if (info.shopType == CItemInfo.e_ShopType.none)
                     {
                         continue;
                     }
@@ -3161,18 +3161,18 @@ public class CInvenPartUI : CUI
                     {
                         continue;
                     }
-                    if (info.m_eType == CItemInfo.e_Part.costume_weapon ||
-                        info.m_eType == CItemInfo.e_Part.costume_armor || info.m_eType == CItemInfo.e_Part.pet)
+                    if (info.partType == CItemInfo.e_Part.costume_weapon ||
+                        info.partType == CItemInfo.e_Part.costume_armor || info.partType == CItemInfo.e_Part.pet)
                     {
                         continue;
                     }
-                    ActiveUI("txt_item_option_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_g_num_event" + info.m_iIndex, true);
-                    ActiveUI("img_chapter_bg_event" + info.m_iIndex, true);
-                    ActiveUI("txt_item_g_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_Rarity_event" + info.m_iIndex, false);
-                    ActiveUI("image_grade_event" + info.m_iIndex, true);
-                    ActiveUI("txt_item_stat_event" + info.m_iIndex, true);
+                    ActiveUI("txt_item_option_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_g_num_event" + info.tableIndex, true);
+                    ActiveUI("img_chapter_bg_event" + info.tableIndex, true);
+                    ActiveUI("txt_item_g_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_Rarity_event" + info.tableIndex, false);
+                    ActiveUI("image_grade_event" + info.tableIndex, true);
+                    ActiveUI("txt_item_stat_event" + info.tableIndex, true);
                 }
             }
         }
@@ -3200,14 +3200,14 @@ public class CInvenPartUI : CUI
         }
         if (GetActiveUI("popup_event_item_Panel(Clone)_event"))
         {
-            for (int i = 0; i < (int)CItemInfo.e_Part.MAX_COUNT; i++)
+            for (int i = 0; i < (int)CItemInfo.e_Part.max; i++)
             {
                 CItemControl _itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                Dictionary<int, CItemInfo> shopItems = _itemControl.m_dicItemList[(CItemInfo.e_Part)i];
+                Dictionary<int, CItemInfo> shopItems = _itemControl.p_ddItemList[(CItemInfo.e_Part)i];
                 foreach (int key in shopItems.Keys)
                 {
                     CItemInfo info = shopItems[key];
-                    if (info.m_iShopType == CItemInfo.e_ShopType.none)
+                    if (info.shopType == CItemInfo.e_ShopType.none)
                     {
                         continue;
                     }
@@ -3219,18 +3219,18 @@ public class CInvenPartUI : CUI
                     {
                         continue;
                     }
-                    if (info.m_eType == CItemInfo.e_Part.costume_weapon ||
-                        info.m_eType == CItemInfo.e_Part.costume_armor || info.m_eType == CItemInfo.e_Part.pet)
+                    if (info.partType == CItemInfo.e_Part.costume_weapon ||
+                        info.partType == CItemInfo.e_Part.costume_armor || info.partType == CItemInfo.e_Part.pet)
                     {
                         continue;
                     }
-                    ActiveUI("txt_item_option_event" + info.m_iIndex, true);
-                    ActiveUI("txt_item_g_num_event" + info.m_iIndex, false);
-                    ActiveUI("img_chapter_bg_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_g_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_Rarity_event" + info.m_iIndex, false);
-                    ActiveUI("image_grade_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_stat_event" + info.m_iIndex, false);
+                    ActiveUI("txt_item_option_event" + info.tableIndex, true);
+                    ActiveUI("txt_item_g_num_event" + info.tableIndex, false);
+                    ActiveUI("img_chapter_bg_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_g_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_Rarity_event" + info.tableIndex, false);
+                    ActiveUI("image_grade_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_stat_event" + info.tableIndex, false);
                 }
             }
         }
@@ -3253,9 +3253,9 @@ public class CInvenPartUI : CUI
             {
                 ActiveUI("txt_equip_equip", true);
                 ActiveUI("txt_item_name_equip", true);
-                EditUILabelText("txt_item_name_equip", null, kItem.m_sName);
+                EditUILabelText("txt_item_name_equip", null, kItem.Name);
                 ActiveUI("image_item_equip", true);
-                EditUISprite("image_item_equip", kItem.m_sKey);
+                EditUISprite("image_item_equip", kItem.Info.resName);
             }
             return;
         }
@@ -3288,9 +3288,9 @@ public class CInvenPartUI : CUI
             return;
         }
         int curLocationDefense = Mathf.FloorToInt(
-            myInfo.GetMainPlayer().m_fDefense);
+            myInfo.GetMainPlayer().DEF);
         int curLocationAttack = Mathf.FloorToInt(
-            myInfo.GetMainPlayer().m_fAttack);
+            myInfo.GetMainPlayer().ATK);
         List<CItem> testList = new List<CItem>();
         if (cItem != null)
         {
@@ -3299,7 +3299,7 @@ public class CInvenPartUI : CUI
                 if (item.ID != kItem.ID)
                 {
                     CItem tempItemParts = new CItem(item.ID, item.Code,
-                                                    item.ENHANCE_PLUS, item.m_iChapter,
+                                                    item.ENHANCE_PLUS, item.ENHANCE,
                                                     item.LEVEL, true, 0, 1);
                     testList.Add(item);
                 }
@@ -3308,14 +3308,14 @@ public class CInvenPartUI : CUI
             {
                 // An unowned shop item gets a trial entry with key long.MaxValue and level 1, so
                 // it cannot collide with a real item key.
-                CItem tempItemParts = new CItem(long.MaxValue, cItem.m_iIndex, cItem.ENHANCE_PLUS, cItem.m_iIndexChapter, 
+                CItem tempItemParts = new CItem(long.MaxValue, cItem.tableIndex, cItem.idxRarity, cItem.m_iIndexChapter, 
                                                 1, true, 0, 1);
                 testList.Add(tempItemParts);
             }
             else
             {
                 CItem tempItemParts = new CItem(cCItem.ID, cCItem.Code,
-                                                cCItem.ENHANCE_PLUS, cCItem.m_iChapter,
+                                                cCItem.ENHANCE_PLUS, cCItem.ENHANCE,
                                                 cCItem.LEVEL, true, 0, 1);
                 testList.Add(tempItemParts);
             }
@@ -3323,7 +3323,7 @@ public class CInvenPartUI : CUI
 
         // Stats are recomputed from the trial list to read the new attack or defense. The call
         // with no arguments at the end restores the real stats.
-        myInfo.ResetStatsPoint(testList, myInfo.Level);
+        myInfo.ResetStatsPoint(testList, myInfo.ConsumeItemIds);
         
         ActiveUI("txt_character_info_attack_value", false);
         ActiveUI("txt_character_info_defence_value", false);
@@ -3333,10 +3333,10 @@ public class CInvenPartUI : CUI
         if (cItem != null)
         {
             int valueStat = 0;
-            if (kItem.m_iPartType == CItemInfo.e_Part.armor || kItem.m_iPartType == CItemInfo.e_Part.costume_armor)
+            if (kItem.Part == CItemInfo.e_Part.armor || kItem.Part == CItemInfo.e_Part.costume_armor)
             {
                 int resultDefence = Mathf.FloorToInt(
-                    myInfo.GetMainPlayer().m_fDefense);
+                    myInfo.GetMainPlayer().DEF);
                 valueStat = resultDefence - curLocationDefense;
                 if (valueStat == 0) 
                 {
@@ -3355,10 +3355,10 @@ public class CInvenPartUI : CUI
                 }
                 EditUILabelText("txt_character_info_defence_value", stat);
             }
-            else if (kItem.m_iPartType == CItemInfo.e_Part.weapon || kItem.m_iPartType == CItemInfo.e_Part.costume_weapon)
+            else if (kItem.Part == CItemInfo.e_Part.weapon || kItem.Part == CItemInfo.e_Part.costume_weapon)
             {
                 int resultAttack = Mathf.FloorToInt(
-                    myInfo.GetMainPlayer().m_fAttack);
+                    myInfo.GetMainPlayer().ATK);
                 valueStat = resultAttack - curLocationAttack;
                 if (valueStat == 0)
                 {
@@ -3563,14 +3563,14 @@ public class CInvenPartUI : CUI
         pos.z = -300f;
         SetLocalPosition("popup_buy_item_Panel_set" + postfix, pos, null);
         GameObject newObject = null;
-        for (int i = 0; i < (int)CItemInfo.e_Part.MAX_COUNT; i++)
+        for (int i = 0; i < (int)CItemInfo.e_Part.max; i++)
         {
             CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-            Dictionary<int, CItemInfo> shopItems = itemControl.m_dicItemList[(CItemInfo.e_Part)i];
+            Dictionary<int, CItemInfo> shopItems = itemControl.p_ddItemList[(CItemInfo.e_Part)i];
             foreach (int key in shopItems.Keys)
             {
                 CItemInfo info = shopItems[key];
-                if (info.m_iShopType == CItemInfo.e_ShopType.none)
+                if (info.shopType == CItemInfo.e_ShopType.none)
                 {
                     continue;
                 }
@@ -3578,7 +3578,7 @@ public class CInvenPartUI : CUI
                 {
                     continue;
                 }
-                string viewKey = postfix + info.m_iIndex.ToString();
+                string viewKey = postfix + info.tableIndex.ToString();
                 if (GetUI("inven_armor(Clone)" + viewKey) == null)
                 {
                     GameObject original = ResourceSwitcher.Load("Prefabs/UI/inven_armor") as GameObject;
@@ -3594,7 +3594,7 @@ public class CInvenPartUI : CUI
                 ActiveUI("panel_cash_count" + viewKey, false);
                 EditButtonLinkScript("Btt_inven" + viewKey, this);
                 EditButtonLinkFunction("Btt_inven" + viewKey, "EH_btn_shop_item_buy_event");
-                SetUIData("Btt_inven" + viewKey, info.m_iIndex);
+                SetUIData("Btt_inven" + viewKey, info.tableIndex);
             }
         }
         SetUIGridRepositionNow("select_shop_grid" + postfix, true);

@@ -179,6 +179,16 @@ public class CItemInfo
 		return result;
 	}
 
+	/// <summary>
+	/// Chapter the catalogue item belongs to; shop items above the player's chapter stay locked.
+	/// </summary>
+	public int m_iIndexChapter;
+
+	/// <summary>
+	/// Equipment option of the catalogue item: an eItemOption id and its value.
+	/// </summary>
+	public int m_iOptionType;
+	public int m_iOption;
 }
 
 /// <summary>

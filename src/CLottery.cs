@@ -25,6 +25,10 @@ public class CLotteryOption
 		get { return (int)itemOption; }
 		set { itemOption = (eItemOption)value; }
 	}
+
+	// Range of the option value a lottery card can roll (min, max).
+	public int m_iMinOption;
+	public int m_iMaxOption;
 };
 
 /// <summary>
@@ -55,6 +59,8 @@ public class CLotteryTypeRate
 		get { return m_idxRateGroup; }
 		set { m_idxRateGroup = value; }
 	}
+
+	public int m_iCost;				// cash price to buy the card directly
 };
 
 /// <summary>
@@ -156,6 +162,11 @@ public class CLotteryItem
 	{
 		get { return 8; }
 	}
+
+	/// <summary>
+	/// 1 once the card has been picked on the gacha board, 0 while it can still be picked.
+	/// </summary>
+	public int m_iPickState;
 }
 
 /// <summary>
@@ -170,6 +181,12 @@ public class CLotteryPrice
 	public int		ChapterupGold;
 	public int		ChapterupGem;
 	public int		Chapterup;
+
+	// Gold picks per chapter: picks allowed, base price, price added per pick, board reset price.
+	public int		m_iGoldResult;
+	public int		m_iGoldValue;
+	public int		m_iGoldPlus;
+	public int		m_iGoldReset;
 }
 
 /// <summary>
@@ -237,4 +254,10 @@ public class CItemPrice
 
 	// 판매에 찍히는 돈
 	public int GetSell(CItemInfo.e_Part _partType) { return CalcValue(_partType, Sell); }
+
+	/// <summary>
+	/// Rarity-up success rates in hundredths of a percent, paid with gold or with odin (cash).
+	/// </summary>
+	public int		m_iRarity_gold;
+	public int		m_iRarity_odin;
 }

@@ -33,7 +33,7 @@ public class CResultUI : CUI
 
 	void Awake()
 	{
-		s_iCurrentUI = CDefine.UI_RESULT;
+		m_strCurUI = CDefine.SCENE_NAME_RESULT;
 				
 		CSingleton<CClient>.Instance.Init();
 		
@@ -205,7 +205,7 @@ public class CResultUI : CUI
 		oUserInfo.m_iMatchDraw	= rev.m_iTotalMatchDraw.n;
 		oUserInfo.WinCount	= rev.m_iTotalMatchWin.n;
 		oUserInfo.LoseCount	= rev.m_iTotalMatchLose.n;
-		oUserInfo.m_iMatchRate	= rev.m_iTotalMatchRate.n;
+		oUserInfo.Rating	= rev.m_iTotalMatchRate.n;
 
 		m_bShowShareRewardPopup	= rev.m_IsShareReward.b;
 
@@ -379,11 +379,11 @@ public class CResultUI : CUI
 		
 		// For normal maps the map selection moves to the next zone index if that key exists in the
 		// user's clear table; otherwise it is reset to 0.
-		if ( oMapInfo.m_eType == stMapInfo.e_Type.normal )
+		if ( oMapInfo.en_MapType == stMapInfo.e_Type.normal )
 		{	// 캠페인에서만 보물 아닌 노말에서만
-			if ( CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey( oMapInfo.m_iZoneIdx + 1 ) == true )
+			if ( CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey( oMapInfo.us_StageNum + 1 ) == true )
 			{
-				CSingleton<CClient>.Instance.m_oCurrentMap.m_iMapInfoSelect = oMapInfo.m_iZoneIdx + 1;
+				CSingleton<CClient>.Instance.m_oCurrentMap.m_iMapInfoSelect = oMapInfo.us_StageNum + 1;
 			}
 			else
 			{
@@ -392,7 +392,7 @@ public class CResultUI : CUI
 		}
 		
 		// A survival result marks the survival ranking for refresh and saves the file at once.
-		if ( oMapInfo.m_eType == stMapInfo.e_Type.survival )
+		if ( oMapInfo.en_MapType == stMapInfo.e_Type.survival )
 		{
 			CSingleton<CGlobalUI>.Instance.m_bUpdateSurvivalRankFlag = true;
 			
@@ -413,7 +413,7 @@ public class CResultUI : CUI
 
 		EditUILabelText("reward_gold_num", InsertComma( rev.m_iReward.n.ToString() ), null );
 
-		if ( oMapInfo.m_eType == stMapInfo.e_Type.survival )
+		if ( oMapInfo.en_MapType == stMapInfo.e_Type.survival )
 		{
 			EditUILabelText("number_step_clear", InsertComma( rev.m_iMaxRound.n.ToString()) + " / " + InsertComma(oMapInfo.m_iEndRound.ToString()), null );
 			ActiveUI("step_clear_set", true, false);
@@ -584,7 +584,7 @@ public class CResultUI : CUI
 
 		// The mission-clear flag is set only when the played map is the selected mission and this
 		// run first lifts it to C or better.
-		if (	CSelectMissionUI.g_iSelectMission == stClearMapInfo.m_iMapIdx &&
+		if (	CSingleton<CClient>.Instance.GameMode.m_nStageID == stClearMapInfo.m_iMapIdx &&
 				( ePrevRank < CUnitControl.e_Rank.C) &&
 				stClearMapInfo.m_eRank >= CUnitControl.e_Rank.C )
 		{
@@ -869,11 +869,11 @@ public class CResultUI : CUI
 		{
 			foreach( CQuestProcess levelUpQuest in list )
 			{
-				if ( levelUpQuest.iInitTarget <= playerLevel && levelUpQuest.iStatus == 0 )
+				if ( levelUpQuest.BuyType <= playerLevel && levelUpQuest.ClearedCount == 0 )
 				{
-					oGameClient.SendC_GS_QUEST_PROCESS( levelUpQuest.iQuestId, 1 );
+					oGameClient.SendC_GS_QUEST_PROCESS( levelUpQuest.Index, 1 );
 					levelUpQuest.QuestProcess(1);
-					systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, levelUpQuest.sQuestUiName );
+					systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, levelUpQuest.Name );
 				}
 			}
 
@@ -889,13 +889,13 @@ public class CResultUI : CUI
 			{
 				foreach(int monsterKey in CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster.Keys )
 				{
-					if ( quest.iInitTargetSet == monsterKey || quest.iInitTargetSet == 0)
+					if ( quest.PlaceInfo == monsterKey || quest.PlaceInfo == 0)
 					{
-						oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[ monsterKey ] );
+						oGameClient.SendC_GS_QUEST_PROCESS( quest.Index, CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[ monsterKey ] );
 						quest.QuestProcess( CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[ monsterKey ] );
-						if ( quest.iTarget == quest.iProceess )
+						if ( quest.CompleteNum == quest.ProgressNow )
 						{
-							systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.sQuestUiName );
+							systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.Name );
 						}
 					}
 				}
@@ -912,7 +912,7 @@ public class CResultUI : CUI
 		}
 
 		// 조건별 체크 =====================================================
-		if ( mc.m_dicMapInfo.ContainsKey( m_iSaveClearedMapIndex ) )
+		if ( mc.Dic_MapInfo.ContainsKey( m_iSaveClearedMapIndex ) )
 		{
 			// 보상점수 달성
 			list = qc.CheckQuestList(E_QUEST_TYPE.mission_score, m_iSaveClearedMapIndex, 0);
@@ -920,13 +920,13 @@ public class CResultUI : CUI
 			{
 				foreach( CQuestProcess quest in list )
 				{
-					if ( quest.iInitTargetSet <= (int)eRank)
+					if ( quest.PlaceInfo <= (int)eRank)
 					{
-						oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, 1 );
+						oGameClient.SendC_GS_QUEST_PROCESS( quest.Index, 1 );
 						quest.QuestProcess(1);
-						if ( quest.iTarget == quest.iProceess )
+						if ( quest.CompleteNum == quest.ProgressNow )
 						{
-							systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.sQuestUiName );
+							systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.Name );
 						}
 					}
 				}
@@ -945,26 +945,26 @@ public class CResultUI : CUI
 					{
 						// A target of 0 counts once for any used item. Otherwise it counts once
 						// for each matching entry in the used-item list.
-						if ( quest.iInitTargetSet == 0 )
+						if ( quest.PlaceInfo == 0 )
 						{
-							oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, 1 );
+							oGameClient.SendC_GS_QUEST_PROCESS( quest.Index, 1 );
 							quest.QuestProcess(1);
-							if ( quest.iTarget == quest.iProceess )
+							if ( quest.CompleteNum == quest.ProgressNow )
 							{
-								systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.sQuestUiName );
+								systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.Name );
 							}
 						}
 						else
 						{
 							for ( int i=0; i<oUserInfo.ConsumeItemIds.Count; i++ )
 							{														
-								if ( oUserInfo.ConsumeItemIds[i] == quest.iInitTargetSet)
+								if ( oUserInfo.ConsumeItemIds[i] == quest.PlaceInfo)
 								{
-									oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, 1 );
+									oGameClient.SendC_GS_QUEST_PROCESS( quest.Index, 1 );
 									quest.QuestProcess(1);
-									if ( quest.iTarget == quest.iProceess )
+									if ( quest.CompleteNum == quest.ProgressNow )
 									{
-										systemMessageControl.Add(E_SYS_MESSAGE.questitem, 5.0f, quest.sQuestUiName );
+										systemMessageControl.Add(E_SYS_MESSAGE.questitem, 5.0f, quest.Name );
 									}
 								}
 							}
@@ -979,7 +979,7 @@ public class CResultUI : CUI
 		
 		stMapInfo stSaveClearedMapInfo = mc.GetMapInfo(m_iSaveClearedMapIndex);
 		
-		if (stSaveClearedMapInfo.m_eType == stMapInfo.e_Type.normal)
+		if (stSaveClearedMapInfo.en_MapType == stMapInfo.e_Type.normal)
 		// 임무판 성공시에만 체크
 		{
 			// Per-zone counts of normal maps and of maps cleared at each rank or better. Higher
@@ -992,50 +992,50 @@ public class CResultUI : CUI
 			Dictionary<ushort,int> dicCheckMapCountS	= new Dictionary<ushort, int>();
 			Dictionary<ushort,int> dicCheckMapCountSS	= new Dictionary<ushort, int>();
 			
-			foreach ( int mapIndex in mc.m_dicMapInfo.Keys)
+			foreach ( int mapIndex in mc.Dic_MapInfo.Keys)
 			{
-				stMapInfo stCheckChapterClear = mc.m_dicMapInfo[mapIndex];
+				stMapInfo stCheckChapterClear = mc.Dic_MapInfo[mapIndex];
 				
-				if ( stCheckChapterClear.m_eType == stMapInfo.e_Type.normal )
+				if ( stCheckChapterClear.en_MapType == stMapInfo.e_Type.normal )
 				{
-					if (dicCheckMapCount.ContainsKey(mc.m_dicMapInfo[mapIndex].m_iZone) == false)
+					if (dicCheckMapCount.ContainsKey(mc.Dic_MapInfo[mapIndex].us_ZoneNum) == false)
 					{
-						dicCheckMapCount.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountC.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountB.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountA.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountS.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountSS.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
+						dicCheckMapCount.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountC.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountB.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountA.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountS.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountSS.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
 					}
-					dicCheckMapCount[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+					dicCheckMapCount[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 					if (oUserInfo.ClearMapInfos.ContainsKey(mapIndex) == true)
 					{
 						switch (oUserInfo.ClearMapInfos[mapIndex].m_eRank)
 						{
 							case CUnitControl.e_Rank.C:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 							case CUnitControl.e_Rank.B:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountB[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountB[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 							case CUnitControl.e_Rank.A:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountB[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountA[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountB[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountA[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 							case CUnitControl.e_Rank.S:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountB[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountA[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountS[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountB[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountA[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountS[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 							case CUnitControl.e_Rank.SS:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountB[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountA[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountS[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountSS[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountB[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountA[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountS[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountSS[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 						}
 					}
@@ -1043,7 +1043,7 @@ public class CResultUI : CUI
 			}
 			
 			// 챕터별 임무판 클리어 체크
-			ushort checkZone = stSaveClearedMapInfo.m_iZone;
+			ushort checkZone = stSaveClearedMapInfo.us_ZoneNum;
 			foreach(ushort CheckZoneKey in dicCheckMapCount.Keys)
 			{
 				// Only the zone of the map just played is checked. Each higher tier requires the
@@ -1325,6 +1325,31 @@ public class CResultUI : CUI
 		EH_btn_GoReward();
 
 		CSoomlaManager.Instance.ScreenshotDestroy();
+	}
+
+	/// <summary>
+	/// Leaves the result screen once. A PvP match goes to the PvP reward board; a stage goes to
+	/// the mission reward board while the played map still has draws left, otherwise back to the
+	/// mission selection.
+	/// </summary>
+	private void EH_btn_GoReward()
+	{
+		m_bShowResultCallOnce = false;
+
+		if ( CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
+		{
+			CSingleton<CGlobalUI>.Instance.RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_PVP;
+			StartCoroutine(LoadScene(CDefine.SCENE_NAME_LOTTERY, 0.0f));
+		}
+		else if ( CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(CSingleton<CClient>.Instance.GameMode.m_nStageID) > 0 )
+		{
+			CSingleton<CGlobalUI>.Instance.RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_MISSION;
+			StartCoroutine(LoadScene(CDefine.SCENE_NAME_LOTTERY, 0.0f));
+		}
+		else
+		{
+			StartCoroutine(LoadScene(CDefine.SCENE_NAME_RANK, 0.0f));
+		}
 	}
 	
 	/// <summary>

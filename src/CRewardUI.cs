@@ -168,7 +168,7 @@ public class CRewardUI : CUI
 
 		void Awake(){
 			
-			m_iSceneID = CDefine.LSSID_REWARD;
+			m_strCurUI = CDefine.SCENE_NAME_LOTTERY;
 			CSingleton<CClient>.Instance.Init();
 
             InitUI();
@@ -959,12 +959,12 @@ public class CRewardUI : CUI
 
     void RewardFinish()
     {
-        StartCoroutine(LoadScene(CDefine.LSSID_SPACE_1, 0.0f));
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_RANK, 0.0f));
     }
 
     void GachaFinish()
     {
-        StartCoroutine(LoadScene(CDefine.LSSID_SPACE_MAIN, 0.0f));
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_MAIN, 0.0f));
     }
 
     void EH_btn_GachaStart_Start()
@@ -1494,7 +1494,7 @@ public class CRewardUI : CUI
 
 			default:
            
-				EditUISprite("image_item" + nIndex, kLotteryItem.itemInfo.m_strSlot);
+				EditUISprite("image_item" + nIndex, kLotteryItem.itemInfo.Info.resName);
 				switch (kLotteryItem.itemInfo.Part)
 				{				
 					case CItemInfo.e_Part.weapon:
@@ -1524,35 +1524,35 @@ public class CRewardUI : CUI
 						{		
 							case CItemInfo.e_Part.necklace:
                             string TempNS;
-                            if (kLotteryItem.itemInfo.Info.m_eShopType == CItemInfo.e_ShopType.odin)
+                            if (kLotteryItem.itemInfo.Info.shopType == CItemInfo.e_ShopType.odin)
                                 TempNS = "S";
                             else
                                 TempNS = "A";
-							EditUISprite("image_item" + nIndex, "amulet_" + TempNS + "_0" + kLotteryItem.itemInfo.Info.m_sprite.Substring(10));
+							EditUISprite("image_item" + nIndex, "amulet_" + TempNS + "_0" + kLotteryItem.itemInfo.Info.resName.Substring(10));
 							ActiveUI("image_rune" + nIndex, true, true);
-							EditUISprite("image_rune" + nIndex, kLotteryItem.itemInfo.Info.m_sprite);
+							EditUISprite("image_rune" + nIndex, kLotteryItem.itemInfo.Info.resName);
 							break;
 
 							case CItemInfo.e_Part.ring:
                             string TempRS;
-                            if(kLotteryItem.itemInfo.Info.m_eShopType == CItemInfo.e_ShopType.odin)
+                            if(kLotteryItem.itemInfo.Info.shopType == CItemInfo.e_ShopType.odin)
                                 TempRS = "S";
                             else
                                 TempRS = "A";
-							EditUISprite("image_item" + nIndex, "ring_"+ TempRS + "_0" + kLotteryItem.itemInfo.Info.m_sprite.Substring(10));
+							EditUISprite("image_item" + nIndex, "ring_"+ TempRS + "_0" + kLotteryItem.itemInfo.Info.resName.Substring(10));
 							ActiveUI("image_rune" + nIndex, true, true);
-							EditUISprite("image_rune" + nIndex, kLotteryItem.itemInfo.Info.m_sprite);
+							EditUISprite("image_rune" + nIndex, kLotteryItem.itemInfo.Info.resName);
 							break;
 
 							case CItemInfo.e_Part.earring:
                             string TempES;
-                            if (kLotteryItem.itemInfo.Info.m_eShopType == CItemInfo.e_ShopType.odin)
+                            if (kLotteryItem.itemInfo.Info.shopType == CItemInfo.e_ShopType.odin)
                                 TempES = "S";
                             else
                                 TempES = "A";
-							EditUISprite("image_item" + nIndex, "earring_" + TempES + "_0" + kLotteryItem.itemInfo.Info.m_sprite.Substring(10));
+							EditUISprite("image_item" + nIndex, "earring_" + TempES + "_0" + kLotteryItem.itemInfo.Info.resName.Substring(10));
 							ActiveUI("image_rune" + nIndex, true, true);
-							EditUISprite("image_rune" + nIndex, kLotteryItem.itemInfo.Info.m_sprite);
+							EditUISprite("image_rune" + nIndex, kLotteryItem.itemInfo.Info.resName);
 							break;
 						}
 
@@ -1567,7 +1567,7 @@ public class CRewardUI : CUI
 				((UISprite)GetUI("image_grade" + nIndex)).MakePixelPerfect();
 				ActiveUI("txt_item_Rarity" + nIndex, false, true);
 				EditUILabelText("txt_item_g_num" + nIndex, kLotteryItem.itemInfo.ENHANCE.ToString());
-				EditUILabelText("txt_item_title" + nIndex, null, kLotteryItem.itemInfo.Info.m_cstrName);
+				EditUILabelText("txt_item_title" + nIndex, null, kLotteryItem.itemInfo.Info.name);
 				ActiveUI("txt_item_lv" + nIndex, false, true);
 				ActiveUI("txt_item_name_set" + nIndex, false, false);
 
@@ -1830,7 +1830,7 @@ public class CRewardUI : CUI
     protected override void EH_btn_GoBack()
     {
         RemovePopupUI();
-        StartCoroutine(LoadScene(CDefine.LSSID_SPACE_MAIN, 0.0f));
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_MAIN, 0.0f));
     }
 
     private void SetLotteryBoardSlot(int nSlot)
@@ -1860,7 +1860,7 @@ public class CRewardUI : CUI
             // random items of one part.
             lotteryItem.iType = nSlot - 1;
             CItemInfo.e_Part ePart = (CItemInfo.e_Part)lotteryItem.iType;
-            Dictionary<int, CItemInfo> dicItemInfo = kItemControl.m_dicPartItemInfo[ePart];
+            Dictionary<int, CItemInfo> dicItemInfo = kItemControl.p_ddItemList[ePart];
             foreach (int key in dicItemInfo.Keys)
             {
                 itemKeys.Add(key);
@@ -1875,7 +1875,7 @@ public class CRewardUI : CUI
                 CItemInfo kItemInfo = dicItemInfo[itemKeys[nRandom]];
                 // Dummies get long.MaxValue as their ID; this is never a server item ID assigned
                 // by the pick replies.
-                lotteryItem.itemInfo = new CItem(long.MaxValue, kItemInfo.m_iScriptIndex, kItemInfo.ENHANCE_PLUS, kItemInfo.m_iChapter, kItemInfo.LEVEL, true, 0, 1);
+                lotteryItem.itemInfo = new CItem(long.MaxValue, kItemInfo.tableIndex, kItemInfo.idxRarity, kItemInfo.m_iIndexChapter, kItemInfo.minLevel, true, 0, 1);
                 if (nSlot == 1)
                 {
                     m_dicLotteryBoardSlot1.Add(SLOT_1_OBJECT_ID + i, lotteryItem);
@@ -2618,7 +2618,7 @@ public class CRewardUI : CUI
             CLotteryItem item = m_dicLotteryBoard[m_sSelectCard];
             if (item.type != eContentType.life && item.type != eContentType.gold && item.type != eContentType.cash)
             {
-                EditUILabelText("txt_popup_set_ok_no_name" + myTag, item.itemInfo.Info.m_cstrName);
+                EditUILabelText("txt_popup_set_ok_no_name" + myTag, item.itemInfo.Info.name);
                 if (GetActiveUI("item_rare" + idx))
                 {
                     EditButtonLinkScript("Btt_close" + myTag, this, UIButtonMessage.Trigger.OnClick);

@@ -1012,4 +1012,29 @@ public class CUserInfo
 		IsClearMapLoaded = false;
 		ClearMapInfos.Clear();
 	}
+
+	/// <summary>
+	/// When the lottery board may next be shuffled for free (the server's ticking time added to
+	/// the client clock). m_bNeedUpdateRoulette asks the reward screen to redraw the board.
+	/// </summary>
+	public DateTime m_dtNextRouletteTime;
+
+	public bool m_bNeedUpdateRoulette;
+
+	/// <summary>
+	/// Level last shown by the inventory header, and the current level.
+	/// </summary>
+	public int m_iLastLevel;
+
+	public int m_iCurrentLevel;
+
+	/// <summary>
+	/// Pose of the preview model; 0 plays the select animation once the model has loaded.
+	/// </summary>
+	public int m_iAnimState;
+
+	/// <summary>
+	/// True once the player has taken the level-5 achievement that opens PvP.
+	/// </summary>
+	public bool IsGetAchieve;
 }
