@@ -269,4 +269,16 @@ public class CPlayerInfo : CUnitInfo
 	{
 		m_KillPoint.Clear();
 	}
+
+    /// <summary>
+    /// The main player's battle record sent with the game result: best kill series, mission
+    /// score, assists, falls, highest round reached, result score and skill boxes opened.
+    /// </summary>
+    public int m_iKillSeries;
+    public int m_iMissionScore;
+    public ushort m_ushAssistCount;
+    public ushort m_ushFallCount;
+    public ushort m_ushMaxRound;
+    public ushort m_ushResultScore;
+    public ushort m_ushSkillOpenBox;
 }

@@ -57,7 +57,7 @@ public class CResultUI : CUI
 		{
 			oGameClient.SendC_GS_PVP_GAME_RESULT(	CSingleton<CClient>.Instance.GameMode.m_nStageID,
 													CSingleton<CClient>.Instance.GameMode.m_byDifficulty,
-													CSingleton<CClient>.Instance.m_oCurrentMap.m_iMonsterCount,
+													CSingleton<CClient>.Instance.GameMode.m_iMonsterCount,
 													playerInfo.m_iKillSeries);
 
 			// The stage-only rows are hidden and the PvP rows shown before the reply arrives, so
@@ -86,7 +86,7 @@ public class CResultUI : CUI
 												playerInfo.m_ushMaxRound,
 												playerInfo.m_ushResultScore,
 												playerInfo.m_ushSkillOpenBox,
-												CSingleton<CClient>.Instance.m_oCurrentMap.m_iEndRound);
+												CSingleton<CClient>.Instance.GameMode.m_iEndRound);
 		}
 		// A wait popup blocks input until the result packet arrives. Both result handlers close it
 		// first, even on an error reply.
@@ -214,7 +214,7 @@ public class CResultUI : CUI
 		int iRatingPoint = 20;
 
 		int iWinPoint=0;
-		if ( rev.m_IsVictory.b )
+		if ( rev.is_win.b )
 		{
 			iWinPoint = 70;
 
@@ -238,14 +238,14 @@ public class CResultUI : CUI
 			ActiveUI( "result_pvp_win", false, false );
 			ActiveUI( "result_pvp_draw", true, false);	
 		}					
-		EditUILabelText( "number_total_point", InsertComma( (iRatingPoint + iWinPoint + (10 * (rev.m_iSeriseCount.n) * (1))).ToString()), null );
+		EditUILabelText( "number_total_point", InsertComma( (iRatingPoint + iWinPoint + (10 * (rev.reward_killcount.n) * (1))).ToString()), null );
 		EditUILabelText( "number_pvp_victory", InsertComma(iWinPoint.ToString()), null );
-		EditUILabelText( "number_pvp_avoid", rev.m_iSeriseCount.n + " X " + InsertComma(10.ToString()), null );
+		EditUILabelText( "number_pvp_avoid", rev.reward_killcount.n + " X " + InsertComma(10.ToString()), null );
 		EditUILabelText( "number_pvp_base", InsertComma(iRatingPoint.ToString()), null );
-		EditUILabelText( "number_reward_gold", InsertComma(rev.m_iUserGold.n.ToString()), null );
-		EditUILabelText( "number_reward_exp", InsertComma(rev.m_iUserExp.n.ToString()), null );
+		EditUILabelText( "number_reward_gold", InsertComma(rev.reward_gold.n.ToString()), null );
+		EditUILabelText( "number_reward_exp", InsertComma(rev.reward_xp.n.ToString()), null );
 
-		EditUILabelText( "reward_gold_num", InsertComma(rev.m_iUserGold.n.ToString()), null );
+		EditUILabelText( "reward_gold_num", InsertComma(rev.reward_gold.n.ToString()), null );
 		// Integer percentage over wins and losses only; draws are not counted. For example, 7 wins
 		// and 3 losses show "70 %". With no wins or losses the "none" text is shown, which avoids
 		// dividing by zero.
@@ -318,7 +318,7 @@ public class CResultUI : CUI
 		fc.SaveFile();
 
 		// 대전 체크.
-		qc.CheckQuestMessage( E_QUEST_TYPE.pvp_win, rev.m_IsVictory.b ? 1 : ( rev.m_IsAvoid.b ? 2 : 0 ), 0, 1 );
+		qc.CheckQuestMessage( E_QUEST_TYPE.pvp_win, rev.is_win.b ? 1 : ( rev.m_IsAvoid.b ? 2 : 0 ), 0, 1 );
 	}
 	
 	void ProcessGS_C_GAME_RESULT(GameServer.CGamePacket.GS_C_GAME_RESULT rev)
@@ -335,7 +335,7 @@ public class CResultUI : CUI
 		
 		// Read before UpdateClearMapInfo replaces it. The chapter-clear, prev-rank and
 		// mission-clear checks below all need the rank held before this run.
-		CUnitControl.e_Rank ePrevRank = oUserInfo.GetClearMapRank(rev.m_stMap.m_iMapIdx.n);
+		CUnitControl.e_Rank ePrevRank = oUserInfo.GetClearMapRank(rev.clearMap.idx.n);
 		
 		int iSavePrevExp = oUserInfo.Exp;
 		
@@ -345,16 +345,16 @@ public class CResultUI : CUI
 		oUserInfo.Point		= rev.m_iPoint.n;
 		
 		CMapControl map = (CMapControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
-		stMapInfo oMapInfo = map.GetMapInfo(rev.m_stMap.m_iMapIdx.n);
+		stMapInfo oMapInfo = map.GetMapInfo(rev.clearMap.idx.n);
 		
 		// 클리어 정보 갱신
 		stClearMapInfo stClearMapInfo = new stClearMapInfo();
 		stClearMapInfo.m_ushCardSlot		= rev.m_stMap.m_ushCardSlot.n;
-		stClearMapInfo.m_iMapIdx			= rev.m_stMap.m_iMapIdx.n;
+		stClearMapInfo.m_iMapIdx			= rev.clearMap.idx.n;
 		stClearMapInfo.m_ushDifficult		= rev.m_stMap.m_ushDifficult.n;
 		stClearMapInfo.m_ushLotteryCount	= rev.m_stMap.m_ushLotteryCount.n;
-		stClearMapInfo.m_eRank				= (CUnitControl.e_Rank)rev.m_stMap.m_ushRank.n;
-		stClearMapInfo.m_fClearTime			= rev.m_stMap.m_hoursBossClear.time;
+		stClearMapInfo.m_eRank				= (CUnitControl.e_Rank)rev.clearMap.star.n;
+		stClearMapInfo.m_fClearTime			= rev.clearMap.time.time;
 		// m_bFail is set when the new rank is C or better. The chapter and mission checks below
 		// rely on that meaning.
 		if ( stClearMapInfo.m_eRank >= CUnitControl.e_Rank.C )
@@ -364,7 +364,7 @@ public class CResultUI : CUI
 		oUserInfo.UpdateClearMapInfo(stClearMapInfo);
 		
 		// 구역 마지막에 있는 스테이지 인데, 이전에 C랭크 이상 달성 하지 못한적이 있고 이제 달성했다.
-		if ( map.IsZoneLastStage(rev.m_stMap.m_iMapIdx.n) && ePrevRank < CUnitControl.e_Rank.C && stClearMapInfo.m_bFail == true )
+		if ( map.IsZoneLastStage(rev.clearMap.idx.n) && ePrevRank < CUnitControl.e_Rank.C && stClearMapInfo.m_bFail == true )
 		{
 			CSingleton<CGlobalUI>.Instance.m_bChapterClearCheck = true;
 			m_bShowShareRewardChapterClearPopup = true;
@@ -383,11 +383,11 @@ public class CResultUI : CUI
 		{	// 캠페인에서만 보물 아닌 노말에서만
 			if ( CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey( oMapInfo.us_StageNum + 1 ) == true )
 			{
-				CSingleton<CClient>.Instance.m_oCurrentMap.m_iMapInfoSelect = oMapInfo.us_StageNum + 1;
+				CSingleton<CClient>.Instance.GameMode.m_iMapInfoSelect = oMapInfo.us_StageNum + 1;
 			}
 			else
 			{
-				CSingleton<CClient>.Instance.m_oCurrentMap.m_iMapInfoSelect = 0;
+				CSingleton<CClient>.Instance.GameMode.m_iMapInfoSelect = 0;
 			}
 		}
 		
@@ -409,7 +409,7 @@ public class CResultUI : CUI
 		EditUILabelText("number_lost", InsertComma( rev.m_iFallCount.n.ToString() ), null );
 		EditUILabelText("number_reward_lottery", InsertComma( rev.m_stMap.m_ushLotteryCount.n.ToString() ), null );
 		EditUILabelText("number_reward_gold", InsertComma( rev.m_iReward.n.ToString() ), null );
-		EditUILabelText("number_reward_exp", InsertComma( rev.m_iUserExp.n.ToString() ), null );
+		EditUILabelText("number_reward_exp", InsertComma( rev.xp.n.ToString() ), null );
 
 		EditUILabelText("reward_gold_num", InsertComma( rev.m_iReward.n.ToString() ), null );
 
@@ -501,7 +501,7 @@ public class CResultUI : CUI
 		}
 		
 		// now
-		switch ( (CUnitControl.e_Rank)rev.m_ushRank.n )
+		switch ( (CUnitControl.e_Rank)rev.score.n )
 		{
 		case CUnitControl.e_Rank.F:
 			EditUISprite( "result_rank", "result_rank_F");	// F
@@ -530,7 +530,7 @@ public class CResultUI : CUI
 		}
 
 		// Quest checks run on the new rank after the clear info has been stored.
-		QuestCheck((CUnitControl.e_Rank)rev.m_ushRank.n);
+		QuestCheck((CUnitControl.e_Rank)rev.score.n);
 		
 		CUnitControl	unit 					= (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
 		
@@ -568,7 +568,7 @@ public class CResultUI : CUI
 		// Reward points equal the raw rank value minus 3; ranks at or below 3 give no points. The
 		// old rank is converted the same way, and only when it was D or better. For example, new
 		// rank 6, old rank 4 and lottery count 2 give rewardPoint 3, prevPoint 1 and lastPoint 2.
-		int rewardPoint	= rev.m_stMap.m_ushRank.n - 3;
+		int rewardPoint	= rev.clearMap.star.n - 3;
 		int chkPrevRank = 0;
 		if( ePrevRank >= CUnitControl.e_Rank.D )
 		{

@@ -434,10 +434,10 @@ public class CRewardUI : CUI
 		// aiResultType has one entry per board card. Item cards take the next entry of aItems, all
 		// others the next entry of aiResult, so each server array must hold exactly as many
 		// entries as cards of its kind.
-		for (int i = 0; i < kResult.aiResultType.Array.Length; ++i)
+		for (int i = 0; i < kResult.aiResultType.array.Length; ++i)
 		{
 			CLotteryItem lotteryItem = new CLotteryItem();		
-			lotteryItem.iType = kResult.aiResultType.Array[i].Value;
+			lotteryItem.iType = kResult.aiResultType.array[i].n;
 		
 			switch (lotteryItem.type)
 			{
@@ -447,40 +447,40 @@ public class CRewardUI : CUI
 				case eContentType.weapon_costume:
 				case eContentType.armor_costume:
 				case eContentType.pet:
-				lotteryItem.itemInfo = new CItem(kResult.aItems.Array[idxItem]);
+				lotteryItem.itemInfo = new CItem(kResult.itemList.array[idxItem]);
 				++idxItem;
 				break;
 				
 				default:
-				lotteryItem.nonItemValue = kResult.aiResult.Array[idxGold].Value;
+				lotteryItem.nonItemValue = kResult.aiResult.array[idxGold].n;
 				++idxGold;
 				break;
 			}
 			m_dicLotteryBoard.Add(i, lotteryItem);
 		}
 		
-		if( CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey(kResult.iStage.Value))
+		if( CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey(kResult.iStage.n))
 		{
-			stClearMapInfo kClearMapInfo = CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos[kResult.iStage.Value];
-			kClearMapInfo.m_iClearMapReward = kResult.iReward.Value;
+			stClearMapInfo kClearMapInfo = CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos[kResult.iStage.n];
+			kClearMapInfo.m_iClearMapReward = kResult.iReward.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.UpdateClearMapInfo(kClearMapInfo);
-			m_iClearMapNumber = kResult.iStage.Value;
+			m_iClearMapNumber = kResult.iStage.n;
 			int iTempClearMapReward = CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(m_iClearMapNumber);
 			EditUILabelText("pick_count_num_00", iTempClearMapReward.ToString());
 		}
 		
-        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = kResult.ucLeftLife.Value;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = kResult.iCash.Value;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = kResult.iGold.Value;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Point = kResult.iPointCount.Value;
-        CSingleton<CClient>.Instance.GameUser.User_Info.m_ucSkillPoint = kResult.ucSkillPoint.Value;
-        CSingleton<CClient>.Instance.GameUser.User_Info.m_iItemGold = kResult.iItemGold.Value;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Energy = kResult.ucLeftLife.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = kResult.dCash.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = kResult.dGold.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Point = kResult.iPointCount.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.m_ucSkillPoint = kResult.ucSkillPoint.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.m_iItemGold = kResult.iItemGold.n;
         m_bLotteryBoardSlot = true;
 
-        m_sSelectCard = kResult.sResult.Value;
-        m_eSelected = (eContentType)kResult.iSelectedType.Value;
-		m_SelectedValue = kResult.iSelectedCount.Value;
-        Int64 i64NewItemId = kResult.i64ItemId.Value; //해당 아이템의 DB Id를 부여함.
+        m_sSelectCard = kResult.sResult.n;
+        m_eSelected = (eContentType)kResult.iSelectedType.n;
+		m_SelectedValue = kResult.iSelectedCount.n;
+        Int64 i64NewItemId = kResult.i64ItemId.n; //해당 아이템의 DB Id를 부여함.
         // A negative card means a miss, and an item ID of 0 or less means no new item, so the
         // inventory and new-item list are left untouched.
         if (0 <= m_sSelectCard && i64NewItemId > 0)
@@ -661,11 +661,11 @@ public class CRewardUI : CUI
 
         // Same split as the mission reply: item cards read aItems in order, currency cards read
         // aiResult in order. The pick state is per card.
-        for (int i = 0; i < kResult.aiResultType.Array.Length; ++i)
+        for (int i = 0; i < kResult.lotto.array.Length; ++i)
         {
             CLotteryItem lotteryItem = new CLotteryItem();      
-            lotteryItem.m_iPickState = kResult.aiPickState.Array[i].Value;
-            lotteryItem.iType = kResult.aiResultType.Array[i].Value;
+            lotteryItem.m_iPickState = kResult.lottoEvent.array[i].n;
+            lotteryItem.iType = kResult.lotto.array[i].n;
 
             switch (lotteryItem.type)
             {
@@ -675,12 +675,12 @@ public class CRewardUI : CUI
                 case eContentType.weapon_costume:
                 case eContentType.armor_costume:
                 case eContentType.pet:
-                    lotteryItem.itemInfo = new CItem(kResult.aItems.Array[idxItem]);
+                    lotteryItem.itemInfo = new CItem(kResult.itemMy.array[idxItem]);
                     ++idxItem;
                     break;
 
                 default:
-                    lotteryItem.nonItemValue = kResult.aiResult.Array[idxGold].Value;
+                    lotteryItem.nonItemValue = kResult.reward.array[idxGold].n;
                     ++idxGold;
                     break;
             }
@@ -690,12 +690,12 @@ public class CRewardUI : CUI
         CLotteryPrice kPriceData = kItemControl.GetLotteryPrice(nPlayerChapter);
         // Picks left = allowed picks for the chapter minus picks already made. For example, 5 − 2
         // = 3.
-        int nRemainCount = kPriceData.m_iGoldResult - kResult.iPickCount.Value;
+        int nRemainCount = kPriceData.m_iGoldResult - kResult.eventCount.n;
         m_iRemainCount = nRemainCount;
 
         // The pick price rises with each pick: base + step × picks made. For example, 100 + 50 × 2
         // = 200. A total of 0 shows the free label.
-        int nGold = kPriceData.m_iGoldValue + kPriceData.m_iGoldPlus * kResult.iPickCount.Value;
+        int nGold = kPriceData.m_iGoldValue + kPriceData.m_iGoldPlus * kResult.eventCount.n;
         EditUILabelText("pick_count_num_00", nRemainCount.ToString());
         EditUILabelText("price_pick_00", (nGold == 0) ? CLocalization.Get("script_price_free") : nGold.ToString());
         EditUILabelText("price_reset_00", kPriceData.m_iGoldReset.ToString());
@@ -715,11 +715,11 @@ public class CRewardUI : CUI
 			EditButtonLinkFunction("Btt_pick", "GachaFinish", UIButtonMessage.Trigger.OnClick);
 		}
 
-		int iTickingTime = kResult.iTickingTime.Value;
+		int iTickingTime = kResult.getFree.n;
         DateTime _rouletteTicking = DateTime.Now.AddSeconds(iTickingTime);
         CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime = _rouletteTicking;        
-        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = kResult.iCash.Value;		        
-		CSingleton<CClient>.Instance.GameUser.User_Info.Gold = kResult.iGold.Value;		
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = kResult.iCash.n;		        
+		CSingleton<CClient>.Instance.GameUser.User_Info.Gold = kResult.iGold.n;		
 
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);		
 		

@@ -1037,4 +1037,18 @@ public class CUserInfo
 	/// True once the player has taken the level-5 achievement that opens PvP.
 	/// </summary>
 	public bool IsGetAchieve;
+
+	/// <summary>
+	/// Values the result and reward replies report: the character played, PvP draws, stage keys,
+	/// skill points and item gold.
+	/// </summary>
+	public int m_iCharacterId;
+
+	public int m_iMatchDraw;
+
+	public int m_iKeyCount;
+
+	public byte m_ucSkillPoint;
+
+	public int m_iItemGold;
 }

@@ -91,4 +91,9 @@ public struct stMapInfo
 	public List<string> lstMonsterSprite;
 
 	public List<string> lstBgm;
+
+	/// <summary>
+	/// Last round of the map; a survival result shows the round reached out of this one.
+	/// </summary>
+	public int m_iEndRound;
 }
