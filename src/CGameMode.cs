@@ -176,4 +176,14 @@ public class CGameMode
 	public int m_iMonsterCount;
 	public int m_iEndRound;
 	public int m_iMapInfoSelect;
+
+	/// <summary>
+	/// Set when the local player dies in a multi-player game.
+	/// </summary>
+	public bool m_bMultiPlayGameOver;
+
+	/// <summary>
+	/// Set when another player dies outside raids; the game-over check follows.
+	/// </summary>
+	public bool m_bGameOverCheck;
 }

@@ -281,4 +281,36 @@ public class CPlayerInfo : CUnitInfo
     public ushort m_ushMaxRound;
     public ushort m_ushResultScore;
     public ushort m_ushSkillOpenBox;
+
+    /// Set by AttackReady on the local player; AttackShoot fires only while it is set.
+    /// </summary>
+    public bool m_ShootReady;
+
+    /// <summary>
+    /// Direction of the last roll on x (-1 or 1).
+    /// </summary>
+    public Vector3 m_vFoot;
+
+    public float m_fAnimCoolTime;
+
+    /// <summary>
+    /// Arrows left in this play; the shot that spends the last one ends the play.
+    /// </summary>
+    public int m_iArrowCount;
+
+    /// <summary>
+    /// Shots fired while playing.
+    /// </summary>
+    public int m_iShotCount;
+
+    /// <summary>
+    /// Rolls forced on this player by the opponent's PvP skill shots.
+    /// </summary>
+    public int m_iAvoidCount;
+
+    /// <summary>
+    /// Super-critical hits and normal (non-skill) hits landed while playing.
+    /// </summary>
+    public int m_nSuperCritical;
+    public int m_nCriticalNormalAttack;
 }

@@ -59,6 +59,9 @@ public class CUnitControl : CControl
 	List<CPVPClass> ListPVPClass = new List<CPVPClass>();
 
 	// 난이도 레벨 상수
+	// PvP 스킬 타격 시 사용되는 현재 타격 ID
+	public static int m_nCurrentHitID = 0;
+
 	static float fAttack_Factor = 100.0f;
 	static float fShield_Factor = 50.0f;
 	static float fItem_Factor = 1.5f;
@@ -129,9 +132,9 @@ public class CUnitControl : CControl
 
 			XmlDocument pDoc = new XmlDocument();
 
-			string path = ResourceSwitcher.XML_PATH + fileName;
+			string path = ResourceSwitcher.StreamingAssetFilePath + fileName;
 
-			if(ResourceSwitcher._eSwitch == ResourceSwitcher.E_Switch.Local) {
+			if(ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources) {
 
 				Stream stream = CDefine.LoadStreamingAsset( path );
 				
@@ -139,7 +142,7 @@ public class CUnitControl : CControl
 				pDoc.Load( stream );
 
 			} else {
-				path = ResourceSwitcher.UPDATE_PATH + ResourceSwitcher.GetXmlUpdateInfo( fileName ).strPath;
+				path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo( fileName ).completeName;
 				// In update mode the file is read from the update path and decrypted in memory,
 				// with a key built from the file name alone.
 				Stream pStream = new MemoryStream( CEncryptor.DecryptToByte( path, "YOUR_ASSET_KEY_PREFIX" + Path.GetFileName(fileName) ) );
@@ -157,9 +160,9 @@ public class CUnitControl : CControl
 			// 해당 XML 파일을 메모리에 로드시킨다.
 			XmlDocument pDoc = new XmlDocument();
 			
-			string path = ResourceSwitcher.XML_PATH + fileName;
+			string path = ResourceSwitcher.StreamingAssetFilePath + fileName;
 
-			if(ResourceSwitcher._eSwitch == ResourceSwitcher.E_Switch.Local) {
+			if(ResourceSwitcher.Mode == ResourceSwitcher.eMode.eResources) {
 
 				Stream stream = CDefine.LoadStreamingAsset( path );
 				
@@ -167,7 +170,7 @@ public class CUnitControl : CControl
 				pDoc.Load( stream );
 
 			} else {
-				path = ResourceSwitcher.UPDATE_PATH + ResourceSwitcher.GetXmlUpdateInfo( fileName ).strPath;
+				path = ResourceSwitcher.LocalAssetBundlePath + ResourceSwitcher.GetXmlUpdateInfo( fileName ).completeName;
 				Stream pStream = new MemoryStream( CEncryptor.DecryptToByte( path, "YOUR_ASSET_KEY_PREFIX" + Path.GetFileName(fileName) ) );
 				// 해당 Stream을 로드해서 DOM을 구성한다.
 				pDoc.Load( pStream );			
@@ -307,13 +310,13 @@ public class CUnitControl : CControl
 
 							attName = "fWeapon_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CItemPrice.w_factor = float.Parse(childAttributes[attName].Value);
+								CItemPrice.m_fWeaponBoxPriceMultiplier = float.Parse(childAttributes[attName].Value);
 							attName = "fArmor_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CItemPrice.a_factor = float.Parse(childAttributes[attName].Value);
+								CItemPrice.m_fArmorBoxPriceMultiplier = float.Parse(childAttributes[attName].Value);
 							attName = "fGem_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CItemPrice.r_factor = float.Parse(childAttributes[attName].Value);
+								CItemPrice.m_fAccessoryBoxPriceMultiplier = float.Parse(childAttributes[attName].Value);
 							attName = "fPvPPetDamage";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
 								fPvPPetDamage_Factor = float.Parse(childAttributes[attName].Value);
@@ -322,25 +325,25 @@ public class CUnitControl : CControl
 								fLevel_A = float.Parse(childAttributes[attName].Value);
 							attName = "fBotSkillDelay";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotSkillDelay = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotPower = float.Parse(childAttributes[attName].Value);
 							attName = "fBotAimBound";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotAimBound = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotRange = float.Parse(childAttributes[attName].Value);
 							attName = "fBotAIDelay";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotAIDelay = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotAutoHitTimer = float.Parse(childAttributes[attName].Value);
 							attName = "iBotSkillRate";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.iBotSkillRate = int.Parse(childAttributes[attName].Value);
+								CGamePlayUI.nSelectEffectCount = int.Parse(childAttributes[attName].Value);
 							attName = "iBotAimRate";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.iBotAimRate = int.Parse(childAttributes[attName].Value);
+								CGamePlayUI.nSelectSkillCount = int.Parse(childAttributes[attName].Value);
 							attName = "iBotFullChargeRate";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.iBotFullChargeRate = int.Parse(childAttributes[attName].Value);
+								CGamePlayUI.nRandomShootCount = int.Parse(childAttributes[attName].Value);
 							attName = "iBotChargeBase";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.iBotChargeBase = int.Parse(childAttributes[attName].Value);
+								CGamePlayUI.nShootSuccessRate = int.Parse(childAttributes[attName].Value);
 
 
 							// 공유보상 수치
@@ -579,7 +582,7 @@ public class CUnitControl : CControl
 	// 강화 보석의 경우 장비 등급보다 보석 등급의 난이도가 더 중요해서 따로 계산한다.
 	public int GetRuneAttack(int n, int nGradeLevel, int nLevel)
 	{
-		return (int)(CItemPrice.r_factor * fAttack_Factor * GetLevelFactor(GetItemCoLevel(n, nGradeLevel, nLevel)));
+		return (int)(CItemPrice.m_fAccessoryBoxPriceMultiplier * fAttack_Factor * GetLevelFactor(GetItemCoLevel(n, nGradeLevel, nLevel)));
 	}
 
 	public int GetItemAttack(int n, int nGradeLevel, int nLevel)
@@ -678,33 +681,33 @@ public class CUnitControl : CControl
 
 		CItem pItem = i.GetItemParts( CItemInfo.e_Part.weapon );
 		if( pItem != null ) {
-			item_level = CItemPrice.w_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level = CItemPrice.m_fWeaponBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.armor );
 		if( pItem != null ) {
-			item_level += CItemPrice.a_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fArmorBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.earring );
 		if( pItem != null ) {
-			item_level += CItemPrice.r_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.necklace );
 		if( pItem != null ) {
-			item_level += CItemPrice.r_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 		pItem = i.GetItemParts( CItemInfo.e_Part.ring );
 		if( pItem != null ) {
-			item_level += CItemPrice.r_factor * GetItemCoLevel( pItem.iUseLevel, pItem.bGradeLevel, pItem.bLevelIncrement );
+			item_level += CItemPrice.m_fAccessoryBoxPriceMultiplier * GetItemCoLevel( pItem.ENHANCE_PLUS, pItem.ENHANCE, pItem.LEVEL );
 		}
 
 		// The divisor always includes all five slot weights, so an empty slot contributes 0 and
 		// lowers the average.
-		return item_level / ( CItemPrice.w_factor + CItemPrice.a_factor + 3 * CItemPrice.r_factor );
+		return item_level / ( CItemPrice.m_fWeaponBoxPriceMultiplier + CItemPrice.m_fArmorBoxPriceMultiplier + 3 * CItemPrice.m_fAccessoryBoxPriceMultiplier );
 	}
 
 	public float GetUserCharCoLevel(CUserInfo i)
 	{		
-		return iChar_Level_Inc * ExpToLevel( i.iExp );
+		return iChar_Level_Inc * ExpToLevel( i.Exp );
 	}
 
 	int GetBotRandomPartLevel()
@@ -714,7 +717,7 @@ public class CUnitControl : CControl
 
 		// 10% chance of +1, 20% chance of -1 and 70% chance of 0. This step is skipped when
 		// isDismantlement is set, which always returns -2.
-		int r = CDefine.Rand.Next(10);
+		int r = CDefine.RANDOM.Next(10);
 
 		int botPartLevelInc;
 		if (r < 1)
@@ -746,17 +749,17 @@ public class CUnitControl : CControl
 
 		bot.szUID = Int64.MaxValue.ToString();
 		bot.llUserPCID = Int64.MaxValue;
-		bot.stUserInfo.strSID = main_user_info.strSID;
-		bot.stUserInfo.iExp = LevelToExp(char_level);
-		bot.stUserInfo.iTitleID = 0;
-		bot.stUserInfo.iExpBoosterRemained = 0;
-		bot.stUserInfo.iGoldBoosterRemained = 0;
-		bot.stUserInfo.iHonorPoint = 0;
-		bot.stUserInfo.iRankPoint = 0;
-		bot.stUserInfo.strGuildName = string.Empty;
-		bot.stUserInfo.szPlayerName = pid;
-		bot.stUserInfo._byUserState = 0;
-		bot.stUserInfo.iBattleLevel = 1;
+		bot.User_Info.strSID = main_user_info.strSID;
+		bot.User_Info.Exp = LevelToExp(char_level);
+		bot.User_Info.iTitleID = 0;
+		bot.User_Info.iExpBoosterRemained = 0;
+		bot.User_Info.iGoldBoosterRemained = 0;
+		bot.User_Info.iHonorPoint = 0;
+		bot.User_Info.iRankPoint = 0;
+		bot.User_Info.strGuildName = string.Empty;
+		bot.User_Info.Name = pid;
+		bot.User_Info._byUserState = 0;
+		bot.User_Info.iBattleLevel = 1;
 
 		// Removes the chapter baseline so that only progress within the current chapter drives the
 		// item pick.
@@ -778,23 +781,23 @@ public class CUnitControl : CControl
 				CItem item = pItemControl.PickBotEquipItem( e, ChapterNumber, levelIncrement );
 				// Bot IDs count down from Int64.MaxValue so they stay apart from normal item IDs.
 				// The pet uses offset 11.
-				item._nItemPCID = Int64.MaxValue - (int)e;
-				item._isEquip = true;
-				bot.stUserInfo.AddItem(item);
+				item.ID = Int64.MaxValue - (int)e;
+				item.m_bEquip = true;
+				bot.User_Info.AddItem(item);
 			}
 
 			// Pets, 1
 			CItem pet = pItemControl.PickBotEquipItem( CItemInfo.e_Part.pet, ChapterNumber, levelIncrement );
-			pet._nItemPCID = Int64.MaxValue - 11;
-			pet._isEquip = true;
-			bot.stUserInfo.AddItem(pet);
+			pet.ID = Int64.MaxValue - 11;
+			pet.m_bEquip = true;
+			bot.User_Info.AddItem(pet);
 		}
 
 		// 영웅 장착
-		bot.stUserInfo.bHeroItemPCID = Int64.MaxValue - 2;
-		bot.stUserInfo._nItemPCID_Rune = Int64.MaxValue - 3;
-		bot.stUserInfo._nItemPCID_FastRespawn = Int64.MaxValue - 4;
-		bot.stUserInfo.ResetStatsPoint();
+		bot.User_Info.EquipNecklaceId = Int64.MaxValue - 2;
+		bot.User_Info.EquipRingId = Int64.MaxValue - 3;
+		bot.User_Info.EquipEarringId = Int64.MaxValue - 4;
+		bot.User_Info.ResetStatsPoint();
 
 		return bot;
 	}
