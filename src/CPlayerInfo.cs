@@ -282,6 +282,7 @@ public class CPlayerInfo : CUnitInfo
     public ushort m_ushResultScore;
     public ushort m_ushSkillOpenBox;
 
+    /// <summary>
     /// Set by AttackReady on the local player; AttackShoot fires only while it is set.
     /// </summary>
     public bool m_ShootReady;
