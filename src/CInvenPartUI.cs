@@ -172,9 +172,9 @@ public class CInvenPartUI : CUI
             if (CSingleton<CGlobalUI>.Instance.m_bItemReset)
             {
                 CSingleton<CGlobalUI>.Instance.m_bItemReset = false;
-                // The old preview object is found by player name + "c0". It is destroyed before a
+                // The old preview object is found by account id + "c0". It is destroyed before a
                 // new one is made, so two models never show at once.
-                GameObject oldPreview = GameObject.Find(CSingleton<CClient>.Instance.GameUser.Name + "c" + 0);
+                GameObject oldPreview = GameObject.Find(CSingleton<CClient>.Instance.GameUser.AccountID + "c" + 0);
                 if (oldPreview != null)
                 {
                     RendererEnableUI(string.Empty, false, oldPreview);
