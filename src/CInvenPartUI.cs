@@ -256,7 +256,7 @@ public class CInvenPartUI : CUI
             {
                 return;
             }
-            if (!m_listPreviewUnit[0].m_bLoadComplete)
+            if (!m_listPreviewUnit[0].bLoadSync)
             {
                 return;
             }
