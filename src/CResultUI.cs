@@ -352,7 +352,7 @@ public class CResultUI : CUI
 		stClearMapInfo.m_ushCardSlot		= rev.m_stMap.m_ushCardSlot.n;
 		stClearMapInfo.m_iMapIdx			= rev.clearMap.idx.n;
 		stClearMapInfo.m_ushDifficult		= rev.m_stMap.m_ushDifficult.n;
-		stClearMapInfo.m_ushLotteryCount	= rev.m_stMap.m_ushLotteryCount.n;
+		stClearMapInfo.m_ushLotteryCount	= (ushort)rev.clearMap.full.n;
 		stClearMapInfo.m_eRank				= (CUnitControl.e_Rank)rev.clearMap.star.n;
 		stClearMapInfo.m_fClearTime			= rev.clearMap.time.time;
 		// m_bFail is set when the new rank is C or better. The chapter and mission checks below
@@ -407,7 +407,7 @@ public class CResultUI : CUI
 		EditUILabelText("number_rank_bonus", InsertComma( rev.m_iBonusScore.n.ToString() ), null );
 		EditUILabelText("number_kill", InsertComma( rev.m_iAssistCount.n.ToString() ), null );
 		EditUILabelText("number_lost", InsertComma( rev.m_iFallCount.n.ToString() ), null );
-		EditUILabelText("number_reward_lottery", InsertComma( rev.m_stMap.m_ushLotteryCount.n.ToString() ), null );
+		EditUILabelText("number_reward_lottery", InsertComma( rev.clearMap.full.n.ToString() ), null );
 		EditUILabelText("number_reward_gold", InsertComma( rev.m_iReward.n.ToString() ), null );
 		EditUILabelText("number_reward_exp", InsertComma( rev.xp.n.ToString() ), null );
 
@@ -575,7 +575,7 @@ public class CResultUI : CUI
 			chkPrevRank = ((int)ePrevRank - 3);
 		}
 
-		int prevPoint	= rewardPoint - rev.m_stMap.m_ushLotteryCount.n;
+		int prevPoint	= rewardPoint - rev.clearMap.full.n;
 		int lastPoint	= rewardPoint - chkPrevRank;
 		
 		// Argument order is (total points, points already spent on the lottery, points newly
