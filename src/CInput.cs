@@ -416,4 +416,10 @@ public class CInput
 	public bool IsActiveJSInputY { get; set; }
 	public bool IsActiveKeyInputY { get; set; }
 	public bool IsActiveSkillStickInput { get; set; }
+
+	/// <summary>
+	/// A back request that does not come from the keyboard; screens read it together with
+	/// KeyCode.Escape.
+	/// </summary>
+	public bool m_bEscape;
 }

@@ -3,11 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 
 using NetworkLibrary;
-using NetworkLibrary.Packet;
+using PKS_PACKET = NetworkLibrary.Packet.PKS_PACKET;
 using NetworkLibrary.P2P;
 using GameServer;
 
-using Define;
 using UnityEngine;
 
 public class CInvenPartUI : CUI
@@ -101,7 +100,7 @@ public class CInvenPartUI : CUI
 
     void Awake()
     {
-        m_sSceneName = CDefine.SCENE_INVEN_PART;
+        m_strCurUI = CDefine.SCENE_NAME_INVENITEM;
         CSingleton<CClient>.Instance.Init();
         InitUI();
         Init3DUI();
@@ -117,11 +116,11 @@ public class CInvenPartUI : CUI
         ActiveUI("new_item_armor_cos", false);
         ActiveUI("new_item_bow_cos", false);
         ActiveUI("new_item_dragon", false);
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-        EditUILabelText("Lv_count", unitControl.ExpToLevel(myInfo.m_fExp).ToString());
-        int gainExp = unitControl.LevelToGainExp(myInfo.m_fExp);
-        int needExp = unitControl.LevelNeedExp(unitControl.ExpToLevel(myInfo.m_fExp));
+        EditUILabelText("Lv_count", unitControl.ExpToLevel(myInfo.Exp).ToString());
+        int gainExp = unitControl.LevelToGainExp(myInfo.Exp);
+        int needExp = unitControl.LevelNeedExp(unitControl.ExpToLevel(myInfo.Exp));
         float expRate = CDefine.CalPercent(needExp, gainExp);
         EditUILabelText("exp_count", CDefine.FloorPoint(expRate * 100f, 1f) + "%");
         EditUISliderValue("exp_Prog", expRate);
@@ -147,8 +146,8 @@ public class CInvenPartUI : CUI
         client.SendC_GS_TYPE_ITEM((byte)m_eSelectPart);
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
         StartCoroutine("WaitForCloseEmpty", 10);
-        CSingleton<CClient>.Instance.MapInfo.SetMapType(stMapInfo.e_Type.normal, 0, false);
-        int curLv = unitControl.ExpToLevel(myInfo.m_fExp);
+        CSingleton<CClient>.Instance.GameMode.SetMapType(stMapInfo.e_Type.normal, 0, false);
+        int curLv = unitControl.ExpToLevel(myInfo.Exp);
         // The chapter-clear notice is shown only below level 5 or once the achievement is taken,
         // and only while the global flag is set.
         if (curLv < 5 || myInfo.IsGetAchieve)
@@ -173,9 +172,9 @@ public class CInvenPartUI : CUI
             if (CSingleton<CGlobalUI>.Instance.m_bItemReset)
             {
                 CSingleton<CGlobalUI>.Instance.m_bItemReset = false;
-                // The old preview object is found by player name + "c0". It is destroyed before a
+                // The old preview object is found by account id + "c0". It is destroyed before a
                 // new one is made, so two models never show at once.
-                GameObject oldPreview = GameObject.Find(CSingleton<CClient>.Instance.MyPlayer.m_sName + "c" + 0);
+                GameObject oldPreview = GameObject.Find(CSingleton<CClient>.Instance.GameUser.AccountID + "c" + 0);
                 if (oldPreview != null)
                 {
                     RendererEnableUI(string.Empty, false, oldPreview);
@@ -257,11 +256,11 @@ public class CInvenPartUI : CUI
             {
                 return;
             }
-            if (!m_listPreviewUnit[0].m_bLoadComplete)
+            if (!m_listPreviewUnit[0].bLoadSync)
             {
                 return;
             }
-            if (CSingleton<CInput>.Instance.IsCanScreen() && !RestPopupUI() && m_listPreviewUnit[0].UnitModel != null)
+            if (CSingleton<CInput>.Instance.IsCanScreen() && !RestPopupUI() && m_listPreviewUnit[0].Visual.cGameObj != null)
             {
                 Vector2 touchPos = CSingleton<CInput>.Instance.GetStartPosition();
                 if (m_vTouchOld != touchPos)
@@ -279,19 +278,19 @@ public class CInvenPartUI : CUI
                     // to 1000, about 16.7 degrees per frame at 60 fps.
                     m_fSpeedX = Mathf.Clamp(Input.GetAxis("Mouse X") * m_vLimit.x, -m_vMouseMoveMaxValue.x, m_vMouseMoveMaxValue.x) * Time.deltaTime;
                     m_fSpeedY = Mathf.Clamp(Input.GetAxis("Mouse Y") * m_vLimit.y, -m_vMouseMoveMaxValue.y, m_vMouseMoveMaxValue.y) * Time.deltaTime;
-                    m_listPreviewUnit[0].UnitModel.gameObject.transform.Rotate(Vector3.up * -m_fSpeedX);
+                    m_listPreviewUnit[0].Visual.cGameObj.transform.Rotate(Vector3.up * -m_fSpeedX);
                 }
                 m_vTouchOld = touchPos;
             }
             // The preview model moves to layer 8 once, after it finishes loading. m_bRenderEnable
             // keeps this from repeating every frame until ResetPreviewModel clears it.
-            if (!m_bRenderEnable && SetLayer(string.Empty, 8, true, m_listPreviewUnit[0].UnitModel.gameObject))
+            if (!m_bRenderEnable && SetLayer(string.Empty, 8, true, m_listPreviewUnit[0].Visual.cGameObj))
             {
                 m_bRenderEnable = true;
                 RendererEnableUI("arrow01", false, GameObject.Find("arrow01"));
-                if (CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iAnimState == 0)
+                if (CSingleton<CClient>.Instance.GameUser.User_Info.m_iAnimState == 0)
                 {
-                    m_listPreviewUnit[0].UnitModel.SetAnimState(CAnimatorController.e_State.Select, false, false);
+                    m_listPreviewUnit[0].SetAnimState(CAnimatorController.e_State.Select, false, false);
                 }
             }
         }
@@ -381,7 +380,7 @@ public class CInvenPartUI : CUI
         m_sMainUnitStat = GetItemPartStat(m_eSelectPart);
         m_iPreviewItemIndex = 0;
         m_iPreviewCostumeIndex = 0;
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem kItem = null;
         kItem = myInfo.GetItemParts(CItemInfo.e_Part.weapon);
         if (myInfo.GetItemParts(CItemInfo.e_Part.costume_weapon) != null)
@@ -390,7 +389,7 @@ public class CInvenPartUI : CUI
         }
         if (kItem != null)
         {
-            m_iPreviewItemIndex = kItem.m_iItemIndex;
+            m_iPreviewItemIndex = kItem.Code;
         }
         kItem = myInfo.GetItemParts(CItemInfo.e_Part.armor);
         if(myInfo.GetItemParts(CItemInfo.e_Part.costume_armor) != null)
@@ -399,7 +398,7 @@ public class CInvenPartUI : CUI
         }
         if (kItem != null)
         {
-            m_iPreviewCostumeIndex = kItem.m_iItemIndex;
+            m_iPreviewCostumeIndex = kItem.Code;
         }
 
         // Items of the chosen part are dropped before the reply is merged, so the server list
@@ -443,7 +442,7 @@ public class CInvenPartUI : CUI
         m_listCheckItem.Clear();
         string previewKey = string.Empty;
 
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem checkItem = myInfo.GetItem(p.uidx.n);
         if (checkItem != null)
         {
@@ -461,7 +460,7 @@ public class CInvenPartUI : CUI
 
                 checkItem = myInfo.GetItemParts(m_eSelectPart);
 
-                if (previewKey == string.Empty || previewKey != checkItem.m_sKey)
+                if (previewKey == string.Empty || previewKey != checkItem.Info.resName)
                 {
                     m_iPreviewItemIndex = 0;
                     m_iPreviewCostumeIndex = 0;
@@ -482,11 +481,11 @@ public class CInvenPartUI : CUI
         {
             return;
         }
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         // The gained amount is the new total minus the old one. For example, 1,200 before and
         // 1,750 after shows 550 gold.
-        int addCount = p.price.n - myInfo.m_iGold;
-        myInfo.m_iGold = p.price.n;
+        int addCount = p.price.n - myInfo.Gold;
+        myInfo.Gold = p.price.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("Sell your equipment and has obtained a " + InsertComma(addCount.ToString()) + "gold.", 0, "RemovePopupUI", this);
 
@@ -515,13 +514,13 @@ public class CInvenPartUI : CUI
         fc.SaveFile();
 
         DestroyTweenType("Btt_inven_rarity_Set", typeof(TweenScale));
-        CItem cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(p.item.uidx.n);
+        CItem cItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(p.item.uidx.n);
         cItem.Copy(p.item);
-        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iGold = p.price.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = p.price.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         foreach (int key in m_listInvenItem.Keys)
         {
-            if (m_listInvenItem[key] == cItem.m_iItemKey)
+            if (m_listInvenItem[key] == cItem.ID)
             {
                 SetItemUI(cItem, key.ToString());
                 InitEquipItem();
@@ -544,11 +543,11 @@ public class CInvenPartUI : CUI
         fc.SaveFile();
 
         DestroyTweenType("Btt_inven_rarity_Set", typeof(TweenScale));
-        CItem cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(p.item.uidx.n);
+        CItem cItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(p.item.uidx.n);
         cItem.Copy(p.item);
         cItem.m_iRateCount = p.price.n;
-        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iCash = p.up_pay.n;
-        CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_iGold = p.is_status.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Cash = p.up_pay.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = p.is_status.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         EndRarityUp(cItem, p.is_upgrade.b);
     }
@@ -564,10 +563,10 @@ public class CInvenPartUI : CUI
         SetUIDraggablePanelLastPos("select_inven_Panel", GetOriginalUIPosition("select_inven_Panel"));
         m_iClickCount = 0;
         CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-        int curLv = unitControl.ExpToLevel(CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_fExp);
+        int curLv = unitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp);
         // From level 5, players without the achievement are sent to the main scene instead of
         // seeing the upgrade hints.
-        if (curLv >= 5 && !CSingleton<CClient>.Instance.MyPlayer.MyInfo.IsGetAchieve)
+        if (curLv >= 5 && !CSingleton<CClient>.Instance.GameUser.User_Info.IsGetAchieve)
         {
             string popupText = CLocalization.Get("script_enable_pvp_gomain");
             popupText = popupText.Replace("%1", curLv.ToString());
@@ -581,20 +580,20 @@ public class CInvenPartUI : CUI
         }
         else
         {
-            if (CSingleton<CClient>.Instance.MyPlayer.MyInfo.CanUpgradeParts(m_eSelectPart))
+            if (CSingleton<CClient>.Instance.GameUser.User_Info.CanUpgradeParts(m_eSelectPart))
             {
                 bool start = (CSingleton<CGlobalUI>.Instance.m_bRarityUpResult)
                     ? false : true;
                 if(!CSingleton<CGlobalUI>.Instance.m_bChapterupResult)
                 {
-                    int current_location = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerLocation();
+                    int current_location = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerLocation();
                     if (current_location > 0)
                     {
                         CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
                         stMapInfo current_stage = mapControl.GetMapInfo(current_location);
                         // The one-time upgrade notice appears only past area 1 or beyond stage 3.
                         // m_bChapterupResult is then saved, so it never repeats.
-                        if (current_stage.m_iMapArea > 1 || current_stage.m_iMapStage > 3)
+                        if (current_stage.us_ZoneNum > 1 || current_stage.us_StageNum > 3)
                         {
                             GameObject popUp = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_set_ok"));
                             AddDynamicUI(popUp.transform, "Anchor", string.Empty);
@@ -621,7 +620,7 @@ public class CInvenPartUI : CUI
 
     void EH_btn_GoMain()
     {
-        StartCoroutine(LoadScene(CDefine.SCENE_MAIN, 0f));
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_MAIN, 0f));
     }
 
     void ClearGridElement(string gridName, string elementName)
@@ -644,7 +643,7 @@ public class CInvenPartUI : CUI
     {
         GameObject original = ResourceSwitcher.Load("Prefabs/UI/inven_armor") as GameObject;
         GameObject newObject = null;
-        List<CItem> inven = CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_listItem;
+        List<CItem> inven = CSingleton<CClient>.Instance.GameUser.User_Info.Items;
         inven.Sort(
             delegate(CItem p1, CItem p2)
             {
@@ -656,8 +655,8 @@ public class CInvenPartUI : CUI
             );
         
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
-        Dictionary<int, CItemInfo> shopItems = itemControl.m_dicItemList[m_eSelectPart];
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
+        Dictionary<int, CItemInfo> shopItems = itemControl.p_ddItemList[m_eSelectPart];
         int userChapter = myInfo.GetPlayerChapter();
         
         GameObject shopItem = null;
@@ -669,7 +668,7 @@ public class CInvenPartUI : CUI
         for (int i = 0; i < inven.Count; i++)
         {
             CItem cItem = inven[i];
-            if (cItem.m_iPartType != m_eSelectPart)
+            if (cItem.Part != m_eSelectPart)
             {
                 continue;
             }
@@ -680,7 +679,7 @@ public class CInvenPartUI : CUI
             {
                 newObject = Instantiate(original) as GameObject;
                 AddDynamicUI(newObject.transform, "select_inven_grid", invenIndex.ToString());
-                m_listInvenItem.Add(invenIndex, cItem.m_iItemKey);
+                m_listInvenItem.Add(invenIndex, cItem.ID);
             }
             ActiveUI("rune_circle" + invenIndex, false);
             ActiveUI("select_box" + invenIndex, false);
@@ -691,7 +690,7 @@ public class CInvenPartUI : CUI
             // This reverse map (item key to slot key) is rebuilt on each InitInven and is what
             // GetItemKey reads. Dictionary.Add throws if the same item key appears twice in the
             // list.
-            m_listInvenItemKeys.Add(cItem.m_iItemKey, invenIndex);
+            m_listInvenItemKeys.Add(cItem.ID, invenIndex);
             invenIndex++;
         }
 
@@ -705,7 +704,7 @@ public class CInvenPartUI : CUI
             // Chapter outweighs grade. For example, chapter 2 grade 1 against chapter 1 grade 5
             // gives (2-1)*1000 + 1 - 5 = 996 > 0, so the chapter-2 item sorts later. This holds
             // only while grade differences stay under 1000.
-            return (p1.m_iIndexChapter - p2.m_iIndexChapter) * 1000 + p1.m_iGrade - p2.m_iGrade;
+            return (p1.m_iIndexChapter - p2.m_iIndexChapter) * 1000 + p1.idxRarity - p2.idxRarity;
         });
 
         foreach (CItemInfo info in sortItemList)
@@ -713,18 +712,18 @@ public class CInvenPartUI : CUI
             // Weapon shop rows are offset by m_iShopStartID so their keys land at or above 1000
             // and GetCurrentComponentListType sees them as shop. Other parts use the catalog index
             // unchanged.
-            int viewIndex = info.m_iIndex;
+            int viewIndex = info.tableIndex;
             if (m_eSelectPart == CItemInfo.e_Part.weapon)
             {
                 viewIndex += m_iShopStartID;
             }
-            if (info.m_iShopType == CItemInfo.e_ShopType.none)
+            if (info.shopType == CItemInfo.e_ShopType.none)
             {
                 continue;
             }
             // Catalog items the player already owns are left out of the shop list, so each item
             // shows either as owned or as for sale, never both.
-            if (myInfo.ExistItem(info.m_iIndex))
+            if (myInfo.ExistItem(info.tableIndex))
             {
                 continue;
             }
@@ -733,7 +732,7 @@ public class CInvenPartUI : CUI
             {
                 shopItem = Instantiate(original) as GameObject;
                 AddDynamicUI(shopItem.transform, "select_inven_grid", viewIndex.ToString());
-                m_listShopItem.Add(viewIndex, info.m_iIndex);
+                m_listShopItem.Add(viewIndex, info.tableIndex);
             }
             
             GameObject bow = ResourceSwitcher.Load(m_sMainUnitAtlas, typeof(GameObject)) as GameObject;
@@ -773,21 +772,21 @@ public class CInvenPartUI : CUI
 
     void InitEquipItem()
     {
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem kItem = myInfo.GetItemParts(m_eSelectPart);
         if (kItem == null)
         {
             return;
         }
         ActiveUI("txt_equip_equip", kItem.m_bEquip);
-        EditUILabelText("txt_item_name_equip", null, kItem.m_sName);
-        EditUILabelText("txt_item_g_num_equip", kItem.m_iChapter.ToString());
+        EditUILabelText("txt_item_name_equip", null, kItem.Name);
+        EditUILabelText("txt_item_g_num_equip", kItem.ENHANCE.ToString());
         ActiveUI("txt_item_g_equip", false);
         ActiveUI("txt_item_lv_equip", false);
         ActiveUI("txt_item_Rarity_equip", false);
-        EditUISprite("image_grade_equip", "rarity_" + kItem.m_iRarity);
+        EditUISprite("image_grade_equip", "rarity_" + kItem.ENHANCE_PLUS);
         (GetUI("image_grade_equip") as UISprite).MakePixelPerfect();
-        EditUISprite("image_item_equip", kItem.m_sKey);
+        EditUISprite("image_item_equip", kItem.Info.resName);
         EditUILabelText("txt_item_stat_equip", m_sMainUnitStat + " +" + CalcItemPartStat(kItem));
         switch (m_eSelectPart)
         {
@@ -801,7 +800,7 @@ public class CInvenPartUI : CUI
                 break;
             case CItemInfo.e_Part.necklace:
                 string type;
-                if (kItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (kItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -811,13 +810,13 @@ public class CInvenPartUI : CUI
                 }
                 // The icon key must be at least 10 characters long. Its tail past index 10 picks
                 // the numbered accessory sprite, with S for premium shop items and A for the rest.
-                EditUISprite("image_item_equip", "amulet_" + type + "_0" + kItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item_equip", "amulet_" + type + "_0" + kItem.Info.resName.Substring(10));
                 ActiveUI("image_rune_equip", true);
-                EditUISprite("image_rune_equip", kItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune_equip", kItem.Info.resName);
                 ActiveUI("rune_circle_equip", true);
                 break;
             case CItemInfo.e_Part.ring:
-                if (kItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (kItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -825,13 +824,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item_equip", "ring_" + type + "_0" + kItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item_equip", "ring_" + type + "_0" + kItem.Info.resName.Substring(10));
                 ActiveUI("image_rune_equip", true);
-                EditUISprite("image_rune_equip", kItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune_equip", kItem.Info.resName);
                 ActiveUI("rune_circle_equip", true);
                 break;
             case CItemInfo.e_Part.earring:
-                if (kItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (kItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -839,22 +838,22 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item_equip", "earring_" + type + "_0" + kItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item_equip", "earring_" + type + "_0" + kItem.Info.resName.Substring(10));
                 ActiveUI("image_rune_equip", true);
-                EditUISprite("image_rune_equip", kItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune_equip", kItem.Info.resName);
                 ActiveUI("rune_circle_equip", true);
                 break;
         }
         if (GetOptionStringKey(kItem).Length > 0)
         {
             string isFloat = string.Empty;
-            if (kItem.m_aOption[0].m_eOption == eItemOption.aim_speed ||
-                kItem.m_aOption[0].m_eOption == eItemOption.critical_rate ||
-                kItem.m_aOption[0].m_eOption == eItemOption.damage_down)
+            if (kItem.OPTION[0].eOption == eItemOption.aim_speed ||
+                kItem.OPTION[0].eOption == eItemOption.critical_rate ||
+                kItem.OPTION[0].eOption == eItemOption.damage_down)
             {
                 isFloat = " %";
             }
-            EditUILabelText("txt_item_option_equip", GetOptionStringKey(kItem) + " +" + kItem.m_aOption[0].m_iOption.ToString() + isFloat);
+            EditUILabelText("txt_item_option_equip", GetOptionStringKey(kItem) + " +" + kItem.OPTION[0].fValue.ToString() + isFloat);
         }
         else
         {
@@ -863,15 +862,15 @@ public class CInvenPartUI : CUI
 
         EditUILabelText("txt_character_info_attack",
              "ATTACK : " + InsertComma(
-                 Mathf.FloorToInt(myInfo.GetMainPlayer().m_fAttack).ToString()));
+                 Mathf.FloorToInt(myInfo.GetMainPlayer().ATK).ToString()));
         EditUILabelText("txt_character_info_defence",
                         "DEFENCE : " + InsertComma(
-                           Mathf.FloorToInt(myInfo.GetMainPlayer().m_fDefense).ToString()));
+                           Mathf.FloorToInt(myInfo.GetMainPlayer().DEF).ToString()));
         EditUILabelText("txt_character_info_attack_value", string.Empty);
         EditUILabelText("txt_character_info_defence_value", string.Empty);
         if (myInfo.GetItemParts(CItemInfo.e_Part.earring) != null)
         {
-            EditUILabelText("txt_skill_info_fire", null, myInfo.GetItemParts(CItemInfo.e_Part.earring).m_sName);
+            EditUILabelText("txt_skill_info_fire", null, myInfo.GetItemParts(CItemInfo.e_Part.earring).Name);
             EditUILabelText("txt_skill_info_fire_value", "+" + CalcItemPartStat(myInfo.GetItemParts(CItemInfo.e_Part.earring)));
         }
         else
@@ -881,7 +880,7 @@ public class CInvenPartUI : CUI
         }
         if (myInfo.GetItemParts(CItemInfo.e_Part.necklace) != null)
         {
-            EditUILabelText("txt_skill_info_holy", null, myInfo.GetItemParts(CItemInfo.e_Part.necklace).m_sName);
+            EditUILabelText("txt_skill_info_holy", null, myInfo.GetItemParts(CItemInfo.e_Part.necklace).Name);
             EditUILabelText("txt_skill_info_holy_value", "+" + CalcItemPartStat(myInfo.GetItemParts(CItemInfo.e_Part.necklace)));
         }
         else
@@ -891,7 +890,7 @@ public class CInvenPartUI : CUI
         }
         if (myInfo.GetItemParts(CItemInfo.e_Part.ring) != null)
         {
-            EditUILabelText("txt_skill_info_light", null, myInfo.GetItemParts(CItemInfo.e_Part.ring).m_sName);
+            EditUILabelText("txt_skill_info_light", null, myInfo.GetItemParts(CItemInfo.e_Part.ring).Name);
             EditUILabelText("txt_skill_info_light_value", "+" + CalcItemPartStat(myInfo.GetItemParts(CItemInfo.e_Part.ring)));
         }
         else
@@ -913,11 +912,11 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_buy" + viewIndex, false);
         ActiveUI("txt_item_Rarity" + viewIndex, false);
         ActiveUI("image_grade" + viewIndex, true);
-        EditUISprite("image_grade" + viewIndex, "rarity_" + item.m_iGrade);
+        EditUISprite("image_grade" + viewIndex, "rarity_" + item.idxRarity);
         (GetUI("image_grade" + viewIndex) as UISprite).MakePixelPerfect();
-        EditUISprite("image_item" + viewIndex, item.m_sIconKeyName);
+        EditUISprite("image_item" + viewIndex, item.resName);
 
-        if (item.m_iShopType == CItemInfo.e_ShopType.odin)
+        if (item.shopType == CItemInfo.e_ShopType.odin)
         {
             EditUISprite("cost_image" + viewIndex, "image_odin_S");
         }
@@ -925,11 +924,11 @@ public class CInvenPartUI : CUI
         {
             EditUISprite("cost_image" + viewIndex, "image_gold_s");
         }
-        switch (item.m_eType)
+        switch (item.partType)
         {
             case CItemInfo.e_Part.necklace:
                 string type;
-                if(item.m_iShopType == CItemInfo.e_ShopType.odin)
+                if(item.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -937,13 +936,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + viewIndex, "amulet_" + type + "_0" + item.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + viewIndex, "amulet_" + type + "_0" + item.resName.Substring(10));
                 ActiveUI("image_rune" + viewIndex, true);
-                EditUISprite("image_rune" + viewIndex, item.m_sIconKeyName);
+                EditUISprite("image_rune" + viewIndex, item.resName);
                 ActiveUI("rune_circle" + viewIndex, true);
                 break;
             case CItemInfo.e_Part.ring:
-                if (item.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (item.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -951,13 +950,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + viewIndex, "ring_" + type + "_0" + item.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + viewIndex, "ring_" + type + "_0" + item.resName.Substring(10));
                 ActiveUI("image_rune" + viewIndex, true);
-                EditUISprite("image_rune" + viewIndex, item.m_sIconKeyName);
+                EditUISprite("image_rune" + viewIndex, item.resName);
                 ActiveUI("rune_circle" + viewIndex, true);
                 break;
             case CItemInfo.e_Part.earring:
-                if (item.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (item.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -965,9 +964,9 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + viewIndex, "earring_" + type + "_0" + item.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + viewIndex, "earring_" + type + "_0" + item.resName.Substring(10));
                 ActiveUI("image_rune" + viewIndex, true);
-                EditUISprite("image_rune" + viewIndex, item.m_sIconKeyName);
+                EditUISprite("image_rune" + viewIndex, item.resName);
                 ActiveUI("rune_circle" + viewIndex, true);
                 break;
             default:
@@ -978,9 +977,9 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_item_stat" + viewIndex, true);
         ActiveUI("txt_item_name_set" + viewIndex, false, false);
         EditUILabelText("txt_item_g_num" + viewIndex, item.m_iIndexChapter.ToString());
-        EditUILabelText("txt_item_title" + viewIndex, null, item.m_sName);
-        EditUILabelText("txt_cost" + viewIndex, InsertComma(item.m_iShopCost.ToString()));
-        EditUILabelText("txt_item_stat" + viewIndex, GetItemPartStat(item.m_eType) + " +" + CalcItemPartStat(item));
+        EditUILabelText("txt_item_title" + viewIndex, null, item.name);
+        EditUILabelText("txt_cost" + viewIndex, InsertComma(item.buyCost.ToString()));
+        EditUILabelText("txt_item_stat" + viewIndex, GetItemPartStat(item.partType) + " +" + CalcItemPartStat(item));
         if (item.m_iOption != 0)
         {
             ActiveUI("txt_item_option" + viewIndex, true);
@@ -1015,8 +1014,8 @@ public class CInvenPartUI : CUI
         ActiveUI("Background-in" + viewIndex, true);
         ActiveUI("Panel_disable" + viewIndex, false);
 
-        if(item.m_eType == CItemInfo.e_Part.costume_armor || item.m_eType == CItemInfo.e_Part.costume_weapon
-            || item.m_eType == CItemInfo.e_Part.pet)
+        if(item.partType == CItemInfo.e_Part.costume_armor || item.partType == CItemInfo.e_Part.costume_weapon
+            || item.partType == CItemInfo.e_Part.pet)
         {
             ActiveUI("txt_item_g_num" + viewIndex, false);
             ActiveUI("img_chapter_bg" + viewIndex, false);
@@ -1027,7 +1026,7 @@ public class CInvenPartUI : CUI
             ActiveUI("txt_item_stat" + viewIndex, true);
 
             EditUILabelText("txt_item_stat" + viewIndex, "Costume");
-            if (item.m_eType == CItemInfo.e_Part.pet)
+            if (item.partType == CItemInfo.e_Part.pet)
             {
                 EditUILabelText("txt_item_stat" + viewIndex, "Pet");
             }
@@ -1043,9 +1042,9 @@ public class CInvenPartUI : CUI
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         // Rarity is judged only for items with a chapter, a nonzero option and a content type
         // below 9. Other items keep the plain background set just above.
-        if (item.m_iIndexChapter > 0 && item.m_iOption > 0 && item.ContentTypeFromPartType(item.m_eType) < 9)
+        if (item.m_iIndexChapter > 0 && item.m_iOption > 0 && item.ContentTypeFromPartType(item.partType) < 9)
         {
-            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(item.m_iIndexChapter, item.ContentTypeFromPartType(item.m_eType), item.m_iOptionType);
+            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(item.m_iIndexChapter, item.ContentTypeFromPartType(item.partType), item.m_iOptionType);
             // This is the option value's position within the lottery min..max range for its
             // chapter, content type and option, as a percentage. Anything above RARE_OPTION_RATE
             // (80) gets the rare marker and the orange background.
@@ -1075,8 +1074,8 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_item_stat" + ivewIndex, false);
         ActiveUI("txt_item_option" + ivewIndex, false);
         ActiveUI("txt_item_name_set" + ivewIndex, false, false);
-        EditUILabelText("txt_item_title" + ivewIndex, null, item.m_sName);
-        EditUISprite("image_item" + ivewIndex, item.m_sIconKeyName);
+        EditUILabelText("txt_item_title" + ivewIndex, null, item.name);
+        EditUISprite("image_item" + ivewIndex, item.resName);
         UISprite iconImage = GetUI("image_item" + ivewIndex) as UISprite;
         UISprite iconShopImage = GetUI("Background" + ivewIndex) as UISprite;
         iconImage.type = UISprite.Type.Simple;
@@ -1165,17 +1164,17 @@ public class CInvenPartUI : CUI
         ActiveUI("txt_equip" + key, cItem.m_bEquip);
         ActiveUI("cost_back" + key, cItem.m_bEquip);
         ActiveUI("slot_check" + key, false);
-        EditUISprite("image_item" + key, cItem.m_sKey);
+        EditUISprite("image_item" + key, cItem.Info.resName);
         ActiveUI("txt_item_Rarity" + key, false);
-        EditUISprite("image_grade" + key, "rarity_" + cItem.m_iRarity);
+        EditUISprite("image_grade" + key, "rarity_" + cItem.ENHANCE_PLUS);
         (GetUI("image_grade" + key) as UISprite).MakePixelPerfect();
         // The aura shows only above rarity 4.
-        ActiveUI("item_aura" + key, cItem.m_iRarity > 4);
+        ActiveUI("item_aura" + key, cItem.ENHANCE_PLUS > 4);
         ActiveUI("txt_item_lv" + key, false);
         ActiveUI("txt_item_stat" + key, true);
         ActiveUI("txt_item_name_set" + key, false, false);
-        EditUILabelText("txt_item_g_num" + key, cItem.m_iChapter.ToString());
-        EditUILabelText("txt_item_title" + key, null, cItem.m_sName);
+        EditUILabelText("txt_item_g_num" + key, cItem.ENHANCE.ToString());
+        EditUILabelText("txt_item_title" + key, null, cItem.Name);
         EditUILabelText("txt_item_stat" + key, m_sMainUnitStat + " +" + CalcItemPartStat(cItem));
         switch (m_eSelectPart)
         {
@@ -1188,7 +1187,7 @@ public class CInvenPartUI : CUI
                 break;
             case CItemInfo.e_Part.necklace:
                 string type;
-                if (cItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (cItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -1196,13 +1195,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + key, "amulet_" + type + "_0" + cItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + key, "amulet_" + type + "_0" + cItem.Info.resName.Substring(10));
                 ActiveUI("image_rune" + key, true);
-                EditUISprite("image_rune" + key, cItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune" + key, cItem.Info.resName);
                 ActiveUI("rune_circle" + key, true);
                 break;
             case CItemInfo.e_Part.ring:
-                if (cItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (cItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -1210,13 +1209,13 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + key, "ring_" + type + "_0" + cItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + key, "ring_" + type + "_0" + cItem.Info.resName.Substring(10));
                 ActiveUI("image_rune" + key, true);
-                EditUISprite("image_rune" + key, cItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune" + key, cItem.Info.resName);
                 ActiveUI("rune_circle" + key, true);
                 break;
             case CItemInfo.e_Part.earring:
-                if (cItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (cItem.Info.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -1224,14 +1223,14 @@ public class CInvenPartUI : CUI
                 {
                     type = "A";
                 }
-                EditUISprite("image_item" + key, "earring_" + type + "_0" + cItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                EditUISprite("image_item" + key, "earring_" + type + "_0" + cItem.Info.resName.Substring(10));
                 ActiveUI("image_rune" + key, true);
-                EditUISprite("image_rune" + key, cItem.m_cItemInfo.m_sIconKeyName);
+                EditUISprite("image_rune" + key, cItem.Info.resName);
                 ActiveUI("rune_circle" + key, true);
                 break;
         }
 
-        if (cItem.m_aOption.Count > 0)
+        if (cItem.OPTION.Count > 0)
         {
             ActiveUI("txt_item_option" + key, true);
             ActiveUI("txt_item_g_num" + key, false);
@@ -1241,13 +1240,13 @@ public class CInvenPartUI : CUI
             ActiveUI("image_grade" + key, false);
             ActiveUI("txt_item_stat" + key, false);
             string isFloat = string.Empty;
-            if (cItem.m_aOption[0].m_eOption == eItemOption.aim_speed ||
-                cItem.m_aOption[0].m_eOption == eItemOption.critical_rate ||
-                cItem.m_aOption[0].m_eOption == eItemOption.damage_down)
+            if (cItem.OPTION[0].eOption == eItemOption.aim_speed ||
+                cItem.OPTION[0].eOption == eItemOption.critical_rate ||
+                cItem.OPTION[0].eOption == eItemOption.damage_down)
             {
                 isFloat = " %";
             }
-            EditUILabelText("txt_item_option" + key, GetOptionStringKey(cItem) + " + " + cItem.m_aOption[0].m_iOption.ToString() + isFloat);
+            EditUILabelText("txt_item_option" + key, GetOptionStringKey(cItem) + " + " + cItem.OPTION[0].fValue.ToString() + isFloat);
         }
         else
         {
@@ -1256,7 +1255,7 @@ public class CInvenPartUI : CUI
 
         EditButtonLinkScript("Btt_inven" + key, this, UIButtonMessage.Trigger.OnLongPress);
         EditButtonLinkFunction("Btt_inven" + key, "SetItemInfomation", UIButtonMessage.Trigger.OnLongPress);
-        SetUIData("Btt_inven" + key, cItem.m_iItemKey, UIButtonMessage.Trigger.OnLongPress);
+        SetUIData("Btt_inven" + key, cItem.ID, UIButtonMessage.Trigger.OnLongPress);
 
         UISprite iconImage = GetUI("image_item" + key) as UISprite;
         iconImage.type = UISprite.Type.Simple;
@@ -1265,8 +1264,8 @@ public class CInvenPartUI : CUI
         ActiveUI("Background-sel" + key, false);
         ActiveUI("Panel_disable" + key, false);
 
-        if (cItem.m_iPartType == CItemInfo.e_Part.costume_armor || cItem.m_iPartType == CItemInfo.e_Part.costume_weapon
-            || cItem.m_iPartType == CItemInfo.e_Part.pet)
+        if (cItem.Part == CItemInfo.e_Part.costume_armor || cItem.Part == CItemInfo.e_Part.costume_weapon
+            || cItem.Part == CItemInfo.e_Part.pet)
         {
             ActiveUI("txt_item_g_num" + key, false);
             ActiveUI("img_chapter_bg" + key, false);
@@ -1277,11 +1276,11 @@ public class CInvenPartUI : CUI
             ActiveUI("txt_item_stat" + key, true);
 
             EditUILabelText("txt_item_stat" + key, "Costume");
-            if (cItem.m_iPartType == CItemInfo.e_Part.pet)
+            if (cItem.Part == CItemInfo.e_Part.pet)
             {
                 EditUILabelText("txt_item_stat" + key, "Pet");
             }
-            if (cItem.m_aOption.Count > 0)
+            if (cItem.OPTION.Count > 0)
             {
                 ActiveUI("txt_item_option" + key, true);
             }
@@ -1291,12 +1290,12 @@ public class CInvenPartUI : CUI
         SetUISpriteColor("Background" + key, GetOriginalUIColor("Background" + key));
 
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        if (cItem.m_iChapter > 0 && cItem.m_aOption.Count > 0 && cItem.m_cItemInfo.ContentTypeFromPartType(cItem.m_iPartType) < 9)
+        if (cItem.ENHANCE > 0 && cItem.OPTION.Count > 0 && cItem.Info.ContentTypeFromPartType(cItem.Part) < 9)
         {
-            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(cItem.m_iChapter, cItem.m_cItemInfo.ContentTypeFromPartType(cItem.m_iPartType), (int)cItem.m_aOption[0].m_eOption);
+            CLotteryOption lotteryMinMax = itemControl.GetLotteryOption(cItem.ENHANCE, cItem.Info.ContentTypeFromPartType(cItem.Part), (int)cItem.OPTION[0].eOption);
             // Same rare test as in SetShopItem, applied to the owned item's first option and its
             // current chapter.
-            float ratePer = (cItem.m_aOption[0].m_iOption - lotteryMinMax.m_iMinOption) / (lotteryMinMax.m_iMaxOption - lotteryMinMax.m_iMinOption) * 100f;
+            float ratePer = (cItem.OPTION[0].fValue - lotteryMinMax.m_iMinOption) / (lotteryMinMax.m_iMaxOption - lotteryMinMax.m_iMinOption) * 100f;
             if (ratePer > RARE_OPTION_RATE)
             {
                 ActiveUI("item_rare" + key, true);
@@ -1311,7 +1310,7 @@ public class CInvenPartUI : CUI
         if (m_iClickCount > 0 && m_eForceAlign == ListMode.inven)
         {
             long itemkey = m_listInvenItem[m_iClickCount];
-            if (!CSingleton<CClient>.Instance.MyPlayer.MyInfo.IsEquipItem(itemkey))
+            if (!CSingleton<CClient>.Instance.GameUser.User_Info.IsEquipItem(itemkey))
             {
                 CGameClient client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
                 client.SendC_GS_EQUIP_ITEM(itemkey, 1);
@@ -1327,7 +1326,7 @@ public class CInvenPartUI : CUI
         if (m_iClickCount > 0 && m_eForceAlign == ListMode.inven)
         {
             long itemkey = m_listInvenItem[m_iClickCount];
-            if (CSingleton<CClient>.Instance.MyPlayer.MyInfo.IsEquipItem(itemkey))
+            if (CSingleton<CClient>.Instance.GameUser.User_Info.IsEquipItem(itemkey))
             {
                 CGameClient client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
                 client.SendC_GS_EQUIP_ITEM(itemkey, 1);
@@ -1351,28 +1350,28 @@ public class CInvenPartUI : CUI
         {
             CItem listItem = null;
             long itemkey = m_listInvenItem[m_iClickCount];
-            listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(itemkey);
+            listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(itemkey);
             if (listItem != null)
             {
                 CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                CItemPrice itemPrices = itemControl.GetItemPrice(listItem.m_iRarity, listItem.m_iChapter, listItem.m_iItemLevel);
-                EditUILabelText("popup_txt_cost_num", InsertComma(itemPrices.GetSell(listItem.m_iPartType).ToString()));
+                CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.ENHANCE, listItem.LEVEL);
+                EditUILabelText("popup_txt_cost_num", InsertComma(itemPrices.GetSell(listItem.Part).ToString()));
                 SetUIButtonEnabled("Btt_sell", true);
                 EditButtonLinkScript("Btt_sell", this);
                 EditButtonLinkFunction("Btt_sell", "EH_btn_Sell_SendPacket");
                 EditButtonLinkScript("Btt_close_sell", this);
                 EditButtonLinkFunction("Btt_close_sell", "Close_AllPopup");
 
-                EditUILabelText("popup_txt_item_name", null, listItem.m_cItemInfo.m_sName);
-                EditUISprite("popup_rarity_num", "rarity_" + listItem.m_iRarity);
-                EditUISprite("popup_item", listItem.m_cItemInfo.m_sIconKeyName);
+                EditUILabelText("popup_txt_item_name", null, listItem.Info.name);
+                EditUISprite("popup_rarity_num", "rarity_" + listItem.ENHANCE_PLUS);
+                EditUISprite("popup_item", listItem.Info.resName);
                 if (m_eSelectPart == CItemInfo.e_Part.weapon || m_eSelectPart == CItemInfo.e_Part.armor ||
                     m_eSelectPart == CItemInfo.e_Part.necklace || m_eSelectPart == CItemInfo.e_Part.ring ||
                     m_eSelectPart == CItemInfo.e_Part.earring)
                 {
                     ActiveUI("popup_txt_item_g_num", true);
                     ActiveUI("popup_img_chapter_bg", true);
-                    EditUILabelText("popup_txt_item_g_num", listItem.m_iChapter.ToString());
+                    EditUILabelText("popup_txt_item_g_num", listItem.ENHANCE.ToString());
                 }
                 else
                 {
@@ -1392,7 +1391,7 @@ public class CInvenPartUI : CUI
                         break;
                     case CItemInfo.e_Part.necklace:
                         string type;
-                        if (listItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                        if (listItem.Info.shopType == CItemInfo.e_ShopType.odin)
                         {
                             type = "S";
                         }
@@ -1400,12 +1399,12 @@ public class CInvenPartUI : CUI
                         {
                             type = "A";
                         }
-                        EditUISprite("popup_item_rune", "amulet_" + type + "_0" + listItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                        EditUISprite("popup_item_rune", "amulet_" + type + "_0" + listItem.Info.resName.Substring(10));
                         ActiveUI("popup_item_rune", true);
                         ActiveUI("popup_rune_circle", true);
                         break;
                     case CItemInfo.e_Part.ring:
-                        if (listItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                        if (listItem.Info.shopType == CItemInfo.e_ShopType.odin)
                         {
                             type = "S";
                         }
@@ -1413,12 +1412,12 @@ public class CInvenPartUI : CUI
                         {
                             type = "A";
                         }
-                        EditUISprite("popup_item_rune", "ring_" + type + "_0" + listItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                        EditUISprite("popup_item_rune", "ring_" + type + "_0" + listItem.Info.resName.Substring(10));
                         ActiveUI("popup_item_rune", true);
                         ActiveUI("popup_rune_circle", true);
                         break;
                     case CItemInfo.e_Part.earring:
-                        if (listItem.m_cItemInfo.m_iShopType == CItemInfo.e_ShopType.odin)
+                        if (listItem.Info.shopType == CItemInfo.e_ShopType.odin)
                         {
                             type = "S";
                         }
@@ -1426,7 +1425,7 @@ public class CInvenPartUI : CUI
                         {
                             type = "A";
                         }
-                        EditUISprite("popup_item_rune", "earring_" + type + "_0" + listItem.m_cItemInfo.m_sIconKeyName.Substring(10));
+                        EditUISprite("popup_item_rune", "earring_" + type + "_0" + listItem.Info.resName.Substring(10));
                         ActiveUI("popup_item_rune", true);
                         ActiveUI("popup_rune_circle", true);
                         break;
@@ -1476,34 +1475,34 @@ public class CInvenPartUI : CUI
 
         foreach (int key in m_listInvenItem.Keys)
         {
-            if (m_listInvenItem[key] == cItem.m_iItemKey)
+            if (m_listInvenItem[key] == cItem.ID)
             {
                 CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                CItemPrice itemPrices = itemControl.GetItemPrice(cItem.m_iRarity, cItem.m_iChapter, cItem.m_iItemLevel);
-                int preChapter = cItem.m_iChapter;
-                int preRatarity = cItem.m_iRarity;
+                CItemPrice itemPrices = itemControl.GetItemPrice(cItem.ENHANCE_PLUS, cItem.ENHANCE, cItem.LEVEL);
+                int preChapter = cItem.ENHANCE;
+                int preRatarity = cItem.ENHANCE_PLUS;
 
                 SetItemUI(cItem, key.ToString());
                 // An item whose chapter is behind the player's is offered a chapter-up before any
                 // rarity-up. Both buttons show 100% success, and the preview resets rarity to 1 at
                 // chapter + 1.
-                if (cItem.m_iChapter < CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                if (cItem.ENHANCE < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                 {
-                    EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(cItem.m_iPartType).ToString()));
-                    EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(cItem.m_iPartType).ToString()));
+                    EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(cItem.Part).ToString()));
+                    EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(cItem.Part).ToString()));
                     EditUILabelText("popup_txt_Probability_of_success_gold", "100 %");
                     EditUILabelText("popup_txt_Probability_of_success_odin", "100 %");
                     preChapter++;
                     preRatarity = 1;
                     EditUILabelText("result_chapter_txt", preChapter.ToString());
-                    EditUILabelText("prev_chapter_txt", cItem.m_iChapter.ToString());
+                    EditUILabelText("prev_chapter_txt", cItem.ENHANCE.ToString());
 
                     EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_ChapterUp_Odin");
                     EditButtonLinkScript("Btt_rarity_up_odin", this);
-                    SetUIData("Btt_rarity_up_odin", cItem.m_iItemKey);
+                    SetUIData("Btt_rarity_up_odin", cItem.ID);
                     EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_ChapterUp_Gold");
                     EditButtonLinkScript("Btt_rarity_up_gold", this);
-                    SetUIData("Btt_rarity_up_gold", cItem.m_iItemKey);
+                    SetUIData("Btt_rarity_up_gold", cItem.ID);
 
                     ActiveUI("result_chapter_set", true, false);
                     ActiveUI("prev_chapter_set", true, false);
@@ -1542,16 +1541,16 @@ public class CInvenPartUI : CUI
                     {
                         ActiveUI("popup_txt_Probability_of_success_odin_add", false);
                     }
-                    EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetRarityUpCash(cItem.m_iPartType).ToString()));
+                    EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetRarityUpCash(cItem.Part).ToString()));
                     preRatarity++;
 
                     EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_Rarity_Odin");
                     EditButtonLinkScript("Btt_rarity_up_odin", this);
-                    SetUIData("Btt_rarity_up_odin", cItem.m_iItemKey);
+                    SetUIData("Btt_rarity_up_odin", cItem.ID);
 
                     // Gold can only raise rarity up to GOLD. Above that, only the premium button
                     // stays, which matches the check in EH_btn_Rarity_SendPacket.
-                    if (cItem.m_iRarity <= (int)CItemInfo.e_Rarity.GOLD)
+                    if (cItem.ENHANCE_PLUS <= (int)CItemInfo.e_Rarity.GOLD)
                     {
                         ActiveUI("Btt_rarity_up_gold", true);
                         EditUILabelText("popup_txt_Probability_of_success_gold",
@@ -1573,10 +1572,10 @@ public class CInvenPartUI : CUI
                         {
                             ActiveUI("popup_txt_Probability_of_success_gold_add", false);
                         }
-                        EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(cItem.m_iPartType).ToString()));
+                        EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(cItem.Part).ToString()));
                         EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_Rarity_Gold");
                         EditButtonLinkScript("Btt_rarity_up_gold", this);
-                        SetUIData("Btt_rarity_up_gold", cItem.m_iItemKey);
+                        SetUIData("Btt_rarity_up_gold", cItem.ID);
                     }
                     else
                     {
@@ -1585,8 +1584,8 @@ public class CInvenPartUI : CUI
                     ActiveUI("result_chapter_set", true, false);
                     ActiveUI("prev_chapter_set", true, false);
 
-                    EditUILabelText("result_chapter_txt", cItem.m_iChapter.ToString());
-                    EditUILabelText("prev_chapter_txt", cItem.m_iChapter.ToString());
+                    EditUILabelText("result_chapter_txt", cItem.ENHANCE.ToString());
+                    EditUILabelText("prev_chapter_txt", cItem.ENHANCE.ToString());
 
                     EditUILabelText("txt_rarityup_num", CLocalization.Get("inven_item_re_txt_rarityup_num"));
                     Vector3 scale = this.GetLocalScale("Background_rarity");
@@ -1603,7 +1602,7 @@ public class CInvenPartUI : CUI
                 EditUILabelText("txt_item_stat_result", GetItemPartStat(m_eSelectPart) + "\n+ " + CalcItemPartStat(cItem, preRatarity, preChapter));
                 EditUILabelText("txt_item_stat_prev", GetItemPartStat(m_eSelectPart) + "\n+ " + CalcItemPartStat(cItem));
                 EditUISprite("popup_item_after_grade", "rarity_" + preRatarity);
-                EditUISprite("popup_item_pre_grade", "rarity_" + cItem.m_iRarity);
+                EditUISprite("popup_item_pre_grade", "rarity_" + cItem.ENHANCE_PLUS);
                 UISprite image = GetUI("popup_item_after_grade") as UISprite;
                 image.type = UISprite.Type.Simple;
                 image.MakePixelPerfect();
@@ -1625,7 +1624,7 @@ public class CInvenPartUI : CUI
             RemovePopupUI("popup_equipment_levelup(Clone)");
             RemovePopupUI("popup_equipment_levelup_fail(Clone)");
             RemovePopupUI("popup_share_reward(Clone)");
-            if (cItem.m_iRarity > (int)CItemInfo.e_Rarity.GOLD)
+            if (cItem.ENHANCE_PLUS > (int)CItemInfo.e_Rarity.GOLD)
             {
                 GameObject popupShareReward = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_share_reward"));
                 AddDynamicUI(popupShareReward.transform, "Anchor", string.Empty);
@@ -1644,8 +1643,8 @@ public class CInvenPartUI : CUI
                 AddDynamicUI(fakeItem.transform, "Item_panel", "_share");
 
                 string imageShare = CLocalization.Get("script_facebookshare_msg_type4");
-                imageShare = imageShare.Replace("%1", cItem.m_iRarity.ToString());
-                CSoomlaManager.Singleton.m_strMessage = imageShare;
+                imageShare = imageShare.Replace("%1", cItem.ENHANCE_PLUS.ToString());
+                CSoomlaManager.Instance.m_strMessage = imageShare;
                 StartCoroutine(RemoveShareEffect(1f));
             }
             else
@@ -1675,7 +1674,7 @@ public class CInvenPartUI : CUI
         E_QUEST_TYPE questType = E_QUEST_TYPE.none;
         if (success)
         {
-            switch (cItem.m_iPartType)
+            switch (cItem.Part)
             {
                 case CItemInfo.e_Part.weapon:
                     questType = E_QUEST_TYPE.weapon_rarityup;
@@ -1696,7 +1695,7 @@ public class CInvenPartUI : CUI
         }
         else
         {
-            switch (cItem.m_iPartType)
+            switch (cItem.Part)
             {
                 case CItemInfo.e_Part.weapon:
                     questType = E_QUEST_TYPE.weapon_rarityup_failed;
@@ -1718,11 +1717,11 @@ public class CInvenPartUI : CUI
         if (questType != E_QUEST_TYPE.none)
         {
             CQuestControl cQuestControl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-            cQuestControl.CheckQuestMessage(questType, cItem.m_iRarity, 0, 1);
+            cQuestControl.CheckQuestMessage(questType, cItem.ENHANCE_PLUS, 0, 1);
 
             if (success)
             {
-                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.rarityup_success, cItem.m_iRarity, 0, 1);
+                cQuestControl.CheckQuestMessage(E_QUEST_TYPE.rarityup_success, cItem.ENHANCE_PLUS, 0, 1);
             }
         }
     }
@@ -1741,13 +1740,13 @@ public class CInvenPartUI : CUI
     IEnumerator RemoveShareEffect(float time)
     {
         yield return new WaitForSeconds(time);
-        StartCoroutine(CSoomlaManager.Singleton.SoomlaTakeScreenshot(null));
+        StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshot(null));
         StartCoroutine(EnableShareEffectFinished(0.5f));
     }
     public override void onProcessGS_C_SHARE_REWARD()
     {
         RemovePopupUI();
-        CSoomlaManager.Singleton.ScreenshotDestroy();
+        CSoomlaManager.Instance.ScreenshotDestroy();
     }
     IEnumerator EnableShareEffectFinished(float time)
     {
@@ -1767,7 +1766,7 @@ public class CInvenPartUI : CUI
         if (cItem != null)
         {
             E_QUEST_TYPE questType = E_QUEST_TYPE.none;
-            switch (cItem.m_iPartType)
+            switch (cItem.Part)
             {
                 case CItemInfo.e_Part.weapon:
                     questType = E_QUEST_TYPE.weapon_levelup;
@@ -1788,7 +1787,7 @@ public class CInvenPartUI : CUI
             if (questType != E_QUEST_TYPE.none)
             {
                 CQuestControl cQuestControl = (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
-                cQuestControl.CheckQuestMessage(questType, cItem.m_iItemLevel, 0, 1);
+                cQuestControl.CheckQuestMessage(questType, cItem.LEVEL, 0, 1);
             }
 
             CSingleton<CGlobalUI>.Instance.AddSelectCardEffect(this, GetUI("popup_item_after_Lv").gameObject, null);
@@ -1797,12 +1796,12 @@ public class CInvenPartUI : CUI
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         int curPower = itemControl.CalcItemPower(cItem);
         int targetChapter = 0;
-        int targetLevel = cItem.m_iChapter;
-        int targetRarity = cItem.m_iRarity;
-        int targetItemLv = cItem.m_iItemLevel;
+        int targetLevel = cItem.ENHANCE;
+        int targetRarity = cItem.ENHANCE_PLUS;
+        int targetItemLv = cItem.LEVEL;
         int resultPower = curPower;
 
-        CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         itemControl.CalcItemLevelup(cItem, userInfo.GetPlayerChapter(),
             ref targetRarity, ref targetLevel, ref targetItemLv, ref resultPower, ref targetChapter);
 
@@ -1826,20 +1825,20 @@ public class CInvenPartUI : CUI
         ActiveUI("upgrade_result", true, false);
         ActiveUI("upgrade_prev", true, false);
         SetTweenerEnable("popup_item_after_Lv", true);
-        EditUILabelText("popup_item_after_Lv", "Lv  +" + cItem.m_iItemLevel + " / " + cItem.m_cItemInfo.m_iLevelCap);
+        EditUILabelText("popup_item_after_Lv", "Lv  +" + cItem.LEVEL + " / " + cItem.Info.maxLevel);
         
         foreach (int key in m_listInvenItem.Keys)
         {
-            if (m_listInvenItem[key] == cItem.m_iItemKey)
+            if (m_listInvenItem[key] == cItem.ID)
             {
                 SetItemUI(cItem, key.ToString());
-                CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+                CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
                 CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
                 int curPower = itemControl.CalcItemPower(cItem);
                 int targetChapter = 0;
-                int targetLevel = cItem.m_iChapter;
-                int targetRarity = cItem.m_iRarity;
-                int targetItemLv = cItem.m_iItemLevel;
+                int targetLevel = cItem.ENHANCE;
+                int targetRarity = cItem.ENHANCE_PLUS;
+                int targetItemLv = cItem.LEVEL;
                 int resultPower = curPower;
 
                 itemControl.CalcItemLevelup(cItem, userInfo.GetPlayerChapter(),
@@ -1874,7 +1873,7 @@ public class CInvenPartUI : CUI
         {
             CItem listItem = null;
             long itemkey = m_listInvenItem[m_iClickCount];
-            listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(itemkey);
+            listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(itemkey);
             if (listItem == null)
             {
                 Close_AllPopup();
@@ -1883,27 +1882,27 @@ public class CInvenPartUI : CUI
             CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
             int curPower = itemControl.CalcItemPower(listItem);
             int targetChapter = 0;
-            int targetLevel = listItem.m_iChapter;
-            int targetRarity = listItem.m_iRarity;
-            int targetItemLv = listItem.m_iItemLevel;
+            int targetLevel = listItem.ENHANCE;
+            int targetRarity = listItem.ENHANCE_PLUS;
+            int targetItemLv = listItem.LEVEL;
             int resultPower = curPower;
 
-            CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+            CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
             itemControl.CalcItemLevelup(listItem, userInfo.GetPlayerChapter(),
                 ref targetRarity, ref targetLevel, ref targetItemLv, ref resultPower, ref targetChapter);
 
-            EditUILabelText("popup_item_pre_Lv", "Lv  +" + listItem.m_iItemLevel + " / " + listItem.m_cItemInfo.m_iLevelCap);
+            EditUILabelText("popup_item_pre_Lv", "Lv  +" + listItem.LEVEL + " / " + listItem.Info.maxLevel);
             ActiveUI("upgrade_prev", true, false);
             SetTweenerEnable("popup_item_pre_Lv", false);
 
-            EditUILabelText("popup_item_after_Lv", "Lv  +" + targetItemLv + " / " + listItem.m_cItemInfo.m_iLevelCap);
+            EditUILabelText("popup_item_after_Lv", "Lv  +" + targetItemLv + " / " + listItem.Info.maxLevel);
             ActiveUI("upgrade_result", false, false);
             EditUILabelText("txt_item_stat_prev", GetUILabelText("txt_item_stat" + m_iClickCount) + "(+" + resultPower.ToString() + ")");
             EditUILabelText("txt_item_stat_result", "(+" + resultPower.ToString() + ")");
             EditUILabelText("popup_txt_cost_num", InsertComma(targetChapter.ToString()));
             EditButtonLinkFunction("Btt_upgrade", "EH_btn_Upgrade_SendPacket");
             EditButtonLinkScript("Btt_upgrade", this);
-            SetUIData("Btt_upgrade", listItem.m_iItemKey);
+            SetUIData("Btt_upgrade", listItem.ID);
             EditButtonLinkFunction("Btt_close_upgrade", "Close_AllPopup");
             EditButtonLinkScript("Btt_close_upgrade", this);
         }
@@ -1930,34 +1929,34 @@ public class CInvenPartUI : CUI
         m_bRarityPreview = true;
         if (m_iClickCount > 0 && m_eForceAlign == ListMode.inven)
         {
-            CItem listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(m_listInvenItem[m_iClickCount]);
+            CItem listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(m_listInvenItem[m_iClickCount]);
             if (listItem == null)
             {
                 Close_AllPopup();
                 return;
             }
             CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-            CItemPrice itemPrices = itemControl.GetItemPrice(listItem.m_iRarity, listItem.m_iChapter, listItem.m_iItemLevel);
-            int preChapter = listItem.m_iChapter;
-            int preRatarity = listItem.m_iRarity;
+            CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.ENHANCE, listItem.LEVEL);
+            int preChapter = listItem.ENHANCE;
+            int preRatarity = listItem.ENHANCE_PLUS;
 
-            if (listItem.m_iChapter < CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+            if (listItem.ENHANCE < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
             {
-                EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(listItem.m_iPartType).ToString()));
-                EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(listItem.m_iPartType).ToString()));
+                EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetChapterupCash(listItem.Part).ToString()));
+                EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetChapterup(listItem.Part).ToString()));
                 EditUILabelText("popup_txt_Probability_of_success_gold", "100 %");
                 EditUILabelText("popup_txt_Probability_of_success_odin", "100 %");
                 preChapter++;
                 preRatarity = 1;
                 EditUILabelText("result_chapter_txt", preChapter.ToString());
-                EditUILabelText("prev_chapter_txt", listItem.m_iChapter.ToString());
+                EditUILabelText("prev_chapter_txt", listItem.ENHANCE.ToString());
 
                 EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_ChapterUp_Odin");
                 EditButtonLinkScript("Btt_rarity_up_odin", this);
-                SetUIData("Btt_rarity_up_odin", listItem.m_iItemKey);
+                SetUIData("Btt_rarity_up_odin", listItem.ID);
                 EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_ChapterUp_Gold");
                 EditButtonLinkScript("Btt_rarity_up_gold", this);
-                SetUIData("Btt_rarity_up_gold", listItem.m_iItemKey);
+                SetUIData("Btt_rarity_up_gold", listItem.ID);
 
                 ActiveUI("result_chapter_set", true, false);
                 ActiveUI("prev_chapter_set", true, false);
@@ -1986,14 +1985,14 @@ public class CInvenPartUI : CUI
                 {
                     ActiveUI("popup_txt_Probability_of_success_odin_add", false);
                 }
-                EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetRarityUpCash(listItem.m_iPartType).ToString()));
+                EditUILabelText("popup_txt_odin_num", InsertComma(itemPrices.GetRarityUpCash(listItem.Part).ToString()));
                 preRatarity++;
 
                 EditButtonLinkFunction("Btt_rarity_up_odin", "EH_btn_Rarity_Odin");
                 EditButtonLinkScript("Btt_rarity_up_odin", this);
-                SetUIData("Btt_rarity_up_odin", listItem.m_iItemKey);
+                SetUIData("Btt_rarity_up_odin", listItem.ID);
 
-                if(listItem.m_iRarity <= (int)CItemInfo.e_Rarity.GOLD)
+                if(listItem.ENHANCE_PLUS <= (int)CItemInfo.e_Rarity.GOLD)
                 {
                     ActiveUI("Btt_rarity_up_gold", true);
                     EditUILabelText("popup_txt_Probability_of_success_gold",
@@ -2014,10 +2013,10 @@ public class CInvenPartUI : CUI
                     {
                         ActiveUI("popup_txt_Probability_of_success_gold_add", false);
                     }
-                    EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(listItem.m_iPartType).ToString()));
+                    EditUILabelText("popup_txt_gold_num", InsertComma(itemPrices.GetRarityUpGold(listItem.Part).ToString()));
                     EditButtonLinkFunction("Btt_rarity_up_gold", "EH_btn_Rarity_Gold");
                     EditButtonLinkScript("Btt_rarity_up_gold", this);
-                    SetUIData("Btt_rarity_up_gold", listItem.m_iItemKey);
+                    SetUIData("Btt_rarity_up_gold", listItem.ID);
                 }
                 else
                 {
@@ -2026,8 +2025,8 @@ public class CInvenPartUI : CUI
                 ActiveUI("result_chapter_set", true, false);
                 ActiveUI("prev_chapter_set", true, false);
 
-                EditUILabelText("result_chapter_txt", listItem.m_iChapter.ToString());
-                EditUILabelText("prev_chapter_txt", listItem.m_iChapter.ToString());
+                EditUILabelText("result_chapter_txt", listItem.ENHANCE.ToString());
+                EditUILabelText("prev_chapter_txt", listItem.ENHANCE.ToString());
             }
             else
             {
@@ -2043,7 +2042,7 @@ public class CInvenPartUI : CUI
             SetTweenerEnable("popup_item_pre_grade", false);
             ActiveUI("upgrade_prev", true, false);
             EditUILabelText("txt_item_stat_prev", GetItemPartStat(m_eSelectPart) + "\n+ " + CalcItemPartStat(listItem));
-            EditUISprite("popup_item_pre_grade", "rarity_" + listItem.m_iRarity);
+            EditUISprite("popup_item_pre_grade", "rarity_" + listItem.ENHANCE_PLUS);
             EditUISpriteFillAmount("Upgrade_arrow", 0f);
             UISprite image = GetUI("popup_item_after_grade") as UISprite;
             image.type = UISprite.Type.Simple;
@@ -2145,13 +2144,13 @@ public class CInvenPartUI : CUI
         }
         else
         {
-            listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItemParts(m_eSelectPart);
+            listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItemParts(m_eSelectPart);
             if (listItem == null)
             {
                 return;
             }
-            ActiveUI("select_box" + GetItemKey(listItem.m_iItemKey), false);
-            m_listCheckItem.Add(listItem.m_iItemKey);
+            ActiveUI("select_box" + GetItemKey(listItem.ID), false);
+            m_listCheckItem.Add(listItem.ID);
         }
 
         if (listItem == null)
@@ -2166,7 +2165,7 @@ public class CInvenPartUI : CUI
     {
         CItem listItem = null;
         long itemkey = m_listInvenItem[m_iClickCount];
-        listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(itemkey);
+        listItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(itemkey);
         if (listItem == null)
         {
             return;
@@ -2182,7 +2181,7 @@ public class CInvenPartUI : CUI
 
     void EH_btn_Rarity_SendPacket(long key, bool isCashPurchase)
     {
-        CUserInfo userinfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userinfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem listItem = userinfo.GetItem(key);
         if (listItem == null)
         {
@@ -2191,7 +2190,7 @@ public class CInvenPartUI : CUI
 
         // The item is re-checked at send time, because the popup may show an item that has since
         // reached MAX_RARITY.
-        if (listItem.m_iRarity >= (int)CItemInfo.e_Rarity.MAX_RARITY)
+        if (listItem.ENHANCE_PLUS >= (int)CItemInfo.e_Rarity.MAX_RARITY)
         {
             string message = CLocalization.Get("script_const_cannot_upgrade_rarity");
             CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(message, null, "RemovePopupUI", this);
@@ -2199,22 +2198,22 @@ public class CInvenPartUI : CUI
         }
         // The gold path is limited to rarity GOLD and below. Beyond that, it returns silently,
         // with no popup.
-        if (!isCashPurchase && listItem.m_iRarity > (int)CItemInfo.e_Rarity.GOLD)
+        if (!isCashPurchase && listItem.ENHANCE_PLUS > (int)CItemInfo.e_Rarity.GOLD)
         {
             return;
         }
 
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.m_iRarity, listItem.m_iChapter, listItem.m_iItemLevel);
+        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.ENHANCE, listItem.LEVEL);
 
         // Balances are checked on the client only to show the top-up popup early. The server reply
         // still sets the final cash and gold.
-        if (isCashPurchase && userinfo.m_iCash < itemPrices.GetRarityUpCash(listItem.m_iPartType))
+        if (isCashPurchase && userinfo.Cash < itemPrices.GetRarityUpCash(listItem.Part))
         {
             OpenNeedCashPopup();
             return;
         }
-        if (!isCashPurchase && userinfo.m_iGold < itemPrices.GetRarityUpGold(listItem.m_iPartType))
+        if (!isCashPurchase && userinfo.Gold < itemPrices.GetRarityUpGold(listItem.Part))
         {
             OpenNeedGoldPopup();
             return;
@@ -2235,7 +2234,7 @@ public class CInvenPartUI : CUI
 
     void EH_btn_UpgradeChapter_SendPacket(long key, bool isCashPurchase)
     {
-        CUserInfo userinfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userinfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem listItem = userinfo.GetItem(key);
         if (listItem == null)
         {
@@ -2243,14 +2242,14 @@ public class CInvenPartUI : CUI
         }
 
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.m_iRarity, listItem.m_iChapter, listItem.m_iItemLevel);
+        CItemPrice itemPrices = itemControl.GetItemPrice(listItem.ENHANCE_PLUS, listItem.ENHANCE, listItem.LEVEL);
 
-        if (isCashPurchase && userinfo.m_iCash < itemPrices.GetChapterupCash(listItem.m_iPartType))
+        if (isCashPurchase && userinfo.Cash < itemPrices.GetChapterupCash(listItem.Part))
         {
             OpenNeedCashPopup();
             return;
         }
-        if (!isCashPurchase && userinfo.m_iGold < itemPrices.GetChapterup(listItem.m_iPartType))
+        if (!isCashPurchase && userinfo.Gold < itemPrices.GetChapterup(listItem.Part))
         {
             OpenNeedGoldPopup();
             return;
@@ -2278,15 +2277,15 @@ public class CInvenPartUI : CUI
         }
         long key = (long)data;
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem useItem = userInfo.GetItem(key);
         if (useItem == null)
         {
             return;
         }
-        int targetChapter = useItem.m_iChapter;
-        int targetRarity = useItem.m_iRarity;
-        int targetItemLv = useItem.m_iItemLevel;
+        int targetChapter = useItem.ENHANCE;
+        int targetRarity = useItem.ENHANCE_PLUS;
+        int targetItemLv = useItem.LEVEL;
         int resultPower = 0;
         int resultGold = 0;
         
@@ -2301,14 +2300,14 @@ public class CInvenPartUI : CUI
         }
         // If levelling would need a higher chapter, the player is asked to confirm a chapter-up
         // first, and no upgrade packet is sent.
-        if (useItem.m_iChapter < targetChapter)
+        if (useItem.ENHANCE < targetChapter)
         {
             string message = CLocalization.Get("script_const_chapter_levelup");
             CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo(message, key, "EH_btn_UpgradeChapter_SendPacket", "RemovePopupUI", this);
             return;
         }
         // The cost compared here is the gold figure that CalcItemLevelup wrote into resultGold.
-        if (userInfo.m_iGold < resultGold)
+        if (userInfo.Gold < resultGold)
         {
             OpenNeedGoldPopup();
             return;
@@ -2335,7 +2334,7 @@ public class CInvenPartUI : CUI
         // GetUIData is read twice; the data must be a boxed int that matches an e_Align value.
         e_Align align = (e_Align)(int)GetUIData(((GameObject)obj).name);
 
-        List<CItem> _listItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_listItem;
+        List<CItem> _listItem = CSingleton<CClient>.Instance.GameUser.User_Info.Items;
         if (_listItem.Count > 1)
         {
             switch (align)
@@ -2371,10 +2370,10 @@ public class CInvenPartUI : CUI
                     }
                     break;
             }
-            CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_listItem = _listItem;
+            CSingleton<CClient>.Instance.GameUser.User_Info.Items = _listItem;
             foreach (var Item in _listItem)
             {
-                CDefine.DebugLog("align : " + Item.m_iItemKey);
+                CDefine.DebugLog("align : " + Item.ID);
             }
 
             StartCoroutine(InitScroll(0f, false));
@@ -2408,19 +2407,19 @@ public class CInvenPartUI : CUI
     void ShowShopitemBuyPopup(string txtKey, int itemKey)
     {
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItemInfo BuyItem = itemControl.GetItemInfo(itemKey);
 
         if (BuyItem == null)
         {
             return;
         }
-        if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin && BuyItem.m_iShopCost > userInfo.m_iCash)
+        if (BuyItem.shopType == CItemInfo.e_ShopType.odin && BuyItem.buyCost > userInfo.Cash)
         {
             OpenNeedCashPopup();
             return;
         }
-        if (BuyItem.m_iShopType == CItemInfo.e_ShopType.coin && BuyItem.m_iShopCost > userInfo.m_iGold)
+        if (BuyItem.shopType == CItemInfo.e_ShopType.coin && BuyItem.buyCost > userInfo.Gold)
         {
             OpenNeedGoldPopup();
             return;
@@ -2432,8 +2431,8 @@ public class CInvenPartUI : CUI
         AddDynamicUI(pObject.transform, "Anchor", string.Empty);
         AddPopupUI("popup_buy_equip_item_Panel(Clone)");
 
-        int cashCount = BuyItem.m_iShopCost;
-        switch (BuyItem.m_iShopType)
+        int cashCount = BuyItem.buyCost;
+        switch (BuyItem.shopType)
         {
             case CItemInfo.e_ShopType.odin:
                 EditUISprite("popup_image_gold", "image_odin_S");
@@ -2445,13 +2444,13 @@ public class CInvenPartUI : CUI
         EditUILabelText("popup_txt_message", null, "script_const_immediately_buy_txt");
         EditUILabelText("popup_txt_stat01", GetItemPartStat(m_eSelectPart) + " +" + CalcItemPartStat(BuyItem));
         EditUILabelText("popup_txt_cost_num", InsertComma(cashCount.ToString()));
-        EditUILabelText("popup_item_name", null, BuyItem.m_sName);
-        EditUISprite("popup_item", BuyItem.m_sIconKeyName);
+        EditUILabelText("popup_item_name", null, BuyItem.name);
+        EditUISprite("popup_item", BuyItem.resName);
         
         ActiveUI("txt_item_stat_set", true);
         ActiveUI("popup_txt_message", false);
         
-        switch (BuyItem.m_eType)
+        switch (BuyItem.partType)
         {
             case CItemInfo.e_Part.costume_weapon:
             case CItemInfo.e_Part.costume_armor:
@@ -2481,7 +2480,7 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity = GetUI("popup_rarity_num") as UISprite;
-                rarity.spriteName = "rarity_" + BuyItem.m_iGrade;
+                rarity.spriteName = "rarity_" + BuyItem.idxRarity;
                 rarity.type = UISprite.Type.Simple;
                 rarity.MakePixelPerfect();
                 EditUILabelText("popup_txt_item_g_num", GetUILabelText("txt_item_g_num" + txtKey));
@@ -2497,7 +2496,7 @@ public class CInvenPartUI : CUI
                 break;
             case CItemInfo.e_Part.necklace:
                 string type;
-                if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (BuyItem.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -2510,11 +2509,11 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity2 = GetUI("popup_rarity_num") as UISprite;
-                rarity2.spriteName = "rarity_" + BuyItem.m_iGrade;
+                rarity2.spriteName = "rarity_" + BuyItem.idxRarity;
                 rarity2.type = UISprite.Type.Simple;
                 rarity2.MakePixelPerfect();
-                EditUISprite("popup_item", "amulet_" + type + "_0" + BuyItem.m_sIconKeyName.Substring(10));
-                EditUISprite("popup_item_rune", BuyItem.m_sIconKeyName);
+                EditUISprite("popup_item", "amulet_" + type + "_0" + BuyItem.resName.Substring(10));
+                EditUISprite("popup_item_rune", BuyItem.resName);
                 EditUILabelText("popup_txt_item_g_num", GetUILabelText("txt_item_g_num" + txtKey));
                 EditUILabelText("popup_txt_item_stat", GetUILabelText("txt_item_stat" + txtKey));
                 if (BuyItem.m_iOption > 0)
@@ -2527,7 +2526,7 @@ public class CInvenPartUI : CUI
                 }
                 break;
             case CItemInfo.e_Part.ring:
-                if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (BuyItem.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -2540,11 +2539,11 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity3 = GetUI("popup_rarity_num") as UISprite;
-                rarity3.spriteName = "rarity_" + BuyItem.m_iGrade;
+                rarity3.spriteName = "rarity_" + BuyItem.idxRarity;
                 rarity3.type = UISprite.Type.Simple;
                 rarity3.MakePixelPerfect();
-                EditUISprite("popup_item", "ring_" + type + "_0" + BuyItem.m_sIconKeyName.Substring(10));
-                EditUISprite("popup_item_rune", BuyItem.m_sIconKeyName);
+                EditUISprite("popup_item", "ring_" + type + "_0" + BuyItem.resName.Substring(10));
+                EditUISprite("popup_item_rune", BuyItem.resName);
                 EditUILabelText("popup_txt_item_g_num", GetUILabelText("txt_item_g_num" + txtKey));
                 EditUILabelText("popup_txt_item_stat", GetUILabelText("txt_item_stat" + txtKey));
                 if (BuyItem.m_iOption > 0)
@@ -2557,7 +2556,7 @@ public class CInvenPartUI : CUI
                 }
                 break;
             case CItemInfo.e_Part.earring:
-                if (BuyItem.m_iShopType == CItemInfo.e_ShopType.odin)
+                if (BuyItem.shopType == CItemInfo.e_ShopType.odin)
                 {
                     type = "S";
                 }
@@ -2570,11 +2569,11 @@ public class CInvenPartUI : CUI
                 ActiveUI("popup_txt_item_g", false);
                 ActiveUI("popup_txt_item_Rarity", false);
                 UISprite rarity4 = GetUI("popup_rarity_num") as UISprite;
-                rarity4.spriteName = "rarity_" + BuyItem.m_iGrade;
+                rarity4.spriteName = "rarity_" + BuyItem.idxRarity;
                 rarity4.type = UISprite.Type.Simple;
                 rarity4.MakePixelPerfect();
-                EditUISprite("popup_item", "earring_" + type + "_0" + BuyItem.m_sIconKeyName.Substring(10));
-                EditUISprite("popup_item_rune", BuyItem.m_sIconKeyName);
+                EditUISprite("popup_item", "earring_" + type + "_0" + BuyItem.resName.Substring(10));
+                EditUISprite("popup_item_rune", BuyItem.resName);
                 EditUILabelText("popup_txt_item_g_num", GetUILabelText("txt_item_g_num" + txtKey));
                 EditUILabelText("popup_txt_item_stat", GetUILabelText("txt_item_stat" + txtKey));
                 if (BuyItem.m_iOption > 0)
@@ -2643,7 +2642,7 @@ public class CInvenPartUI : CUI
         {
             // The current model is destroyed and rebuilt with the latest item and costume indices.
             // m_bItemReset tells MakePreviewUnit this is a rebuild.
-            UnityEngine.Object.Destroy(m_listPreviewUnit[0].UnitModel.gameObject);
+            UnityEngine.Object.Destroy(m_listPreviewUnit[0].Visual.cGameObj);
             m_listPreviewUnit.RemoveAt(0);
             CSingleton<CGlobalUI>.Instance.m_bItemReset = true;
             m_bRenderEnable = false;
@@ -2662,9 +2661,9 @@ public class CInvenPartUI : CUI
             {
                 // This is a linear search per checked key. Checked keys equal to exceptKey are
                 // skipped.
-                foreach (var item in CSingleton<CClient>.Instance.MyPlayer.MyInfo.m_listItem)
+                foreach (var item in CSingleton<CClient>.Instance.GameUser.User_Info.Items)
                 {
-                    if (selectedItemKey == item.m_iItemKey)
+                    if (selectedItemKey == item.ID)
                     {
                         returnList.Add(item);
                         break;
@@ -2987,30 +2986,30 @@ public class CInvenPartUI : CUI
                 {
                     CItem cItem = null;
                     long key = m_listInvenItem[m_iClickCount];
-                    cItem = CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetItem(key);
+                    cItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(key);
 
                     if (cItem != null)
                     {
-                        switch ((CItemInfo.e_Part)cItem.m_iItemType)
+                        switch ((CItemInfo.e_Part)cItem.Part)
                         {
                             case CItemInfo.e_Part.weapon:
                             case CItemInfo.e_Part.costume_weapon:
-                                m_iPreviewItemIndex = cItem.m_iItemIndex;
+                                m_iPreviewItemIndex = cItem.Code;
                                 break;
                             case CItemInfo.e_Part.armor:
                             case CItemInfo.e_Part.costume_armor:
-                                m_iPreviewCostumeIndex = cItem.m_iItemIndex;
+                                m_iPreviewCostumeIndex = cItem.Code;
                                 break;
                         }
                         ResetPreviewModel();
                         if (m_eSelectPart != CItemInfo.e_Part.costume_armor && 
                             m_eSelectPart != CItemInfo.e_Part.costume_weapon && m_eSelectPart != CItemInfo.e_Part.pet)
                         {
-                            if (cItem.m_iChapter < CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter() ||
-                                cItem.m_iRarity < (int)CItemInfo.e_Rarity.MAX_RARITY)
+                            if (cItem.ENHANCE < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter() ||
+                                cItem.ENHANCE_PLUS < (int)CItemInfo.e_Rarity.MAX_RARITY)
                             {
                                 ActiveUI("Btt_inven_rarity", true);
-                                if (cItem.m_iChapter < CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                                if (cItem.ENHANCE < CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                                 {
                                     EditUILabelText("txt_rarityup_num", CLocalization.Get("script_const_chapter") + "\n" +
                                         CLocalization.Get("inven_item_re_txt_rarityup_num"));
@@ -3055,7 +3054,7 @@ public class CInvenPartUI : CUI
 
                         // The "new" badge shows once for this view, and then the item is cleared
                         // from the new-item set.
-                        if (CSingleton<CGlobalUI>.Instance.m_dicEffectItem.ContainsValue(key.ToString()))
+                        if (CSingleton<CGlobalUI>.Instance.NewItems.ContainsValue(key.ToString()))
                         {
                             ActiveUI("effect_new" + m_iClickCount, true);
                             CSingleton<CGlobalUI>.Instance.ClearNewItem(key.ToString());
@@ -3066,7 +3065,7 @@ public class CInvenPartUI : CUI
                             ActiveUI("effect_new" + m_iClickCount, false);
                         }
                         
-                        if (cItem.m_aOption.Count > 0 && m_eSelectPart != CItemInfo.e_Part.costume_armor &&
+                        if (cItem.OPTION.Count > 0 && m_eSelectPart != CItemInfo.e_Part.costume_armor &&
                             m_eSelectPart != CItemInfo.e_Part.costume_weapon && m_eSelectPart != CItemInfo.e_Part.pet)
                         {
                             start = true;
@@ -3091,7 +3090,7 @@ public class CInvenPartUI : CUI
                             break;
                     }
                     CItemInfo listItem = itemControl.GetItemInfo(shopKey);
-                    CUserInfo userInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+                    CUserInfo userInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
                     int userChapter = userInfo.GetPlayerChapter();
 
                     if (listItem != null)
@@ -3147,33 +3146,33 @@ public class CInvenPartUI : CUI
         // open.
         if (GetActiveUI("popup_event_item_Panel(Clone)_event"))
         {
-            for (int i = 0; i < (int)CItemInfo.e_Part.MAX_COUNT; i++)
+            for (int i = 0; i < (int)CItemInfo.e_Part.max; i++)
             {
                 CItemControl _itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                Dictionary<int, CItemInfo> shopItems = _itemControl.m_dicItemList[(CItemInfo.e_Part)i];
+                Dictionary<int, CItemInfo> shopItems = _itemControl.p_ddItemList[(CItemInfo.e_Part)i];
                 foreach (int key in shopItems.Keys)
                 {
                     CItemInfo info = shopItems[key];
-                    if (info.m_iShopType == CItemInfo.e_ShopType.none)
+                    if (info.shopType == CItemInfo.e_ShopType.none)
                     {
                         continue;
                     }
-                    if (info.m_iIndexChapter != CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                    if (info.m_iIndexChapter != CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                     {
                         continue;
                     }
-                    if (info.m_eType == CItemInfo.e_Part.costume_weapon ||
-                        info.m_eType == CItemInfo.e_Part.costume_armor || info.m_eType == CItemInfo.e_Part.pet)
+                    if (info.partType == CItemInfo.e_Part.costume_weapon ||
+                        info.partType == CItemInfo.e_Part.costume_armor || info.partType == CItemInfo.e_Part.pet)
                     {
                         continue;
                     }
-                    ActiveUI("txt_item_option_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_g_num_event" + info.m_iIndex, true);
-                    ActiveUI("img_chapter_bg_event" + info.m_iIndex, true);
-                    ActiveUI("txt_item_g_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_Rarity_event" + info.m_iIndex, false);
-                    ActiveUI("image_grade_event" + info.m_iIndex, true);
-                    ActiveUI("txt_item_stat_event" + info.m_iIndex, true);
+                    ActiveUI("txt_item_option_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_g_num_event" + info.tableIndex, true);
+                    ActiveUI("img_chapter_bg_event" + info.tableIndex, true);
+                    ActiveUI("txt_item_g_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_Rarity_event" + info.tableIndex, false);
+                    ActiveUI("image_grade_event" + info.tableIndex, true);
+                    ActiveUI("txt_item_stat_event" + info.tableIndex, true);
                 }
             }
         }
@@ -3201,18 +3200,18 @@ public class CInvenPartUI : CUI
         }
         if (GetActiveUI("popup_event_item_Panel(Clone)_event"))
         {
-            for (int i = 0; i < (int)CItemInfo.e_Part.MAX_COUNT; i++)
+            for (int i = 0; i < (int)CItemInfo.e_Part.max; i++)
             {
                 CItemControl _itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-                Dictionary<int, CItemInfo> shopItems = _itemControl.m_dicItemList[(CItemInfo.e_Part)i];
+                Dictionary<int, CItemInfo> shopItems = _itemControl.p_ddItemList[(CItemInfo.e_Part)i];
                 foreach (int key in shopItems.Keys)
                 {
                     CItemInfo info = shopItems[key];
-                    if (info.m_iShopType == CItemInfo.e_ShopType.none)
+                    if (info.shopType == CItemInfo.e_ShopType.none)
                     {
                         continue;
                     }
-                    if (info.m_iIndexChapter != CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                    if (info.m_iIndexChapter != CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                     {
                         continue;
                     }
@@ -3220,18 +3219,18 @@ public class CInvenPartUI : CUI
                     {
                         continue;
                     }
-                    if (info.m_eType == CItemInfo.e_Part.costume_weapon ||
-                        info.m_eType == CItemInfo.e_Part.costume_armor || info.m_eType == CItemInfo.e_Part.pet)
+                    if (info.partType == CItemInfo.e_Part.costume_weapon ||
+                        info.partType == CItemInfo.e_Part.costume_armor || info.partType == CItemInfo.e_Part.pet)
                     {
                         continue;
                     }
-                    ActiveUI("txt_item_option_event" + info.m_iIndex, true);
-                    ActiveUI("txt_item_g_num_event" + info.m_iIndex, false);
-                    ActiveUI("img_chapter_bg_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_g_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_Rarity_event" + info.m_iIndex, false);
-                    ActiveUI("image_grade_event" + info.m_iIndex, false);
-                    ActiveUI("txt_item_stat_event" + info.m_iIndex, false);
+                    ActiveUI("txt_item_option_event" + info.tableIndex, true);
+                    ActiveUI("txt_item_g_num_event" + info.tableIndex, false);
+                    ActiveUI("img_chapter_bg_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_g_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_Rarity_event" + info.tableIndex, false);
+                    ActiveUI("image_grade_event" + info.tableIndex, false);
+                    ActiveUI("txt_item_stat_event" + info.tableIndex, false);
                 }
             }
         }
@@ -3244,7 +3243,7 @@ public class CInvenPartUI : CUI
     void CurrentItemStatView()
     {
         CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         CItem kItem = myInfo.GetItemParts(m_eSelectPart);
         if (kItem == null || m_eSelectPart == CItemInfo.e_Part.costume_armor 
             || m_eSelectPart == CItemInfo.e_Part.costume_weapon || m_eSelectPart == CItemInfo.e_Part.pet)
@@ -3254,9 +3253,9 @@ public class CInvenPartUI : CUI
             {
                 ActiveUI("txt_equip_equip", true);
                 ActiveUI("txt_item_name_equip", true);
-                EditUILabelText("txt_item_name_equip", null, kItem.m_sName);
+                EditUILabelText("txt_item_name_equip", null, kItem.Name);
                 ActiveUI("image_item_equip", true);
-                EditUISprite("image_item_equip", kItem.m_sKey);
+                EditUISprite("image_item_equip", kItem.Info.resName);
             }
             return;
         }
@@ -3271,7 +3270,7 @@ public class CInvenPartUI : CUI
             {
                 long key = m_listInvenItem[m_iClickCount];
                 cCItem = myInfo.GetItem(key);
-                cItem = cCItem.m_cItemInfo;
+                cItem = cCItem.Info;
             }
             else
             {
@@ -3282,26 +3281,26 @@ public class CInvenPartUI : CUI
         
         // When the selected item is the one already equipped, there is nothing to compare, so the
         // diff labels are cleared.
-        if (cCItem != null && cCItem.m_iItemKey == kItem.m_iItemKey)
+        if (cCItem != null && cCItem.ID == kItem.ID)
         {
             EditUILabelText("txt_character_info_attack_value", string.Empty);
             EditUILabelText("txt_character_info_defence_value", string.Empty);
             return;
         }
         int curLocationDefense = Mathf.FloorToInt(
-            myInfo.GetMainPlayer().m_fDefense);
+            myInfo.GetMainPlayer().DEF);
         int curLocationAttack = Mathf.FloorToInt(
-            myInfo.GetMainPlayer().m_fAttack);
+            myInfo.GetMainPlayer().ATK);
         List<CItem> testList = new List<CItem>();
         if (cItem != null)
         {
-            foreach (var item in myInfo.m_listItem)
+            foreach (var item in myInfo.Items)
             {
-                if (item.m_iItemKey != kItem.m_iItemKey)
+                if (item.ID != kItem.ID)
                 {
-                    CItem tempItemParts = new CItem(item.m_iItemKey, item.m_iItemIndex,
-                                                    item.m_iRarity, item.m_iChapter,
-                                                    item.m_iItemLevel, true, 0, 1);
+                    CItem tempItemParts = new CItem(item.ID, item.Code,
+                                                    item.ENHANCE_PLUS, item.ENHANCE,
+                                                    item.LEVEL, true, 0, 1);
                     testList.Add(item);
                 }
             }
@@ -3309,22 +3308,22 @@ public class CInvenPartUI : CUI
             {
                 // An unowned shop item gets a trial entry with key long.MaxValue and level 1, so
                 // it cannot collide with a real item key.
-                CItem tempItemParts = new CItem(long.MaxValue, cItem.m_iIndex, cItem.m_iGrade, cItem.m_iIndexChapter, 
+                CItem tempItemParts = new CItem(long.MaxValue, cItem.tableIndex, cItem.idxRarity, cItem.m_iIndexChapter, 
                                                 1, true, 0, 1);
                 testList.Add(tempItemParts);
             }
             else
             {
-                CItem tempItemParts = new CItem(cCItem.m_iItemKey, cCItem.m_iItemIndex,
-                                                cCItem.m_iRarity, cCItem.m_iChapter,
-                                                cCItem.m_iItemLevel, true, 0, 1);
+                CItem tempItemParts = new CItem(cCItem.ID, cCItem.Code,
+                                                cCItem.ENHANCE_PLUS, cCItem.ENHANCE,
+                                                cCItem.LEVEL, true, 0, 1);
                 testList.Add(tempItemParts);
             }
         }
 
         // Stats are recomputed from the trial list to read the new attack or defense. The call
         // with no arguments at the end restores the real stats.
-        myInfo.ResetStatsPoint(testList, myInfo.Level);
+        myInfo.ResetStatsPoint(testList, myInfo.ConsumeItemIds);
         
         ActiveUI("txt_character_info_attack_value", false);
         ActiveUI("txt_character_info_defence_value", false);
@@ -3334,10 +3333,10 @@ public class CInvenPartUI : CUI
         if (cItem != null)
         {
             int valueStat = 0;
-            if (kItem.m_iPartType == CItemInfo.e_Part.armor || kItem.m_iPartType == CItemInfo.e_Part.costume_armor)
+            if (kItem.Part == CItemInfo.e_Part.armor || kItem.Part == CItemInfo.e_Part.costume_armor)
             {
                 int resultDefence = Mathf.FloorToInt(
-                    myInfo.GetMainPlayer().m_fDefense);
+                    myInfo.GetMainPlayer().DEF);
                 valueStat = resultDefence - curLocationDefense;
                 if (valueStat == 0) 
                 {
@@ -3356,10 +3355,10 @@ public class CInvenPartUI : CUI
                 }
                 EditUILabelText("txt_character_info_defence_value", stat);
             }
-            else if (kItem.m_iPartType == CItemInfo.e_Part.weapon || kItem.m_iPartType == CItemInfo.e_Part.costume_weapon)
+            else if (kItem.Part == CItemInfo.e_Part.weapon || kItem.Part == CItemInfo.e_Part.costume_weapon)
             {
                 int resultAttack = Mathf.FloorToInt(
-                    myInfo.GetMainPlayer().m_fAttack);
+                    myInfo.GetMainPlayer().ATK);
                 valueStat = resultAttack - curLocationAttack;
                 if (valueStat == 0)
                 {
@@ -3389,7 +3388,7 @@ public class CInvenPartUI : CUI
     }
     void CanUpgrade()
     {
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         if (myInfo.CanUpgradeParts(m_eSelectPart))
         {
             ActiveUI("upgrade_info_+_rarity", GetActiveUI("Btt_inven_rarity"));
@@ -3447,7 +3446,7 @@ public class CInvenPartUI : CUI
 
     public void ExistNewItem()
     {
-        CUserInfo myInfo = CSingleton<CClient>.Instance.MyPlayer.MyInfo;
+        CUserInfo myInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
         if (myInfo.ExistNewItem(CItemInfo.e_Part.weapon)
             && m_iMenuView == 0)
         {
@@ -3564,22 +3563,22 @@ public class CInvenPartUI : CUI
         pos.z = -300f;
         SetLocalPosition("popup_buy_item_Panel_set" + postfix, pos, null);
         GameObject newObject = null;
-        for (int i = 0; i < (int)CItemInfo.e_Part.MAX_COUNT; i++)
+        for (int i = 0; i < (int)CItemInfo.e_Part.max; i++)
         {
             CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
-            Dictionary<int, CItemInfo> shopItems = itemControl.m_dicItemList[(CItemInfo.e_Part)i];
+            Dictionary<int, CItemInfo> shopItems = itemControl.p_ddItemList[(CItemInfo.e_Part)i];
             foreach (int key in shopItems.Keys)
             {
                 CItemInfo info = shopItems[key];
-                if (info.m_iShopType == CItemInfo.e_ShopType.none)
+                if (info.shopType == CItemInfo.e_ShopType.none)
                 {
                     continue;
                 }
-                if (info.m_iIndexChapter != CSingleton<CClient>.Instance.MyPlayer.MyInfo.GetPlayerChapter())
+                if (info.m_iIndexChapter != CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter())
                 {
                     continue;
                 }
-                string viewKey = postfix + info.m_iIndex.ToString();
+                string viewKey = postfix + info.tableIndex.ToString();
                 if (GetUI("inven_armor(Clone)" + viewKey) == null)
                 {
                     GameObject original = ResourceSwitcher.Load("Prefabs/UI/inven_armor") as GameObject;
@@ -3595,7 +3594,7 @@ public class CInvenPartUI : CUI
                 ActiveUI("panel_cash_count" + viewKey, false);
                 EditButtonLinkScript("Btt_inven" + viewKey, this);
                 EditButtonLinkFunction("Btt_inven" + viewKey, "EH_btn_shop_item_buy_event");
-                SetUIData("Btt_inven" + viewKey, info.m_iIndex);
+                SetUIData("Btt_inven" + viewKey, info.tableIndex);
             }
         }
         SetUIGridRepositionNow("select_shop_grid" + postfix, true);
@@ -3614,16 +3613,16 @@ public class CInvenPartUI : CUI
     #region helper_class
     /// <summary>
     /// Despite the ASC in its name, this comparer puts higher rarity first: x ranks before y when
-    /// x.m_iRarity is larger. The grade_desc state gets the other order by calling Reverse() after
+    /// x.ENHANCE_PLUS is larger. The grade_desc state gets the other order by calling Reverse() after
     /// sorting.
     /// </summary>
     public class sortOnGradeASC : IComparer<CItem>
     {
         public int Compare(CItem x, CItem y)
         {
-            if (x.m_iRarity > y.m_iRarity)
+            if (x.ENHANCE_PLUS > y.ENHANCE_PLUS)
                 return -1;
-            else if (x.m_iRarity < y.m_iRarity)
+            else if (x.ENHANCE_PLUS < y.ENHANCE_PLUS)
                 return 1;
             else
                 return 0;
@@ -3637,8 +3636,8 @@ public class CInvenPartUI : CUI
     {
         public int Compare(CItem x, CItem y)
         {
-            int temp = x.m_aOption.Count > 0 ? x.m_aOption[0].m_iOptionID : 0;
-            int temp2 = y.m_aOption.Count > 0 ? y.m_aOption[0].m_iOptionID : 0;
+            int temp = x.OPTION.Count > 0 ? x.OPTION[0].option : 0;
+            int temp2 = y.OPTION.Count > 0 ? y.OPTION[0].option : 0;
             if (temp > temp2)
                 return -1;
             else if (temp < temp2)
@@ -3656,9 +3655,9 @@ public class CInvenPartUI : CUI
     {
         public int Compare(CItem x, CItem y)
         {
-            if (x.m_iItemIndex > y.m_iItemIndex)
+            if (x.Code > y.Code)
                 return -1;
-            else if (x.m_iItemIndex < y.m_iItemIndex)
+            else if (x.Code < y.Code)
                 return 1;
             else
                 return 0;

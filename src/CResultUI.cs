@@ -33,7 +33,7 @@ public class CResultUI : CUI
 
 	void Awake()
 	{
-		s_iCurrentUI = CDefine.UI_RESULT;
+		m_strCurUI = CDefine.SCENE_NAME_RESULT;
 				
 		CSingleton<CClient>.Instance.Init();
 		
@@ -50,14 +50,14 @@ public class CResultUI : CUI
 		control.Clear(E_SYS_MESSAGE.dropitem);
 
 		GameServer.CGameClient oGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-		CPlayerInfo playerInfo = CSingleton<CClient>.Instance.m_oGame.m_oBattleInfo.GetMainPlayer();
+		CPlayerInfo playerInfo = CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer();
 		// PvP and stage results use different packets and different label sets. Each request is
 		// answered by the matching case in NetworkMessageParser.
-		if ( CSingleton<CClient>.Instance.m_oCurrentMap.GetMapType() == stMapInfo.e_Type.pvp )
+		if ( CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
 		{
-			oGameClient.SendC_GS_PVP_GAME_RESULT(	CSingleton<CClient>.Instance.m_oCurrentMap.m_iIndex,
-													CSingleton<CClient>.Instance.m_oCurrentMap.m_iDifficulty,
-													CSingleton<CClient>.Instance.m_oCurrentMap.m_iMonsterCount,
+			oGameClient.SendC_GS_PVP_GAME_RESULT(	CSingleton<CClient>.Instance.GameMode.m_nStageID,
+													CSingleton<CClient>.Instance.GameMode.m_byDifficulty,
+													CSingleton<CClient>.Instance.GameMode.m_iMonsterCount,
 													playerInfo.m_iKillSeries);
 
 			// The stage-only rows are hidden and the PvP rows shown before the reply arrives, so
@@ -78,15 +78,15 @@ public class CResultUI : CUI
 		}
 		else
 		{
-			oGameClient.SendC_GS_GAME_RESULT(	CSingleton<CClient>.Instance.m_oCurrentMap.m_iIndex,
-												CSingleton<CClient>.Instance.m_oCurrentMap.m_iDifficulty,
+			oGameClient.SendC_GS_GAME_RESULT(	CSingleton<CClient>.Instance.GameMode.m_nStageID,
+												CSingleton<CClient>.Instance.GameMode.m_byDifficulty,
 												playerInfo.m_iMissionScore,
 												(int)playerInfo.m_ushAssistCount,
 												(int)playerInfo.m_ushFallCount,
 												playerInfo.m_ushMaxRound,
 												playerInfo.m_ushResultScore,
 												playerInfo.m_ushSkillOpenBox,
-												CSingleton<CClient>.Instance.m_oCurrentMap.m_iEndRound);
+												CSingleton<CClient>.Instance.GameMode.m_iEndRound);
 		}
 		// A wait popup blocks input until the result packet arrives. Both result handlers close it
 		// first, even on an error reply.
@@ -139,7 +139,7 @@ public class CResultUI : CUI
 	public void FinishRankAni()
 	{
 		COptionControl option = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-		if (option.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+		if (option.ESound == COptionControl.E_SOUND.SOUND_ON)
 		{
 			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 1.1f);
@@ -185,27 +185,27 @@ public class CResultUI : CUI
 		}
 
 		COptionControl	optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-		CUserInfo oUserInfo = CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo;
+		CUserInfo oUserInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
 
 		// Kept before the totals are overwritten, so the bar can animate from the old experience
 		// to the new one.
-		int iSavePrevExp = oUserInfo.m_iUserExp;
+		int iSavePrevExp = oUserInfo.Exp;
 
-		if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+		if (optionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
 		{
 			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 1.3f);
 		}
 
 		// The server totals replace the local values rather than being added to them.
-		oUserInfo.m_iUserExp	= rev.m_iTotalExp.n;
-		oUserInfo.m_iUserGold	= rev.m_iTotalGold.n;
-		oUserInfo.m_iPoint		= rev.m_iKeyPoint.n;
+		oUserInfo.Exp	= rev.m_iTotalExp.n;
+		oUserInfo.Gold	= rev.m_iTotalGold.n;
+		oUserInfo.Point		= rev.m_iKeyPoint.n;
 		oUserInfo.m_iCharacterId= rev.m_iCharacterId.n;
 		oUserInfo.m_iMatchDraw	= rev.m_iTotalMatchDraw.n;
-		oUserInfo.m_iMatchWin	= rev.m_iTotalMatchWin.n;
-		oUserInfo.m_iMatchLose	= rev.m_iTotalMatchLose.n;
-		oUserInfo.m_iMatchRate	= rev.m_iTotalMatchRate.n;
+		oUserInfo.WinCount	= rev.m_iTotalMatchWin.n;
+		oUserInfo.LoseCount	= rev.m_iTotalMatchLose.n;
+		oUserInfo.Rating	= rev.m_iTotalMatchRate.n;
 
 		m_bShowShareRewardPopup	= rev.m_IsShareReward.b;
 
@@ -214,7 +214,7 @@ public class CResultUI : CUI
 		int iRatingPoint = 20;
 
 		int iWinPoint=0;
-		if ( rev.m_IsVictory.b )
+		if ( rev.is_win.b )
 		{
 			iWinPoint = 70;
 
@@ -238,20 +238,20 @@ public class CResultUI : CUI
 			ActiveUI( "result_pvp_win", false, false );
 			ActiveUI( "result_pvp_draw", true, false);	
 		}					
-		EditUILabelText( "number_total_point", InsertComma( (iRatingPoint + iWinPoint + (10 * (rev.m_iSeriseCount.n) * (1))).ToString()), null );
+		EditUILabelText( "number_total_point", InsertComma( (iRatingPoint + iWinPoint + (10 * (rev.reward_killcount.n) * (1))).ToString()), null );
 		EditUILabelText( "number_pvp_victory", InsertComma(iWinPoint.ToString()), null );
-		EditUILabelText( "number_pvp_avoid", rev.m_iSeriseCount.n + " X " + InsertComma(10.ToString()), null );
+		EditUILabelText( "number_pvp_avoid", rev.reward_killcount.n + " X " + InsertComma(10.ToString()), null );
 		EditUILabelText( "number_pvp_base", InsertComma(iRatingPoint.ToString()), null );
-		EditUILabelText( "number_reward_gold", InsertComma(rev.m_iUserGold.n.ToString()), null );
-		EditUILabelText( "number_reward_exp", InsertComma(rev.m_iUserExp.n.ToString()), null );
+		EditUILabelText( "number_reward_gold", InsertComma(rev.reward_gold.n.ToString()), null );
+		EditUILabelText( "number_reward_exp", InsertComma(rev.reward_xp.n.ToString()), null );
 
-		EditUILabelText( "reward_gold_num", InsertComma(rev.m_iUserGold.n.ToString()), null );
+		EditUILabelText( "reward_gold_num", InsertComma(rev.reward_gold.n.ToString()), null );
 		// Integer percentage over wins and losses only; draws are not counted. For example, 7 wins
 		// and 3 losses show "70 %". With no wins or losses the "none" text is shown, which avoids
 		// dividing by zero.
-		EditUILabelText( "number_pvp_rate", (( oUserInfo.m_iMatchWin + oUserInfo.m_iMatchLose) > 0) ? InsertComma((((100 * (oUserInfo.m_iMatchWin)) / (oUserInfo.m_iMatchWin + oUserInfo.m_iMatchLose))).ToString())+" %" :  CLocalization.Get( "script_const_none" ), null );
-		EditUILabelText( "number_pvp_lose", InsertComma(oUserInfo.m_iMatchLose.ToString()), null );
-		EditUILabelText( "number_pvp_win", InsertComma(oUserInfo.m_iMatchWin.ToString()), null );	
+		EditUILabelText( "number_pvp_rate", (( oUserInfo.WinCount + oUserInfo.LoseCount) > 0) ? InsertComma((((100 * (oUserInfo.WinCount)) / (oUserInfo.WinCount + oUserInfo.LoseCount))).ToString())+" %" :  CLocalization.Get( "script_const_none" ), null );
+		EditUILabelText( "number_pvp_lose", InsertComma(oUserInfo.LoseCount.ToString()), null );
+		EditUILabelText( "number_pvp_win", InsertComma(oUserInfo.WinCount.ToString()), null );	
 		if ( rev.m_iEventUserGold.n > 0 )
 		{	// 이벤트 골드
 			EditUILabelText( "number_event_gold", InsertComma(rev.m_iEventUserGold.n.ToString()), null );
@@ -287,8 +287,8 @@ public class CResultUI : CUI
 		EditUILabelText( "txt_exp_num", (Mathf.Floor(prevLevelAmount * 1000) / 10).ToString() + "%", null );
 		EditUISpriteFillAmount( "uisprite_exp_bar", prevLevelAmount);
 		
-		int endLevelStart		= unit.ExpToLevel(oUserInfo.m_iUserExp);
-		int endLevelExp			= unit.LevelToGainExp(oUserInfo.m_iUserExp);
+		int endLevelStart		= unit.ExpToLevel(oUserInfo.Exp);
+		int endLevelExp			= unit.LevelToGainExp(oUserInfo.Exp);
 		int endLevelNextExp		= unit.LevelNeedExp(endLevelStart);
 		float endLevelAmount	= CDefine.CalPercent(endLevelNextExp, endLevelExp);
 		
@@ -308,7 +308,7 @@ public class CResultUI : CUI
 		m_iLevelDifference = endLevelStart - prevLevelStart;
 		
 		m_iPlayerPrevExp= iSavePrevExp;
-		m_iPlayerExp	= oUserInfo.m_iUserExp;
+		m_iPlayerExp	= oUserInfo.Exp;
 		
 		CQuestControl qc = (CQuestControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_QUEST_CONTROL );
 		CFileControl fc = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
@@ -318,7 +318,7 @@ public class CResultUI : CUI
 		fc.SaveFile();
 
 		// 대전 체크.
-		qc.CheckQuestMessage( E_QUEST_TYPE.pvp_win, rev.m_IsVictory.b ? 1 : ( rev.m_IsAvoid.b ? 2 : 0 ), 0, 1 );
+		qc.CheckQuestMessage( E_QUEST_TYPE.pvp_win, rev.is_win.b ? 1 : ( rev.m_IsAvoid.b ? 2 : 0 ), 0, 1 );
 	}
 	
 	void ProcessGS_C_GAME_RESULT(GameServer.CGamePacket.GS_C_GAME_RESULT rev)
@@ -331,30 +331,30 @@ public class CResultUI : CUI
 			return;
 		}
 		
-		CUserInfo oUserInfo = CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo;
+		CUserInfo oUserInfo = CSingleton<CClient>.Instance.GameUser.User_Info;
 		
 		// Read before UpdateClearMapInfo replaces it. The chapter-clear, prev-rank and
 		// mission-clear checks below all need the rank held before this run.
-		CUnitControl.e_Rank ePrevRank = oUserInfo.GetClearMapRank(rev.m_stMap.m_iMapIdx.n);
+		CUnitControl.e_Rank ePrevRank = oUserInfo.GetClearMapRank(rev.clearMap.idx.n);
 		
-		int iSavePrevExp = oUserInfo.m_iUserExp;
+		int iSavePrevExp = oUserInfo.Exp;
 		
-		oUserInfo.m_iUserExp	= rev.m_iTotalExp.n;
+		oUserInfo.Exp	= rev.m_iTotalExp.n;
 		oUserInfo.m_iKeyCount	= rev.m_iKeyCount.n;
-		oUserInfo.m_iUserGold	= rev.m_iTotalGold.n;
-		oUserInfo.m_iPoint		= rev.m_iPoint.n;
+		oUserInfo.Gold	= rev.m_iTotalGold.n;
+		oUserInfo.Point		= rev.m_iPoint.n;
 		
 		CMapControl map = (CMapControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
-		stMapInfo oMapInfo = map.GetMapInfo(rev.m_stMap.m_iMapIdx.n);
+		stMapInfo oMapInfo = map.GetMapInfo(rev.clearMap.idx.n);
 		
 		// 클리어 정보 갱신
 		stClearMapInfo stClearMapInfo = new stClearMapInfo();
 		stClearMapInfo.m_ushCardSlot		= rev.m_stMap.m_ushCardSlot.n;
-		stClearMapInfo.m_iMapIdx			= rev.m_stMap.m_iMapIdx.n;
+		stClearMapInfo.m_iMapIdx			= rev.clearMap.idx.n;
 		stClearMapInfo.m_ushDifficult		= rev.m_stMap.m_ushDifficult.n;
-		stClearMapInfo.m_ushLotteryCount	= rev.m_stMap.m_ushLotteryCount.n;
-		stClearMapInfo.m_eRank				= (CUnitControl.e_Rank)rev.m_stMap.m_ushRank.n;
-		stClearMapInfo.m_fClearTime			= rev.m_stMap.m_hoursBossClear.time;
+		stClearMapInfo.m_ushLotteryCount	= (ushort)rev.clearMap.full.n;
+		stClearMapInfo.m_eRank				= (CUnitControl.e_Rank)rev.clearMap.star.n;
+		stClearMapInfo.m_fClearTime			= rev.clearMap.time.time;
 		// m_bFail is set when the new rank is C or better. The chapter and mission checks below
 		// rely on that meaning.
 		if ( stClearMapInfo.m_eRank >= CUnitControl.e_Rank.C )
@@ -364,7 +364,7 @@ public class CResultUI : CUI
 		oUserInfo.UpdateClearMapInfo(stClearMapInfo);
 		
 		// 구역 마지막에 있는 스테이지 인데, 이전에 C랭크 이상 달성 하지 못한적이 있고 이제 달성했다.
-		if ( map.IsZoneLastStage(rev.m_stMap.m_iMapIdx.n) && ePrevRank < CUnitControl.e_Rank.C && stClearMapInfo.m_bFail == true )
+		if ( map.IsZoneLastStage(rev.clearMap.idx.n) && ePrevRank < CUnitControl.e_Rank.C && stClearMapInfo.m_bFail == true )
 		{
 			CSingleton<CGlobalUI>.Instance.m_bChapterClearCheck = true;
 			m_bShowShareRewardChapterClearPopup = true;
@@ -379,20 +379,20 @@ public class CResultUI : CUI
 		
 		// For normal maps the map selection moves to the next zone index if that key exists in the
 		// user's clear table; otherwise it is reset to 0.
-		if ( oMapInfo.m_eType == stMapInfo.e_Type.normal )
+		if ( oMapInfo.en_MapType == stMapInfo.e_Type.normal )
 		{	// 캠페인에서만 보물 아닌 노말에서만
-			if ( CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo.m_dicMapInfoClear.ContainsKey( oMapInfo.m_iZoneIdx + 1 ) == true )
+			if ( CSingleton<CClient>.Instance.GameUser.User_Info.ClearMapInfos.ContainsKey( oMapInfo.us_StageNum + 1 ) == true )
 			{
-				CSingleton<CClient>.Instance.m_oCurrentMap.m_iMapInfoSelect = oMapInfo.m_iZoneIdx + 1;
+				CSingleton<CClient>.Instance.GameMode.m_iMapInfoSelect = oMapInfo.us_StageNum + 1;
 			}
 			else
 			{
-				CSingleton<CClient>.Instance.m_oCurrentMap.m_iMapInfoSelect = 0;
+				CSingleton<CClient>.Instance.GameMode.m_iMapInfoSelect = 0;
 			}
 		}
 		
 		// A survival result marks the survival ranking for refresh and saves the file at once.
-		if ( oMapInfo.m_eType == stMapInfo.e_Type.survival )
+		if ( oMapInfo.en_MapType == stMapInfo.e_Type.survival )
 		{
 			CSingleton<CGlobalUI>.Instance.m_bUpdateSurvivalRankFlag = true;
 			
@@ -407,13 +407,13 @@ public class CResultUI : CUI
 		EditUILabelText("number_rank_bonus", InsertComma( rev.m_iBonusScore.n.ToString() ), null );
 		EditUILabelText("number_kill", InsertComma( rev.m_iAssistCount.n.ToString() ), null );
 		EditUILabelText("number_lost", InsertComma( rev.m_iFallCount.n.ToString() ), null );
-		EditUILabelText("number_reward_lottery", InsertComma( rev.m_stMap.m_ushLotteryCount.n.ToString() ), null );
+		EditUILabelText("number_reward_lottery", InsertComma( rev.clearMap.full.n.ToString() ), null );
 		EditUILabelText("number_reward_gold", InsertComma( rev.m_iReward.n.ToString() ), null );
-		EditUILabelText("number_reward_exp", InsertComma( rev.m_iUserExp.n.ToString() ), null );
+		EditUILabelText("number_reward_exp", InsertComma( rev.xp.n.ToString() ), null );
 
 		EditUILabelText("reward_gold_num", InsertComma( rev.m_iReward.n.ToString() ), null );
 
-		if ( oMapInfo.m_eType == stMapInfo.e_Type.survival )
+		if ( oMapInfo.en_MapType == stMapInfo.e_Type.survival )
 		{
 			EditUILabelText("number_step_clear", InsertComma( rev.m_iMaxRound.n.ToString()) + " / " + InsertComma(oMapInfo.m_iEndRound.ToString()), null );
 			ActiveUI("step_clear_set", true, false);
@@ -501,7 +501,7 @@ public class CResultUI : CUI
 		}
 		
 		// now
-		switch ( (CUnitControl.e_Rank)rev.m_ushRank.n )
+		switch ( (CUnitControl.e_Rank)rev.score.n )
 		{
 		case CUnitControl.e_Rank.F:
 			EditUISprite( "result_rank", "result_rank_F");	// F
@@ -530,7 +530,7 @@ public class CResultUI : CUI
 		}
 
 		// Quest checks run on the new rank after the clear info has been stored.
-		QuestCheck((CUnitControl.e_Rank)rev.m_ushRank.n);
+		QuestCheck((CUnitControl.e_Rank)rev.score.n);
 		
 		CUnitControl	unit 					= (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
 		
@@ -544,8 +544,8 @@ public class CResultUI : CUI
 		EditUILabelText("txt_exp_num", (Mathf.Floor(prevLevelAmount * 1000) / 10).ToString() + "%", null );
 		EditUISpriteFillAmount("uisprite_exp_bar", prevLevelAmount );
 		
-		int endLevelStart		= unit.ExpToLevel(oUserInfo.m_iUserExp);
-		int endLevelExp			= unit.LevelToGainExp(oUserInfo.m_iUserExp);
+		int endLevelStart		= unit.ExpToLevel(oUserInfo.Exp);
+		int endLevelExp			= unit.LevelToGainExp(oUserInfo.Exp);
 		int endLevelNextExp		= unit.LevelNeedExp(endLevelStart);
 		float endLevelAmount	= CDefine.CalPercent(endLevelNextExp,endLevelExp);
 		
@@ -563,19 +563,19 @@ public class CResultUI : CUI
 		m_iLevelDifference = endLevelStart - prevLevelStart;
 
 		m_iPlayerPrevExp= iSavePrevExp;
-		m_iPlayerExp	= oUserInfo.m_iUserExp;
+		m_iPlayerExp	= oUserInfo.Exp;
 
 		// Reward points equal the raw rank value minus 3; ranks at or below 3 give no points. The
 		// old rank is converted the same way, and only when it was D or better. For example, new
 		// rank 6, old rank 4 and lottery count 2 give rewardPoint 3, prevPoint 1 and lastPoint 2.
-		int rewardPoint	= rev.m_stMap.m_ushRank.n - 3;
+		int rewardPoint	= rev.clearMap.star.n - 3;
 		int chkPrevRank = 0;
 		if( ePrevRank >= CUnitControl.e_Rank.D )
 		{
 			chkPrevRank = ((int)ePrevRank - 3);
 		}
 
-		int prevPoint	= rewardPoint - rev.m_stMap.m_ushLotteryCount.n;
+		int prevPoint	= rewardPoint - rev.clearMap.full.n;
 		int lastPoint	= rewardPoint - chkPrevRank;
 		
 		// Argument order is (total points, points already spent on the lottery, points newly
@@ -607,7 +607,7 @@ public class CResultUI : CUI
 		if ( iRank <= 0)
 		{	// 0이하
 			COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-			if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+			if (optionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
 			{
 				CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 				soundControl.Play("ui_button4", 0.3f);
@@ -678,7 +678,7 @@ public class CResultUI : CUI
 	private void PlayRewardPointSound()
 	{
 		COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-		if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+		if (optionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
 		{
 			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 0f);
@@ -692,7 +692,7 @@ public class CResultUI : CUI
 	private void FinishedRewardPointEffect()
 	{
 		COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-		if (optionControl.m_eSoundMode == COptionControl.E_SOUND_MODE.on)
+		if (optionControl.ESound == COptionControl.E_SOUND.SOUND_ON)
 		{
 			CSoundControl soundControl = (CSoundControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SOUND_CONTROL );
 			soundControl.Play("ui_button4", 0.3f);
@@ -859,21 +859,21 @@ public class CResultUI : CUI
 		CMapControl mc									= (CMapControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAP_CONTROL );
 		CUnitControl unitC								= (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL);
 		CSystemMessageControl systemMessageControl		= (CSystemMessageControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
-		CUserInfo oUserInfo								= CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo;
+		CUserInfo oUserInfo								= CSingleton<CClient>.Instance.GameUser.User_Info;
 	
 		// 캐릭터 레벨업 퀘스트 활성화
 		List<CQuestProcess> list = qc.TypeQuestList(E_QUEST_TYPE.character_levelup);
 		// Level-up quests with status 0 advance when the new level reaches their target level.
-		int playerLevel = unitC.ExpToLevel(oUserInfo.m_iUserExp);
+		int playerLevel = unitC.ExpToLevel(oUserInfo.Exp);
 		if ( list.Count > 0 )
 		{
 			foreach( CQuestProcess levelUpQuest in list )
 			{
-				if ( levelUpQuest.iInitTarget <= playerLevel && levelUpQuest.iStatus == 0 )
+				if ( levelUpQuest.BuyType <= playerLevel && levelUpQuest.ClearedCount == 0 )
 				{
-					oGameClient.SendC_GS_QUEST_PROCESS( levelUpQuest.iQuestId, 1 );
+					oGameClient.SendC_GS_QUEST_PROCESS( levelUpQuest.Index, 1 );
 					levelUpQuest.QuestProcess(1);
-					systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, levelUpQuest.sQuestUiName );
+					systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, levelUpQuest.Name );
 				}
 			}
 
@@ -889,13 +889,13 @@ public class CResultUI : CUI
 			{
 				foreach(int monsterKey in CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster.Keys )
 				{
-					if ( quest.iInitTargetSet == monsterKey || quest.iInitTargetSet == 0)
+					if ( quest.PlaceInfo == monsterKey || quest.PlaceInfo == 0)
 					{
-						oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[ monsterKey ] );
+						oGameClient.SendC_GS_QUEST_PROCESS( quest.Index, CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[ monsterKey ] );
 						quest.QuestProcess( CSingleton<CGlobalUI>.Instance.m_dicBattleDefeatMonster[ monsterKey ] );
-						if ( quest.iTarget == quest.iProceess )
+						if ( quest.CompleteNum == quest.ProgressNow )
 						{
-							systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.sQuestUiName );
+							systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.Name );
 						}
 					}
 				}
@@ -912,7 +912,7 @@ public class CResultUI : CUI
 		}
 
 		// 조건별 체크 =====================================================
-		if ( mc.m_dicMapInfo.ContainsKey( m_iSaveClearedMapIndex ) )
+		if ( mc.Dic_MapInfo.ContainsKey( m_iSaveClearedMapIndex ) )
 		{
 			// 보상점수 달성
 			list = qc.CheckQuestList(E_QUEST_TYPE.mission_score, m_iSaveClearedMapIndex, 0);
@@ -920,13 +920,13 @@ public class CResultUI : CUI
 			{
 				foreach( CQuestProcess quest in list )
 				{
-					if ( quest.iInitTargetSet <= (int)eRank)
+					if ( quest.PlaceInfo <= (int)eRank)
 					{
-						oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, 1 );
+						oGameClient.SendC_GS_QUEST_PROCESS( quest.Index, 1 );
 						quest.QuestProcess(1);
-						if ( quest.iTarget == quest.iProceess )
+						if ( quest.CompleteNum == quest.ProgressNow )
 						{
-							systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.sQuestUiName );
+							systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.Name );
 						}
 					}
 				}
@@ -935,7 +935,7 @@ public class CResultUI : CUI
 			qc.CheckQuestMessage( E_QUEST_TYPE.mission_clear, m_iSaveClearedMapIndex, 0, 1);
 			
 			// 아이템 사용
-			if ( oUserInfo.m_listUsedMissionUsedItem.Count > 0 )
+			if ( oUserInfo.ConsumeItemIds.Count > 0 )
 			{
 				eQeustType = E_QUEST_TYPE.mission_useitem;
 				list = qc.CheckQuestList(eQeustType, m_iSaveClearedMapIndex, 0);
@@ -945,26 +945,26 @@ public class CResultUI : CUI
 					{
 						// A target of 0 counts once for any used item. Otherwise it counts once
 						// for each matching entry in the used-item list.
-						if ( quest.iInitTargetSet == 0 )
+						if ( quest.PlaceInfo == 0 )
 						{
-							oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, 1 );
+							oGameClient.SendC_GS_QUEST_PROCESS( quest.Index, 1 );
 							quest.QuestProcess(1);
-							if ( quest.iTarget == quest.iProceess )
+							if ( quest.CompleteNum == quest.ProgressNow )
 							{
-								systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.sQuestUiName );
+								systemMessageControl.Add( E_SYS_MESSAGE.questitem, 5.0f, quest.Name );
 							}
 						}
 						else
 						{
-							for ( int i=0; i<oUserInfo.m_listUsedMissionUsedItem.Count; i++ )
+							for ( int i=0; i<oUserInfo.ConsumeItemIds.Count; i++ )
 							{														
-								if ( oUserInfo.m_listUsedMissionUsedItem[i] == quest.iInitTargetSet)
+								if ( oUserInfo.ConsumeItemIds[i] == quest.PlaceInfo)
 								{
-									oGameClient.SendC_GS_QUEST_PROCESS( quest.iQuestId, 1 );
+									oGameClient.SendC_GS_QUEST_PROCESS( quest.Index, 1 );
 									quest.QuestProcess(1);
-									if ( quest.iTarget == quest.iProceess )
+									if ( quest.CompleteNum == quest.ProgressNow )
 									{
-										systemMessageControl.Add(E_SYS_MESSAGE.questitem, 5.0f, quest.sQuestUiName );
+										systemMessageControl.Add(E_SYS_MESSAGE.questitem, 5.0f, quest.Name );
 									}
 								}
 							}
@@ -973,13 +973,13 @@ public class CResultUI : CUI
 				}
 				// The used-item list is cleared only when this block runs, which needs rank C or
 				// better and the map present in the map table.
-				oUserInfo.m_listUsedMissionUsedItem.Clear();
+				oUserInfo.ConsumeItemIds.Clear();
 			}
 		}
 		
 		stMapInfo stSaveClearedMapInfo = mc.GetMapInfo(m_iSaveClearedMapIndex);
 		
-		if (stSaveClearedMapInfo.m_eType == stMapInfo.e_Type.normal)
+		if (stSaveClearedMapInfo.en_MapType == stMapInfo.e_Type.normal)
 		// 임무판 성공시에만 체크
 		{
 			// Per-zone counts of normal maps and of maps cleared at each rank or better. Higher
@@ -992,50 +992,50 @@ public class CResultUI : CUI
 			Dictionary<ushort,int> dicCheckMapCountS	= new Dictionary<ushort, int>();
 			Dictionary<ushort,int> dicCheckMapCountSS	= new Dictionary<ushort, int>();
 			
-			foreach ( int mapIndex in mc.m_dicMapInfo.Keys)
+			foreach ( int mapIndex in mc.Dic_MapInfo.Keys)
 			{
-				stMapInfo stCheckChapterClear = mc.m_dicMapInfo[mapIndex];
+				stMapInfo stCheckChapterClear = mc.Dic_MapInfo[mapIndex];
 				
-				if ( stCheckChapterClear.m_eType == stMapInfo.e_Type.normal )
+				if ( stCheckChapterClear.en_MapType == stMapInfo.e_Type.normal )
 				{
-					if (dicCheckMapCount.ContainsKey(mc.m_dicMapInfo[mapIndex].m_iZone) == false)
+					if (dicCheckMapCount.ContainsKey(mc.Dic_MapInfo[mapIndex].us_ZoneNum) == false)
 					{
-						dicCheckMapCount.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountC.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountB.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountA.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountS.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
-						dicCheckMapCountSS.Add(mc.m_dicMapInfo[mapIndex].m_iZone, 0);
+						dicCheckMapCount.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountC.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountB.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountA.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountS.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
+						dicCheckMapCountSS.Add(mc.Dic_MapInfo[mapIndex].us_ZoneNum, 0);
 					}
-					dicCheckMapCount[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-					if (oUserInfo.m_dicMapInfoClear.ContainsKey(mapIndex) == true)
+					dicCheckMapCount[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+					if (oUserInfo.ClearMapInfos.ContainsKey(mapIndex) == true)
 					{
-						switch (oUserInfo.m_dicMapInfoClear[mapIndex].m_eRank)
+						switch (oUserInfo.ClearMapInfos[mapIndex].m_eRank)
 						{
 							case CUnitControl.e_Rank.C:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 							case CUnitControl.e_Rank.B:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountB[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountB[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 							case CUnitControl.e_Rank.A:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountB[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountA[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountB[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountA[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 							case CUnitControl.e_Rank.S:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountB[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountA[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountS[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountB[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountA[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountS[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 							case CUnitControl.e_Rank.SS:
-								dicCheckMapCountC[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountB[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountA[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountS[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
-								dicCheckMapCountSS[mc.m_dicMapInfo[mapIndex].m_iZone] += 1;
+								dicCheckMapCountC[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountB[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountA[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountS[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
+								dicCheckMapCountSS[mc.Dic_MapInfo[mapIndex].us_ZoneNum] += 1;
 								break;
 						}
 					}
@@ -1043,7 +1043,7 @@ public class CResultUI : CUI
 			}
 			
 			// 챕터별 임무판 클리어 체크
-			ushort checkZone = stSaveClearedMapInfo.m_iZone;
+			ushort checkZone = stSaveClearedMapInfo.us_ZoneNum;
 			foreach(ushort CheckZoneKey in dicCheckMapCount.Keys)
 			{
 				// Only the zone of the map just played is checked. Each higher tier requires the
@@ -1102,13 +1102,13 @@ public class CResultUI : CUI
 		ActiveUI ( "Facebook_event_chapter"  + sPre, false, true );
 
 		// 챕터 보스 활성화
-		int playerChapter = CSingleton<CClient>.Instance.m_oLogin.m_oUserInfo.GetPlayerChapter()-1;
+		int playerChapter = CSingleton<CClient>.Instance.GameUser.User_Info.GetPlayerChapter()-1;
 		ActiveUI( "chapter_boss_0"+playerChapter.ToString() + sPre, true , true );
 
 		// 메세지
 		string msg = CLocalization.Get( "script_facebookshare_msg_type2" );
 		msg = msg.Replace("%1", playerChapter.ToString() );
-		CSoomlaManager.Singleton.m_strMessage = msg;
+		CSoomlaManager.Instance.m_strMessage = msg;
 
 		// 제목
 		string szTitle = CLocalization.Get( "script_facebookshare_title_type2" );
@@ -1123,7 +1123,7 @@ public class CResultUI : CUI
 
 		// The screenshot is taken before the share buttons are shown. The buttons appear 1 s
 		// later.
-		StartCoroutine( CSoomlaManager.Singleton.SoomlaTakeScreenshot( null ) );
+		StartCoroutine( CSoomlaManager.Instance.SoomlaTakeScreenshot( null ) );
 		StartCoroutine( EnableShareChapterClearPopup( 1.0f ) );
 	}
 
@@ -1194,7 +1194,7 @@ public class CResultUI : CUI
 			msg += " " + pszMsg[i];
 		}
 		msg += (int)m_iShowShareRewardLevelupPopup;
-		CSoomlaManager.Singleton.m_strMessage = msg;
+		CSoomlaManager.Instance.m_strMessage = msg;
 		
 		// 제목
 		string szTitle = CLocalization.Get( "quests_table_quests_Name_61" );
@@ -1210,12 +1210,12 @@ public class CResultUI : CUI
 			szTitle += " " + pszTitle[i];
 		}
 		szTitle += (int)m_iShowShareRewardLevelupPopup;
-		CSoomlaManager.Singleton.m_strTitle = szTitle;
+		CSoomlaManager.Instance.m_strTitle = szTitle;
 
-		EditUILabelText( "ItemUILabel"  + sPre,CSoomlaManager.Singleton.m_strMessage);
-		EditUILabelText( "ItemUILabel_txt"		+ sPre, CSoomlaManager.Singleton.m_strTitle);
+		EditUILabelText( "ItemUILabel"  + sPre,CSoomlaManager.Instance.m_strMessage);
+		EditUILabelText( "ItemUILabel_txt"		+ sPre, CSoomlaManager.Instance.m_strTitle);
 
-		StartCoroutine( CSoomlaManager.Singleton.SoomlaTakeScreenshot( null ) );
+		StartCoroutine( CSoomlaManager.Instance.SoomlaTakeScreenshot( null ) );
 		StartCoroutine( EnableShareLevelupPopup( 1.0f ) );
 	}
 
@@ -1276,7 +1276,7 @@ public class CResultUI : CUI
 		ActiveUI( "Background", false, true);
 		
 		// 실루엣 이미지 등록
-		if ( CSoomlaManager.Singleton.m_tex != null )
+		if ( CSoomlaManager.Instance.m_tex != null )
 		{
 			Component bg_texture = GetUI("bg_texture");
 			if ( bg_texture != null)
@@ -1284,12 +1284,12 @@ public class CResultUI : CUI
 				UITexture texture = bg_texture.GetComponent<UITexture>();
 				if ( texture != null )
 				{
-					texture.mainTexture = CSoomlaManager.Singleton.m_tex;
+					texture.mainTexture = CSoomlaManager.Instance.m_tex;
 				}
 			}
 		}
 		
-		StartCoroutine( CSoomlaManager.Singleton.SoomlaTakeScreenshot( null ) );
+		StartCoroutine( CSoomlaManager.Instance.SoomlaTakeScreenshot( null ) );
 		StartCoroutine( EnableSharePopup( 1.0f ) );
 	}
 
@@ -1324,7 +1324,32 @@ public class CResultUI : CUI
 		//다시 결과창으로
 		EH_btn_GoReward();
 
-		CSoomlaManager.Singleton.ScreenshotDestroy();
+		CSoomlaManager.Instance.ScreenshotDestroy();
+	}
+
+	/// <summary>
+	/// Leaves the result screen once. A PvP match goes to the PvP reward board; a stage goes to
+	/// the mission reward board while the played map still has draws left, otherwise back to the
+	/// mission selection.
+	/// </summary>
+	private void EH_btn_GoReward()
+	{
+		m_bShowResultCallOnce = false;
+
+		if ( CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
+		{
+			CSingleton<CGlobalUI>.Instance.RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_PVP;
+			StartCoroutine(LoadScene(CDefine.SCENE_NAME_LOTTERY, 0.0f));
+		}
+		else if ( CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapReward(CSingleton<CClient>.Instance.GameMode.m_nStageID) > 0 )
+		{
+			CSingleton<CGlobalUI>.Instance.RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_MISSION;
+			StartCoroutine(LoadScene(CDefine.SCENE_NAME_LOTTERY, 0.0f));
+		}
+		else
+		{
+			StartCoroutine(LoadScene(CDefine.SCENE_NAME_RANK, 0.0f));
+		}
 	}
 	
 	/// <summary>
@@ -1335,6 +1360,6 @@ public class CResultUI : CUI
 		RemovePopupUI();
 	//다시 결과창으로
 		EH_btn_GoReward();
-		CSoomlaManager.Singleton.ScreenshotDestroy();
+		CSoomlaManager.Instance.ScreenshotDestroy();
 	}
 }
