@@ -445,7 +445,7 @@ public class CSoldierCamera
 		cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.iModelShaderLayer, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
 		if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
 		{
-			cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.Equipment.Visual.SkinnedMesh, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
+			cVisualManager.SetSkinnedMeshTextureAlpha(_movedUnit.PlayerInfo.m_PetInfo.m_ActiveIndex, "_Color", 1f - cCameraManager.fLerpValue * 0.2f);
 		}
 		// Recoil widens the FOV over 0.08 s: first half ramps from -16 to +4 degrees, second half
 		// eases from +4 to 0 as 4·(t/0.04)².

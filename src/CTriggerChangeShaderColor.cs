@@ -39,10 +39,10 @@ public class CTriggerChangeShaderColor : CTrigger
 
             // 캐릭터고 아이템이 있으면.
             if(unit.UnitType == CUnit.e_UnitType.user 
-                && unit.character != null
-                && unit.character.userData != null)
+                && unit.PlayerInfo != null
+                && unit.PlayerInfo.m_PetInfo != null)
             {
-                visualManager.ChangeShaderColor(unit.character.userData.leftItemVisualSN, _strPropertyName
+                visualManager.ChangeShaderColor(unit.PlayerInfo.m_PetInfo.m_ActiveIndex, _strPropertyName
                     , _strPropertyName2, _colorChange
                     , _strPropertyName3, _colorChange2);
             }

@@ -46,12 +46,12 @@ public class CTriggerMotionStop : CTrigger
 
             // Every queued skill group is cast, and the list is then cleared so none is cast
             // twice.
-            for (int i = 0; i < unit.monster.listSkillGroupId.Count; ++i)
+            for (int i = 0; i < unit.MonsterInfo.listSkillGroupId.Count; ++i)
             {
-                aiManager.CreateMonsterSkill(unit, unit.monster.listSkillGroupId[i], true, true, true);
+                aiManager.CreateMonsterSkill(unit, unit.MonsterInfo.listSkillGroupId[i], true, true, true);
             }
 
-            unit.monster.listSkillGroupId.Clear();
+            unit.MonsterInfo.listSkillGroupId.Clear();
         }
     }
     public override void Update() { }

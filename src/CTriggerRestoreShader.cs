@@ -27,10 +27,10 @@ public class CTriggerRestoreShader : CTrigger
 
             // 캐릭터고 아이템이 있으면.
             if (unit.UnitType == CUnit.e_UnitType.user
-                && unit.character != null
-                && unit.character.userData != null)
+                && unit.PlayerInfo != null
+                && unit.PlayerInfo.m_PetInfo != null)
             {
-                visualManager.RestoreShader(unit.character.userData.leftItemVisualSN);
+                visualManager.RestoreShader(unit.PlayerInfo.m_PetInfo.m_ActiveIndex);
             }
         }
 

@@ -200,6 +200,12 @@ public class CMonsterInfo : CUnitInfo {
 	/// </summary>
 	public bool WaitAi = false;
 	public bool ReserveStop = false;
+
+	/// <summary>
+	/// Skill groups to cast once the monster's motion resumes; the motion-stop trigger casts them
+	/// and clears the list. Nothing adds to it yet, so it stays empty.
+	/// </summary>
+	public List<int> listSkillGroupId = new List<int>();
 }
 
 public struct stAddSkillMotionSpeed {
