@@ -385,7 +385,7 @@ public class CSimulationManager : CManager
         cCameraManager.mGamecam._mainCamera = cCameraManager.GetCamera( CCameraManager.E_CAMERA.CAMERA_MAIN );
         // The camera follows the local user unit, so this needs the players created in the loop
         // above.
-        cCameraManager.mGamecam._mouseLookBone = cunitMgr.GetUserUnit().Visual.uiSpine.transform;
+        cCameraManager.mGamecam._mouseLookBone = cunitMgr.GetUserUnit().Visual.cGameObj.transform;
 
         cCameraManager.mGamecam._mouseLook = ( Transform )GameObject.Find( "CameraTarget" ).GetComponent( typeof( Transform ) );
         cCameraManager.mGamecam.Start();
