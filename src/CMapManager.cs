@@ -200,7 +200,7 @@ public class CMapManager : CManager
         CMapControl oMapControl = (CMapControl)pMapControl;
 
         m_MapInfo = oMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
-        // An unknown map type is only logged. Loading continues with the default map info and its
+        // An unknown stage id is only logged. Loading continues with the default map info and its
         // file name.
         if (m_MapInfo.i_MapIdx == 0)
         {

@@ -107,7 +107,7 @@ public class CTriggerManager : CManager
     public void CreateTrigger( CTrigger _trigger )
     {
         // A trigger already in the list is ignored, so the same trigger cannot be added or have
-        // its owner set twice.
+        // its manager list set twice.
         for( int i = 0 ; i < this._trigger.Count ; i++ )
         {
             if( object.Equals( _trigger, this._trigger[i] ) )
