@@ -187,6 +187,17 @@ public class CItemInfo
 	public int iGainGift;			// 소모품 선물 포인트
 
 	public string JOB_INFO;			// 사용 가능 직업 (CItem.JobDesc)
+
+	/// <summary>
+	/// Chapter the catalogue item belongs to; shop items above the player's chapter stay locked.
+	/// </summary>
+	public int m_iIndexChapter;
+
+	/// <summary>
+	/// Equipment option of the catalogue item: an eItemOption id and its value.
+	/// </summary>
+	public int m_iOptionType;
+	public int m_iOption;
 }
 
 /// <summary>

@@ -34,6 +34,10 @@ public class CLotteryOption
 	public int p_iMean;
 	public int p_iMin;
 	public int p_iMax;
+
+	// Range of the option value a lottery card can roll (min, max).
+	public int m_iMinOption;
+	public int m_iMaxOption;
 };
 
 /// <summary>
@@ -74,6 +78,8 @@ public class CLotteryTypeRate
 	public int p_iMin;
 	public int p_iMax;
 	public int p_iPriceCash;
+
+	public int m_iCost;				// cash price to buy the card directly
 };
 
 /// <summary>
@@ -179,6 +185,11 @@ public class CLotteryItem
 	// Sizes of the lottery option table: one row per content type, one slot per item option.
 	public const int LOTTERY_TYPE_MAX = (int)eContentType.pet + 1;
 	public const int LOTTERY_NUM_MAX = (int)eItemOption.skill_damage_up + 1;
+
+	/// <summary>
+	/// 1 once the card has been picked on the gacha board, 0 while it can still be picked.
+	/// </summary>
+	public int m_iPickState;
 }
 
 /// <summary>
@@ -201,6 +212,12 @@ public class CLotteryPrice
 	public int		p_iCashR;		// ResetCash
 	public int		p_iGoldR;		// ResetGold
 	public int		p_iTimeR;		// ResetTime
+
+	// Gold picks per chapter: picks allowed, base price, price added per pick, board reset price.
+	public int		m_iGoldResult;
+	public int		m_iGoldValue;
+	public int		m_iGoldPlus;
+	public int		m_iGoldReset;
 }
 
 /// <summary>
@@ -268,4 +285,10 @@ public class CItemPrice
 
 	// 판매에 찍히는 돈
 	public int GetSell(CItemInfo.e_Part _partType) { return CalcValue(_partType, Sell); }
+
+	/// <summary>
+	/// Rarity-up success rates in hundredths of a percent, paid with gold or with odin (cash).
+	/// </summary>
+	public int		m_iRarity_gold;
+	public int		m_iRarity_odin;
 }

@@ -200,7 +200,7 @@ public class CMapManager : CManager
         CMapControl oMapControl = (CMapControl)pMapControl;
 
         m_MapInfo = oMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
-        // An unknown map type is only logged. Loading continues with the default map info and its
+        // An unknown stage id is only logged. Loading continues with the default map info and its
         // file name.
         if (m_MapInfo.i_MapIdx == 0)
         {
@@ -1377,7 +1377,7 @@ public class CMapManager : CManager
                 camera.enabled = true;
             }
 
-            if (pGMain.GameEnd == false)
+            if (CSingleton<CClient>.Instance.GameMode.m_bIsGameOver == false)
             {
                 UpdatePVPMap();
             }
@@ -1634,7 +1634,7 @@ public class CMapManager : CManager
 
             case CState.E_EVENT_STATES.ESTATE_CONTINUE:
                 // During continue, conditions keep running only in multi-raid games.
-                if (CSingleton<CClient>.Instance.IsMultiRaidGame())
+                if (CSingleton<CClient>.Instance.GameMode.IsMultiRaidGame())
                 {
                     UpdateMapCondition();
                 }
@@ -1664,15 +1664,15 @@ public class CMapManager : CManager
             m_dicMonsterKillCount.Add(iOwnerTeamID, iCount);
         }
 
-        if (pUnit == null || pUnit.UnitData == null)
+        if (pUnit == null || pUnit.PlayerInfo == null)
         {
             return;
         }
 
-        pUnit.UnitData.totalRemoveCount = GetRemoveCount(0);
-        pUnit.UnitData.totalKillCount = GetKillCount(0);
-        pUI.evt.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
-        pUI.evt.ResetKillCountUI(pUnit.UnitData.totalKillCount, true);
+        pUnit.PlayerInfo.totalRemoveCount = GetRemoveCount(0);
+        pUnit.PlayerInfo.totalKillCount = GetKillCount(0);
+        pUI.evt.ResetRankPointUI((int)pUnit.PlayerInfo.iRankRP, (int)pUnit.PlayerInfo.iRankPoint, pUnit.PlayerInfo.totalKillCount, pUnit.PlayerInfo.totalRemoveCount, pUnit.PlayerInfo.m_iCurKillPoint, true, true);
+        pUI.evt.ResetKillCountUI(pUnit.PlayerInfo.totalKillCount, true);
     }
     /// <summary>
     /// Team 0 returns the sum over all teams. An unknown team returns 0.
@@ -1716,15 +1716,15 @@ public class CMapManager : CManager
             m_dicMonsterRemoveCount.Add(iOwnerTeamID, iCount);
         }
 
-        if (pUnit == null || pUnit.UnitData == null)
+        if (pUnit == null || pUnit.PlayerInfo == null)
         {
             return;
         }
 
-        pUnit.UnitData.totalRemoveCount = GetRemoveCount(0);
-        pUnit.UnitData.totalKillCount = GetKillCount(0);
-        pUI.evt.ResetRankPointUI((int)pUnit.UnitData.iRankRP, (int)pUnit.UnitData.iRankPoint, pUnit.UnitData.totalKillCount, pUnit.UnitData.totalRemoveCount, pUnit.UnitData.totalGetKillPoint, true, true);
-        pUI.evt.ResetLostCountUI(pUnit.UnitData.totalRemoveCount, true);
+        pUnit.PlayerInfo.totalRemoveCount = GetRemoveCount(0);
+        pUnit.PlayerInfo.totalKillCount = GetKillCount(0);
+        pUI.evt.ResetRankPointUI((int)pUnit.PlayerInfo.iRankRP, (int)pUnit.PlayerInfo.iRankPoint, pUnit.PlayerInfo.totalKillCount, pUnit.PlayerInfo.totalRemoveCount, pUnit.PlayerInfo.m_iCurKillPoint, true, true);
+        pUI.evt.ResetLostCountUI(pUnit.PlayerInfo.totalRemoveCount, true);
     }
 
     public int GetRemoveCount(int iTeamID)

@@ -271,6 +271,18 @@ public class CPlayerInfo : CUnitInfo
 	}
 
     /// <summary>
+    /// The main player's battle record sent with the game result: best kill series, mission
+    /// score, assists, falls, highest round reached, result score and skill boxes opened.
+    /// </summary>
+    public int m_iKillSeries;
+    public int m_iMissionScore;
+    public ushort m_ushAssistCount;
+    public ushort m_ushFallCount;
+    public ushort m_ushMaxRound;
+    public ushort m_ushResultScore;
+    public ushort m_ushSkillOpenBox;
+
+    /// <summary>
     /// Set by AttackReady on the local player; AttackShoot fires only while it is set.
     /// </summary>
     public bool m_ShootReady;
@@ -302,4 +314,13 @@ public class CPlayerInfo : CUnitInfo
     /// </summary>
     public int m_nSuperCritical;
     public int m_nCriticalNormalAttack;
+
+    /// <summary>
+    /// This play's score as the map manager keeps it on the user's unit: kills and removed
+    /// monsters of all teams, and the rank values shown next to them.
+    /// </summary>
+    public int totalKillCount;
+    public int totalRemoveCount;
+    public int iRankRP;
+    public int iRankPoint;
 }

@@ -1032,4 +1032,43 @@ public class CUserInfo
 
 	/// <summary>Shows the PvP button on the mission screen.</summary>
 	public bool EnablePVP;
+
+	/// <summary>
+	/// When the lottery board may next be shuffled for free (the server's ticking time added to
+	/// the client clock). m_bNeedUpdateRoulette asks the reward screen to redraw the board.
+	/// </summary>
+	public DateTime m_dtNextRouletteTime;
+
+	public bool m_bNeedUpdateRoulette;
+
+	/// <summary>
+	/// Level last shown by the inventory header, and the current level.
+	/// </summary>
+	public int m_iLastLevel;
+
+	public int m_iCurrentLevel;
+
+	/// <summary>
+	/// Pose of the preview model; 0 plays the select animation once the model has loaded.
+	/// </summary>
+	public int m_iAnimState;
+
+	/// <summary>
+	/// True once the player has taken the level-5 achievement that opens PvP.
+	/// </summary>
+	public bool IsGetAchieve;
+
+	/// <summary>
+	/// Values the result and reward replies report: the character played, PvP draws, stage keys,
+	/// skill points and item gold.
+	/// </summary>
+	public int m_iCharacterId;
+
+	public int m_iMatchDraw;
+
+	public int m_iKeyCount;
+
+	public byte m_ucSkillPoint;
+
+	public int m_iItemGold;
 }

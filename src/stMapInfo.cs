@@ -101,4 +101,9 @@ public struct stMapInfo
 	/// Revives each user gets, 0 meaning unlimited; no column of the map table fills it.
 	/// </summary>
 	public int m_nUserRevive;
+
+	/// <summary>
+	/// Last round of the map; a survival result shows the round reached out of this one.
+	/// </summary>
+	public int m_iEndRound;
 }
