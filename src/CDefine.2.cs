@@ -798,10 +798,4 @@ public class CDefine
 	/// </summary>
 	public const int HOMEBUTTON = 1;
 	public const int INGAME = 2;
-
-	/// <summary>
-	/// Grade sprite of each rarity, indexed by rarity (0 to CItemInfo.e_Rarity.MAX_RARITY), named
-	/// as the other screens name it ("rarity_" + rarity).
-	/// </summary>
-	public static string[] m_asGradeUI = { "rarity_0", "rarity_1", "rarity_2", "rarity_3", "rarity_4", "rarity_5", "rarity_6", "rarity_7", "rarity_8", "rarity_9", "rarity_10", "rarity_11", "rarity_12", "rarity_13" };
 }

@@ -1563,7 +1563,7 @@ public class CRewardUI : CUI
 				}
 
 				EditUILabelText("txt_item_title" + nIndex, null, kLotteryItem.itemInfo.Name);
-				EditUISprite("image_grade" + nIndex, CDefine.m_asGradeUI[kLotteryItem.itemInfo.ENHANCE_PLUS]);
+				EditUISprite("image_grade" + nIndex, CDefine.STR_RARITY_COLOR[kLotteryItem.itemInfo.ENHANCE_PLUS]);
 				((UISprite)GetUI("image_grade" + nIndex)).MakePixelPerfect();
 				ActiveUI("txt_item_Rarity" + nIndex, false, true);
 				EditUILabelText("txt_item_g_num" + nIndex, kLotteryItem.itemInfo.ENHANCE.ToString());
