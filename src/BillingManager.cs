@@ -92,7 +92,7 @@ public class BillingManager : MonoBehaviour
 			}
 		}
 	
-		CShopPopupManager.Instance.ActiveCashShopPopup(fileControl.UI);
+		CShopPopupManager.Instance.ActiveCashShopPopup(fileControl.m_clsNGUIControlItem);
 	}
 
 	// called by BillingPlugin.java

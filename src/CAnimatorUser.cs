@@ -201,14 +201,14 @@ public class CAnimatorUser : CAnimatorController {
             return;
         }
         CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL);
-        if (cVisualControl.UI == null)
+        if (cVisualControl.m_clsNGUIControlItem == null)
         {
             return;
         }
         CAnimatorController.e_State animState = base.GetAnimState();
         // When the visual state differs, only terminal states are handled, so Die, Win, Lose and
         // UI are pushed to Max once without other effects.
-        if (cVisualControl.UI.m_strCurUI != CDefine.gLevelName)
+        if (cVisualControl.m_clsNGUIControlItem.m_strCurUI != CDefine.gLevelName)
         {
             if (animState != this.eAnimState)
             {
@@ -485,7 +485,7 @@ public class CAnimatorUser : CAnimatorController {
             return;
         }
         CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL);
-        if (cVisualControl.UI.m_strCurUI != CDefine.gLevelName)
+        if (cVisualControl.m_clsNGUIControlItem.m_strCurUI != CDefine.gLevelName)
         {
             return;
         }
@@ -830,7 +830,7 @@ public class CAnimatorUser : CAnimatorController {
     public void UnBeatableTimeColor()
     {
         CVisualControl cVisualControl = (CVisualControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_VISUAL_CONTROL);
-        if (cVisualControl.UI.m_strCurUI != CDefine.gLevelName)
+        if (cVisualControl.m_clsNGUIControlItem.m_strCurUI != CDefine.gLevelName)
         {
             return;
         }

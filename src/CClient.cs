@@ -100,7 +100,7 @@ public class CClient
 		// found last time.
 		foreach ( CControl.EControlID id in m_xControl.Keys )
 		{
-			m_xControl[ id ].UI	= xUI;
+			m_xControl[ id ].m_clsNGUIControlItem	= xUI;
 		}
 		
 		CSystemMessageControl xSysMsg = ( CSystemMessageControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL );
@@ -207,7 +207,7 @@ public class CClient
 			CSingleton< CNetClient >. Instance.Update();
 			
 			CFileControl xFileCtrl = ( CFileControl )CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
-			CSingleton< CGlobalUI >. Instance.SetMainLifeTime( xFileCtrl. UI );
+			CSingleton< CGlobalUI >. Instance.SetMainLifeTime( xFileCtrl. m_clsNGUIControlItem );
 		}
 		
 		
@@ -244,7 +244,7 @@ public class CClient
 		{
 			// 모든 데이타가 불러와지고 캐릭터 세팅에 관련된 데이타들이 갱신된 이후에 이 과정이 불려짐.
 			CFileControl xFileControl = ( CFileControl )CSingleton< CClient >. Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
-			CSingleton< CGlobalUI >. Instance.SetMainUI( xFileControl. UI );
+			CSingleton< CGlobalUI >. Instance.SetMainUI( xFileControl. m_clsNGUIControlItem );
 			
 			MainUIComplete	= true;
 		}
@@ -257,7 +257,7 @@ public class CClient
 			if ( xFileControl == null )
 				return ;
 			
-			if ( xFileControl.UI == null )
+			if ( xFileControl.m_clsNGUIControlItem == null )
 				return ;
 			
 			// Item 획득 메세지 갱신

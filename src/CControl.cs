@@ -61,7 +61,7 @@ public abstract class CControl : CPeriodUpdate
         m_eControlID = kCID;
     }
 
-    public CUI UI { get { return mUI; } set { mUI = value; } }
+    public CUI m_clsNGUIControlItem { get { return mUI; } set { mUI = value; } }
     public Dictionary<EControlID, CControl> Controls { get { return m_dicControl; } set { m_dicControl = value; } }
     public EControlID ControlID { get { return m_eControlID; } set { m_eControlID = value; } }
 

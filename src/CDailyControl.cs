@@ -238,11 +238,11 @@ public class CDailyControl : CControl
             // Daily 팝업창 생성.
             GameObject temp = ( GameObject ) GameObject.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/popup_Daily" ) );
 
-            UI.AddDynamicUI( temp.transform, "Anchor" );
-            UI.AddPopupUI( temp.transform.name );
+            m_clsNGUIControlItem.AddDynamicUI( temp.transform, "Anchor" );
+            m_clsNGUIControlItem.AddPopupUI( temp.transform.name );
             
             // 팝업 닫기 버튼 링크하기.
-            UI.EditButtonLinkScript( "Btt_daily_close", UI, UIButtonMessage.Trigger.OnClick );
+            m_clsNGUIControlItem.EditButtonLinkScript( "Btt_daily_close", m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick );
 
 			//무기
 			GameObject weapon = (GameObject)ResourceSwitcher.Load("Atlas/weapon_set", typeof (GameObject));
@@ -273,98 +273,98 @@ public class CDailyControl : CControl
                 
                 // The amount is always written first; the types below that hide the label make
                 // this text invisible.
-                UI.EditUILabelText( itemText, _l[i].grantValue.ToString() );
+                m_clsNGUIControlItem.EditUILabelText( itemText, _l[i].grantValue.ToString() );
                 
                 switch(_l[i].rewardType)
                 {
                     case stGachaElement.e_GachaRewardType.life:
-                        UI.EditUISprite( itemSpName, "brench" );
-                        UI.EditScale( itemSpName, new Vector3(32.0f, 32.0f, 1));
+                        m_clsNGUIControlItem.EditUISprite( itemSpName, "brench" );
+                        m_clsNGUIControlItem.EditScale( itemSpName, new Vector3(32.0f, 32.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.exp:
-                        UI.EditUISprite( itemSpName, "EXP" );
-                        UI.EditScale( itemSpName, new Vector3(36.0f, 36.0f, 1));
+                        m_clsNGUIControlItem.EditUISprite( itemSpName, "EXP" );
+                        m_clsNGUIControlItem.EditScale( itemSpName, new Vector3(36.0f, 36.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.coin:
-                        UI.EditUISprite( itemSpName, "image_cash" );
-                        UI.EditScale( itemSpName, new Vector3(34.0f, 34.0f, 1));
+                        m_clsNGUIControlItem.EditUISprite( itemSpName, "image_cash" );
+                        m_clsNGUIControlItem.EditScale( itemSpName, new Vector3(34.0f, 34.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.cash:
-                        UI.EditUISprite( itemSpName, "image_cash03" );
+                        m_clsNGUIControlItem.EditUISprite( itemSpName, "image_cash03" );
                         // 보상내역 위치 보정
-                        UI.EditScale( itemSpName, new Vector3(45.0f, 45.0f, 1 ) );
+                        m_clsNGUIControlItem.EditScale( itemSpName, new Vector3(45.0f, 45.0f, 1 ) );
                         // Types that hide the amount label move the icon to this fixed position so
                         // it fills the slot on its own.
-                        UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-                        UI.ActiveUI( itemText, false );
+                        m_clsNGUIControlItem.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+                        m_clsNGUIControlItem.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.presentPoint:
-                        UI.EditUISprite( itemSpName, "AP" );
-                        UI.EditScale( itemSpName, new Vector3(26.0f, 36.0f, 1));
+                        m_clsNGUIControlItem.EditUISprite( itemSpName, "AP" );
+                        m_clsNGUIControlItem.EditScale( itemSpName, new Vector3(26.0f, 36.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.bluePrint:
-                        UI.EditUISprite( itemSpName, "paper" );
-                        UI.EditScale( itemSpName, new Vector3(36.0f, 36.0f, 1));
+                        m_clsNGUIControlItem.EditUISprite( itemSpName, "paper" );
+                        m_clsNGUIControlItem.EditScale( itemSpName, new Vector3(36.0f, 36.0f, 1));
                         break;
                     case stGachaElement.e_GachaRewardType.couponNormal:
-                        UI.EditUISprite( itemSpName, "itempack_coin" );
-                        UI.EditScale( itemSpName, new Vector3(32.0f, 42.0f, 1));
+                        m_clsNGUIControlItem.EditUISprite( itemSpName, "itempack_coin" );
+                        m_clsNGUIControlItem.EditScale( itemSpName, new Vector3(32.0f, 42.0f, 1));
                         // 보상내역 위치 보정
-                        UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-                        UI.ActiveUI( itemText, false );
+                        m_clsNGUIControlItem.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+                        m_clsNGUIControlItem.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.couponPremium:
-                        UI.EditUISprite( itemSpName, "itempack_cash" );
-                        UI.EditScale( itemSpName, new Vector3(32.0f, 42.0f, 1));
+                        m_clsNGUIControlItem.EditUISprite( itemSpName, "itempack_cash" );
+                        m_clsNGUIControlItem.EditScale( itemSpName, new Vector3(32.0f, 42.0f, 1));
                         // 보상내역 위치 보정
-                        UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-                        UI.ActiveUI( itemText, false );
+                        m_clsNGUIControlItem.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+                        m_clsNGUIControlItem.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.weapon:
-						UI.EditUISpriteAtlas(itemSpName, weaponItems);
+						m_clsNGUIControlItem.EditUISpriteAtlas(itemSpName, weaponItems);
 					
 						// For equipment, grantValue is an item id rather than an amount, and the
 						// icon comes from that item's detail image on the matching atlas.
 						CItemInfo equipInfo = pItemControl.GetItemInfo(_l[i].grantValue);
-						UI.EditUISprite(itemSpName, equipInfo.resName);
+						m_clsNGUIControlItem.EditUISprite(itemSpName, equipInfo.resName);
 						// 보상내역 위치 보정
-						UI.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
-						UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-						UI.ActiveUI( itemText, false );
+						m_clsNGUIControlItem.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
+						m_clsNGUIControlItem.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+						m_clsNGUIControlItem.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.armor:
-						UI.EditUISpriteAtlas(itemSpName, armorItems);
+						m_clsNGUIControlItem.EditUISpriteAtlas(itemSpName, armorItems);
 						
 						CItemInfo arInfo = pItemControl.GetItemInfo(_l[i].grantValue);
-						UI.EditUISprite(itemSpName, arInfo.resName);
+						m_clsNGUIControlItem.EditUISprite(itemSpName, arInfo.resName);
 						// 보상내역 위치 보정
-						UI.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
-						UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-						UI.ActiveUI( itemText, false );
+						m_clsNGUIControlItem.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
+						m_clsNGUIControlItem.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+						m_clsNGUIControlItem.ActiveUI( itemText, false );
                         break;
                     case stGachaElement.e_GachaRewardType.necklace:
                     // Necklaces, rings and earrings share the rune atlas.
                     case stGachaElement.e_GachaRewardType.ring:
                     case stGachaElement.e_GachaRewardType.earring:
-						UI.EditUISpriteAtlas(itemSpName, runeItems);
+						m_clsNGUIControlItem.EditUISpriteAtlas(itemSpName, runeItems);
 						
 						CItemInfo equip = pItemControl.GetItemInfo(_l[i].grantValue);
-						UI.EditUISprite(itemSpName, equip.resName);
+						m_clsNGUIControlItem.EditUISprite(itemSpName, equip.resName);
 						// 보상내역 위치 보정
-						UI.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
-						UI.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
-						UI.ActiveUI( itemText, false );
+						m_clsNGUIControlItem.EditScale( itemSpName, new Vector3( 45.0f, 45.0f, 1 ) );
+						m_clsNGUIControlItem.SetLocalPosition( itemSpName, new Vector3( -274.0f, 5.0f, -10.0f ) );
+						m_clsNGUIControlItem.ActiveUI( itemText, false );
                         break;
                 }
 
                 /// 보상내역 강조 Effect
                 if (_count > i)
                 {
-                    UI.ActiveUI( markTsfName, true );
+                    m_clsNGUIControlItem.ActiveUI( markTsfName, true );
                 }
                 else if(_count == i)
                 {
-                    UI.AddImpactUI( markTsfName, 0.2f, 1.0f, 3.0f, 2, true , false);
+                    m_clsNGUIControlItem.AddImpactUI( markTsfName, 0.2f, 1.0f, 3.0f, 2, true , false);
                 }
             }
         }
@@ -384,11 +384,11 @@ public class CDailyControl : CControl
 
             ///    UI 데이터 만들기
 			GameObject tempGO = ( GameObject ) GameObject.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/popup_Daily02" ) );
-            UI.AddDynamicUI(tempGO.transform, "Anchor");
-            UI.AddPopupUI(tempGO.transform.name);
+            m_clsNGUIControlItem.AddDynamicUI(tempGO.transform, "Anchor");
+            m_clsNGUIControlItem.AddPopupUI(tempGO.transform.name);
 
             /// 팝업 닫기 버튼 링크
-            UI.EditButtonLinkScript("Btt_daily_close", UI, UIButtonMessage.Trigger.OnClick);
+            m_clsNGUIControlItem.EditButtonLinkScript("Btt_daily_close", m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
 
             ///    기본 보상 및 누적 보상
             stGachaElement.e_GachaRewardType _rewardType;
@@ -427,7 +427,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "brench";
-                            UI.EditScale("reward_item" + pi, new Vector3(57.0f, 63.0f, 1));
+                            m_clsNGUIControlItem.EditScale("reward_item" + pi, new Vector3(57.0f, 63.0f, 1));
                         }
                         else
                         {
@@ -439,7 +439,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "coin";
-                            UI.EditScale("reward_item" + pi, new Vector3(78.0f, 102.0f, 1));
+                            m_clsNGUIControlItem.EditScale("reward_item" + pi, new Vector3(78.0f, 102.0f, 1));
                         }
                         else
                         {
@@ -451,7 +451,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "cash";
-                            UI.EditScale("reward_item" + pi, new Vector3(78.0f, 102.0f, 1));
+                            m_clsNGUIControlItem.EditScale("reward_item" + pi, new Vector3(78.0f, 102.0f, 1));
                         }
                         else
                         {
@@ -463,12 +463,12 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "AP";
-                            UI.EditScale("reward_item" + pi, new Vector3(56.0f, 80.0f, 1));
+                            m_clsNGUIControlItem.EditScale("reward_item" + pi, new Vector3(56.0f, 80.0f, 1));
                         }
                         else
                         {
                             _imageName = "AP";
-                            UI.EditScale("reward_item" + pi, new Vector3(26.0f, 36.0f, 1));
+                            m_clsNGUIControlItem.EditScale("reward_item" + pi, new Vector3(26.0f, 36.0f, 1));
                         }
                         _description = _grantValue + " 명예포인트";
                         break;
@@ -476,7 +476,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "itempack_coin";
-                            UI.EditScale("reward_item" + pi, new Vector3(76.0f, 101.0f, 1));
+                            m_clsNGUIControlItem.EditScale("reward_item" + pi, new Vector3(76.0f, 101.0f, 1));
                         }
                         else
                         {
@@ -488,7 +488,7 @@ public class CDailyControl : CControl
                         if (pi == 0 || pi == 7)
                         {
                             _imageName = "itempack_cash";
-                            UI.EditScale("reward_item" + pi, new Vector3(76.0f, 101.0f, 1));
+                            m_clsNGUIControlItem.EditScale("reward_item" + pi, new Vector3(76.0f, 101.0f, 1));
                         }
                         else
                         {
@@ -500,14 +500,14 @@ public class CDailyControl : CControl
 
                 // Reward types not handled above keep the prefab sprite and show the "없음" label.
                 if (_imageName != string.Empty)
-                    UI.EditUISprite("reward_item" + pi, _imageName);
-                UI.EditUILabelText("reward_num" + pi, _description);
-                UI.ActiveUI("mark_" + pi, _bChk, true);
+                    m_clsNGUIControlItem.EditUISprite("reward_item" + pi, _imageName);
+                m_clsNGUIControlItem.EditUILabelText("reward_num" + pi, _description);
+                m_clsNGUIControlItem.ActiveUI("mark_" + pi, _bChk, true);
             }
 
             // The card effect targets the mark for slot _count, the slot for the reward being
             // claimed now.
-            CSingleton<CGlobalUI>.Instance.AddSelectCardEffect( UI, 1, "mark_" + _count );
+            CSingleton<CGlobalUI>.Instance.AddSelectCardEffect( m_clsNGUIControlItem, 1, "mark_" + _count );
         }
 
         yield break;
@@ -519,15 +519,15 @@ public class CDailyControl : CControl
 		// opened; the names are Unity's default "(Clone)" instance names.
 		if (bDailyReward)
 		{
-			UI.RemoveDynamicUI("popup_Daily(Clone)");
+			m_clsNGUIControlItem.RemoveDynamicUI("popup_Daily(Clone)");
 		}
 		else
 		{
-			UI.RemoveDynamicUI("popup_Daily02(Clone)");
+			m_clsNGUIControlItem.RemoveDynamicUI("popup_Daily02(Clone)");
 		}
 		
         // Called for both popup kinds after the popup's object is removed.
-        UI.RemovePopupUI();
+        m_clsNGUIControlItem.RemovePopupUI();
     }
 
     //----------------------

@@ -833,10 +833,4 @@ public class CDefine
 	public static Vector2 m_Mouse = Vector2.zero;
 	public static float snapSqrMagnitude = 0f;
 	public static string g_strDir = string.Empty;
-
-	/// <summary>
-	/// Grade sprite of each rarity, indexed by rarity (0 to CItemInfo.e_Rarity.MAX_RARITY), named
-	/// as the other screens name it ("rarity_" + rarity).
-	/// </summary>
-	public static string[] m_asGradeUI = { "rarity_0", "rarity_1", "rarity_2", "rarity_3", "rarity_4", "rarity_5", "rarity_6", "rarity_7", "rarity_8", "rarity_9", "rarity_10", "rarity_11", "rarity_12", "rarity_13" };
 }

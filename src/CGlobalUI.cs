@@ -265,7 +265,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.life.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.UI);
+        SetMainUI(fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_ADMIN_GOLD(CGamePacket.GS_C_ADMIN_GOLD packet)
     {
@@ -276,7 +276,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.gold.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.UI);
+        SetMainUI(fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_ADMIN_CASH(CGamePacket.GS_C_ADMIN_CASH packet)
     {
@@ -287,7 +287,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.UI);
+        SetMainUI(fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_TUTORIAL_REWARD(CGamePacket.GS_C_TUTORIAL_REWARD packet)
     {
@@ -301,7 +301,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.gold.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.curXp.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.UI);
+        SetMainUI(fileControl.m_clsNGUIControlItem);
 
         // The item list may be null or empty. Each item is added, marked as new and saved one at a
         // time.
@@ -331,7 +331,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.AdminReset();
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.UI);
+        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_ADMIN_RESETALL(CGamePacket.GS_C_ADMIN_RESETALL packet)
     {
@@ -341,7 +341,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.AdminReset();
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.UI);
+        NGUIPopupSetOk("게임을 재시작 합니다.", null, "ReStartGame", fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_SERVER_CHECK_INFO(CGamePacket.GS_C_SERVER_CHECK_INFO packet)
     {
@@ -372,7 +372,7 @@ public class CGlobalUI
         cGameClient.Disconnect();
         this.SetVersionAgreement(CommonData.eCheckVersion.eOverlap);
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", null, "ApplicationQuit", fileControl.UI);
+        NGUIPopupSetOk("동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", null, "ApplicationQuit", fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_PVP_REQ_INVITE_FRIEND(CGamePacket.GS_C_PVP_REQ_INVITE_FRIEND packet)
     {
@@ -383,7 +383,7 @@ public class CGlobalUI
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // An invite that arrives while an invite or PvE join popup is open is ignored completely,
         // and the stored invite is not overwritten.
-        if (!fileControl.UI.GetUI("popup_invite_call(Clone)") && !fileControl.UI.GetUI("popup_PvE_join(Clone)"))
+        if (!fileControl.m_clsNGUIControlItem.GetUI("popup_invite_call(Clone)") && !fileControl.m_clsNGUIControlItem.GetUI("popup_PvE_join(Clone)"))
         {
             this.pvpInviteMsg.senderId = packet.send.n;
             this.pvpInviteMsg.senderServer = packet.index.n;
@@ -404,7 +404,7 @@ public class CGlobalUI
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // The waiting popup is closed before the error check, so it never stays open after a
         // reply.
-        fileControl.UI.EH_btn_popup_empty();
+        fileControl.m_clsNGUIControlItem.EH_btn_popup_empty();
 
         CDefine.DebugLog("GS_C_PVP_RES_INVITE_FRIEND error:----------------------------------------" + (CommonNet.ErrorNum)packet.sError);
         if (packet.sError != 0)
@@ -421,15 +421,15 @@ public class CGlobalUI
                 break;
             case 1:
                 text = "상대방이 게임 중이 아닙니다.";
-                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.UI);
+                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.m_clsNGUIControlItem);
                 break;
             case 2:
                 text = "상대방이 이미 게임 중 입니다.";
-                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.UI);
+                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.m_clsNGUIControlItem);
                 break;
             case 3:
                 text = "상대방이 신청을 취소 하였습니다.";
-                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.UI);
+                NGUIPopupSetOk(text, 0, "RemovePopupUI", fileControl.m_clsNGUIControlItem);
                 break;
             default:
                 break;
@@ -513,7 +513,7 @@ public class CGlobalUI
         }
 
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        SetMainUI(fileControl.UI);
+        SetMainUI(fileControl.m_clsNGUIControlItem);
         if (packet.isFriend.b)
         {
             CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
@@ -549,7 +549,7 @@ public class CGlobalUI
             // A bot user built from the player's own data is added before the scene load starts.
             userControl.AddUser(unitControl.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, packet.invite.str));
 
-            fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
+            fileControl.m_clsNGUIControlItem.StartCoroutine(fileControl.m_clsNGUIControlItem.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
         }
         else
         {
@@ -595,13 +595,13 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.ࢉ = false;
         CSingleton<CClient>.Instance.GameUser.bfw = false;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.StartCoroutine(fileControl.UI.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
+        fileControl.m_clsNGUIControlItem.StartCoroutine(fileControl.m_clsNGUIControlItem.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
     }
     private void ProcessGS_C_SHOP_CASH(CGamePacket.GS_C_SHOP_CASH packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.EH_btn_popup_empty();
-        fileControl.UI.RemovePopupUI();
+        fileControl.m_clsNGUIControlItem.EH_btn_popup_empty();
+        fileControl.m_clsNGUIControlItem.RemovePopupUI();
 
         CDefine.DebugLog("GS_C_SHOP_CASH error:----------------------------------------" + (CommonNet.ErrorNum)packet.sError);
         // On these two errors the receipt is kept and the player can retry it. Every other result
@@ -612,7 +612,7 @@ public class CGlobalUI
             case CommonNet.ErrorNum.FAIL_SHOP_CASH_TIMEOUT:
                 {
                     string timeoutText = CLocalization.Get("script_shop_cash_timeout");
-                    NGUIPopupSetOkNo(timeoutText, packet.goodId.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.UI);
+                    NGUIPopupSetOkNo(timeoutText, packet.goodId.str, "TryAgainReceiptData", "RemovePopupUI", fileControl.m_clsNGUIControlItem);
                 }
                 return;
 
@@ -621,7 +621,7 @@ public class CGlobalUI
                 if (packet.sError != 0)
                 {
                     string text = CLocalization.Get("script_shop_cash_completed");
-                    NGUIPopupSetOk(text, null, "CheckReceiptFile", fileControl.UI);
+                    NGUIPopupSetOk(text, null, "CheckReceiptFile", fileControl.m_clsNGUIControlItem);
                     return;
                 }
                 ///////////결제성공////////////
@@ -641,7 +641,7 @@ public class CGlobalUI
 
                 CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
                 CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.wallet.n;
-                SetMainUI(fileControl.UI);
+                SetMainUI(fileControl.m_clsNGUIControlItem);
 
                 CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
 
@@ -662,18 +662,18 @@ public class CGlobalUI
                         param = event_item;
                     }
                 }
-                NGUIPopupSetOk(str, param, targetMethod, fileControl.UI);
+                NGUIPopupSetOk(str, param, targetMethod, fileControl.m_clsNGUIControlItem);
 
                 // This relies on the OK popup just opened under the fixed 9999 name. The effect is
                 // placed at that popup's position.
-                AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
+                AddSelectCardEffect(fileControl.m_clsNGUIControlItem, fileControl.m_clsNGUIControlItem.GetUI("popup_set_ok(Clone)9999").gameObject);
                 break;
         }
     }
     private void ProcessGS_C_EVENT_CONTINUE(CGamePacket.GS_C_EVENT_CONTINUE packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.EH_btn_popup_empty();
+        fileControl.m_clsNGUIControlItem.EH_btn_popup_empty();
 
         if (packet.sError != 0)
         {
@@ -699,13 +699,13 @@ public class CGlobalUI
             str = "이벤트 처리가 완료 되었습니다.\r\n편지함을 확인하여 주십시오.";
         }
 
-        NGUIPopupSetOk(str, null, "CheckReceiptFile", fileControl.UI);
+        NGUIPopupSetOk(str, null, "CheckReceiptFile", fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_SHOP_GOLD(CGamePacket.GS_C_SHOP_GOLD packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.EH_btn_popup_empty();
-        fileControl.UI.RemovePopupUI();
+        fileControl.m_clsNGUIControlItem.EH_btn_popup_empty();
+        fileControl.m_clsNGUIControlItem.RemovePopupUI();
 
         if (packet.sError != 0)
         {
@@ -721,7 +721,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.pkgIdx.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
-        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.m_clsNGUIControlItem);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.gold_buy))
@@ -736,23 +736,23 @@ public class CGlobalUI
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.UI);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.m_clsNGUIControlItem);
                 int value = 10;
-                fileControl.UI.StartCoroutine("WaitForCloseEmpty", value);
+                fileControl.m_clsNGUIControlItem.StartCoroutine("WaitForCloseEmpty", value);
             }
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
         str2 = str2.Replace("%1", CLocalization.Get(sSP.m_strName));
-        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.UI);
+        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.m_clsNGUIControlItem);
 
-        AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
+        AddSelectCardEffect(fileControl.m_clsNGUIControlItem, fileControl.m_clsNGUIControlItem.GetUI("popup_set_ok(Clone)9999").gameObject);
     }
     private void ProcessGS_C_SHOP_LIFE(CGamePacket.GS_C_SHOP_LIFE packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.EH_btn_popup_empty();
-        fileControl.UI.RemovePopupUI();
+        fileControl.m_clsNGUIControlItem.EH_btn_popup_empty();
+        fileControl.m_clsNGUIControlItem.RemovePopupUI();
 
         if (packet.sError != 0)
         {
@@ -769,7 +769,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.pkgIdx.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.buildTime.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
-        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.m_clsNGUIControlItem);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
         if (cEventControl.CheckEventEnable(E_EVENT_TYPE.life_buy))
@@ -782,28 +782,28 @@ public class CGlobalUI
                 cGameClient.SendC_GS_EVENT_CONTINUE(cEvent_item);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.UI);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.m_clsNGUIControlItem);
                 int value = 10;
-                fileControl.UI.StartCoroutine("WaitForCloseEmpty", value);
+                fileControl.m_clsNGUIControlItem.StartCoroutine("WaitForCloseEmpty", value);
             }
         }
 
         string str2 = CLocalization.Get("script_format_buy_item_success");
         str2 = str2.Replace("%1", CLocalization.Get(slotLife.m_strName));
-        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.UI);
+        NGUIPopupSetOk(str2, null, "RemovePopupUI", fileControl.m_clsNGUIControlItem);
 
-        AddSelectCardEffect(fileControl.UI, fileControl.UI.GetUI("popup_set_ok(Clone)9999").gameObject);
+        AddSelectCardEffect(fileControl.m_clsNGUIControlItem, fileControl.m_clsNGUIControlItem.GetUI("popup_set_ok(Clone)9999").gameObject);
     }
     private void ProcessGS_C_SHOP_PURCHASE(CGamePacket.GS_C_SHOP_PURCHASE packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         // The waiting popup is shown before the error check, so it also appears on a failed reply.
         // DelayEH_btn_popup_empty receives 20 to clear it.
-        fileControl.UI.EH_btn_popup_empty();
+        fileControl.m_clsNGUIControlItem.EH_btn_popup_empty();
         string str = "script_const_waitting_for_reply";
-        NGUIPopupSetEmpty(str, fileControl.UI);
+        NGUIPopupSetEmpty(str, fileControl.m_clsNGUIControlItem);
         int value = 20;
-        fileControl.UI.StartCoroutine("DelayEH_btn_popup_empty", value);
+        fileControl.m_clsNGUIControlItem.StartCoroutine("DelayEH_btn_popup_empty", value);
 
         if (packet.sError != 0)
         {
@@ -836,8 +836,8 @@ public class CGlobalUI
     private void ProcessGS_C_OPTION_REVIEW(CGamePacket.GS_C_OPTION_REVIEW packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.RemovePopupUI();
-        NGUIPopupSetReview(fileControl.UI);
+        fileControl.m_clsNGUIControlItem.RemovePopupUI();
+        NGUIPopupSetReview(fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_OPTION_REVIEW_CONFORM(CGamePacket.GS_C_OPTION_REVIEW_CONFORM packet)
     {
@@ -848,19 +848,19 @@ public class CGlobalUI
         }
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.isReview.n;
-        SetMainUI(fileControl.UI);
+        SetMainUI(fileControl.m_clsNGUIControlItem);
 
         int sum = 10;
         string text = string.Empty;
         text = CLocalization.Get("script_const_get_reward_item");
         // The "+10" shown here is a fixed number in this method, not a value read from the packet.
         text = text.Replace("%1", CLocalization.Get("script_const_odin") + " +" + sum.ToString());
-        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.UI);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_QUEST_REWARD(CGamePacket.GS_C_QUEST_REWARD packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.EH_btn_popup_empty();
+        fileControl.m_clsNGUIControlItem.EH_btn_popup_empty();
 
         CQuestControl cQuestControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL) as CQuestControl;
         cQuestControl.SetQuestClear(packet.index.n, packet.xp.n, packet.success.n, packet.is_mail.b, packet.level.n);
@@ -868,7 +868,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.ex.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.curXp.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.maxXp.n;
-        SetMainUI(fileControl.UI);
+        SetMainUI(fileControl.m_clsNGUIControlItem);
 
         int index = packet.index.n;
         CQuestPopup.Instance.ShowQuestRewardPopup(index);
@@ -876,9 +876,9 @@ public class CGlobalUI
     private void ProcessGS_C_SHARE_REWARD(CGamePacket.GS_C_SHARE_REWARD packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.EH_btn_popup_empty();
-        fileControl.UI.RemovePopupUI("popup_share_result(Clone)");
-        fileControl.UI.RemovePopupUI("popup_share_reward(Clone)");
+        fileControl.m_clsNGUIControlItem.EH_btn_popup_empty();
+        fileControl.m_clsNGUIControlItem.RemovePopupUI("popup_share_result(Clone)");
+        fileControl.m_clsNGUIControlItem.RemovePopupUI("popup_share_reward(Clone)");
 
         if (packet.sError != 0)
         {
@@ -899,7 +899,7 @@ public class CGlobalUI
         // the reward popup; otherwise the share flow continues directly.
         int sum = CSingleton<CClient>.Instance.GameUser.User_Info.Cash;
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.state.n;
-        SetMainUI(fileControl.UI);
+        SetMainUI(fileControl.m_clsNGUIControlItem);
 
         int result = packet.state.n - sum;
         if (result > 0)
@@ -907,17 +907,17 @@ public class CGlobalUI
             string text = string.Empty;
             text = CLocalization.Get("script_const_get_reward_item");
             text = text.Replace("%1", CLocalization.Get("script_const_odin") + " +" + result.ToString());
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.UI);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "onProcessGS_C_SHARE_REWARD", fileControl.m_clsNGUIControlItem);
         }
         else
         {
-            fileControl.UI.onProcessGS_C_SHARE_REWARD();
+            fileControl.m_clsNGUIControlItem.onProcessGS_C_SHARE_REWARD();
         }
     }
     private void ProcessGS_C_SHOP_ITEM(CGamePacket.GS_C_SHOP_ITEM packet)
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        fileControl.UI.EH_btn_popup_empty();
+        fileControl.m_clsNGUIControlItem.EH_btn_popup_empty();
 
         if (packet.sError != 0)
         {
@@ -940,12 +940,12 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.bhh = packet.isNew.b;
         CSingleton<CClient>.Instance.GameUser.User_Info.ࡼ = packet.time.time;
 
-        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.UI);
+        CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.m_clsNGUIControlItem);
 
         string text = CLocalization.Get("script_format_buy_item_success");
         text = text.Replace("%1", CLocalization.Get(cItem.Info.name));
-        fileControl.UI.RemovePopupUI("popup_buy_equip_item_Panel(Clone)");
-        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "RemovePopupUI", fileControl.UI);
+        fileControl.m_clsNGUIControlItem.RemovePopupUI("popup_buy_equip_item_Panel(Clone)");
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(text, null, "RemovePopupUI", fileControl.m_clsNGUIControlItem);
 
         ///////New Item Control//////
         CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, cItem.ID.ToString());
@@ -953,10 +953,10 @@ public class CGlobalUI
 
         // Only in the inventory scene is the list rebuilt and the new item equipped. The equip
         // request uses value 1 and shows a waiting popup that receives 10.
-        if (fileControl.UI.m_strCurUI == CDefine.SCENE_NAME_INVENITEM)
+        if (fileControl.m_clsNGUIControlItem.m_strCurUI == CDefine.SCENE_NAME_INVENITEM)
         {
-            fileControl.UI.StartCoroutine((fileControl.UI as CInvenPartUI).InitScroll(0f, false));
-            (fileControl.UI as CInvenPartUI).ExistNewItem();
+            fileControl.m_clsNGUIControlItem.StartCoroutine((fileControl.m_clsNGUIControlItem as CInvenPartUI).InitScroll(0f, false));
+            (fileControl.m_clsNGUIControlItem as CInvenPartUI).ExistNewItem();
 
             ///////장착상태가 아니면 장착처리...//////
             long cItem_id = cItem.ID;
@@ -966,9 +966,9 @@ public class CGlobalUI
                 cGameClient.SendC_GS_EQUIP_ITEM(cItem_id, 1);
 
                 string str = "script_const_waitting_for_reply";
-                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.UI);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty(str, fileControl.m_clsNGUIControlItem);
                 int value = 10;
-                fileControl.UI.StartCoroutine("WaitForCloseEmpty", value);
+                fileControl.m_clsNGUIControlItem.StartCoroutine("WaitForCloseEmpty", value);
             }
         }
     }
@@ -984,12 +984,12 @@ public class CGlobalUI
     public void popup_invite_call()
     {
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        if (fileControl.UI == null)
+        if (fileControl.m_clsNGUIControlItem == null)
         {
             return;
         }
 
-        CUI cUI = fileControl.UI as CUI;
+        CUI cUI = fileControl.m_clsNGUIControlItem as CUI;
         // No invite popup is shown while the current scene matches any of these five scene values.
         if (cUI.m_strCurUI == CDefine.ࠅ)
         {

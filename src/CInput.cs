@@ -92,14 +92,14 @@ public class CInput
 		
 		// UI button state is read before the touches so a new touch can be given to a button
 		// pressed this frame.
-		if (fc != null && fc.UI != null && fc.UI.m_strCurUI == CDefine.gLevelName)
+		if (fc != null && fc.m_clsNGUIControlItem != null && fc.m_clsNGUIControlItem.m_strCurUI == CDefine.gLevelName)
 		{
-			GetTouch(e_Touch.move).IsUIButtonPressed = fc.UI.GetUIButtonPressed("Joystick_move");
-			GetTouch(e_Touch.attack).IsUIButtonPressed = fc.UI.GetUIButtonPressed("Joystick_attack0");
-			GetTouch(e_Touch.roll).IsUIButtonPressed = fc.UI.GetUIButtonPressed("btt_attack1_set");
-			GetTouch(e_Touch.skill).IsUIButtonPressed = fc.UI.GetUIButtonPressed("btt_skill_set0");
-			GetTouch(e_Touch.skill2).IsUIButtonPressed = fc.UI.GetUIButtonPressed("btt_skill_set1");
-			GetTouch(e_Touch.skill3).IsUIButtonPressed = fc.UI.GetUIButtonPressed("btt_skill_set2");
+			GetTouch(e_Touch.move).IsUIButtonPressed = fc.m_clsNGUIControlItem.GetUIButtonPressed("Joystick_move");
+			GetTouch(e_Touch.attack).IsUIButtonPressed = fc.m_clsNGUIControlItem.GetUIButtonPressed("Joystick_attack0");
+			GetTouch(e_Touch.roll).IsUIButtonPressed = fc.m_clsNGUIControlItem.GetUIButtonPressed("btt_attack1_set");
+			GetTouch(e_Touch.skill).IsUIButtonPressed = fc.m_clsNGUIControlItem.GetUIButtonPressed("btt_skill_set0");
+			GetTouch(e_Touch.skill2).IsUIButtonPressed = fc.m_clsNGUIControlItem.GetUIButtonPressed("btt_skill_set1");
+			GetTouch(e_Touch.skill3).IsUIButtonPressed = fc.m_clsNGUIControlItem.GetUIButtonPressed("btt_skill_set2");
 		}
 		
 		// 터치
@@ -196,7 +196,7 @@ public class CInput
 
 		// Snapshot of this frame's pressed state, read next frame as "already pressed" so a held
 		// button does not grab new touches.
-		if (fc != null && fc.UI != null && fc.UI.m_strCurUI == CDefine.gLevelName)
+		if (fc != null && fc.m_clsNGUIControlItem != null && fc.m_clsNGUIControlItem.m_strCurUI == CDefine.gLevelName)
 		{
 			GetTouch(e_Touch.move).IsFixedUIButton = GetTouch(e_Touch.move).IsUIButtonPressed;
 			GetTouch(e_Touch.attack).IsFixedUIButton = GetTouch(e_Touch.attack).IsUIButtonPressed;

@@ -51,8 +51,8 @@ public class CMailControl : CControl
 	// 선물 받기 정보	
 	public void SetMailItem(CGamePacket.GS_C_MAIL_ITEM packet)
 	{
-		UI.m_fGachaItemTime = 0.0f;
-		UI.m_lstGachaItem.Clear();
+		m_clsNGUIControlItem.m_fGachaItemTime = 0.0f;
+		m_clsNGUIControlItem.m_lstGachaItem.Clear();
 		
 		// _nIndex counts only gacha items (use types 10, 11 and 20), so it is their position
 		// among gacha items, not among all received items.
@@ -74,15 +74,15 @@ public class CMailControl : CControl
 						_citem.Info.itemUseType == 11 ||
 						_citem.Info.itemUseType == 20)
 					{
-						UI.m_lstGachaItem.Add(new CUI.cShopGachaItem(_citem, _nIndex));
+						m_clsNGUIControlItem.m_lstGachaItem.Add(new CUI.cShopGachaItem(_citem, _nIndex));
 						// The prefab is chosen by the first gacha item alone: use type 10 opens
 						// the regular gacha popup, 11 or 20 the cash one.
 						if (_nIndex == 0)
 						{
 							if (_citem.Info.itemUseType == 10)
-								UI.m_strGachaPrefab = "Prefabs/UI/popup_gacha_open";
+								m_clsNGUIControlItem.m_strGachaPrefab = "Prefabs/UI/popup_gacha_open";
 							else
-								UI.m_strGachaPrefab = "Prefabs/UI/popup_cash_gacha_open";										
+								m_clsNGUIControlItem.m_strGachaPrefab = "Prefabs/UI/popup_cash_gacha_open";										
 						}
 						_nIndex++;
 					}
@@ -97,7 +97,7 @@ public class CMailControl : CControl
 		CSingleton<CClient>.Instance.GameUser.User_Info.Crystal = packet.curXp.n;
 		CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.maxXp.n;
 						
-		CSingleton<CGlobalUI>.Instance.SetMainUI(UI);		
+		CSingleton<CGlobalUI>.Instance.SetMainUI(m_clsNGUIControlItem);		
 		
 		// 받은 선물 정보 확인
 		CollectReceiveMailItemShowMessage(packet);
@@ -113,10 +113,10 @@ public class CMailControl : CControl
 				m_dicMailList.Remove(packet.mail_indexList.array[i].n);
 			}
 		}
-		UI.EditUILabelText("txt_num_event", m_dicMailList.Count.ToString());
+		m_clsNGUIControlItem.EditUILabelText("txt_num_event", m_dicMailList.Count.ToString());
 		// objName still holds the suffix of the popup being closed here; OpenMailPopup assigns a
 		// new one, so this removal must stay before that call.
-		UI.RemovePopupUI("popup_event(Clone)" + objName);
+		m_clsNGUIControlItem.RemovePopupUI("popup_event(Clone)" + objName);
 		OpenMailPopup();		
 	}
 	
@@ -156,18 +156,18 @@ public class CMailControl : CControl
 			switch (key)
 			{
 				case eContentType.life:
-					message = string.Concat("#y행동력#w을 ", "#u", UI.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#w개 받았습니다.");
+					message = string.Concat("#y행동력#w을 ", "#u", m_clsNGUIControlItem.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#w개 받았습니다.");
 				break;
 				case eContentType.gold:
-					message = string.Concat("#u", UI.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#y골드#w를 받았습니다.");
+					message = string.Concat("#u", m_clsNGUIControlItem.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#y골드#w를 받았습니다.");
 				break;
 				case eContentType.cash:
-					message = string.Concat("#u", UI.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#y오딘#w을 받았습니다.");
+					message = string.Concat("#u", m_clsNGUIControlItem.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#y오딘#w을 받았습니다.");
 				break;
 				case eContentType.weapon:
 				case eContentType.armor:
 				case eContentType.skill:
-					message = string.Concat("#y장비#w를 ", "#u", UI.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#w개 받았습니다.");					
+					message = string.Concat("#y장비#w를 ", "#u", m_clsNGUIControlItem.InsertComma(dicReceiveMailItemInfo[key].ToString()), "#w개 받았습니다.");					
 				break;				
 			}
 			
@@ -252,9 +252,9 @@ public class CMailControl : CControl
 				}
 			}
 		}
-		UI.EditUILabelText("txt_num_event", m_dicMailList.Count.ToString());
+		m_clsNGUIControlItem.EditUILabelText("txt_num_event", m_dicMailList.Count.ToString());
 		
-		UI.ActiveUI("new_mail", bNewMail);	// 우편 체크 여부
+		m_clsNGUIControlItem.ActiveUI("new_mail", bNewMail);	// 우편 체크 여부
 		if (bNewMail)
 		{
 			// 새로은 우편
@@ -267,29 +267,29 @@ public class CMailControl : CControl
 	// MailPopup 생성
 	public void OpenMailPopup()
 	{					
-		UI.RemovePopupUI("popup_event(Clone)");
+		m_clsNGUIControlItem.RemovePopupUI("popup_event(Clone)");
 
 		GameObject popup = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_event"));
 			
 		// The suffix is the current popup count, which makes the names of this popup's buttons,
 		// grid and panel differ from those of any earlier instance.
-		objName = UI.PopupUICount().ToString();
-		UI.AddDynamicUI(popup.transform, "Anchor", objName);
-		UI.AddPopupUI("popup_event(Clone)" + objName);
+		objName = m_clsNGUIControlItem.PopupUICount().ToString();
+		m_clsNGUIControlItem.AddDynamicUI(popup.transform, "Anchor", objName);
+		m_clsNGUIControlItem.AddPopupUI("popup_event(Clone)" + objName);
 		
 		// 팝업창 닫기 버튼
-		UI.EditButtonLinkScript("Btt_event_close" + objName, UI, UIButtonMessage.Trigger.OnClick);
-		UI.EditButtonLinkFunction("Btt_event_close" + objName, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkScript("Btt_event_close" + objName, m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkFunction("Btt_event_close" + objName, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
 		
 		// 우편 아이템 획득 버튼
-		UI.EditButtonLinkScript("Btt_tab_0" + objName, UI, UIButtonMessage.Trigger.OnClick);
-		UI.EditButtonLinkFunction("Btt_tab_0" + objName, "EH_btn_SelectTab_Item", UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkScript("Btt_tab_0" + objName, m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkFunction("Btt_tab_0" + objName, "EH_btn_SelectTab_Item", UIButtonMessage.Trigger.OnClick);
 		// 우편 선물하기 획득 버튼
-		UI.EditButtonLinkScript("Btt_tab_1" + objName, UI, UIButtonMessage.Trigger.OnClick);
-		UI.EditButtonLinkFunction("Btt_tab_1" + objName, "EH_btn_SelectTab_PresentPoint", UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkScript("Btt_tab_1" + objName, m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkFunction("Btt_tab_1" + objName, "EH_btn_SelectTab_PresentPoint", UIButtonMessage.Trigger.OnClick);
 		// 오딘 현금 획득 버튼
-		UI.EditButtonLinkScript("Btt_tab_2" + objName, UI, UIButtonMessage.Trigger.OnClick);
-		UI.EditButtonLinkFunction("Btt_tab_2" + objName, "EH_btn_SelectTab_Coin", UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkScript("Btt_tab_2" + objName, m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkFunction("Btt_tab_2" + objName, "EH_btn_SelectTab_Coin", UIButtonMessage.Trigger.OnClick);
 					
 		// Mail 목록 Packet 요구
 		if (0 < m_dicMailList.Count)
@@ -300,7 +300,7 @@ public class CMailControl : CControl
 		
 		// 새 메일
 		m_nNewMailCount = 0; 
-		UI.ActiveUI("new_mail", false);
+		m_clsNGUIControlItem.ActiveUI("new_mail", false);
 		
 		InitScroll();
 	}	
@@ -309,17 +309,17 @@ public class CMailControl : CControl
 	public void OpenNoticePopup()
 	{		
 		
-		UI.RemovePopupUI("popup_event(Clone)");
+		m_clsNGUIControlItem.RemovePopupUI("popup_event(Clone)");
 
 		GameObject popup = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_event"));
 			
-		objName = UI.PopupUICount().ToString();
-		UI.AddDynamicUI(popup.transform, "Anchor", objName);
-		UI.AddPopupUI("popup_event(Clone)" + objName);
+		objName = m_clsNGUIControlItem.PopupUICount().ToString();
+		m_clsNGUIControlItem.AddDynamicUI(popup.transform, "Anchor", objName);
+		m_clsNGUIControlItem.AddPopupUI("popup_event(Clone)" + objName);
 		
 		// 팝업창 닫기 버튼
-		UI.EditButtonLinkScript("Btt_event_close" + objName, UI, UIButtonMessage.Trigger.OnClick);
-		UI.EditButtonLinkFunction("Btt_event_close" + objName, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkScript("Btt_event_close" + objName, m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+		m_clsNGUIControlItem.EditButtonLinkFunction("Btt_event_close" + objName, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
 	
 		
 		// listgrid는 생성하고 그안에 리스트를 채움
@@ -338,26 +338,26 @@ public class CMailControl : CControl
 	{
 		//알림버튼 그냥 리스트만 보여주기는 함
 		foreach (long _key in m_dicMailList.Keys)
-			UI.RemoveDynamicUI("mail_element(Clone)" + _key);
+			m_clsNGUIControlItem.RemoveDynamicUI("mail_element(Clone)" + _key);
 			
 		GameObject pItem_prefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/mail_element");
 		GameObject item = null;
 
 		foreach (long _key in m_dicMailList.Keys)
 		{
-			if (UI.GetUI("mail_element(Clone)" + _key) == null)
+			if (m_clsNGUIControlItem.GetUI("mail_element(Clone)" + _key) == null)
 			{
 				item = UnityEngine.Object.Instantiate(pItem_prefab) as GameObject;
-				UI.AddDynamicUI(item.transform, "buddy_list_grid" + objName, _key.ToString());
+				m_clsNGUIControlItem.AddDynamicUI(item.transform, "buddy_list_grid" + objName, _key.ToString());
 			}
 			
 			System.DateTime _time = m_dicMailList[_key].m_timeRemainter;
-			UI.EditUILabelText("txt_time" + _key, _time.ToString("d"));
-			UI.EditUILabelText("txt_Contents_01" + _key, m_dicMailList[_key].m_mainMessage);
+			m_clsNGUIControlItem.EditUILabelText("txt_time" + _key, _time.ToString("d"));
+			m_clsNGUIControlItem.EditUILabelText("txt_Contents_01" + _key, m_dicMailList[_key].m_mainMessage);
 		}
 		
 		// UIString Grid Setting
-		UI.SetUIGridRepositionNow("buddy_list_grid" + objName);
+		m_clsNGUIControlItem.SetUIGridRepositionNow("buddy_list_grid" + objName);
 		
 	}
 	
@@ -399,28 +399,28 @@ public class CMailControl : CControl
 		switch(m_eCheckTab)
 		{
 		case e_Tab.item:
-			UI.ActiveUI("select_tab_0" + objName, true);
-			UI.ActiveUI("select_tab_1" + objName, false);
-			UI.ActiveUI("select_tab_2" + objName, false);
-			UI.ActiveUI("mark_tab_0" + objName, false);
-			UI.ActiveUI("mark_tab_1" + objName, (0 < dicMailPointList.Count));
-			UI.ActiveUI("mark_tab_2" + objName, (0 < dicMailCoinList.Count));
+			m_clsNGUIControlItem.ActiveUI("select_tab_0" + objName, true);
+			m_clsNGUIControlItem.ActiveUI("select_tab_1" + objName, false);
+			m_clsNGUIControlItem.ActiveUI("select_tab_2" + objName, false);
+			m_clsNGUIControlItem.ActiveUI("mark_tab_0" + objName, false);
+			m_clsNGUIControlItem.ActiveUI("mark_tab_1" + objName, (0 < dicMailPointList.Count));
+			m_clsNGUIControlItem.ActiveUI("mark_tab_2" + objName, (0 < dicMailCoinList.Count));
 			break;
 		case e_Tab.presentPoint:			
-			UI.ActiveUI("select_tab_0" + objName, false);
-			UI.ActiveUI("select_tab_1" + objName, true);
-			UI.ActiveUI("select_tab_2" + objName, false);
-			UI.ActiveUI("mark_tab_0" + objName, (0 < dicMailItemList.Count));
-			UI.ActiveUI("mark_tab_1" + objName, false);	
-			UI.ActiveUI("mark_tab_2" + objName, (0 < dicMailCoinList.Count));
+			m_clsNGUIControlItem.ActiveUI("select_tab_0" + objName, false);
+			m_clsNGUIControlItem.ActiveUI("select_tab_1" + objName, true);
+			m_clsNGUIControlItem.ActiveUI("select_tab_2" + objName, false);
+			m_clsNGUIControlItem.ActiveUI("mark_tab_0" + objName, (0 < dicMailItemList.Count));
+			m_clsNGUIControlItem.ActiveUI("mark_tab_1" + objName, false);	
+			m_clsNGUIControlItem.ActiveUI("mark_tab_2" + objName, (0 < dicMailCoinList.Count));
 			break;
 		case e_Tab.coin:
-			UI.ActiveUI("select_tab_0" + objName, false);
-			UI.ActiveUI("select_tab_1" + objName, false);
-			UI.ActiveUI("select_tab_2" + objName, true);
-			UI.ActiveUI("mark_tab_0" + objName, (0 < dicMailItemList.Count));
-			UI.ActiveUI("mark_tab_1" + objName, (0 < dicMailPointList.Count));
-			UI.ActiveUI("mark_tab_2" + objName, false);	
+			m_clsNGUIControlItem.ActiveUI("select_tab_0" + objName, false);
+			m_clsNGUIControlItem.ActiveUI("select_tab_1" + objName, false);
+			m_clsNGUIControlItem.ActiveUI("select_tab_2" + objName, true);
+			m_clsNGUIControlItem.ActiveUI("mark_tab_0" + objName, (0 < dicMailItemList.Count));
+			m_clsNGUIControlItem.ActiveUI("mark_tab_1" + objName, (0 < dicMailPointList.Count));
+			m_clsNGUIControlItem.ActiveUI("mark_tab_2" + objName, false);	
 			break;
 		}
 		
@@ -433,8 +433,8 @@ public class CMailControl : CControl
 		bool _bEnableBtnAllOk = (0 < dicMailList.Count);
 		int _nCheckAccquireMailItem = 0;
 
-		UI.ActiveUI("popup_empty" + objName, !_bEnableBtnAllOk, false);
-		UI.SetUIButtonEnabled("Btt_all_ok_gift" + objName, _bEnableBtnAllOk);
+		m_clsNGUIControlItem.ActiveUI("popup_empty" + objName, !_bEnableBtnAllOk, false);
+		m_clsNGUIControlItem.SetUIButtonEnabled("Btt_all_ok_gift" + objName, _bEnableBtnAllOk);
 		
 		GameObject pItem_prefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/mail_element");
 		GameObject item = null;		
@@ -455,33 +455,33 @@ public class CMailControl : CControl
 		// previously selected tab do not stay in the grid.
 		foreach (long _key in m_dicMailList.Keys)
 		{
-			UI.RemoveDynamicUI("mail_element(Clone)" + _key);
+			m_clsNGUIControlItem.RemoveDynamicUI("mail_element(Clone)" + _key);
 		}
 		
 		if (_bEnableBtnAllOk)
 		{
 			// Callback 함수(모두 획득하기 버튼)
-			UI.EditButtonLinkScript("Btt_all_ok_gift" + objName, UI, UIButtonMessage.Trigger.OnClick);
-			UI.EditButtonLinkFunction("Btt_all_ok_gift" + objName, "EH_btn_mail_item_all", UIButtonMessage.Trigger.OnClick);
+			m_clsNGUIControlItem.EditButtonLinkScript("Btt_all_ok_gift" + objName, m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+			m_clsNGUIControlItem.EditButtonLinkFunction("Btt_all_ok_gift" + objName, "EH_btn_mail_item_all", UIButtonMessage.Trigger.OnClick);
 			
 			Vector3 _newPos;
 			foreach (long _key in dicMailList.Keys)	// 리스트
 			{
 				//아직 활성화 되지 않았으면 기준 객체(X)
-				if (UI.GetUI("mail_element(Clone)" + _key) == null)
+				if (m_clsNGUIControlItem.GetUI("mail_element(Clone)" + _key) == null)
 				{
 					item = UnityEngine.Object.Instantiate(pItem_prefab) as GameObject;
-					UI.AddDynamicUI(item.transform, "buddy_list_grid" + objName, _key.ToString());
-					_newPos = UI.GetLocalPosition("mail_element(Clone)" + _key);
+					m_clsNGUIControlItem.AddDynamicUI(item.transform, "buddy_list_grid" + objName, _key.ToString());
+					_newPos = m_clsNGUIControlItem.GetLocalPosition("mail_element(Clone)" + _key);
 					_newPos.z = -17.0f;
-					UI.SetLocalPosition("mail_element(Clone)" + _key, _newPos);
+					m_clsNGUIControlItem.SetLocalPosition("mail_element(Clone)" + _key, _newPos);
 					
-					UI.EditUILabelTextMessageProcess("txt_reward_01" + _key, dicMailList[_key].m_mainMessage, 410.0f);
+					m_clsNGUIControlItem.EditUILabelTextMessageProcess("txt_reward_01" + _key, dicMailList[_key].m_mainMessage, 410.0f);
 			
 					//우편버튼
-					UI.EditButtonLinkScript("Btt_ok_gift" + _key, UI, UIButtonMessage.Trigger.OnClick);
-					UI.EditButtonLinkFunction("Btt_ok_gift" + _key, "EH_btn_mail_item", UIButtonMessage.Trigger.OnClick);
-					UI.SetUIData("Btt_ok_gift" + _key, _key, UIButtonMessage.Trigger.OnClick);
+					m_clsNGUIControlItem.EditButtonLinkScript("Btt_ok_gift" + _key, m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+					m_clsNGUIControlItem.EditButtonLinkFunction("Btt_ok_gift" + _key, "EH_btn_mail_item", UIButtonMessage.Trigger.OnClick);
+					m_clsNGUIControlItem.SetUIData("Btt_ok_gift" + _key, _key, UIButtonMessage.Trigger.OnClick);
 					
 					// 남은시간
 					stMailInfo _cMailInfo = dicMailList[_key];
@@ -492,11 +492,11 @@ public class CMailControl : CControl
 					TimeSpan _ts = new TimeSpan(_lCheckTime);	
 					
 					if (0 < _ts.Days)
-						UI.EditUILabelText("txt_time" + _key, _ts.Days + "일 남음");
+						m_clsNGUIControlItem.EditUILabelText("txt_time" + _key, _ts.Days + "일 남음");
 					else if (0 < _ts.Hours)
-						UI.EditUILabelText("txt_time" + _key, _ts.Hours + "시간 남음");
+						m_clsNGUIControlItem.EditUILabelText("txt_time" + _key, _ts.Hours + "시간 남음");
 					else
-						UI.EditUILabelText("txt_time" + _key, _ts.Minutes + "분 남음");						
+						m_clsNGUIControlItem.EditUILabelText("txt_time" + _key, _ts.Minutes + "분 남음");						
 									
 					// 획득 가능시 버튼 활성화
 					if (CSingleton<CClient>.Instance.GameUser.User_Info.IsFullInventory())
@@ -505,7 +505,7 @@ public class CMailControl : CControl
 							dicMailList[_key].m_eMailItemType == eContentType.armor ||
 							dicMailList[_key].m_eMailItemType == eContentType.skill)
 						{
-							UI.SetUIButtonEnabled("Btt_ok_gift" + _key, CheckMailPartInven(dicMailList[_key].m_nItemIndex));
+							m_clsNGUIControlItem.SetUIButtonEnabled("Btt_ok_gift" + _key, CheckMailPartInven(dicMailList[_key].m_nItemIndex));
 							_nCheckAccquireMailItem++;
 						}
 					}
@@ -516,75 +516,75 @@ public class CMailControl : CControl
 					// 기타 값 이미지들 입힘
 					// 행동력
 					case eContentType.life:
-						UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
-						UI.EditUISprite("item_icon" + _key, "brench");
+						m_clsNGUIControlItem.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
+						m_clsNGUIControlItem.EditUISprite("item_icon" + _key, "brench");
 						break;
 					// 골드
 					case eContentType.gold:
-						UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
-						UI.EditUISprite("item_icon" + _key, "image_cash");
+						m_clsNGUIControlItem.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
+						m_clsNGUIControlItem.EditUISprite("item_icon" + _key, "image_cash");
 						break;
 					// 오딘
 					case eContentType.cash:
-						UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
-						UI.EditUISprite("item_icon" + _key, "image_cash03");
+						m_clsNGUIControlItem.EditUISpriteAtlas("item_icon" + _key, _uiAtlasMain);
+						m_clsNGUIControlItem.EditUISprite("item_icon" + _key, "image_cash03");
 						break;
 					// 여기까지
 					default:
 						CItem _cPartItemTmp = new CItem(dicMailList[_key]);		
 			
-						UI.EditButtonLinkScript("item_icon" + _key, UI, UIButtonMessage.Trigger.OnLongPress);
-						UI.EditButtonLinkFunction("item_icon" + _key, "SetItemInfomation", UIButtonMessage.Trigger.OnLongPress);
-						UI.SetUIData("item_icon" + _key, _cPartItemTmp.Code, UIButtonMessage.Trigger.OnLongPress);
+						m_clsNGUIControlItem.EditButtonLinkScript("item_icon" + _key, m_clsNGUIControlItem, UIButtonMessage.Trigger.OnLongPress);
+						m_clsNGUIControlItem.EditButtonLinkFunction("item_icon" + _key, "SetItemInfomation", UIButtonMessage.Trigger.OnLongPress);
+						m_clsNGUIControlItem.SetUIData("item_icon" + _key, _cPartItemTmp.Code, UIButtonMessage.Trigger.OnLongPress);
 						
 						switch(dicMailList[_key].m_eMailItemType)
 						{
 						case eContentType.weapon:
-							UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasWeapon);
+							m_clsNGUIControlItem.EditUISpriteAtlas("item_icon" + _key, _uiAtlasWeapon);
 							
-							UI.ActiveUI("item_color" + _key, false);
-							UI.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.Info.resName), false);
-							UI.EditUISprite("item_icon" + _key, _cPartItemTmp.Info.resName);
+							m_clsNGUIControlItem.ActiveUI("item_color" + _key, false);
+							m_clsNGUIControlItem.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.Info.resName), false);
+							m_clsNGUIControlItem.EditUISprite("item_icon" + _key, _cPartItemTmp.Info.resName);
 							
-							UI.ActiveUI("rarity_num" + _key, true, false);
+							m_clsNGUIControlItem.ActiveUI("rarity_num" + _key, true, false);
 							// ENHANCE is used directly as the index into the star image array,
 							// so it must be within that array's range.
-							UI.EditUISprite("rarity_num" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
+							m_clsNGUIControlItem.EditUISprite("rarity_num" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
 							
 							break;
 						case eContentType.armor:
-							UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasArmor);
+							m_clsNGUIControlItem.EditUISpriteAtlas("item_icon" + _key, _uiAtlasArmor);
 							
-							UI.ActiveUI("item_color" + _key, false);
-							UI.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.Info.resName), false);
-							UI.EditUISprite("item_icon" + _key, _cPartItemTmp.Info.resName);						
+							m_clsNGUIControlItem.ActiveUI("item_color" + _key, false);
+							m_clsNGUIControlItem.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.Info.resName), false);
+							m_clsNGUIControlItem.EditUISprite("item_icon" + _key, _cPartItemTmp.Info.resName);						
 							
-							UI.ActiveUI("rarity_num" + _key, true, false);
-							UI.EditUISprite("rarity_num" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
+							m_clsNGUIControlItem.ActiveUI("rarity_num" + _key, true, false);
+							m_clsNGUIControlItem.EditUISprite("rarity_num" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
 							break;
 						case eContentType.skill:
-							UI.EditUISpriteAtlas("item_icon" + _key, _uiAtlasRune);
+							m_clsNGUIControlItem.EditUISpriteAtlas("item_icon" + _key, _uiAtlasRune);
 							
-							UI.ActiveUI("item_color" + _key, true, false);
-							UI.EditUISprite("item_color" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
-							UI.EditUISpriteAtlas("item_color" + _key, _uiAtlasRune);
+							m_clsNGUIControlItem.ActiveUI("item_color" + _key, true, false);
+							m_clsNGUIControlItem.EditUISprite("item_color" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
+							m_clsNGUIControlItem.EditUISpriteAtlas("item_color" + _key, _uiAtlasRune);
 							switch(_cPartItemTmp.Part)
 							{
 							case CItemInfo.e_Part.necklace:
-								UI.EditUISprite("item_color" + _key, "rune_color_01");
+								m_clsNGUIControlItem.EditUISprite("item_color" + _key, "rune_color_01");
 								break;
 							case CItemInfo.e_Part.ring:
-								UI.EditUISprite("item_color" + _key, "rune_color_02");
+								m_clsNGUIControlItem.EditUISprite("item_color" + _key, "rune_color_02");
 								break;
 							case CItemInfo.e_Part.earring:
-								UI.EditUISprite("item_color" + _key, "rune_color_03");
+								m_clsNGUIControlItem.EditUISprite("item_color" + _key, "rune_color_03");
 								break;
 							}
-							UI.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.Info.resName), false);
-							UI.EditUISprite("item_icon" + _key, _cPartItemTmp.Info.resName);						
+							m_clsNGUIControlItem.ActiveUI("item_icon" + _key, !string.IsNullOrEmpty(_cPartItemTmp.Info.resName), false);
+							m_clsNGUIControlItem.EditUISprite("item_icon" + _key, _cPartItemTmp.Info.resName);						
 							
-							UI.ActiveUI("rarity_num" + _key, true, false);
-							UI.EditUISprite("rarity_num" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
+							m_clsNGUIControlItem.ActiveUI("rarity_num" + _key, true, false);
+							m_clsNGUIControlItem.EditUISprite("rarity_num" + _key, CDefine.STR_RARITY_COLOR[_cPartItemTmp.ENHANCE]);
 							break;
 						}
 						break;
@@ -593,8 +593,8 @@ public class CMailControl : CControl
 			}
 			
 			// 리스트 목록 갱신
-			UI.SetUIGridRepositionNow("buddy_list_grid" + objName);
-			UI.StartCoroutine(UI.UIDraggablePanelRestrictWithinBoundsForce("event_list_Panel" + objName, 0.0f));			
+			m_clsNGUIControlItem.SetUIGridRepositionNow("buddy_list_grid" + objName);
+			m_clsNGUIControlItem.StartCoroutine(m_clsNGUIControlItem.UIDraggablePanelRestrictWithinBoundsForce("event_list_Panel" + objName, 0.0f));			
 		}
 		
 		// The warning is shown for the item tab with a full inventory, since claiming all does not
@@ -605,7 +605,7 @@ public class CMailControl : CControl
 		{
 			// '모두 획득'에서는 기사,검,보석, 아이템일 경우 가방이 꽉 찾다는 메시지를 띄우지 않기 때문에 {가방 이 꽉 찾다}라는 메시지를 띄움.
 			if (_nCheckAccquireMailItem == dicMailList.Count)
-				UI.SetUIButtonEnabled("Btt_all_ok_gift" + objName, false);
+				m_clsNGUIControlItem.SetUIButtonEnabled("Btt_all_ok_gift" + objName, false);
 			CSystemMessageControl _cSystemMessage = (CSystemMessageControl)CSingleton<CClient>.Instance.Control(EControlID.CI_SYSTEM_MESSAGE_CONTROL);
 			_cSystemMessage.Add(E_SYS_MESSAGE.notification, 3.0f, "보관함 슬롯이 부족하여 일부 아이템을 획득할 수 없습니다.");
 		}
@@ -622,13 +622,13 @@ public class CMailControl : CControl
 		switch (_info.m_eMailItemType)
 		{
 			case eContentType.life:
-					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: " , "#y행동력#w을 ", "#u", UI.InsertComma(_info.m_cnt.ToString()), "#w개 받았습니다.");
+					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: " , "#y행동력#w을 ", "#u", m_clsNGUIControlItem.InsertComma(_info.m_cnt.ToString()), "#w개 받았습니다.");
 					break;
 			case eContentType.gold:
-					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#u", UI.InsertComma(_info.m_cnt.ToString()), "#y골드#w를 받았습니다.");
+					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#u", m_clsNGUIControlItem.InsertComma(_info.m_cnt.ToString()), "#y골드#w를 받았습니다.");
 					break;
 			case eContentType.cash:
-					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#u", UI.InsertComma(_info.m_cnt.ToString()), "#y오딘#w을 받았습니다.");
+					_info.m_mainMessage = string.Concat("#y", _info.m_mainMessage, "#w: ", "#u", m_clsNGUIControlItem.InsertComma(_info.m_cnt.ToString()), "#y오딘#w을 받았습니다.");
 					break;
 			case eContentType.weapon:
 			case eContentType.armor:

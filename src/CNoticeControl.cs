@@ -134,12 +134,12 @@ public class CNoticeControl : CControl
     public void ActiveInWebNotice()
     {
         GameObject popup = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_notice"));
-        UI.AddDynamicUI(popup.transform, "Anchor", "");
-        UI.AddPopupUI("popup_notice(Clone)");
+        m_clsNGUIControlItem.AddDynamicUI(popup.transform, "Anchor", "");
+        m_clsNGUIControlItem.AddPopupUI("popup_notice(Clone)");
 
-        UI.ActiveUI("content", false, true);
-        UI.EditButtonLinkScript("Btt_notice_close", UI, UIButtonMessage.Trigger.OnClick);
-        UI.EditButtonLinkFunction("Btt_notice_close", "EH_btn_Notice_close", UIButtonMessage.Trigger.OnClick);
+        m_clsNGUIControlItem.ActiveUI("content", false, true);
+        m_clsNGUIControlItem.EditButtonLinkScript("Btt_notice_close", m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+        m_clsNGUIControlItem.EditButtonLinkFunction("Btt_notice_close", "EH_btn_Notice_close", UIButtonMessage.Trigger.OnClick);
 
         // The app code sent is the update server value plus one, the same as in the notice and
         // event requests.
@@ -161,14 +161,14 @@ public class CNoticeControl : CControl
     {
         WWW reqWWW = new WWW(@"http://notice.example/app/news/notice/notice_pop?Topcnt=10&appCode=" + (CSingleton<CClient>.Instance.UpdateServer+1));
 
-        UI.StartCoroutine(RequestNotice(reqWWW));
+        m_clsNGUIControlItem.StartCoroutine(RequestNotice(reqWWW));
     }
 
     private void SetWebEvent()
     {
         WWW reqWWW = new WWW(@"http://notice.example/app/news/event/event_pop?appCode=" + (CSingleton<CClient>.Instance.UpdateServer+1));
 
-        UI.StartCoroutine(RequestEvent(reqWWW));
+        m_clsNGUIControlItem.StartCoroutine(RequestEvent(reqWWW));
     }
 
     /// <summary>
@@ -300,11 +300,11 @@ public class CNoticeControl : CControl
     {
         if (string.IsNullOrEmpty(strKey)) return;
         if (string.IsNullOrEmpty(strPath)) return;
-        if (UI == null) return;
+        if (m_clsNGUIControlItem == null) return;
 
         if (dicUITexture.ContainsKey(strKey))
         {
-            UI.EditUITexture(strKey, dicUITexture[strKey]);
+            m_clsNGUIControlItem.EditUITexture(strKey, dicUITexture[strKey]);
         }
         else
         {
@@ -321,11 +321,11 @@ public class CNoticeControl : CControl
 				texture.LoadImage(file);
 
 				dicUITexture.Add(strKey, texture);
-				UI.EditUITexture(strKey, dicUITexture[strKey]);
+				m_clsNGUIControlItem.EditUITexture(strKey, dicUITexture[strKey]);
 			}
 			else
 			{
-				UI.StartCoroutine(DownloadNoticeImage(strKey, strPath));
+				m_clsNGUIControlItem.StartCoroutine(DownloadNoticeImage(strKey, strPath));
 			}
 		}
     }
@@ -351,7 +351,7 @@ public class CNoticeControl : CControl
 			// Add throws when the key is already cached, which can happen if the same image was
 			// queued twice before either finished.
 			dicUITexture.Add(bundleName, texture);
-			UI.EditUITexture(bundleName, dicUITexture[bundleName]);
+			m_clsNGUIControlItem.EditUITexture(bundleName, dicUITexture[bundleName]);
 		}
 		else
 		{
@@ -370,7 +370,7 @@ public class CNoticeControl : CControl
 				}
 
 				dicUITexture.Add(bundleName, reqWWW.texture);
-				UI.EditUITexture(bundleName, dicUITexture[bundleName]);
+				m_clsNGUIControlItem.EditUITexture(bundleName, dicUITexture[bundleName]);
 				
 				if (!Directory.Exists(imageDir))
 				{
@@ -384,93 +384,93 @@ public class CNoticeControl : CControl
     public void ShowNoticePopup(int index = 0)
     {
         GameObject noticePopup = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_notice"));
-        UI.AddDynamicUI(noticePopup.transform, "Anchor", "");
-        UI.AddPopupUI("popup_notice(Clone)");
+        m_clsNGUIControlItem.AddDynamicUI(noticePopup.transform, "Anchor", "");
+        m_clsNGUIControlItem.AddPopupUI("popup_notice(Clone)");
                         
-        UI.EditButtonLinkScript("Btt_notice_close", UI, UIButtonMessage.Trigger.OnClick);
-        UI.EditButtonLinkFunction("Btt_notice_close", "EH_btn_Notice_close", UIButtonMessage.Trigger.OnClick);
+        m_clsNGUIControlItem.EditButtonLinkScript("Btt_notice_close", m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+        m_clsNGUIControlItem.EditButtonLinkFunction("Btt_notice_close", "EH_btn_Notice_close", UIButtonMessage.Trigger.OnClick);
 
         if (index < m_lstWebNotice.Count)
         {
             GameObject noticeTitle = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/notice_title_element"));
-            UI.AddDynamicUI(noticeTitle.transform, "notice_item_element", "");
+            m_clsNGUIControlItem.AddDynamicUI(noticeTitle.transform, "notice_item_element", "");
             
-            UI.EditUILabelText("txt_notice_title", m_lstWebNotice[index].strTitle);
-            UI.EditUILabelText("txt_notice_date", m_lstWebNotice[index].strDate);
+            m_clsNGUIControlItem.EditUILabelText("txt_notice_title", m_lstWebNotice[index].strTitle);
+            m_clsNGUIControlItem.EditUILabelText("txt_notice_date", m_lstWebNotice[index].strDate);
             
-            UI.EditUILabelText("txt_ok_detail", "목록보기");
+            m_clsNGUIControlItem.EditUILabelText("txt_ok_detail", "목록보기");
             
-            UI.EditButtonLinkFunction("Btt_ok_detail", "EH_btn_Notice", UIButtonMessage.Trigger.OnClick);
-            UI.EditButtonLinkScript("Btt_ok_detail", UI, UIButtonMessage.Trigger.OnClick);
+            m_clsNGUIControlItem.EditButtonLinkFunction("Btt_ok_detail", "EH_btn_Notice", UIButtonMessage.Trigger.OnClick);
+            m_clsNGUIControlItem.EditButtonLinkScript("Btt_ok_detail", m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
 
-            UI.SetLocalPosition("notice_title_element(Clone)", new Vector3(-3f, 147f, 3f));
+            m_clsNGUIControlItem.SetLocalPosition("notice_title_element(Clone)", new Vector3(-3f, 147f, 3f));
 
             GameObject noticeContent = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/notice_txt"));
-            UI.AddDynamicUI(noticeContent.transform, "notice_item_element", "content");
+            m_clsNGUIControlItem.AddDynamicUI(noticeContent.transform, "notice_item_element", "content");
 
-            UI.EditUILabelText("notice_txt(Clone)content", m_lstWebNotice[index].strContents);
-            UI.EditScale("notice_txt(Clone)content", new Vector3(16f, 16f));
-            UI.SetLocalPosition("notice_txt(Clone)content", new Vector3(-338f, 107f));
+            m_clsNGUIControlItem.EditUILabelText("notice_txt(Clone)content", m_lstWebNotice[index].strContents);
+            m_clsNGUIControlItem.EditScale("notice_txt(Clone)content", new Vector3(16f, 16f));
+            m_clsNGUIControlItem.SetLocalPosition("notice_txt(Clone)content", new Vector3(-338f, 107f));
             
             // cur_y counts downward from the top of the text: the label height plus a 50 pixel
             // gap, then each image's height plus 10.
-            float cur_y = UI.GetUILabelHeight("notice_txt(Clone)content");
+            float cur_y = m_clsNGUIControlItem.GetUILabelHeight("notice_txt(Clone)content");
             cur_y += 50;
 
             for (int i = 0; i < m_lstWebNotice[index].lstNoticeImage.Count; i++)
             {
                 GameObject noticePic = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/notice_pic"));
-                UI.AddDynamicUI(noticePic.transform, "notice_item_element", i.ToString());
+                m_clsNGUIControlItem.AddDynamicUI(noticePic.transform, "notice_item_element", i.ToString());
 
                 // Images that have not arrived yet are left out of the layout and take no space.
                 if (dicUITexture.ContainsKey(m_lstWebNotice[index].lstNoticeImage[i].strKey))
                 {
                     Texture2D tmpTex = dicUITexture[m_lstWebNotice[index].lstNoticeImage[i].strKey];
-                    UI.EditUITexture("notice_pic(Clone)" + i, tmpTex);
-                    UI.EditScale("notice_pic(Clone)" + i, new Vector3(tmpTex.width, tmpTex.height, 0f));
+                    m_clsNGUIControlItem.EditUITexture("notice_pic(Clone)" + i, tmpTex);
+                    m_clsNGUIControlItem.EditScale("notice_pic(Clone)" + i, new Vector3(tmpTex.width, tmpTex.height, 0f));
                     // The image's centre sits half its height below cur_y, measured from the
                     // title's y of 147.
-                    UI.SetLocalPosition("notice_pic(Clone)" + i, new Vector3(-3f, 147f - (cur_y + tmpTex.height / 2) , 0f));
+                    m_clsNGUIControlItem.SetLocalPosition("notice_pic(Clone)" + i, new Vector3(-3f, 147f - (cur_y + tmpTex.height / 2) , 0f));
                     
                     cur_y += (tmpTex.height+10);
 				}
 			}
 
-            GameObject pop = UI.GetUI("notice_item_element").gameObject;
+            GameObject pop = m_clsNGUIControlItem.GetUI("notice_item_element").gameObject;
             BoxCollider col = (BoxCollider)pop.GetComponent(typeof(BoxCollider));
             // The collider is sized to the total content height and centred half that distance
             // down, so the scroll area covers every laid-out item.
             col.size = new Vector3(col.size.x, cur_y, -2.0f);
             col.center = new Vector3(col.center.x, -(cur_y / 2), col.center.z);
         }
-        UI.SetUIGridRepositionNow("notice_grid", true);
+        m_clsNGUIControlItem.SetUIGridRepositionNow("notice_grid", true);
     }
 
     void ShowNoticeListPopup()
     {
         GameObject noticePopup = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_notice_list"));
-        UI.AddDynamicUI(noticePopup.transform, "Anchor", "");
-        UI.AddPopupUI("popup_notice_list(Clone)");
+        m_clsNGUIControlItem.AddDynamicUI(noticePopup.transform, "Anchor", "");
+        m_clsNGUIControlItem.AddPopupUI("popup_notice_list(Clone)");
 
-        UI.EditButtonLinkScript("Btt_notice_close", UI, UIButtonMessage.Trigger.OnClick);
-        UI.EditButtonLinkFunction("Btt_notice_close", "EH_btn_Notice_close", UIButtonMessage.Trigger.OnClick);
+        m_clsNGUIControlItem.EditButtonLinkScript("Btt_notice_close", m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+        m_clsNGUIControlItem.EditButtonLinkFunction("Btt_notice_close", "EH_btn_Notice_close", UIButtonMessage.Trigger.OnClick);
 
         for (int i = 0; i < m_lstWebNotice.Count; i++)
         {
             GameObject noticeTitle = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/notice_title_element"));
-            UI.AddDynamicUI(noticeTitle.transform, "notice_grid", i.ToString());
+            m_clsNGUIControlItem.AddDynamicUI(noticeTitle.transform, "notice_grid", i.ToString());
 
-            UI.EditUILabelText("txt_notice_title" + i, m_lstWebNotice[i].strTitle);
-            UI.EditUILabelText("txt_notice_date" + i, m_lstWebNotice[i].strDate);
+            m_clsNGUIControlItem.EditUILabelText("txt_notice_title" + i, m_lstWebNotice[i].strTitle);
+            m_clsNGUIControlItem.EditUILabelText("txt_notice_date" + i, m_lstWebNotice[i].strDate);
             
             // Each row's button carries its list index, which is how the detail handler knows
             // which notice to open.
-            UI.EditButtonLinkFunction("Btt_ok_detail" + i, "EH_btn_Detail", UIButtonMessage.Trigger.OnClick);
-            UI.EditButtonLinkScript("Btt_ok_detail" + i, UI, UIButtonMessage.Trigger.OnClick);
-            UI.SetUIData("Btt_ok_detail" + i, i, UIButtonMessage.Trigger.OnClick);
+            m_clsNGUIControlItem.EditButtonLinkFunction("Btt_ok_detail" + i, "EH_btn_Detail", UIButtonMessage.Trigger.OnClick);
+            m_clsNGUIControlItem.EditButtonLinkScript("Btt_ok_detail" + i, m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+            m_clsNGUIControlItem.SetUIData("Btt_ok_detail" + i, i, UIButtonMessage.Trigger.OnClick);
         }
 
-          UI.SetUIGridRepositionNow("notice_grid", true);
+          m_clsNGUIControlItem.SetUIGridRepositionNow("notice_grid", true);
     }
 
     public void ShowEventPopup(int index = 0)
@@ -478,16 +478,16 @@ public class CNoticeControl : CControl
         if (index < m_lstWebEvent.Count)
         {
             GameObject eventPopup = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_notice_list"));
-            UI.AddDynamicUI(eventPopup.transform, "Anchor", "");
-            UI.AddPopupUI(eventPopup.transform.name);
+            m_clsNGUIControlItem.AddDynamicUI(eventPopup.transform, "Anchor", "");
+            m_clsNGUIControlItem.AddPopupUI(eventPopup.transform.name);
 
-            UI.EditButtonLinkScript("Btt_event_close", UI, UIButtonMessage.Trigger.OnClick);
-            UI.EditButtonLinkFunction("Btt_event_close", "EH_btn_Event_close", UIButtonMessage.Trigger.OnClick);
+            m_clsNGUIControlItem.EditButtonLinkScript("Btt_event_close", m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
+            m_clsNGUIControlItem.EditButtonLinkFunction("Btt_event_close", "EH_btn_Event_close", UIButtonMessage.Trigger.OnClick);
 
             // This throws if the event's banner has not finished downloading, since there is no
             // cache check before the lookup.
             Texture2D tmpTex = dicUITexture[m_lstWebEvent[index].strKey];
-            UI.EditUITexture("popup_bg_event", tmpTex);
+            m_clsNGUIControlItem.EditUITexture("popup_bg_event", tmpTex);
         }
     }
 }

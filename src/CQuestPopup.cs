@@ -499,7 +499,7 @@ public class CQuestPopup : MonoBehaviour
         // closes it if no reply comes.
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", m_UI);
         CFileControl cFileControl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
-        cFileControl.UI.StartCoroutine("WaitForCloseEmpty", 10);
+        cFileControl.m_clsNGUIControlItem.StartCoroutine("WaitForCloseEmpty", 10);
         CSingleton<CGlobalUI>.Instance.AddSelectCardEffect(m_UI, obj);
     }
 

@@ -149,7 +149,7 @@ public class CSystemMessageControl : CControl
         {
             // This branch is reached once the remaining time is 0 or less. It runs on every Update
             // while m_bServerNotice stays true, so the popup request repeats each frame.
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CSingleton<CGlobalUI>.Instance.GetServerCheckNotice(), null, "ApplicationQuit", UI);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CSingleton<CGlobalUI>.Instance.GetServerCheckNotice(), null, "ApplicationQuit", m_clsNGUIControlItem);
         }
     }
 
@@ -171,7 +171,7 @@ public class CSystemMessageControl : CControl
         // The running count gives each message a unique suffix for its UI object names, such as
         // "ui_item_message(Clone)" + iIndex. The count is never reset, even by Clear.
         pMessage.iIndex = m_iMessageCnt;
-        pMessage.pUI = UI;
+        pMessage.pUI = m_clsNGUIControlItem;
 
         //key값이 없으면
         if (!m_dicSystemMessage.ContainsKey(_eSysMessage))

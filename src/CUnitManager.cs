@@ -1932,7 +1932,7 @@ public class CUnitManager : CManager
                         CSoomlaManager.Instance.m_strMessage = msg;
 
                         CFileControl cfileCtrl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
-                        cfileCtrl.UI.StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshotDelay(1f, "uilabel_nameboss", false));
+                        cfileCtrl.m_clsNGUIControlItem.StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshotDelay(1f, "uilabel_nameboss", false));
                     }
 
                     DieProcess(attacker, enemy, afterProcess);

@@ -236,10 +236,10 @@ public class OptionManager : MonoBehaviour
         // Refreshes the name and profile image on the file screen when it exists, for success and
         // failure alike.
         CFileControl fileControl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
-        if (fileControl.UI != null)
+        if (fileControl.m_clsNGUIControlItem != null)
         {
-            fileControl.UI.EditUILabelText("txt_player_name", CSingleton<CNetClient>.Instance.m_strNickName, null);
-            fileControl.UI.ResetProfileImage("img_player_profile");
+            fileControl.m_clsNGUIControlItem.EditUILabelText("txt_player_name", CSingleton<CNetClient>.Instance.m_strNickName, null);
+            fileControl.m_clsNGUIControlItem.ResetProfileImage("img_player_profile");
         }
     }
 

@@ -1,0 +1,208 @@
+// Stand-in of the Unity player (the host program): sets the engine stand-in's paths, builds each scene the game
+// loads (its screen component on an object with the UI roots the screen expects, and the widgets its code looks
+// up by name), runs frames at a fixed step, and carries out typed commands that stand in for touches.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+public class PlayerHost
+{
+    public const float FrameStep = 1f / 30f;
+
+    readonly TextWriter m_Out;
+
+    public PlayerHost(string projectRoot, string runFolder, TextWriter output)
+    {
+        m_Out = output;
+        // The game writes its save file beside its data, so each run reads a copy of the data in its own folder.
+        string assets = Path.Combine(runFolder, "Assets");
+        CopyFolder(Path.Combine(projectRoot, "Assets"), assets);
+        EngineHost.Reset();
+        EngineHost.SetPaths(Path.Combine(assets, "StreamingAssets"), Path.Combine(assets, "Resources"),
+            Path.Combine(runFolder, "persistent"));
+        EngineHost.Scenes = PlayerScenes.Names;
+        EngineHost.SceneLoader = PlayerScenes.Build;
+    }
+
+    public static string FindProjectRoot(string start)
+    {
+        for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+        {
+            if (Directory.Exists(Path.Combine(dir.FullName, "Assets", "StreamingAssets")))
+                return dir.FullName;
+        }
+        throw new DirectoryNotFoundException("no Assets/StreamingAssets above " + start);
+    }
+
+    public void Start(string scene)
+    {
+        EngineHost.LoadScene(scene);
+        EngineHost.RunFrame(FrameStep);
+    }
+
+    /// <summary>
+    /// Runs frames for the given seconds of game time, keeping pace with the wall clock so that the
+    /// network's replies can arrive between frames.
+    /// </summary>
+    public void Wait(float seconds)
+    {
+        var clock = Stopwatch.StartNew();
+        int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
+        for (int i = 0; i < frames; i++)
+        {
+            EngineHost.RunFrame(FrameStep);
+            int ahead = (int)((i + 1) * FrameStep * 1000 - clock.ElapsedMilliseconds);
+            if (ahead > 0)
+                Thread.Sleep(ahead);
+        }
+    }
+
+    /// <summary>Carries out one typed command; false once the command is quit.</summary>
+    public bool Execute(string line)
+    {
+        string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return true;
+        switch (words[0])
+        {
+            case "quit":
+                return false;
+            case "wait":
+                Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                break;
+            case "click":
+                Click(words[1]);
+                break;
+            case "type":
+                Type(words[1], words.Length > 2 ? words[2] : string.Empty);
+                break;
+            case "key":
+                EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                Wait(FrameStep * 2);
+                break;
+            case "show":
+                m_Out.Write(Show());
+                break;
+            default:
+                m_Out.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Reads commands from the input while frames keep running; ends at quit or at the end of the input.
+    /// </summary>
+    public void RunCommands(TextReader input)
+    {
+        var commands = new BlockingCollection<string>();
+        var reader = new Thread(() =>
+        {
+            string line;
+            while ((line = input.ReadLine()) != null)
+                commands.Add(line);
+            commands.CompleteAdding();
+        }) { IsBackground = true };
+        reader.Start();
+
+        while (!commands.IsCompleted)
+        {
+            if (commands.TryTake(out string line, (int)(FrameStep * 1000)))
+            {
+                if (!Execute(line))
+                    return;
+            }
+            else
+                EngineHost.RunFrame(FrameStep);
+        }
+    }
+
+    public GameObject Find(string name)
+    {
+        GameObject found = null;
+        foreach (GameObject go in AllObjects())
+        {
+            if (go.name != name)
+                continue;
+            if (go.activeInHierarchy)
+                return go;
+            found = found ?? go;
+        }
+        return found;
+    }
+
+    public void Click(string name)
+    {
+        GameObject go = Find(name);
+        if (go == null)
+        {
+            m_Out.WriteLine("no object named " + name);
+            return;
+        }
+        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Wait(FrameStep * 2);
+    }
+
+    public void Type(string name, string text)
+    {
+        GameObject go = Find(name);
+        UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+        UILabel label = input != null ? input.label : go != null ? go.GetComponent<UILabel>() : null;
+        if (label == null)
+        {
+            m_Out.WriteLine("no input named " + name);
+            return;
+        }
+        label.text = text;
+        Wait(FrameStep * 2);
+    }
+
+    /// <summary>The scene's objects, one a line and indented by depth, with each label's text.</summary>
+    public string Show()
+    {
+        var text = new StringBuilder();
+        foreach (GameObject root in EngineHost.RootObjects.ToList())
+            Show(root.transform, 0, text);
+        return text.ToString();
+    }
+
+    void Show(Transform t, int depth, StringBuilder text)
+    {
+        text.Append(' ', depth * 2).Append(t.name);
+        if (!t.gameObject.activeSelf)
+            text.Append(" (hidden)");
+        UILabel label = t.GetComponent<UILabel>();
+        if (label != null)
+            text.Append(" \"").Append(label.text).Append('"');
+        text.AppendLine();
+        foreach (Transform child in t)
+            Show(child, depth + 1, text);
+    }
+
+    IEnumerable<GameObject> AllObjects()
+    {
+        var pending = new Stack<Transform>(EngineHost.RootObjects.Select(go => go.transform).Reverse());
+        while (pending.Count > 0)
+        {
+            Transform t = pending.Pop();
+            yield return t.gameObject;
+            for (int i = t.childCount - 1; i >= 0; i--)
+                pending.Push(t.GetChild(i));
+        }
+    }
+
+    static void CopyFolder(string from, string to)
+    {
+        foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+            Directory.CreateDirectory(to + dir.Substring(from.Length));
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            File.Copy(file, to + file.Substring(from.Length), true);
+    }
+}
