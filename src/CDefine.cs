@@ -1096,6 +1096,11 @@ public class CUser
     /// than 1800 seconds after it.
     /// </summary>
     public DateTime updateTick = DateTime.Now;
+
+    /// <summary>
+    /// Flag the game-server login reply carries; the alarm (push) option is switched on when it is set.
+    /// </summary>
+    public bool bDisAccountStart;
 }
 public class CInputSynk
 {

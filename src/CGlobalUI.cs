@@ -493,7 +493,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ = packet.uidx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.m_lPvpAuthKey = packet.uidx.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.island.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.batteryComp.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.batteryType.n;

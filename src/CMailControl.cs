@@ -206,12 +206,12 @@ public class CMailControl : CControl
 			{
 				// Sequences already in the list are skipped, so a repeated list response neither
 				// duplicates mails nor counts the same unread mail twice in m_nNewMailCount.
-				if (!m_dicMailList.ContainsKey(itemTmp.m_i64Seq.n))		// 기존 Mail 목록 안에 없을경우
+				if (!m_dicMailList.ContainsKey(itemTmp.mailIdx.n))		// 기존 Mail 목록 안에 없을경우
 				{
 					// 새로은 우편일 경우 NEW 마크 표시 표시
 					// 추가
 					stMailInfo _item = new stMailInfo();		
-					_item.m_nSeq = itemTmp.m_i64Seq.n;								// 우편 번호
+					_item.m_nSeq = itemTmp.mailIdx.n;								// 우편 번호
 					_item.m_nMainTitleIndex = itemTmp.m_nTitle.n;					// 우편 제목		
 					_item.m_bIsRespect = itemTmp.m_btIsRespect.b;					// 회신 요구 우편
 					_item.m_eMailItemType = (eContentType)itemTmp.m_btContentType.n;		// 지급항목 종류
@@ -230,14 +230,14 @@ public class CMailControl : CControl
 							_item.m_arrSocketID.Add(itemTmp.m_arrSocketID.array[i].n);
 					}		
 
-					_item.m_mainMessage = itemTmp.m_DescString.str;					// 우편 내용
+					_item.m_mainMessage = itemTmp.message.str;					// 우편 내용
 					_item.m_nExpireRemainMinute = itemTmp.m_nExpireRemainMinute.n;	// 남은 분
 					
 					// 남은 시간 
 					_item.m_timeRemainter = new System.DateTime(DateTime.Now.Ticks);
 					_item.m_timeRemainter = _item.m_timeRemainter.AddMinutes(_item.m_nExpireRemainMinute);
 					
-					_item.m_bIsCheck = itemTmp.m_btIsCheck.b;	// 열람여부
+					_item.m_bIsCheck = itemTmp.read.b;	// 열람여부
 					if (!_item.m_bIsCheck)
 					{
 						m_nNewMailCount++;

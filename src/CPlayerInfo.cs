@@ -323,4 +323,10 @@ public class CPlayerInfo : CUnitInfo
     public int totalRemoveCount;
     public int iRankRP;
     public int iRankPoint;
+
+    /// <summary>
+    /// A stat bonus cleared with the other item bonuses when CUserInfo.ResetStatsPoint rebuilds the
+    /// stats; no item option adds to it.
+    /// </summary>
+    public float cxk;
 }

@@ -56,8 +56,8 @@ public class CResultUI : CUI
 		if ( CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp )
 		{
 			oGameClient.SendC_GS_PVP_GAME_RESULT(	CSingleton<CClient>.Instance.GameMode.m_nStageID,
-													CSingleton<CClient>.Instance.GameMode.m_byDifficulty,
-													CSingleton<CClient>.Instance.GameMode.m_iMonsterCount,
+													CSingleton<CClient>.Instance.GameMode.m_bWin,
+													CSingleton<CClient>.Instance.GameMode.m_bTimeClear,
 													playerInfo.m_iKillSeries);
 
 			// The stage-only rows are hidden and the PvP rows shown before the reply arrives, so
@@ -79,14 +79,14 @@ public class CResultUI : CUI
 		else
 		{
 			oGameClient.SendC_GS_GAME_RESULT(	CSingleton<CClient>.Instance.GameMode.m_nStageID,
-												CSingleton<CClient>.Instance.GameMode.m_byDifficulty,
-												playerInfo.m_iMissionScore,
+												CSingleton<CClient>.Instance.GameMode.m_bWin,
+												CSingleton<CClient>.Instance.GameMode.m_bTimeClear,
 												(int)playerInfo.m_ushAssistCount,
 												(int)playerInfo.m_ushFallCount,
 												playerInfo.m_ushMaxRound,
 												playerInfo.m_ushResultScore,
 												playerInfo.m_ushSkillOpenBox,
-												CSingleton<CClient>.Instance.GameMode.m_iEndRound);
+												CSingleton<CClient>.Instance.GameMode.m_bIsPaused);
 		}
 		// A wait popup blocks input until the result packet arrives. Both result handlers close it
 		// first, even on an error reply.

@@ -1283,13 +1283,14 @@ public partial class CUI : MonoBehaviour
         }
     }
 
-    public void SetLayer(string pcName, int pnLayer, bool pbAllContainer, GameObject goTarget = null)
+    //true once the layer is set; false while the target is not there yet
+    public bool SetLayer(string pcName, int pnLayer, bool pbAllContainer, GameObject goTarget = null)
     {
         if (goTarget == null)
         {
             if (!SetUI(pcName))
             {
-                return;
+                return false;
             }
             goTarget = m_TargetUi.gameObject;
         }
@@ -1304,6 +1305,7 @@ public partial class CUI : MonoBehaviour
                 transforms[i].gameObject.layer = pnLayer;
             }
         }
+        return true;
     }
 
     //---------------------------------------------------------------------
@@ -2076,5 +2078,27 @@ public partial class CUI : MonoBehaviour
     protected void EH_btn_GoResult()
     {
         StartCoroutine(LoadScene(CDefine.SCENE_NAME_RESULT, 0.0f));
+    }
+
+    //the colour the widget had when the screen loaded; white when none was recorded
+    public Color GetOriginalUIColor(string pcName)
+    {
+        COriginalUIInfo uiInfo = GetOriginalUIInfo(pcName);
+        if (uiInfo == null)
+        {
+            return Color.white;
+        }
+        return uiInfo.m_Color;
+    }
+
+    //the local position the object had when the screen loaded; zero when none was recorded
+    public Vector3 GetOriginalUIPosition(string pcName)
+    {
+        COriginalUIInfo uiInfo = GetOriginalUIInfo(pcName);
+        if (uiInfo == null)
+        {
+            return Vector3.zero;
+        }
+        return uiInfo.m_vPosition;
     }
 }

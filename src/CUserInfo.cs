@@ -883,8 +883,8 @@ public class CUserInfo
 				i++;
 			}
 		}
-		CSingleton<CGlobalUI>.Instance.ࢺ.Clear();
-		CSingleton<CGlobalUI>.Instance.ࡦ = 0;
+		CSingleton<CGlobalUI>.Instance.NewItems.Clear();
+		CSingleton<CGlobalUI>.Instance.iChapter = 0;
 		CFileControl cFileControl = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
 		cFileControl.SaveFile();
 		CMailControl cMailControl = (CMailControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAIL_CONTROL);
@@ -1071,4 +1071,7 @@ public class CUserInfo
 	public byte m_ucSkillPoint;
 
 	public int m_iItemGold;
+
+	/// <summary>Key the PVP room reply (GS_C_PVP_CREATE_ROOM) hands out; the PVP login sends it back.</summary>
+	public long m_lPvpAuthKey;
 }

@@ -253,8 +253,8 @@ namespace GameServer
 
             CUserControl userCT = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
 
-            userCT.EditUserSeq(CSingleton<CClient>.Instance.GameUser.nUSeq, receivePacket.ID.n);
-            CSingleton<CClient>.Instance.GameUser.strLoginID = CSingleton<CNetClient>.Instance.ID;
+            userCT.EditUserSeq(CSingleton<CClient>.Instance.GameUser.llUserPCID, receivePacket.ID.n);
+            CSingleton<CClient>.Instance.GameUser.szUID = CSingleton<CNetClient>.Instance.ID;
 
             CSingleton<CNetClient>.Instance.UserSeq			= receivePacket.ID.n;
             CSingleton<CNetClient>.Instance.m_bIsNickName		= receivePacket.bCharacter.b;

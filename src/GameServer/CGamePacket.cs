@@ -1190,12 +1190,24 @@ namespace GameServer
             public PArray<PackItem>		itemList = new PArray<PackItem>();
             public PByte				isDouble = new PByte();
             public PInteger				goldTicket = new PInteger();
+            public PArray<PInteger> aiResultType = new PArray<PInteger>();
+            public PArray<PInteger> aiResult = new PArray<PInteger>();
+            public PInteger iStage = new PInteger();
+            public PInteger iReward = new PInteger();
+            public PByte ucLeftLife = new PByte();
+            public PInteger iPointCount = new PInteger();
+            public PByte ucSkillPoint = new PByte();
+            public PInteger iItemGold = new PInteger();
+            public PShort sResult = new PShort();
+            public PInteger iSelectedType = new PInteger();
+            public PInteger iSelectedCount = new PInteger();
+            public PLong i64ItemId = new PLong();
 
             /// <summary>
             /// Fifteen entries, from killXp through goldTicket.
             /// </summary>
             public GS_C_SELECT_REWARD()
-                : base((int)SUP.GS_C, (int)SUB.GS_C_SELECT_REWARD, 15)
+                : base((int)SUP.GS_C, (int)SUB.GS_C_SELECT_REWARD, 27)
             {
                 int j = 0;
 
@@ -1216,6 +1228,18 @@ namespace GameServer
                 fields[j++] = itemList;
                 fields[j++] = isDouble;
                 fields[j++] = goldTicket;
+                fields[j++] = aiResultType;
+                fields[j++] = aiResult;
+                fields[j++] = iStage;
+                fields[j++] = iReward;
+                fields[j++] = ucLeftLife;
+                fields[j++] = iPointCount;
+                fields[j++] = ucSkillPoint;
+                fields[j++] = iItemGold;
+                fields[j++] = sResult;
+                fields[j++] = iSelectedType;
+                fields[j++] = iSelectedCount;
+                fields[j++] = i64ItemId;
             }
         };
         #endregion //C_GS_SELECT_REWARD
@@ -2224,6 +2248,40 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The card slot and difficulty of a cleared map, as the game result reports them.
+        /// </summary>
+        public class PackMapSlot : PrimitiveType
+        {
+            public PUShort		m_ushCardSlot	= new PUShort();
+            public PUShort		m_ushDifficult	= new PUShort();
+
+            public override void ToBytes(byte[] buff, ref int offset)
+            {
+                m_ushCardSlot.ToBytes(buff, ref offset);
+                m_ushDifficult.ToBytes(buff, ref offset);
+            }
+
+            public override void ToType(byte[] buff, ref int offset)
+            {
+                m_ushCardSlot.ToType(buff, ref offset);
+                m_ushDifficult.ToType(buff, ref offset);
+            }
+
+            public override int GetSize()
+            {
+                return m_ushCardSlot.GetSize() + m_ushDifficult.GetSize();
+            }
+
+            public override void Assign(PrimitiveType source)
+            {
+                PackMapSlot other = source as PackMapSlot;
+
+                m_ushCardSlot.Assign(other.m_ushCardSlot);
+                m_ushDifficult.Assign(other.m_ushDifficult);
+            }
+        }
+
+        /// <summary>
         /// Nineteen entries. score is a PByte here, and clearMap is embedded as the fifteenth
         /// entry, between leftTimeUp and battery.
         /// </summary>
@@ -2248,11 +2306,28 @@ namespace GameServer
             public PInteger	rewardTime = new PInteger();
             public PInteger	itemBuildTime = new PInteger();
             public PInteger	cash = new PInteger();
+            public PInteger m_iTotalExp = new PInteger();
+            public PInteger m_iKeyCount = new PInteger();
+            public PInteger m_iTotalGold = new PInteger();
+            public PInteger m_iPoint = new PInteger();
+            public PackMapSlot m_stMap = new PackMapSlot();
+            public PBool m_IsShareReward = new PBool();
+            public PInteger m_iMissionScore = new PInteger();
+            public PInteger m_iBonusScore = new PInteger();
+            public PInteger m_iRewardKey = new PInteger();
+            public PInteger m_iAssistCount = new PInteger();
+            public PInteger m_iFallCount = new PInteger();
+            public PInteger m_iReward = new PInteger();
+            public PInteger m_iMaxRound = new PInteger();
+            public PUShort m_ushStartAggroCount = new PUShort();
+            public PUShort m_ushMaxAggroCount = new PUShort();
+            public PInteger m_iEventUserGold = new PInteger();
+            public PInteger m_iEventUserExp = new PInteger();
             /// <summary>
             /// Nineteen entries, from killReward through cash, in declaration order.
             /// </summary>
             public GS_C_GAME_RESULT()
-                : base((int)SUP.GS_C, (int)SUB.GS_C_GAME_RESULT, 19)
+                : base((int)SUP.GS_C, (int)SUB.GS_C_GAME_RESULT, 36)
             {
                 int j = 0;
 
@@ -2275,6 +2350,23 @@ namespace GameServer
 		        fields[j++] = rewardTime;
 		        fields[j++] = itemBuildTime;
 		        fields[j++] = cash;
+		        fields[j++] = m_iTotalExp;
+		        fields[j++] = m_iKeyCount;
+		        fields[j++] = m_iTotalGold;
+		        fields[j++] = m_iPoint;
+		        fields[j++] = m_stMap;
+		        fields[j++] = m_IsShareReward;
+		        fields[j++] = m_iMissionScore;
+		        fields[j++] = m_iBonusScore;
+		        fields[j++] = m_iRewardKey;
+		        fields[j++] = m_iAssistCount;
+		        fields[j++] = m_iFallCount;
+		        fields[j++] = m_iReward;
+		        fields[j++] = m_iMaxRound;
+		        fields[j++] = m_ushStartAggroCount;
+		        fields[j++] = m_ushMaxAggroCount;
+		        fields[j++] = m_iEventUserGold;
+		        fields[j++] = m_iEventUserExp;
             }
         };
         #endregion //C_GS_GAME_RESULT
@@ -3123,8 +3215,20 @@ namespace GameServer
             public PInteger itemBuildTime = new PInteger();
             public PInteger cash = new PInteger();
             public PBool isLevelUp = new PBool();
+            public PInteger m_iTotalExp = new PInteger();
+            public PInteger m_iTotalGold = new PInteger();
+            public PInteger m_iKeyPoint = new PInteger();
+            public PInteger m_iCharacterId = new PInteger();
+            public PInteger m_iTotalMatchDraw = new PInteger();
+            public PInteger m_iTotalMatchWin = new PInteger();
+            public PInteger m_iTotalMatchLose = new PInteger();
+            public PInteger m_iTotalMatchRate = new PInteger();
+            public PBool m_IsShareReward = new PBool();
+            public PBool m_IsAvoid = new PBool();
+            public PInteger m_iEventUserGold = new PInteger();
+            public PInteger m_iEventUserExp = new PInteger();
             public GS_C_PVP_GAME_RESULT()
-                : base((int)SUP.GS_C, (int)SUB.GS_C_PVP_GAME_RESULT, 17)
+                : base((int)SUP.GS_C, (int)SUB.GS_C_PVP_GAME_RESULT, 29)
             {
                 int j = 0;
 
@@ -3145,6 +3249,18 @@ namespace GameServer
                 fields[j++] = itemBuildTime;
                 fields[j++] = cash;
                 fields[j++] = isLevelUp;
+                fields[j++] = m_iTotalExp;
+                fields[j++] = m_iTotalGold;
+                fields[j++] = m_iKeyPoint;
+                fields[j++] = m_iCharacterId;
+                fields[j++] = m_iTotalMatchDraw;
+                fields[j++] = m_iTotalMatchWin;
+                fields[j++] = m_iTotalMatchLose;
+                fields[j++] = m_iTotalMatchRate;
+                fields[j++] = m_IsShareReward;
+                fields[j++] = m_IsAvoid;
+                fields[j++] = m_iEventUserGold;
+                fields[j++] = m_iEventUserExp;
             }
         };
         #endregion //C_GS_PVP_GAME_RESULT
@@ -3455,6 +3571,17 @@ namespace GameServer
             public PString		message		= new PString();
             public PShort		type		= new PShort();
             public PBool		sent = new PBool();
+            public PInteger		m_nTitle = new PInteger();
+            public PBool		m_btIsRespect = new PBool();
+            public PByte		m_btContentType = new PByte();
+            public PInteger		m_nContentIndex = new PInteger();
+            public PInteger		m_nDescIndex = new PInteger();
+            public PInteger		m_nEnhance = new PInteger();
+            public PInteger		m_nMailSlotIndex = new PInteger();
+            public PInteger		m_NVoucher = new PInteger();
+            public PInteger		m_nContentCount = new PInteger();
+            public PArray<PInteger>		m_arrSocketID = new PArray<PInteger>();
+            public PInteger		m_nExpireRemainMinute = new PInteger();
 
             public PackMail()
             {
@@ -3481,6 +3608,17 @@ namespace GameServer
                 message.ToBytes(buff, ref offset);
                 type.ToBytes(buff, ref offset);
                 sent.ToBytes(buff, ref offset);
+                m_nTitle.ToBytes(buff, ref offset);
+                m_btIsRespect.ToBytes(buff, ref offset);
+                m_btContentType.ToBytes(buff, ref offset);
+                m_nContentIndex.ToBytes(buff, ref offset);
+                m_nDescIndex.ToBytes(buff, ref offset);
+                m_nEnhance.ToBytes(buff, ref offset);
+                m_nMailSlotIndex.ToBytes(buff, ref offset);
+                m_NVoucher.ToBytes(buff, ref offset);
+                m_nContentCount.ToBytes(buff, ref offset);
+                m_arrSocketID.ToBytes(buff, ref offset);
+                m_nExpireRemainMinute.ToBytes(buff, ref offset);
             }
 
             public override void ToType(byte[] buff, ref int offset)
@@ -3500,6 +3638,17 @@ namespace GameServer
                 message.ToType(buff, ref offset);
                 type.ToType(buff, ref offset);
                 sent.ToType(buff, ref offset);
+                m_nTitle.ToType(buff, ref offset);
+                m_btIsRespect.ToType(buff, ref offset);
+                m_btContentType.ToType(buff, ref offset);
+                m_nContentIndex.ToType(buff, ref offset);
+                m_nDescIndex.ToType(buff, ref offset);
+                m_nEnhance.ToType(buff, ref offset);
+                m_nMailSlotIndex.ToType(buff, ref offset);
+                m_NVoucher.ToType(buff, ref offset);
+                m_nContentCount.ToType(buff, ref offset);
+                m_arrSocketID.ToType(buff, ref offset);
+                m_nExpireRemainMinute.ToType(buff, ref offset);
             }
 
             public override int GetSize()
@@ -3521,6 +3670,17 @@ namespace GameServer
                 size += message.GetSize();
                 size += type.GetSize();
                 size += sent.GetSize();
+                size += m_nTitle.GetSize();
+                size += m_btIsRespect.GetSize();
+                size += m_btContentType.GetSize();
+                size += m_nContentIndex.GetSize();
+                size += m_nDescIndex.GetSize();
+                size += m_nEnhance.GetSize();
+                size += m_nMailSlotIndex.GetSize();
+                size += m_NVoucher.GetSize();
+                size += m_nContentCount.GetSize();
+                size += m_arrSocketID.GetSize();
+                size += m_nExpireRemainMinute.GetSize();
 
                 return size;
             }
@@ -3549,6 +3709,17 @@ namespace GameServer
                 message.Assign(other.message);
                 type.Assign(other.type);
                 sent.Assign(other.sent);
+                m_nTitle.Assign(other.m_nTitle);
+                m_btIsRespect.Assign(other.m_btIsRespect);
+                m_btContentType.Assign(other.m_btContentType);
+                m_nContentIndex.Assign(other.m_nContentIndex);
+                m_nDescIndex.Assign(other.m_nDescIndex);
+                m_nEnhance.Assign(other.m_nEnhance);
+                m_nMailSlotIndex.Assign(other.m_nMailSlotIndex);
+                m_NVoucher.Assign(other.m_NVoucher);
+                m_nContentCount.Assign(other.m_nContentCount);
+                m_arrSocketID.Assign(other.m_arrSocketID);
+                m_nExpireRemainMinute.Assign(other.m_nExpireRemainMinute);
             }
         }
 
@@ -4762,10 +4933,12 @@ namespace GameServer
 			public PInteger getFree = new PInteger();
 			public PArray<PInteger> reward = new PArray<PInteger>();
 			public PInteger isAll = new PInteger();
+			public PInteger iCash = new PInteger();
+			public PInteger iGold = new PInteger();
 
 
 			public GS_C_GET_LOTTERYBOARD()
-				: base((int)SUP.GS_C, (int)SUB.GS_C_GET_LOTTERYBOARD, 8)
+				: base((int)SUP.GS_C, (int)SUB.GS_C_GET_LOTTERYBOARD, 10)
 			{
 				int j = 0;
 
@@ -4777,6 +4950,8 @@ namespace GameServer
 				fields[j++] = getFree;
 				fields[j++] = reward;
 				fields[j++] = isAll;
+				fields[j++] = iCash;
+				fields[j++] = iGold;
 			}
 		};
 		#endregion //GS_C_GET_LOTTERYBOARD

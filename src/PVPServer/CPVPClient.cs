@@ -155,10 +155,10 @@ namespace PVPServer
 		public void SendC_PVP_REQ_LOGIN()
 		{
 			CPVPPacket.C_PVP_REQ_LOGIN pkpPacket = new CPVPPacket.C_PVP_REQ_LOGIN();
-			// Tag and auth key come from the connect info already held by the CClient singleton,
-			// so that must be filled before crypt setup ends.
-			pkpPacket.userID.n = CSingleton < CClient > .Instance.pConnectInfo.dwTag;
-			pkpPacket.authKey.n = CSingleton < CClient > .Instance.pConnectInfo.packAuth.authKey;
+			// The user id comes from the game-server login and the auth key from the PVP room reply,
+			// so both must be in before crypt setup ends.
+			pkpPacket.userID.n = CSingleton<CNetClient>.Instance.UserSeq;
+			pkpPacket.authKey.n = CSingleton<CClient>.Instance.GameUser.User_Info.m_lPvpAuthKey;
 			SendPacket(pkpPacket);
 		}
 		

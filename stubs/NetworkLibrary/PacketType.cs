@@ -48,6 +48,16 @@ namespace NetworkLibrary.PacketType
 		public override void Assign(PrimitiveType rhs) { n = ((PShort)rhs).n; }
 	}
 
+	public class PUShort : PrimitiveType
+	{
+		public ushort n;
+
+		public override void ToBytes(byte[] buff, ref int pos) { BinaryPrimitives.WriteUInt16LittleEndian(buff.AsSpan(pos), n); pos += 2; }
+		public override void ToType(byte[] buff, ref int pos) { n = BinaryPrimitives.ReadUInt16LittleEndian(buff.AsSpan(pos)); pos += 2; }
+		public override int GetSize() { return 2; }
+		public override void Assign(PrimitiveType rhs) { n = ((PUShort)rhs).n; }
+	}
+
 	public class PInteger : PrimitiveType
 	{
 		public int n;
