@@ -1170,8 +1170,9 @@ namespace GameServer
         };
 
         /// <summary>
-        /// Fifteen entries, with mixed widths: goldItemPlusGold is a PShort, killSum a PLong and
+        /// Twenty-seven entries, with mixed widths: goldItemPlusGold is a PShort, killSum a PLong and
         /// isDouble a PByte. Three variable-length arrays sit in positions 11 to 13.
+        /// The board fields from aiResultType to i64ItemId follow goldTicket.
         /// </summary>
         public class GS_C_SELECT_REWARD : PKS_PACKET
         {
@@ -1204,7 +1205,7 @@ namespace GameServer
             public PLong i64ItemId = new PLong();
 
             /// <summary>
-            /// Fifteen entries, from killXp through goldTicket.
+            /// Twenty-seven entries, from killXp through i64ItemId.
             /// </summary>
             public GS_C_SELECT_REWARD()
                 : base((int)SUP.GS_C, (int)SUB.GS_C_SELECT_REWARD, 27)
@@ -2282,7 +2283,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Nineteen entries. score is a PByte here, and clearMap is embedded as the fifteenth
+        /// Thirty-six entries. score is a PByte here, and clearMap is embedded as the fifteenth
         /// entry, between leftTimeUp and battery.
         /// </summary>
         public class GS_C_GAME_RESULT : PKS_PACKET
@@ -2324,7 +2325,7 @@ namespace GameServer
             public PInteger m_iEventUserGold = new PInteger();
             public PInteger m_iEventUserExp = new PInteger();
             /// <summary>
-            /// Nineteen entries, from killReward through cash, in declaration order.
+            /// Thirty-six entries, from killReward through m_iEventUserExp, in declaration order.
             /// </summary>
             public GS_C_GAME_RESULT()
                 : base((int)SUP.GS_C, (int)SUB.GS_C_GAME_RESULT, 36)
@@ -3193,8 +3194,8 @@ namespace GameServer
         };
 
         /// <summary>
-        /// Seventeen entries, from err_code through isLevelUp. Only is_win, is_end and isLevelUp
-        /// are PBool; the rest are PInteger.
+        /// Twenty-nine entries, from err_code through m_iEventUserExp. Only is_win, is_end, isLevelUp,
+        /// m_IsShareReward and m_IsAvoid are PBool; the rest are PInteger.
         /// </summary>
         public class GS_C_PVP_GAME_RESULT : PKS_PACKET
         {
@@ -3551,7 +3552,7 @@ namespace GameServer
 
         #region C_GS_MAIL_LIST : MAIL_LIST
         /// <summary>
-        /// Composite element with 15 members. param is an array in the middle, message is a string,
+        /// Composite element with 26 members. param is an array in the middle, message is a string,
         /// and type is a PShort. All four methods keep this order.
         /// </summary>
         public class PackMail : PrimitiveType
@@ -3686,7 +3687,7 @@ namespace GameServer
             }
 
             /// <summary>
-            /// Copies all 15 members from another PackMail.
+            /// Copies all 26 members from another PackMail.
             /// </summary>
             public override void Assign(PrimitiveType source)
             {
@@ -4920,7 +4921,7 @@ namespace GameServer
 
 
 		/// <summary>
-		/// Eight entries. Three PInteger arrays and one PackItem array are mixed in with four
+		/// Ten entries. Three PInteger arrays and one PackItem array are mixed in with six
 		/// PInteger scalars, in the order shown below.
 		/// </summary>
 		public class GS_C_GET_LOTTERYBOARD : PKS_PACKET
