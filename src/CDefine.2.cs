@@ -833,4 +833,45 @@ public class CDefine
 	public static Vector2 m_Mouse = Vector2.zero;
 	public static float snapSqrMagnitude = 0f;
 	public static string g_strDir = string.Empty;
+	/// <summary>
+	/// Fixed instance suffix of the system popups: "popup_set_ok(Clone)9999" and its buttons
+	/// Btt_popup_set_ok9999, Btt_popup_set_ok_no_ok9999 and Btt_popup_set_ok_no_no9999.
+	/// </summary>
+	public const int POPUP_KEY = 9999;
+
+	/// <summary>Build index of the title scene (Patch is 0, Title 1).</summary>
+	public const int TITLE_SCENE_NUMBER = 1;
+
+	/// <summary>Seconds one life (arrow) takes to recharge in the lobby.</summary>
+	public static int LIFE_RECHARGE_TIME = 600;
+
+	/// <summary>
+	/// Last network error code the clients reported; 0 means none, and a timed-out wait then
+	/// reports network_time_out.
+	/// </summary>
+	public static uint dwNetworkError = 0;
+
+	/// <summary>Server address set the patch screen starts with (0 = live).</summary>
+	public static int URL_MODE = 0;
+
+	/// <summary>
+	/// Game time now; the loading screen keeps it in s_LoadingTime when it opens.
+	/// </summary>
+	public static float s_Time
+	{
+		get { return Time.time; }
+	}
+	public static float s_LoadingTime = 0f;
+
+	/// <summary>
+	/// Takes a dynamic panel out of drawing before its object is renamed and dropped from the
+	/// screen's lists.
+	/// </summary>
+	public static void RemoveRenderQ(UIPanel panel)
+	{
+		if (panel != null)
+		{
+			panel.enabled = false;
+		}
+	}
 }

@@ -352,6 +352,11 @@ public class CItem
     /// Failed rarity-up tries on this item; each one raises the next try's success rate.
     /// </summary>
     public int m_iRateCount;
+
+    /// <summary>
+    /// Price the event shop asks for this item.
+    /// </summary>
+    public int iPrice;
 }
 public class CMessageProcess
 {

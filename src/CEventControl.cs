@@ -1018,4 +1018,11 @@ public partial class CEventControl : CControl
         }
         return null;
     }
+    /// <summary>
+    /// Index of the comment now shown, -1 when none.
+    /// </summary>
+    public int eCommentIndex
+    {
+        get { return m_nNowCommentIndex; }
+    }
 }

@@ -991,7 +991,7 @@ public class CGlobalUI
 
         CUI cUI = fileControl.m_clsNGUIControlItem as CUI;
         // No invite popup is shown while the current scene matches any of these five scene values.
-        if (cUI.m_strCurUI == CDefine.ࠅ)
+        if (cUI.m_strCurUI == CDefine.SCENE_NAME_PATCH)
         {
             return;
         }
@@ -999,7 +999,7 @@ public class CGlobalUI
         {
             return;
         }
-        if (cUI.m_strCurUI == CDefine.drx)
+        if (cUI.m_strCurUI == CDefine.SCENE_NAME_TITLE)
         {
             return;
         }
@@ -1007,7 +1007,7 @@ public class CGlobalUI
         {
             return;
         }
-        if (cUI.m_strCurUI == CDefine.drz)
+        if (cUI.m_strCurUI == CDefine.SCENE_NAME_INGAME)
         {
             return;
         }
@@ -1056,13 +1056,13 @@ public class CGlobalUI
     {
         // The suffix is forced to 9999, so the popup name is always the same. A second call while
         // one is open does nothing, and the new text is not shown.
-        CDefine.dsh = 9999;
-        string UI = "popup_set_empty(Clone)" + CDefine.dsh;
+        CDefine.POPUP_KEY = 9999;
+        string UI = "popup_set_empty(Clone)" + CDefine.POPUP_KEY;
         if (fileControl.GetUI(UI) == null)
         {
             GameObject gameObject = UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_set_empty")) as GameObject;
-            fileControl.AddDynamicUI(gameObject.transform, "Anchor", CDefine.dsh.ToString());
-            fileControl.EditUILabelText("txt_popup_set_empty_contents" + CDefine.dsh, null, txt_popup_set_empty_contents);
+            fileControl.AddDynamicUI(gameObject.transform, "Anchor", CDefine.POPUP_KEY.ToString());
+            fileControl.EditUILabelText("txt_popup_set_empty_contents" + CDefine.POPUP_KEY, null, txt_popup_set_empty_contents);
             fileControl.AddPopupUI(UI);
             fileControl.ActiveUI(UI, true, true);
         }
@@ -1073,16 +1073,16 @@ public class CGlobalUI
         // Fixed suffix 9999 gives the name "popup_set_ok(Clone)9999". The purchase handlers look
         // up that exact name to place the card effect. If a popup of this name is already open,
         // the existing one stays with its old text and handler.
-        CDefine.dsh = 9999;
-        string UI = "popup_set_ok(Clone)" + CDefine.dsh;
+        CDefine.POPUP_KEY = 9999;
+        string UI = "popup_set_ok(Clone)" + CDefine.POPUP_KEY;
         if (fileControl.GetUI(UI) == null)
         {
             GameObject gameObject = UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_set_ok")) as GameObject;
-            fileControl.AddDynamicUI(gameObject.transform, "Anchor", CDefine.dsh.ToString());
-            fileControl.EditUILabelText("txt_popup_set_ok_contents" + CDefine.dsh, txt_popup_set_ok_contents, null);
-            fileControl.SetUIData("Btt_popup_set_ok" + CDefine.dsh, Btt_popup_set_ok, UIButtonMessage.Trigger.OnClick);
-            fileControl.EditButtonLinkScript("Btt_popup_set_ok" + CDefine.dsh, fileControl, UIButtonMessage.Trigger.OnClick);
-            fileControl.EditButtonLinkFunction("Btt_popup_set_ok" + CDefine.dsh, EH_btn_popup_set_ok, UIButtonMessage.Trigger.OnClick);
+            fileControl.AddDynamicUI(gameObject.transform, "Anchor", CDefine.POPUP_KEY.ToString());
+            fileControl.EditUILabelText("txt_popup_set_ok_contents" + CDefine.POPUP_KEY, txt_popup_set_ok_contents, null);
+            fileControl.SetUIData("Btt_popup_set_ok" + CDefine.POPUP_KEY, Btt_popup_set_ok, UIButtonMessage.Trigger.OnClick);
+            fileControl.EditButtonLinkScript("Btt_popup_set_ok" + CDefine.POPUP_KEY, fileControl, UIButtonMessage.Trigger.OnClick);
+            fileControl.EditButtonLinkFunction("Btt_popup_set_ok" + CDefine.POPUP_KEY, EH_btn_popup_set_ok, UIButtonMessage.Trigger.OnClick);
             fileControl.AddPopupUI(UI);
             fileControl.ActiveUI(UI, true, true);
         }
@@ -1095,23 +1095,23 @@ public class CGlobalUI
     {
         // Fixed suffix as in the other popups. Both buttons receive the same data object, so the
         // yes and no handlers get the same parameter.
-        CDefine.dsh = 9999;
-        string UI = "popup_set_ok_no(Clone)" + CDefine.dsh;
+        CDefine.POPUP_KEY = 9999;
+        string UI = "popup_set_ok_no(Clone)" + CDefine.POPUP_KEY;
         if (fileControl.GetUI(UI) == null)
         {
             GameObject gameObject = UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_set_ok_no")) as GameObject;
-            fileControl.AddDynamicUI(gameObject.transform, "Anchor", CDefine.dsh.ToString());
-            fileControl.EditUILabelText("txt_popup_set_ok_no_contents" + CDefine.dsh, txt_popup_set_ok_contents, null);
+            fileControl.AddDynamicUI(gameObject.transform, "Anchor", CDefine.POPUP_KEY.ToString());
+            fileControl.EditUILabelText("txt_popup_set_ok_no_contents" + CDefine.POPUP_KEY, txt_popup_set_ok_contents, null);
 
             //적용
-            fileControl.SetUIData("Btt_popup_set_ok_no_ok" + CDefine.dsh, Btt_popup_set_ok, UIButtonMessage.Trigger.OnClick);
-            fileControl.EditButtonLinkScript("Btt_popup_set_ok_no_ok" + CDefine.dsh, fileControl, UIButtonMessage.Trigger.OnClick);
-            fileControl.EditButtonLinkFunction("Btt_popup_set_ok_no_ok" + CDefine.dsh, EH_btn_popup_set_ok_ok, UIButtonMessage.Trigger.OnClick);
+            fileControl.SetUIData("Btt_popup_set_ok_no_ok" + CDefine.POPUP_KEY, Btt_popup_set_ok, UIButtonMessage.Trigger.OnClick);
+            fileControl.EditButtonLinkScript("Btt_popup_set_ok_no_ok" + CDefine.POPUP_KEY, fileControl, UIButtonMessage.Trigger.OnClick);
+            fileControl.EditButtonLinkFunction("Btt_popup_set_ok_no_ok" + CDefine.POPUP_KEY, EH_btn_popup_set_ok_ok, UIButtonMessage.Trigger.OnClick);
 
             //삭제
-            fileControl.SetUIData("Btt_popup_set_ok_no_no" + CDefine.dsh, Btt_popup_set_ok, UIButtonMessage.Trigger.OnClick);
-            fileControl.EditButtonLinkScript("Btt_popup_set_ok_no_no" + CDefine.dsh, fileControl, UIButtonMessage.Trigger.OnClick);
-            fileControl.EditButtonLinkFunction("Btt_popup_set_ok_no_no" + CDefine.dsh, EH_btn_popup_set_ok_no, UIButtonMessage.Trigger.OnClick);
+            fileControl.SetUIData("Btt_popup_set_ok_no_no" + CDefine.POPUP_KEY, Btt_popup_set_ok, UIButtonMessage.Trigger.OnClick);
+            fileControl.EditButtonLinkScript("Btt_popup_set_ok_no_no" + CDefine.POPUP_KEY, fileControl, UIButtonMessage.Trigger.OnClick);
+            fileControl.EditButtonLinkFunction("Btt_popup_set_ok_no_no" + CDefine.POPUP_KEY, EH_btn_popup_set_ok_no, UIButtonMessage.Trigger.OnClick);
 
             fileControl.AddPopupUI(UI);
             fileControl.ActiveUI(UI, true, true);
@@ -1204,7 +1204,7 @@ public class CGlobalUI
             // Seconds remaining = dro minus bgi minus the seconds elapsed since bgj. For example,
             // dro 600, bgi 100 and 200 s elapsed gives 300, shown as "05:00". At zero or below,
             // one is added to ࠑ, bgi is cleared and bgj restarts from now.
-            int num2 = CDefine.dro - bgi - (int)(num - bgj);
+            int num2 = CDefine.LIFE_RECHARGE_TIME - bgi - (int)(num - bgj);
             if (num2 <= 0)
             {
                 CSingleton<CClient>.Instance.GameUser.User_Info.play_time = 0;
@@ -1361,7 +1361,7 @@ public class CGlobalUI
 
         CUnit cUnit = new CUnit();
         cUnit.UnitType = CUnit.e_UnitType.user;
-        cUnit.PlayerInfo = cUser.User_Info.GetMainPlayer();
+        cUnit.UnitInfo = cUser.User_Info.GetMainPlayer();
         cUnit.lUnitServerIndex = cUser.AccountID;
         cUnit.InitUnit();
 
@@ -1379,7 +1379,7 @@ public class CGlobalUI
 
         if (flag)
         {
-            cUnit.exz = true;
+            cUnit.m_bReusedModel = true;
         }
         return cUnit;
     }

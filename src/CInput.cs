@@ -422,4 +422,12 @@ public class CInput
 	/// KeyCode.Escape.
 	/// </summary>
 	public bool m_bEscape;
+	/// <summary>
+	/// True in the frame a press on a button is released; lobby help popups close on it as on
+	/// the Back key.
+	/// </summary>
+	public bool IsPopupButton
+	{
+		get { return Input.GetMouseButtonUp(0); }
+	}
 }

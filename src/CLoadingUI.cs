@@ -20,7 +20,7 @@ public class CLoadingUI : CUI
 
     private void Awake()
     {
-        CDefine.dyz = CDefine.s_Time;
+        CDefine.s_LoadingTime = CDefine.s_Time;
         CSingleton<CState>.Instance.game_state = CState.GAME_STATE.GAME_STATE_LOADING;
         CSingleton<CClient>.Instance.Init();
         InitUI();
@@ -159,7 +159,7 @@ public class CLoadingUI : CUI
 
         // The turn type comes from the server's flag, and the counter is reset before the match
         // scene opens.
-        CSingleton<CClient>.Instance.GameMode.dup = (rpk.isReady.b == true) ? CGameMode.e_TurnType.TURN_CHARACTER : CGameMode.e_TurnType.TURN_DICE_ROLL;
+        CSingleton<CClient>.Instance.GameMode.m_eCurrTurn = (rpk.isReady.b == true) ? CGameMode.e_TurnType.ready_defense : CGameMode.e_TurnType.ready_attack;
         CSingleton<CClient>.Instance.GameMode.m_nTurnCount = 0;
 
         // Activation is allowed only after the server confirms with no error, so in a match the

@@ -145,7 +145,7 @@ public class CMainUI : CUI {
 
 
 			// lottery 시간 체크
-			TimeSpan remainTime = CSingleton<CClient>.Instance.GameUser.User_Info.tLotteryTime.Subtract( System.DateTime.Now );
+			TimeSpan remainTime = CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime.Subtract( System.DateTime.Now );
 			// Days are dropped from this format. For example, 1 day 2 hours left shows as
 			// 02:00:00.
 			string text_time = string.Format("{0:00}:{1:00}:{2:00}", remainTime.Hours, remainTime.Minutes, remainTime.Seconds);
@@ -160,7 +160,7 @@ public class CMainUI : CUI {
 			// Once the lottery time has passed, the free label replaces the countdown. Until then
 			// the countdown uses only Hours, Minutes and Seconds, so any whole days left are not
 			// displayed.
-			if (CSingleton<CClient>.Instance.GameUser.User_Info.tLotteryTime.Ticks < System.DateTime.Now.Ticks)
+			if (CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime.Ticks < System.DateTime.Now.Ticks)
 			{
 				EditUILabelText("Label_date", null, "script_lottery_free");
 				ActiveUI( "on_time", true, true );
@@ -335,7 +335,7 @@ public class CMainUI : CUI {
 					// about the up axis.
 					m_fRotateX = Mathf.Clamp( Input.GetAxis("Mouse X") * m_vRotateSpeed.x, -m_vRotateLimit.x, m_vRotateLimit.x ) * UnityEngine.Time.deltaTime;
 					m_fRotateY = Mathf.Clamp( Input.GetAxis("Mouse Y") * m_vRotateSpeed.y, -m_vRotateLimit.y, m_vRotateLimit.y ) * UnityEngine.Time.deltaTime;
-					m_lstUnit[ 0 ].pController.gameObject.transform.Rotate( Vector3.up * -m_fRotateX );
+					m_lstUnit[ 0 ].AnimatorController.gameObject.transform.Rotate( Vector3.up * -m_fRotateX );
 				}
 				
 				this.m_vLastTouchPos	=	vTouchPos;
@@ -346,7 +346,7 @@ public class CMainUI : CUI {
 			{
 				// The unit becomes visible by moving it to layer 8. m_bShowUnit latches once
 				// SetLayer reports success, so this runs until it succeeds and then stops.
-				bool bSet = SetLayer( string.Empty, 8, true, m_lstUnit[ 0 ].pController.gameObject );
+				bool bSet = SetLayer( string.Empty, 8, true, m_lstUnit[ 0 ].AnimatorController.gameObject );
 				
 				if ( bSet == true )
 				{
@@ -358,7 +358,7 @@ public class CMainUI : CUI {
 					// The select animation plays only when iEnterCount is zero.
 					if( CSingleton<CClient>.Instance.GameUser.User_Info.iEnterCount == 0)
 					{
-						m_lstUnit[ 0 ].pController.SetAnimState( CAnimatorController.e_State.Select, false, false );
+						m_lstUnit[ 0 ].AnimatorController.SetAnimState( CAnimatorController.e_State.Select, false, false );
 					}
 				}				
 			}
@@ -404,7 +404,7 @@ public class CMainUI : CUI {
 					CItemInfoPet pInfo = (CItemInfoPet)pItem.Info;
 					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false , "main_pet"+CSingleton<CClient>.Instance.GameUser.AccountID);
 					//lobby에서만 펫 그대로 남겨두기
-					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
+					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.m_PetModel.cGameObj.gameObject);
 				}
 				else if( null != objPet )
 				{
@@ -416,7 +416,7 @@ public class CMainUI : CUI {
 					m_pPetInfo = CGlobalUI.MakeUserPet( this, pInfo, new UnityEngine.Vector3( 0.9f,-0.65f, 3.0f ), 0.7f, true, false ,"main_pet"+CSingleton<CClient>.Instance.GameUser.AccountID);
 
 					//lobby에서만 펫 그대로 남겨두기
-					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.MainUIPetAnimPlayerCenterUnit.gameObject);
+					UnityEngine.Object.DontDestroyOnLoad(m_pPetInfo.m_PetModel.cGameObj.gameObject);
 				}
 			}
 		}
@@ -492,8 +492,8 @@ public class CMainUI : CUI {
 			CSingleton<CClient>.Instance.GameUser.User_Info.tBossRaidEndTime        = pPacket.bossRaidEndTime.time;
 			// The server sends the seconds remaining, which are turned into a local wall-clock
 			// deadline for the countdown in Update.
-			System.DateTime tTime = System.DateTime.Now.AddSeconds( pPacket.lotteryRemainSec.n );
-			CSingleton<CClient>.Instance.GameUser.User_Info.tLotteryTime = tTime;
+			System.DateTime tTime = System.DateTime.Now.AddSeconds( pPacket.lotteryCouponTime.n );
+			CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime = tTime;
 			CSingleton<CClient>.Instance.GameUser.User_Info.IsPurchased                = pPacket.firstPurchase.b;
 
 			// DateTime.Compare returns 1 when the raid end time is later than now, so stage 30 is
@@ -505,7 +505,7 @@ public class CMainUI : CUI {
 			}
 
 			COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-			optionControl.eBattleInvite = CSingleton<CClient>.Instance.GameUser.User_Info.bBattleInvite ? COptionControl.e_BattleInvite.ON : COptionControl.e_BattleInvite.OFF;
+			optionControl.EBattleInvite = CSingleton<CClient>.Instance.GameUser.User_Info.bBattleInvite ? COptionControl.e_BattleInvite.on : COptionControl.e_BattleInvite.off;
 
 			// Equipped items are cleared, and items are then added only if their UID is not
 			// already held, so entering the screen again does not duplicate the inventory.
@@ -803,7 +803,7 @@ public class CMainUI : CUI {
 			if ( false == CSingleton<CGlobalUI>.Instance.bGooglePlusAsked )
 			{
 				COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
-				if ( false == optionControl.bGoogleLogin	)
+				if ( false == optionControl.isGoogleLogin	)
 				{
 					CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_UNIT_CONTROL );
 				    int level = unitControl.ExpToLevel( CSingleton<CClient>.Instance.GameUser.User_Info.Exp);
@@ -860,7 +860,7 @@ public class CMainUI : CUI {
 						sItem.iBestTime			=	pPacket.clear_map_list.array[i].boss.n;
 
 						// Ranks at Level_4 or above count as perfect clears.
-						if( (int)(sItem.m_eRank) >= (int)CUnitControl.e_Rank.Level_4  )
+						if( (int)(sItem.m_eRank) >= (int)CUnitControl.e_Rank.C  )
 						{
 							sItem.bPerfect	=	true;
 						}
@@ -951,7 +951,7 @@ public class CMainUI : CUI {
 			//체크시 체크한 시점 저장 이벤트인덱스,날짜 + 이벤트 경로
 			if( true == activeToggleState && (pEvent.iActiveIndex-1) < pEvent.m_lstWebEvent.Count )//현재 이벤트가 진행 중인 이벤트 인지 체크
 			{
-				CSingleton<CGlobalUI>.Instance.dicEventSave[ pEvent.m_lstWebEvent[ pEvent.iActiveIndex-1 ].szEventKey ] = System.DateTime.Now.ToString("yyMMdd");
+				CSingleton<CGlobalUI>.Instance.dicEventSave[ pEvent.m_lstWebEvent[ pEvent.iActiveIndex-1 ].strKey ] = System.DateTime.Now.ToString("yyMMdd");
 
 				CFileControl pFileControl = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 				pFileControl.SaveFile();
@@ -970,16 +970,16 @@ public class CMainUI : CUI {
 				{
 					// 닫기를 했는지 오늘 처음 접속했는지를 판단하여 팝업창을 보여줄지를 판단
 					//sEventSave에 딕셔너리가 있는지
-					if( CSingleton<CGlobalUI>.Instance.dicEventSave.ContainsKey( pEvent.m_lstWebEvent[ i ].szEventKey ) )
+					if( CSingleton<CGlobalUI>.Instance.dicEventSave.ContainsKey( pEvent.m_lstWebEvent[ i ].strKey ) )
 					{
 						//현재 시간과 서버쪽에서 이벤트 값이 변수에 넣어져 있어야한다.
-						if( DateTime.Now.ToString("yyMMdd") == CSingleton<CGlobalUI>.Instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].szEventKey ] )
+						if( DateTime.Now.ToString("yyMMdd") == CSingleton<CGlobalUI>.Instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].strKey ] )
 						{
 							pEvent.iActiveIndex = i+1;
 							continue;
 						}
 						//닫기를 누르지 않았거나 다른 날일 경우
-						else if( DateTime.Now.ToString("yyMMdd") != CSingleton<CGlobalUI>.Instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].szEventKey ] )
+						else if( DateTime.Now.ToString("yyMMdd") != CSingleton<CGlobalUI>.Instance.dicEventSave[ pEvent.m_lstWebEvent[ i ].strKey ] )
 						{
 							pEvent.ShowEventPopup(i);
 							pEvent.iActiveIndex = i+1;
@@ -1051,7 +1051,7 @@ public class CMainUI : CUI {
 			// nothing happens.
 			long id = (long)GetUIData( ((UnityEngine.GameObject)objButton).name, UIButtonMessage.Trigger.OnClick );
 			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
-			pControl.GetMailItem( id, pControl.m_eTab );
+			pControl.GetMailItem( id, pControl.m_eCheckTab );
 			
 			CSingleton<CGlobalUI>.Instance.AddSelectCardEffect( this, objButton );
 		}
@@ -1061,7 +1061,7 @@ public class CMainUI : CUI {
 		{
 			CMailControl	pControl	= (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
 			// An ID of 0 asks for every mail in the current tab.
-			pControl.GetMailItem( 0,  pControl.m_eTab );
+			pControl.GetMailItem( 0,  pControl.m_eCheckTab );
 
 			CSingleton<CGlobalUI>.Instance.AddSelectCardEffect( this, objButton );
 		}
@@ -1069,7 +1069,7 @@ public class CMainUI : CUI {
 		void EH_btn_SelectTab_Item()
 		{
 			CMailControl mailCon = (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
-			mailCon.m_eTab = CMailControl.e_Tab.item;
+			mailCon.m_eCheckTab = CMailControl.e_Tab.item;
 
 			mailCon.OpenMailPopup();
 		}
@@ -1077,7 +1077,7 @@ public class CMainUI : CUI {
 		void EH_btn_SelectTab_PresentPoint()
 		{
 			CMailControl mailCon = (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
-			mailCon.m_eTab = CMailControl.e_Tab.presentPoint;
+			mailCon.m_eCheckTab = CMailControl.e_Tab.presentPoint;
 
 			mailCon.OpenMailPopup();
 		}
@@ -1085,7 +1085,7 @@ public class CMainUI : CUI {
 		void EH_btn_SelectTab_Coin()
 		{
 			CMailControl mailCon = (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );			
-			mailCon.m_eTab = CMailControl.e_Tab.coin;			
+			mailCon.m_eCheckTab = CMailControl.e_Tab.coin;			
 
 			mailCon.OpenMailPopup();
 		}
@@ -1181,25 +1181,25 @@ public class CMainUI : CUI {
 				string szHP	= "";
 				// The base HP is shown as max HP minus the bonus, followed by " +bonus", so the
 				// two numbers add back up to fMaxHP.
-				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fMaxHP - pUser.User_Info.GetMainPlayer().fBonusHP ).ToString() );
+				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().MaxHP - pUser.User_Info.GetMainPlayer().m_fHpUp ).ToString() );
 				szHP			+= " +";
-				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fBonusHP ).ToString() );
+				szHP			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().m_fHpUp ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "playHP", szHPTitle + " : " + szHP );
 				
 				// txt_character_info_attack
 				string szAttackTitle	= CLocalization.Get( "script_const_player_attack_add" );
 				string szAttack	= "";
-				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fAttack ).ToString() );
+				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().ATK ).ToString() );
 				szAttack			+= " +";
-				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fBonusAttack ).ToString() );
+				szAttack			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().m_fDamageUp ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "txt_character_info_attack", szAttackTitle + " : " + szAttack );
 
 				// txt_character_info_defence
 				string szDefenceTitle	= CLocalization.Get( "script_const_shield" );
 				string szDefence	= "";
-				szDefence			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fDefence ).ToString() );
+				szDefence			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().DEF ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "txt_character_info_defence", szDefenceTitle+ " : " + szDefence );
 				
@@ -1217,7 +1217,7 @@ public class CMainUI : CUI {
 				// playCri
 				string szCriTitle	= CLocalization.Get( "script_const_player_CRI" );
 				string szCri	= "";
-				szCri			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fCritical ).ToString() );
+				szCri			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().m_fCritChance ).ToString() );
 				szCri			+= "%" ;
 				// 표기를 변경
 				EditUILabelText( "playCri", szCriTitle + " + " + szCri );
@@ -1225,14 +1225,14 @@ public class CMainUI : CUI {
 				// playCriDamage
 				string szCriDamageTitle		= CLocalization.Get( "script_const_player_cri_attack_add" );
 				string szCriDamage	= "";
-				szCriDamage			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fCriticalDamage ).ToString() );
+				szCriDamage			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().m_fCriticalDamage ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "playCriDamage", szCriDamageTitle + " + " + szCriDamage );
 				
 				// playDamageReduce
 				string szReduceTitle		= CLocalization.Get( "script_const_player_attack_reduce" );
 				string szReduce	= "";
-				szReduce			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fDamageReduce ).ToString() );
+				szReduce			+= InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().m_fDamageDown ).ToString() );
 				// 표기를 변경
 				EditUILabelText( "playDamageReduce", szReduceTitle + " + " + szReduce );
 
@@ -1263,7 +1263,7 @@ public class CMainUI : CUI {
 				{
 					EditUISprite	( "skill_info_earring" , pUser.User_Info.GetItemParts( CItemInfo.e_Part.earring ).Info.resName );
 					ActiveUI		( "txt_skill_info_fire" , false, true );
-					EditUILabelText	( "txt_skill_info_fire_value", CalcItemPartStat(pUser.User_Info.GetItemParts( CItemInfo.e_Part.earring ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fFireDamage ).ToString() ) );
+					EditUILabelText	( "txt_skill_info_fire_value", CalcItemPartStat(pUser.User_Info.GetItemParts( CItemInfo.e_Part.earring ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().m_EarringAdd ).ToString() ) );
 				}
 				else
 				{
@@ -1276,7 +1276,7 @@ public class CMainUI : CUI {
 				{
 					EditUISprite	( "skill_info_amulet"  , pUser.User_Info.GetItemParts( CItemInfo.e_Part.necklace ).Info.resName );
 					ActiveUI		( "txt_skill_info_holy", false, true );
-					EditUILabelText	( "txt_skill_info_holy_value"  , CalcItemPartStat(pUser.User_Info.GetItemParts( CItemInfo.e_Part.necklace ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fHolyDamage ).ToString() ) );
+					EditUILabelText	( "txt_skill_info_holy_value"  , CalcItemPartStat(pUser.User_Info.GetItemParts( CItemInfo.e_Part.necklace ) ,-1,-1,-1) + " +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().m_NecklaceAdd ).ToString() ) );
 				}
 				else
 				{
@@ -1289,7 +1289,7 @@ public class CMainUI : CUI {
 				{
 					EditUISprite	( "skill_info_rings"  , pUser.User_Info.GetItemParts( CItemInfo.e_Part.ring ).Info.resName );
 					ActiveUI		( "txt_skill_info_light", false, true );
-					EditUILabelText	( "txt_skill_info_light_value"  , CalcItemPartStat(pUser.User_Info.GetItemParts( CItemInfo.e_Part.ring ) ,-1,-1,-1) +" +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().fLightDamage ).ToString() ) );
+					EditUILabelText	( "txt_skill_info_light_value"  , CalcItemPartStat(pUser.User_Info.GetItemParts( CItemInfo.e_Part.ring ) ,-1,-1,-1) +" +" + InsertComma( UnityEngine.Mathf.FloorToInt( pUser.User_Info.GetMainPlayer().m_RingAdd ).ToString() ) );
 				}
 				else
 				{

@@ -24,6 +24,8 @@ public class CNetClient
 		CLIENT_PVP,
 		CLIENT_VERSION,
 		CLIENT_CHAT,
+		// Server-info checks (notice, app version, account) on the version server: index 4.
+		CLIENT_SERVER,
 	};
 
 	bool			m_bInit;
@@ -135,6 +137,16 @@ public class CNetClient
 			iPort	= xDefaultInfo.port;
 		}
 		m_ClientList.Add( new CChatClient( new CChatPacket(), strIP, iPort, "chat") );
+
+		// --------------------
+		// Server info: the checks the screens ask go to the version server.
+		xDefaultInfo = ResourceSwitcher. GetDefaultSetting( "version" );
+		if ( xDefaultInfo != null )
+		{
+			strIP	= xDefaultInfo.IP;
+			iPort	= xDefaultInfo.port;
+		}
+		m_ClientList.Add( new CServerClient( new CVersionPacket(), strIP, iPort, "server") );
 		
 		m_bInit = true;
 	}
@@ -407,5 +419,11 @@ public class CNetClient
 	{
 		set { m_strTestDate	= value; }
 		get { return m_strTestDate; }
+	}
+	//--------------------------------------------------
+	// Connects the server-info client when a screen asks a check before it is connected.
+	public void ConnectServerInfo()
+	{
+		ConnectServer( E_CLIENT.CLIENT_SERVER );
 	}
 }

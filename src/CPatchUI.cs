@@ -55,14 +55,14 @@ public class CPatchUI : CUI
         // keeps the current size.
         if (fScreenRational > 0.6f)
         {
-            float fResoutionWidth = Screen.width / CDefine.SCREEN_RESOLUTION.x;
-            int nResoutionHeight = (int)(CDefine.SCREEN_RESOLUTION.y * fResoutionWidth);
+            float fResoutionWidth = Screen.width / CDefine.GUI_SIZE_800.x;
+            int nResoutionHeight = (int)(CDefine.GUI_SIZE_800.y * fResoutionWidth);
             Screen.SetResolution(Screen.width, nResoutionHeight, false);
         }
         else if (fScreenRational < 0.6f)
         {
-            float fResoutionHeight = Screen.height / CDefine.SCREEN_RESOLUTION.y;
-            int nResoutionWidth = (int)(CDefine.SCREEN_RESOLUTION.x * fResoutionHeight);
+            float fResoutionHeight = Screen.height / CDefine.GUI_SIZE_800.y;
+            int nResoutionWidth = (int)(CDefine.GUI_SIZE_800.x * fResoutionHeight);
             Screen.SetResolution(nResoutionWidth, Screen.height, false);
         }
 

@@ -22,6 +22,8 @@ public class CServerClient : NetworkLibrary.Server.Client
 
 	private e_Request m_eRequest = e_Request.none;
 
+	private bool m_bSent = false;                 // the asked check went out
+
 	public bool m_bReceviedCheckNotice = false;   // notice reply arrived
 
 	public bool m_bAcceptAppVersion = false;      // version reply arrived
@@ -82,18 +84,36 @@ public class CServerClient : NetworkLibrary.Server.Client
 
 	private void SendRequest(e_Request eRequest)
 	{
-		if (m_connection == null)
+		m_eRequest = eRequest;
+		m_bSent = false;
+
+		// Not connected yet: the net client connects it, and Update sends once it is alive.
+		if (!IsAlive())
 		{
+			CSingleton<CNetClient>.Instance.ConnectServerInfo();
 			return;
 		}
 
-		m_eRequest = eRequest;
+		Send();
+	}
+
+	public override void Update()
+	{
+		if (m_eRequest != e_Request.none && !m_bSent && IsAlive())
+		{
+			Send();
+		}
+	}
+
+	private void Send()
+	{
+		m_bSent = true;
 
 		CVersionPacket.C_VS_REQ_LOGIN pkpPacket = new CVersionPacket.C_VS_REQ_LOGIN();
-		pkpPacket.abAppVersion.str = ResourceSwitcher.GetCurrentVersion();
-		pkpPacket.ucPlatForm.n = (byte)Application.platform;
+		pkpPacket.clientVersion.str = ResourceSwitcher.GetCurrentVersion();
+		pkpPacket.platform.n = (byte)Application.platform;
 
-		CDefine.DebugLog(string.Format("[SEND]  CServerClient {0}", eRequest));
+		CDefine.DebugLog(string.Format("[SEND]  CServerClient {0}", m_eRequest));
 		m_connection.SendPacket(pkpPacket, true);
 	}
 
@@ -103,10 +123,10 @@ public class CServerClient : NetworkLibrary.Server.Client
 	/// </summary>
 	private void ProcessVS_C_RES_LOGIN(CVersionPacket.VS_C_RES_LOGIN pkpPacket)
 	{
-		CSingleton<CGlobalUI>.Instance.SetVersionAgreement((CommonData.eCheckVersion)pkpPacket.ucAgreement.n);
-		if (!String.IsNullOrEmpty(pkpPacket.abMessage.str))
+		CSingleton<CGlobalUI>.Instance.SetVersionAgreement((CommonData.eCheckVersion)pkpPacket.result.n);
+		if (!String.IsNullOrEmpty(pkpPacket.patchAddress.str))
 		{
-			CSingleton<CGlobalUI>.Instance.SetServerCheckNotice(pkpPacket.abMessage.str);
+			CSingleton<CGlobalUI>.Instance.SetServerCheckNotice(pkpPacket.patchAddress.str);
 		}
 
 		switch (m_eRequest)

@@ -209,7 +209,7 @@ public partial class CUI : MonoBehaviour {
 
 		CNetClient		netClient		= CSingleton<CNetClient>.Instance;
 		CServerClient	serverClient	= (CServerClient)netClient.GetClient( CNetClient.E_CLIENT.CLIENT_SERVER );
-        serverClient.SendC_SERVER_INFO_ACCOUNT(userData.HashAccountID);
+        serverClient.SendC_SERVER_INFO_ACCOUNT(CSingleton<CNetClient>.Instance.Account);
         
         //  응답 체크
         while (true)
@@ -253,7 +253,7 @@ public partial class CUI : MonoBehaviour {
 		
 		CNetClient		netClient		= CSingleton<CNetClient>.Instance;
 		CServerClient	serverClient	= (CServerClient) netClient.GetClient( CNetClient.E_CLIENT.CLIENT_SERVER );
-		serverClient.SendC_SERVER_INFO_DISCONNECTED( userData.HashAccountID );
+		serverClient.SendC_SERVER_INFO_DISCONNECTED( CSingleton<CNetClient>.Instance.Account );
 		
         //  응답 체크                              
         while (true)
@@ -354,32 +354,32 @@ public partial class CUI : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Popup instances are named with CDefine.dsh as a suffix. Setting it to 9999 first makes the
+	/// Popup instances are named with CDefine.POPUP_KEY as a suffix. Setting it to 9999 first makes the
 	/// name match, for example "popup_set_empty(Clone)9999".
 	/// </summary>
 	public void EH_btn_popup_empty() {
 	    //  여기서 CDefine.dsh는 어차피 리무브에서 사용되니
         //  임시로 편법을 쓰기 위해 균일한값 9999를 사용한다.
-		CDefine.dsh = 9999;
-		RemovePopupUI("popup_set_empty(Clone)" + CDefine.dsh);
+		CDefine.POPUP_KEY = 9999;
+		RemovePopupUI("popup_set_empty(Clone)" + CDefine.POPUP_KEY);
 	}
 
 	protected void EH_btn_popup_set_ok_OK() {
-		CDefine.dsh = 9999;
-		RemovePopupUI("popup_set_ok(Clone)" + CDefine.dsh);
+		CDefine.POPUP_KEY = 9999;
+		RemovePopupUI("popup_set_ok(Clone)" + CDefine.POPUP_KEY);
 	}
 
 	protected void EH_btn_popup_set_ok_no_OK() {
-		CDefine.dsh = 9999;
+		CDefine.POPUP_KEY = 9999;
 		// The button's data is read while the popup still exists, before RemovePopupUI runs.
-		CGlobalUI.E_POPUP_SET ePopupSet = (CGlobalUI.E_POPUP_SET)(int)GetUIData("Btt_popup_ok_no_ok" + CDefine.dsh, UIButtonMessage.Trigger.OnClick);
+		CGlobalUI.E_POPUP_SET ePopupSet = (CGlobalUI.E_POPUP_SET)(int)GetUIData("Btt_popup_ok_no_ok" + CDefine.POPUP_KEY, UIButtonMessage.Trigger.OnClick);
 
-		RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.dsh);
+		RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.POPUP_KEY);
 	}
 
 	protected void EH_btn_popup_set_ok_no_NO() {
-		CDefine.dsh = 9999;
-		RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.dsh);
+		CDefine.POPUP_KEY = 9999;
+		RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.POPUP_KEY);
 	}
 
 	protected void PopupEventContinue(object obj) {

@@ -1510,4 +1510,18 @@ public class CUnit
     /// Random seed of the shot being fired; the PvP shot packet carries it to the other client.
     /// </summary>
     public int m_nSeed;
+    /// <summary>
+    /// True while the unit plays the select-screen idle; the lobby turns, poses and comments the
+    /// model only then.
+    /// </summary>
+    public bool IsPlayingSelectAnimation
+    {
+        get { return AnimCurState == CAnimatorController.e_State.Select; }
+    }
+
+    /// <summary>
+    /// True when the unit was built on a model already in the scene (found by name) instead of a
+    /// new one.
+    /// </summary>
+    public bool m_bReusedModel;
 }

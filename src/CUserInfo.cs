@@ -1071,4 +1071,55 @@ public class CUserInfo
 	public byte m_ucSkillPoint;
 
 	public int m_iItemGold;
+	/// <summary>
+	/// Lobby entry values (GS_C_MAIN_ENTER): times the lobby was entered, the stamina cap, the
+	/// exp mark and the one the lobby last drew, present points, guild, and the local clock
+	/// (CClock.ProcessTime) when the entry arrived.
+	/// </summary>
+	public int iEnterCount;
+
+	public int iMaxStamina;
+
+	public int iExpStamp;
+
+	public int iPrevExpStamp;
+
+	public int iPresentPoint;
+
+	public string szGuildName = string.Empty;
+
+	public int iGuildIndex;
+
+	public long tEnterTime;
+
+	/// <summary>
+	/// Boss raid: the boss, whether a raid runs and until when, and the stage the lobby opens
+	/// while it runs.
+	/// </summary>
+	public int iBossIndex;
+
+	public bool bBossRaid;
+
+	public DateTime tBossRaidEndTime;
+
+	public int iBossRaidStage;
+
+	/// <summary>True once the lobby egg hatched into the pet dragon.</summary>
+	public bool bEggOpened;
+
+	public bool bEventFlag1;
+
+	public bool bEventFlag2;
+
+	public int iHeart;
+
+	/// <summary>PvP team name and grade, and whether the player accepts battle invites.</summary>
+	public string szPvpTeam = string.Empty;
+
+	public int iPvpGrade;
+
+	public bool bBattleInvite;
+
+	/// <summary>Honor, the third currency (shop prices in honor, the lobby's honor_count).</summary>
+	public int HONOR;
 }

@@ -27,4 +27,15 @@ public struct stClearMapInfo
 
 	/// <summary>The account the clear list entry was sent for.</summary>
 	public long iAccounID;
+	/// <summary>
+	/// Score, clear count and best time (seconds) of the map, and whether the clear was perfect
+	/// (a rank of C or better).
+	/// </summary>
+	public int iScore;
+
+	public int iClearCount;
+
+	public int iBestTime;
+
+	public bool bPerfect;
 }

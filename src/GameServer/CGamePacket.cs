@@ -1096,12 +1096,41 @@ namespace GameServer
             public PInteger lotteryBronze = new PInteger();
             public PInteger lotteryGravel = new PInteger();
 
+            // The lobby entry proper: level/exp, entry count, stamina cap, presents, guild, boss
+            // raid, egg, event flags, PvP record, invite option, first purchase, the inventory and
+            // the event shop.
+            public PInteger exp = new PInteger();
+            public PInteger enterCount = new PInteger();
+            public PInteger maxStamina = new PInteger();
+            public PInteger expStamp = new PInteger();
+            public PInteger presentPoint = new PInteger();
+            public PString guildName = new PString();
+            public PInteger guildIndex = new PInteger();
+            public PInteger bossIndex = new PInteger();
+            public PBool bossRaid = new PBool();
+            public PBool eggOpened = new PBool();
+            public PBool eventFlag1 = new PBool();
+            public PBool eventFlag2 = new PBool();
+            public PInteger heart = new PInteger();
+            public PInteger pvpPoint = new PInteger();
+            public PInteger pvpRank = new PInteger();
+            public PInteger pvpWin = new PInteger();
+            public PInteger pvpLose = new PInteger();
+            public PString pvpTeam = new PString();
+            public PInteger pvpGrade = new PInteger();
+            public PBool battleInvite = new PBool();
+            public PDateTime bossRaidEndTime = new PDateTime();
+            public PBool firstPurchase = new PBool();
+            public PArray<PackItem> items = new PArray<PackItem>();
+            public PInteger eventShopState = new PInteger();
+            public PInteger eventShopExpire = new PInteger();
+
             /// <summary>
-            /// 34 matches the assignments below: 29 scalars up to Time, then egg, upgradePrice,
-            /// isTutorial, lotteryBronze and lotteryGravel.
+            /// 59 matches the assignments below: 29 scalars up to Time, then egg, upgradePrice,
+            /// isTutorial, lotteryBronze and lotteryGravel, then the 25 lobby entry fields.
             /// </summary>
             public GS_C_MAIN_ENTER()
-                : base((int)SUP.GS_C, (int)SUB.GS_C_MAIN_ENTER, 34)
+                : base((int)SUP.GS_C, (int)SUB.GS_C_MAIN_ENTER, 59)
             {
                 int j = 0;
 
@@ -1143,6 +1172,31 @@ namespace GameServer
                 // The two lottery counters are the final entries, after isTutorial.
                 fields[j++] = lotteryBronze;
                 fields[j++] = lotteryGravel;
+                fields[j++] = exp;
+                fields[j++] = enterCount;
+                fields[j++] = maxStamina;
+                fields[j++] = expStamp;
+                fields[j++] = presentPoint;
+                fields[j++] = guildName;
+                fields[j++] = guildIndex;
+                fields[j++] = bossIndex;
+                fields[j++] = bossRaid;
+                fields[j++] = eggOpened;
+                fields[j++] = eventFlag1;
+                fields[j++] = eventFlag2;
+                fields[j++] = heart;
+                fields[j++] = pvpPoint;
+                fields[j++] = pvpRank;
+                fields[j++] = pvpWin;
+                fields[j++] = pvpLose;
+                fields[j++] = pvpTeam;
+                fields[j++] = pvpGrade;
+                fields[j++] = battleInvite;
+                fields[j++] = bossRaidEndTime;
+                fields[j++] = firstPurchase;
+                fields[j++] = items;
+                fields[j++] = eventShopState;
+                fields[j++] = eventShopExpire;
             }
 	    };
         #endregion //C_GS_MAIN_ENTER

@@ -52,6 +52,12 @@ public class UIDraggablePanel : MonoBehaviour
     {
         panel.MoveRelative(pos - transform.localPosition);
     }
+
+    // Stops the drag at once; the stand-in keeps no content bounds, so the panel stays where it is.
+    public void RestrictWithinBoundsForce()
+    {
+        currentMomentum = Vector3.zero;
+    }
 }
 
 public class SpringPanel : MonoBehaviour
