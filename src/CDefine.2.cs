@@ -837,7 +837,7 @@ public class CDefine
 	/// Fixed instance suffix of the system popups: "popup_set_ok(Clone)9999" and its buttons
 	/// Btt_popup_set_ok9999, Btt_popup_set_ok_no_ok9999 and Btt_popup_set_ok_no_no9999.
 	/// </summary>
-	public const int POPUP_KEY = 9999;
+	public static int POPUP_KEY = 9999;
 
 	/// <summary>Build index of the title scene (Patch is 0, Title 1).</summary>
 	public const int TITLE_SCENE_NUMBER = 1;

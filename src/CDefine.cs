@@ -893,6 +893,16 @@ public class CMessageProcess
         this.SizeFontIntervalHeight = _height;
         this.TotalLine = _Line;
     }
+
+    /// <summary>
+    /// Outcome of the last typing run: m_eFail is 0 while nothing failed.
+    /// </summary>
+    public struct stState
+    {
+        public int m_eFail;
+    }
+
+    public stState g_enState;
 }
 public class CTalkInfo
 {

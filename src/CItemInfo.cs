@@ -198,6 +198,11 @@ public class CItemInfo
 	/// </summary>
 	public int m_iOptionType;
 	public int m_iOption;
+
+	/// <summary>
+	/// AP price of a consumable; the stage picker shows it when the gold and cash prices are 0.
+	/// </summary>
+	public int m_APpoint;
 }
 
 /// <summary>

@@ -1355,7 +1355,7 @@ public class CMainUI : CUI {
 			// only if it is not already the current comment, so it does not restart every frame.
 			if( ( fInput + 180 ) <= UnityEngine.Time.time  &&  UnityEngine.Time.time  <  ( fInput + 300 )  )
 			{
-				if( pControl.GetCommentInfo( pControl.eCommentIndex ).eType != stCommentInfo.e_Type.min3 )
+				if( pControl.GetCommentInfo( pControl.eCommentIndex ).m_eCommentType != stCommentInfo.e_Type.min3 )
 				{
 					CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
 					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.min3) );
@@ -1364,7 +1364,7 @@ public class CMainUI : CUI {
 			
 			if( ( fInput + 300 ) <= UnityEngine.Time.time  &&  UnityEngine.Time.time  <  ( fInput + 600 )  )
 			{
-				if( pControl.GetCommentInfo( pControl.eCommentIndex ).eType != stCommentInfo.e_Type.min5 )
+				if( pControl.GetCommentInfo( pControl.eCommentIndex ).m_eCommentType != stCommentInfo.e_Type.min5 )
 				{
 					CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
 					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.min5) );
@@ -1373,7 +1373,7 @@ public class CMainUI : CUI {
 			
 			if( ( fInput + 600 )  <  UnityEngine.Time.time )
 			{
-				if( pControl.GetCommentInfo( pControl.eCommentIndex ).eType != stCommentInfo.e_Type.min10 )
+				if( pControl.GetCommentInfo( pControl.eCommentIndex ).m_eCommentType != stCommentInfo.e_Type.min10 )
 				{
 					CSingleton<CGlobalUI>.Instance.fLastCommentTime	=	UnityEngine.Time.time;
 					pControl.SetSelectComment( pControl.CommentTypeToIndex(stCommentInfo.e_Type.min10) );

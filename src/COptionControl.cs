@@ -670,4 +670,14 @@ public class COptionControl : CControl
     /// </summary>
     public bool isAchievementShowed = false;
     public bool isFacebookShowed = false;
+    /// <summary>
+    /// 0 plays the logo sound on the boot screen; any other value keeps it silent.
+    /// </summary>
+    public int nLogoSound = 0;
+
+    /// <summary>
+    /// Set by the options screen to start a Google sign-in when the title screen next opens; the
+    /// title clears it before signing in.
+    /// </summary>
+    public bool m_bFBLogin = false;
 }

@@ -523,4 +523,8 @@ public class CPatchUI : CUI
         SetTweenerEnable("loading_bg4", true);
     }
     #endregion
+    /// <summary>
+    /// Server address set this boot uses, taken from CDefine.URL_MODE on Awake.
+    /// </summary>
+    public static int eMode;
 }

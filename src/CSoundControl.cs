@@ -1334,4 +1334,8 @@ public class CSoundControl : CControl
 
         return sound_table[nIndex].dicSoundInfo[szKey];
     }
+    /// <summary>
+    /// The patch screen while it runs (set in its Awake).
+    /// </summary>
+    public CPatchUI m_patch_ui;
 }

@@ -77,7 +77,7 @@ public class CTitleUI : CUI
 
 		// This is read on every Start, so the option screen reflects the current Google login
 		// state even when no login was started here.
-		optionControl.m_bIsLoginFB = Soomla.Profile.SoomlaProfile.IsLoggedIn(Soomla.Profile.Provider.GOOGLE);
+		optionControl.isGoogleLogin = Soomla.Profile.SoomlaProfile.IsLoggedIn(Soomla.Profile.Provider.GOOGLE);
 	}
 	
 	// Update is called once per frame
@@ -254,7 +254,7 @@ public class CTitleUI : CUI
 		{
 			// Local admin state is reset before the cancel is sent when the server data was
 			// already removed.
-			CSingleton<CClient>.Instance.m_PacketControl.m_claActive.AdminReset();
+			CSingleton<CClient>.Instance.GameUser.User_Info.AdminReset();
 			CGameClient gsclient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
 			gsclient.SendC_GS_DIS_ACCOUNT_CANCEL(true);
 		}

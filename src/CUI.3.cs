@@ -54,17 +54,17 @@ public partial class CUI : MonoBehaviour
 
             if (!checkbox) { continue; }
 
-            if (0 != item_info.iUpgradeMaterialPrice)
+            if (0 != item_info.iGold)
             {
-                material_gold = material_gold + item_info.iUpgradeMaterialPrice;
+                material_gold = material_gold + item_info.iGold;
             }
-            else if (0 != item_info.iUpgradeCatalystPrice)
+            else if (0 != item_info.iCash)
             {
-                catalyst_gold = catalyst_gold + item_info.iUpgradeCatalystPrice;
+                catalyst_gold = catalyst_gold + item_info.iCash;
             }
-            else if (0 != item_info.iUpgradePrice)
+            else if (0 != item_info.m_APpoint)
             {
-                upgrade_gold = upgrade_gold + item_info.iUpgradePrice;
+                upgrade_gold = upgrade_gold + item_info.m_APpoint;
             }
 
             select_list.Add(key);
@@ -412,18 +412,18 @@ public partial class CUI : MonoBehaviour
     {
         CMessageProcess message_process = new CMessageProcess();
         message_process.SetFontInterval(Screen.width, 20, 1);    // 기본값
-        message_process.g_UILabel = (UILabel)this.GetUI(_strObjName);
-        message_process.g_UILabel.text = string.Empty;
+        message_process.OriginMessageLabelCache = (UILabel)this.GetUI(_strObjName);
+        message_process.OriginMessageLabelCache.text = string.Empty;
 
-        message_process.g_Tr = message_process.g_UILabel.transform.parent;
+        message_process.TransformMessageRootCache = message_process.OriginMessageLabelCache.transform.parent;
 
-        message_process.m_text = _strText;
-        message_process.m_lStart = 0;
+        message_process.PacketMessage = _strText;
+        message_process.PointerMessage = 0;
         message_process.ResetMessageText();
-        message_process.m_szString = message_process.GetEmptyMessageText();
-        message_process.m_iStack = 1;
+        message_process.NowProgressMessageText = message_process.GetEmptyMessageText();
+        message_process.DrawLine = 1;
         message_process.g_enState.m_eFail = 0;
-        message_process.m_fDelay = _fDelay;
+        message_process.PeriodMessageProcess.uptTime = _fDelay;
 
         while (message_process.UpdateMessage()) ;
 
@@ -842,7 +842,7 @@ public partial class CUI : MonoBehaviour
         // 장착중 체크
         if (equip_flag)
         {
-            ActiveUI("equiped_check" + uiName, _item.bEquip, true);
+            ActiveUI("equiped_check" + uiName, _item.m_bEquip, true);
         }
         else
         {
@@ -915,7 +915,7 @@ public partial class CUI : MonoBehaviour
                 return;
             }
 
-            refrenceItem = new CItem(0, itemInfo.iGroup, itemInfo.minLevel, itemInfo.idxRarity, itemInfo.tableIndex, false, 0, 1);
+            refrenceItem = new CItem(0, itemInfo.tableIndex, itemInfo.minLevel, itemInfo.idxRarity, itemInfo.tableIndex, false, 0, 1);
         }
 
         // A fixed suffix instead of the stack count, so only one detail popup exists; any earlier

@@ -1283,13 +1283,14 @@ public partial class CUI : MonoBehaviour
         }
     }
 
-    public void SetLayer(string pcName, int pnLayer, bool pbAllContainer, GameObject goTarget = null)
+    // Returns false when no target was given and no widget has the name.
+    public bool SetLayer(string pcName, int pnLayer, bool pbAllContainer, GameObject goTarget = null)
     {
         if (goTarget == null)
         {
             if (!SetUI(pcName))
             {
-                return;
+                return false;
             }
             goTarget = m_TargetUi.gameObject;
         }
@@ -1304,6 +1305,7 @@ public partial class CUI : MonoBehaviour
                 transforms[i].gameObject.layer = pnLayer;
             }
         }
+        return true;
     }
 
     //---------------------------------------------------------------------
@@ -2076,5 +2078,16 @@ public partial class CUI : MonoBehaviour
     protected void EH_btn_GoResult()
     {
         StartCoroutine(LoadScene(CDefine.SCENE_NAME_RESULT, 0.0f));
+    }
+
+    // Colour the widget had when the screen registered it; white when it was never registered.
+    public Color GetOriginalUIColor(string pcName)
+    {
+        COriginalUIInfo uiInfo = GetOriginalUIInfo(pcName);
+        if (uiInfo == null)
+        {
+            return Color.white;
+        }
+        return uiInfo.m_Color;
     }
 }

@@ -43,15 +43,15 @@ public partial class CUI : MonoBehaviour
 
             // Gold takes priority over cash, and cash over AP; an item whose three prices are all
             // 0 gets no price icon or cost text set here.
-            if (itemInfo.m_cGold != 0)
+            if (itemInfo.iGold != 0)
             {
                 EditUISprite("consume_set_image_gold" + ext + number.ToString(), "image_gold");
-                EditUILabelText("consume_set_txt_consume_cost" + ext + number.ToString(), itemInfo.m_cGold.ToString());
+                EditUILabelText("consume_set_txt_consume_cost" + ext + number.ToString(), itemInfo.iGold.ToString());
             }
-            else if (itemInfo.m_cCash != 0)
+            else if (itemInfo.iCash != 0)
             {
                 EditUISprite("consume_set_image_gold" + ext + number.ToString(), "image_odin");
-                EditUILabelText("consume_set_txt_consume_cost" + ext + number.ToString(), itemInfo.m_cCash.ToString());
+                EditUILabelText("consume_set_txt_consume_cost" + ext + number.ToString(), itemInfo.iCash.ToString());
             }
             else if (itemInfo.m_APpoint != 0)
             {
