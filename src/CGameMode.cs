@@ -204,4 +204,9 @@ public class CGameMode
 
 	// A PvP tutorial match: the in-game HUD runs the dodge and shoot guides.
 	public bool m_bIsTutorial;
+	/// <summary>
+	/// True when a bot match keeps the defending turn first; false lets it pick the first turn at
+	/// random.
+	/// </summary>
+	public bool m_bFixedTurn;
 }

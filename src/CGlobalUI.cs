@@ -299,7 +299,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.tutorialReward.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.level.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.gold.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.curXp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.HONOR = packet.curXp.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         SetMainUI(fileControl.m_clsNGUIControlItem);
 
@@ -442,7 +442,7 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࣄ = packet.code.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Country = packet.code.n;
         if (packet.pvpUserList.array != null && 0 < packet.pvpUserList.array.Length)
         {
             foreach (var pvpUser in packet.pvpUserList.array)
@@ -450,19 +450,19 @@ public class CGlobalUI
                 CUser user = new CUser();
                 user.Name = pvpUser.name.str;
                 user.AccountID = pvpUser.uidx.n;
-                user.User_Info.ࢡ = pvpUser.pattern.str;
-                user.User_Info.Exp = pvpUser.bua.n;
-                user.User_Info.bgd = pvpUser.bub.n;
-                user.User_Info.ࢿ = pvpUser.ࡘ.n;
-                user.User_Info.bgw = pvpUser.ࣈ.n;
-                user.User_Info.bgx = pvpUser.ࣅ.n;
-                user.User_Info.bgy = pvpUser.bud.n;
-                user.User_Info.bgz = pvpUser.ࠋ.n;
-                user.User_Info.bhb = pvpUser.winMent.str;
-                user.User_Info.ࣄ = pvpUser.buf.n;
-                user.User_Info.bhj = pvpUser.buh.n;
-                user.User_Info.ࢣ = pvpUser.bui.n;
-                user.User_Info.ࢄ = pvpUser.ࡴ.n;
+                user.User_Info.Pattern = pvpUser.pattern.str;
+                user.User_Info.Exp = pvpUser.curxp.n;
+                user.User_Info.AvatarId = pvpUser.avatarIdx.n;
+                user.User_Info.PvpPoint = pvpUser.winpp.n;
+                user.User_Info.WinCount = pvpUser.win.n;
+                user.User_Info.Rank = pvpUser.dan.n;
+                user.User_Info.GroupIndex = pvpUser.grupidx.n;
+                user.User_Info.GroupCount = pvpUser.groupcount.n;
+                user.User_Info.Comment = pvpUser.winMent.str;
+                user.User_Info.Country = pvpUser.country.n;
+                user.User_Info.m_iCurrentLevel = pvpUser.level.n;
+                user.User_Info.IsFriend = pvpUser.isfriend.n;
+                user.User_Info.Hp = pvpUser.hp.n;
 
                 if (pvpUser.item.array != null && 0 < pvpUser.item.array.Length)
                 {
@@ -493,11 +493,11 @@ public class CGlobalUI
         {
             return;
         }
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࢦ = packet.uidx.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.UserNo = packet.uidx.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.island.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.batteryComp.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.batteryType.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bha = packet.rivalComp.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Point = packet.rivalComp.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.play_key = packet.name.str;
         CSingleton<CClient>.Instance.GameUser.User_Info.play_time = packet.code.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.play_server_tick = CSingleton<CClock>.Instance.ProcessTime();
@@ -527,13 +527,13 @@ public class CGlobalUI
             CDefine.gLevelName = mapInfo.sz_MapScene;
             CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
             CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, 0, true);
-            CSingleton<CClient>.Instance.GameUser.ࢉ = false;
-            CSingleton<CClient>.Instance.GameUser.bfw = false;
+            CSingleton<CClient>.Instance.GameUser.AutoAttackOn = false;
+            CSingleton<CClient>.Instance.GameUser.AutoMoveOn = false;
             CGameMode gameMode = CSingleton<CClient>.Instance.GameMode;
             int turnType;
             // When eyv is false, the turn type is picked at random: Next(2) < 1 is a 50% chance of
             // 0, otherwise 4.
-            if (CSingleton<CClient>.Instance.GameMode.eyv || CDefine.RANDOM.Next(2) < 1)
+            if (CSingleton<CClient>.Instance.GameMode.m_bFixedTurn || CDefine.RANDOM.Next(2) < 1)
             {
                 turnType = 0;
             }
@@ -541,7 +541,7 @@ public class CGlobalUI
             {
                 turnType = 4;
             }
-            gameMode.dup = (CGameMode.e_TurnType)turnType;
+            gameMode.m_eCurrTurn = (CGameMode.e_TurnType)turnType;
             CSingleton<CClient>.Instance.GameMode.m_nTurnCount = 0;
 
             CUnitControl unitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
@@ -591,9 +591,9 @@ public class CGlobalUI
         }
         CDefine.gLevelName = mapInfo.sz_MapScene;
         CSingleton<CClient>.Instance.GameMode.m_nStageID = mapInfo.i_MapIdx;
-        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, mapInfo.ࢢ, false);
-        CSingleton<CClient>.Instance.GameUser.ࢉ = false;
-        CSingleton<CClient>.Instance.GameUser.bfw = false;
+        CSingleton<CClient>.Instance.GameMode.SetMapType(mapInfo.en_MapType, mapInfo.i_PVPMaxUser, false);
+        CSingleton<CClient>.Instance.GameUser.AutoAttackOn = false;
+        CSingleton<CClient>.Instance.GameUser.AutoMoveOn = false;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
         fileControl.m_clsNGUIControlItem.StartCoroutine(fileControl.m_clsNGUIControlItem.LoadScene(CDefine.SCENE_NAME_LOADING, 0f));
     }
@@ -639,7 +639,7 @@ public class CGlobalUI
                 // The quest progress value is the sum of the two amount fields m_iCount and m_iBonus.
                 cQuestControl.CheckQuestMessage(E_QUEST_TYPE.buy_cash, 0, 0, sSP1.m_iCount + sSP1.m_iBonus);
 
-                CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
+                CSingleton<CClient>.Instance.GameUser.User_Info.HONOR = packet.errCode.n;
                 CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.wallet.n;
                 SetMainUI(fileControl.m_clsNGUIControlItem);
 
@@ -720,7 +720,7 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.pkgIdx.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.HONOR = packet.errCode.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.m_clsNGUIControlItem);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
@@ -768,7 +768,7 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.pkgIdx.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Energy = packet.buildTime.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.errCode.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.HONOR = packet.errCode.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.m_clsNGUIControlItem);
 
         CEventControl cEventControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_EVENT_CONTROL) as CEventControl;
@@ -891,7 +891,7 @@ public class CGlobalUI
         switch (type)
         {
             case CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_TUTORIALCLEAR:
-                CSingleton<CClient>.Instance.GameUser.User_Info.ࠏ = true;
+                CSingleton<CClient>.Instance.GameUser.User_Info.IsTutorialShared = true;
                 break;
         }
 
@@ -933,12 +933,12 @@ public class CGlobalUI
         CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(cItem);
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.gold.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Gold = packet.itemIdx.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bgl = packet.price.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࡏ = packet.isKeep.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bhi = packet.isPlus.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࡩ = packet.isPurchase.b;
-        CSingleton<CClient>.Instance.GameUser.User_Info.bhh = packet.isNew.b;
-        CSingleton<CClient>.Instance.GameUser.User_Info.ࡼ = packet.time.time;
+        CSingleton<CClient>.Instance.GameUser.User_Info.HONOR = packet.price.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ShopKeep = packet.isKeep.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ShopPlus = packet.isPlus.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.IsPurchased = packet.isPurchase.b;
+        CSingleton<CClient>.Instance.GameUser.User_Info.IsNewShopItem = packet.isNew.b;
+        CSingleton<CClient>.Instance.GameUser.User_Info.ShopItemTime = packet.time.time;
 
         CSingleton<CGlobalUI>.Instance.SetMainUI(fileControl.m_clsNGUIControlItem);
 
@@ -1141,12 +1141,12 @@ public class CGlobalUI
             + cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp)), null);
         cUI.EditUILabelText("gold_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.Gold.ToString()), null);
         cUI.EditUILabelText("cash_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.Cash.ToString()), null);
-        cUI.EditUILabelText("honor_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.bgl.ToString()), null);
+        cUI.EditUILabelText("honor_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.HONOR.ToString()), null);
 
         // Stats are recomputed before the attack and defence values are read.
         CSingleton<CClient>.Instance.GameUser.User_Info.ResetStatsPoint();
-        cUI.EditUILabelText("txt_player_ATT_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ࡇ, 0f).ToString()), null);
-        cUI.EditUILabelText("txt_player_DEF_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ࡤ, 0f).ToString()), null);
+        cUI.EditUILabelText("txt_player_ATT_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ATK, 0f).ToString()), null);
+        cUI.EditUILabelText("txt_player_DEF_num", cUI.InsertComma(CDefine.FloorPoint(CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().DEF, 0f).ToString()), null);
     }
     public void AddSelectCardEffect(CUI cUI, object target, string strPositionUI = null)
     {
@@ -1317,7 +1317,7 @@ public class CGlobalUI
         // bMultiCreate forces a new one. A reused object marks the unit with exz.
         if (bLayer)
         {
-            gameObject = GameObject.Find(cUser.AccountID.ToString() + "c" + cUser.User_Info.bgd);
+            gameObject = GameObject.Find(cUser.AccountID.ToString() + "c" + cUser.User_Info.AvatarId);
             if (gameObject != null)
             {
                 flag = true;
@@ -1327,7 +1327,7 @@ public class CGlobalUI
         if (!flag || bMultiCreate)
         {
             // Only bgd values 0 and 1 have a prefab path here.
-            switch (cUser.User_Info.bgd)
+            switch (cUser.User_Info.AvatarId)
             {
                 case 0:
                     path = "Prefabs/Player/cr_woman";
@@ -1347,7 +1347,7 @@ public class CGlobalUI
         }
         // The name is set after creation so GameObject.Find in later calls and in
         // DeleteMakeUserUnit can locate it.
-        gameObject.name = cUser.AccountID.ToString() + "c" + cUser.User_Info.bgd;
+        gameObject.name = cUser.AccountID.ToString() + "c" + cUser.User_Info.AvatarId;
         if (bLayer)
         {
             cUI.SetLayer(gameObject.name, 8, true, gameObject);

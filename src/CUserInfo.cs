@@ -1122,4 +1122,34 @@ public class CUserInfo
 
 	/// <summary>Honor, the third currency (shop prices in honor, the lobby's honor_count).</summary>
 	public int HONOR;
+	/// <summary>
+	/// PvP list values of a rival (GS_C_PVP_USER_LIST): country code (the own one comes with the
+	/// list), emblem pattern, group and its size, friend mark and HP.
+	/// </summary>
+	public byte Country;
+
+	public string Pattern = string.Empty;
+
+	public int GroupIndex;
+
+	public int GroupCount;
+
+	public int IsFriend;
+
+	public int Hp;
+
+	/// <summary>True once the tutorial-clear share reward was taken.</summary>
+	public bool IsTutorialShared;
+
+	/// <summary>
+	/// Values GS_C_SHOP_ITEM reports with a bought item: keep and plus counts, whether the item
+	/// is new, and the shop's time stamp.
+	/// </summary>
+	public byte ShopKeep;
+
+	public byte ShopPlus;
+
+	public bool IsNewShopItem;
+
+	public DateTime ShopItemTime;
 }
