@@ -352,6 +352,11 @@ public class CItem
     /// Failed rarity-up tries on this item; each one raises the next try's success rate.
     /// </summary>
     public int m_iRateCount;
+
+    /// <summary>
+    /// Price the event shop asks for this item.
+    /// </summary>
+    public int iPrice;
 }
 public class CMessageProcess
 {
@@ -888,6 +893,16 @@ public class CMessageProcess
         this.SizeFontIntervalHeight = _height;
         this.TotalLine = _Line;
     }
+
+    /// <summary>
+    /// Outcome of the last typing run: m_eFail is 0 while nothing failed.
+    /// </summary>
+    public struct stState
+    {
+        public int m_eFail;
+    }
+
+    public stState g_enState;
 }
 public class CTalkInfo
 {

@@ -43,8 +43,8 @@ public class CTitleUI : CUI
         {
             // The width scale factor is applied to the base height, e.g. with a base of 1280x720
             // and a width of 1920, the scale is 1.5 and the height becomes 1080.
-            float increaseScale = Screen.width / CDefine.SCREEN_RESOLUTION.x;
-            int resultHeightSize = (int)(CDefine.SCREEN_RESOLUTION.y * increaseScale);
+            float increaseScale = Screen.width / CDefine.GUI_SIZE_800.x;
+            int resultHeightSize = (int)(CDefine.GUI_SIZE_800.y * increaseScale);
             Screen.SetResolution(Screen.width, resultHeightSize, false);
         }        
         else if(aspect < 0.6f)
@@ -52,8 +52,8 @@ public class CTitleUI : CUI
             // When the screen is wider than the ratio, the height is kept and the width is derived
             // from it. The result goes into the first argument even though the local is named for
             // height.
-            float increaseScale = (float)Screen.height / CDefine.SCREEN_RESOLUTION.y;
-            int resultHeightSize = (int)(CDefine.SCREEN_RESOLUTION.x * increaseScale);
+            float increaseScale = (float)Screen.height / CDefine.GUI_SIZE_800.y;
+            int resultHeightSize = (int)(CDefine.GUI_SIZE_800.x * increaseScale);
             Screen.SetResolution(resultHeightSize, Screen.height, false);
         }
 
@@ -77,7 +77,7 @@ public class CTitleUI : CUI
 
 		// This is read on every Start, so the option screen reflects the current Google login
 		// state even when no login was started here.
-		optionControl.m_bIsLoginFB = Soomla.Profile.SoomlaProfile.IsLoggedIn(Soomla.Profile.Provider.GOOGLE);
+		optionControl.isGoogleLogin = Soomla.Profile.SoomlaProfile.IsLoggedIn(Soomla.Profile.Provider.GOOGLE);
 	}
 	
 	// Update is called once per frame
@@ -254,7 +254,7 @@ public class CTitleUI : CUI
 		{
 			// Local admin state is reset before the cancel is sent when the server data was
 			// already removed.
-			CSingleton<CClient>.Instance.m_PacketControl.m_claActive.AdminReset();
+			CSingleton<CClient>.Instance.GameUser.User_Info.AdminReset();
 			CGameClient gsclient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
 			gsclient.SendC_GS_DIS_ACCOUNT_CANCEL(true);
 		}

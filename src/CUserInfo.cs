@@ -1074,4 +1074,86 @@ public class CUserInfo
 
 	/// <summary>Key the PVP room reply (GS_C_PVP_CREATE_ROOM) hands out; the PVP login sends it back.</summary>
 	public long m_lPvpAuthKey;
+
+	/// <summary>
+	/// Lobby entry values (GS_C_MAIN_ENTER): times the lobby was entered, the stamina cap, the
+	/// exp mark and the one the lobby last drew, present points, guild, and the local clock
+	/// (CClock.ProcessTime) when the entry arrived.
+	/// </summary>
+	public int iEnterCount;
+
+	public int iMaxStamina;
+
+	public int iExpStamp;
+
+	public int iPrevExpStamp;
+
+	public int iPresentPoint;
+
+	public string szGuildName = string.Empty;
+
+	public int iGuildIndex;
+
+	public long tEnterTime;
+
+	/// <summary>
+	/// Boss raid: the boss, whether a raid runs and until when, and the stage the lobby opens
+	/// while it runs.
+	/// </summary>
+	public int iBossIndex;
+
+	public bool bBossRaid;
+
+	public DateTime tBossRaidEndTime;
+
+	public int iBossRaidStage;
+
+	/// <summary>True once the lobby egg hatched into the pet dragon.</summary>
+	public bool bEggOpened;
+
+	public bool bEventFlag1;
+
+	public bool bEventFlag2;
+
+	public int iHeart;
+
+	/// <summary>PvP team name and grade, and whether the player accepts battle invites.</summary>
+	public string szPvpTeam = string.Empty;
+
+	public int iPvpGrade;
+
+	public bool bBattleInvite;
+
+	/// <summary>Honor, the third currency (shop prices in honor, the lobby's honor_count).</summary>
+	public int HONOR;
+	/// <summary>
+	/// PvP list values of a rival (GS_C_PVP_USER_LIST): country code (the own one comes with the
+	/// list), emblem pattern, group and its size, friend mark and HP.
+	/// </summary>
+	public byte Country;
+
+	public string Pattern = string.Empty;
+
+	public int GroupIndex;
+
+	public int GroupCount;
+
+	public int IsFriend;
+
+	public int Hp;
+
+	/// <summary>True once the tutorial-clear share reward was taken.</summary>
+	public bool IsTutorialShared;
+
+	/// <summary>
+	/// Values GS_C_SHOP_ITEM reports with a bought item: keep and plus counts, whether the item
+	/// is new, and the shop's time stamp.
+	/// </summary>
+	public byte ShopKeep;
+
+	public byte ShopPlus;
+
+	public bool IsNewShopItem;
+
+	public DateTime ShopItemTime;
 }
