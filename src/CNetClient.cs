@@ -53,16 +53,13 @@ public class CNetClient
 	// Login state filled from the game server's replies and the sign-in screens.
 	public string			m_strNickName;
 	public string			GoogleName;
-	public bool				m_bIsNickName;
 	public bool				m_bEvent;
-	public bool				m_bPP;
 	public bool				m_bPush;
 	public System.DateTime	m_fTour;
 	public System.DateTime	m_fInvest;
 	public bool				m_bManager;
 	public string			m_strSharePathURL;
 	public bool				m_bComplete;
-	public bool				m_bIsDis;
 	public System.DateTime	m_tDisTime;
 	public bool				m_bIsBlock;
 	public string			m_sBlockContent;

@@ -98,7 +98,7 @@ public class CTitleUI : CUI
 		// again each frame.
 		if(m_eState == E_TITLE_STATE.LOADWAIT && CSingleton<CNetClient>.Instance.m_bComplete)
 		{
-			if(CSingleton<CNetClient>.Instance.m_bIsDis)
+			if(CSingleton<CClient>.Instance.GameUser.bDisAccountStart)
 			{
 				m_eState = E_TITLE_STATE.DISACCOUNTWAIT;
 				DisAccountCancelPopup();
@@ -177,7 +177,7 @@ public class CTitleUI : CUI
 
 	void EH_btn_DisAccountCancelComplete(object e)
 	{
-		CSingleton<CNetClient>.Instance.m_bIsDis = false;
+		CSingleton<CClient>.Instance.GameUser.bDisAccountStart = false;
 		
 		string strUI = string.Empty;
 		if(GetUIData(((GameObject)e).name, UIButtonMessage.Trigger.OnClick) != null)

@@ -257,9 +257,9 @@ namespace GameServer
             CSingleton<CClient>.Instance.GameUser.szUID = CSingleton<CNetClient>.Instance.ID;
 
             CSingleton<CNetClient>.Instance.UserSeq			= receivePacket.ID.n;
-            CSingleton<CNetClient>.Instance.m_bIsNickName		= receivePacket.bCharacter.b;
+            CSingleton<CNetClient>.Instance.LoginStart			= receivePacket.bCharacter.b;
             CSingleton<CNetClient>.Instance.m_bEvent			= receivePacket.bEvent.b;        //이벤트 기간 (고인물)
-            CSingleton<CNetClient>.Instance.m_bPP				= true;
+            CSingleton<CNetClient>.Instance.m_bComplete			= true;
             CSingleton<CNetClient>.Instance.m_bPush 			= receivePacket.bTutorial.b;        //푸쉬
             CSingleton<CNetClient>.Instance.m_fTour				= receivePacket.ApModuleDate.time;
             CSingleton<CNetClient>.Instance.m_fInvest			= receivePacket.GCMModuleDate.time;
@@ -269,7 +269,7 @@ namespace GameServer
             COptionControl optCT = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
             optCT.EAlarm  = CSingleton<CClient>.Instance.GameUser.bDisAccountStart == true ? COptionControl.E_ALARM.ALARM_ON : COptionControl.E_ALARM.ALARM_OFF;
 
-            if (!CSingleton<CNetClient>.Instance.m_bIsNickName     // 닉네임이 등록 안되어 있거나
+            if (!CSingleton<CNetClient>.Instance.LoginStart     // 닉네임이 등록 안되어 있거나
                 || CSingleton<CNetClient>.Instance.m_strNickName != receivePacket.serverTime.str)
             {
                 if (string.IsNullOrEmpty(CSingleton<CNetClient>.Instance.m_strNickName))
@@ -288,7 +288,7 @@ namespace GameServer
             if (receivePacket.sError != 0)
                 return;
 
-            CSingleton<CNetClient>.Instance.m_bIsNickName = true;
+            CSingleton<CNetClient>.Instance.LoginStart = true;
         }   
 		#region send packet
         public void SendC_GS_KEEP_ALIVE()
