@@ -200,6 +200,8 @@ public class CAnimatorController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (m_cPathController != null)
+            m_cPathController.Update();
     }
 
     public void SetIK(bool bIK, bool bLeft, Vector3 vIKPos)
@@ -542,4 +544,19 @@ public class CAnimatorController : MonoBehaviour
         CManager Manager = CSingletonMono<CGamePlay>.Instance.Manager(eID);
         return Manager;
     }
+
+    /// <summary>
+    /// Route walker of the unit (PvP user units); made for the unit on first use.
+    /// </summary>
+    public CPathController m_PathController
+    {
+        get
+        {
+            if (m_cPathController == null)
+                m_cPathController = new CPathController(VisualControl);
+            return m_cPathController;
+        }
+    }
+
+    private CPathController m_cPathController;
 }

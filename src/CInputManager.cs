@@ -126,15 +126,15 @@ public class CInputManager : CManager
 
                     // A dead-zone of 0.1 on x: a smaller input, or a hero that may die in PVP,
                     // decays the force.
-                    if (CSingleton<CClient>.Instance.server_.m_pHero.IsPVPEnableDie || Mathf.Abs(m_JoystickDirection.x) < 0.1f || !m_IsJoystickMove)
+                    if (AutoUnit.IsPVPEnableDie || Mathf.Abs(m_JoystickDirection.x) < 0.1f || !m_IsJoystickMove)
                     {
                         // Force falls 0.2 per update and is clamped at 0, so from 1 it reaches 0
                         // in five updates.
-                        CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce -= 0.2f;
+                        AutoUnit.m_fMoveForce -= 0.2f;
                         m_IsLeftMove = false;
-                        if (CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce < 0)
+                        if (AutoUnit.m_fMoveForce < 0)
                         {
-                            CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce = 0;
+                            AutoUnit.m_fMoveForce = 0;
                         }
 
 
@@ -143,16 +143,16 @@ public class CInputManager : CManager
                     {
                         // Force rises 0.2 per update and is clamped at 1, so from 0 it reaches
                         // full in five updates.
-                        CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce += 0.2f;
+                        AutoUnit.m_fMoveForce += 0.2f;
                         m_IsLeftMove = true;
-                        if (CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce > 1)
+                        if (AutoUnit.m_fMoveForce > 1)
                         {
-                            CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce = 1;
+                            AutoUnit.m_fMoveForce = 1;
                         }
 
                         // Input against the hero's or unit's facing clears the last-move flag, so
                         // a start edge fires and the direction is set again.
-                        if (m_JoystickDirection.x * CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.direction.x < 0 || m_JoystickDirection.x * AutoUnit.m_Direction < 0)
+                        if (m_JoystickDirection.x * AutoUnit.pvpDirection.direction.x < 0 || m_JoystickDirection.x * AutoUnit.pvpDirection.direction.x < 0)
                         {
                             LastLeftMove = false;
                         }
@@ -162,8 +162,8 @@ public class CInputManager : CManager
                     // this net state needs no PVP network.
                     if (PVPServer.CPVPPacket.isNetSyncDataCheck || !CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork())
                     {
-                        AutoUnit.m_Header.dJoyAngle = CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.Vector2();
-                        AutoUnit.m_Header.pow = CSingleton<CClient>.Instance.server_.m_pHero.m_fMoveForce;
+                        AutoUnit.m_Header.dJoyAngle = AutoUnit.pvpDirection.Vector2();
+                        AutoUnit.m_Header.pow = AutoUnit.m_fMoveForce;
                     }
 
 
@@ -172,9 +172,9 @@ public class CInputManager : CManager
                     if ((!LastLeftMove && m_IsLeftMove) || (!LastJoystickMove && m_IsJoystickMove))
                     {
                         if (m_JoystickDirection.x < 0)
-                            CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.direction.x = -1;
+                            AutoUnit.pvpDirection.direction.x = -1;
                         else
-                            CSingleton<CClient>.Instance.server_.m_pHero.pvpDirection.direction.x = (1);
+                            AutoUnit.pvpDirection.direction.x = (1);
                         uim.evt.EH_btn_OnMove();
                         m_IsLeftMove = true;
                     }

@@ -670,4 +670,9 @@ public class COptionControl : CControl
     /// </summary>
     public bool isAchievementShowed = false;
     public bool isFacebookShowed = false;
+
+    /// <summary>
+    /// Player setting: the camera locks onto the unit nearest a large drag while auto-aim input is on.
+    /// </summary>
+    public bool AutoTarget = true;
 }

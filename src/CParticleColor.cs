@@ -14,18 +14,18 @@ public class CParticleColor : MonoBehaviour
         string ColorControlId = transform.parent.name + "_" + name;
 
         // The first instance registers its own start color; later ones adopt the stored color.
-        if (CSingleton<CGlobalUI>.Instance.m_ParticleColorActive.ContainsKey(ColorControlId) == false)
+        if (CSingleton<CGlobalUI>.Instance.ParticleColors.ContainsKey(ColorControlId) == false)
         {
             m_ParticleColorActive = new CGlobalUI.cParticleColorActive();
 
-            m_ParticleColorActive.m_ControlID = ColorControlId;
-            m_ParticleColorActive.m_Color = GetComponent<ParticleSystem>().startColor;
+            m_ParticleColorActive.name = ColorControlId;
+            m_ParticleColorActive.color = GetComponent<ParticleSystem>().startColor;
 
-            CSingleton<CGlobalUI>.Instance.m_ParticleColorActive.Add(ColorControlId, m_ParticleColorActive);
+            CSingleton<CGlobalUI>.Instance.ParticleColors.Add(ColorControlId, m_ParticleColorActive);
         }
         else
         {
-            m_ParticleColorActive = CSingleton<CGlobalUI>.Instance.m_ParticleColorActive[ColorControlId];
+            m_ParticleColorActive = CSingleton<CGlobalUI>.Instance.ParticleColors[ColorControlId];
         }
     }
 
@@ -34,9 +34,9 @@ public class CParticleColor : MonoBehaviour
         if (GetComponent<ParticleSystem>() != null)
         {
             // Reapplied every frame so a change to the shared entry reaches all instances.
-            if (GetComponent<ParticleSystem>().startColor != m_ParticleColorActive.m_Color)
+            if (GetComponent<ParticleSystem>().startColor != m_ParticleColorActive.color)
             {
-                GetComponent<ParticleSystem>().startColor = m_ParticleColorActive.m_Color;
+                GetComponent<ParticleSystem>().startColor = m_ParticleColorActive.color;
             }
         }
     }

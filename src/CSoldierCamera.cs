@@ -599,7 +599,7 @@ public class CSoldierCamera
 
 	private bool ProcessAutoTarget()
 	{
-		if (!CSingleton<CInput>.Instance.IsAutoAimInput || _nearUnit == null || _nearUnit.UnitInfo == null || !CSingleton<CClient>.Instance.Option.Setting.AutoTarget || !_isVisible)
+		if (!CSingleton<CInput>.Instance.IsAutoAimInput || _nearUnit == null || _nearUnit.UnitInfo == null || !((COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL)).AutoTarget || !_isVisible)
 		{
 			_nearUnit = null;
 			return false;
@@ -681,7 +681,7 @@ public class CSoldierCamera
 		}
 		Vector2 vector = CSingleton<CInput>.Instance.DeltaPosition();
 		// Only a large drag (squared length over 320) starts a new seek for an auto-aim target.
-		if (CSingleton<CInput>.Instance.IsAutoAimInput && CSingleton<CClient>.Instance.Option.Setting.AutoTarget && vector.sqrMagnitude > 320f)
+		if (CSingleton<CInput>.Instance.IsAutoAimInput && ((COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL)).AutoTarget && vector.sqrMagnitude > 320f)
 		{
 			_nearUnit = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).SeekTarget(vector, 9f);
 			_cameraRecoilMovmentTime = 0f;

@@ -1510,4 +1510,59 @@ public class CUnit
     /// Random seed of the shot being fired; the PvP shot packet carries it to the other client.
     /// </summary>
     public int m_nSeed;
+
+    /// <summary>
+    /// Per-unit buff state; the map script's StepComplete action counts the player's steps here.
+    /// </summary>
+    public CBuffManager miBuffManager = new CBuffManager();
+
+    /// <summary>
+    /// A dead hero in PvP play gets no joystick move force.
+    /// </summary>
+    public bool IsPVPEnableDie
+    {
+        get { return m_cUnitInfo != null && m_cUnitInfo.m_bDie; }
+    }
+
+    /// <summary>
+    /// Joystick move force, 0 to 1; CInputManager raises and lowers it 0.2 per update.
+    /// </summary>
+    public float m_fMoveForce;
+
+    /// <summary>
+    /// Facing sent to PvP play: direction.x is -1 (left) or 1 (right).
+    /// </summary>
+    public cPVPDirection pvpDirection = new cPVPDirection();
+
+    public class cPVPDirection
+    {
+        public UnityEngine.Vector2 direction = UnityEngine.Vector2.right;
+
+        public UnityEngine.Vector2 Vector2()
+        {
+            return new UnityEngine.Vector2(direction.x, direction.y);
+        }
+    }
+
+    /// <summary>
+    /// Movement input written for the network sync: joystick angle and force.
+    /// </summary>
+    public cHeader m_Header = new cHeader();
+
+    public class cHeader
+    {
+        public UnityEngine.Vector2 dJoyAngle;
+
+        public float pow;
+    }
+
+    /// <summary>
+    /// Shot launcher of the user unit.
+    /// </summary>
+    public CLauncherController m_LauncherController = new CLauncherController();
+
+    /// <summary>
+    /// Action events of the unit; CGamePlayUI refuses a skill while one is running.
+    /// </summary>
+    public CActionEventManager m_ActionEventManager = new CActionEventManager();
 }

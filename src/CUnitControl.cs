@@ -712,7 +712,7 @@ public class CUnitControl : CControl
 
 	int GetBotRandomPartLevel()
 	{
-		if( CSingleton<CClient>.Instance._UserCenter.isDismantlement )
+		if( ((CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL)).isDismantlement )
 			return -2;
 
 		// 10% chance of +1, 20% chance of -1 and 70% chance of 0. This step is skipped when

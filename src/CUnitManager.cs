@@ -1361,7 +1361,7 @@ public class CUnitManager : CManager
                 // The hit offset is sent relative to the target's position with its direction
                 // negated. The receiving side reconstructs the hit point from its own view of the
                 // target.
-                damagePack.position.direction.f = -damagePack.position.direction.f;
+                damagePack.position.z.f = -damagePack.position.z.f;
                 damagePack.angle.f = fDamage;
                 damagePack.isUser.b = afterProcess;
                 damagePack.state.n = (byte)collisionPart;

@@ -282,4 +282,8 @@ public class CUserControl : CControl
 
 	#endregion
 
+	/// <summary>
+	/// Set while the user's gear is being dismantled; bots made meanwhile are two levels lower.
+	/// </summary>
+	public bool isDismantlement;
 }

@@ -1071,4 +1071,26 @@ public class CUserInfo
 	public byte m_ucSkillPoint;
 
 	public int m_iItemGold;
+
+	/// <summary>
+	/// Profile fields a bot user is filled with (CUnitControl.CreateBotUser): server id, title,
+	/// remaining exp/gold booster time, honor and rank points, guild, user state and battle level.
+	/// </summary>
+	public string strSID = string.Empty;
+
+	public int iTitleID;
+
+	public int iExpBoosterRemained;
+
+	public int iGoldBoosterRemained;
+
+	public int iHonorPoint;
+
+	public int iRankPoint;
+
+	public string strGuildName = string.Empty;
+
+	public byte _byUserState;
+
+	public int iBattleLevel = 1;
 }
