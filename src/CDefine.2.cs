@@ -833,4 +833,16 @@ public class CDefine
 	public static Vector2 m_Mouse = Vector2.zero;
 	public static float snapSqrMagnitude = 0f;
 	public static string g_strDir = string.Empty;
+
+	/// <summary>
+	/// Centre of the attack button on the play screen (CUIManager.Init), and the button's area:
+	/// a touch inside it is not taken as an empty-screen touch.
+	/// </summary>
+	public static Vector3 EMPTY_TOUCH = Vector3.zero;
+	public static Rect TOUCH_EMPTY_AREA;
+
+	/// <summary>
+	/// Screen position shared by the monster HP bars and messages; written by Convert3Dto2D each frame.
+	/// </summary>
+	public static Vector3 HP_POSITION = Vector3.zero;
 }

@@ -57,6 +57,17 @@ public abstract class CMapCondition
 	}
 
 	public abstract bool Condition(CGameMain gameMain);
+
+	/// <summary>
+	/// Set when the condition's progress changed (the step engine marks it complete); the mission
+	/// panel plays its tween once and clears it.
+	/// </summary>
+	public bool ProgressUpdated;
+
+	/// <summary>
+	/// The mission panel's warning pulse for this fail condition has fired.
+	/// </summary>
+	public bool is_colored;
 }
 
 public class CMapConNone : CMapCondition

@@ -1511,6 +1511,7 @@ public class CMapManager : CManager
                 // The condition is marked complete before its actions run. It therefore counts as
                 // complete in the AND/OR checks of those same actions, and it never fires twice.
                 condition.mbIgnore = true;
+                condition.ProgressUpdated = true;
 
                 foreach (int i in condition.mlstNextScript)
                 {

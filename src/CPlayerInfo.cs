@@ -13,6 +13,11 @@ public class CPlayerInfo : CUnitInfo
         public byte m_iSkillIndex;
         public long m_lItemID;
 		public int	m_iSkillID;
+
+		/// <summary>
+		/// Cool time counted for the slot's skill gauge on the play screen.
+		/// </summary>
+		public float cur_cool_time;
 	}
 
 	public List<cEquipSkill> m_EquipSkillList = new List<cEquipSkill>();

@@ -222,13 +222,13 @@ public class CUIManager : CManager
         foreach (CMapCondition iter in MissionCondition)
         {
             bool is_need_lose = false;
-            foreach (int action in iter.condition)
+            foreach (int action in iter.mlstNextScript)
             {
                 CMapAction action_info = mapManager.GetMapAction(action);
                 if (action_info == null)
                     continue;
 
-                if (action_info.action == CMapAction.e_Action.lose)
+                if (action_info.Type == CMapAction.e_Action.lose)
                 {
                     is_need_lose = true;
                     break;
@@ -241,7 +241,7 @@ public class CUIManager : CManager
                 fail_cnt++;
                 // A timed fail condition keeps its normal color; every other fail condition is
                 // drawn red.
-                if (iter.type == CMapCondition.e_Condition.time)
+                if (iter.mCondition == CMapCondition.e_Condition.time)
                 {
                     evt.RevertOriginalColor("mission_name_" + cnt_array[idx], false);
                 }
@@ -258,10 +258,10 @@ public class CUIManager : CManager
             evt.EnableSelfTweener("mission_index_ani_" + cnt_array[idx], false);
             evt.RevertOriginalScale("mission_index_ani_" + cnt_array[idx], false);
 
-            evt.EditUILabelText("mission_name_" + cnt_array[idx], null, iter.message);
+            evt.EditUILabelText("mission_name_" + cnt_array[idx], null, iter.mstrExp);
             evt.ActiveUI("mission_name_" + cnt_array[idx], true, false);
 
-            switch (iter.type)
+            switch (iter.mCondition)
             {
                 case CMapCondition.e_Condition.place:
                 case CMapCondition.e_Condition.actionComplete:
@@ -314,14 +314,14 @@ public class CUIManager : CManager
             // Mercenaries are named by character name; everything else by monster name, passed as
             // the second text argument.
             if (unit.UnitType == CUnit.e_UnitType.mercenary)
-                unit_name = unit.client_char.char_info.name;
+                unit_name = unit.ExcelInfo.strName;
             else
-                mon_name = unit.MonsterInfo.strName;
+                mon_name = unit.ExcelInfo.strName;
 
             evt.AddDynamicUI(prefab.transform, "Anchor", "boss");
 
             evt.EditUILabelText("uilabel_name" + "boss", unit_name, mon_name);
-            evt.EditUILabelText("uilabel_hp" + "boss", CDefine.FloorPoint(unit.hp_info.cur_hp, 0) + "/" + CDefine.FloorPoint(unit.hp_info.total_hp, 0));
+            evt.EditUILabelText("uilabel_hp" + "boss", CDefine.FloorPoint(unit.UnitInfo.CUR_HP, 0) + "/" + CDefine.FloorPoint(unit.UnitInfo.MaxHP, 0));
 
             evt.EditUISpriteFillAmount("hp_bar_fill" + "boss", 1f);
         }
@@ -342,24 +342,24 @@ public class CUIManager : CManager
         string mon_name = null;
 
         if (unit.UnitType == CUnit.e_UnitType.mercenary)
-            unit_name = unit.client_char.char_info.name;
+            unit_name = unit.ExcelInfo.strName;
         else
-            mon_name = unit.MonsterInfo.strName;
+            mon_name = unit.ExcelInfo.strName;
 
-        float cur_hp = unit.hp_info.cur_hp;
+        float cur_hp = unit.UnitInfo.CUR_HP;
 
         // A fraction of a point of health shows as 1 so a living boss never reads 0.
         if (0f < cur_hp && cur_hp < 1f)
             cur_hp = 1f;
 			
         evt.EditUILabelText("uilabel_name" + AddBossHPUI, unit_name, mon_name);
-        evt.EditUILabelText("uilabel_hp" + AddBossHPUI, CDefine.FloorPoint(cur_hp, 0) + "/" + CDefine.FloorPoint(unit.hp_info.total_hp, 0));
+        evt.EditUILabelText("uilabel_hp" + AddBossHPUI, CDefine.FloorPoint(cur_hp, 0) + "/" + CDefine.FloorPoint(unit.UnitInfo.MaxHP, 0));
 
         // Fill uses the raw cur_hp, not the rounded display value.
-        evt.EditUISpriteFillAmount("hp_bar_fill" + AddBossHPUI, CDefine.CalPercent(unit.hp_info.total_hp, unit.hp_info.cur_hp));
+        evt.EditUISpriteFillAmount("hp_bar_fill" + AddBossHPUI, CDefine.CalPercent(unit.UnitInfo.MaxHP, unit.UnitInfo.CUR_HP));
 
         if (back_fill != 0)
-            evt.AddUISpriteFillAmount("hp_bar_fill_back" + AddBossHPUI, 0f, 1f, CDefine.CalPercent(unit.hp_info.total_hp, back_fill), CDefine.CalPercent(unit.hp_info.total_hp, unit.hp_info.cur_hp));
+            evt.AddUISpriteFillAmount("hp_bar_fill_back" + AddBossHPUI, 0f, 1f, CDefine.CalPercent(unit.UnitInfo.MaxHP, back_fill), CDefine.CalPercent(unit.UnitInfo.MaxHP, unit.UnitInfo.CUR_HP));
 
         // At zero health the bar is removed after 1 second, leaving the last frame visible.
         if (cur_hp <= 0f)
@@ -490,7 +490,7 @@ public class CUIManager : CManager
 
             if (unit.UnitType == CUnit.e_UnitType.Object)
             {
-                if (unit.MonsterInfo.attack_range == 0f)
+                if (unit.ExcelInfo.fAtkRange == 0f)
                     return null;
             }
 
@@ -544,9 +544,9 @@ public class CUIManager : CManager
         }
 
         // The head bone, when present, overrides the passed position.
-        if (testMark.m_FindObject != null && testMark.m_FindObject.ContainsKey("Bip01 Head"))
+        if (testMark.bipSockets != null && testMark.bipSockets.ContainsKey("Bip01 Head"))
         {
-            m_vPos = testMark.m_FindObject["Bip01 Head"].transform.position;
+            m_vPos = testMark.bipSockets["Bip01 Head"].transform.position;
         }
 
         cameraManager.Convert3Dto2D(m_vPos, ref m_vPos);
@@ -603,11 +603,11 @@ public class CUIManager : CManager
         if (visual == null)
             return;
 
-        visualManager.SetPosition(visual.m_ObjectID, vPos);
-        visualManager.SetRotation(visual.m_ObjectID, quaternion);
+        visualManager.SetPosition(visual.IDVisual, vPos);
+        visualManager.SetRotation(visual.IDVisual, quaternion);
 
         if (fSize != 0)
-            visualManager.SetScale(visual.m_ObjectID, fSize);
+            visualManager.SetScale(visual.IDVisual, fSize);
 
         ParticleSystem[] ps = visual.cGameObj.GetComponentsInChildren<ParticleSystem>(true);
 
@@ -622,7 +622,7 @@ public class CUIManager : CManager
                     // Divide by the size last applied, then multiply by the new one, so repeated
                     // reuse of a pooled visual does not compound scaling; m_Size is updated below
                     // to match.
-                    ps[i].startSize /= visual.m_Size;
+                    ps[i].startSize /= visual.switchScale;
                     ps[i].startSize *= fSize;
                 }
 
@@ -633,7 +633,7 @@ public class CUIManager : CManager
             }
 
             if (fSize != 0)
-                visual.m_Size = fSize;   ///나중에 다시 돌릴 때를 대비해서.
+                visual.switchScale = fSize;   ///나중에 다시 돌릴 때를 대비해서.
         }
 
         CTriggerManager trigger = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
@@ -641,7 +641,7 @@ public class CUIManager : CManager
         // With no usable particle time the effect is returned to the pool after 2 seconds.
         if (particle_duration == 0)
             particle_duration = 2.0f;
-        trigger.CreateTrigger(new CTriggerSetUseVisual(Time.time + particle_duration, 0f, visual.m_ObjectID, false));
+        trigger.CreateTrigger(new CTriggerSetUseVisual(Time.time + particle_duration, 0f, visual.IDVisual, false));
 
         // Parent to ModelParent, found once in Init, so effects live under the same root.
         visual.cGameObj.transform.parent = ModelParent.transform;
@@ -764,10 +764,10 @@ public class CUIManager : CManager
             if (flawed_replay == false)
             {
                 CReplayManager replayManager = (CReplayManager)Manager(EManagerID.MI_REPLAY_MANAGER);
-                replayManager.AddDamageFX(name, position, visual.m_ObjectID);
+                replayManager.AddDamageFX(name, position, visual.IDVisual);
             }
 
-            visualManager.SetPosition(visual.m_ObjectID, position);
+            visualManager.SetPosition(visual.IDVisual, position);
 
             CTriggerManager trigger = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
 
@@ -780,7 +780,7 @@ public class CUIManager : CManager
 
             if (particle_duration == 0)
                 particle_duration = 2.0f;
-            trigger.CreateTrigger(new CTriggerSetUseVisual(Time.time + particle_duration, 0f, visual.m_ObjectID, false));
+            trigger.CreateTrigger(new CTriggerSetUseVisual(Time.time + particle_duration, 0f, visual.IDVisual, false));
 
             CRotationToCamera rotation = (CRotationToCamera)visual.cGameObj.GetComponent(typeof(CRotationToCamera));
             if (rotation == null)
@@ -806,9 +806,9 @@ public class CUIManager : CManager
         if (count == 0)
             return;
 
-        Vector3 position = unit.m_vPos;
+        Vector3 position = unit.Move.m_Position;
 
-        position.y += unit.height;
+        position.y += unit.GetHeight();
 
         CVisualManager visualManager = (CVisualManager)Manager(EManagerID.MI_START_INIT);
         CVisual visual = visualManager.AddNotUseVisual(name, false, new Vector3(), new Quaternion());
@@ -1005,10 +1005,10 @@ public class CUIManager : CManager
             stun.SetParentUnit(parent, boneName);
 
             visual.cGameObj.transform.parent = ModelParent.transform;
-            visualManager.AnimationSpeed(visual.m_ObjectID, "Turn", anime_speed_per_sec);
+            visualManager.AnimationSpeed(visual.IDVisual, "Turn", anime_speed_per_sec);
 
             CTriggerManager trigger = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
-            trigger.CreateTrigger(new CTriggerDestroyVisual(Time.time + time, 0f, visual.m_ObjectID));
+            trigger.CreateTrigger(new CTriggerDestroyVisual(Time.time + time, 0f, visual.IDVisual));
         }
     }
 
@@ -1020,9 +1020,9 @@ public class CUIManager : CManager
         {
             float scale = parent.GetHeight();
 
-            visualManager.SetPosition(visual.m_ObjectID, parent.move_info.m_vPos);
-            visualManager.SetScale(visual.m_ObjectID, new Vector3(scale, scale, scale));
-            visualManager.AnimationPlay(visual.m_ObjectID, "Tentacle_up");
+            visualManager.SetPosition(visual.IDVisual, parent.Move.m_Position);
+            visualManager.SetScale(visual.IDVisual, new Vector3(scale, scale, scale));
+            visualManager.AnimationPlay(visual.IDVisual, "Tentacle_up");
 
             CTentaclePosition tentacle = (CTentaclePosition)visual.cGameObj.AddComponent(typeof(CTentaclePosition));
             tentacle.SetParentUnit(parent);
@@ -1030,10 +1030,10 @@ public class CUIManager : CManager
             // One idle loop is queued for every 0.2 seconds of time, rounded up; for example time
             // 1.5 queues 8 loops.
             for (int i = 0; i < time * 5; ++i)
-                visualManager.AnimationPlayQueued(visual.m_ObjectID, "Tentacle_idle");
+                visualManager.AnimationPlayQueued(visual.IDVisual, "Tentacle_idle");
 
             CTriggerManager trigger = (CTriggerManager)Manager(EManagerID.MI_TRIGGER_MANAGER);
-            trigger.CreateTrigger(new CTriggerSetUseVisual(Time.time + time, 0f, visual.m_ObjectID, false));
+            trigger.CreateTrigger(new CTriggerSetUseVisual(Time.time + time, 0f, visual.IDVisual, false));
 
             visual.cGameObj.transform.parent = ModelParent.transform;
         }
@@ -1109,7 +1109,7 @@ public class CUIManager : CManager
         {
             if (damageText[i].type == cGameText.e_Type.hpbar)
             {
-                visualManager.SetUseVisual(damageText[i].visual.m_ObjectID, false);
+                visualManager.SetUseVisual(damageText[i].visual.IDVisual, false);
                 evt.ActiveUI(damageText[i].visual.cGameObj.name, false);
                 damageText.RemoveAt(i);
             }
@@ -1130,7 +1130,7 @@ public class CUIManager : CManager
 			if(text.life_time + 2f < Time.time)
 			{
 				CVisualManager visualManager = (CVisualManager)Manager(EManagerID.MI_START_INIT);
-				visualManager.SetUseVisual(text.visual.m_ObjectID, false);
+				visualManager.SetUseVisual(text.visual.IDVisual, false);
 				
 				evt.ActiveUI(text.visual.cGameObj.name, false);
 				
@@ -1173,7 +1173,7 @@ public class CUIManager : CManager
 				}
                 if (text.type == cGameText.e_Type.hpbar)
                 {
-                    if (text.unit != null && text.unit.hp_info != null)
+                    if (text.unit != null && text.unit.UnitInfo != null)
                     {
                         CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
 
@@ -1181,10 +1181,10 @@ public class CUIManager : CManager
 
                         // Prefer the "Bip01 Head" bone; fall back to position plus unit height; if
                         // neither exists the bar is projected from the world origin.
-                        if (text.unit.Visual != null && text.unit.Visual.m_FindObject != null && text.unit.Visual.m_FindObject.ContainsKey("Bip01 Head"))
-                            head_pos = text.unit.Visual.m_FindObject["Bip01 Head"].position;
-                        else if (text.unit.move_info != null)
-                            head_pos = text.unit.move_info.m_vPos + new Vector3(0f, text.unit.GetHeight(), 0f);
+                        if (text.unit.Visual != null && text.unit.Visual.bipSockets != null && text.unit.Visual.bipSockets.ContainsKey("Bip01 Head"))
+                            head_pos = text.unit.Visual.bipSockets["Bip01 Head"].position;
+                        else if (text.unit.Move != null)
+                            head_pos = text.unit.Move.m_Position + new Vector3(0f, text.unit.GetHeight(), 0f);
 
                         // Convert3Dto2D writes into the shared CDefine.HP_POSITION, so the offset
                         // below is reapplied from a fresh conversion each frame and never
@@ -1196,16 +1196,16 @@ public class CUIManager : CManager
 						CDefine.HP_POSITION.y += 70f;
                         evt.SetLocalPosition(text.visual.cGameObj.name, CDefine.HP_POSITION);
 
-                        evt.EditUISpriteFillAmount("sprite_play_monsterHP" + text.idx, CDefine.CalPercent(text.unit.hp_info.total_hp, text.unit.hp_info.cur_hp));
+                        evt.EditUISpriteFillAmount("sprite_play_monsterHP" + text.idx, CDefine.CalPercent(text.unit.UnitInfo.MaxHP, text.unit.UnitInfo.CUR_HP));
 
-                        float cur_hp = text.unit.hp_info.cur_hp;
+                        float cur_hp = text.unit.UnitInfo.CUR_HP;
 
                         // Any health strictly between 0 and 1 is shown as 1, so a living unit
                         // never reads "0 / total" after flooring.
                         if (0f < cur_hp && cur_hp < 1f)
                             cur_hp = 1f;
 
-                        evt.EditUILabelText("txt_play_monsterHP" + text.idx, CDefine.FloorPoint(cur_hp, 0) + " / " + CDefine.FloorPoint(text.unit.hp_info.total_hp, 0));
+                        evt.EditUILabelText("txt_play_monsterHP" + text.idx, CDefine.FloorPoint(cur_hp, 0) + " / " + CDefine.FloorPoint(text.unit.UnitInfo.MaxHP, 0));
                     }
                 }
                 else if (text.type == cGameText.e_Type.damage)
@@ -1232,7 +1232,7 @@ public class CUIManager : CManager
         int idx = 0;
         foreach (CMapCondition iter in MissionCondition)
         {
-            if (condition.idx == iter.idx)
+            if (condition.Step == iter.Step)
             {
                 evt.EnableSelfTweener("mission_index_set_" + cnt_array[idx], true);
                 return;
@@ -1251,7 +1251,7 @@ public class CUIManager : CManager
             bool idx_flawed = iter.ProgressUpdated;
             bool point_set_flawed = false;
 
-            switch (iter.type)
+            switch (iter.mCondition)
             {
                 case CMapCondition.e_Condition.destroy:
                     {
@@ -1262,15 +1262,15 @@ public class CUIManager : CManager
 
                         // Progress is capped at the target so the label never shows more than
                         // count.
-                        if (destroy.count < kill_count)
-                            kill_count = destroy.count;
+                        if (destroy.nKillCount < kill_count)
+                            kill_count = destroy.nKillCount;
 
                         // The warning flag is set when fewer than 3 remain; survival instead flags
                         // counts below 3.
-                        if (destroy.count - kill_count < 3)
+                        if (destroy.nKillCount - kill_count < 3)
                             point_set_flawed = true;
 
-                        SetMissionProgressCountUI(idx, kill_count.ToString() + " / " + destroy.count);
+                        SetMissionProgressCountUI(idx, kill_count.ToString() + " / " + destroy.nKillCount);
                     }
                     break;
                 case CMapCondition.e_Condition.survival:
@@ -1280,13 +1280,13 @@ public class CUIManager : CManager
                         CMapConSurvival survival = (CMapConSurvival)iter;
                         int kill_count = survival.KillCount(gameManager);
 
-                        if (survival.count < kill_count)
-                            kill_count = survival.count;
+                        if (survival.nKillCount < kill_count)
+                            kill_count = survival.nKillCount;
 
                         if (kill_count < 3)
                             point_set_flawed = true;
 
-                        SetMissionProgressCountUI(idx, kill_count.ToString() + " / " + survival.count);
+                        SetMissionProgressCountUI(idx, kill_count.ToString() + " / " + survival.nKillCount);
                     }
                     break;
                 case CMapCondition.e_Condition.gatherItem:
@@ -1296,20 +1296,20 @@ public class CUIManager : CManager
                         CMapConGatherItem gather = (CMapConGatherItem)iter;
                         int collect_count = gather.KillCount(gameManager);
 
-                        if (gather.itemGain < collect_count)
-                            collect_count = gather.itemGain;
+                        if (gather.nCount < collect_count)
+                            collect_count = gather.nCount;
 
-                        SetMissionProgressCountUI(idx, collect_count.ToString() + " / " + gather.itemGain);
+                        SetMissionProgressCountUI(idx, collect_count.ToString() + " / " + gather.nCount);
                     }
                     break;
                 case CMapCondition.e_Condition.time:
                     {
                         CMapConTime time = (CMapConTime)iter;
-                        if(time.fTime != 0)
+                        if(time.nTime != 0)
                         {
                             CGameMain gameManager = (CGameMain)Manager(EManagerID.MI_GAME_MAIN);
 
-                            float term = time.fTime - gameManager.GameTime();
+                            float term = time.nTime - gameManager.GameTime();
                             string clock = string.Empty;
 
                             // The countdown stops at 00:00. Seconds are truncated, so 125.7 s left
@@ -1345,7 +1345,7 @@ public class CUIManager : CManager
                     break;
                 case CMapCondition.e_Condition.place:
                 case CMapCondition.e_Condition.actionComplete:
-                    if(iter.is_sleep == true && evt.GetColor("mission_name_" + cnt_array[idx]) != Color.green)
+                    if(iter.mbIgnore == true && evt.GetColor("mission_name_" + cnt_array[idx]) != Color.green)
                         evt.SetColor("mission_name_" + cnt_array[idx], Color.green, false);
                     break;
                 case CMapCondition.e_Condition.remove:
@@ -1355,13 +1355,13 @@ public class CUIManager : CManager
                         CMapConRemove remove = (CMapConRemove)iter;
                         int erase_count = remove.RemoveCount(gameManager);
 
-                        if (remove.count < erase_count)
-                            erase_count = remove.count;
+                        if (remove.nKillCount < erase_count)
+                            erase_count = remove.nKillCount;
 
-                        if (remove.count - erase_count < 3)
+                        if (remove.nKillCount - erase_count < 3)
                             point_set_flawed = true;
 
-                        SetMissionProgressCountUI(idx, erase_count.ToString() + " / " + remove.count);
+                        SetMissionProgressCountUI(idx, erase_count.ToString() + " / " + remove.nKillCount);
                     }
                     break;
             }
@@ -1412,10 +1412,10 @@ public class CUIManager : CManager
     {
         CPlayerInfo hp_info = unit.PlayerInfo;
 
-        float fill_hp = hp_info.cur_hp;
+        float fill_hp = hp_info.CUR_HP;
 
         string team = string.Empty;
-        if(unit.m_teamNum != CSingleton<CClient>.Instance.m_client_character_info.team)
+        if(unit.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
                 return;
@@ -1424,19 +1424,19 @@ public class CUIManager : CManager
         }
         else
         {
-            evt.ResetRankPointUI((int)hp_info.cur_hp, (int)hp_info.total_hp, hp_info.team_kill, hp_info.personal_kill, hp_info.m_iDie, true, is_my_data : true);
+            evt.ResetRankPointUI(hp_info.iRankRP, hp_info.iRankPoint, hp_info.totalKillCount, hp_info.totalRemoveCount, hp_info.m_iCurKillPoint, true, true);
         }
 
         if (0f < fill_hp && fill_hp < 1f)
             fill_hp = 1f;
 		
-        evt.EditUILabelText(team + "uilabel_hp", CDefine.FloorPoint(fill_hp, 0) + "/" + CDefine.FloorPoint(hp_info.total_hp, 0));
+        evt.EditUILabelText(team + "uilabel_hp", CDefine.FloorPoint(fill_hp, 0) + "/" + CDefine.FloorPoint(hp_info.MaxHP, 0));
 
-        evt.EditUISpriteFillAmount(team + "hp_bar_fill", CDefine.CalPercent(hp_info.total_hp, hp_info.cur_hp));
+        evt.EditUISpriteFillAmount(team + "hp_bar_fill", CDefine.CalPercent(hp_info.MaxHP, hp_info.CUR_HP));
 
         if (back_fill != 0)
         {
-            evt.AddUISpriteFillAmount(team + "hp_bar_fill_back", 0f, 1f, CDefine.CalPercent(hp_info.total_hp, back_fill), CDefine.CalPercent(hp_info.total_hp, hp_info.cur_hp));
+            evt.AddUISpriteFillAmount(team + "hp_bar_fill_back", 0f, 1f, CDefine.CalPercent(hp_info.MaxHP, back_fill), CDefine.CalPercent(hp_info.MaxHP, hp_info.CUR_HP));
             evt.SetTweenerEnable(team + "hp_bar_fill_back", true);
         }
     }
@@ -1448,26 +1448,26 @@ public class CUIManager : CManager
     /// </summary>
     public void UpdateFXBlood(CUnit unit)
     {
-        if (unit.UnitType == CUnit.e_UnitType.mercenary && unit.m_teamNum == CSingleton<CClient>.Instance.m_client_character_info.team)
+        if (unit.UnitType == CUnit.e_UnitType.mercenary)
         {
             if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING
                 && CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)
             {
                 CSoundManager soundManager = (CSoundManager)Manager(EManagerID.MI_SOUND_MANAGER);
 
-                if (unit.hp_info.cur_hp <= 0)
+                if (unit.UnitInfo.CUR_HP <= 0)
                 {
                     Remove2DInGameUI("Fx_blood");
-                    soundManager.StopMotionSound(unit.client_char.char_info.voice_code + 1, "사망직전");
+                    soundManager.StopMotionSound(unit.ExcelInfo.nIndex, "사망직전");
                 }
-                else if (unit.hp_info.cur_hp / unit.hp_info.total_hp * 100f <= 30f)
+                else if (unit.UnitInfo.CUR_HP / unit.UnitInfo.MaxHP * 100f <= 30f)
                 {
-                    soundManager.PlayMotionSound(unit.client_char.char_info.voice_code + 1, "사망직전", true);
+                    soundManager.PlayMotionSound(unit.ExcelInfo.nIndex, "사망직전", true);
                     Add2DInGameUI("Fx_blood", true);
                 }
 				else
 				{
-					soundManager.StopMotionSound(unit.client_char.char_info.voice_code + 1, "사망직전");
+					soundManager.StopMotionSound(unit.ExcelInfo.nIndex, "사망직전");
 					Add2DInGameUI("Fx_blood");
 				}
             }
@@ -1478,7 +1478,7 @@ public class CUIManager : CManager
     {
         CPlayerInfo player_info;
 
-        if (unit.m_teamNum != CSingleton<CClient>.Instance.m_client_character_info.team)
+        if (unit.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID)
             return;
         else
             player_info = unit.PlayerInfo;
@@ -1492,8 +1492,8 @@ public class CUIManager : CManager
                 continue;
 
             //gage ui 출력
-            if (evt.GetActiveUI("btt_skill_set" + cooltime.equip_unique_slot))
-                evt.EditUISpriteFillAmount("skill_bar_fill" + cooltime.equip_unique_slot + "_" + cooltime.equip_slot, CDefine.CalPercent(cooltime.equip_slot, cooltime.cur_cool_time)); 
+            if (evt.GetActiveUI("btt_skill_set" + cooltime.m_iSlotNum))
+                evt.EditUISpriteFillAmount("skill_bar_fill" + cooltime.m_iSlotNum + "_" + cooltime.m_iSkillIndex, CDefine.CalPercent(cooltime.m_iSkillIndex, cooltime.cur_cool_time)); 
         }
     }
 
@@ -1505,7 +1505,7 @@ public class CUIManager : CManager
     {
         CPlayerInfo player_info;
 
-        if (unit.m_teamNum != CSingleton<CClient>.Instance.m_client_character_info.team)
+        if (unit.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID)
             return;
         else
             player_info = unit.PlayerInfo;
@@ -1516,7 +1516,7 @@ public class CUIManager : CManager
             if (cooltime == null)
                 continue;
 
-            UnityEngine.Component prefab = evt.GetUI("skill_bar_fill" + cooltime.equip_unique_slot + "_" + cooltime.equip_slot);
+            UnityEngine.Component prefab = evt.GetUI("skill_bar_fill" + cooltime.m_iSlotNum + "_" + cooltime.m_iSkillIndex);
             if (prefab != null && prefab.gameObject != null)
             {
                 evt.EditUISpriteFillAmount(prefab.gameObject.name, 1f);

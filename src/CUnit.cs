@@ -1536,7 +1536,7 @@ public class CUnit
 
     public class cPVPDirection
     {
-        public UnityEngine.Vector2 direction = UnityEngine.Vector2.right;
+        public UnityEngine.Vector2 direction = new UnityEngine.Vector2(1f, 0f);
 
         public UnityEngine.Vector2 Vector2()
         {
