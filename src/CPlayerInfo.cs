@@ -18,6 +18,12 @@ public class CPlayerInfo : CUnitInfo
 		/// Cool time counted for the slot's skill gauge on the play screen.
 		/// </summary>
 		public float cur_cool_time;
+
+		/// <summary>
+		/// Skill level of the slot, and the level it started the game with (restored from it).
+		/// </summary>
+		public byte m_nSkillLevel;
+		public byte m_nSkillLevel_Defalut;
 	}
 
 	public List<cEquipSkill> m_EquipSkillList = new List<cEquipSkill>();
@@ -328,4 +334,18 @@ public class CPlayerInfo : CUnitInfo
     public int totalRemoveCount;
     public int iRankRP;
     public int iRankPoint;
+
+    /// <summary>
+    /// Character slot of the player; its motion sounds use index slot + 1, and the unit is named
+    /// after it.
+    /// </summary>
+    public byte m_iSlotNumber;
+
+    /// <summary>
+    /// Unique ids of the default gear the game starts with: average gun (skill slot 0), wave gun
+    /// (slot 1) and utility item (slot 2); 0 when none.
+    /// </summary>
+    public long m_uidDefAverageGun;
+    public long m_uidDefWaveGun;
+    public long m_uidDefUtill;
 }

@@ -125,7 +125,7 @@ public class CSimulationManager : CManager
                 // The motion-sound index is the user's slot number plus one, so slot 0 plays the
                 // sounds for index 1.
                 if( CSingleton< CClient >.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp )
-                    csoundManager.PlayMotionSound( CSingleton< CClient >.Instance.GameUser.m_cPlayerInfo.m_iSlotNumber + 1, "시작대사" );
+                    csoundManager.PlayMotionSound( CSingleton< CClient >.Instance.GameUser.User_Info.GetMainPlayer().m_iSlotNumber + 1, "시작대사" );
 
                 CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_PLAYING );
                 CSingleton< CState >.Instance.AddEventStateChangeTime( 0.0f );
@@ -199,12 +199,12 @@ public class CSimulationManager : CManager
                             csoundControl.Play( "fx_ui_fail" );
                         }
 
-                        cuiManager.evt.ResetRankPointUI( ( int )NpcUnit.m_cState.nHitPoint,
-                                                         ( int )NpcUnit.m_cState.nKillPoint,
-                                                         NpcUnit.m_cState.fTime_Play_Min,
-                                                         NpcUnit.m_cState.fTime_Play_Sec,
-                                                         NpcUnit.m_cState.fTime_Play_Sec10,
-                                                         false );
+                        cuiManager.evt.ResetRankPointUI( ( int )NpcUnit.PlayerInfo.iRankRP,
+                                                         ( int )NpcUnit.PlayerInfo.iRankPoint,
+                                                         NpcUnit.PlayerInfo.totalKillCount,
+                                                         NpcUnit.PlayerInfo.totalRemoveCount,
+                                                         NpcUnit.PlayerInfo.m_iCurKillPoint,
+                                                         false, true );
                     }
                 }
 
@@ -299,7 +299,7 @@ public class CSimulationManager : CManager
                 continue;
 
             //Create player
-            cunitMgr.CreateUser( cUser.User_Info.GetMainPlayer(), cUser.AccountID, cUser.m_cPlayerInfo.m_iSlotNumber );
+            cunitMgr.CreateUser( cUser.User_Info.GetMainPlayer(), cUser.AccountID, cUser.User_Info.GetMainPlayer().m_iSlotNumber );
 
             CUnit cunit = cunitMgr.FindUserUnit( cUser.AccountID );
 
@@ -319,16 +319,16 @@ public class CSimulationManager : CManager
             //Registe default skill
             cunit.PlayerInfo.m_EquipSkillList.Clear();
 
-            CItem csAG = cUser.m_cPlayerInfo.GetItem( cUser.m_cPlayerInfo.m_uidDefAverageGun );
+            CItem csAG = cUser.User_Info.GetItem( cUser.User_Info.GetMainPlayer().m_uidDefAverageGun );
 
             if( null != csAG )
             {
                 CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
-                skill.m_lItemID = cUser.m_cPlayerInfo.m_uidDefAverageGun;
-                skill.m_iSkillIndex = csAG.m_cItem.m_nSkillIndex;
+                skill.m_lItemID = cUser.User_Info.GetMainPlayer().m_uidDefAverageGun;
+                skill.m_iSkillIndex = ( byte )csAG.Skill._S_iIndex;
                 // The bonus level is added and then cast to byte, so a sum above 255 wraps around.
                 // For example, 250 plus 10 becomes 4.
-                skill.m_nSkillLevel = ( byte )( csAG.m_cItem.m_nSkillLevel + cunit.m_cState.m_nPlusAverageGunLevel );
+                skill.m_nSkillLevel = ( byte )( csAG.LEVEL + cunit.m_cState.m_nPlusAverageGunLevel );
                 // The level after the bonus is kept as the default, so it can be restored later.
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
                 // Slot 0 holds the average gun, slot 1 the wave gun and slot 2 the utility item. A
@@ -338,27 +338,27 @@ public class CSimulationManager : CManager
                 cunit.PlayerInfo.m_EquipSkillList.Add( skill );
             }
 
-            csAG = cUser.m_cPlayerInfo.GetItem( cUser.m_cPlayerInfo.m_uidDefWaveGun );
+            csAG = cUser.User_Info.GetItem( cUser.User_Info.GetMainPlayer().m_uidDefWaveGun );
 
             if( null != csAG )
             {
                 CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
-                skill.m_lItemID = cUser.m_cPlayerInfo.m_uidDefWaveGun;
-                skill.m_iSkillIndex = csAG.m_cItem.m_nSkillIndex;
-                skill.m_nSkillLevel = ( byte )( csAG.m_cItem.m_nSkillLevel + cunit.m_cState.m_nPlusWaveGunLevel );
+                skill.m_lItemID = cUser.User_Info.GetMainPlayer().m_uidDefWaveGun;
+                skill.m_iSkillIndex = ( byte )csAG.Skill._S_iIndex;
+                skill.m_nSkillLevel = ( byte )( csAG.LEVEL + cunit.m_cState.m_nPlusWaveGunLevel );
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
                 skill.m_iSlotNum = 1;
                 cunit.PlayerInfo.m_EquipSkillList.Add( skill );
             }
 
-            csAG = cUser.m_cPlayerInfo.GetItem( cUser.m_cPlayerInfo.m_uidDefUtill );
+            csAG = cUser.User_Info.GetItem( cUser.User_Info.GetMainPlayer().m_uidDefUtill );
 
             if( null != csAG )
             {
                 CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
-                skill.m_lItemID = cUser.m_cPlayerInfo.m_uidDefUtill;
-                skill.m_iSkillIndex = csAG.m_cItem.m_nSkillIndex;
-                skill.m_nSkillLevel = ( byte )( csAG.m_cItem.m_nSkillLevel + cunit.m_cState.m_nPlusUtillLevel );
+                skill.m_lItemID = cUser.User_Info.GetMainPlayer().m_uidDefUtill;
+                skill.m_iSkillIndex = ( byte )csAG.Skill._S_iIndex;
+                skill.m_nSkillLevel = ( byte )( csAG.LEVEL + cunit.m_cState.m_nPlusUtillLevel );
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
                 skill.m_iSlotNum = 2;
                 cunit.PlayerInfo.m_EquipSkillList.Add( skill );

@@ -1334,4 +1334,9 @@ public class CSoundControl : CControl
 
         return sound_table[nIndex].dicSoundInfo[szKey];
     }
+
+    /// <summary>
+    /// Name of the last fanfare played; cleared when a game is set up.
+    /// </summary>
+    public string m_strLastPlayFan = string.Empty;
 }

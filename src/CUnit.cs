@@ -1565,4 +1565,9 @@ public class CUnit
     /// Action events of the unit; CGamePlayUI refuses a skill while one is running.
     /// </summary>
     public CActionEventManager m_ActionEventManager = new CActionEventManager();
+
+    /// <summary>
+    /// Per-game state of a user unit: revives left and the bonus levels of its default gear.
+    /// </summary>
+    public CUnitState m_cState = new CUnitState();
 }

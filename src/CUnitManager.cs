@@ -3062,4 +3062,9 @@ public class CUnitManager : CManager
             m_listUser = value;
         }
     }
+
+    /// <summary>
+    /// Set once the game's units are created; CSimulationManager resets it after setup.
+    /// </summary>
+    public bool m_bCreateComplete;
 }
