@@ -680,4 +680,10 @@ public class COptionControl : CControl
     /// title clears it before signing in.
     /// </summary>
     public bool m_bFBLogin = false;
+
+
+    /// <summary>
+    /// Player setting: the camera locks onto the unit nearest a large drag while auto-aim input is on.
+    /// </summary>
+    public bool AutoTarget = true;
 }

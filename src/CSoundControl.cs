@@ -1338,4 +1338,10 @@ public class CSoundControl : CControl
     /// The patch screen while it runs (set in its Awake).
     /// </summary>
     public CPatchUI m_patch_ui;
+
+
+    /// <summary>
+    /// Name of the last fanfare played; cleared when a game is set up.
+    /// </summary>
+    public string m_strLastPlayFan = string.Empty;
 }

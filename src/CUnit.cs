@@ -1524,4 +1524,65 @@ public class CUnit
     /// new one.
     /// </summary>
     public bool m_bReusedModel;
+
+
+    /// <summary>
+    /// Per-unit buff state; the map script's StepComplete action counts the player's steps here.
+    /// </summary>
+    public CBuffManager miBuffManager = new CBuffManager();
+
+    /// <summary>
+    /// A dead hero in PvP play gets no joystick move force.
+    /// </summary>
+    public bool IsPVPEnableDie
+    {
+        get { return m_cUnitInfo != null && m_cUnitInfo.m_bDie; }
+    }
+
+    /// <summary>
+    /// Joystick move force, 0 to 1; CInputManager raises and lowers it 0.2 per update.
+    /// </summary>
+    public float m_fMoveForce;
+
+    /// <summary>
+    /// Facing sent to PvP play: direction.x is -1 (left) or 1 (right).
+    /// </summary>
+    public cPVPDirection pvpDirection = new cPVPDirection();
+
+    public class cPVPDirection
+    {
+        public UnityEngine.Vector2 direction = new UnityEngine.Vector2(1f, 0f);
+
+        public UnityEngine.Vector2 Vector2()
+        {
+            return new UnityEngine.Vector2(direction.x, direction.y);
+        }
+    }
+
+    /// <summary>
+    /// Movement input written for the network sync: joystick angle and force.
+    /// </summary>
+    public cHeader m_Header = new cHeader();
+
+    public class cHeader
+    {
+        public UnityEngine.Vector2 dJoyAngle;
+
+        public float pow;
+    }
+
+    /// <summary>
+    /// Shot launcher of the user unit.
+    /// </summary>
+    public CLauncherController m_LauncherController = new CLauncherController();
+
+    /// <summary>
+    /// Action events of the unit; CGamePlayUI refuses a skill while one is running.
+    /// </summary>
+    public CActionEventManager m_ActionEventManager = new CActionEventManager();
+
+    /// <summary>
+    /// Per-game state of a user unit: revives left and the bonus levels of its default gear.
+    /// </summary>
+    public CUnitState m_cState = new CUnitState();
 }

@@ -1361,7 +1361,7 @@ public class CUnitManager : CManager
                 // The hit offset is sent relative to the target's position with its direction
                 // negated. The receiving side reconstructs the hit point from its own view of the
                 // target.
-                damagePack.position.direction.f = -damagePack.position.direction.f;
+                damagePack.position.z.f = -damagePack.position.z.f;
                 damagePack.angle.f = fDamage;
                 damagePack.isUser.b = afterProcess;
                 damagePack.state.n = (byte)collisionPart;
@@ -3062,4 +3062,9 @@ public class CUnitManager : CManager
             m_listUser = value;
         }
     }
+
+    /// <summary>
+    /// Set once the game's units are created; CSimulationManager resets it after setup.
+    /// </summary>
+    public bool m_bCreateComplete;
 }
