@@ -109,7 +109,7 @@ public class CGlobalUI
         this.m_bNoPopupClose = false;
         this.IsIntroOn = false;
         this.init_naming = false;
-        this.versionAgreement = CommonData.eCheckVersion.eOK;
+        this.versionAgreement = CommonData.eCheckVersion.eNone;
         this.kakaoFriendTime = 0f;
         this.kakaoFriendTimeReady = true;
         this.need_open_survival = false;

@@ -1192,4 +1192,14 @@ public partial class CUI : MonoBehaviour {
 
 		return true;
 	}
+
+	/// <summary>
+	/// Closes the waiting popup after iSeconds unless a reply closed it first; the screens start it
+	/// by name next to NGUIPopupSetEmpty.
+	/// </summary>
+	IEnumerator WaitForCloseEmpty(int iSeconds)
+	{
+		yield return new WaitForSeconds(iSeconds);
+		EH_btn_popup_empty();
+	}
 }

@@ -11,7 +11,7 @@ public static class PlayerScenes
     public static readonly string[] Names =
         { "Patch", "Title", "Main", "select_mission_re", "Loading", "GamePlay", "result", "lottery", "inven_item_re" };
 
-    // Widgets: "label:NAME", "sprite:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button
+    // Widgets: "label:NAME", "sprite:NAME", "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button
     // whose handler the scene wires; without >HANDLER the screen wires it itself), "object:NAME".
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
     {
@@ -27,7 +27,7 @@ public static class PlayerScenes
         },
         ["Main"] = new[]
         {
-            "label:Lv_count", "label:exp_count", "sprite:exp_Prog", "label:gold_count", "label:cash_count",
+            "label:Lv_count", "label:exp_count", "slider:exp_Prog", "label:gold_count", "label:cash_count",
             "label:life_count", "label:honor_count", "label:time_count", "label:txt_player_ATT_num",
             "label:txt_player_DEF_num", "label:Label_date", "label:ChatTextListUILabel",
             "button:Btt_inventory", "button:Btt_gacha", "button:Btt_event", "button:Btt_rangking", "button:Btt_comment",
@@ -97,6 +97,7 @@ public static class PlayerScenes
         {
             case "label": go.AddComponent<UILabel>(); break;
             case "sprite": go.AddComponent<UISprite>(); break;
+            case "slider": go.AddComponent<UISlider>(); break;
             case "checkbox": go.AddComponent<UICheckbox>(); break;
             case "input":
                 var label = new GameObject(name + "_label").AddComponent<UILabel>();

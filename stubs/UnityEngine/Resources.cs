@@ -31,7 +31,8 @@ namespace UnityEngine
         public static Object Load(string path) => Load(path, typeof(Object));
 
         // A text file under the resources root becomes a TextAsset, an image a Texture2D; a missing
-        // prefab is a blank placeholder object, other missing assets a blank one of the asked type.
+        // prefab is a blank placeholder object, other missing assets a blank one of the asked type. A
+        // folder of the resources root that holds files lists what it has: a name missing from it is not there.
         public static Object Load(string path, Type systemTypeInstance)
         {
             Type type = systemTypeInstance ?? typeof(Object);
@@ -55,7 +56,7 @@ namespace UnityEngine
                 if (!image && type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(name, File.ReadAllBytes(file));
                 if (image && type.IsAssignableFrom(typeof(Texture2D))) return new Texture2D(2, 2) { name = name };
             }
-            if (type == typeof(TextAsset)) return null;
+            if (type == typeof(TextAsset) || file == null && FolderExists(path)) return null;
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = new GameObject(name, true) { m_Placeholder = true };
@@ -69,6 +70,14 @@ namespace UnityEngine
                 return asset;
             }
             return null;
+        }
+
+        static bool FolderExists(string path)
+        {
+            string root = EngineHost.ResourcesRoot;
+            if (string.IsNullOrEmpty(root)) return false;
+            string dir = Path.GetDirectoryName(Path.Combine(root, path));
+            return Directory.Exists(dir) && Directory.GetFiles(dir).Length > 0;
         }
 
         static string FindFile(string path)
