@@ -1,0 +1,31 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading.Tasks;
+
+// Starts the stand-in servers (stubs/Servers) with their own data file, as the README's start command does,
+// for the tests that talk to them; the version server's host name resolves here through /etc/hosts.
+public sealed class StandInServers : IDisposable
+{
+    readonly Process m_Process;
+
+    public StandInServers()
+    {
+        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Servers.dll") + "\"")
+        {
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        m_Process = Process.Start(start);
+        string first = m_Process.StandardOutput.ReadLine();
+        if (first == null || !first.StartsWith("stand-in servers"))
+            throw new InvalidOperationException("the stand-in servers did not start: " + first);
+        Task.Run(() => m_Process.StandardOutput.ReadToEnd());
+    }
+
+    public void Dispose()
+    {
+        m_Process.Kill();
+        m_Process.WaitForExit();
+    }
+}
