@@ -531,10 +531,10 @@ public class CItemControl : CControl
 					CItemPrice itemPrice = new CItemPrice();
 					attName = "RarityUpCashProb";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.p_iCRarityRate = int.Parse(attsInfo[attName].Value);
+						itemPrice.m_iRarity_odin = int.Parse(attsInfo[attName].Value);
 					attName = "RarityUpGoldProb";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						itemPrice.p_iGRarityRate = int.Parse(attsInfo[attName].Value);
+						itemPrice.m_iRarity_gold = int.Parse(attsInfo[attName].Value);
 					attName = "RarityUpCash";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						itemPrice.LevelupGem = int.Parse(attsInfo[attName].Value);
@@ -569,19 +569,19 @@ public class CItemControl : CControl
 					CLotteryPrice lotteryPrice = new CLotteryPrice();
 					attName = "PickGoldCount";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						lotteryPrice.p_iCountGP = int.Parse(attsInfo[attName].Value);
+						lotteryPrice.m_iGoldResult = int.Parse(attsInfo[attName].Value);
 					attName = "PickGoldInc";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						lotteryPrice.p_iGoldIP = int.Parse(attsInfo[attName].Value);
+						lotteryPrice.m_iGoldPlus = int.Parse(attsInfo[attName].Value);
 					attName = "PickGold";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						lotteryPrice.p_iGoldP = int.Parse(attsInfo[attName].Value);
+						lotteryPrice.m_iGoldValue = int.Parse(attsInfo[attName].Value);
 					attName = "ResetCash";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						lotteryPrice.p_iCashR = int.Parse(attsInfo[attName].Value);
 					attName = "ResetGold";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						lotteryPrice.p_iGoldR = int.Parse(attsInfo[attName].Value);
+						lotteryPrice.m_iGoldReset = int.Parse(attsInfo[attName].Value);
 					attName = "ResetTime";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						lotteryPrice.p_iTimeR = int.Parse(attsInfo[attName].Value);
@@ -627,7 +627,7 @@ public class CItemControl : CControl
 						ltr.p_iMax = int.Parse(attsInfo[attName].Value);
 					attName = "PriceCash";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						ltr.p_iPriceCash = int.Parse(attsInfo[attName].Value);
+						ltr.m_iCost = int.Parse(attsInfo[attName].Value);
 					AddLotteryTypeRate(ltr);
 					break;
 				case "LotteryOption":
@@ -658,10 +658,10 @@ public class CItemControl : CControl
 						lopt.p_iMean = int.Parse(attsInfo[attName].Value);
 					attName = "Min";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						lopt.p_iMin = int.Parse(attsInfo[attName].Value);
+						lopt.m_iMinOption = int.Parse(attsInfo[attName].Value);
 					attName = "Max";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						lopt.p_iMax = int.Parse(attsInfo[attName].Value);
+						lopt.m_iMaxOption = int.Parse(attsInfo[attName].Value);
 					attName = "OptionID";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						lopt.eItemOptionInt = int.Parse(attsInfo[attName].Value);

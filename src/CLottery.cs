@@ -32,8 +32,6 @@ public class CLotteryOption
 	public int p_iPickMax;
 	public int p_iRate;
 	public int p_iMean;
-	public int p_iMin;
-	public int p_iMax;
 
 	// Range of the option value a lottery card can roll (min, max).
 	public int m_iMinOption;
@@ -77,7 +75,6 @@ public class CLotteryTypeRate
 	public int p_iMean;
 	public int p_iMin;
 	public int p_iMax;
-	public int p_iPriceCash;
 
 	public int m_iCost;				// cash price to buy the card directly
 };
@@ -206,11 +203,7 @@ public class CLotteryPrice
 	public int		Chapterup;
 
 	public int		iChapter;		// Chapter: table key
-	public int		p_iCountGP;		// PickGoldCount
-	public int		p_iGoldIP;		// PickGoldInc
-	public int		p_iGoldP;		// PickGold
 	public int		p_iCashR;		// ResetCash
-	public int		p_iGoldR;		// ResetGold
 	public int		p_iTimeR;		// ResetTime
 
 	// Gold picks per chapter: picks allowed, base price, price added per pick, board reset price.
@@ -226,7 +219,7 @@ public class CLotteryPrice
 public class CItemPrice
 {
 	public int		Progress;          // 강화
-	public int		p_iCRarityRate;
+	public int		m_iRarity_odin;  // rarity-up success rate paid with odin (cash), in hundredths of a percent
 	public int		LevelupGold;        // 레벨업
 	public int		LevelupGem;      // 레벨업 소모 gem
 	public int		ChapterupGem;    // 챕터업 소모 gem
@@ -234,7 +227,7 @@ public class CItemPrice
 	public int		Chapterup;
 	public int		Rarelevelup;      // 레어레벨업
 	public int		Sell;           // 판매
-	public int		p_iGRarityRate;
+	public int		m_iRarity_gold;  // rarity-up success rate paid with gold, in hundredths of a percent
 
 	// 랜덤 박스 구매 가격
 	public static float m_fWeaponBoxPriceMultiplier = 1.2f;
@@ -286,9 +279,4 @@ public class CItemPrice
 	// 판매에 찍히는 돈
 	public int GetSell(CItemInfo.e_Part _partType) { return CalcValue(_partType, Sell); }
 
-	/// <summary>
-	/// Rarity-up success rates in hundredths of a percent, paid with gold or with odin (cash).
-	/// </summary>
-	public int		m_iRarity_gold;
-	public int		m_iRarity_odin;
 }
