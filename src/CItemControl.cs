@@ -252,7 +252,7 @@ public class CItemControl : CControl
 						weaponInfo.maxLevel = int.Parse(attsInfo[attName].Value);
 					attName = "Chapter";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.iChapter = int.Parse(attsInfo[attName].Value);
+						weaponInfo.m_iIndexChapter = int.Parse(attsInfo[attName].Value);
 					attName = "ShopType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						weaponInfo.shopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
@@ -262,10 +262,10 @@ public class CItemControl : CControl
 
 					attName = "OptionType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.iEquipOptionID = int.Parse(attsInfo[attName].Value);
+						weaponInfo.m_iOptionType = int.Parse(attsInfo[attName].Value);
 					attName = "OptionValue";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						weaponInfo.iEquipOptionValue = int.Parse(attsInfo[attName].Value);
+						weaponInfo.m_iOption = int.Parse(attsInfo[attName].Value);
 					AddItemInfo(weaponInfo);
 
 					break;
@@ -308,7 +308,7 @@ public class CItemControl : CControl
 						armorInfo.maxLevel = int.Parse(attsInfo[attName].Value);
 					attName = "Chapter";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.iChapter = int.Parse(attsInfo[attName].Value);
+						armorInfo.m_iIndexChapter = int.Parse(attsInfo[attName].Value);
 					attName = "ShopType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						armorInfo.shopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
@@ -318,10 +318,10 @@ public class CItemControl : CControl
 
 					attName = "OptionType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.iEquipOptionID = int.Parse(attsInfo[attName].Value);
+						armorInfo.m_iOptionType = int.Parse(attsInfo[attName].Value);
 					attName = "OptionValue";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						armorInfo.iEquipOptionValue = int.Parse(attsInfo[attName].Value);
+						armorInfo.m_iOption = int.Parse(attsInfo[attName].Value);
 					AddItemInfo(armorInfo);
 
 					break;
@@ -364,7 +364,7 @@ public class CItemControl : CControl
 							skillInfo.maxLevel = int.Parse(attsInfo[attName].Value);
 						attName = "Chapter";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.iChapter = int.Parse(attsInfo[attName].Value);
+							skillInfo.m_iIndexChapter = int.Parse(attsInfo[attName].Value);
 						attName = "ShopType";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 							skillInfo.shopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
@@ -374,10 +374,10 @@ public class CItemControl : CControl
 
 						attName = "OptionType";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.iEquipOptionID = int.Parse(attsInfo[attName].Value);
+							skillInfo.m_iOptionType = int.Parse(attsInfo[attName].Value);
 						attName = "OptionValue";
 						if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-							skillInfo.iEquipOptionValue = int.Parse(attsInfo[attName].Value);
+							skillInfo.m_iOption = int.Parse(attsInfo[attName].Value);
 						AddItemInfo(skillInfo);
 					}
 					break;
@@ -452,10 +452,10 @@ public class CItemControl : CControl
 
 					attName = "OptionType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						costumeInfo.iEquipOptionID = int.Parse(attsInfo[attName].Value);
+						costumeInfo.m_iOptionType = int.Parse(attsInfo[attName].Value);
 					attName = "OptionValue";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						costumeInfo.iEquipOptionValue = int.Parse(attsInfo[attName].Value);
+						costumeInfo.m_iOption = int.Parse(attsInfo[attName].Value);
 
 					// A kind of 0, or a missing kind column, makes a costume weapon. Any other
 					// kind value makes a costume armour.
@@ -507,7 +507,7 @@ public class CItemControl : CControl
 						petInfo.maxLevel = int.Parse(attsInfo[attName].Value);
 					attName = "Chapter";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.iChapter = int.Parse(attsInfo[attName].Value);
+						petInfo.m_iIndexChapter = int.Parse(attsInfo[attName].Value);
 					attName = "ShopType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
 						petInfo.shopType = (CItemInfo.e_ShopType)byte.Parse(attsInfo[attName].Value);
@@ -517,10 +517,10 @@ public class CItemControl : CControl
 
 					attName = "OptionType";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.iEquipOptionID = int.Parse(attsInfo[attName].Value);
+						petInfo.m_iOptionType = int.Parse(attsInfo[attName].Value);
 					attName = "OptionValue";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						petInfo.iEquipOptionValue = int.Parse(attsInfo[attName].Value);
+						petInfo.m_iOption = int.Parse(attsInfo[attName].Value);
 					AddItemInfo(petInfo);
 
 					break;
@@ -751,7 +751,7 @@ public class CItemControl : CControl
 
 					attName = "Chapter";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						upMeritItem.iChapter = int.Parse(attsInfo[attName].Value);
+						upMeritItem.m_iIndexChapter = int.Parse(attsInfo[attName].Value);
 
 					attName = "Price";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
@@ -759,11 +759,11 @@ public class CItemControl : CControl
 
 					attName = "OptionID";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						upMeritItem.iEquipOptionID = int.Parse(attsInfo[attName].Value);
+						upMeritItem.m_iOptionType = int.Parse(attsInfo[attName].Value);
 
 					attName = "OptionValue";
 					if (attsInfo[attName] != null && attsInfo[attName].Value != string.Empty)
-						upMeritItem.iEquipOptionValue = int.Parse(attsInfo[attName].Value);
+						upMeritItem.m_iOption = int.Parse(attsInfo[attName].Value);
 
 					upMeritList.Add(iEventID, upMeritItem);
 
@@ -883,14 +883,14 @@ public class CItemControl : CControl
 		case CItemInfo.e_Part.pet:
 			foreach( int key in ddItemInfo.Keys )
 			{
-				if( ddItemInfo[key].iChapter <= iLevelGroup )
+				if( ddItemInfo[key].m_iIndexChapter <= iLevelGroup )
 					list.Add( ddItemInfo[key] );
 			}
 			break;
 		default:
 			foreach( int key in ddItemInfo.Keys )
 			{
-				if( ddItemInfo[key].iChapter == iLevelGroup )
+				if( ddItemInfo[key].m_iIndexChapter == iLevelGroup )
 					list.Add( ddItemInfo[key] );
 			}
 			break;
@@ -1114,7 +1114,7 @@ public class CItemControl : CControl
 
 		item.Info = ii;
 
-		item.ENHANCE = ii.iChapter;
+		item.ENHANCE = ii.m_iIndexChapter;
 		// A new item starts with the table grade as its magic count.
 		item.ENHANCE_PLUS = ii.idxRarity;
 		item.LEVEL = ii.minLevel;
@@ -1146,7 +1146,7 @@ public class CItemControl : CControl
 			return 0;   
 		
 		if (iChapter < 0)		
-			iChapter = ii.iChapter;	    
+			iChapter = ii.m_iIndexChapter;	    
 
 		if (iMagicCount < 0)        
 			iMagicCount = ii.idxRarity;	   

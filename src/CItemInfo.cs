@@ -179,9 +179,6 @@ public class CItemInfo
 		return result;
 	}
 
-	public int iChapter;			// 챕터 (Chapter column)
-	public int iEquipOptionID;		// 장비 옵션 (OptionType column)
-	public int iEquipOptionValue;	// 장비 옵션 값 (OptionValue column)
 	public int iGold;				// 소모품 골드 가격
 	public int iCash;				// 소모품 캐시 가격
 	public int iGainGift;			// 소모품 선물 포인트
@@ -189,12 +186,14 @@ public class CItemInfo
 	public string JOB_INFO;			// 사용 가능 직업 (CItem.JobDesc)
 
 	/// <summary>
-	/// Chapter the catalogue item belongs to; shop items above the player's chapter stay locked.
+	/// Chapter the catalogue item belongs to (Chapter column); shop items above the player's chapter
+	/// stay locked.
 	/// </summary>
 	public int m_iIndexChapter;
 
 	/// <summary>
-	/// Equipment option of the catalogue item: an eItemOption id and its value.
+	/// Equipment option of the catalogue item: an eItemOption id and its value (OptionType and
+	/// OptionValue columns).
 	/// </summary>
 	public int m_iOptionType;
 	public int m_iOption;
