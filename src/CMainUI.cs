@@ -1040,6 +1040,21 @@ public class CMainUI : CUI {
 			CMailControl pNoticePanel	= (CMailControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_MAIL_CONTROL );
 			pNoticePanel.OpenNoticePopup();
 		}
+
+		// The notice's list button: the notice closes and the notice list opens.
+		public void EH_btn_Notice()
+		{
+			RemovePopupUI( "popup_notice(Clone)" );
+			m_pNoticeControl.ActiveNoticeList();
+		}
+
+		// A row of the notice list: its button data is the notice's index.
+		public void EH_btn_Detail( object objButton )
+		{
+			int index = (int)GetUIData( ((UnityEngine.GameObject)objButton).name, UIButtonMessage.Trigger.OnClick );
+			RemovePopupUI( "popup_notice_list(Clone)" );
+			m_pNoticeControl.ActiveNotice( index );
+		}
 		// ----------------------------------------------------------------------------------------------
 	
 		// Mail_______________________________________________________

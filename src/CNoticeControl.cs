@@ -79,6 +79,17 @@ public class CNoticeControl : CControl
 
     public override void Update()
     {
+        // The popups asked for by ActiveNoticeList/ActiveNotice open here, once.
+        if (bActiveNoticeList)
+        {
+            bActiveNoticeList = false;
+            ShowNoticeListPopup();
+        }
+        if (bActiveNotice)
+        {
+            bActiveNotice = false;
+            ShowNoticePopup(iActiveIndex);
+        }
     }
 
     public void ActivateWebView(string websiteRoute)

@@ -18,6 +18,17 @@ public partial class CUI : MonoBehaviour
     {
 		this.RemovePopupUI();
     }
+    /// <summary>
+    /// Agreeing to review: the answer goes to the server (its reply gives the reward) and the store
+    /// page opens. Unlike GoGooglePlayStore the app keeps running, so the reply can arrive.
+    /// </summary>
+    void EH_btn_review_ok(object obj)
+    {
+        CGameClient game_client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        game_client.SendC_GS_OPTION_REVIEW(true);
+		this.RemovePopupUI();
+        Application.OpenURL(CLocalization.Get("script_google_store_url"));
+    }
 
     void EH_btn_item_Checkbox(object obj)
     {
@@ -169,6 +180,15 @@ public partial class CUI : MonoBehaviour
             StartCoroutine("popup_PvE_join_timeout");
             this.RemovePopupUI("popup_PvE_join");
         }
+    }
+
+    /// <summary>
+    /// The invite was not taken in time: it is dropped so its call popup does not come back.
+    /// </summary>
+    IEnumerator popup_PvE_join_timeout()
+    {
+        CSingleton<CGlobalUI>.Instance.pvpInviteMsg.expireTime = 0;
+        yield break;
     }
     #endregion
 

@@ -2080,6 +2080,42 @@ public partial class CUI : MonoBehaviour
         StartCoroutine(LoadScene(CDefine.SCENE_NAME_RESULT, 0.0f));
     }
 
+    //the inventory opens on its first tab, the bow: CInvenPartUI starts with the weapon part selected
+    protected void EH_btn_GoInvenBow()
+    {
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_INVENITEM, 0.0f));
+    }
+
+    //the lottery scene shows the gacha board when the reward type is gacha
+    protected void EH_btn_GoShopGacha()
+    {
+        CSingleton<CGlobalUI>.Instance.RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_GACHA;
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_LOTTERY, 0.0f));
+    }
+
+    protected void EH_btn_GoSelectMission()
+    {
+        StartCoroutine(LoadScene(CDefine.SCENE_NAME_RANK, 0.0f));
+    }
+
+    protected void EH_btn_GoEventShop()
+    {
+        CEventShopPopup.Instance.ShowEventShopPopup();
+    }
+
+    //the options popup closes the popup on top (the one whose button was pressed) before it opens
+    protected void EH_btn_GoOption()
+    {
+        OptionManager.Instance.ShowOptionPopup(this);
+    }
+
+    //OK of the quit confirmation
+    protected void EH_btn_Quit_OK()
+    {
+        RemovePopupUI();
+        ApplicationQuit();
+    }
+
     //the colour the widget had when the screen loaded; white when none was recorded
     public Color GetOriginalUIColor(string pcName)
     {
