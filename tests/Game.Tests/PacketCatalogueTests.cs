@@ -10,7 +10,11 @@ public class PacketCatalogueTests
 {
     public static IEnumerable<object[]> Catalogues()
     {
+        yield return new object[] { new GameServer.CGamePacket() };
+        yield return new object[] { new PVPServer.CPVPPacket() };
         yield return new object[] { new VersionServer.CVersionPacket() };
+        yield return new object[] { new LogServer.CLogPacket() };
+        // ChatServer.CChatPacket makes no message: its SUB enum is empty and GetLastObject answers null.
     }
 
     [Theory]
