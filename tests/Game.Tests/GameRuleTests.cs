@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using UnityEngine;
+using Xunit;
+
+// Loads the tables the way CClient.Init and CUI.LoadFromFileControl do, once per test run.
+static class GameTables
+{
+    static bool s_loaded;
+
+    public static string Root =>
+        Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../Assets"));
+
+    public static T Control<T>(CControl.EControlID id) where T : CControl
+    {
+        if (!s_loaded)
+        {
+            EngineHost.Reset();
+            EngineHost.SetPaths(Root + "/StreamingAssets", Root + "/Resources", Path.Combine(Path.GetTempPath(), "game-tests"));
+            ResourceSwitcher.Init();
+            ResourceSwitcher.LoadDefaultSettingXML();
+            CClient client = CSingleton<CClient>.Instance;
+            foreach (CControl.EControlID key in new[] { CControl.EControlID.CI_START_INIT, CControl.EControlID.CI_UNIT_CONTROL })
+            {
+                client.Control(key).Controls = client.ControlList;
+                client.Control(key).Init();
+                client.Control(key).LoadFromFile();
+            }
+            CSingleton<Table.CTableForbiddenNames>.Instance.LoadFromFile();
+            CSingleton<CRandomTable>.Instance.Init();
+            s_loaded = true;
+        }
+        return (T)CSingleton<CClient>.Instance.Control(id);
+    }
+}
+
+public class GameRuleTests
+{
+    static CItemControl Items => GameTables.Control<CItemControl>(CControl.EControlID.CI_START_INIT);
+    static CUnitControl Units => GameTables.Control<CUnitControl>(CControl.EControlID.CI_UNIT_CONTROL);
+
+    // The shop, rewards and inventory make items with NewItem and show CalcItemPower.
+    [Fact]
+    public void NewItemTakesItsTableValuesAndItsPowerFollowsThePart()
+    {
+        CItem bow = Items.NewItem(0, 2);
+        Assert.Equal((2, 2, 2, 1), (bow.ENHANCE, bow.ENHANCE_PLUS, bow.LEVEL, bow.Count));
+        Assert.Equal(Units.GetItemAttack(2, 2, 2), Items.CalcItemPower(bow));
+        Assert.True(Items.CalcItemPower(bow) > 0);
+
+        CItem armor = Items.NewItem(0, 100002);
+        Assert.Equal(Units.GetItemShield(2, 2, 2), Items.CalcItemPower(armor));
+        Assert.Equal(0, Items.CalcItemPower(armor, 0));   // no magic count: no power
+        Assert.Null(Items.NewItem(0, 424242));
+    }
+
+    // The upgrade screen asks CalcItemLevelup what the next step costs and gives.
+    [Fact]
+    public void LevelupMovesUpAChapterThenLevelsAndStopsAtTheMaximum()
+    {
+        int magic = 0, chapter = 0, level = 0, power = 0, price = 0;
+        CItem bow = Items.NewItem(0, 1);
+        int before = Items.CalcItemPower(bow);
+        CItemPrice row = Items.GetItemPrice(bow.ENHANCE_PLUS, bow.ENHANCE, bow.LEVEL);
+
+        Assert.True(Items.CalcItemLevelup(bow, 3, ref magic, ref chapter, ref level, ref power, ref price));
+        Assert.Equal((2, 1), (chapter, magic));
+        Assert.True(power >= before);
+        Assert.True(level == 0 || Items.CalcItemPower(bow, 1, 2, level - 1) < before);  // the lowest level that keeps the power
+        Assert.Equal(row.GetChapterup(CItemInfo.e_Part.weapon), price);
+
+        Assert.True(Items.CalcItemLevelup(bow, 1, ref magic, ref chapter, ref level, ref power, ref price));
+        Assert.Equal((1, 1, 2), (chapter, magic, level));
+        Assert.Equal(Items.CalcItemPower(bow, 1, 1, 2), power);
+        Assert.Equal(row.GetLevelup(CItemInfo.e_Part.weapon), price);
+
+        bow.LEVEL = bow.Info.maxLevel;
+        Assert.False(Items.CalcItemLevelup(bow, 1, ref magic, ref chapter, ref level, ref power, ref price));
+    }
+
+    // Results and the profile turn total experience into a level and the share of the level done.
+    [Fact]
+    public void ExperienceAndLevelAgree()
+    {
+        for (int level = 1; level <= 6; level++)
+        {
+            int start = Units.LevelToExp(level);
+            Assert.Equal(Units.LevelNeedExp(level), Units.LevelToExp(level + 1) - start);
+            Assert.Equal(level, Units.ExpToLevel(start));
+            Assert.Equal(level, Units.ExpToLevel(start + Units.LevelNeedExp(level) - 1));
+            Assert.Equal(0, Units.LevelToGainExp(start));
+            Assert.Equal(5, Units.LevelToGainExp(start + 5));
+        }
+    }
+
+    // Units and item power grow with level; a rune takes the gem factor where a weapon takes the item factor.
+    [Fact]
+    public void StatsGrowWithLevel()
+    {
+        for (int n = 1; n < 8; n++)
+        {
+            Assert.True(Units.GetHP(n + 1) > Units.GetHP(n));
+            Assert.True(Units.GetAttack(n + 1) > Units.GetAttack(n));
+            Assert.True(Units.GetShield(n + 1) > Units.GetShield(n));
+            Assert.True(Units.GetItemAttack(1, 1, n + 1) > Units.GetItemAttack(1, 1, n));
+        }
+        Assert.Equal(Units.GetItemCoLevel(1, 2, 0), Units.GetItemCoLevel(1, 1, CUnitControl.iChapLevelIncrea));
+        float ratio = (float)Units.GetRuneAttack(3, 3, 3) / Units.GetItemAttack(3, 3, 3);
+        Assert.Equal(CItemPrice.m_fAccessoryBoxPriceMultiplier / CUnitControl.fScaleBase, ratio, 2);
+    }
+
+    // The nickname screens refuse a name that holds a listed word anywhere, in any case.
+    [Fact]
+    public void ForbiddenNameCheckFindsListedWordsInsideNames()
+    {
+        var names = CSingleton<Table.CTableForbiddenNames>.Instance;
+        GameTables.Control<CItemControl>(CControl.EControlID.CI_START_INIT);
+
+        Assert.Equal(2, names.CheckForibbdenNames("  xxAdMiNxx ", out string word));
+        Assert.Equal("admin", word);
+        Assert.Equal(2, names.CheckForibbdenNames("bigm", out word));   // a two-letter word at the end
+        Assert.Equal("gm", word);
+        Assert.Equal(0, names.CheckForibbdenNames("archer", out _));
+        Assert.Equal(0, names.CheckForibbdenNames("g", out _));
+    }
+
+    // AI skill choice and monster placement draw from the shared table at the server's seed.
+    [Fact]
+    public void RandomTableDrawsAtSeedPlusOffsetAndWraps()
+    {
+        var table = CSingleton<CRandomTable>.Instance;
+        GameTables.Control<CItemControl>(CControl.EControlID.CI_START_INIT);
+        int[] values = XDocument.Load(GameTables.Root + "/StreamingAssets/randomTable.xml").Root
+            .Elements().Select(e => int.Parse(e.Attributes().First().Value)).ToArray();
+
+        table.SetRandomSeed(values.Length - 2);
+        Assert.Equal(values[values.Length - 1] % 10 + 5, table.GetRandom(1, 5, 15));
+        Assert.Equal(values[1] % 10 + 5, table.GetRandom(3, 5, 15));       // wraps past the end
+        Assert.Equal(7, table.GetRandom(3, 7, 7));
+        table.SetRandomSeed(0);
+        Assert.Equal(values[0] * 0.01f % 4f - 2f, table.GetRandom(0, -2f, 2f), 2);
+
+        int seed = table.CreateSeed();
+        Assert.InRange(seed, 0, values.Length - 1);
+        Assert.Equal(seed, table.GetRandomSeed());
+    }
+}
