@@ -108,7 +108,7 @@ public class GameRuleTests
         }
         Assert.Equal(Units.GetItemCoLevel(1, 2, 0), Units.GetItemCoLevel(1, 1, CUnitControl.iChapLevelIncrea));
         float ratio = (float)Units.GetRuneAttack(3, 3, 3) / Units.GetItemAttack(3, 3, 3);
-        Assert.Equal(CItemPrice.m_fAccessoryBoxPriceMultiplier / CUnitControl.fScaleBase, ratio, 2);
+        Assert.Equal(CItemPrice.m_fAccessoryBoxPriceMultiplier / CUnitControl.fScaleBase, ratio, 0.01);  // both truncated
     }
 
     // The nickname screens refuse a name that holds a listed word anywhere, in any case.
