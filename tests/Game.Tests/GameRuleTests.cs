@@ -28,6 +28,7 @@ static class GameTables
                 client.Control(key).Init();
                 client.Control(key).LoadFromFile();
             }
+            client.CreateGameMode();
             CSingleton<Table.CTableForbiddenNames>.Instance.LoadFromFile();
             CSingleton<CRandomTable>.Instance.Init();
             s_loaded = true;
