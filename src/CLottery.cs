@@ -78,8 +78,6 @@ public class CLotteryTypeRate
 	public int p_iMin;
 	public int p_iMax;
 	public int p_iPriceCash;
-
-	public int m_iCost;				// cash price to buy the card directly
 };
 
 /// <summary>

@@ -780,8 +780,8 @@ public class CRewardUI : CUI
 						if( i == 2 ) index = SLOT_3_OBJECT_ID;
 						
 						// Non-item cards take their cash price from the chapter's type-rate table,
-						// indexed by the card's m_iIndex.
-						EditUILabelText("txt_cost" + index, kTypeRate[m_dicLotteryBoard[i].iType].m_iCost.ToString());
+						// indexed by the card's type.
+						EditUILabelText("txt_cost" + index, kTypeRate[m_dicLotteryBoard[i].iType].p_iPriceCash.ToString());
 					}
 				}
 				break;

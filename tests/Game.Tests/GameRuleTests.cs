@@ -148,3 +148,40 @@ public class GameRuleTests
         Assert.Equal(seed, table.GetRandomSeed());
     }
 }
+
+public class LotteryOddsTests
+{
+    static CItemControl Items => GameTables.Control<CItemControl>(CControl.EControlID.CI_START_INIT);
+
+    // Bot gear (PVP bots, the lottery's normal pick) draws its magic count from the LotteryNormal
+    // buckets: bucket k of n maps to 2k/(n-1) on a scale from 1 through the level to the cap.
+    [Fact]
+    public void MagicCountFollowsTheLotteryNormalBuckets()
+    {
+        int[] rates = Items.p_pLotteryNormalProb;          // cumulative 10, 40, 70, 90, 100
+        int[] values = { 1, 4, 6, 9, 12 };                 // level 6, cap 12
+        var counts = new int[values.Length];
+        CDefine.RANDOM = new System.Random(3);
+        const int draws = 5000;
+        for (int i = 0; i < draws; i++)
+            counts[Array.IndexOf(values, Items.PickBotEquipItem(CItemInfo.e_Part.weapon, 1, 6).ENHANCE_PLUS)]++;
+        for (int k = 0; k < values.Length; k++)
+            Assert.Equal((rates[k] - (k == 0 ? 0 : rates[k - 1])) / 100.0, counts[k] / (double)draws, 0.03);
+
+        CSingleton<CClient>.Instance.GameMode.isReplay = true;   // a replay draws nothing
+        try { Assert.Equal(1, Items.PickBotEquipItem(CItemInfo.e_Part.weapon, 1, 12).ENHANCE_PLUS); }
+        finally { CSingleton<CClient>.Instance.GameMode.isReplay = false; }
+    }
+
+    // Shop and upgrade prices scale by part: weapon, armour and the three accessories each by their factor.
+    [Fact]
+    public void PricesScaleByPart()
+    {
+        CItemPrice row = Items.GetItemPrice(3);
+        int Scaled(float factor) => (int)(row.Sell * factor) + 1;
+        Assert.Equal(Scaled(CItemPrice.m_fWeaponBoxPriceMultiplier), row.GetSell(CItemInfo.e_Part.weapon));
+        Assert.Equal(Scaled(CItemPrice.m_fArmorBoxPriceMultiplier), row.GetSell(CItemInfo.e_Part.armor));
+        Assert.Equal(Scaled(CItemPrice.m_fAccessoryBoxPriceMultiplier), row.GetSell(CItemInfo.e_Part.ring));
+        Assert.Equal(row.Sell, row.GetSell(CItemInfo.e_Part.pet));
+    }
+}
