@@ -34,6 +34,8 @@ public class PacketCatalogueTests
             byte[] bytes = message.ToBytes();
             Assert.Equal(message.GetSize(), bytes.Length);
 
+            // Read back by the header the message itself carries: CLogPacket's LS_GS channel makes
+            // LS_GCM_INSERT_NOTIFICATION, whose header says LS_GCM; nothing is ever sent on LS_GS.
             Packet.PKS_PACKET back = catalogue.ToPacket(bytes, 0);
             Assert.Equal(message.GetType(), back.GetType());
             Assert.Equal(message.sError, back.sError);
