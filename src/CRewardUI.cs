@@ -780,7 +780,7 @@ public class CRewardUI : CUI
 						if( i == 2 ) index = SLOT_3_OBJECT_ID;
 						
 						// Non-item cards take their cash price from the chapter's type-rate table,
-						// indexed by the card's m_iIndex.
+						// indexed by the card's type.
 						EditUILabelText("txt_cost" + index, kTypeRate[m_dicLotteryBoard[i].iType].m_iCost.ToString());
 					}
 				}

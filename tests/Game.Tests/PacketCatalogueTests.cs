@@ -10,7 +10,11 @@ public class PacketCatalogueTests
 {
     public static IEnumerable<object[]> Catalogues()
     {
+        yield return new object[] { new GameServer.CGamePacket() };
+        yield return new object[] { new PVPServer.CPVPPacket() };
         yield return new object[] { new VersionServer.CVersionPacket() };
+        yield return new object[] { new LogServer.CLogPacket() };
+        // ChatServer.CChatPacket makes no message: its SUB enum is empty and GetLastObject answers null.
     }
 
     [Theory]
@@ -30,6 +34,8 @@ public class PacketCatalogueTests
             byte[] bytes = message.ToBytes();
             Assert.Equal(message.GetSize(), bytes.Length);
 
+            // Read back by the header the message itself carries: CLogPacket's LS_GS channel makes
+            // LS_GCM_INSERT_NOTIFICATION, whose header says LS_GCM; nothing is ever sent on LS_GS.
             Packet.PKS_PACKET back = catalogue.ToPacket(bytes, 0);
             Assert.Equal(message.GetType(), back.GetType());
             Assert.Equal(message.sError, back.sError);
