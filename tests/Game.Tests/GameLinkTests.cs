@@ -10,10 +10,6 @@ using Xunit;
 // server's reply comes back through ProcessPacket to the queue the screens read.
 public class GameLinkTests
 {
-    // CGameClient is internal to the game; its public methods are reached by name.
-    static object Call(object target, string method, params object[] args) =>
-        target.GetType().GetMethod(method).Invoke(target, args);
-
     static T WaitFor<T>(Func<T> poll) where T : class
     {
         var clock = Stopwatch.StartNew();
@@ -45,7 +41,7 @@ public class GameLinkTests
         listener.Start();
         CNetClient net = CSingleton<CNetClient>.Instance;
         net.Init();
-        Client game = net.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        var game = (CGameClient)net.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         try
         {
             game.pConnectInfo.strIP = "127.0.0.1";
@@ -54,19 +50,19 @@ public class GameLinkTests
             net.ConnectGameServer();
 
             Assert.IsType<CGamePacket.C_GS_REQ_LOGIN>(next());   // sent once linked
-            Call(game, "SendC_GS_MAIN_ENTER", "key");
+            game.SendC_GS_MAIN_ENTER("key");
             var sent = Assert.IsType<CGamePacket.C_GS_MAIN_ENTER>(next());
             Assert.Equal("key", sent.strDeviceID.str);
-            var back = Assert.IsType<CGamePacket.GS_C_MAIN_ENTER>(WaitFor(() => Call(game, "GetPostProcessPacket")));
+            var back = Assert.IsType<CGamePacket.GS_C_MAIN_ENTER>(WaitFor(() => game.GetPostProcessPacket()));
             Assert.Equal(("hero", 1234), (back.nick.str, back.gold.n));
-            Assert.False((bool)Call(game, "ExistsErrorPacket"));
+            Assert.False(game.ExistsErrorPacket());
 
             replyError = 5;
-            Call(game, "SendC_GS_MAIN_ENTER", "again");
+            game.SendC_GS_MAIN_ENTER("again");
             next();
-            WaitFor(() => Call(game, "GetPostProcessPacket"));
-            Assert.True((bool)Call(game, "ExistsErrorPacket"));
-            Assert.True((bool)Call(game, "SendC_GS_ErrorPacket"));
+            WaitFor(() => game.GetPostProcessPacket());
+            Assert.True(game.ExistsErrorPacket());
+            Assert.True(game.SendC_GS_ErrorPacket());
             Assert.Equal("again", Assert.IsType<CGamePacket.C_GS_MAIN_ENTER>(next()).strDeviceID.str);
         }
         finally
