@@ -32,6 +32,7 @@ namespace UnityEngine
 
         // A text file under the resources root becomes a TextAsset, an image a Texture2D; a missing
         // prefab is a blank placeholder object, other missing assets a blank one of the asked type.
+        // A folder that the data ships lists its assets in full: what it lacks is not found (null).
         public static Object Load(string path, Type systemTypeInstance)
         {
             Type type = systemTypeInstance ?? typeof(Object);
@@ -55,7 +56,7 @@ namespace UnityEngine
                 if (!image && type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(name, File.ReadAllBytes(file));
                 if (image && type.IsAssignableFrom(typeof(Texture2D))) return new Texture2D(2, 2) { name = name };
             }
-            if (type == typeof(TextAsset)) return null;
+            if (type == typeof(TextAsset) || (file == null && ShippedFolder(path))) return null;
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = new GameObject(name, true) { m_Placeholder = true };
@@ -69,6 +70,12 @@ namespace UnityEngine
                 return asset;
             }
             return null;
+        }
+
+        static bool ShippedFolder(string path)
+        {
+            string root = EngineHost.ResourcesRoot;
+            return !string.IsNullOrEmpty(root) && Directory.Exists(Path.GetDirectoryName(Path.Combine(root, path)));
         }
 
         static string FindFile(string path)

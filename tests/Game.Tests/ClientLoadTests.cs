@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The client's controls and the game's managers load their tables from a copy of Assets, as the screens start them.
+public class ClientLoadTests
+{
+    static string s_Assets;
+
+    // A fresh scene over a copy of Assets (the game writes save.xml beside its tables), then the Title screen,
+    // whose Awake runs CClient.Init: the controls' Init and, through the screen, every control's LoadFromFile.
+    static CUI StartTitle()
+    {
+        EngineHost.Reset();
+        if (s_Assets == null)
+        {
+            string source = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(source, "Assets", "StreamingAssets")))
+                source = Path.GetDirectoryName(source);
+            s_Assets = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "Assets");
+            foreach (string file in Directory.GetFiles(Path.Combine(source, "Assets"), "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(s_Assets, Path.GetRelativePath(Path.Combine(source, "Assets"), file));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to);
+            }
+        }
+        EngineHost.SetPaths(Path.Combine(s_Assets, "StreamingAssets"), Path.Combine(s_Assets, "Resources"),
+            Path.Combine(s_Assets, "..", "persistent"));
+        return new GameObject("UI Root").AddComponent<CTitleUI>();
+    }
+
+    static T Control<T>(CControl.EControlID id) where T : CControl => (T)CSingleton<CClient>.Instance.Control(id);
+
+    [Fact]
+    public void EveryControlReportsItsLoadWithTheRowsOfItsTable()
+    {
+        StartTitle();
+        CClient client = CSingleton<CClient>.Instance;
+
+        Assert.Equal(20, client.ControlList.Count);
+        Assert.True(client.IsLoadDefaultSettingComplete());
+        Assert.True(client.IsControlLoadComplete());
+
+        var items = Control<CItemControl>(CControl.EControlID.CI_ITEM_CONTROL);
+        Assert.Equal("item_table_Weapon_Name_2", items.GetItemInfo(2).name);
+        Assert.Equal(CItemInfo.e_Part.armor, items.GetItemInfo(100003).partType);
+        Assert.Equal("stage_table_stage_Name_2", Control<CMapControl>(CControl.EControlID.CI_MAP_CONTROL).GetMapInfo(2).sz_Name);
+        Assert.Equal("Map/stage_3", Control<CMapControl>(CControl.EControlID.CI_MAP_CONTROL).GetMapInfo(3).szMapFile);
+
+        var units = Control<CUnitControl>(CControl.EControlID.CI_UNIT_CONTROL);
+        Assert.Equal(CUnitControl.e_Rank.E, units.GetRank(150));        // rank rows: 100 → 1, 300 → 2
+        Assert.Equal(5, units.GetRankBonus(CUnitControl.e_Rank.E));
+        Assert.Equal(2, units.GetPVPClass(300, 2).m_nClass);              // player_table PVPClass 2 (MaxPoint 300, Chapter 2)
+
+        var shop = Control<CShopControl>(CControl.EControlID.CI_SHOP_CONTROL);
+        Assert.Equal(5000, shop.GetShopGold(2).m_iCount);
+        Assert.Equal(10, shop.GetShopLife(2).m_iCount);
+
+        var visual = Control<CVisualControl>(CControl.EControlID.CI_VISUAL_CONTROL);
+        Assert.Equal(CAnimatorController.e_State.Walk, visual.GetAnimAtString("walk"));
+        Assert.NotNull(visual.GetAnimInfo(3));
+
+        var sound = Control<CSoundControl>(CControl.EControlID.CI_SOUND_CONTROL);
+        Assert.Equal("fx_mon_001_die", sound.GetMotionSound(1001, "사망"));
+        Assert.Equal("voice_woman_hit", sound.GetMotionSound(1, "피격"));
+
+        Assert.Equal("comment_min3_1", Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL).GetCommentInfo(3).m_strComment);
+        Assert.Equal(500, Control<CDailyControl>(CControl.EControlID.CI_DAILY_CONTROL).GetDailyReward(1, 1).grantValue);
+        Assert.Equal(300001, Control<CSkillControl>(CControl.EControlID.CI_SKILL_CONTROL).GetSkillInfo(300001)._S_iIndex);
+
+        var cards = Control<CCardControl>(CControl.EControlID.CI_CARD_CONTROL);
+        Assert.Equal("monster_table_monster_Name_1002", cards.GetCardInfo(1002).strName);
+        Assert.Equal(1003, cards.GetCardInfo(1003).nIndex);
+
+        var quests = Control<CQuestControl>(CControl.EControlID.CI_QUEST_CONTROL);
+        Assert.Equal("quests_table_quests_Name_61", quests.QuestProcessList[61].Name);
+
+        var loading = Control<CLoadingControl>(CControl.EControlID.CI_LOADING_CONTROL);
+        Assert.StartsWith("Texture/loading_bg_0", loading.GetLoadingBG());
+        Assert.NotEmpty(loading.GetLoadingText());
+
+        Assert.Equal(2, CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames("xAdminx", out string word));
+        Assert.Equal(0, CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames("archer", out word));
+        Assert.InRange(CSingleton<CRandomTable>.Instance.GetRandom(0, 0, 1000), 0, 999);
+    }
+}
