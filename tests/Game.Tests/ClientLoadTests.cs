@@ -8,11 +8,10 @@ public class ClientLoadTests
 {
     static string s_Assets;
 
-    // A fresh scene over a copy of Assets (the game writes save.xml beside its tables), then the Title screen,
-    // whose Awake runs CClient.Init: the controls' Init and, through the screen, every control's LoadFromFile.
-    static CUI StartTitle()
+    // The Title scene over a copy of Assets (the game writes save.xml beside its tables). Its screen's Awake runs
+    // CClient.Init: the controls' Init and, through the screen, every control's LoadFromFile.
+    static void StartTitle()
     {
-        EngineHost.Reset();
         if (s_Assets == null)
         {
             string source = AppContext.BaseDirectory;
@@ -26,9 +25,19 @@ public class ClientLoadTests
                 File.Copy(file, to);
             }
         }
+        LeaveScene();
+        EngineHost.Reset();
         EngineHost.SetPaths(Path.Combine(s_Assets, "StreamingAssets"), Path.Combine(s_Assets, "Resources"),
             Path.Combine(s_Assets, "..", "persistent"));
-        return new GameObject("UI Root").AddComponent<CTitleUI>();
+        new GameObject("UI Root").AddComponent<CTitleUI>();
+    }
+
+    // A screen that loads the next scene marks itself first, so that its OnDestroy keeps the client (CUI.LoadScene).
+    static void LeaveScene()
+    {
+        var screen = (CUI)UnityEngine.Object.FindObjectOfType(typeof(CUI));
+        if (screen != null)
+            CSingleton<CGlobalUI>.Instance.LoadingNumber(screen);
     }
 
     static T Control<T>(CControl.EControlID id) where T : CControl => (T)CSingleton<CClient>.Instance.Control(id);
@@ -83,6 +92,51 @@ public class ClientLoadTests
 
         Assert.Equal(2, CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames("xAdminx", out string word));
         Assert.Equal(0, CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames("archer", out word));
+        Assert.Equal("Guest", CLocalization.Get("script_name_guest"));   // the screen's CLocalization.Initialize: English
         Assert.InRange(CSingleton<CRandomTable>.Instance.GetRandom(0, 0, 1000), 0, 999);
+    }
+
+    [Fact]
+    public void EveryManagerReportsItsLoadWithTheSelectedStage()
+    {
+        StartTitle();
+        // The mission screen's start button: the stage, its map type and scene.
+        stMapInfo stage = Control<CMapControl>(CControl.EControlID.CI_MAP_CONTROL).GetMapInfo(1);
+        CSingleton<CClient>.Instance.GameMode.m_nStageID = stage.i_MapIdx;
+        CSingleton<CClient>.Instance.GameMode.SetMapType(stage.en_MapType, stage.i_PVPMaxUser, false);
+        Assert.Equal("GamePlay", stage.sz_MapScene);
+
+        // The GamePlay scene: its background and the root with CGamePlay and its screen; Start loads the managers.
+        CGamePlay play = null;
+        EngineHost.SceneLoader = name =>
+        {
+            new GameObject("Main Camera").AddComponent<Camera>();
+            foreach (string part in new[] { "BackGround", "Terrain", "ModelPlayer", "ModelMissile", "CameraTarget", "AudioSource" })
+                new GameObject(part);
+            new GameObject("Hierarchy").AddComponent<CHierarchy>().obSoundRoot = new GameObject("SoundRoot");
+            var root = new GameObject("UI Root");
+            play = root.AddComponent<CGamePlay>();
+            root.AddComponent<CGamePlayUI>();
+        };
+        LeaveScene();
+        Application.LoadLevel(stage.sz_MapScene);
+        EngineHost.RunFrame(0.02f);
+
+        var main = (CGameMain)play.Manager(CManager.EManagerID.MI_GAME_MAIN);
+        Assert.Equal(15, main.ManagerList.Count);
+        Assert.True(main.IsManagerLoadComplete());
+
+        var map = (CMapManager)play.Manager(CManager.EManagerID.MI_MAP_MANAGER);
+        Assert.Equal(CMapCondition.e_Condition.destroy, map.GetMapCondition(2).mCondition);   // stage_1: kill, then action 3
+        Assert.Equal(new[] { 3 }, map.GetMapCondition(2).mlstNextScript);
+        Assert.NotNull(map.GetMapAction(2));                                            // its wave action
+        Assert.Single(map.GetlstMapRegen("w1"));                                        // the wave's regen point
+        Assert.True(map.WaveInfo.ContainsKey(1));
+        var missiles = (CMissileManager)play.Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
+        Assert.Equal(10000, missiles.GetMissileInfo(10000).ࠆ);                     // ࠆ is the row's index
+        Assert.Equal(2, missiles.GetMissileInfo(2).ࠆ);
+        // The stage's wave brings monster 1002 (monster_table), whose missile 1 (missile_table) is loaded ahead too.
+        Assert.NotNull(GameObject.Find("ModelPlayer").transform.Find("mon_002(Clone)"));
+        Assert.NotNull(GameObject.Find("ModelMissile").transform.Find("mon_arrow_001(Clone)"));
     }
 }
