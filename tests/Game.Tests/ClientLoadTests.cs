@@ -8,8 +8,9 @@ public class ClientLoadTests
 {
     static string s_Assets;
 
-    // The Title scene over a copy of Assets (the game writes save.xml beside its tables). Its screen's Awake runs
-    // CClient.Init: the controls' Init and, through the screen, every control's LoadFromFile.
+    // The Title scene over a copy of Assets (the game writes save.xml beside its tables), made once: the client
+    // keeps the paths of its first Init. The screen's Awake runs CClient.Init: ResourceSwitcher, the controls' Init
+    // and, through the screen (CUI.LoadFromFileControl), every control's LoadFromFile.
     static void StartTitle()
     {
         if (s_Assets == null)
@@ -17,7 +18,9 @@ public class ClientLoadTests
             string source = AppContext.BaseDirectory;
             while (!Directory.Exists(Path.Combine(source, "Assets", "StreamingAssets")))
                 source = Path.GetDirectoryName(source);
-            s_Assets = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"), "Assets");
+            string temp = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(temp, true);
+            s_Assets = Path.Combine(temp, "Assets");
             foreach (string file in Directory.GetFiles(Path.Combine(source, "Assets"), "*", SearchOption.AllDirectories))
             {
                 string to = Path.Combine(s_Assets, Path.GetRelativePath(Path.Combine(source, "Assets"), file));
