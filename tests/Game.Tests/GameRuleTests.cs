@@ -5,33 +5,20 @@ using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
 
-// Loads the tables the way CClient.Init and CUI.LoadFromFileControl do, once per test run.
 static class GameTables
 {
-    static bool s_loaded;
+    static CClient s_client;
 
-    public static string Root =>
-        Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../Assets"));
-
+    // The client as the game starts it (a screen's Awake runs CClient.Init, which loads every control's table),
+    // started again whenever another test has begun a fresh game.
     public static T Control<T>(CControl.EControlID id) where T : CControl
     {
-        if (!s_loaded)
+        if (s_client == null || s_client != CSingleton<CClient>.Instance)
         {
-            EngineHost.Reset();
-            EngineHost.SetPaths(Root + "/StreamingAssets", Root + "/Resources", Path.Combine(Path.GetTempPath(), "game-tests"));
-            ResourceSwitcher.Init();
-            ResourceSwitcher.LoadDefaultSettingXML();
-            CClient client = CSingleton<CClient>.Instance;
-            foreach (CControl.EControlID key in new[] { CControl.EControlID.CI_START_INIT, CControl.EControlID.CI_UNIT_CONTROL })
-            {
-                client.Control(key).Controls = client.ControlList;
-                client.Control(key).Init();
-                client.Control(key).LoadFromFile();
-            }
-            client.CreateGameMode();
-            CSingleton<Table.CTableForbiddenNames>.Instance.LoadFromFile();
-            CSingleton<CRandomTable>.Instance.Init();
-            s_loaded = true;
+            FreshGame.Start();
+            new GameObject("UI Root").AddComponent<CUI>();
+            CSingleton<CClient>.Instance.Init();
+            s_client = CSingleton<CClient>.Instance;
         }
         return (T)CSingleton<CClient>.Instance.Control(id);
     }
@@ -116,8 +103,8 @@ public class GameRuleTests
     [Fact]
     public void ForbiddenNameCheckFindsListedWordsInsideNames()
     {
-        var names = CSingleton<Table.CTableForbiddenNames>.Instance;
         GameTables.Control<CItemControl>(CControl.EControlID.CI_START_INIT);
+        var names = CSingleton<Table.CTableForbiddenNames>.Instance;
 
         Assert.Equal(2, names.CheckForibbdenNames("  xxAdMiNxx ", out string word));
         Assert.Equal("admin", word);
@@ -131,9 +118,9 @@ public class GameRuleTests
     [Fact]
     public void RandomTableDrawsAtSeedPlusOffsetAndWraps()
     {
-        var table = CSingleton<CRandomTable>.Instance;
         GameTables.Control<CItemControl>(CControl.EControlID.CI_START_INIT);
-        int[] values = XDocument.Load(GameTables.Root + "/StreamingAssets/randomTable.xml").Root
+        var table = CSingleton<CRandomTable>.Instance;
+        int[] values = XDocument.Load(Application.streamingAssetsPath + "/randomTable.xml").Root
             .Elements().Select(e => int.Parse(e.Attributes().First().Value)).ToArray();
 
         table.SetRandomSeed(values.Length - 2);
