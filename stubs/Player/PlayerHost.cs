@@ -28,6 +28,7 @@ public class PlayerHost
             Path.Combine(runFolder, "persistent"));
         EngineHost.Scenes = PlayerScenes.Names;
         EngineHost.SceneLoader = PlayerScenes.Build;
+        EngineHost.PrefabBuilder = PlayerScenes.BuildPrefab;
     }
 
     public static string FindProjectRoot(string start)

@@ -12,7 +12,8 @@ public static class PlayerScenes
         { "Patch", "Title", "Main", "select_mission_re", "Loading", "GamePlay", "result", "lottery", "inven_item_re" };
 
     // Widgets: "label:NAME", "sprite:NAME", "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button
-    // whose handler the scene wires; without >HANDLER the screen wires it itself), "object:NAME".
+    // whose handler the scene wires; without >HANDLER the screen wires it itself), "object:NAME", "scroll:NAME" (a
+    // draggable panel), "grid:NAME". NAME may be PARENT/NAME to place the widget below one listed before it.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
     {
         ["Patch"] = new[]
@@ -31,6 +32,44 @@ public static class PlayerScenes
             "label:life_count", "label:honor_count", "label:time_count", "label:txt_player_ATT_num",
             "label:txt_player_DEF_num", "label:Label_date", "label:ChatTextListUILabel",
             "button:Btt_inventory", "button:Btt_gacha", "button:Btt_event", "button:Btt_rangking", "button:Btt_comment",
+            "button:Btt_select_mission>EH_btn_GoSelectMission",
+        },
+        ["inven_item_re"] = new[]
+        {
+            "label:Lv_count", "label:exp_count", "slider:exp_Prog", "label:txt_player_name", "sprite:img_player_profile",
+            "button:Btt_select_mission", "button:Btt_comment", "button:Btt_quest", "button:Btt_arrow_Left>EH_btn_Arrowleft",
+            "button:Btt_arrow_Right>EH_btn_Arrowright",
+            "object:new_item_bow", "object:new_item_armor", "object:new_item_amulet", "object:new_item_ring",
+            "object:new_item_ear", "object:new_item_armor_cos", "object:new_item_bow_cos", "object:new_item_dragon",
+            "sprite:seleted_tab_bow", "sprite:seleted_tab_armor", "sprite:seleted_tab_amulet", "sprite:seleted_tab_ring",
+            "sprite:seleted_tab_ear", "sprite:seleted_tab_armor_cos", "sprite:seleted_tab_bow_cos", "sprite:seleted_tab_dragon",
+            "scroll:select_inven_Panel", "grid:select_inven_Panel/select_inven_grid", "object:scroll_bar_set",
+            "object:slot_count", "label:txt_slot_count", "label:txt_sort_num", "label:txt_change_num",
+            "object:equip_item", "sprite:image_item_equip", "sprite:image_grade_equip", "sprite:image_rune_equip",
+            "sprite:rune_circle_equip", "label:txt_equip_equip", "label:txt_item_name_equip", "label:txt_item_g_equip",
+            "label:txt_item_g_num_equip", "label:txt_item_lv_equip", "label:txt_item_Rarity_equip", "label:txt_item_stat_equip",
+            "label:txt_item_option_equip", "button:Btt_equip", "button:Btt_inven_buy", "object:Btt_inven_rarity_Set",
+            "button:Btt_inven_rarity_Set/Btt_inven_rarity", "label:txt_rarityup_num", "sprite:Background_rarity",
+            "label:txt_character_info_attack", "label:txt_character_info_attack_value", "label:txt_character_info_defence",
+            "label:txt_character_info_defence_value", "label:txt_skill_info_fire", "label:txt_skill_info_fire_value",
+            "label:txt_skill_info_holy", "label:txt_skill_info_holy_value", "label:txt_skill_info_light",
+            "label:txt_skill_info_light_value",
+        },
+    };
+
+    // Prefabs that have no file, by resources path: the widgets each holds, in the same form as the scenes' widgets.
+    static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
+    {
+        // One slot of the inventory's carousel; the screen names its widgets by the slot's key.
+        ["Prefabs/UI/inven_armor"] = new[]
+        {
+            "sprite:Background", "sprite:Background-in", "sprite:Background-sel", "object:Panel_disable", "label:txt_disable",
+            "sprite:image_item", "sprite:image_grade", "sprite:image_rune", "sprite:rune_circle", "sprite:image_cash",
+            "sprite:cost_image", "sprite:cost_back", "sprite:img_chapter_bg", "sprite:select_box", "sprite:slot_check",
+            "object:item_aura", "object:item_rare", "object:panel_cash", "object:panel_cash_count", "label:effect_new",
+            "label:txt_buy", "label:txt_cost", "label:txt_equip", "label:txt_item_title", "label:txt_item_Rarity",
+            "label:txt_item_g", "label:txt_item_g_num", "label:txt_item_lv", "label:txt_item_name_set", "label:txt_item_stat",
+            "label:txt_item_option", "button:Btt_inven",
         },
     };
 
@@ -52,7 +91,7 @@ public static class PlayerScenes
             if (Widgets.TryGetValue(scene, out string[] widgets))
             {
                 foreach (string widget in widgets)
-                    AddWidget(anchor.transform, widget, root);
+                    AddWidget(anchor.transform, widget, root, false);
             }
         }
         root.SetActive(true);
@@ -78,7 +117,18 @@ public static class PlayerScenes
         return null;
     }
 
-    static void AddWidget(Transform parent, string spec, GameObject screen)
+    // Fills a prefab that has a widget list; the player hands this to the engine stand-in.
+    public static void BuildPrefab(string path, GameObject prefab)
+    {
+        if (Prefabs.TryGetValue(path, out string[] widgets))
+        {
+            foreach (string widget in widgets)
+                AddWidget(prefab.transform, widget, null, true);
+        }
+    }
+
+    // A prefab's widgets are made through Find, which gives a prefab (an asset, not in the scene) its missing children.
+    static void AddWidget(Transform parent, string spec, GameObject screen, bool inPrefab)
     {
         int colon = spec.IndexOf(':');
         string kind = spec.Substring(0, colon);
@@ -91,14 +141,31 @@ public static class PlayerScenes
             name = name.Substring(0, arrow);
         }
 
-        var go = new GameObject(name);
-        go.transform.parent = parent;
+        int slash = name.LastIndexOf('/');
+        if (slash >= 0)
+        {
+            parent = parent.Find(name.Substring(0, slash));
+            name = name.Substring(slash + 1);
+        }
+        GameObject go;
+        if (inPrefab)
+            go = parent.Find(name).gameObject;
+        else
+        {
+            go = new GameObject(name);
+            go.transform.parent = parent;
+        }
         switch (kind)
         {
             case "label": go.AddComponent<UILabel>(); break;
             case "sprite": go.AddComponent<UISprite>(); break;
             case "slider": go.AddComponent<UISlider>(); break;
             case "checkbox": go.AddComponent<UICheckbox>(); break;
+            case "grid": go.AddComponent<UIGrid>(); break;
+            case "scroll":
+                go.AddComponent<UIPanel>();
+                go.AddComponent<UIDraggablePanel>();
+                break;
             case "input":
                 var label = new GameObject(name + "_label").AddComponent<UILabel>();
                 label.transform.parent = go.transform;

@@ -92,6 +92,9 @@ namespace UnityEngine
         // Scene names by build index, for loads by index.
         public static string[] Scenes = new string[0];
 
+        // Fills a prefab that has no file (by its resources path) with the objects the prefab would hold; set by the host.
+        public static Action<string, GameObject> PrefabBuilder;
+
         internal static string ResourcesRoot = "";
 
         // The scene's root objects, in creation order.
@@ -185,6 +188,7 @@ namespace UnityEngine
             s_InFrame = false;
             SceneLoader = null;
             Scenes = new string[0];
+            PrefabBuilder = null;
             Time.time = 0f;
             Time.deltaTime = 0f;
             Time.unscaledDeltaTime = 0f;

@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: Resources (text files and placeholder prefabs), TextAsset, WWW, AssetBundle, Caching.
+// Stand-in of the Unity engine: Resources (text files and placeholder prefabs, which the host may fill), TextAsset, WWW, AssetBundle, Caching.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +60,7 @@ namespace UnityEngine
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject go = new GameObject(name, true) { m_Placeholder = true };
+                EngineHost.PrefabBuilder?.Invoke(path, go);
                 return typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : go;
             }
             if (type.IsAssignableFrom(typeof(Texture2D))) return new Texture2D(2, 2) { name = name };
