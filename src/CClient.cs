@@ -123,9 +123,9 @@ public class CClient
 		string modelPath;
 		if ( CSingleton< CClient >. Instance.GameUser != null )
 		{
-			// Model objects are found by name: a user llUserPCID of 5 gives "5c0" and "5c1" here, and
+			// Model objects are found by name: a user AccountID of 5 gives "5c0" and "5c1" here, and
 			// "main_pet5" for the pet.
-			modelPath = CSingleton< CClient >. Instance.GameUser. llUserPCID + "c" + 0;
+			modelPath = CSingleton< CClient >. Instance.GameUser. AccountID + "c" + 0;
 			GameObject char1 = GameObject.Find( modelPath );
 			if ( char1 != null )
 			{
@@ -146,7 +146,7 @@ public class CClient
 				}
 			}
 				
-			modelPath = CSingleton< CClient >. Instance.GameUser. llUserPCID + "c" + 1;
+			modelPath = CSingleton< CClient >. Instance.GameUser. AccountID + "c" + 1;
 			GameObject char2 = GameObject.Find( modelPath );
 			if ( char2 != null )
 			{
@@ -166,7 +166,7 @@ public class CClient
 			}
 			
 			// main_pet 처리
-			modelPath = "main_pet" + CSingleton< CClient >. Instance.GameUser. llUserPCID;
+			modelPath = "main_pet" + CSingleton< CClient >. Instance.GameUser. AccountID;
 			GameObject mainPet = GameObject.Find( modelPath );
 			if ( mainPet != null )
 			{
@@ -272,8 +272,8 @@ public class CClient
 		m_xGameUser						= new CUser();
 		CSingleton< CClient >.Instance.GameUser.User_Info.AvatarId	= 0;
 		// The user must get its seq before it is added, since names like "5c0" are built from
-		// llUserPCID.
-		m_xGameUser.llUserPCID				= xUserControl.CreateUserSeq();
+		// AccountID.
+		m_xGameUser.AccountID				= xUserControl.CreateUserSeq();
 		xUserControl.AddUser( m_xGameUser );
 	}
 	

@@ -1036,6 +1036,10 @@ public class CUser
 
     public byte ServerChannel;
 
+    /// <summary>
+    /// The user's id, also the key of this user in CUserControl's user table: a local seq from
+    /// CreateUserSeq until EditUserSeq swaps in the server's id.
+    /// </summary>
     public long AccountID;
 
     public bool send;
@@ -1095,12 +1099,6 @@ public class CUser
     public void OnDestroy()
     {
     }
-
-    /// <summary>
-    /// Key of this user in CUserControl's user table: a local seq from CreateUserSeq until
-    /// EditUserSeq swaps in the server's id.
-    /// </summary>
-    public long llUserPCID;
 
     public string szUID = string.Empty;
 

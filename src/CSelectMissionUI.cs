@@ -879,7 +879,7 @@ public class CSelectMissionUI : CUI
             CUserControl userControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
             // Other users are dropped before the start request, so the new session begins with
             // only the main user.
-            userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GameUser.llUserPCID);
+            userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GameUser.AccountID);
 
             if (CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork() == true)
             {
@@ -922,7 +922,7 @@ public class CSelectMissionUI : CUI
         CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         gameClient.SendC_GS_GAME_START(mapInfo.i_MapIdx, slotIndexList, false);
         CUserControl userControl = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
-        userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GameUser.llUserPCID);
+        userControl.RemoveUserExceptMe(CSingleton<CClient>.Instance.GameUser.AccountID);
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
         StartCoroutine("WaitForCloseEmpty", 10);
     }

@@ -748,7 +748,7 @@ public class CUnitControl : CControl
 			char_level = 3;
 
 		bot.szUID = Int64.MaxValue.ToString();
-		bot.llUserPCID = Int64.MaxValue;
+		bot.AccountID = Int64.MaxValue;
 		bot.User_Info.strSID = main_user_info.strSID;
 		bot.User_Info.Exp = LevelToExp(char_level);
 		bot.User_Info.iTitleID = 0;

@@ -100,7 +100,7 @@ public class CUserControl : CControl
 	}
 
 	/// <summary>
-	/// Moves an entry to a new key and writes the new key into the user, so the key and llUserPCID
+	/// Moves an entry to a new key and writes the new key into the user, so the key and AccountID
 	/// stay equal.
 	/// </summary>
 	public void EditUserSeq(long liBeforeSeq, long liAfterSeq) {
@@ -112,7 +112,7 @@ public class CUserControl : CControl
 			mhsUser.Remove(liBeforeSeq);
 
 			// idx를 고유 ID로 바꾼다. ( 서버에서 준 ID만 있었던 유저에 대해 )
-			mpUser.llUserPCID = liAfterSeq;
+			mpUser.AccountID = liAfterSeq;
 
 			// 유저 맵에 담으면 된다.
 			mhsUser[liAfterSeq] = mpUser;
@@ -126,10 +126,10 @@ public class CUserControl : CControl
 	{
 		lock (mhsUser)
 		{
-			if ( !mhsUser.ContainsKey(cUser.llUserPCID) )
+			if ( !mhsUser.ContainsKey(cUser.AccountID) )
 			{
-				mhsUser.Add(cUser.llUserPCID, cUser);
-				return cUser.llUserPCID;
+				mhsUser.Add(cUser.AccountID, cUser);
+				return cUser.AccountID;
 			}
 		}
 		
@@ -152,7 +152,7 @@ public class CUserControl : CControl
 		lock (mhsUser)
 		{
 			// 이 유저를 이미 가리키고 있다면 그냥 사용한다.
-			if(mpUser != null && mpUser.llUserPCID == liUIndex)
+			if(mpUser != null && mpUser.AccountID == liUIndex)
 				return true;
 
 			mpUser = null;

@@ -253,7 +253,7 @@ namespace GameServer
 
             CUserControl userCT = (CUserControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_USER_CONTROL);
 
-            userCT.EditUserSeq(CSingleton<CClient>.Instance.GameUser.llUserPCID, receivePacket.ID.n);
+            userCT.EditUserSeq(CSingleton<CClient>.Instance.GameUser.AccountID, receivePacket.ID.n);
             CSingleton<CClient>.Instance.GameUser.szUID = CSingleton<CNetClient>.Instance.ID;
 
             CSingleton<CNetClient>.Instance.UserSeq			= receivePacket.ID.n;

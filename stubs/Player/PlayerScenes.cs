@@ -55,6 +55,20 @@ public static class PlayerScenes
             "label:txt_skill_info_holy", "label:txt_skill_info_holy_value", "label:txt_skill_info_light",
             "label:txt_skill_info_light_value",
         },
+        ["select_mission_re"] = new[]
+        {
+            "label:Lv_count", "label:exp_count", "slider:exp_Prog", "label:txt_player_name", "sprite:img_player_profile",
+            "object:upgrade_info_+", "object:new_item", "label:txt_chapter_name", "label:txt_chapter_num",
+            "label:txt_mission_rest", "slider:mission_Prog", "sprite:mission_image_back", "sprite:mission_image_back2",
+            "sprite:mission_image_back3", "scroll:select_chapter_Panel", "sprite:select_chapter_Panel/chapter_boss_img00",
+            "sprite:select_chapter_Panel/chapter_boss_img2", "sprite:select_chapter_Panel/chapter_boss_img3",
+            "sprite:select_chapter_Panel/chapter_boss_mask00", "sprite:select_chapter_Panel/chapter_boss_mask2",
+            "sprite:select_chapter_Panel/chapter_boss_mask3", "button:Btt_chapter_back>EH_btn_ChapterBack",
+            "button:Btt_chapter_front>EH_btn_ChapterFront", "button:Btt_stage02", "button:Btt_stage03",
+            "scroll:select_mission_Panel", "grid:select_mission_Panel/select_mission_grid", "sprite:mission_Backarrow",
+            "sprite:mission_Frontarrow", "object:Btt_PvP_set", "button:Btt_PvP_set/Btt_PvP>EH_btn_GoPVPReady",
+            "object:Btt_Survival_set", "button:Btt_Survival_set/Btt_Survival>EH_btn_GoSurvivalReady",
+        },
     };
 
     // Prefabs that have no file, by resources path: the widgets each holds, in the same form as the scenes' widgets.
@@ -70,6 +84,20 @@ public static class PlayerScenes
             "label:txt_buy", "label:txt_cost", "label:txt_equip", "label:txt_item_title", "label:txt_item_Rarity",
             "label:txt_item_g", "label:txt_item_g_num", "label:txt_item_lv", "label:txt_item_name_set", "label:txt_item_stat",
             "label:txt_item_option", "button:Btt_inven",
+        },
+        // One stage of the mission list; the screen names its widgets by the map's key.
+        ["Prefabs/UI/mission_mission_element"] = new[]
+        {
+            "button:Btt_go_mission", "sprite:mission_image_back", "object:mission_image_cutting", "label:mission_name",
+            "label:txt_mission_num", "label:txt_coment", "label:txt_mission_result", "label:txt_clear_count",
+            "label:arrow_count", "sprite:image_star", "sprite:rank_class01", "object:lock", "sprite:Checklock01",
+            "sprite:Checkmark01", "sprite:graphic_Checkbox01", "sprite:image_Nextarrow", "sprite:image_friends",
+            "sprite:image_player", "object:mission_bar_set", "sprite:uisprite_mission_bar", "object:reward_lottery_set",
+            "sprite:select_tab",
+        },
+        ["Prefabs/UI/popup_set_ok"] = new[]
+        {
+            "label:txt_popup_set_ok_contents", "button:Btt_popup_set_ok", "label:Btt_popup_set_ok/txt_ok_popup_ok",
         },
     };
 
@@ -88,6 +116,8 @@ public static class PlayerScenes
         if (screen != null)
         {
             screen.m_goUIRoot = root;
+            // The screen's scene name, as the scene file sets it (the screens that set it themselves set the same name).
+            screen.m_strCurUI = scene;
             if (Widgets.TryGetValue(scene, out string[] widgets))
             {
                 foreach (string widget in widgets)
