@@ -13,7 +13,7 @@ public static class PlayerScenes
 
     // Widgets: "label:NAME", "sprite:NAME", "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button
     // whose handler the scene wires; without >HANDLER the screen wires it itself), "object:NAME", "scroll:NAME" (a
-    // draggable panel), "grid:NAME". NAME may be PARENT/NAME to place the widget below one listed before it.
+    // draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material). NAME may be PARENT/NAME to place the widget below one listed before it.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
     {
         ["Patch"] = new[]
@@ -95,6 +95,9 @@ public static class PlayerScenes
             "sprite:image_player", "object:mission_bar_set", "sprite:uisprite_mission_bar", "object:reward_lottery_set",
             "sprite:select_tab",
         },
+        // The player's models (woman, man): the body mesh that the model's parts are merged into.
+        ["Prefabs/Player/cr_woman"] = new[] { "mesh:body" },
+        ["Prefabs/Player/cr"] = new[] { "mesh:body" },
         ["Prefabs/UI/popup_set_ok"] = new[]
         {
             "label:txt_popup_set_ok_contents", "button:Btt_popup_set_ok", "label:Btt_popup_set_ok/txt_ok_popup_ok",
@@ -192,6 +195,11 @@ public static class PlayerScenes
             case "slider": go.AddComponent<UISlider>(); break;
             case "checkbox": go.AddComponent<UICheckbox>(); break;
             case "grid": go.AddComponent<UIGrid>(); break;
+            case "mesh":
+                var mesh = go.AddComponent<SkinnedMeshRenderer>();
+                mesh.sharedMesh = new Mesh();
+                mesh.material = (Material)Resources.Load(name, typeof(Material));
+                break;
             case "scroll":
                 go.AddComponent<UIPanel>();
                 go.AddComponent<UIDraggablePanel>();

@@ -87,7 +87,8 @@ namespace UnityEngine
             mainTextureOffset = source.mainTextureOffset;
         }
 
-        public Shader shader { get; set; }
+        // As in Unity, a material always has a shader; a blank one has the default shader.
+        public Shader shader { get; set; } = Shader.Find("Diffuse");
 
         public Texture mainTexture
         {
