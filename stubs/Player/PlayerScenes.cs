@@ -107,6 +107,13 @@ public static class PlayerScenes
     public static void Build(string scene)
     {
         new GameObject("Main Camera").AddComponent<Camera>();
+        if (scene == "GamePlay")
+        {
+            // The play scene's own objects, which the managers find by name.
+            foreach (string part in new[] { "BackGround", "Terrain", "ModelPlayer", "ModelMissile", "CameraTarget", "AudioSource" })
+                new GameObject(part);
+            new GameObject("Hierarchy").AddComponent<CHierarchy>().obSoundRoot = new GameObject("SoundRoot");
+        }
 
         var root = new GameObject("UI Root");
         root.SetActive(false);

@@ -109,21 +109,12 @@ public class ClientLoadTests
         CSingleton<CClient>.Instance.GameMode.SetMapType(stage.en_MapType, stage.i_PVPMaxUser, false);
         Assert.Equal("GamePlay", stage.sz_MapScene);
 
-        // The GamePlay scene: its background and the root with CGamePlay and its screen; Start loads the managers.
-        CGamePlay play = null;
-        EngineHost.SceneLoader = name =>
-        {
-            new GameObject("Main Camera").AddComponent<Camera>();
-            foreach (string part in new[] { "BackGround", "Terrain", "ModelPlayer", "ModelMissile", "CameraTarget", "AudioSource" })
-                new GameObject(part);
-            new GameObject("Hierarchy").AddComponent<CHierarchy>().obSoundRoot = new GameObject("SoundRoot");
-            var root = new GameObject("UI Root");
-            play = root.AddComponent<CGamePlay>();
-            root.AddComponent<CGamePlayUI>();
-        };
+        // The GamePlay scene as the player builds it: CGamePlay and its screen, whose Start loads the managers.
+        EngineHost.SceneLoader = PlayerScenes.Build;
         LeaveScene();
         Application.LoadLevel(stage.sz_MapScene);
         EngineHost.RunFrame(0.02f);
+        var play = (CGamePlay)UnityEngine.Object.FindObjectOfType(typeof(CGamePlay));
 
         var main = (CGameMain)play.Manager(CManager.EManagerID.MI_GAME_MAIN);
         Assert.Equal(15, main.ManagerList.Count);
