@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 
@@ -10,15 +12,14 @@ public class StartTests
     {
         using var servers = new StandInServers();
         FreshGame.Start();
-        string run = Path.Combine(Path.GetTempPath(), "game-start-" + System.Guid.NewGuid().ToString("N"));
+        string run = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
         var output = new StringWriter();
-        var player = new PlayerHost(PlayerHost.FindProjectRoot(System.AppContext.BaseDirectory), run, output);
+        var player = new PlayerHost(PlayerHost.FindProjectRoot(AppContext.BaseDirectory), run, output);
 
         player.Start("Patch");
-        player.Wait(8f);
-        Assert.Equal("Title", UnityEngine.Application.loadedLevelName);
+        WaitUntil(player, () => player.Find("Btt_play") is { activeInHierarchy: true });   // logged in on Title
         player.Execute("click Btt_play");
-        player.Wait(4f);
+        WaitUntil(player, () => player.Find("Lv_count")?.GetComponent<UILabel>().text is { Length: > 0 });
         player.Execute("show");
 
         Assert.Equal("Main", UnityEngine.Application.loadedLevelName);
@@ -26,5 +27,15 @@ public class StartTests
         Assert.Contains("Lv_count \"9\"", shown);
         Assert.Contains("gold_count \"5,000\"", shown);
         Assert.Contains("cash_count \"100\"", shown);
+    }
+
+    static void WaitUntil(PlayerHost player, Func<bool> done)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(clock.Elapsed < TimeSpan.FromSeconds(40), "timed out");
+            player.Wait(0.5f);
+        }
     }
 }
