@@ -11,9 +11,11 @@ public static class PlayerScenes
     public static readonly string[] Names =
         { "Patch", "Title", "Main", "select_mission_re", "Loading", "GamePlay", "result", "lottery", "inven_item_re" };
 
-    // Widgets: "label:NAME", "sprite:NAME", "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button
-    // whose handler the scene wires; without >HANDLER the screen wires it itself), "object:NAME", "scroll:NAME" (a
-    // draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material). NAME may be PARENT/NAME to place the widget below one listed before it.
+    // Widgets: "label:NAME", "sprite:NAME", "texture:NAME", "slider:NAME", "input:NAME", "checkbox:NAME",
+    // "button:NAME>HANDLER" (a button whose handler the scene wires; without >HANDLER the screen wires it itself),
+    // "object:NAME", "scroll:NAME" (a draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material),
+    // "monster:NAME" (a monster model's animation script). NAME may be PARENT/NAME to place the widget below one listed
+    // before it; an empty NAME is the prefab itself.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
     {
         ["Patch"] = new[]
@@ -98,6 +100,34 @@ public static class PlayerScenes
         // The player's models (woman, man): the body mesh that the model's parts are merged into.
         ["Prefabs/Player/cr_woman"] = new[] { "mesh:body" },
         ["Prefabs/Player/cr"] = new[] { "mesh:body" },
+        // The models of stage 1's monsters (its regen and wave 1): the monster's animation script on the model itself.
+        ["Prefabs/Monster/mon_001"] = new[] { "monster:" },
+        ["Prefabs/Monster/mon_002"] = new[] { "monster:" },
+        // The stage's ready popup: its info, the consumables' list and the start button, which the screen wires.
+        ["Prefabs/UI/mission_popup_ready"] = new[]
+        {
+            "button:Btt_play_ready", "button:Btt_Close", "button:Btt_select_normal", "button:Btt_select_hard",
+            "object:lock_easy_back", "object:lock_easy", "object:Btt_select_normal_selected",
+            "object:Btt_select_easy_selected", "object:Btt_select_hard_selected", "label:txt_mission_name",
+            "label:txt_mission_explain", "sprite:image_mon_01", "sprite:image_mon_02", "sprite:image_mon_03",
+            "sprite:image_mon_04", "sprite:image_mon_05", "sprite:rank_class", "label:txt_mission_maxgold_value",
+            "label:txt_mission_Difficulty", "label:txt_Equipment_require_level", "sprite:img_Equipment_require_rarity",
+            "label:txt_Equipment_require_rarity", "button:Btt_lotorry", "button:Btt_inven", "object:consume_cost_set",
+            "label:consume_set_txt_consume_gold_num", "label:consume_set_txt_consume_cash_num",
+            "grid:consume_set_list_grid",
+        },
+        // One consumable of the ready popup's list; the screen names its widgets by the item's key.
+        ["Prefabs/UI/consume_item_element"] = new[]
+        {
+            "sprite:consume_set_image_gold", "label:consume_set_txt_consume_cost", "label:consume_set_txt_consume_name",
+            "sprite:consume_set_image_item", "label:consume_set_txt_consume_coment", "checkbox:consume_set_item_Checkbox",
+        },
+        // The loading panel, which the loading screen and the play screen show while the stage loads.
+        ["Prefabs/UI/Loading_Panel"] = new[]
+        {
+            "texture:Loading_set_bg", "slider:Loading_set_Progress_Bar", "label:Loading_set_txt_loading",
+            "label:Loading_set_txt_hint",
+        },
         ["Prefabs/UI/popup_set_ok"] = new[]
         {
             "label:txt_popup_set_ok_contents", "button:Btt_popup_set_ok", "label:Btt_popup_set_ok/txt_ok_popup_ok",
@@ -188,7 +218,9 @@ public static class PlayerScenes
             name = name.Substring(slash + 1);
         }
         GameObject go;
-        if (inPrefab)
+        if (name.Length == 0)
+            go = parent.gameObject;
+        else if (inPrefab)
             go = parent.Find(name).gameObject;
         else
         {
@@ -199,9 +231,11 @@ public static class PlayerScenes
         {
             case "label": go.AddComponent<UILabel>(); break;
             case "sprite": go.AddComponent<UISprite>(); break;
+            case "texture": go.AddComponent<UITexture>(); break;
             case "slider": go.AddComponent<UISlider>(); break;
             case "checkbox": go.AddComponent<UICheckbox>(); break;
             case "grid": go.AddComponent<UIGrid>(); break;
+            case "monster": go.AddComponent<CAnimatorMonster>(); break;
             case "mesh":
                 var mesh = go.AddComponent<SkinnedMeshRenderer>();
                 mesh.sharedMesh = new Mesh();

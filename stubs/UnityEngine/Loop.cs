@@ -148,6 +148,8 @@ namespace UnityEngine
                 RunCoroutines(Ready);
                 RunInvokes();
                 CallRunning(s_Behaviours.ToArray(), "LateUpdate");
+                // The GUI pass, once a frame (the engine's repaint pass).
+                CallRunning(s_Behaviours.ToArray(), "OnGUI");
                 RunCoroutines(c => c.m_Wait is WaitForEndOfFrame);
 
                 foreach ((Object obj, float time) in s_Destroys.ToArray())

@@ -326,7 +326,7 @@ namespace UnityEngine
         public static int keyboardControl { get; set; }
     }
 
-    // Only OnGUI has a current event, and the stand-in calls no OnGUI.
+    // Only OnGUI has a current event; the stand-in's one GUI pass a frame carries none.
     public sealed class Event
     {
         public static Event current => null;
