@@ -197,6 +197,16 @@ public static class PlayerScenes
         }
     }
 
+    // The monsters' animator controller: a state for each animation state of the game, tagged "NUMBER.NAME", which
+    // the controller enters from any state when its iState parameter takes that number.
+    static RuntimeAnimatorController MonsterController()
+    {
+        var controller = new RuntimeAnimatorController();
+        for (int i = 0; i < (int)CAnimatorController.e_State.Max; i++)
+            EngineHost.AddAnyStateTransition(controller, "iState", i, i + "." + (CAnimatorController.e_State)i);
+        return controller;
+    }
+
     // A prefab's widgets are made through Find, which gives a prefab (an asset, not in the scene) its missing children.
     static void AddWidget(Transform parent, string spec, GameObject screen, bool inPrefab)
     {
@@ -235,7 +245,10 @@ public static class PlayerScenes
             case "slider": go.AddComponent<UISlider>(); break;
             case "checkbox": go.AddComponent<UICheckbox>(); break;
             case "grid": go.AddComponent<UIGrid>(); break;
-            case "monster": go.AddComponent<CAnimatorMonster>(); break;
+            case "monster":
+                go.AddComponent<CAnimatorMonster>();
+                go.GetComponent<Animator>().runtimeAnimatorController = MonsterController();
+                break;
             case "mesh":
                 var mesh = go.AddComponent<SkinnedMeshRenderer>();
                 mesh.sharedMesh = new Mesh();

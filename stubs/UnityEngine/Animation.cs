@@ -1,4 +1,5 @@
-// Stand-in of the Unity engine: animation data holders (Animation, AnimationState, Animator); nothing moves.
+// Stand-in of the Unity engine: animation data holders (Animation, AnimationState, Animator); nothing moves, and an
+// Animator changes state only by its controller's transitions from any state.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -86,8 +87,12 @@ namespace UnityEngine
     {
     }
 
+    // Holds what the asset's state machine does in the stand-in: its transitions from any state, each entered
+    // when an integer parameter takes a value (the host adds them, as the asset would hold them).
     public class RuntimeAnimatorController : Object
     {
+        internal readonly List<(string m_Parameter, int m_Value, int m_TagHash)> m_AnyStateTransitions =
+            new List<(string, int, int)>();
     }
 
     public class AnimatorOverrideController : RuntimeAnimatorController
@@ -102,7 +107,8 @@ namespace UnityEngine
         public int tagHash => m_Hash;
     }
 
-    // Keeps the parameters and the state the game plays; there is no state machine to move between states.
+    // Keeps the parameters and the state the game plays; of the state machine only the controller's transitions from
+    // any state run (as a parameter is set), so nothing leaves a state by itself.
     public class Animator : Behaviour
     {
         internal Dictionary<string, float> m_Floats = new Dictionary<string, float>();
@@ -140,7 +146,19 @@ namespace UnityEngine
 
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetFloat(string name, float value) => m_Floats[name] = value;
-        public void SetInteger(string name, int value) => m_Ints[name] = value;
+        // A transition of the controller from any state on this value enters its state at once.
+        public void SetInteger(string name, int value)
+        {
+            m_Ints[name] = value;
+            if (runtimeAnimatorController == null) return;
+            foreach ((string parameter, int condition, int tagHash) in runtimeAnimatorController.m_AnyStateTransitions)
+            {
+                if (parameter != name || condition != value) continue;
+                m_StateHash = tagHash;
+                m_NormalizedTime = 0f;
+                return;
+            }
+        }
 
         public void SetLayerWeight(int layerIndex, float weight) => m_LayerWeights[layerIndex] = weight;
 

@@ -95,6 +95,11 @@ namespace UnityEngine
         // Fills a prefab that has no file (by its resources path) with the objects the prefab would hold; set by the host.
         public static Action<string, GameObject> PrefabBuilder;
 
+        // Gives a controller asset a transition from any state into the state tagged stateTag when the integer
+        // parameter takes the value.
+        public static void AddAnyStateTransition(RuntimeAnimatorController controller, string parameter, int value, string stateTag) =>
+            controller.m_AnyStateTransitions.Add((parameter, value, Animator.StringToHash(stateTag)));
+
         internal static string ResourcesRoot = "";
 
         // The scene's root objects, in creation order.
