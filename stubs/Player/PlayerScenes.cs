@@ -11,8 +11,8 @@ public static class PlayerScenes
     public static readonly string[] Names =
         { "Patch", "Title", "Main", "select_mission_re", "Loading", "GamePlay", "result", "lottery", "inven_item_re" };
 
-    // Widgets: "label:NAME", "sprite:NAME", "texture:NAME", "slider:NAME", "input:NAME", "checkbox:NAME",
-    // "button:NAME>HANDLER" (a button whose handler the scene wires; without >HANDLER the screen wires it itself),
+    // Widgets: "label:NAME", "fadelabel:NAME" (a label with its alpha tween), "sprite:NAME", "texture:NAME",
+    // "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button whose handler the scene wires; without >HANDLER the screen wires it itself),
     // "object:NAME", "scroll:NAME" (a draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material),
     // "monster:NAME" (a monster model's animation script). NAME may be PARENT/NAME to place the widget below one listed
     // before it; an empty NAME is the prefab itself.
@@ -128,6 +128,19 @@ public static class PlayerScenes
             "texture:Loading_set_bg", "slider:Loading_set_Progress_Bar", "label:Loading_set_txt_loading",
             "label:Loading_set_txt_hint",
         },
+        // The play screen's top set: the step's mission text (which fades in), the map script's objectives and fail
+        // conditions, the rank bar, the kill and lost counts, and the chat and option buttons.
+        ["Prefabs/UI/play_base_set"] = new[]
+        {
+            "button:Btt_chat", "button:Btt_option", "fadelabel:txt_step_mission", "object:label_objective",
+            "object:label_fail_condition", "object:mission_index_ani_0", "label:mission_name_0", "label:mission_value_0",
+            "object:mission_index_ani_1", "label:mission_name_1", "label:mission_value_1", "object:mission_index_ani_2",
+            "label:mission_name_2", "label:mission_value_2", "object:mission_index_ani_3", "label:mission_name_3",
+            "label:mission_value_3", "object:mission_index_ani_4", "label:mission_name_4", "label:mission_value_4",
+            "object:mission_index_ani_5", "label:mission_name_5", "label:mission_value_5", "sprite:img_rank",
+            "object:img_rank_ani", "sprite:rank_bar_fill", "sprite:rank_bar_fill_back", "label:txt_rank",
+            "label:score_num", "object:score_num_ani", "label:lost_num", "object:lost_num_ani",
+        },
         ["Prefabs/UI/popup_set_ok"] = new[]
         {
             "label:txt_popup_set_ok_contents", "button:Btt_popup_set_ok", "label:Btt_popup_set_ok/txt_ok_popup_ok",
@@ -242,6 +255,10 @@ public static class PlayerScenes
             case "label": go.AddComponent<UILabel>(); break;
             case "sprite": go.AddComponent<UISprite>(); break;
             case "texture": go.AddComponent<UITexture>(); break;
+            case "fadelabel":
+                go.AddComponent<UILabel>();
+                go.AddComponent<TweenAlpha>();
+                break;
             case "slider": go.AddComponent<UISlider>(); break;
             case "checkbox": go.AddComponent<UICheckbox>(); break;
             case "grid": go.AddComponent<UIGrid>(); break;
