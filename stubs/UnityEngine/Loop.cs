@@ -151,6 +151,7 @@ namespace UnityEngine
                 RunCoroutines(c => c.m_Wait is WaitForFixedUpdate);
                 CallRunning(behaviours, "Update");
                 RunCoroutines(Ready);
+                NavMeshAgent.WalkAll(Time.deltaTime);
                 RunInvokes();
                 CallRunning(s_Behaviours.ToArray(), "LateUpdate");
                 // The GUI pass, once a frame (the engine's repaint pass).

@@ -136,7 +136,7 @@ namespace UnityEngine
         public Vector3[] corners => m_Corners;
     }
 
-    // Keeps the destination and settings; the agent itself does not walk (there is no NavMesh).
+    // Keeps the destination and settings; with no NavMesh to follow, the agent walks straight to its destination.
     public class NavMeshAgent : Behaviour
     {
         internal Vector3 m_Destination;
@@ -190,5 +190,20 @@ namespace UnityEngine
 
         public void Stop(bool stopUpdates) => m_Stopped = true;
         public void Resume() => m_Stopped = false;
+
+        // Moves each enabled agent of the scene that has a path toward its destination at its speed, up to its
+        // stopping distance; the frame runs this after the scripts' Update, as the engine moves its agents.
+        internal static void WalkAll(float deltaTime)
+        {
+            foreach (Component c in EngineHost.ActiveComponents(typeof(NavMeshAgent)))
+            {
+                NavMeshAgent agent = (NavMeshAgent)c;
+                if (!agent.enabled || !agent.m_HasPath || agent.m_Stopped) continue;
+                Vector3 way = agent.m_Destination - agent.transform.position;
+                float left = way.magnitude - agent.stoppingDistance;
+                if (left <= 0f) continue;
+                agent.transform.position += way.normalized * Mathf.Min(left, agent.speed * deltaTime);
+            }
+        }
     }
 }
