@@ -29,6 +29,34 @@ public class StartTests
         Assert.Contains("cash_count \"100\"", shown);
     }
 
+    // From the lobby the mission select starts stage 1: its ready popup, the loading scene, then play, where the
+    // map script creates the stage's monsters and shows its kill objective.
+    [Fact]
+    public void LobbyStartsStageOneWhoseScriptCreatesItsMonsters()
+    {
+        using var servers = new StandInServers();
+        FreshGame.Start();
+        string run = Path.Combine(Path.GetTempPath(), "game-play-" + Guid.NewGuid().ToString("N"));
+        var output = new StringWriter();
+        var player = new PlayerHost(PlayerHost.FindProjectRoot(AppContext.BaseDirectory), run, output);
+
+        player.Start("Title");
+        WaitUntil(player, () => player.Find("Btt_play") is { activeInHierarchy: true });
+        player.Execute("click Btt_play");
+        WaitUntil(player, () => player.Find("Lv_count")?.GetComponent<UILabel>().text is { Length: > 0 });
+        player.Execute("click Btt_select_mission");
+        WaitUntil(player, () => player.Find("Btt_go_mission1") is { activeInHierarchy: true });
+        player.Execute("click Btt_go_mission1");
+        WaitUntil(player, () => player.Find("Btt_play_ready") is { activeInHierarchy: true });
+        player.Execute("click Btt_play_ready");
+        WaitUntil(player, () => UnityEngine.Application.loadedLevelName == "GamePlay"
+            && player.Find("mission_value_0")?.GetComponent<UILabel>().text is { Length: > 0 });
+        player.Wait(2f);
+
+        Assert.Equal("0 / 3", player.Find("mission_value_0").GetComponent<UILabel>().text);
+        Assert.Equal(3, UnityEngine.GameObject.Find("ModelPlayer").GetComponentsInChildren<CAnimatorMonster>().Length);
+    }
+
     static void WaitUntil(PlayerHost player, Func<bool> done)
     {
         var clock = Stopwatch.StartNew();
