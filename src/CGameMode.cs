@@ -174,10 +174,7 @@ public class CGameMode
 		return m_IsNetworkMode;
 	}
 
-	// Battle totals the result screen reports: monsters in the map, the map's last round, and the
-	// map the mission selection shows next (0 for none).
-	public int m_iMonsterCount;
-	public int m_iEndRound;
+	// The map the mission selection shows next after a result (0 for none).
 	public int m_iMapInfoSelect;
 
 	/// <summary>
