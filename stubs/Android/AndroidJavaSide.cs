@@ -1,4 +1,4 @@
-// Stand-in for the Java code the game reaches on Android (the Unity activity with its billing calls, the push handlers): no store and no push service are here, so a purchase answers unpaid unless a test sets BillingPlugin.purchaseAnswer, push registration answers not available, and alarms do nothing.
+// Stand-in for the Java code the game reaches on Android (the Unity activity with its billing calls, the push handlers): no store and no push service are here, so a purchase answers unpaid unless a test sets BillingPlugin.purchaseAnswer, push registration answers not available, and the local alarms are written to the log.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,6 +25,11 @@ internal static class AndroidJavaSide
                 AndroidMessagePump.Send("BillingManager", "PricesCallback", string.Empty);
             else if (methodName == "doPurchase")
                 AndroidMessagePump.Send("BillingManager", "PurchaseCallback", BillingPlugin.purchaseAnswer);
+            // The local alarms (message, milliseconds from now), which a device would raise later.
+            else if (methodName == "SetAlarm")
+                Debug.Log("alarm set: \"" + args[0] + "\" in " + args[1] + " ms");
+            else if (methodName == "CancelAlarm")
+                Debug.Log("alarms cancelled");
         }
         else if (methodName == "requestPushService" && args.Length >= 4)
         {

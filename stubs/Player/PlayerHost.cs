@@ -15,7 +15,13 @@ public class PlayerHost
 {
     public const float FrameStep = 1f / 30f;
 
+    // A touch held this long on a button is a long press (the input camera sends OnLongPress).
+    public const float LongPressSeconds = 1f;
+
     readonly TextWriter m_Out;
+
+    // The buttons held down by press, with the game time of the press; a long press is sent once.
+    readonly Dictionary<GameObject, float> m_Held = new Dictionary<GameObject, float>();
 
     public PlayerHost(string projectRoot, string runFolder, TextWriter output)
     {
@@ -24,8 +30,9 @@ public class PlayerHost
         string assets = Path.Combine(runFolder, "Assets");
         CopyFolder(Path.Combine(projectRoot, "Assets"), assets);
         EngineHost.Reset();
+        // The persistent data folder exists from the start, as on a device.
         EngineHost.SetPaths(Path.Combine(assets, "StreamingAssets"), Path.Combine(assets, "Resources"),
-            Path.Combine(runFolder, "persistent"));
+            Directory.CreateDirectory(Path.Combine(runFolder, "persistent")).FullName);
         EngineHost.Scenes = PlayerScenes.Names;
         EngineHost.SceneLoader = PlayerScenes.Build;
         EngineHost.PrefabBuilder = PlayerScenes.BuildPrefab;
@@ -57,7 +64,7 @@ public class PlayerHost
         int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
         for (int i = 0; i < frames; i++)
         {
-            EngineHost.RunFrame(FrameStep);
+            RunFrame();
             int ahead = (int)((i + 1) * FrameStep * 1000 - clock.ElapsedMilliseconds);
             if (ahead > 0)
                 Thread.Sleep(ahead);
@@ -80,6 +87,16 @@ public class PlayerHost
             case "click":
                 Click(words[1]);
                 break;
+            case "press":
+                Press(words[1], true);
+                break;
+            case "release":
+                Press(words[1], false);
+                break;
+            case "drag":
+                string[] xy = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                Drag(new Vector2(Number(xy[1]), Number(xy[2])), new Vector2(Number(xy[3]), Number(xy[4])));
+                break;
             case "type":
                 Type(words[1], words.Length > 2 ? words[2] : string.Empty);
                 break;
@@ -98,7 +115,8 @@ public class PlayerHost
     }
 
     /// <summary>
-    /// Reads commands from the input while frames keep running; ends at quit or at the end of the input.
+    /// Reads commands from the input while frames keep running; ends at quit or at the end of the input, when
+    /// the game gets the application's pause and quit messages as on exit.
     /// </summary>
     public void RunCommands(TextReader input)
     {
@@ -117,12 +135,29 @@ public class PlayerHost
             if (commands.TryTake(out string line, (int)(FrameStep * 1000)))
             {
                 if (!Execute(line))
-                    return;
+                    break;
             }
             else
-                EngineHost.RunFrame(FrameStep);
+                RunFrame();
+        }
+        EngineHost.Quit();
+    }
+
+    // One frame, after which a button held long enough gets its long press.
+    void RunFrame()
+    {
+        EngineHost.RunFrame(FrameStep);
+        foreach (var held in m_Held.ToList())
+        {
+            if (held.Value >= 0f && Time.realtimeSinceStartup - held.Value >= LongPressSeconds)
+            {
+                m_Held[held.Key] = -1f;
+                held.Key.SendMessage("OnLongPress", SendMessageOptions.DontRequireReceiver);
+            }
         }
     }
+
+    static float Number(string text) => float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 
     public GameObject Find(string name)
     {
@@ -140,14 +175,57 @@ public class PlayerHost
 
     public void Click(string name)
     {
-        GameObject go = Find(name);
+        GameObject go = Touchable(name);
         if (go == null)
-        {
-            m_Out.WriteLine("no object named " + name);
             return;
-        }
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         Wait(FrameStep * 2);
+    }
+
+    /// <summary>A touch going down on the button (held until release) or coming up from it.</summary>
+    public void Press(string name, bool down)
+    {
+        GameObject go = down ? Touchable(name) : Find(name);
+        if (go == null)
+            return;
+        if (down)
+            m_Held[go] = Time.realtimeSinceStartup;
+        else
+            m_Held.Remove(go);
+        go.SendMessage("OnPress", down, SendMessageOptions.DontRequireReceiver);
+        Wait(FrameStep * 2);
+    }
+
+    /// <summary>
+    /// The pointer goes down at one screen position, moves to the other over a few frames and comes up.
+    /// </summary>
+    public void Drag(Vector2 from, Vector2 to)
+    {
+        const int steps = 10;
+        EngineHost.MovePointer(from);
+        EngineHost.PointerButton(true);
+        RunFrame();
+        for (int i = 1; i <= steps; i++)
+        {
+            EngineHost.MovePointer(Vector3.Lerp(from, to, i / (float)steps));
+            RunFrame();
+        }
+        EngineHost.PointerButton(false);
+        Wait(FrameStep * 2);
+    }
+
+    // The named object, if a touch can reach it: a button whose collider is switched off takes none.
+    GameObject Touchable(string name)
+    {
+        GameObject go = Find(name);
+        if (go == null)
+            m_Out.WriteLine("no object named " + name);
+        else if (go.GetComponent<Collider>() is { enabled: false })
+        {
+            m_Out.WriteLine(name + " takes no touch (its collider is off)");
+            return null;
+        }
+        return go;
     }
 
     public void Type(string name, string text)

@@ -282,6 +282,7 @@ public static class PlayerScenes
                 break;
             case "button":
                 go.AddComponent<UISprite>();
+                go.AddComponent<BoxCollider>();
                 go.AddComponent<UIButton>();
                 var message = go.AddComponent<UIButtonMessage>();
                 message.target = screen;

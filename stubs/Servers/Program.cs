@@ -8,8 +8,8 @@ namespace Servers
 {
 	/// <summary>
 	/// Options: --data FILE (default servers.json beside the program), --version-port N, --game-port N,
-	/// --pvp-port N, --chat-port N (defaults from the data file; 0 takes a free port). Listens on 127.0.0.1
-	/// and runs until killed.
+	/// --pvp-port N, --chat-port N, --web-port N (defaults from the data file; 0 takes a free port). Listens on
+	/// 127.0.0.1 and runs until killed. The web server's files are in web/ beside the program.
 	/// </summary>
 	static class Program
 	{
@@ -20,6 +20,7 @@ namespace Servers
 			int iGamePort = -1;
 			int iPvpPort = -1;
 			int iChatPort = -1;
+			int iWebPort = -1;
 			for (int i = 0; i < args.Length; i += 2)
 			{
 				if (i + 1 >= args.Length)
@@ -31,6 +32,7 @@ namespace Servers
 					case "--game-port": iGamePort = int.Parse(args[i + 1]); break;
 					case "--pvp-port": iPvpPort = int.Parse(args[i + 1]); break;
 					case "--chat-port": iChatPort = int.Parse(args[i + 1]); break;
+					case "--web-port": iWebPort = int.Parse(args[i + 1]); break;
 					default: return Usage();
 				}
 			}
@@ -40,11 +42,13 @@ namespace Servers
 			GameService game = new GameService(data, pvp);
 			VersionService version = new VersionService(data, game);
 			Service chat = new Service("chat", new CChatPacket(), 0, "", "", data);
+			WebService web = new WebService(Path.Combine(AppContext.BaseDirectory, "web"));
 
 			pvp.Start(iPvpPort >= 0 ? iPvpPort : data.iPvpPort);
 			game.Start(iGamePort >= 0 ? iGamePort : data.iGamePort);
 			version.Start(iVersionPort >= 0 ? iVersionPort : data.iVersionPort);
 			chat.Start(iChatPort >= 0 ? iChatPort : data.iChatPort);
+			web.Start(iWebPort >= 0 ? iWebPort : data.iWebPort);
 
 			foreach (string name in data.MessageNames)
 			{
@@ -59,14 +63,14 @@ namespace Servers
 			pvp.StartKeepAlive("PVP_C_KEEP_ALIVE", data.iKeepAliveSeconds);
 
 			Console.WriteLine("stand-in servers on 127.0.0.1 from " + strDataPath + ": version " + version.Port + ", game " + game.Port
-				+ ", pvp " + pvp.Port + ", chat " + chat.Port + " (until killed)");
+				+ ", pvp " + pvp.Port + ", chat " + chat.Port + ", web " + web.Port + " (until killed)");
 			Thread.Sleep(Timeout.Infinite);
 			return 0;
 		}
 
 		static int Usage()
 		{
-			Console.Error.WriteLine("usage: Servers [--data FILE] [--version-port N] [--game-port N] [--pvp-port N] [--chat-port N]");
+			Console.Error.WriteLine("usage: Servers [--data FILE] [--version-port N] [--game-port N] [--pvp-port N] [--chat-port N] [--web-port N]");
 			return 2;
 		}
 	}

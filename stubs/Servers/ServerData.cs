@@ -8,7 +8,7 @@ using System.Text.Json;
 namespace Servers
 {
 	/// <summary>
-	/// The data file (JSON, comments allowed): the four ports, the keep-alive period, the field values of
+	/// The data file (JSON, comments allowed): the five ports, the keep-alive period, the field values of
 	/// each reply by message name ("messages"), and the messages that follow a reply ("follow").
 	/// </summary>
 	class ServerData
@@ -17,6 +17,7 @@ namespace Servers
 		public int iGamePort;
 		public int iPvpPort;
 		public int iChatPort;
+		public int iWebPort;
 		public int iKeepAliveSeconds;
 
 		Dictionary<string, JsonElement> m_messages = new Dictionary<string, JsonElement>();
@@ -38,6 +39,7 @@ namespace Servers
 				data.iGamePort = ports.GetProperty("game").GetInt32();
 				data.iPvpPort = ports.GetProperty("pvp").GetInt32();
 				data.iChatPort = ports.GetProperty("chat").GetInt32();
+				data.iWebPort = ports.GetProperty("web").GetInt32();
 
 				JsonElement keepAlive;
 				if (root.TryGetProperty("keepAliveSeconds", out keepAlive))

@@ -106,14 +106,20 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    // No device: keys come from EngineHost.PressKey, held for one frame; no touches, the mouse does not move.
+    // No device: keys come from EngineHost.PressKey, held for one frame; no touches; the mouse (its left button)
+    // moves and goes down or up as the host says, from the next frame.
     public static class Input
     {
         static readonly HashSet<KeyCode> s_Pending = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
+        static Vector3 s_MousePosition;
+        static bool? s_PendingButton;
+        static bool s_Button, s_ButtonDown, s_ButtonUp;
 
         internal static void Press(KeyCode key) => s_Pending.Add(key);
+        internal static void MoveMouse(Vector2 position) => s_MousePosition = position;
+        internal static void MouseButton(bool down) => s_PendingButton = down;
 
         internal static void NextFrame()
         {
@@ -122,6 +128,10 @@ namespace UnityEngine
             s_Down.Clear();
             s_Down.UnionWith(s_Pending);
             s_Pending.Clear();
+            s_ButtonDown = s_PendingButton == true && !s_Button;
+            s_ButtonUp = s_PendingButton == false && s_Button;
+            s_Button = s_PendingButton ?? s_Button;
+            s_PendingButton = null;
         }
 
         internal static void Reset()
@@ -129,6 +139,9 @@ namespace UnityEngine
             s_Pending.Clear();
             s_Down.Clear();
             s_Up.Clear();
+            s_MousePosition = Vector3.zero;
+            s_PendingButton = null;
+            s_Button = s_ButtonDown = s_ButtonUp = false;
         }
 
         public static bool GetKey(KeyCode key) => s_Down.Contains(key);
@@ -136,9 +149,9 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
 
         public static float GetAxis(string axisName) => 0f;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-        public static Vector3 mousePosition => Vector3.zero;
+        public static bool GetMouseButtonDown(int button) => button == 0 && s_ButtonDown;
+        public static bool GetMouseButtonUp(int button) => button == 0 && s_ButtonUp;
+        public static Vector3 mousePosition => s_MousePosition;
 
         public static int touchCount => 0;
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");

@@ -124,6 +124,19 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key) => Input.Press(key);
 
+        // The pointer (mouse) moves to the position; the button goes down or up from the next frame.
+        public static void MovePointer(Vector2 position) => Input.MoveMouse(position);
+        public static void PointerButton(bool down) => Input.MouseButton(down);
+
+        // What Unity sends every script as the application goes: the pause message, then the quit message.
+        public static void Quit()
+        {
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                if (!mb.m_Destroyed && mb.m_EnableCalled) Messages.Send(mb, "OnApplicationPause", true, false);
+            foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+                if (!mb.m_Destroyed && mb.m_EnableCalled) Messages.Send(mb, "OnApplicationQuit", null, false);
+        }
+
         public static void RunFrame(float deltaTime)
         {
             s_InFrame = true;
@@ -341,9 +354,8 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object obj, float t)
         {
-            if (t > 0f) s_Destroys.Add((obj, Time.time + t));
-            else if (s_InFrame) s_Destroys.Add((obj, float.MinValue));
-            else DestroyNow(obj);
+            // As in Unity, the object goes at the end of the (next) frame, also when asked between frames.
+            s_Destroys.Add((obj, t > 0f ? Time.time + t : float.MinValue));
         }
 
         internal static void DestroyNow(Object obj)

@@ -97,12 +97,16 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_IsDone = true, m_Progress = 1f };
     }
 
-    // Local files (file:// URLs or plain paths) are read at once; there is no network.
+    // Local files (file:// URLs or plain paths) are read at once; an http(s) address is fetched in the background
+    // (isDone once the answer is in; error holds the status of a failed answer).
     public class WWW : IDisposable
     {
+        static readonly System.Net.Http.HttpClient s_Http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
         readonly string m_Url;
         byte[] m_Bytes = new byte[0];
         string m_Error;
+        volatile bool m_IsDone = true;
 
         public WWW(string url)
         {
@@ -110,7 +114,21 @@ namespace UnityEngine
             string path = url;
             if (url.StartsWith("http://") || url.StartsWith("https://"))
             {
-                m_Error = "network not available";
+                m_IsDone = false;
+                s_Http.GetAsync(url).ContinueWith(task =>
+                {
+                    try
+                    {
+                        var response = task.Result;
+                        m_Bytes = response.Content.ReadAsByteArrayAsync().Result;
+                        if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
+                    catch (Exception e)
+                    {
+                        m_Error = (e.InnerException ?? e).Message;
+                    }
+                    m_IsDone = true;
+                });
                 return;
             }
             if (url.StartsWith("file://")) path = Uri.UnescapeDataString(url.Substring("file://".Length));
@@ -126,8 +144,8 @@ namespace UnityEngine
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
 
-        public bool isDone => true;
-        public float progress => 1f;
+        public bool isDone => m_IsDone;
+        public float progress => m_IsDone ? 1f : 0f;
         public string error => m_Error;
         public byte[] bytes => m_Bytes;
         public string text => System.Text.Encoding.UTF8.GetString(m_Bytes);
