@@ -1,6 +1,3 @@
-using System;
-using System.Diagnostics;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -13,32 +10,19 @@ public class HostTests
     public void TitleLoadsTheWebListsAndReopensAClosedPopupFilled()
     {
         using var servers = new StandInServers();
-        FreshGame.Start();
-        var player = new PlayerHost(PlayerHost.FindProjectRoot(AppContext.BaseDirectory),
-            Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N")), new StringWriter());
-        player.Start("Title");
+        var run = new PlayerRun("Title");
         var notices = (CNoticeControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_NOTICE_CONTROL);
-        WaitUntil(player, () => notices.bWebNoticeLoad && notices.m_lstWebEvent.Count > 0);
+        run.WaitUntil(() => notices.bWebNoticeLoad && notices.m_lstWebEvent.Count > 0);
         Assert.Equal(2, notices.m_lstWebNotice.Count);
 
-        CUI title = UnityEngine.Object.FindObjectOfType<CTitleUI>();
+        CUI title = Object.FindObjectOfType<CTitleUI>();
         for (int i = 0; i < 2; i++)
         {
             CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("text " + i, 0, "RemovePopupUI", title);
-            player.Wait(0.1f);
-            Assert.Equal("text " + i, player.Find("txt_popup_set_ok_contents9999").GetComponent<UILabel>().text);
-            player.Execute("click Btt_popup_set_ok9999");
+            run.Player.Wait(0.1f);
+            Assert.Equal("text " + i, run.Text("txt_popup_set_ok_contents9999"));
+            run.Do("click Btt_popup_set_ok9999");
             Assert.Null(GameObject.Find("popup_set_ok(Clone)9999"));
-        }
-    }
-
-    static void WaitUntil(PlayerHost player, Func<bool> done)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            Assert.True(clock.Elapsed < TimeSpan.FromSeconds(30), "timed out");
-            player.Wait(0.5f);
         }
     }
 }

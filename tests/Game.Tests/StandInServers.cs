@@ -4,14 +4,15 @@ using System.IO;
 using System.Threading.Tasks;
 
 // Starts the stand-in servers (stubs/Servers) with their own data file, as the README's start command does,
-// for the tests that talk to them; the version server's host name resolves here through /etc/hosts.
+// for the tests that talk to them (or with another data file); the code's host names resolve here through /etc/hosts.
 public sealed class StandInServers : IDisposable
 {
     readonly Process m_Process;
 
-    public StandInServers()
+    public StandInServers(string dataFile = null)
     {
-        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Servers.dll") + "\"")
+        var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Servers.dll") + "\""
+            + (dataFile != null ? " --data \"" + dataFile + "\"" : ""))
         {
             RedirectStandardOutput = true,
             UseShellExecute = false,

@@ -1,0 +1,48 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+// A run of the game as a user starts it: a fresh game, the player at a scene, typed commands, and waits until the
+// screen shows what a step is waiting for.
+public sealed class PlayerRun
+{
+    public readonly PlayerHost Player;
+    public readonly StringWriter Output = new StringWriter();
+
+    public PlayerRun(string scene)
+    {
+        FreshGame.Start();
+        Player = new PlayerHost(PlayerHost.FindProjectRoot(AppContext.BaseDirectory),
+            Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N")), Output);
+        Player.Start(scene);
+    }
+
+    public void Do(params string[] commands)
+    {
+        foreach (string command in commands)
+            Player.Execute(command);
+    }
+
+    public void WaitUntil(Func<bool> done, int seconds = 40)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(clock.Elapsed < TimeSpan.FromSeconds(seconds), "timed out");
+            Player.Wait(0.5f);
+        }
+    }
+
+    public bool Shows(string name) => Player.Find(name) is { activeInHierarchy: true };
+
+    public string Text(string name) => Player.Find(name)?.GetComponent<UILabel>()?.text;
+
+    // From the title (logged in by the version check and the game login) through its play button to the lobby.
+    public void ToLobby()
+    {
+        WaitUntil(() => Shows("Btt_play"));
+        Do("click Btt_play");
+        WaitUntil(() => Text("Lv_count") is { Length: > 0 });
+    }
+}
