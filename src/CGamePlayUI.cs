@@ -1275,7 +1275,7 @@ public class CGamePlayUI : CUI
             EditButtonLinkFunction("Btt_avoid_sel_" + i, "EH_btt_avoid_sel_" + i, UIButtonMessage.Trigger.OnPress);
         }
 
-        this.ActiveUI("play_pvp_set(Clone)", false);
+        this.ActiveUI("play_pvp_set(Clone)", false, false);
         this.ActiveUI("move_set", false);
     }
     
@@ -2228,7 +2228,7 @@ public class CGamePlayUI : CUI
         {
             this.SetColor("player_weapon_num", Color.black, false);
         }
-        this.EditUILabelText("player_weapon_g_num", tagPlayerItem.ENHANCE.ToString());
+        this.EditUILabelText("player_weapon_g_num", nChapter.ToString());
 
         tagPlayerItem = cUnit.cUser.User_Info.GetItemParts(CItemInfo.e_Part.armor);
         nChapter = tagPlayerItem != null ? tagPlayerItem.ENHANCE : 1;
@@ -2243,7 +2243,7 @@ public class CGamePlayUI : CUI
         {
             this.SetColor("player_armor_num", Color.black, false);
         }
-        this.EditUILabelText("player_armor_g_num", tagPlayerItem.ENHANCE.ToString());
+        this.EditUILabelText("player_armor_g_num", nChapter.ToString());
 
         //보유 장신구
 

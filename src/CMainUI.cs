@@ -475,6 +475,7 @@ public class CMainUI : CUI {
 			CSingleton<CClient>.Instance.GameUser.User_Info.iBossIndex            = pPacket.bossIndex.n;
 			CSingleton<CClient>.Instance.GameUser.User_Info.bBossRaid           = pPacket.bossRaid.b;
 			CSingleton<CClient>.Instance.GameUser.User_Info.bEggOpened    = pPacket.eggOpened.b;
+			CSingleton<CClient>.Instance.GameUser.User_Info.EnablePVP     = pPacket.eggOpened.b;
 			CSingleton<CClient>.Instance.GameUser.User_Info.IsTutorialDone   = pPacket.isTutorial.b;
 
 			CSingleton<CClient>.Instance.GameUser.User_Info.bEventFlag1         = pPacket.eventFlag1.b;
@@ -1435,6 +1436,7 @@ public class CMainUI : CUI {
 				
 				// 내부 변수 설정
 				CSingleton<CClient>.Instance.GameUser.User_Info.bEggOpened = true;
+				CSingleton<CClient>.Instance.GameUser.User_Info.EnablePVP = true;
 				GameServer.CGameClient pGameClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient( CNetClient.E_CLIENT.CLIENT_GAME );
 				pGameClient.SendC_GS_FLAG_EGG();
 			}

@@ -92,6 +92,12 @@ public class CReplayManager : CManager
                         CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
                         CSingleton<CClient>.Instance.GameMode.m_bWin = true;
                     }
+                    else
+                    {
+                        // A PVP match, ended by its last turn or a player's death, goes to the side
+                        // with more HP left (the PVP result action).
+                        new CMapActPVPResult().Action((CGameMain)Manager(CManager.EManagerID.MI_GAME_MAIN));
+                    }
 
                     konState = E_REPLAY_STATES.REPLAY_NONE;
                 }

@@ -116,6 +116,19 @@ public class CSimulationManager : CManager
                 }
             }
             break;
+            case CState.E_EVENT_STATES.ESTATE_PVP_INTRODUCE:
+            {
+                CUIManager cuiManager = ( CUIManager )Manager( CManager.EManagerID.MI_UI_MANAGER );
+                CUnitManager cunitManager = ( CUnitManager )Manager( CManager.EManagerID.MI_UNIT_MANAGER );
+
+                // The versus popup and the opponent's card; the intro follows once the popup is gone.
+                float fVersusTime = cuiManager.evt.OpenPVPVersusUI();
+                cuiManager.evt.OpenPVPIntroduce( cunitManager.GetOtherUserUnit( CSingleton< CClient >.Instance.GameUser.AccountID ), "popup_pvp_introduce" );
+
+                CSingleton< CState >.Instance.ChangeEventState( CState.E_EVENT_STATES.ESTATE_INTRO );
+                CSingleton< CState >.Instance.AddEventStateChangeTime( fVersusTime, true );
+            }
+            break;
             case CState.E_EVENT_STATES.ESTATE_INTRO:
             {
                 //Hi!

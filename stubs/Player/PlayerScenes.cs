@@ -145,6 +145,40 @@ public static class PlayerScenes
         {
             "label:txt_popup_set_ok_contents", "button:Btt_popup_set_ok", "label:Btt_popup_set_ok/txt_ok_popup_ok",
         },
+        // PVP: the mission screen's wait for an opponent (its text, the bar that fills and empties, the cancel button).
+        ["Prefabs/UI/pvp_wait_panel"] = new[]
+        {
+            "label:txt_pvp_wait_contents", "sprite:uisprite_wait_bar", "button:Btt_pvp_wait_ok",
+        },
+        // PVP play: the versus popup with both names, the opponent's card (level, name, record, gear rarities), the
+        // opponent's HP bar, and the turns' set: the three dodge windows (button, background, its guide animation,
+        // label), the "Dodge!" text, the turn's time (AP) bar, the turn number and the guide. "label:NAME=KEY" is a label
+        // whose text is the localization's KEY, as the prefab sets it.
+        ["Prefabs/UI/popup_VS"] = new[] { "label:vs_player_name01", "label:vs_player_name02" },
+        ["Prefabs/UI/popup_pvp_introduce"] = new[]
+        {
+            "sprite:player_pic01", "object:player_Lv01", "label:player_Lv01_num", "label:player_name01",
+            "object:player_Entirely", "label:player_Entirely_num", "object:pvp_equip_title_set", "object:pvp_equip_value_set",
+            "sprite:pvp_equip_value_set/player_weapon_num", "label:pvp_equip_value_set/player_weapon_g_num",
+            "sprite:pvp_equip_value_set/player_armor_num", "label:pvp_equip_value_set/player_armor_g_num",
+            "object:player_skill", "sprite:player_skill_img", "sprite:player_skill_num",
+        },
+        ["Prefabs/UI/play_PVP_HP"] = new[] { "label:uilabel_name", "label:uilabel_hp", "sprite:hp_bar_fill", "sprite:hp_bar_fill_back" },
+        ["Prefabs/UI/play_pvp_set"] = new[]
+        {
+            "object:avoid_sel_set", "button:avoid_sel_set/Btt_avoid_sel_0", "sprite:avoid_sel_set/avoid_bg_0",
+            "object:avoid_sel_set/avoid_bg_ani_0", "label:avoid_sel_set/txt_avoid_0", "button:avoid_sel_set/Btt_avoid_sel_1",
+            "sprite:avoid_sel_set/avoid_bg_1", "object:avoid_sel_set/avoid_bg_ani_1", "label:avoid_sel_set/txt_avoid_1",
+            "button:avoid_sel_set/Btt_avoid_sel_2", "sprite:avoid_sel_set/avoid_bg_2", "object:avoid_sel_set/avoid_bg_ani_2",
+            "label:avoid_sel_set/txt_avoid_2", "label:txt_avoid=prefab_play_pvp_set_dodge", "label:uilabel_ap", "label:txt_ap",
+            "sprite:ap_bar_fill", "object:turn_num", "sprite:turn_num/img_turn_num", "object:guide_set", "object:move_set",
+        },
+        // PVP play's end: the win, lose and draw texts and the winner's name.
+        ["Prefabs/UI/text_PvP_gameover"] = new[]
+        {
+            "sprite:text_win", "sprite:text_lose", "sprite:text_draw", "sprite:text_back", "label:txt_winner_ment",
+            "label:txt_win_num", "label:txt_winner_name",
+        },
     };
 
     public static void Build(string scene)
@@ -227,6 +261,13 @@ public static class PlayerScenes
         string kind = spec.Substring(0, colon);
         string name = spec.Substring(colon + 1);
         string handler = null;
+        string key = null;
+        int equals = name.IndexOf('=');
+        if (equals >= 0)
+        {
+            key = name.Substring(equals + 1);
+            name = name.Substring(0, equals);
+        }
         int arrow = name.IndexOf('>');
         if (arrow >= 0)
         {
@@ -252,7 +293,11 @@ public static class PlayerScenes
         }
         switch (kind)
         {
-            case "label": go.AddComponent<UILabel>(); break;
+            case "label":
+                go.AddComponent<UILabel>();
+                if (key != null)
+                    go.AddComponent<CLocalizeComp>().m_strKey = key;
+                break;
             case "sprite": go.AddComponent<UISprite>(); break;
             case "texture": go.AddComponent<UITexture>(); break;
             case "fadelabel":

@@ -8,12 +8,12 @@ namespace Servers
 {
 	/// <summary>
 	/// The server sends GS_C_KEEP_ALIVE and the client answers with C_GS_KEEP_ALIVE, so that request gets
-	/// no reply. A PVP match is announced by GS_C_PVP_CREATE_ROOM (a "follow" of GS_C_PVP_REG in the
-	/// data file); the client (CGlobalUI) reads its img, pattern and country as the PVP server's name, IP
+	/// no reply. A PVP match is announced by GS_C_PVP_CREATE_ROOM (once the registration is matched,
+	/// PvpMatching.cs); the client (CGlobalUI) reads its img, pattern and country as the PVP server's name, IP
 	/// and port, which are set here, and takes the PVP map from the C_GS_PVP_REG request for the PVP
 	/// server's login reply.
 	/// </summary>
-	class GameService : Service
+	partial class GameService : Service
 	{
 		readonly PvpService m_pvp;
 
@@ -32,15 +32,19 @@ namespace Servers
 				m_pvp.MapID = registration.win.n;
 
 			Packet.PKS_PACKET reply = MakeReply(request);
+			Remember(connection, request, reply);
 			if (reply == null)
 				return;
 			Send(connection, reply);
 			foreach (string name in m_data.GetFollow(NameOf(reply)))
 				Send(connection, MakeMessage(name));
+			if (registration != null && reply.sError == 0 && ((CGamePacket.GS_C_PVP_REG)reply).errCode.n == (byte)CGamePacket.e_Matching.reg)
+				Register(connection);
 		}
 
 		protected override void Complete(Packet.PKS_PACKET packet, string strName)
 		{
+			CompleteAccount(packet);
 			CGamePacket.GS_C_PVP_CREATE_ROOM room = packet as CGamePacket.GS_C_PVP_CREATE_ROOM;
 			if (room == null)
 				return;

@@ -11,11 +11,11 @@ using PVPServer;
 namespace Servers
 {
 	/// <summary>
-	/// A client that logs in joins the room that is still open, else opens one; a room holds two clients
-	/// and closes when one of them has loaded. The loading replies go out once every client of the room
+	/// A client that logs in joins the open room of its auth key (the game server's match number, sent in
+	/// GS_C_PVP_CREATE_ROOM), else opens one; a room holds two clients and closes when one of them has loaded. The loading replies go out once every client of the room
 	/// has sent its loading message: PVP_C_COMPLETE_LOADING with isReady set for the room's first client
 	/// only (the client reads it as which side starts), PVP_C_GAME_COMPLETE_LOADING with the room's one
-	/// random seed in myID (unless the data file sets one). C_PVP_SYNK_X goes to the other client of the
+	/// random seed in myID (unless the data file sets one), a row of the client's random table. C_PVP_SYNK_X goes to the other client of the
 	/// room as PVP_C_SYNK_X: fields copied by name, userID the sender's login userID. A lone client gets
 	/// its login and loading replies and no sync messages: the game then gives the match to its bot when
 	/// the opponent's answer does not come (CGamePlayUI's sync turns).
@@ -36,6 +36,7 @@ namespace Servers
 			public List<Member> members = new List<Member>();
 			public bool bClosed;
 			public int iSeed;
+			public long lKey;
 		}
 
 		const string SYNK_REQUEST = "C_PVP_SYNK_";
@@ -68,7 +69,7 @@ namespace Servers
 					case CPVPPacket.SUB.C_PVP_KEEP_ALIVE:
 						return;
 					case CPVPPacket.SUB.C_PVP_REQ_LOGIN:
-						Join(connection, ((CPVPPacket.C_PVP_REQ_LOGIN)request).userID.n);
+						Join(connection, ((CPVPPacket.C_PVP_REQ_LOGIN)request).userID.n, ((CPVPPacket.C_PVP_REQ_LOGIN)request).authKey.n);
 						break;
 					case CPVPPacket.SUB.C_PVP_COMPLETE_LOADING:
 						member = GetMember(connection);
@@ -98,13 +99,14 @@ namespace Servers
 				login.result.n = MapID;
 		}
 
-		Member Join(Connection connection, long lUserID)
+		Member Join(Connection connection, long lUserID, long lKey)
 		{
-			Room room = m_rooms.Find(delegate (Room open) { return !open.bClosed && open.members.Count < ROOM_SIZE; });
+			Room room = m_rooms.Find(delegate (Room open) { return open.lKey == lKey && !open.bClosed && open.members.Count < ROOM_SIZE; });
 			if (room == null)
 			{
 				room = new Room();
-				room.iSeed = m_random.Next(1, int.MaxValue);
+				room.lKey = lKey;
+				room.iSeed = m_random.Next(0, m_data.iRandomTableRows);
 				m_rooms.Add(room);
 			}
 			Member member = new Member();
@@ -125,7 +127,7 @@ namespace Servers
 			Member member;
 			if (m_members.TryGetValue(connection, out member))
 				return member;
-			return Join(connection, 0);
+			return Join(connection, 0, 0);
 		}
 
 		void ReleaseLoading(Room room)

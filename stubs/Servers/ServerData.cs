@@ -8,8 +8,9 @@ using System.Text.Json;
 namespace Servers
 {
 	/// <summary>
-	/// The data file (JSON, comments allowed): the five ports, the keep-alive period, the field values of
-	/// each reply by message name ("messages"), and the messages that follow a reply ("follow").
+	/// The data file (JSON, comments allowed): the five ports, the keep-alive period, how long a PVP
+	/// registration waits for a second player, the rows of the client's random table (the PVP seeds), the
+	/// field values of each reply by message name ("messages"), and the messages that follow a reply ("follow").
 	/// </summary>
 	class ServerData
 	{
@@ -19,6 +20,8 @@ namespace Servers
 		public int iChatPort;
 		public int iWebPort;
 		public int iKeepAliveSeconds;
+		public int iPvpMatchSeconds;
+		public int iRandomTableRows;
 
 		Dictionary<string, JsonElement> m_messages = new Dictionary<string, JsonElement>();
 		Dictionary<string, string[]> m_follow = new Dictionary<string, string[]>();
@@ -44,6 +47,12 @@ namespace Servers
 				JsonElement keepAlive;
 				if (root.TryGetProperty("keepAliveSeconds", out keepAlive))
 					data.iKeepAliveSeconds = keepAlive.GetInt32();
+
+				JsonElement pvp;
+				if (root.TryGetProperty("pvpMatchSeconds", out pvp))
+					data.iPvpMatchSeconds = pvp.GetInt32();
+				if (root.TryGetProperty("randomTableRows", out pvp))
+					data.iRandomTableRows = pvp.GetInt32();
 
 				JsonElement messages;
 				if (root.TryGetProperty("messages", out messages))
