@@ -776,7 +776,7 @@ public class CUnitControl : CControl
 		if (levelIncrement < 1)
 			levelIncrement = 1;
 		{
-			for (CItemInfo.e_Part e = CItemInfo.e_Part.weapon; e < CItemInfo.e_Part.pet; e++)
+			for (CItemInfo.e_Part e = CItemInfo.e_Part.weapon; e < CItemInfo.e_Part.accessory; e++)
 			{
 				CItem item = pItemControl.PickBotEquipItem( e, ChapterNumber, levelIncrement );
 				// Bot IDs count down from Int64.MaxValue so they stay apart from normal item IDs.
