@@ -1,0 +1,47 @@
+using Xunit;
+
+public class PvpTests
+{
+    // From the lobby: the egg opens PVP, the mission screen's PvP button registers (the wait panel, whose cancel takes
+    // the registration back), and a lone registration is matched with the server's opponent: the PVP server's room,
+    // the play scene with both players, the opponent's card and the first turn.
+    [Fact]
+    public void TheEggOpensPvpWhoseSearchMeetsAnOpponent()
+    {
+        using var servers = new StandInServers();
+        var run = new PlayerRun("Title");
+        run.ToLobby();
+        run.Do("click egg_touch(Clone)");
+        run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") == "PvP is now open!");
+        run.Do("click Btt_popup_set_ok9999", "click Btt_select_mission");
+        run.WaitUntil(() => run.Shows("Btt_PvP"));
+        run.Do("click Btt_PvP", "click Btt_play_ready");
+        run.WaitUntil(() => run.Text("txt_pvp_wait_contents") == "Searching for an opponent...");
+        run.Do("click Btt_pvp_wait_ok");
+        run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") == "The search was canceled.");
+
+        run.Do("click Btt_popup_set_ok9999", "click Btt_PvP", "click Btt_play_ready");
+        run.WaitUntil(() => run.Text("player_name01") == "Rival");
+        run.WaitUntil(() => CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING && run.Shows("Btt_avoid_sel_1"));
+
+        var units = (CUnitManager)CSingletonMono<CGamePlay>.Instance.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+        Assert.Equal(2001, units.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID).lUnitServerIndex);
+        Assert.Equal(CGameMode.e_TurnType.ready_defense, CSingleton<CClient>.Instance.GameMode.m_eCurrTurn);
+        Assert.True(CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork());
+    }
+
+    // A direct bot match (and a lone player's opponent once the PVP server stays silent) is built from the player's
+    // own level: one equipped item of each equipment part and a pet.
+    [Fact]
+    public void TheBotWearsAnItemOfEachEquipmentPart()
+    {
+        var units = GameTables.Control<CUnitControl>(CControl.EControlID.CI_UNIT_CONTROL);
+        CUser bot = units.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, "Bot");
+
+        Assert.Equal("Bot", bot.User_Info.Name);
+        for (var part = CItemInfo.e_Part.weapon; part < CItemInfo.e_Part.accessory; part++)
+            Assert.NotNull(bot.User_Info.GetItemParts(part));
+        Assert.NotNull(bot.User_Info.GetItemParts(CItemInfo.e_Part.pet));
+        Assert.Equal(long.MaxValue - (int)CItemInfo.e_Part.ring, bot.User_Info.EquipRingId);
+    }
+}
