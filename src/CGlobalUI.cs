@@ -1194,6 +1194,8 @@ public class CGlobalUI
         int arrowNumber = cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp));
         int lifeCount = CSingleton<CClient>.Instance.GameUser.User_Info.Energy;
         string timeText = string.Empty;
+        // PushManager's arrow alarm rings when the arrows are full again (at once when they are).
+        CDefine.m_ArrowRemainTime = 0;
         // The countdown runs only while ࠑ is below the cap from GetArrowNumber. At or above the
         // cap the time label is set to empty.
         if (arrowNumber > lifeCount)
@@ -1205,6 +1207,7 @@ public class CGlobalUI
             // dro 600, bgi 100 and 200 s elapsed gives 300, shown as "05:00". At zero or below,
             // one is added to ࠑ, bgi is cleared and bgj restarts from now.
             int num2 = CDefine.LIFE_RECHARGE_TIME - bgi - (int)(num - bgj);
+            CDefine.m_ArrowRemainTime = num2 + (arrowNumber - lifeCount - 1) * CDefine.LIFE_RECHARGE_TIME;
             if (num2 <= 0)
             {
                 CSingleton<CClient>.Instance.GameUser.User_Info.play_time = 0;

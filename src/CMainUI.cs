@@ -146,6 +146,8 @@ public class CMainUI : CUI {
 
 			// lottery 시간 체크
 			TimeSpan remainTime = CSingleton<CClient>.Instance.GameUser.User_Info.m_dtNextRouletteTime.Subtract( System.DateTime.Now );
+			// PushManager's free-draw alarm rings when the countdown ends (at once when the draw is free).
+			CDefine.m_LottoRemainTime = Math.Max( 0L, (long)remainTime.TotalSeconds );
 			// Days are dropped from this format. For example, 1 day 2 hours left shows as
 			// 02:00:00.
 			string text_time = string.Format("{0:00}:{1:00}:{2:00}", remainTime.Hours, remainTime.Minutes, remainTime.Seconds);
@@ -190,7 +192,8 @@ public class CMainUI : CUI {
 			// 정보를 모두 받은 후, Top Help 보기
 			if( m_bShowHelp )
 			{
-				if( CSingleton<CGlobalUI>.Instance.bShowTopHelp == false )
+				// The top help waits until the popups open before it (such as the sign-in prompt) are closed.
+				if( CSingleton<CGlobalUI>.Instance.bShowTopHelp == false && PopupUICount() == 0 )
 				{
 					CSingleton<CGlobalUI>.Instance.bShowTopHelp = true;
 					EH_btn_TopHelpPage();

@@ -93,6 +93,10 @@ public class CTitleUI : CUI
 			ActiveUI("Btt_play",false,true);
 		}
 	
+		// While the login is awaited the game server's replies are read too, so a refused login is shown.
+		if(m_eState == E_TITLE_STATE.LOADWAIT)
+			SetClient();
+
 		// This is handled once per LOADWAIT, since both branches move the state on. If neither the
 		// deletion flag nor the start flag is set, the state stays LOADWAIT and SetClient runs
 		// again each frame.
@@ -125,6 +129,8 @@ public class CTitleUI : CUI
 		switch((CGamePacket.SUB)sub)
 		{
 			case CGamePacket.SUB.GS_C_DIS_ACCOUNT_CANCEL:ProcessGS_C_DIS_ACCOUNT_CANCEL(packet as CGamePacket.GS_C_DIS_ACCOUNT_CANCEL);break;
+			// A refused login is kept out of the client's error packets, so its error is shown here.
+			case CGamePacket.SUB.GS_C_RES_LOGIN:if(packet.sError != 0) NetworkPacketError((CommonNet.ErrorNum)packet.sError);break;
 		}
 	}
 	

@@ -128,6 +128,9 @@ public partial class CUI : MonoBehaviour {
 
                 // Waits one more frame before leaving after a reply.
                 yield return null;
+                // The server's notice replaces the waiting popup; its OK quits.
+                EH_btn_popup_empty();
+                globalUI.NGUIPopupSetOk(globalUI.GetServerCheckNotice(), null, "ApplicationQuit", this);
                 break;
             }
 
@@ -175,6 +178,9 @@ public partial class CUI : MonoBehaviour {
 				serverClient.m_bAcceptAppVersion = false;
 
 				yield return null;
+				// The server's message replaces the waiting popup; its OK opens the platform's store.
+				EH_btn_popup_empty();
+				globalUI.NGUIPopupSetOk(globalUI.GetServerCheckNotice(), null, Application.platform == RuntimePlatform.IPhonePlayer ? "GoAppleStore" : "GoGooglePlayStore", this);
 				break;
 			}
 

@@ -803,7 +803,7 @@ public partial class CUI : MonoBehaviour
         CSingleton<CGlobalUI>.Instance.NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
         NetworkMessageParser((GameServer.CGamePacket.SUB)PostPacket.GetSUB(), PostPacket);
 
-        if (m_pGameClient.ExistsErrorPacket() == true)
+        if (PostPacket.sError != 0 && m_pGameClient.ExistsErrorPacket() == true)
         {
             //error
             CSingleton<CNetClient>.Instance.ConnectGameServer();
@@ -893,19 +893,26 @@ public partial class CUI : MonoBehaviour
         PostPacket.Dispose();
     }
 
+    // The server-info check that the version agreement calls for is asked once on this screen.
+    bool m_bServerInfoAsked = false;
+
     public void UpdateVersionPacket()
     {
+        if (m_bServerInfoAsked == false)
         switch (CSingleton<CGlobalUI>.Instance.GetVersionAgreement())
         {
             case CommonData.eCheckVersion.eServerChecking:
-                StartCoroutine(PopupServerCheckNotice(0.0f));
+                m_bServerInfoAsked = true;
+                StartCoroutine(PopupServerCheckNotice(10.0f));
                 break;
 
             case CommonData.eCheckVersion.eVersionNotMatch:
-                StartCoroutine(PopupVersionAgreementOK(0.0f));
+                m_bServerInfoAsked = true;
+                StartCoroutine(PopupVersionAgreementOK(10.0f));
                 break;
 
             case CommonData.eCheckVersion.eOverlap:
+                m_bServerInfoAsked = true;
                 StartCoroutine(PopupAccountOverLap(0.0f));
                 break;
         }

@@ -144,6 +144,16 @@ public class UIPopupList : MonoBehaviour
 {
     public List<string> items = new List<string>();
     public string value;
+
+    // A touch that opens the list and one on an item: that item becomes the value. False when the list
+    // holds no such item (the value stays).
+    public bool Pick(string item)
+    {
+        if (!enabled || !items.Contains(item))
+            return false;
+        value = item;
+        return true;
+    }
 }
 
 // On-screen joystick: there is no touch device here, so it stays centred and untapped.

@@ -100,6 +100,9 @@ public class PlayerHost
             case "type":
                 Type(words[1], words.Length > 2 ? words[2] : string.Empty);
                 break;
+            case "pick":
+                Pick(words[1], words.Length > 2 ? words[2] : string.Empty);
+                break;
             case "key":
                 EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                 Wait(FrameStep * 2);
@@ -242,7 +245,23 @@ public class PlayerHost
         Wait(FrameStep * 2);
     }
 
-    /// <summary>The scene's objects, one a line and indented by depth, with each label's text.</summary>
+    /// <summary>Opens the popup list on the named object and picks the item.</summary>
+    public void Pick(string name, string item)
+    {
+        GameObject go = Touchable(name);
+        UIPopupList list = go != null ? go.GetComponents<UIPopupList>().FirstOrDefault() : null;
+        if (list == null)
+        {
+            if (go != null)
+                m_Out.WriteLine("no popup list named " + name);
+            return;
+        }
+        if (!list.Pick(item))
+            m_Out.WriteLine(name + " has no item " + item + " (items: " + string.Join(", ", list.items) + ")");
+        Wait(FrameStep * 2);
+    }
+
+    /// <summary>The scene's objects, one a line and indented by depth, with each label's text and each popup list's value.</summary>
     public string Show()
     {
         var text = new StringBuilder();
@@ -259,6 +278,8 @@ public class PlayerHost
         UILabel label = t.GetComponent<UILabel>();
         if (label != null)
             text.Append(" \"").Append(label.text).Append('"');
+        foreach (UIPopupList list in t.GetComponents<UIPopupList>())
+            text.Append(" [").Append(list.value).Append(']');
         text.AppendLine();
         foreach (Transform child in t)
             Show(child, depth + 1, text);

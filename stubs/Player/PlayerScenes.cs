@@ -13,7 +13,7 @@ public static class PlayerScenes
 
     // Widgets: "label:NAME", "fadelabel:NAME" (a label with its alpha tween), "sprite:NAME", "texture:NAME",
     // "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button whose handler the scene wires; without >HANDLER the screen wires it itself),
-    // "object:NAME", "scroll:NAME" (a draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material),
+    // "object:NAME", "popuplist:NAME", "scroll:NAME" (a draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material),
     // "monster:NAME" (a monster model's animation script). NAME may be PARENT/NAME to place the widget below one listed
     // before it; an empty NAME is the prefab itself.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
@@ -34,7 +34,8 @@ public static class PlayerScenes
             "label:life_count", "label:honor_count", "label:time_count", "label:txt_player_ATT_num",
             "label:txt_player_DEF_num", "label:Label_date", "label:ChatTextListUILabel",
             "button:Btt_inventory", "button:Btt_gacha", "button:Btt_event", "button:Btt_rangking", "button:Btt_comment",
-            "button:Btt_select_mission>EH_btn_GoSelectMission",
+            "button:Btt_select_mission>EH_btn_GoSelectMission", "label:txt_player_name", "sprite:img_player_profile",
+            "button:Btt_option>EH_btn_GoOption",
         },
         ["inven_item_re"] = new[]
         {
@@ -144,6 +145,25 @@ public static class PlayerScenes
         ["Prefabs/UI/popup_set_ok"] = new[]
         {
             "label:txt_popup_set_ok_contents", "button:Btt_popup_set_ok", "label:Btt_popup_set_ok/txt_ok_popup_ok",
+        },
+        // The OK/NO popup (CGlobalUI.NGUIPopupSetOkNo, the title's quit popup, the lobby's sign-in prompt).
+        ["Prefabs/UI/popup_set_ok_no"] = new[]
+        {
+            "label:txt_popup_set_ok_no_contents", "button:Btt_popup_set_ok_no_ok", "label:Btt_popup_set_ok_no_ok/txt_ok_popup_ok",
+            "button:Btt_popup_set_ok_no_no", "label:Btt_popup_set_ok_no_no/txt_Cancel_popup_x",
+        },
+        // The options popup (OptionManager.ShowOptionPopup): language list, sign-ins, music, effects, vibration, help, close.
+        ["Prefabs/UI/popup_option"] = new[]
+        {
+            "label:txt_option", "popuplist:Language_list", "button:Btt_Language", "label:txt_option_Language",
+            "button:Btt_google_signin", "sprite:Btt_google_signin/Background_google_signin",
+            "label:Btt_google_signin/txt_google_signin", "label:txt_option_google",
+            "button:Btt_music", "sprite:Btt_music/Background_music", "label:Btt_music/txt_music", "label:txt_option_music",
+            "button:Btt_SFX", "sprite:Btt_SFX/Background_SFX", "label:Btt_SFX/txt_SFX", "label:txt_option_SFX",
+            "button:Btt_facebook", "sprite:Btt_facebook/Background_facebook", "label:Btt_facebook/txt_facebook",
+            "label:txt_option_Facebook", "button:Btt_vibration", "sprite:Btt_vibration/Background_vibration",
+            "label:Btt_vibration/Label_vibration", "label:txt_option_vibration", "button:Btt_Help",
+            "label:Btt_Help/Label_help", "button:Btt_Close",
         },
     };
 
@@ -261,6 +281,7 @@ public static class PlayerScenes
                 break;
             case "slider": go.AddComponent<UISlider>(); break;
             case "checkbox": go.AddComponent<UICheckbox>(); break;
+            case "popuplist": go.AddComponent<UIPopupList>(); break;
             case "grid": go.AddComponent<UIGrid>(); break;
             case "monster":
                 go.AddComponent<CAnimatorMonster>();

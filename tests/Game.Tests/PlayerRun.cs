@@ -10,11 +10,12 @@ public sealed class PlayerRun
     public readonly PlayerHost Player;
     public readonly StringWriter Output = new StringWriter();
 
-    public PlayerRun(string scene)
+    // A folder of an earlier run starts the game again on that run's data and save file (a restart).
+    public PlayerRun(string scene, string folder = null)
     {
         FreshGame.Start();
         Player = new PlayerHost(PlayerHost.FindProjectRoot(AppContext.BaseDirectory),
-            Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N")), Output);
+            folder ?? Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N")), Output);
         Player.Start(scene);
     }
 

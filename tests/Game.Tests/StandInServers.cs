@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 using System.Threading.Tasks;
 
 // Starts the stand-in servers (stubs/Servers) with their own data file, as the README's start command does,
@@ -21,7 +22,21 @@ public sealed class StandInServers : IDisposable
         string first = m_Process.StandardOutput.ReadLine();
         if (first == null || !first.StartsWith("stand-in servers"))
             throw new InvalidOperationException("the stand-in servers did not start: " + first);
-        Task.Run(() => m_Process.StandardOutput.ReadToEnd());
+        Task.Run(() =>
+        {
+            string line;
+            while ((line = m_Process.StandardOutput.ReadLine()) != null)
+                lock (m_Log)
+                    m_Log.AppendLine(line);
+        });
+    }
+
+    readonly StringBuilder m_Log = new StringBuilder();
+
+    // The servers' lines so far: one for each request and each message sent.
+    public string Log
+    {
+        get { lock (m_Log) return m_Log.ToString(); }
     }
 
     public void Dispose()

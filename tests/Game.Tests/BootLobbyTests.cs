@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The boot and login answers, the lobby's own widgets, the options popup with the language list, the title's back
+// key and the alarms set at quit, each from the start through the game's own screens.
+public class BootLobbyTests
+{
+    // The stand-in servers' data file with one piece of text replaced.
+    static string Data(string from, string to)
+    {
+        string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "servers.json"));
+        Assert.Contains(from, text);
+        string path = Path.Combine(Path.GetTempPath(), "servers-" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(path, text.Replace(from, to));
+        return path;
+    }
+
+    static string Handler(PlayerRun run, string button) => run.Player.Find(button).GetComponent<UIButtonMessage>().functionName;
+
+    // Server checking (4) and an old version (3): one server-info request, then the server's message, whose OK quits
+    // or opens the store.
+    [Theory]
+    [InlineData(4, "ApplicationQuit")]
+    [InlineData(3, "GoGooglePlayStore")]
+    public void VersionVerdictShowsTheServersMessageOnce(int verdict, string okHandler)
+    {
+        using var servers = new StandInServers(Data("\"result\": 1, \"patchAddress\": \"\"",
+            "\"result\": " + verdict + ", \"patchAddress\": \"Back at ten\""));
+        var run = new PlayerRun("Title");
+        run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") != null);
+        run.Player.Wait(1f);
+
+        Assert.Equal("Back at ten", run.Text("txt_popup_set_ok_contents9999"));
+        Assert.Equal(okHandler, Handler(run, "Btt_popup_set_ok9999"));
+        Assert.Equal(2, Regex.Matches(servers.Log, "<- C_VS_REQ_LOGIN").Count); // the version check, then the server-info request
+    }
+
+    // A refused login (its reply is not kept as an error packet) and a refused nickname both show their own error.
+    [Theory]
+    [InlineData("\"GS_C_RES_LOGIN\": {", "\"GS_C_RES_LOGIN\": { \"sError\": 2,", 2)]
+    [InlineData("\"GS_C_RES_LOGIN\": {", "\"GS_C_NICKNAME\": { \"sError\": 5 }, \"GS_C_RES_LOGIN\": {", 5)]
+    public void LoginErrorsShowTheirError(string from, string to, int error)
+    {
+        using var servers = new StandInServers(Data(from, to));
+        var run = new PlayerRun("Title");
+        run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") != null);
+
+        Assert.Equal(CommonNet.CNetError.GetErrorMessage((CommonNet.ErrorNum)error), run.Text("txt_popup_set_ok_contents9999"));
+    }
+
+    // The lobby shows the sign-in name (the boot's guest name), which the login registered as the account's name;
+    // the sign-in prompt's NO closes the prompt, and the top help opens after it.
+    [Fact]
+    public void LobbyShowsTheRegisteredNameAndTheHelpAfterThePrompt()
+    {
+        using var servers = new StandInServers();
+        var run = new PlayerRun("Patch");
+        run.ToLobby();
+        run.Player.Wait(1f);
+
+        Assert.Equal("Guest", run.Text("txt_player_name"));
+        Assert.Equal("Guest", CSingleton<CClient>.Instance.GameUser.User_Info.Name);
+        Assert.True(run.Shows("img_player_profile"));
+        Assert.False(run.Shows("popup_main_top_help_panel(Clone)"));
+        run.Do("click Btt_popup_set_ok_no_no", "wait 0.5");
+        Assert.False(run.Shows("popup_set_ok_no(Clone)"));
+        Assert.True(run.Shows("popup_main_top_help_panel(Clone)"));
+    }
+
+    // Music, effects, vibration and the language picked from Language.txt are saved when the popup closes, and the
+    // popup shows them after a restart.
+    [Fact]
+    public void OptionsAreSavedAndShownAfterARestart()
+    {
+        using var servers = new StandInServers();
+        string folder = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
+        var run = new PlayerRun("Title", folder);
+        run.ToLobby();
+        run.Do("click Btt_option", "click Btt_music", "click Btt_SFX", "click Btt_vibration",
+            "pick Language_list English", "click Btt_Language", "click Btt_Close");
+        Assert.Equal("English", CLocalization.language);
+        Assert.Contains("BGM=\"False\" SFX=\"False\" LANGUAGE=\"English\" VIBRATE=\"False\"",
+            File.ReadAllText(Path.Combine(folder, "Assets", "StreamingAssets", "save.xml")));
+
+        run = new PlayerRun("Patch", folder);
+        run.ToLobby();
+        run.Do("click Btt_option");
+        Assert.Equal(new[] { "OFF", "OFF", "OFF" }, new[] { run.Text("txt_music"), run.Text("txt_SFX"), run.Text("Label_vibration") });
+        Assert.Equal("English", run.Player.Find("Language_list").GetComponent<UIPopupList>().value);
+    }
+
+    // The title's back key opens the quit popup; it stays on a second press, and once closed it opens again filled
+    // and linked.
+    [Fact]
+    public void TitleBackKeyReopensTheQuitPopupFilled()
+    {
+        var run = new PlayerRun("Title");
+        run.Do("key Escape", "key Escape");
+        Assert.True(run.Shows("popup_set_ok_no(Clone)0"));
+        run.Do("click Btt_popup_set_ok_no_no0", "key Escape");
+
+        Assert.Equal("Are you sure you want to quit the game?", run.Text("txt_popup_set_ok_no_contents0"));
+        Assert.Equal("EH_btn_Quit_OK", Handler(run, "Btt_popup_set_ok_no_ok0"));
+        Assert.Equal("RemovePopupUI", Handler(run, "Btt_popup_set_ok_no_no0"));
+    }
+
+    // At quit PushManager sets its alarms for the lobby's free-draw countdown and the time until the arrows are full.
+    [Fact]
+    public void QuitSetsTheAlarmsFromTheLobbysCountdowns()
+    {
+        using var servers = new StandInServers(Data("\"battery\": 5,", "\"battery\": 5, \"lotteryCouponTime\": 3600,"));
+        var run = new PlayerRun("Patch");
+        run.ToLobby();
+        var log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try { EngineHost.Quit(); }
+        finally { Console.SetOut(console); }
+
+        Match lotto = Regex.Match(log.ToString(), "alarm set: \"Your free draw is ready!\" in (\\d+) ms");
+        Match arrows = Regex.Match(log.ToString(), "alarm set: \"Your arrows are full again!\" in (\\d+) ms");
+        Assert.InRange(long.Parse(lotto.Groups[1].Value), 3500000L, 3600000L);
+        Assert.InRange(long.Parse(arrows.Groups[1].Value), 600000L + 1L, 1200000L);
+    }
+}
