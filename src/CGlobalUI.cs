@@ -146,6 +146,9 @@ public class CGlobalUI
             case CGamePacket.SUB.GS_C_ADMIN_CASH:
                 ProcessGS_C_ADMIN_CASH(packet as CGamePacket.GS_C_ADMIN_CASH);
                 break;
+            case CGamePacket.SUB.GS_C_ADMIN_ITEM:
+                ProcessGS_C_ADMIN_ITEM(packet as CGamePacket.GS_C_ADMIN_ITEM);
+                break;
             case CGamePacket.SUB.GS_C_TUTORIAL_REWARD:
                 this.ProcessGS_C_TUTORIAL_REWARD(packet as CGamePacket.GS_C_TUTORIAL_REWARD);
                 break;
@@ -287,6 +290,21 @@ public class CGlobalUI
         }
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.cash.n;
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        SetMainUI(fileControl.m_clsNGUIControlItem);
+    }
+    // The item the admin command asked for joins the inventory as a new item.
+    private void ProcessGS_C_ADMIN_ITEM(CGamePacket.GS_C_ADMIN_ITEM packet)
+    {
+        CDefine.DebugLog("GS_C_ADMIN_ITEM error:----------------------------------------" + (CommonNet.ErrorNum)packet.sError);
+        if (packet.sError != 0)
+        {
+            return;
+        }
+        CItem item = new CItem(packet.item);
+        CSingleton<CClient>.Instance.GameUser.User_Info.AddItem(item);
+        CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, item.ID.ToString());
+        CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
+        fileControl.SaveFile();
         SetMainUI(fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_TUTORIAL_REWARD(CGamePacket.GS_C_TUTORIAL_REWARD packet)

@@ -286,6 +286,14 @@ public class CMainUI : CUI {
 				}
 			}
 
+			// Once the lobby's lists are in and no popup is left, the web events open one after another, then the
+			// web notice and the attendance popup.
+			if( m_bEventListReceived && m_bShowHelp && PopupUICount() == 0 )
+			{
+				m_bEventListReceived = false;
+				m_pNoticeControl.ActiveEventList();
+			}
+
 			if( m_lstUnit
 			    == 
 			    null )
@@ -1032,6 +1040,14 @@ public class CMainUI : CUI {
 			}
 		}
 
+
+		// Quest_______________________________________________________
+
+		// The lobby's quest button: the quest window opens over the lobby.
+		void EH_btn_Quest()
+		{
+			CQuestPopup.Instance.Init( this );
+		}
 
 		// Notice______________________________________________________
 		

@@ -90,6 +90,18 @@ public class CNoticeControl : CControl
             bActiveNotice = false;
             ShowNoticePopup(iActiveIndex);
         }
+        // The events from the first one not put away today, each closing one opening the next, and after the last
+        // the web notice (the lobby's EH_btn_Event_close); one event alone is followed by the ones after it.
+        if (bActiveEventList)
+        {
+            bActiveEventList = false;
+            m_clsNGUIControlItem.SendMessage("EH_btn_Event_close", SendMessageOptions.DontRequireReceiver);
+        }
+        if (bActiveEvent)
+        {
+            bActiveEvent = false;
+            ShowEventPopup(iActiveIndex++);
+        }
     }
 
     public void ActivateWebView(string websiteRoute)

@@ -107,10 +107,9 @@ public partial class CUI : MonoBehaviour
         EditButtonLinkScript("Btt_PvE_join_cancel", this, UIButtonMessage.Trigger.OnClick);
         EditButtonLinkFunction("Btt_PvE_join_cancel", "RemovePopupUI");
 
-        // Starts one coroutine per second, 0 through 21, each of which updates the countdown label
-        // (30 minus elapsed seconds). The timeout branch in popup_PvE_join_Time fires only when
-        // the wait equals exactly 30, and the loop stops at 21, so none of these calls reaches it.
-        for (int i = 0; i < 22; ++i) StartCoroutine("popup_PvE_join_Time", i);
+        // Starts one coroutine per second, 0 through 30, each of which updates the countdown label
+        // (30 minus elapsed seconds); the last one closes the popup.
+        for (int i = 0; i <= 30; ++i) StartCoroutine("popup_PvE_join_Time", (float)i);
 
         // The "_pvp" suffix must match the one CalcMoney uses in EH_btn_InvitCallOK, or the
         // checkbox names will not be found.

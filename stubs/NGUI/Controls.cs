@@ -1,4 +1,4 @@
-// Stand-in for NGUI's controls (UIButton, UIButtonMessage, UICheckbox, UISlider, UIInput, UIPopupList) and the UIJoystick add-on: they keep their state and answer the engine's OnClick/OnPress messages as NGUI does.
+// Stand-in for NGUI's controls (UIButton, UIButtonMessage, UICheckbox, UISlider, UIInput, UITextList, UIPopupList) and the UIJoystick add-on: they keep their state and answer the engine's OnClick/OnPress messages as NGUI does.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -138,6 +138,25 @@ public class UIInput : MonoBehaviour
 {
     public UILabel label;
     public string defaultText;
+}
+
+// A list of text lines shown by its label (a chat list): each line added goes below the label's text, the oldest
+// going once there are more than maxEntries.
+public class UITextList : MonoBehaviour
+{
+    public UILabel textLabel;
+    public int maxEntries = 50;
+
+    public void Add(string text)
+    {
+        List<string> lines = new List<string>();
+        if (!string.IsNullOrEmpty(textLabel.text))
+            lines.AddRange(textLabel.text.Split('\n'));
+        lines.Add(text);
+        if (lines.Count > maxEntries)
+            lines.RemoveRange(0, lines.Count - maxEntries);
+        textLabel.text = string.Join("\n", lines);
+    }
 }
 
 public class UIPopupList : MonoBehaviour

@@ -231,14 +231,19 @@ public class PlayerHost
     public void Type(string name, string text)
     {
         GameObject go = Find(name);
-        UIInput input = go != null ? go.GetComponent<UIInput>() : null;
+        // (GetComponents: a placeholder widget would make the input it is asked for)
+        UIInput input = go != null ? go.GetComponents<UIInput>().FirstOrDefault() : null;
         UILabel label = input != null ? input.label : go != null ? go.GetComponent<UILabel>() : null;
         if (label == null)
         {
             m_Out.WriteLine("no input named " + name);
             return;
         }
-        label.text = text;
+        UITextList list = go.GetComponents<UITextList>().FirstOrDefault();
+        if (list != null)
+            list.Add(text);
+        else
+            label.text = text;
         Wait(FrameStep * 2);
     }
 

@@ -12,7 +12,7 @@ public static class PlayerScenes
         { "Patch", "Title", "Main", "select_mission_re", "Loading", "GamePlay", "result", "lottery", "inven_item_re" };
 
     // Widgets: "label:NAME", "fadelabel:NAME" (a label with its alpha tween), "sprite:NAME", "texture:NAME",
-    // "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button whose handler the scene wires; without >HANDLER the screen wires it itself),
+    // "slider:NAME", "input:NAME", "textlist:NAME" (a label that shows a list of lines), "checkbox:NAME", "button:NAME>HANDLER" (a button whose handler the scene wires; without >HANDLER the screen wires it itself),
     // "object:NAME", "scroll:NAME" (a draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material),
     // "monster:NAME" (a monster model's animation script). NAME may be PARENT/NAME to place the widget below one listed
     // before it; an empty NAME is the prefab itself.
@@ -32,9 +32,12 @@ public static class PlayerScenes
         {
             "label:Lv_count", "label:exp_count", "slider:exp_Prog", "label:gold_count", "label:cash_count",
             "label:life_count", "label:honor_count", "label:time_count", "label:txt_player_ATT_num",
-            "label:txt_player_DEF_num", "label:Label_date", "label:ChatTextListUILabel",
+            "label:txt_player_DEF_num", "label:Label_date",
             "button:Btt_inventory", "button:Btt_gacha", "button:Btt_event", "button:Btt_rangking", "button:Btt_comment",
             "button:Btt_select_mission>EH_btn_GoSelectMission",
+            // The mail box (the mail count and the new-mail mark) and the quests (the claimable-quest mark).
+            "button:Btt_mail>EH_btn_SelectTab_Item", "label:Btt_mail/txt_num_event", "object:Btt_mail/new_mail",
+            "button:Btt_quest>EH_btn_Quest", "object:Btt_quest/new_quest",
         },
         ["inven_item_re"] = new[]
         {
@@ -140,6 +143,99 @@ public static class PlayerScenes
             "object:mission_index_ani_5", "label:mission_name_5", "label:mission_value_5", "sprite:img_rank",
             "object:img_rank_ani", "sprite:rank_bar_fill", "sprite:rank_bar_fill_back", "label:txt_rank",
             "label:score_num", "object:score_num_ani", "label:lost_num", "object:lost_num_ani",
+        },
+        // The chat window that every screen loads: the chat list (whose lines the admin commands are read from), the
+        // input and the button that shows them.
+        ["Prefabs/UI/ChatWindow"] = new[]
+        {
+            "object:ChatTextList", "textlist:ChatTextList/ChatTextListUILabel", "input:ChatInput", "button:Btt_chat",
+        },
+        // The mail box: its tabs (items, present points, currencies) with their selection and waiting-mail marks, the
+        // list of mails and the claim-all button.
+        ["Prefabs/UI/popup_event"] = new[]
+        {
+            "button:Btt_event_close", "button:Btt_tab_0", "button:Btt_tab_1", "button:Btt_tab_2", "object:select_tab_0",
+            "object:select_tab_1", "object:select_tab_2", "object:mark_tab_0", "object:mark_tab_1", "object:mark_tab_2",
+            "object:popup_empty", "button:Btt_all_ok_gift", "scroll:event_list_Panel", "grid:event_list_Panel/buddy_list_grid",
+        },
+        // One mail of the mail box; the box names its widgets by the mail's number.
+        ["Prefabs/UI/mail_element"] = new[]
+        {
+            "button:item_icon", "sprite:item_color", "sprite:rarity_num", "label:txt_reward_01", "label:txt_Contents_01",
+            "label:txt_time", "button:Btt_ok_gift",
+        },
+        // The attendance popups: the month's daily rewards (days 1 to 7) and the weekly one (today's reward 0 and the
+        // seven days' rewards 1 to 7), each with its mark; the close button's function is the prefab's.
+        ["Prefabs/UI/popup_Daily"] = new[]
+        {
+            "sprite:reward_item1", "label:reward_num1", "object:mark_1", "sprite:reward_item2", "label:reward_num2",
+            "object:mark_2", "sprite:reward_item3", "label:reward_num3", "object:mark_3", "sprite:reward_item4",
+            "label:reward_num4", "object:mark_4", "sprite:reward_item5", "label:reward_num5", "object:mark_5",
+            "sprite:reward_item6", "label:reward_num6", "object:mark_6", "sprite:reward_item7", "label:reward_num7",
+            "object:mark_7", "button:Btt_daily_close>EH_btn_daily_close",
+        },
+        ["Prefabs/UI/popup_Daily02"] = new[]
+        {
+            "sprite:reward_item0", "label:reward_num0", "object:mark_0", "sprite:reward_item1", "label:reward_num1",
+            "object:mark_1", "sprite:reward_item2", "label:reward_num2", "object:mark_2", "sprite:reward_item3",
+            "label:reward_num3", "object:mark_3", "sprite:reward_item4", "label:reward_num4", "object:mark_4",
+            "sprite:reward_item5", "label:reward_num5", "object:mark_5", "sprite:reward_item6", "label:reward_num6",
+            "object:mark_6", "sprite:reward_item7", "label:reward_num7", "object:mark_7",
+            "button:Btt_daily_close>EH_btn_daily_close",
+        },
+        // A web notice: its content area (title, text and pictures, which the notice control adds) or the web view,
+        // and the button to the list of notices.
+        ["Prefabs/UI/popup_notice"] = new[]
+        {
+            "button:Btt_notice_close", "button:Btt_notice_list>EH_btn_Notice", "scroll:content", "grid:content/notice_grid",
+            "object:content/notice_grid/notice_item_element",
+        },
+        // The list of web notices, also the popup of one web event (its banner and the "not again today" box).
+        ["Prefabs/UI/popup_notice_list"] = new[]
+        {
+            "button:Btt_notice_close", "scroll:notice_list_Panel", "grid:notice_list_Panel/notice_grid",
+            "button:Btt_event_close", "texture:popup_bg_event", "checkbox:notice_Checkbox",
+        },
+        // A notice's title row (in the list, and above the notice's text), its text and one picture.
+        ["Prefabs/UI/notice_title_element"] = new[]
+        {
+            "label:txt_notice_title", "label:txt_notice_date", "button:Btt_ok_detail", "label:Btt_ok_detail/txt_ok_detail",
+        },
+        ["Prefabs/UI/notice_txt"] = new[] { "label:" },
+        ["Prefabs/UI/notice_pic"] = new[] { "texture:" },
+        // The quest window: its tabs (basic, daily, event; the tab function is the prefab's) and the list of quests.
+        ["Prefabs/UI/popup_quest"] = new[]
+        {
+            "button:Btt_quest_close", "object:empty_text_quest", "button:Btt_tab_0>EH_btn_QuestSection",
+            "button:Btt_tab_1>EH_btn_QuestSection", "button:Btt_tab_2>EH_btn_QuestSection", "object:select_tab_0",
+            "object:select_tab_1", "object:select_tab_2", "object:mark_tab_0", "object:mark_tab_1", "object:mark_tab_2",
+            "scroll:quest_list_Panel", "grid:quest_list_Panel/quest_list_grid",
+        },
+        // One quest of the window; the window names its widgets by the row.
+        ["Prefabs/UI/quest_item"] = new[]
+        {
+            "label:txt_quest_name", "label:txt_quest_explain", "object:process", "label:process/txt_clear_num",
+            "label:process/txt_clear_per", "slider:process/uisprite_clear_bar", "button:Btt_quest_reward", "object:clear",
+            "object:Background_questitem_complete", "object:reward", "label:reward/txt_reward_name",
+            "label:reward/txt_reward_num", "sprite:reward/image_reward_pic",
+        },
+        // The reward of a claimed quest.
+        ["Prefabs/UI/popup_set_ok_item_reward"] = new[]
+        {
+            "sprite:popup_image_gold", "label:popup_txt_cost_num", "button:Btt_Rewards",
+        },
+        // The system messages: items dropped, items others got, quests done and notifications.
+        ["Prefabs/UI/ui_item_message"] = new[] { "label:ItemUILabel" },
+        ["Prefabs/UI/ui_item_message2"] = new[] { "label:ItemUILabel" },
+        ["Prefabs/UI/ui_quest_message"] = new[] { "label:ItemUILabel" },
+        ["Prefabs/UI/ui_noti_message"] = new[] { "label:NotiUILabel" },
+        // A friend's invite, and the popup that joins it (the consumables to take along, the time left).
+        ["Prefabs/UI/popup_invite_call"] = new[] { "label:txt_invite_call_name", "button:Btt_invite_call_ok" },
+        ["Prefabs/UI/popup_PvE_join"] = new[]
+        {
+            "label:txt_PvE_join_name", "label:txt_popup_stop_Time", "button:Btt_PvE_join_accept",
+            "button:Btt_PvE_join_cancel", "label:consume_set_txt_consume_gold_num_pvp",
+            "label:consume_set_txt_consume_cash_num_pvp", "grid:consume_set_list_grid_pvp",
         },
         ["Prefabs/UI/popup_set_ok"] = new[]
         {
@@ -274,6 +370,9 @@ public static class PlayerScenes
             case "scroll":
                 go.AddComponent<UIPanel>();
                 go.AddComponent<UIDraggablePanel>();
+                break;
+            case "textlist":
+                go.AddComponent<UITextList>().textLabel = go.AddComponent<UILabel>();
                 break;
             case "input":
                 var label = new GameObject(name + "_label").AddComponent<UILabel>();

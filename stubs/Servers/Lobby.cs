@@ -1,0 +1,217 @@
+// Stands in for the game server's lobby rules: the mail box, the quests and the admin commands of the chat, kept
+// for the run and computed from the request, the data file's starting account, mails and quests, and the game's
+// tables (quests_table.xml for the quest rewards, arrow_num_table.xml for the experience of a level).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using GameServer;
+using NetworkLibrary;
+using NetworkLibrary.PacketType;
+
+namespace Servers
+{
+	/// <summary>
+	/// The account's experience, gold, cash and life start as the data file's GS_C_MAIN_ENTER and move with each
+	/// claimed mail, claimed quest and admin command; the lobby's entry reply reports them. A mail claim names one
+	/// mail, or 0 for every mail of the tab it names (0 items: content types 0-2; 2 currencies: 3 life, 4 gold,
+	/// 5 cash); the claimed mails leave the box, their items join the account with new numbers. A quest claim
+	/// gives the quest table's gold, cash and life once the quest is done (its clear count reached) and not yet
+	/// rewarded. /cl sets the level (the experience where it starts), /sp the life; /gold and /cash add;
+	/// /reset and /resetall return the account to the client's reset values.
+	/// </summary>
+	class Lobby
+	{
+		const short ERROR = 1;
+
+		readonly Service m_service;
+		readonly Dictionary<int, XElement> m_quests;
+		readonly XElement m_levelFactors;
+
+		int m_iExp;
+		int m_iGold;
+		int m_iCash;
+		int m_iLife;
+		long m_lLastUidx;
+		readonly List<CGamePacket.PackMail> m_listMail;
+		readonly List<CGamePacket.PackQuest> m_listQuest;
+
+		public Lobby(Service service)
+		{
+			m_service = service;
+			string strTables = FindTables(AppContext.BaseDirectory);
+			m_quests = XElement.Load(Path.Combine(strTables, "quests_table.xml")).Descendants("row")
+				.ToDictionary(row => (int)row.Attribute("인덱스"));
+			m_levelFactors = XElement.Load(Path.Combine(strTables, "arrow_num_table.xml")).Element("arrow").Element("row");
+
+			CGamePacket.GS_C_MAIN_ENTER enter = (CGamePacket.GS_C_MAIN_ENTER)service.MakeMessage("GS_C_MAIN_ENTER");
+			m_iExp = enter.exp.n;
+			m_iGold = enter.gold.n;
+			m_iCash = enter.cash.n;
+			m_iLife = enter.battery.n;
+			foreach (CGamePacket.PackItem item in enter.items.array)
+				m_lLastUidx = Math.Max(m_lLastUidx, item.uidx.n);
+			m_listMail = ((CGamePacket.GS_C_MAIL_LIST)service.MakeMessage("GS_C_MAIL_LIST")).mailList.array.ToList();
+			m_listQuest = ((CGamePacket.GS_C_QUEST_LIST)service.MakeMessage("GS_C_QUEST_LIST")).questList.array.ToList();
+		}
+
+		static string FindTables(string strStart)
+		{
+			for (DirectoryInfo dir = new DirectoryInfo(strStart); dir != null; dir = dir.Parent)
+			{
+				string strPath = Path.Combine(dir.FullName, "Assets", "StreamingAssets");
+				if (Directory.Exists(strPath))
+					return strPath;
+			}
+			throw new DirectoryNotFoundException("no Assets/StreamingAssets above " + strStart);
+		}
+
+		/// <summary>
+		/// Sets the reply's values that depend on the request and the account (after the data file's values).
+		/// </summary>
+		public void Answer(Packet.PKS_PACKET request, Packet.PKS_PACKET reply)
+		{
+			lock (this)
+			{
+				switch (request)
+				{
+					case CGamePacket.C_GS_MAIN_ENTER:
+						CGamePacket.GS_C_MAIN_ENTER enter = (CGamePacket.GS_C_MAIN_ENTER)reply;
+						enter.exp.n = m_iExp;
+						enter.gold.n = m_iGold;
+						enter.cash.n = m_iCash;
+						enter.battery.n = m_iLife;
+						break;
+					case CGamePacket.C_GS_MAIL_LIST:
+						((CGamePacket.GS_C_MAIL_LIST)reply).mailList.array = m_listMail.ToArray();
+						break;
+					case CGamePacket.C_GS_MAIL_ITEM claim:
+						ClaimMail(claim, (CGamePacket.GS_C_MAIL_ITEM)reply);
+						break;
+					case CGamePacket.C_GS_QUEST_LIST:
+						((CGamePacket.GS_C_QUEST_LIST)reply).questList.array = m_listQuest.ToArray();
+						break;
+					case CGamePacket.C_GS_QUEST_REWARD quest:
+						ClaimQuest(quest.index.n, (CGamePacket.GS_C_QUEST_REWARD)reply);
+						break;
+					case CGamePacket.C_GS_ADMIN_LEVEL level:
+						m_iExp = LevelStartExp(level.level.n);
+						((CGamePacket.GS_C_ADMIN_LEVEL)reply).result.n = m_iExp;
+						break;
+					case CGamePacket.C_GS_ADMIN_LIFE life:
+						m_iLife = life.life.n;
+						((CGamePacket.GS_C_ADMIN_LIFE)reply).life.n = m_iLife;
+						break;
+					case CGamePacket.C_GS_ADMIN_GOLD gold:
+						m_iGold += gold.gold.n;
+						((CGamePacket.GS_C_ADMIN_GOLD)reply).gold.n = m_iGold;
+						break;
+					case CGamePacket.C_GS_ADMIN_CASH cash:
+						m_iCash += cash.count.n;
+						((CGamePacket.GS_C_ADMIN_CASH)reply).cash.n = m_iCash;
+						break;
+					case CGamePacket.C_GS_ADMIN_ITEM item:
+						((CGamePacket.GS_C_ADMIN_ITEM)reply).item.Assign(NewItem(item.item.n, 1));
+						break;
+					case CGamePacket.C_GS_ADMIN_RESET:
+					case CGamePacket.C_GS_ADMIN_RESETALL:
+						m_iExp = 0;
+						m_iGold = 0;
+						m_iCash = 0;
+						m_iLife = 5;
+						break;
+				}
+			}
+		}
+
+		void ClaimMail(CGamePacket.C_GS_MAIL_ITEM claim, CGamePacket.GS_C_MAIL_ITEM reply)
+		{
+			List<CGamePacket.PackMail> claimed = m_listMail.Where(mail => claim.mail_index.n != 0
+				? mail.mailIdx.n == claim.mail_index.n : IsInTab(mail.m_btContentType.n, claim.isCancel.n)).ToList();
+			if (claimed.Count == 0)
+			{
+				reply.sError = ERROR;
+				return;
+			}
+			List<CGamePacket.PackItem> items = new List<CGamePacket.PackItem>();
+			foreach (CGamePacket.PackMail mail in claimed)
+			{
+				int iCount = mail.m_nContentCount.n;
+				switch (mail.m_btContentType.n)
+				{
+					case 3: m_iLife += iCount; break;
+					case 4: m_iGold += iCount; break;
+					case 5: m_iCash += iCount; break;
+					default: items.Add(NewItem(mail.m_nContentIndex.n, iCount)); break;
+				}
+				m_listMail.Remove(mail);
+			}
+			reply.mail_indexList.array = claimed.Select(mail => new PLong { n = mail.mailIdx.n }).ToArray();
+			reply.errCode.n = m_iGold;
+			reply.level.n = m_iCash;
+			reply.maxXp.n = m_iLife;
+			reply.item_list.array = items.ToArray();
+		}
+
+		// The mail box's tabs (CMailControl.e_Tab): items hold the equipment, coin the currencies.
+		static bool IsInTab(byte btContentType, byte btTab)
+		{
+			return btTab == 0 ? btContentType <= 2 : btTab == 2 && btContentType >= 3 && btContentType <= 5;
+		}
+
+		CGamePacket.PackItem NewItem(int iIndex, int iCount)
+		{
+			CGamePacket.PackItem item = new CGamePacket.PackItem();
+			item.uidx.n = ++m_lLastUidx;
+			item.idx.n = iIndex;
+			item.point.n = 1;
+			item.kindCount.n = iCount;
+			item.kill.array = new PInteger[0];
+			return item;
+		}
+
+		void ClaimQuest(int iIndex, CGamePacket.GS_C_QUEST_REWARD reply)
+		{
+			CGamePacket.PackQuest quest = m_listQuest.FirstOrDefault(q => q.index.n == iIndex);
+			XElement row;
+			if (quest == null || quest.active.b || !m_quests.TryGetValue(iIndex, out row)
+				|| quest.count.n != ((int?)row.Attribute("횟수제한") ?? 0))
+			{
+				reply.sError = ERROR;
+				return;
+			}
+			quest.active.b = true;
+			m_iGold += (int?)row.Attribute("골드") ?? 0;
+			m_iCash += (int?)row.Attribute("캐시") ?? 0;
+			m_iLife += (int?)row.Attribute("행동력") ?? 0;
+			reply.index.n = iIndex;
+			reply.xp.n = quest.current.n;
+			reply.success.n = quest.count.n;
+			reply.is_mail.b = true;
+			reply.level.n = quest.status_time.n;
+			reply.ex.n = m_iCash;
+			reply.curXp.n = m_iGold;
+			reply.maxXp.n = m_iLife;
+		}
+
+		// The experience at which a level starts, by the client's level curve (CUnitControl.LevelNeedExp) on the
+		// table's factors: each level spans iChar_Level_Inc steps, step k worth fExp_Factor times
+		// (fLevel_Factor^(iLevel_Base + k - 1) - fBase_Factor).
+		int LevelStartExp(int iLevel)
+		{
+			float fExp = (float)m_levelFactors.Attribute("fExp_Factor");
+			float fLevel = (float)m_levelFactors.Attribute("fLevel_Factor");
+			float fBase = (float)m_levelFactors.Attribute("fBase_Factor");
+			int iInc = (int)m_levelFactors.Attribute("iChar_Level_Inc");
+			float fStep = (float)Math.Pow(fLevel, (int)m_levelFactors.Attribute("iLevel_Base"));
+			int iTotal = 0;
+			for (int iStep = 1; iStep < (iLevel - 1) * iInc + 1; iStep++)
+			{
+				iTotal += (int)(fExp * (fStep - fBase));
+				fStep *= fLevel;
+			}
+			return iTotal;
+		}
+	}
+}
