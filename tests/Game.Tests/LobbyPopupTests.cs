@@ -54,15 +54,15 @@ public class LobbyPopupTests
         Assert.Contains(User.User_Info.Items, item => item != null && item.Code == 100002);
     }
 
-    // Once the lobby's help pages are closed: the web event, the web notice, its list of two notices, one notice,
-    // and at its close the month's attendance popup.
+    // Once the lobby's sign-in prompt and help pages are closed: the web event, the web notice, its list of two
+    // notices, one notice, and at its close the month's attendance popup.
     [Fact]
     public void LoginPopupsRunFromTheEventsToTheAttendance()
     {
         using var servers = new StandInServers();
-        var run = new PlayerRun("Patch");
-        CSingleton<CGlobalUI>.Instance.bGooglePlusAsked = true; // a player who answered the sign-in prompt before
-        run.ToLobby();
+        var run = Lobby();
+        run.WaitUntil(() => run.Shows("Btt_popup_set_ok_no_no"));
+        run.Do("click Btt_popup_set_ok_no_no");
         run.WaitUntil(() => run.Shows("popup_main_top_help_panel(Clone)"));
         run.Do("key Escape", "key Escape");
 
