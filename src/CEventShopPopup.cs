@@ -206,7 +206,7 @@ public class CEventShopPopup : MonoBehaviour
         FC.m_clsNGUIControlItem.EditUILabelText("txt_item_g_num" + uiNum, _clsItemInfo.ENHANCE.ToString(), null);
         FC.m_clsNGUIControlItem.EditUILabelText("txt_item_title" + uiNum, null, _clsItemInfo.Name);
 
-        FC.m_clsNGUIControlItem.EditUILabelText("txt_cost" + uiNum, FC.m_clsNGUIControlItem.InsertComma(lstEventItem[nIdx].Info.buyCost.ToString()), null);
+        FC.m_clsNGUIControlItem.EditUILabelText("txt_cost" + uiNum, FC.m_clsNGUIControlItem.InsertComma(lstEventItem[nIdx].iPrice.ToString()), null);
         FC.m_clsNGUIControlItem.EditUILabelText("txt_item_stat" + uiNum, FC.m_clsNGUIControlItem.GetItemPartStat(_clsItemInfo.Part) + " +" + FC.m_clsNGUIControlItem.CalcItemPartStat(_clsItemInfo, -1, -1, -1), null);
 
         // Option이 있으면 txt 표시 처리
@@ -323,12 +323,12 @@ public class CEventShopPopup : MonoBehaviour
         if (clsItemInfo == null)
             return;
 
-        if (clsItemInfo.shopType == CItemInfo.e_ShopType.odin && lstEventItem[nIdx].Info.buyCost > user_info.Cash)
+        if (clsItemInfo.shopType == CItemInfo.e_ShopType.odin && lstEventItem[nIdx].iPrice > user_info.Cash)
         {
             FC.m_clsNGUIControlItem.OpenNeedCashPopup();
             return;
         }
-        if (clsItemInfo.shopType == CItemInfo.e_ShopType.coin && lstEventItem[nIdx].Info.buyCost > user_info.Gold)
+        if (clsItemInfo.shopType == CItemInfo.e_ShopType.coin && lstEventItem[nIdx].iPrice > user_info.Gold)
         {
             FC.m_clsNGUIControlItem.OpenNeedGoldPopup();
             return;
@@ -339,7 +339,7 @@ public class CEventShopPopup : MonoBehaviour
         FC.m_clsNGUIControlItem.AddDynamicUI(popupPrefab.transform, "Anchor", string.Empty);
         FC.m_clsNGUIControlItem.AddPopupUI("popup_buy_equip_item_Panel(Clone)");
 
-        int nCost = lstEventItem[nIdx].Info.buyCost;
+        int nCost = lstEventItem[nIdx].iPrice;
 
         switch (clsItemInfo.shopType)
         {

@@ -526,7 +526,7 @@ public class CInvenPartUI : CUI
                 InitEquipItem();
             }
         }
-        EndRarityUp(cItem, true);
+        EndUpgrade(cItem);
     }
 
     void ProcessGS_C_RARITY_UP_ITEM(GameServer.CGamePacket.GS_C_RARITY_UP_ITEM p)
@@ -545,9 +545,9 @@ public class CInvenPartUI : CUI
         DestroyTweenType("Btt_inven_rarity_Set", typeof(TweenScale));
         CItem cItem = CSingleton<CClient>.Instance.GameUser.User_Info.GetItem(p.item.uidx.n);
         cItem.Copy(p.item);
-        cItem.m_iRateCount = p.price.n;
+        cItem.m_iRateCount = p.is_status.n;
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = p.up_pay.n;
-        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = p.is_status.n;
+        CSingleton<CClient>.Instance.GameUser.User_Info.Gold = p.price.n;
         CSingleton<CGlobalUI>.Instance.SetMainUI(this);
         EndRarityUp(cItem, p.is_upgrade.b);
     }
@@ -2941,7 +2941,7 @@ public class CInvenPartUI : CUI
             UIGrid grid_process = (UIGrid)GetUI("select_inven_grid");
             if (grid_process != null)
             {
-                Component[] c_process = grid_process.GetComponentsInChildren<Component>(true);
+                Component[] c_process = grid_process.GetComponentsInChildren<Transform>(true);
                 foreach (Component t in c_process)
                 {
                     if (t.name.Contains("inven_armor"))

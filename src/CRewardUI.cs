@@ -114,7 +114,7 @@ public class CRewardUI : CUI
 				"ring_img", 
 				"earing_img",
 				"amulet_img", 
-				"pet_img ", 
+				"pet_img", 
 				"gold_img" , 
 				"armor_img", 
 				"arrow_img", 
@@ -1158,7 +1158,7 @@ public class CRewardUI : CUI
         AddDynamicUI(popup_buy_equip_itemPrefab.transform, "Anchor", prefix);
         AddPopupUI("popup_buy_equip_item_Panel(Clone)" + prefix);
 
-		EditUILabelText("popup_txt_message", null, "script_const_immediately_buy_txt");
+		EditUILabelText("popup_txt_message" + prefix, null, "script_const_immediately_buy_txt");
 
         EditUILabelText("popup_item_name" + prefix, GetUILabelText("txt_item_title" + IDX));
         EditUILabelText("popup_txt_cost_num" + prefix, temp);

@@ -262,7 +262,7 @@ public class CShopPopupManager : MonoBehaviour
 
         // The grid is repositioned once all rows are added, so they are laid out in key order.
         pkUI.SetUIGridRepositionNow("select_shop_grid_Shop_Popup", true);
-        pkUI.EditUILabelText("popup_item_name", null, "shop_gold_txt_tag");
+        pkUI.EditUILabelText("popup_item_name_Shop_Popup", null, "shop_gold_txt_tag");
     }
 
     /// <summary>
@@ -455,7 +455,7 @@ public class CShopPopupManager : MonoBehaviour
         }
 
         pkUI.SetUIGridRepositionNow("select_shop_grid_Shop_Popup", true);        
-        pkUI.EditUILabelText("popup_item_name", null, "shop_life_txt_tag");
+        pkUI.EditUILabelText("popup_item_name_Shop_Popup", null, "shop_life_txt_tag");
 
     }
 
@@ -622,7 +622,7 @@ public class CShopPopupManager : MonoBehaviour
         }
 
         pkUI.SetUIGridRepositionNow("select_shop_grid_Shop_Popup", true);
-        pkUI.EditUILabelText("popup_item_name", null, "shop_cash_txt_tag");
+        pkUI.EditUILabelText("popup_item_name_Shop_Popup", null, "shop_cash_txt_tag");
     }
 
     /// <summary>

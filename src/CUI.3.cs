@@ -935,7 +935,7 @@ public partial class CUI : MonoBehaviour
                 return;
             }
 
-            refrenceItem = new CItem(0, itemInfo.tableIndex, itemInfo.minLevel, itemInfo.idxRarity, itemInfo.tableIndex, false, 0, 1);
+            refrenceItem = new CItem(0, itemInfo.tableIndex, itemInfo.idxRarity, itemInfo.m_iIndexChapter, itemInfo.minLevel, false, 0, 1);
         }
 
         // A fixed suffix instead of the stack count, so only one detail popup exists; any earlier
@@ -944,7 +944,7 @@ public partial class CUI : MonoBehaviour
         this.RemovePopupUI("popup_item_detail02_Panel");
         GameObject copyObj = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_item_detail02_Panel"));
         this.AddDynamicUI(copyObj.transform, "Anchor", popupUICount);
-        this.AddPopupUI(copyObj.name + popupUICount);
+        this.AddPopupUI(copyObj.name);
 
         SetDetailIfomation(refrenceItem, popupUICount, false);
     }

@@ -14,8 +14,9 @@ public static class PlayerScenes
     // Widgets: "label:NAME", "fadelabel:NAME" (a label with its alpha tween), "sprite:NAME", "texture:NAME",
     // "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button whose handler the scene wires; without >HANDLER the screen wires it itself),
     // "object:NAME", "scroll:NAME" (a draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material),
-    // "monster:NAME" (a monster model's animation script). NAME may be PARENT/NAME to place the widget below one listed
-    // before it; an empty NAME is the prefab itself.
+    // "monster:NAME" (a monster model's animation script), "panel:NAME" (a clipping panel), "center:NAME" (a grid's
+    // centring on its nearest child). NAME may be PARENT/NAME to place the widget below one listed before it; a NAME
+    // listed before gets the further component; an empty NAME is the prefab itself.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
     {
         ["Patch"] = new[]
@@ -51,11 +52,53 @@ public static class PlayerScenes
             "sprite:rune_circle_equip", "label:txt_equip_equip", "label:txt_item_name_equip", "label:txt_item_g_equip",
             "label:txt_item_g_num_equip", "label:txt_item_lv_equip", "label:txt_item_Rarity_equip", "label:txt_item_stat_equip",
             "label:txt_item_option_equip", "button:Btt_equip", "button:Btt_inven_buy", "object:Btt_inven_rarity_Set",
-            "button:Btt_inven_rarity_Set/Btt_inven_rarity", "label:txt_rarityup_num", "sprite:Background_rarity",
+            "button:Btt_inven_rarity_Set/Btt_inven_rarity>EH_btn_Rarity", "label:txt_rarityup_num", "sprite:Background_rarity",
             "label:txt_character_info_attack", "label:txt_character_info_attack_value", "label:txt_character_info_defence",
             "label:txt_character_info_defence_value", "label:txt_skill_info_fire", "label:txt_skill_info_fire_value",
             "label:txt_skill_info_holy", "label:txt_skill_info_holy_value", "label:txt_skill_info_light",
-            "label:txt_skill_info_light_value",
+            "label:txt_skill_info_light_value", "center:select_inven_Panel/select_inven_grid", "label:gold_count",
+            "label:cash_count", "button:Btt_inven_main_bow>EH_btn_GoInvenMenuBow",
+            "button:Btt_inven_main_armor>EH_btn_GoInvenMenuArmor", "button:Btt_inven_main_amulet>EH_btn_GoInvenMenuNecklace",
+            "button:Btt_inven_main_ring>EH_btn_GoInvenMenuRing", "button:Btt_inven_main_ear>EH_btn_GoInvenMenuEarring",
+            "button:Btt_inven_main_armor_cos>EH_btn_GoInvenMenuArmorCos",
+            "button:Btt_inven_main_bow_cos>EH_btn_GoInvenMenuBowCos", "button:Btt_inven_main_dragon>EH_btn_GoInvenMenuPet",
+            "button:Btt_inven_main_next>EH_btn_GoInvenMenuNext", "button:Btt_inven_upgrade>EH_btn_Upgrade",
+            "button:Btt_sort>EH_btn_Align", "button:Btt_inven_info>EH_btn_Info", "object:scene_mask",
+        },
+        // The lottery board: the top bar's currencies with their shop buttons, the three reels of cards, the pick,
+        // reset and back buttons, the roulette's lights (selection), arrows and boom panels with their icons.
+        ["lottery"] = new[]
+        {
+            "label:gold_count", "label:cash_count", "label:life_count", "button:Btt_gold_set>EH_btn_GoShopGold",
+            "button:Btt_cash_set>EH_btn_GoShopCash", "button:Btt_life_set>EH_btn_GoShopLife", "label:txt_tag",
+            "object:Pick_count", "label:pick_count_00", "label:pick_count_num_00", "object:Pick_stage", "button:Btt_pick",
+            "label:Btt_pick/Label_pick_00", "label:price_pick_00", "sprite:price_pick_img_00",
+            "button:Btt_reset_now_00>EH_btn_Reset_RewardCard", "label:Btt_reset_now_00/price_reset_00",
+            "button:Btt_GoBack>EH_btn_GoBack", "button:Btt_close", "button:Btt_buy_now_00", "button:Btt_buy_now_02",
+            "button:Btt_buy_now_03", "label:txt_reward_count", "object:itempack00", "panel:itempack01",
+            "grid:itempack01/itempack1_grid", "panel:itempack02", "grid:itempack02/itempack2_grid", "panel:itempack03",
+            "grid:itempack03/itempack3_grid", "object:itempack_back00", "object:pick_slot_set_00",
+            "object:reward_lottery_set", "object:lottery_point_01", "object:lottery_point_02", "object:lottery_point_03",
+            "object:lottery_point_04", "object:lottery_point_05", "object:lottery_point_consume_01",
+            "object:lottery_point_consume_02", "object:lottery_point_consume_03", "object:lottery_point_consume_04",
+            "object:lottery_point_consume_05", "sprite:arrow_select_T_21", "sprite:Boom_select_2",
+            "sprite:arrow_select_TR_31", "sprite:Boom_select_3", "sprite:arrow_select_BR_32", "sprite:Boom_select_4",
+            "sprite:arrow_select_B_22", "sprite:Boom_select_5", "sprite:arrow_select_BL_12", "sprite:Boom_select_6",
+            "sprite:arrow_select_TL_11", "sprite:Boom_select_1", "sprite:arrow_TL_11", "sprite:arrow_T_21",
+            "sprite:arrow_TR_31", "sprite:arrow_BL_12", "sprite:arrow_B_22", "sprite:arrow_BR_32", "sprite:bow_img",
+            "sprite:ring_img", "sprite:earing_img", "sprite:amulet_img", "sprite:pet_img", "sprite:gold_img",
+            "sprite:armor_img", "sprite:arrow_img", "sprite:odin_img", "sprite:bow_bg_img", "sprite:ring_bg_img",
+            "sprite:earing_bg_img", "sprite:amulet_bg_img", "sprite:pet_bg_img", "sprite:gold_bg_img",
+            "sprite:armor_bg_img", "sprite:arrow_bg_img", "sprite:odin_bg_img", "object:Boom_panel_TL",
+            "label:Boom_panel_TL/Label_Boom_TL", "object:Boom_panel_TR", "label:Boom_panel_TR/Label_Boom_TR",
+            "object:Boom_panel_R", "label:Boom_panel_R/Label_Boom_R", "object:Boom_panel_BR",
+            "label:Boom_panel_BR/Label_Boom_BR", "object:Boom_panel_BL", "label:Boom_panel_BL/Label_Boom_BL",
+            "object:Boom_panel_L", "label:Boom_panel_L/Label_Boom_L", "label:result_count_1", "label:result_count_2",
+            "label:result_count_3", "label:result_count_4", "label:result_count_5", "label:result_count_6",
+            "sprite:arrow_img_1", "sprite:arrow_img_2", "sprite:arrow_img_3", "sprite:arrow_img_4", "sprite:arrow_img_5",
+            "sprite:arrow_img_6", "sprite:odin_img_1", "sprite:odin_img_2", "sprite:odin_img_3", "sprite:odin_img_4",
+            "sprite:odin_img_5", "sprite:odin_img_6", "sprite:gold_img_1", "sprite:gold_img_2", "sprite:gold_img_3",
+            "sprite:gold_img_4", "sprite:gold_img_5", "sprite:gold_img_6",
         },
         ["select_mission_re"] = new[]
         {
@@ -73,6 +116,15 @@ public static class PlayerScenes
         },
     };
 
+    // An item's detail popup (from the inventory's detail button, or a long press on a slot).
+    static readonly string[] ItemDetail =
+    {
+        "sprite:prev_item_icon", "sprite:prev_item_aura", "sprite:prev_item_color", "sprite:popup_item_grade",
+        "label:popup_item_parts", "label:popup_item_name", "label:popup_item_stat", "label:popup_item_add",
+        "label:popup_item_option", "label:popup_item_etc", "object:exp_bar", "label:popup_item_Lv",
+        "label:popup_txt_item_gold_num", "button:Btt_close_detail",
+    };
+
     // Prefabs that have no file, by resources path: the widgets each holds, in the same form as the scenes' widgets.
     static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
@@ -85,7 +137,8 @@ public static class PlayerScenes
             "object:item_aura", "object:item_rare", "object:panel_cash", "object:panel_cash_count", "label:effect_new",
             "label:txt_buy", "label:txt_cost", "label:txt_equip", "label:txt_item_title", "label:txt_item_Rarity",
             "label:txt_item_g", "label:txt_item_g_num", "label:txt_item_lv", "label:txt_item_name_set", "label:txt_item_stat",
-            "label:txt_item_option", "button:Btt_inven",
+            "label:txt_item_option", "button:Btt_inven", "sprite:cost_image_count", "label:txt_cost_count",
+            "label:txt_item_name",
         },
         // One stage of the mission list; the screen names its widgets by the map's key.
         ["Prefabs/UI/mission_mission_element"] = new[]
@@ -140,6 +193,74 @@ public static class PlayerScenes
             "object:mission_index_ani_5", "label:mission_name_5", "label:mission_value_5", "sprite:img_rank",
             "object:img_rank_ani", "sprite:rank_bar_fill", "sprite:rank_bar_fill_back", "label:txt_rank",
             "label:score_num", "object:score_num_ani", "label:lost_num", "object:lost_num_ani",
+        },
+        // The inventory's popups: sell, level upgrade, rarity upgrade (its arrow fills as the try runs) and their
+        // results, and the item detail (from the detail button, and from a long press on a slot).
+        ["Prefabs/UI/popup_sell_item_Panel"] = new[]
+        {
+            "label:popup_txt_cost_num", "button:Btt_sell", "button:Btt_close_sell", "label:popup_txt_item_name",
+            "sprite:popup_rarity_num", "sprite:popup_item", "label:popup_txt_item_g_num", "sprite:popup_img_chapter_bg",
+            "sprite:popup_item_rune", "sprite:popup_rune_circle",
+        },
+        ["Prefabs/UI/popup_upgrade_item_panel"] = new[]
+        {
+            "object:upgrade_prev", "label:upgrade_prev/popup_item_pre_Lv", "label:upgrade_prev/txt_item_stat_prev",
+            "object:upgrade_result", "label:upgrade_result/popup_item_after_Lv", "label:upgrade_result/txt_item_stat_result",
+            "label:popup_txt_cost_num", "button:Btt_upgrade", "button:Btt_close_upgrade",
+        },
+        ["Prefabs/UI/popup_upgrade_rarity_panel"] = new[]
+        {
+            "object:upgrade_prev", "sprite:upgrade_prev/popup_item_pre_grade", "label:upgrade_prev/txt_item_stat_prev",
+            "object:prev_chapter_set", "label:prev_chapter_set/prev_chapter_txt", "object:upgrade_result",
+            "sprite:upgrade_result/popup_item_after_grade", "label:upgrade_result/txt_item_stat_result",
+            "object:result_chapter_set", "label:result_chapter_set/result_chapter_txt", "sprite:Upgrade_arrow",
+            "button:Btt_rarity_up_odin", "label:popup_txt_odin_num", "label:popup_txt_Probability_of_success_odin",
+            "label:popup_txt_Probability_of_success_odin_add", "button:Btt_rarity_up_gold", "label:popup_txt_gold_num",
+            "label:popup_txt_Probability_of_success_gold", "label:popup_txt_Probability_of_success_gold_add",
+            "button:Btt_close_upgrade",
+        },
+        ["Prefabs/UI/popup_equipment_levelup"] = new[] { "sprite:Lv_icon" },
+        ["Prefabs/UI/popup_equipment_levelup_fail"] = new[] { "sprite:Lv_icon" },
+        ["Prefabs/UI/popup_item_detail_Panel"] = ItemDetail,
+        ["Prefabs/UI/popup_item_detail02_Panel"] = ItemDetail,
+        // The buy confirmation of a shop item, a shop pack, an event shop item or a lottery card.
+        ["Prefabs/UI/popup_buy_equip_item_Panel"] = new[]
+        {
+            "label:popup_item_name", "sprite:popup_item", "sprite:popup_item_rune", "sprite:popup_rune_circle",
+            "sprite:popup_rarity_num", "label:popup_txt_item_g", "label:popup_txt_item_g_num", "sprite:popup_img_chapter_bg",
+            "label:popup_txt_item_Rarity", "label:popup_txt_message", "object:txt_item_stat_set",
+            "label:txt_item_stat_set/popup_txt_stat01", "label:txt_item_stat_set/popup_txt_item_stat",
+            "label:txt_item_stat_set/popup_txt_item_option", "object:txt_item_name_set", "label:txt_item_name_set/txt_item_name",
+            "label:popup_txt_cost", "sprite:popup_image_gold", "label:popup_txt_cost_num", "sprite:cost_image_count",
+            "label:txt_cost_count", "button:Btt_shop_buy_item", "button:Btt_popup_set_ok", "button:Btt_close",
+        },
+        // The shops' popup (gold, life, cash packs): its rows are inventory slots in its grid.
+        ["Prefabs/UI/main_popup_shop"] = new[]
+        {
+            "label:popup_item_name", "grid:select_shop_grid", "button:Btt_close",
+        },
+        // The event shop's popup: its items are inventory slots in its grid; its close button closes the top popup.
+        ["Prefabs/UI/popup_event_item_Panel"] = new[]
+        {
+            "label:popup_title", "label:popup_txt_message", "label:popup_time", "label:txt_help",
+            "label:txt_facebook_request", "button:Btt_facebook_connect", "object:popup_buy_item_Panel_set",
+            "grid:popup_buy_item_Panel_set/select_shop_grid", "button:Btt_close>RemovePopupUI",
+        },
+        // The waiting popup (also the lottery's "mixing the cards" cover).
+        ["Prefabs/UI/popup_set_empty"] = new[]
+        {
+            "sprite:black_bg", "object:popup_bg", "label:txt_popup_set_empty_contents",
+        },
+        // The lottery's result (win or boom) with its buttons, and a result's share popup.
+        ["Prefabs/UI/popup_lotto_result"] = new[]
+        {
+            "sprite:Background", "texture:bg_texture", "object:Fx_card_select", "object:Fx_success_set", "object:success_icon",
+            "object:Fx_fail_set", "object:Item_panel", "sprite:popup_item", "sprite:popup_item_rune", "sprite:popup_rune_circle",
+            "label:txt_popup_set_ok_no_name", "label:txt_popup_set_ok_no_caution", "label:txt_popup_contents_win",
+            "label:popup_txt_cost_num", "label:popup_txt_cost_num_share", "sprite:popup_image_gold", "label:price_reset_00",
+            "label:pick_count_num_00", "button:Btt_popup_set_ok_no_ok", "button:Btt_popup_set_ok_no_no",
+            "label:Btt_popup_set_ok_no_no/txt_Cancel_popup_x", "button:Btt_GoBack_result", "button:Btt_popup_share_reward",
+            "button:Btt_popup_share_continue", "button:Btt_close", "button:Btt_touch", "button:Btt_touch0",
         },
         ["Prefabs/UI/popup_set_ok"] = new[]
         {
@@ -243,7 +364,7 @@ public static class PlayerScenes
         GameObject go;
         if (name.Length == 0)
             go = parent.gameObject;
-        else if (inPrefab)
+        else if (inPrefab || parent.Find(name) != null)
             go = parent.Find(name).gameObject;
         else
         {
@@ -271,6 +392,8 @@ public static class PlayerScenes
                 mesh.sharedMesh = new Mesh();
                 mesh.material = (Material)Resources.Load(name, typeof(Material));
                 break;
+            case "panel": go.AddComponent<UIPanel>(); break;
+            case "center": go.AddComponent<UICenterOnChild>(); break;
             case "scroll":
                 go.AddComponent<UIPanel>();
                 go.AddComponent<UIDraggablePanel>();

@@ -16,11 +16,13 @@ namespace Servers
 	class GameService : Service
 	{
 		readonly PvpService m_pvp;
+		readonly Account m_account;
 
 		public GameService(ServerData data, PvpService pvp)
 			: base("game", new CGamePacket(), (int)CGamePacket.SUP.GS_C, "C_GS_", "GS_C_", data)
 		{
 			m_pvp = pvp;
+			m_account = new Account(this, data.iSeed);
 		}
 
 		protected override void ProcessRequest(Connection connection, Packet.PKS_PACKET request)
@@ -34,6 +36,7 @@ namespace Servers
 			Packet.PKS_PACKET reply = MakeReply(request);
 			if (reply == null)
 				return;
+			m_account.Answer(request, reply);
 			Send(connection, reply);
 			foreach (string name in m_data.GetFollow(NameOf(reply)))
 				Send(connection, MakeMessage(name));

@@ -8,8 +8,9 @@ using System.Text.Json;
 namespace Servers
 {
 	/// <summary>
-	/// The data file (JSON, comments allowed): the five ports, the keep-alive period, the field values of
-	/// each reply by message name ("messages"), and the messages that follow a reply ("follow").
+	/// The data file (JSON, comments allowed): the five ports, the keep-alive period, the seed of the game
+	/// server's random choices (0 or none: a new seed each run), the field values of each reply by message
+	/// name ("messages"), and the messages that follow a reply ("follow").
 	/// </summary>
 	class ServerData
 	{
@@ -19,6 +20,7 @@ namespace Servers
 		public int iChatPort;
 		public int iWebPort;
 		public int iKeepAliveSeconds;
+		public int iSeed;
 
 		Dictionary<string, JsonElement> m_messages = new Dictionary<string, JsonElement>();
 		Dictionary<string, string[]> m_follow = new Dictionary<string, string[]>();
@@ -44,6 +46,10 @@ namespace Servers
 				JsonElement keepAlive;
 				if (root.TryGetProperty("keepAliveSeconds", out keepAlive))
 					data.iKeepAliveSeconds = keepAlive.GetInt32();
+
+				JsonElement seed;
+				if (root.TryGetProperty("seed", out seed))
+					data.iSeed = seed.GetInt32();
 
 				JsonElement messages;
 				if (root.TryGetProperty("messages", out messages))

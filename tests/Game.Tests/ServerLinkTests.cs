@@ -31,7 +31,7 @@ public class ServerLinkTests
 
         game.SendC_GS_INVEN_ITEM();
         CGamePacket.GS_C_INVEN_ITEM items = Next<CGamePacket.GS_C_INVEN_ITEM>(game);
-        Assert.Equal(new[] { 1, 100001 }, items.itemList.array.Select(item => item.idx.n));
+        Assert.Equal(new[] { 1, 100001, 2 }, items.itemList.array.Select(item => item.idx.n));
     }
 
     static void RunFramesUntil(Func<bool> done)
