@@ -153,6 +153,12 @@ public static class PlayerScenes
         // The player's models (woman, man): the body mesh that the model's parts are merged into.
         ["Prefabs/Player/cr_woman"] = new[] { "mesh:body" },
         ["Prefabs/Player/cr"] = new[] { "mesh:body" },
+        // The armors and the armor costume that dress the inventory's preview model: each brings the body mesh that
+        // replaces the model's own.
+        ["Prefabs/Wear/armor_001"] = new[] { "mesh:body" },
+        ["Prefabs/Wear/armor_002"] = new[] { "mesh:body" },
+        ["Prefabs/Wear/armor_003"] = new[] { "mesh:body" },
+        ["Prefabs/Wear/costume_armor_001"] = new[] { "mesh:body" },
         // The models of stage 1's monsters (its regen and wave 1): the monster's animation script on the model itself.
         ["Prefabs/Monster/mon_001"] = new[] { "monster:" },
         ["Prefabs/Monster/mon_002"] = new[] { "monster:" },
