@@ -115,6 +115,7 @@ public class ShopInventoryTests
             run.WaitUntil(() => run.Shows("Btt_inven1"));
             run.Do("click Btt_inven1", "click Btt_shop_buy_item_buypopup");
             run.WaitUntil(() => written && run.Text("cash_count") == "91");
+            Assert.Contains("<- C_GS_SHOP_CASH", servers.Log);
             Assert.False(File.Exists(receipt));
             Assert.Equal("You bought 10 Gems.", run.Text("txt_popup_set_ok_contents9999"));
         }
@@ -175,7 +176,9 @@ public class ShopInventoryTests
         run.Do("click Btt_popup_set_ok_no_noWinning");
         Assert.Equal(("110", "200", "Rewarded"), (run.Text("cash_count"), run.Text("price_pick_00"), run.Text("txt_disable401")));
 
+        int boards = servers.Log.Split("<- C_GS_GET_LOTTERYBOARD").Length;
         run.Do("click Btt_reset_now_00", "wait 1");
+        Assert.Equal(boards, servers.Log.Split("<- C_GS_GET_LOTTERYBOARD").Length);
         Assert.Equal(("4,400", "200"), (run.Text("gold_count"), run.Text("price_pick_00")));
 
         run.Do("click Btt_inven301");
