@@ -1453,7 +1453,7 @@ public class CInvenPartUI : CUI
         ActiveUI("scene_mask", true, false);
 
         // The delayed result view runs only for a rarity request sent from this screen.
-        // ProcessGS_C_UPGRADE_ITEM also lands here, and the arrow animation always plays.
+        // The arrow animation always plays.
         if (m_bRaritySend)
         {
             StartCoroutine(EndRarityEffectPrev(RARITY_EFFECT_DELAY, cItem, success));
