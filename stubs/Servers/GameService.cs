@@ -17,14 +17,14 @@ namespace Servers
 	class GameService : Service
 	{
 		readonly PvpService m_pvp;
-		readonly Lobby m_lobby;
+		readonly Account m_account;
 		string m_strNick;
 
 		public GameService(ServerData data, PvpService pvp)
 			: base("game", new CGamePacket(), (int)CGamePacket.SUP.GS_C, "C_GS_", "GS_C_", data)
 		{
 			m_pvp = pvp;
-			m_lobby = new Lobby(this);
+			m_account = new Account(this, data.iSeed);
 		}
 
 		protected override void ProcessRequest(Connection connection, Packet.PKS_PACKET request)
@@ -38,7 +38,8 @@ namespace Servers
 			Packet.PKS_PACKET reply = MakeReply(request);
 			if (reply == null)
 				return;
-			m_lobby.Answer(request, reply);
+			m_account.Answer(request, reply);
+			m_account.AnswerLobby(request, reply);
 			CGamePacket.C_GS_NICKNAME nickname = request as CGamePacket.C_GS_NICKNAME;
 			if (nickname != null && reply.sError == 0)
 				m_strNick = nickname.nick.str;

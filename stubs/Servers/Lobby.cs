@@ -1,6 +1,7 @@
-// Stands in for the game server's lobby rules: the mail box, the quests and the admin commands of the chat, kept
-// for the run and computed from the request, the data file's starting account, mails and quests, and the game's
-// tables (quests_table.xml for the quest rewards, arrow_num_table.xml for the experience of a level).
+// Stands in for the game server's lobby rules on the account (Account.cs): the mail box, the quests and the admin
+// commands of the chat, kept for the run and computed from the request, the data file's starting experience, mails
+// and quests, and the game's tables (quests_table.xml for the quest rewards, arrow_num_table.xml for the experience
+// of a level).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,75 +14,41 @@ using NetworkLibrary.PacketType;
 namespace Servers
 {
 	/// <summary>
-	/// The account's experience, gold, cash and life start as the data file's GS_C_MAIN_ENTER and move with each
-	/// claimed mail, claimed quest and admin command; the lobby's entry reply reports them. A mail claim names one
-	/// mail, or 0 for every mail of the tab it names (0 items: content types 0-2; 2 currencies: 3 life, 4 gold,
-	/// 5 cash); the claimed mails leave the box, their items join the account with new numbers. A quest claim
-	/// gives the quest table's gold, cash and life once the quest is done (its clear count reached) and not yet
-	/// rewarded. /cl sets the level (the experience where it starts), /sp the life; /gold and /cash add;
-	/// /reset and /resetall return the account to the client's reset values.
+	/// The account's experience moves with the admin level command and the lobby's entry reply reports it; gold,
+	/// cash, life and items are the account's. A mail claim names one mail, or 0 for every mail of the tab it names
+	/// (0 items: content types 0-2; 2 currencies: 3 life, 4 gold, 5 cash); the claimed mails leave the box, their
+	/// items join the account. A quest claim gives the quest table's gold, cash and life once the quest is done (its
+	/// clear count reached) and not yet rewarded. /cl sets the level (the experience where it starts), /sp the life,
+	/// /gi gives the item; /gold and /cash add; /reset and /resetall return the account to the client's reset values.
 	/// </summary>
-	class Lobby
+	partial class Account
 	{
-		const short ERROR = 1;
-
-		readonly Service m_service;
-		readonly Dictionary<int, XElement> m_quests;
-		readonly XElement m_levelFactors;
+		readonly Dictionary<int, XElement> m_quests = XElement.Load(Path.Combine(FindTables(AppContext.BaseDirectory),
+			"quests_table.xml")).Descendants("row").ToDictionary(row => (int)row.Attribute("인덱스"));
+		readonly XElement m_levelFactors = XElement.Load(Path.Combine(FindTables(AppContext.BaseDirectory),
+			"arrow_num_table.xml")).Element("arrow").Element("row");
 
 		int m_iExp;
-		int m_iGold;
-		int m_iCash;
-		int m_iLife;
-		long m_lLastUidx;
-		readonly List<CGamePacket.PackMail> m_listMail;
-		readonly List<CGamePacket.PackQuest> m_listQuest;
-
-		public Lobby(Service service)
-		{
-			m_service = service;
-			string strTables = FindTables(AppContext.BaseDirectory);
-			m_quests = XElement.Load(Path.Combine(strTables, "quests_table.xml")).Descendants("row")
-				.ToDictionary(row => (int)row.Attribute("인덱스"));
-			m_levelFactors = XElement.Load(Path.Combine(strTables, "arrow_num_table.xml")).Element("arrow").Element("row");
-
-			CGamePacket.GS_C_MAIN_ENTER enter = (CGamePacket.GS_C_MAIN_ENTER)service.MakeMessage("GS_C_MAIN_ENTER");
-			m_iExp = enter.exp.n;
-			m_iGold = enter.gold.n;
-			m_iCash = enter.cash.n;
-			m_iLife = enter.battery.n;
-			foreach (CGamePacket.PackItem item in enter.items.array)
-				m_lLastUidx = Math.Max(m_lLastUidx, item.uidx.n);
-			m_listMail = ((CGamePacket.GS_C_MAIL_LIST)service.MakeMessage("GS_C_MAIL_LIST")).mailList.array.ToList();
-			m_listQuest = ((CGamePacket.GS_C_QUEST_LIST)service.MakeMessage("GS_C_QUEST_LIST")).questList.array.ToList();
-		}
-
-		static string FindTables(string strStart)
-		{
-			for (DirectoryInfo dir = new DirectoryInfo(strStart); dir != null; dir = dir.Parent)
-			{
-				string strPath = Path.Combine(dir.FullName, "Assets", "StreamingAssets");
-				if (Directory.Exists(strPath))
-					return strPath;
-			}
-			throw new DirectoryNotFoundException("no Assets/StreamingAssets above " + strStart);
-		}
+		List<CGamePacket.PackMail> m_listMail;
+		List<CGamePacket.PackQuest> m_listQuest;
 
 		/// <summary>
-		/// Sets the reply's values that depend on the request and the account (after the data file's values).
+		/// Sets the lobby replies' values that depend on the request and the account (after Answer).
 		/// </summary>
-		public void Answer(Packet.PKS_PACKET request, Packet.PKS_PACKET reply)
+		public void AnswerLobby(Packet.PKS_PACKET request, Packet.PKS_PACKET reply)
 		{
 			lock (this)
 			{
+				if (m_listMail == null)
+				{
+					m_iExp = ((CGamePacket.GS_C_MAIN_ENTER)m_service.MakeMessage("GS_C_MAIN_ENTER")).exp.n;
+					m_listMail = ((CGamePacket.GS_C_MAIL_LIST)m_service.MakeMessage("GS_C_MAIL_LIST")).mailList.array.ToList();
+					m_listQuest = ((CGamePacket.GS_C_QUEST_LIST)m_service.MakeMessage("GS_C_QUEST_LIST")).questList.array.ToList();
+				}
 				switch (request)
 				{
 					case CGamePacket.C_GS_MAIN_ENTER:
-						CGamePacket.GS_C_MAIN_ENTER enter = (CGamePacket.GS_C_MAIN_ENTER)reply;
-						enter.exp.n = m_iExp;
-						enter.gold.n = m_iGold;
-						enter.cash.n = m_iCash;
-						enter.battery.n = m_iLife;
+						((CGamePacket.GS_C_MAIN_ENTER)reply).exp.n = m_iExp;
 						break;
 					case CGamePacket.C_GS_MAIL_LIST:
 						((CGamePacket.GS_C_MAIL_LIST)reply).mailList.array = m_listMail.ToArray();
@@ -112,7 +79,7 @@ namespace Servers
 						((CGamePacket.GS_C_ADMIN_CASH)reply).cash.n = m_iCash;
 						break;
 					case CGamePacket.C_GS_ADMIN_ITEM item:
-						((CGamePacket.GS_C_ADMIN_ITEM)reply).item.Assign(NewItem(item.item.n, 1));
+						((CGamePacket.GS_C_ADMIN_ITEM)reply).item.Assign(GiveItem(item.item.n, 1));
 						break;
 					case CGamePacket.C_GS_ADMIN_RESET:
 					case CGamePacket.C_GS_ADMIN_RESETALL:
@@ -143,7 +110,7 @@ namespace Servers
 					case 3: m_iLife += iCount; break;
 					case 4: m_iGold += iCount; break;
 					case 5: m_iCash += iCount; break;
-					default: items.Add(NewItem(mail.m_nContentIndex.n, iCount)); break;
+					default: items.Add(GiveItem(mail.m_nContentIndex.n, iCount)); break;
 				}
 				m_listMail.Remove(mail);
 			}
@@ -160,7 +127,8 @@ namespace Servers
 			return btTab == 0 ? btContentType <= 2 : btTab == 2 && btContentType >= 3 && btContentType <= 5;
 		}
 
-		CGamePacket.PackItem NewItem(int iIndex, int iCount)
+		// A new item of the account.
+		CGamePacket.PackItem GiveItem(int iIndex, int iCount)
 		{
 			CGamePacket.PackItem item = new CGamePacket.PackItem();
 			item.uidx.n = ++m_lLastUidx;
@@ -168,6 +136,7 @@ namespace Servers
 			item.point.n = 1;
 			item.kindCount.n = iCount;
 			item.kill.array = new PInteger[0];
+			m_listItem.Add(item);
 			return item;
 		}
 

@@ -48,9 +48,10 @@ public class LobbyPopupTests
         Assert.StartsWith("x 8/", run.Text("life_count"));
         Assert.Equal("6,000", run.Text("gold_count"));
 
+        int iWeapons = User.User_Info.Items.Count(item => item != null && item.Code == 2);
         run.Do("click Btt_tab_0" + Suffix("popup_event(Clone)"), "click Btt_all_ok_gift" + Suffix("popup_event(Clone)"));
         run.WaitUntil(() => run.Text("txt_num_event") == "0");
-        Assert.Contains(User.User_Info.Items, item => item != null && item.Code == 2);
+        Assert.Equal(iWeapons + 1, User.User_Info.Items.Count(item => item != null && item.Code == 2));
         Assert.Contains(User.User_Info.Items, item => item != null && item.Code == 100002);
     }
 
