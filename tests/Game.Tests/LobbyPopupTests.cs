@@ -122,7 +122,10 @@ public class LobbyPopupTests
     [Fact]
     public void FriendInviteOpensTheJoinPopupThatCountsDown()
     {
-        using var servers = new StandInServers();
+        string data = Path.Combine(Path.GetTempPath(), "servers-invite-" + Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(data, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "servers.json"))
+            .Replace("[ \"GS_C_SERVER_CHECK_INFO\" ]", "[ \"GS_C_SERVER_CHECK_INFO\", \"GS_C_PVP_REQ_INVITE_FRIEND\" ]"));
+        using var servers = new StandInServers(data);
         var run = Lobby();
         run.WaitUntil(() => run.Shows("Btt_invite_call_ok"));
         run.Do("click Btt_invite_call_ok");
