@@ -17,12 +17,14 @@ namespace Servers
 	partial class GameService : Service
 	{
 		readonly PvpService m_pvp;
+		readonly Account m_account;
 		string m_strNick;
 
 		public GameService(ServerData data, PvpService pvp)
 			: base("game", new CGamePacket(), (int)CGamePacket.SUP.GS_C, "C_GS_", "GS_C_", data)
 		{
 			m_pvp = pvp;
+			m_account = new Account(this, data.iSeed);
 		}
 
 		protected override void ProcessRequest(Connection connection, Packet.PKS_PACKET request)
@@ -37,6 +39,8 @@ namespace Servers
 			Remember(connection, request, reply);
 			if (reply == null)
 				return;
+			m_account.Answer(request, reply);
+			m_account.AnswerLobby(request, reply);
 			CGamePacket.C_GS_NICKNAME nickname = request as CGamePacket.C_GS_NICKNAME;
 			if (nickname != null && reply.sError == 0)
 				m_strNick = nickname.nick.str;

@@ -10,15 +10,16 @@ using NetworkLibrary.P2P;
 namespace Servers
 {
 	/// <summary>
-	/// Each login is another user: the data file's ID plus the number of logins before it, so two players
-	/// started together are two users. C_GS_FLAG_EGG (the lobby egg hatched) has no reply message; the
-	/// server keeps the flag and sends it as GS_C_MAIN_ENTER's eggOpened from then on. After the GS_C_PVP_REG
-	/// reply (errCode reg) a registration waits: a second one makes a match of the two; a lone one, after the data file's
-	/// "pvpMatchSeconds", a match with the data file's opponent. C_GS_PVP_UN_REG takes a waiting registration
-	/// back. A match sends each client GS_C_PVP_USER_LIST with its one opponent (the other player: its login
-	/// ID, the account's name, experience and items; else the data file's entry), then GS_C_PVP_CREATE_ROOM
-	/// whose uidx (the client's PVP auth key) is the match's number, by which the PVP server puts both
-	/// clients in one room. A room that the data file marks isFriend is the client's own bot match: no list.
+	/// Each login is a user of its own: the data file's ID, or the next number free while clients logged in
+	/// under it are still connected, so two players started together are two users. C_GS_FLAG_EGG (the lobby
+	/// egg hatched) has no reply message; the server keeps the flag and sends it as GS_C_MAIN_ENTER's
+	/// eggOpened from then on. After the GS_C_PVP_REG reply (errCode reg) a registration waits: a second one
+	/// makes a match of the two; a lone one, after the data file's "pvpMatchSeconds", a match with the data
+	/// file's opponent. C_GS_PVP_UN_REG takes a waiting registration back. A match sends each client
+	/// GS_C_PVP_USER_LIST with its one opponent (the other player: its login ID, the account's name,
+	/// experience and items; else the data file's entry), then GS_C_PVP_CREATE_ROOM whose uidx (the client's
+	/// PVP auth key) is the match's number, by which the PVP server puts both clients in one room. A room
+	/// that the data file marks isFriend is the client's own bot match: no list.
 	/// </summary>
 	partial class GameService
 	{
@@ -43,16 +44,33 @@ namespace Servers
 			CGamePacket.GS_C_RES_LOGIN login = reply as CGamePacket.GS_C_RES_LOGIN;
 			lock (m_userIds)
 			{
+				long lUserID;
 				if (login != null)
 				{
-					login.ID.n += m_userIds.Count;
-					m_userIds[connection] = login.ID.n;
+					if (!m_userIds.TryGetValue(connection, out lUserID))
+					{
+						lUserID = login.ID.n;
+						while (IsLoggedIn(lUserID))
+							lUserID++;
+						m_userIds[connection] = lUserID;
+					}
+					login.ID.n = lUserID;
 				}
 			}
 			if (request is CGamePacket.C_GS_PVP_UN_REG)
 				TakeBack(connection);
 			if (request is CGamePacket.C_GS_FLAG_EGG)
 				m_bEggOpened = true;
+		}
+
+		bool IsLoggedIn(long lUserID)
+		{
+			foreach (KeyValuePair<Connection, long> user in m_userIds)
+			{
+				if (user.Value == lUserID && user.Key.IsConnected)
+					return true;
+			}
+			return false;
 		}
 
 		void CompleteAccount(Packet.PKS_PACKET packet)

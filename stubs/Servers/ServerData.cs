@@ -8,9 +8,10 @@ using System.Text.Json;
 namespace Servers
 {
 	/// <summary>
-	/// The data file (JSON, comments allowed): the five ports, the keep-alive period, how long a PVP
-	/// registration waits for a second player, the rows of the client's random table (the PVP seeds), the
-	/// field values of each reply by message name ("messages"), and the messages that follow a reply ("follow").
+	/// The data file (JSON, comments allowed): the five ports, the keep-alive period, the seed of the game
+	/// server's random choices (0 or none: a new seed each run), how long a PVP registration waits for a
+	/// second player, the rows of the client's random table (the PVP seeds), the field values of each reply
+	/// by message name ("messages"), and the messages that follow a reply ("follow").
 	/// </summary>
 	class ServerData
 	{
@@ -20,6 +21,7 @@ namespace Servers
 		public int iChatPort;
 		public int iWebPort;
 		public int iKeepAliveSeconds;
+		public int iSeed;
 		public int iPvpMatchSeconds;
 		public int iRandomTableRows;
 
@@ -47,6 +49,10 @@ namespace Servers
 				JsonElement keepAlive;
 				if (root.TryGetProperty("keepAliveSeconds", out keepAlive))
 					data.iKeepAliveSeconds = keepAlive.GetInt32();
+
+				JsonElement seed;
+				if (root.TryGetProperty("seed", out seed))
+					data.iSeed = seed.GetInt32();
 
 				JsonElement pvp;
 				if (root.TryGetProperty("pvpMatchSeconds", out pvp))
