@@ -42,6 +42,9 @@ public class CCameraManager : CManager
 
 	private const string MAIN_CAMERA_NAME = "Main Camera";
 
+	// How far along the aim a shot that meets no unit is aimed.
+	private const float AIM_DISTANCE = 100f;
+
 	private Camera m_cMainCamera;
 
 	private CUnit m_cAimTarget;
@@ -224,6 +227,9 @@ public class CCameraManager : CManager
 	/// The attackable unit under the aim point (the screen centre). The current target is kept
 	/// while the aim point stays on it; otherwise the unit nearest the aim point is taken. Units
 	/// behind the camera are skipped. Returns null when the aim point is on no unit.
+	/// The user's shot goes where the ray through the aim point first meets an attackable unit's
+	/// body or weak point, led by the unit's speed (CUnitManager.HitTest), or else to the point at
+	/// AIM_DISTANCE along it; that point is kept in the user unit's v3PlayersVec.
 	/// </summary>
 	public CUnit UpdateAimTarget()
 	{
@@ -236,6 +242,14 @@ public class CCameraManager : CManager
 		}
 
 		CUnit myUnit = cUnitManager.GetUserUnit();
+
+		if (myUnit != null)
+		{
+			Ray ray = camera.ScreenPointToRay(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
+			float fDistance = AIM_DISTANCE;
+			cUnitManager.HitTest(myUnit, ray, ref fDistance, true);
+			myUnit.v3PlayersVec = ray.origin + ray.direction * fDistance;
+		}
 
 		if (m_cAimTarget != null && IsUnderAim(cUnitManager, camera, myUnit, m_cAimTarget) >= 0f)
 		{

@@ -158,6 +158,7 @@ public class CGamePlayUI : CUI
         Texture2D texture_map_back = ResourceSwitcher.Load(CSingleton<CGlobalUI>.Instance.m_strLoadingTexPath, typeof(Texture2D)) as Texture2D;
         this.EditUITexture("Loading_set_bg", texture_map_back);
         this.EditUILabelText("Loading_set_txt_hint", string.Empty);
+        this.EditUILabelText("Loading_set_txt_hint", CSingleton<CGlobalUI>.Instance.m_strLoadingHint);
 
         GameObject cameraObject = GameObject.Find("Main Camera");
         if (cameraObject != null)
@@ -1131,7 +1132,7 @@ public class CGamePlayUI : CUI
         EditButtonLinkScript("Btt_option", this, UIButtonMessage.Trigger.OnClick);
         EditButtonLinkFunction("Btt_option", "EH_btn_Pause", UIButtonMessage.Trigger.OnClick);
 
-        ActiveUI("play_base_set(Clone)", false);
+        ActiveUI("play_base_set(Clone)", false, false);
 
         EditUILabelText("txt_step_mission", string.Empty);
 
@@ -1255,7 +1256,7 @@ public class CGamePlayUI : CUI
             }
         }
 
-        this.ActiveUI("play_stick_set(Clone)", false);
+        this.ActiveUI("play_stick_set(Clone)", false, false);
 
         ActiveUI("aim_bar_set", false, true);
     }

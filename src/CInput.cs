@@ -321,6 +321,14 @@ public class CInput
 		set { m_bTouch = value; }
 	}
 	
+	/// <summary>
+	/// True while a touch on the screen or on the attack stick is held.
+	/// </summary>
+	public bool IsPressed
+	{
+		get { return GetTouch(e_Touch.screen).Begin || GetTouch(e_Touch.attack).Begin; }
+	}
+
 	public bool IsGamePlayTouch
 	{
 		get

@@ -192,7 +192,7 @@ public class CMapControl : CControl
 				if (attriCol[attriValue] != null && attriCol[attriValue].Value != string.Empty)
 				{
                     // Any nonzero number turns the flag on, and only 0 turns it off.
-                    info.bUI = int.Parse(attriCol[attriValue].Value) == 0 ? false : true;
+                    info.bStickMove = int.Parse(attriCol[attriValue].Value) == 0 ? false : true;
                 }
 				//------------------------------------------------
 				attriValue = "최소레벨";

@@ -310,6 +310,8 @@ public class CSimulationManager : CManager
             else
                 cunit.m_cState.nUserRevive = stM_Info.m_nUserRevive;
 
+            cunit.PlayerInfo.m_iArrowCount = stM_Info.i_heart;
+
 
             //Clear kill score
             cunit.PlayerInfo.ClearHitCount();

@@ -675,7 +675,7 @@ public class CSoldierCamera
 		{
 			return;
 		}
-		if (!_isVisible || !CSingleton<CInput>.Instance.IsTouch || !CSingleton<CInput>.Instance.IsCanScreen())
+		if (!_isVisible || !CSingleton<CInput>.Instance.IsPressed || !CSingleton<CInput>.Instance.IsCanScreen())
 		{
 			return;
 		}

@@ -37,6 +37,7 @@ public partial class CUI : MonoBehaviour
 
 	public IEnumerator CheckMoney(float _fMsgTime, object obj)
     {
+		yield return StartCoroutine(WaitTime(_fMsgTime, obj));
 		yield return true;
     }
 

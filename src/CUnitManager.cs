@@ -33,7 +33,7 @@ public class CUnitManager : CManager
     private GameObject        m_rootTempFx;
     private int m_nInstanceID = 0;
 
-    public bool m_bTestCollisionView = true;
+    public bool m_bTestCollisionView = false;
     private bool           m_bUserControl = true;
 
     public CUnitManager(EManagerID eManagerID, float fSortValue) : base(eManagerID, fSortValue) 

@@ -40,8 +40,6 @@ public struct stMapInfo
 
 	public byte by_Degree;
 
-	public bool bUI;
-
 	public short s_MinLv;
 
 	public byte by_ActivePower;
@@ -93,7 +91,7 @@ public struct stMapInfo
 	public List<string> lstBgm;
 
 	/// <summary>
-	/// Whether the stage shows the stick controls; no column of the map table fills it.
+	/// Whether the stage shows the stick controls (the map table's UI column).
 	/// </summary>
 	public bool bStickMove;
 

@@ -14,8 +14,10 @@ public static class PlayerScenes
     // Widgets: "label:NAME", "fadelabel:NAME" (a label with its alpha tween), "sprite:NAME", "texture:NAME",
     // "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button whose handler the scene wires; without >HANDLER the screen wires it itself),
     // "object:NAME", "scroll:NAME" (a draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material),
-    // "monster:NAME" (a monster model's animation script). NAME may be PARENT/NAME to place the widget below one listed
-    // before it; an empty NAME is the prefab itself.
+    // "monster:NAME" (a monster model's animation script), "woman:NAME" and "man:NAME" (a player model's animation script),
+    // "body:NAME" and "weapon:NAME" (a model's collider parts: its body standing on the ground, the reach in front of it),
+    // "missile:NAME" (a missile's collider). NAME may be PARENT/NAME to place the widget below one listed before it; an
+    // empty NAME is the prefab itself.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
     {
         ["Patch"] = new[]
@@ -97,12 +99,20 @@ public static class PlayerScenes
             "sprite:image_player", "object:mission_bar_set", "sprite:uisprite_mission_bar", "object:reward_lottery_set",
             "sprite:select_tab",
         },
-        // The player's models (woman, man): the body mesh that the model's parts are merged into.
-        ["Prefabs/Player/cr_woman"] = new[] { "mesh:body" },
-        ["Prefabs/Player/cr"] = new[] { "mesh:body" },
-        // The models of stage 1's monsters (its regen and wave 1): the monster's animation script on the model itself.
-        ["Prefabs/Monster/mon_001"] = new[] { "monster:" },
-        ["Prefabs/Monster/mon_002"] = new[] { "monster:" },
+        // The player's models (woman, man): the body mesh that the model's parts are merged into, the animation script and
+        // the body that monsters hit.
+        ["Prefabs/Player/cr_woman"] = new[] { "mesh:body", "woman:", "body:collider_body" },
+        ["Prefabs/Player/cr"] = new[] { "mesh:body", "man:", "body:collider_body" },
+        // The monsters' models: the animation script on the model itself, the body that arrows hit and the weapon's reach.
+        ["Prefabs/Monster/mon_001"] = new[] { "monster:", "body:collider_body", "weapon:collider_weapon" },
+        ["Prefabs/Monster/mon_002"] = new[] { "monster:", "body:collider_body", "weapon:collider_weapon" },
+        ["Prefabs/Monster/mon_boss_001"] = new[] { "monster:", "body:collider_body", "weapon:collider_weapon" },
+        // The missiles of the player and the monsters: the collider that meets what they hit.
+        ["Prefabs/Missile/arrow_001"] = new[] { "missile:" },
+        ["Prefabs/Missile/arrow_skill_001"] = new[] { "missile:" },
+        ["Prefabs/Missile/arrow_skill_002"] = new[] { "missile:" },
+        ["Prefabs/Missile/mon_arrow_001"] = new[] { "missile:" },
+        ["Prefabs/Missile/mon_stone_001"] = new[] { "missile:" },
         // The stage's ready popup: its info, the consumables' list and the start button, which the screen wires.
         ["Prefabs/UI/mission_popup_ready"] = new[]
         {
@@ -139,7 +149,38 @@ public static class PlayerScenes
             "label:mission_value_3", "object:mission_index_ani_4", "label:mission_name_4", "label:mission_value_4",
             "object:mission_index_ani_5", "label:mission_name_5", "label:mission_value_5", "sprite:img_rank",
             "object:img_rank_ani", "sprite:rank_bar_fill", "sprite:rank_bar_fill_back", "label:txt_rank",
-            "label:score_num", "object:score_num_ani", "label:lost_num", "object:lost_num_ani",
+            "label:score_num", "object:score_num_ani", "label:lost_num", "object:lost_num_ani", "sprite:aim_point",
+            "sprite:aim_round",
+        },
+        // The play screen's controls: the attack stick, the roll buttons, the three skill buttons with their gauges, and
+        // the aim bar shown while charging.
+        ["Prefabs/UI/play_stick_set"] = new[]
+        {
+            "button:Joystick_attack0", "button:btt_right_set", "button:btt_left_set", "object:btt_auto_fire0_set",
+            "object:btt_auto_fire1_set", "button:btt_skill_set0", "object:btt_skill_set0/skill0_set",
+            "sprite:btt_skill_set0/ui_btt_skill_icon0", "sprite:btt_skill_set0/ui_btt_skill_color0",
+            "sprite:btt_skill_set0/skill_bar_fill0_1", "sprite:btt_skill_set0/skill_bar_fill0_2",
+            "sprite:btt_skill_set0/skill_bar_fill0_3", "object:btt_skill_set0/select_toggle_set0", "button:btt_skill_set1",
+            "object:btt_skill_set1/skill1_set", "sprite:btt_skill_set1/ui_btt_skill_icon1",
+            "sprite:btt_skill_set1/ui_btt_skill_color1", "sprite:btt_skill_set1/skill_bar_fill1_1",
+            "sprite:btt_skill_set1/skill_bar_fill1_2", "sprite:btt_skill_set1/skill_bar_fill1_3",
+            "object:btt_skill_set1/select_toggle_set1", "button:btt_skill_set2", "object:btt_skill_set2/skill2_set",
+            "sprite:btt_skill_set2/ui_btt_skill_icon2", "sprite:btt_skill_set2/ui_btt_skill_color2",
+            "sprite:btt_skill_set2/skill_bar_fill2_1", "sprite:btt_skill_set2/skill_bar_fill2_2",
+            "sprite:btt_skill_set2/skill_bar_fill2_3", "object:btt_skill_set2/select_toggle_set2", "object:aim_bar_set",
+            "sprite:aim_bar_set/uisprite_aim_bar", "label:aim_bar_set/txt_aim_num",
+        },
+        // The end of play: the win, lose and survival-step texts and the next button, which shows after a while.
+        ["Prefabs/UI/text_gameover"] = new[]
+        {
+            "sprite:text_win", "sprite:text_lose", "object:text_completed_set", "label:text_completed_set/text_step",
+            "object:btt_go_to_next_set", "button:btt_go_to_next_set/btt_go_to_next",
+        },
+        // The question popup with yes and no (the pause popup's give-up question).
+        ["Prefabs/UI/popup_set_ok_no"] = new[]
+        {
+            "label:txt_popup_set_ok_no_contents", "button:Btt_popup_set_ok_no_ok", "label:Btt_popup_set_ok_no_ok/txt_ok_popup_ok",
+            "button:Btt_popup_set_ok_no_no", "label:Btt_popup_set_ok_no_no/txt_Cancel_popup_x",
         },
         ["Prefabs/UI/popup_set_ok"] = new[]
         {
@@ -153,12 +194,15 @@ public static class PlayerScenes
         if (scene == "GamePlay")
         {
             // The play scene's own objects, which the managers find by name.
-            foreach (string part in new[] { "BackGround", "Terrain", "ModelPlayer", "ModelMissile", "CameraTarget", "AudioSource" })
+            foreach (string part in new[] { "BackGround", "Terrain", "ModelPlayer", "ModelMissile", "CameraTarget", "AudioSource", "ikPosition" })
                 new GameObject(part);
             new GameObject("Hierarchy").AddComponent<CHierarchy>().obSoundRoot = new GameObject("SoundRoot");
         }
 
         var root = new GameObject("UI Root");
+        // The UI stands apart from the play field, as under its own camera, so that the world's rays and contacts
+        // never meet the buttons' colliders.
+        root.transform.position = new Vector3(0f, -1000f, 0f);
         root.SetActive(false);
         root.AddComponent<UIRoot>();
         var anchor = new GameObject("Anchor");
@@ -210,15 +254,32 @@ public static class PlayerScenes
         }
     }
 
-    // The monsters' animator controller: a state for each animation state of the game, tagged "NUMBER.NAME", which
-    // the controller enters from any state when its iState parameter takes that number.
-    static RuntimeAnimatorController MonsterController()
+    // A collider part: the part's collision script and its box (centre and size in the model's space), a trigger.
+    static void AddPart(GameObject go, CCollisionProcess.e_CollisionPart part, Vector3 center, Vector3 size)
+    {
+        var box = go.AddComponent<BoxCollider>();
+        box.center = center;
+        box.size = size;
+        box.isTrigger = true;
+        go.AddComponent<CCollisionProcess>().COLLISION_PART = part;
+    }
+
+    // The models' animator controller: a state for each animation state of the game, tagged "NUMBER.NAME", which
+    // the controller enters from any state when its iState parameter takes that number; it starts in Idle, and the
+    // motions played once (a shot, a roll, a hit, an attack, the spawn) go back to Idle after a second.
+    static RuntimeAnimatorController ModelController()
     {
         var controller = new RuntimeAnimatorController();
         for (int i = 0; i < (int)CAnimatorController.e_State.Max; i++)
-            EngineHost.AddAnyStateTransition(controller, "iState", i, i + "." + (CAnimatorController.e_State)i);
+            EngineHost.AddAnyStateTransition(controller, "iState", i, Tag((CAnimatorController.e_State)i));
+        EngineHost.SetDefaultState(controller, Tag(CAnimatorController.e_State.Idle));
+        foreach (CAnimatorController.e_State once in new[] { CAnimatorController.e_State.AttackShoot, CAnimatorController.e_State.Roll,
+            CAnimatorController.e_State.Hit, CAnimatorController.e_State.HitByAttack, CAnimatorController.e_State.Attack, CAnimatorController.e_State.Spawn })
+            EngineHost.AddExit(controller, Tag(once), 1f, Tag(CAnimatorController.e_State.Idle));
         return controller;
     }
+
+    static string Tag(CAnimatorController.e_State state) => (int)state + "." + state;
 
     // A prefab's widgets are made through Find, which gives a prefab (an asset, not in the scene) its missing children.
     static void AddWidget(Transform parent, string spec, GameObject screen, bool inPrefab)
@@ -264,7 +325,21 @@ public static class PlayerScenes
             case "grid": go.AddComponent<UIGrid>(); break;
             case "monster":
                 go.AddComponent<CAnimatorMonster>();
-                go.GetComponent<Animator>().runtimeAnimatorController = MonsterController();
+                go.GetComponent<Animator>().runtimeAnimatorController = ModelController();
+                break;
+            case "woman":
+            case "man":
+                go.AddComponent<CAnimatorUser>().character = kind == "man" ? CAnimatorUser.e_Character.man : CAnimatorUser.e_Character.woman;
+                go.GetComponent<Animator>().runtimeAnimatorController = ModelController();
+                break;
+            case "body":
+                AddPart(go, CCollisionProcess.e_CollisionPart.BODY, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f));
+                break;
+            case "weapon":
+                AddPart(go, CCollisionProcess.e_CollisionPart.WEAPON, new Vector3(0f, 1f, 1f), new Vector3(1f, 1f, 1.2f));
+                break;
+            case "missile":
+                AddPart(go, CCollisionProcess.e_CollisionPart.BODY, Vector3.zero, new Vector3(0.2f, 0.2f, 0.2f));
                 break;
             case "mesh":
                 var mesh = go.AddComponent<SkinnedMeshRenderer>();

@@ -87,12 +87,15 @@ namespace UnityEngine
     {
     }
 
-    // Holds what the asset's state machine does in the stand-in: its transitions from any state, each entered
-    // when an integer parameter takes a value (the host adds them, as the asset would hold them).
+    // Holds what the asset's state machine does in the stand-in: the state it starts in, its transitions from any
+    // state, each entered when an integer parameter takes a value, and the states that end by themselves (a clip
+    // played once), each going to another state after its length (the host adds them, as the asset would hold them).
     public class RuntimeAnimatorController : Object
     {
         internal readonly List<(string m_Parameter, int m_Value, int m_TagHash)> m_AnyStateTransitions =
             new List<(string, int, int)>();
+        internal int m_DefaultTagHash;
+        internal readonly Dictionary<int, (float m_Length, int m_ToTagHash)> m_Exits = new Dictionary<int, (float, int)>();
     }
 
     public class AnimatorOverrideController : RuntimeAnimatorController
@@ -107,8 +110,8 @@ namespace UnityEngine
         public int tagHash => m_Hash;
     }
 
-    // Keeps the parameters and the state the game plays; of the state machine only the controller's transitions from
-    // any state run (as a parameter is set), so nothing leaves a state by itself.
+    // Keeps the parameters and the state the game plays; of the state machine run the controller's transitions from
+    // any state (as a parameter is set) and the exits of the states that end by themselves (as frames run).
     public class Animator : Behaviour
     {
         internal Dictionary<string, float> m_Floats = new Dictionary<string, float>();
@@ -119,7 +122,21 @@ namespace UnityEngine
         internal float m_LookAtWeight;
         internal Vector3 m_LookAtPosition;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        RuntimeAnimatorController m_Controller;
+
+        // Another controller starts its state machine over, in its default state.
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get => m_Controller;
+            set
+            {
+                if (value == m_Controller) return;
+                m_Controller = value;
+                m_StateHash = value != null ? value.m_DefaultTagHash : 0;
+                m_NormalizedTime = 0f;
+                m_StateTime = 0f;
+            }
+        }
         public Avatar avatar { get; set; }
         public AnimatorCullingMode cullingMode { get; set; }
         public bool applyRootMotion { get; set; }
@@ -156,6 +173,7 @@ namespace UnityEngine
                 if (parameter != name || condition != value) continue;
                 m_StateHash = tagHash;
                 m_NormalizedTime = 0f;
+                m_StateTime = 0f;
                 return;
             }
         }
@@ -166,6 +184,27 @@ namespace UnityEngine
         {
             m_StateHash = stateNameHash;
             m_NormalizedTime = normalizedTime;
+            m_StateTime = 0f;
+        }
+
+        internal float m_StateTime;
+
+        // Runs each enabled animator's state for the frame at its speed; a state that ends by itself goes on to its
+        // next state once its length has run. The frame runs this after the scripts' Update, as the engine animates.
+        internal static void StepAll(float deltaTime)
+        {
+            foreach (Component c in EngineHost.ActiveComponents(typeof(Animator)))
+            {
+                Animator animator = (Animator)c;
+                if (!animator.enabled || animator.m_Controller == null
+                    || !animator.m_Controller.m_Exits.TryGetValue(animator.m_StateHash, out var exit)) continue;
+                animator.m_StateTime += deltaTime * animator.speed;
+                animator.m_NormalizedTime = animator.m_StateTime / exit.m_Length;
+                if (animator.m_StateTime < exit.m_Length) continue;
+                animator.m_StateHash = exit.m_ToTagHash;
+                animator.m_StateTime = 0f;
+                animator.m_NormalizedTime = 0f;
+            }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>

@@ -100,6 +100,14 @@ namespace UnityEngine
         public static void AddAnyStateTransition(RuntimeAnimatorController controller, string parameter, int value, string stateTag) =>
             controller.m_AnyStateTransitions.Add((parameter, value, Animator.StringToHash(stateTag)));
 
+        // Gives a controller asset the state tagged stateTag as the one its state machine starts in.
+        public static void SetDefaultState(RuntimeAnimatorController controller, string stateTag) =>
+            controller.m_DefaultTagHash = Animator.StringToHash(stateTag);
+
+        // Makes the controller's state tagged stateTag end by itself after seconds (at speed 1) and go to nextStateTag.
+        public static void AddExit(RuntimeAnimatorController controller, string stateTag, float seconds, string nextStateTag) =>
+            controller.m_Exits[Animator.StringToHash(stateTag)] = (seconds, Animator.StringToHash(nextStateTag));
+
         internal static string ResourcesRoot = "";
 
         // The scene's root objects, in creation order.
@@ -161,10 +169,12 @@ namespace UnityEngine
                     }
                 }
                 CallRunning(behaviours, "FixedUpdate");
+                Physics.Contacts();
                 RunCoroutines(c => c.m_Wait is WaitForFixedUpdate);
                 CallRunning(behaviours, "Update");
                 RunCoroutines(Ready);
                 NavMeshAgent.WalkAll(Time.deltaTime);
+                Animator.StepAll(Time.deltaTime);
                 RunInvokes();
                 CallRunning(s_Behaviours.ToArray(), "LateUpdate");
                 // The GUI pass, once a frame (the engine's repaint pass).
@@ -219,6 +229,7 @@ namespace UnityEngine
             Random.seed = 0;
             Resources.Clear();
             Input.Reset();
+            Physics.Reset();
             Application.Reset();
             Screen.Reset();
         }

@@ -388,10 +388,14 @@ namespace UnityEngine
 
         public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
 
-        public bool IntersectRay(Ray ray)
+        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
+
+        // distance is where the ray enters the box (negative when it starts inside).
+        public bool IntersectRay(Ray ray, out float distance)
         {
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
+            distance = 0f;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(d[i]) < 1E-12f)
@@ -405,7 +409,14 @@ namespace UnityEngine
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return false;
             }
+            distance = tmin;
             return tmax >= 0f;
+        }
+
+        public bool Intersects(Bounds other)
+        {
+            Vector3 a0 = min, a1 = max, b0 = other.min, b1 = other.max;
+            return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
         }
     }
 

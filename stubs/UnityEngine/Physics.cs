@@ -1,4 +1,7 @@
-// Stand-in of the Unity engine: physics and navigation data holders; rays hit nothing, NavMesh sampling fails.
+// Stand-in of the Unity engine: physics and navigation data holders. Rays hit the enabled colliders' bounds, colliders
+// whose bounds start to overlap get their trigger contact, and the navigation mesh is a flat ground at height 0.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public struct Ray
@@ -55,31 +58,70 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            hitInfo = new RaycastHit();
-            return false;
-        }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity);
 
+        // The nearest enabled collider of the active objects that the ray enters within maxDistance.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
-            return false;
+            bool found = false;
+            foreach (Component c in EngineHost.ActiveComponents(typeof(Collider)))
+            {
+                if (((Collider)c).Raycast(ray, out RaycastHit hit, maxDistance) && (!found || hit.distance < hitInfo.distance))
+                {
+                    hitInfo = hit;
+                    found = true;
+                }
+            }
+            return found;
         }
+
+        static readonly HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        // Once a frame after FixedUpdate: each enabled trigger collider whose bounds have started to overlap another
+        // enabled collider's sends OnTriggerEnter to both objects, with the other collider.
+        internal static void Contacts()
+        {
+            List<Collider> colliders = new List<Collider>();
+            foreach (Component c in EngineHost.ActiveComponents(typeof(Collider)))
+                if (((Collider)c).enabled) colliders.Add((Collider)c);
+            HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    if ((!a.isTrigger && !b.isTrigger) || !a.bounds.Intersects(b.bounds)) continue;
+                    touching.Add((a, b));
+                    if (s_Touching.Contains((a, b))) continue;
+                    a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
+                    b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            s_Touching.Clear();
+            s_Touching.UnionWith(touching);
+        }
+
+        internal static void Reset() => s_Touching.Clear();
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
 
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
 
+        // A ray that starts inside the bounds does not hit them, as in the engine.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
-            return false;
+            if (!enabled || !bounds.IntersectRay(ray, out float distance) || distance < 0f || distance > maxDistance)
+                return false;
+            hitInfo = new RaycastHit { point = ray.origin + ray.direction * distance, distance = distance, collider = this };
+            return true;
         }
     }
 
@@ -122,10 +164,11 @@ namespace UnityEngine
     {
         public const int AllAreas = -1;
 
+        // The ground is flat at height 0: the nearest point is straight below or above, within maxDistance.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit();
-            return false;
+            hit = new NavMeshHit { position = new Vector3(sourcePosition.x, 0f, sourcePosition.z) };
+            return Mathf.Abs(sourcePosition.y) <= maxDistance;
         }
     }
 
