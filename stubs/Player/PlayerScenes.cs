@@ -89,7 +89,8 @@ public static class PlayerScenes
             "label:txt_item_g", "label:txt_item_g_num", "label:txt_item_lv", "label:txt_item_name_set", "label:txt_item_stat",
             "label:txt_item_option", "button:Btt_inven",
         },
-        // One stage of the mission list; the screen names its widgets by the map's key.
+        // One stage of the mission list, with the reward points of a cleared stage; the screen names its widgets by the
+        // map's key.
         ["Prefabs/UI/mission_mission_element"] = new[]
         {
             "button:Btt_go_mission", "sprite:mission_image_back", "object:mission_image_cutting", "label:mission_name",
@@ -97,7 +98,12 @@ public static class PlayerScenes
             "label:arrow_count", "sprite:image_star", "sprite:rank_class01", "object:lock", "sprite:Checklock01",
             "sprite:Checkmark01", "sprite:graphic_Checkbox01", "sprite:image_Nextarrow", "sprite:image_friends",
             "sprite:image_player", "object:mission_bar_set", "sprite:uisprite_mission_bar", "object:reward_lottery_set",
-            "sprite:select_tab",
+            "sprite:select_tab", "sprite:reward_lottery_set/lottery_point_01",
+            "sprite:reward_lottery_set/lottery_point_01/lottery_point_consume_01", "sprite:reward_lottery_set/lottery_point_02",
+            "sprite:reward_lottery_set/lottery_point_02/lottery_point_consume_02", "sprite:reward_lottery_set/lottery_point_03",
+            "sprite:reward_lottery_set/lottery_point_03/lottery_point_consume_03", "sprite:reward_lottery_set/lottery_point_04",
+            "sprite:reward_lottery_set/lottery_point_04/lottery_point_consume_04", "sprite:reward_lottery_set/lottery_point_05",
+            "sprite:reward_lottery_set/lottery_point_05/lottery_point_consume_05",
         },
         // The player's models (woman, man): the body mesh that the model's parts are merged into, the animation script and
         // the body that monsters hit.
@@ -113,7 +119,8 @@ public static class PlayerScenes
         ["Prefabs/Missile/arrow_skill_002"] = new[] { "missile:" },
         ["Prefabs/Missile/mon_arrow_001"] = new[] { "missile:" },
         ["Prefabs/Missile/mon_stone_001"] = new[] { "missile:" },
-        // The stage's ready popup: its info, the consumables' list and the start button, which the screen wires.
+        // The stage's ready popup: its info, the consumables' list, the start button, which the screen wires, and the
+        // reward points of a cleared stage.
         ["Prefabs/UI/mission_popup_ready"] = new[]
         {
             "button:Btt_play_ready", "button:Btt_Close", "button:Btt_select_normal", "button:Btt_select_hard",
@@ -124,7 +131,11 @@ public static class PlayerScenes
             "label:txt_mission_Difficulty", "label:txt_Equipment_require_level", "sprite:img_Equipment_require_rarity",
             "label:txt_Equipment_require_rarity", "button:Btt_lotorry", "button:Btt_inven", "object:consume_cost_set",
             "label:consume_set_txt_consume_gold_num", "label:consume_set_txt_consume_cash_num",
-            "grid:consume_set_list_grid",
+            "grid:consume_set_list_grid", "sprite:lottery_point_01", "sprite:lottery_point_01/lottery_point_consume_01",
+            "sprite:lottery_point_02", "sprite:lottery_point_02/lottery_point_consume_02", "sprite:lottery_point_03",
+            "sprite:lottery_point_03/lottery_point_consume_03", "sprite:lottery_point_04",
+            "sprite:lottery_point_04/lottery_point_consume_04", "sprite:lottery_point_05",
+            "sprite:lottery_point_05/lottery_point_consume_05",
         },
         // One consumable of the ready popup's list; the screen names its widgets by the item's key.
         ["Prefabs/UI/consume_item_element"] = new[]

@@ -11,16 +11,18 @@ namespace Servers
 	/// no reply. A PVP match is announced by GS_C_PVP_CREATE_ROOM (a "follow" of GS_C_PVP_REG in the
 	/// data file); the client (CGlobalUI) reads its img, pattern and country as the PVP server's name, IP
 	/// and port, which are set here, and takes the PVP map from the C_GS_PVP_REG request for the PVP
-	/// server's login reply.
+	/// server's login reply. A stage start's reply takes what the start costs the account (StageStart).
 	/// </summary>
 	class GameService : Service
 	{
 		readonly PvpService m_pvp;
+		readonly StageStart m_start;
 
 		public GameService(ServerData data, PvpService pvp)
 			: base("game", new CGamePacket(), (int)CGamePacket.SUP.GS_C, "C_GS_", "GS_C_", data)
 		{
 			m_pvp = pvp;
+			m_start = new StageStart(data);
 		}
 
 		protected override void ProcessRequest(Connection connection, Packet.PKS_PACKET request)
@@ -34,6 +36,9 @@ namespace Servers
 			Packet.PKS_PACKET reply = MakeReply(request);
 			if (reply == null)
 				return;
+			CGamePacket.C_GS_GAME_START start = request as CGamePacket.C_GS_GAME_START;
+			if (start != null)
+				m_start.Complete(start, (CGamePacket.GS_C_GAME_START)reply);
 			Send(connection, reply);
 			foreach (string name in m_data.GetFollow(NameOf(reply)))
 				Send(connection, MakeMessage(name));

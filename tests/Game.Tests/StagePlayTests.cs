@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Stage play as a user plays it from the title: the mission screen and the ready popup, the start and the loading,
+// then aiming and shooting to a win, or running out of time.
+public class StagePlayTests
+{
+    static CManager Manager(CManager.EManagerID id) => CSingletonMono<CGamePlay>.Instance.Manager(id);
+
+    static void OpenStageOne(PlayerRun run)
+    {
+        run.ToLobby();
+        run.Do("click Btt_select_mission");
+        run.WaitUntil(() => run.Shows("Btt_go_mission1"));
+        run.Do("click Btt_go_mission1");
+        run.WaitUntil(() => run.Shows("Btt_play_ready"));
+    }
+
+    static void Play(PlayerRun run)
+    {
+        run.Do("click Btt_play_ready");
+        run.WaitUntil(() => Application.loadedLevelName == "GamePlay" && run.Text("mission_value_0") is { Length: > 0 });
+    }
+
+    // Frames one by one until done (for what shows only a few frames).
+    static void FrameUntil(PlayerRun run, Func<bool> done)
+    {
+        for (int i = 0; i < 600 && !done(); i++)
+            run.Player.Wait(PlayerHost.FrameStep);
+        Assert.True(done(), "timed out");
+    }
+
+    [Fact]
+    public void StageSelectTotalsTheConsumablesAndTheStartTakesWhatTheyCost()
+    {
+        using var servers = new StandInServers();
+        var run = new PlayerRun("Title");
+        run.ToLobby();
+        run.Do("click Btt_select_mission");
+        run.WaitUntil(() => run.Shows("Btt_go_mission1"));
+
+        // The survival room cleared at rank C opens survival, whose popup shows the clear's reward point.
+        run.Do("click Btt_Survival");
+        run.WaitUntil(() => run.Text("txt_mission_name") == "Survival");
+        Assert.True(run.Shows("lottery_point_01"));
+        run.Do("click Btt_Close");
+
+        run.Do("click Btt_go_mission1");
+        run.WaitUntil(() => run.Shows("consume_set_item_Checkbox600002"));
+        run.Do("click consume_set_item_Checkbox600002");
+        run.WaitUntil(() => run.Text("consume_set_txt_consume_cash_num") == "5", 5);
+
+        run.Do("click Btt_play_ready");
+        FrameUntil(run, () => run.Text("Loading_set_txt_hint") is { Length: > 0 });
+        Assert.Contains(run.Text("Loading_set_txt_hint"), File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "loading_text.xml")));
+        run.WaitUntil(() => Application.loadedLevelName == "GamePlay" && run.Text("mission_value_0") is { Length: > 0 });
+
+        CUserInfo user = CSingleton<CClient>.Instance.GameUser.User_Info;
+        Assert.Equal((95, 5000, 4), (user.Cash, user.Gold, user.Energy));
+        Assert.Equal(new List<int> { 600002 }, user.ConsumeItemIds);
+        Assert.StartsWith("play-1-", user.play_key);
+    }
+
+    [Fact]
+    public void AimingAndShootingWinsStageOneWithTheFinishingShotThenTheResult()
+    {
+        using var servers = new StandInServers();
+        var run = new PlayerRun("Title");
+        OpenStageOne(run);
+        Play(run);
+        var units = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+        var replay = (CReplayManager)Manager(CManager.EManagerID.MI_REPLAY_MANAGER);
+        Assert.True(run.Shows("Joystick_attack0") && run.Shows("Btt_option") && run.Shows("score_num"));
+
+        // A short drag turns the aim a little left, across the monsters' way; each shot is charged a little.
+        run.Do("drag 640 360 615 360");
+        var monsters = new List<CUnit>();
+        for (int i = 0; i < 40 && run.Text("mission_value_0") != "3 / 3"; i++)
+        {
+            monsters = units.duListUser.FindAll(u => u.UnitType == CUnit.e_UnitType.monster);
+            run.Do("press Joystick_attack0");
+            run.Player.Wait(0.6f);
+            run.Do("release Joystick_attack0");
+        }
+        Assert.Equal("3 / 3", run.Text("mission_value_0"));
+        Assert.Equal("3", run.Text("score_num"));
+
+        // The finishing shot: time slows and the camera looks along the killing shot's way to its target.
+        FrameUntil(run, () => replay.m_eReplayState == E_REPLAY_STATES.REPLAY_PLAYWAIT);
+        Assert.Equal(0.5f, Time.timeScale);
+        Transform camera = GameObject.Find("Main Camera").transform;
+        Assert.Contains(monsters, m => m.UnitInfo.CUR_HP <= 0 && Vector3.Dot(camera.forward, (m.v3OffsetOrgBoundCenter - camera.position).normalized) > 0.95f);
+
+        run.WaitUntil(() => run.Shows("text_winresult") && run.Shows("btt_go_to_nextresult"));
+        Assert.False(run.Shows("text_loseresult"));
+        run.Do("click btt_go_to_nextresult");
+        run.WaitUntil(() => Application.loadedLevelName == "result");
+    }
+
+    [Fact]
+    public void StageOneIsLostWhenTheTimeRunsOutWhileTheMonstersHitThenTheResult()
+    {
+        using var servers = new StandInServers();
+        var run = new PlayerRun("Title");
+        // This run's copy of stage 1's script gives 15 seconds instead of 180.
+        string script = Path.Combine(Application.streamingAssetsPath, "Map", "stage_1.xml");
+        File.WriteAllText(script, File.ReadAllText(script).Replace("시간=\"180\"", "시간=\"15\""));
+        OpenStageOne(run);
+        Play(run);
+        CUnit player = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit();
+        float hp = player.PlayerInfo.CUR_HP;
+
+        run.WaitUntil(() => run.Shows("btt_go_to_nextresult"));
+        Assert.True(player.PlayerInfo.CUR_HP < hp);   // meanwhile the monsters have come near and their shots hit
+        Assert.Equal("00:00", run.Text("mission_value_3"));
+        Assert.True(run.Shows("text_loseresult"));
+        Assert.False(run.Shows("text_winresult"));
+        run.Do("click btt_go_to_nextresult");
+        run.WaitUntil(() => Application.loadedLevelName == "result");
+    }
+}
