@@ -187,6 +187,8 @@ public static class PlayerScenes
             "sprite:text_win", "sprite:text_lose", "object:text_completed_set", "label:text_completed_set/text_step",
             "object:btt_go_to_next_set", "button:btt_go_to_next_set/btt_go_to_next",
         },
+        // The message that a hunt quest's kills are done, which a kill in play raises.
+        ["Prefabs/UI/ui_quest_message"] = new[] { "label:ItemUILabel" },
         // The question popup with yes and no (the pause popup's give-up question).
         ["Prefabs/UI/popup_set_ok_no"] = new[]
         {
