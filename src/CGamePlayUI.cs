@@ -157,7 +157,6 @@ public class CGamePlayUI : CUI
         this.EditUILabelText("Loading_set_txt_loading", "Loading...100");
         Texture2D texture_map_back = ResourceSwitcher.Load(CSingleton<CGlobalUI>.Instance.m_strLoadingTexPath, typeof(Texture2D)) as Texture2D;
         this.EditUITexture("Loading_set_bg", texture_map_back);
-        this.EditUILabelText("Loading_set_txt_hint", string.Empty);
         this.EditUILabelText("Loading_set_txt_hint", CSingleton<CGlobalUI>.Instance.m_strLoadingHint);
 
         GameObject cameraObject = GameObject.Find("Main Camera");

@@ -45,7 +45,6 @@ public class CLoadingUI : CUI
 
         Texture2D bgTexture = ResourceSwitcher.Load(CSingleton<CGlobalUI>.Instance.m_strLoadingTexPath, typeof(Texture2D)) as Texture2D;
         EditUITexture("Loading_set_bg", bgTexture);
-        EditUILabelText("Loading_set_txt_hint", string.Empty);
         EditUILabelText("Loading_set_txt_hint", CSingleton<CGlobalUI>.Instance.m_strLoadingHint);
         CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ClearHitCount();
 
