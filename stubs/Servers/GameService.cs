@@ -12,20 +12,19 @@ namespace Servers
 	/// data file); the client (CGlobalUI) reads its img, pattern and country as the PVP server's name, IP
 	/// and port, which are set here, and takes the PVP map from the C_GS_PVP_REG request for the PVP
 	/// server's login reply. A nickname the client registers (C_GS_NICKNAME, when its reply carries
-	/// no error) becomes the account's name in the later login and lobby replies. A stage start's reply
-	/// takes what the start costs the account (StageStart).
+	/// no error) becomes the account's name in the later login and lobby replies.
 	/// </summary>
 	class GameService : Service
 	{
 		readonly PvpService m_pvp;
-		readonly StageStart m_start;
+		readonly Account m_account;
 		string m_strNick;
 
 		public GameService(ServerData data, PvpService pvp)
 			: base("game", new CGamePacket(), (int)CGamePacket.SUP.GS_C, "C_GS_", "GS_C_", data)
 		{
 			m_pvp = pvp;
-			m_start = new StageStart(data);
+			m_account = new Account(this, data.iSeed);
 		}
 
 		protected override void ProcessRequest(Connection connection, Packet.PKS_PACKET request)
@@ -39,9 +38,7 @@ namespace Servers
 			Packet.PKS_PACKET reply = MakeReply(request);
 			if (reply == null)
 				return;
-			CGamePacket.C_GS_GAME_START start = request as CGamePacket.C_GS_GAME_START;
-			if (start != null)
-				m_start.Complete(start, (CGamePacket.GS_C_GAME_START)reply);
+			m_account.Answer(request, reply);
 			CGamePacket.C_GS_NICKNAME nickname = request as CGamePacket.C_GS_NICKNAME;
 			if (nickname != null && reply.sError == 0)
 				m_strNick = nickname.nick.str;
