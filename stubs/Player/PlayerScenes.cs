@@ -354,9 +354,10 @@ public static class PlayerScenes
         }
 
         var root = new GameObject("UI Root");
-        // The UI stands apart from the play field, as under its own camera, so that the world's rays and contacts
-        // never meet the buttons' colliders.
-        root.transform.position = new Vector3(0f, -1000f, 0f);
+        // The play scene's UI stands apart from the play field, as under its own camera, so that the world's rays and
+        // contacts never meet the buttons' colliders.
+        if (scene == "GamePlay")
+            root.transform.position = new Vector3(0f, -1000f, 0f);
         root.SetActive(false);
         root.AddComponent<UIRoot>();
         var anchor = new GameObject("Anchor");
