@@ -24,7 +24,7 @@ namespace Servers
 	/// start costs the stage's 행동력 in life and the ticked consumables' prices; its reply's other fields (the life
 	/// cap, the dungeon points) come from the data file.
 	/// </summary>
-	class Account
+	partial class Account
 	{
 		const int ERROR = 1;
 		const int PLAYER_CHAPTER = 1;

@@ -39,6 +39,7 @@ namespace Servers
 			if (reply == null)
 				return;
 			m_account.Answer(request, reply);
+			m_account.AnswerLobby(request, reply);
 			CGamePacket.C_GS_NICKNAME nickname = request as CGamePacket.C_GS_NICKNAME;
 			if (nickname != null && reply.sError == 0)
 				m_strNick = nickname.nick.str;
