@@ -71,6 +71,8 @@ public class ShopInventoryTests
 
         run.Do("click Btt_inven_main_next");
         run.WaitUntil(() => run.Shows("Btt_inven800001") && run.Shows("Btt_inven_buy"));
+        // Until the tab's items have come and its current slot is set, the buy button still holds the last tab's item.
+        run.Player.Wait(1f);
         run.Do("click Btt_inven_buy");
         run.WaitUntil(() => run.Text("popup_item_name_Shop_Popup") == "Gems");
     }
