@@ -183,7 +183,7 @@ public static class PlayerScenes
         ["Prefabs/Missile/mon_arrow_001"] = new[] { "missile:" },
         ["Prefabs/Missile/mon_stone_001"] = new[] { "missile:" },
         // The stage's ready popup: its info, the consumables' list, the start button, which the screen wires, and the
-        // reward points of a cleared stage.
+        // reward lottery button of a cleared stage with its reward points.
         ["Prefabs/UI/mission_popup_ready"] = new[]
         {
             "button:Btt_play_ready", "button:Btt_Close", "button:Btt_select_normal", "button:Btt_select_hard",
@@ -194,11 +194,12 @@ public static class PlayerScenes
             "label:txt_mission_Difficulty", "label:txt_Equipment_require_level", "sprite:img_Equipment_require_rarity",
             "label:txt_Equipment_require_rarity", "button:Btt_lotorry", "button:Btt_inven", "object:consume_cost_set",
             "label:consume_set_txt_consume_gold_num", "label:consume_set_txt_consume_cash_num",
-            "grid:consume_set_list_grid", "sprite:lottery_point_01", "sprite:lottery_point_01/lottery_point_consume_01",
-            "sprite:lottery_point_02", "sprite:lottery_point_02/lottery_point_consume_02", "sprite:lottery_point_03",
-            "sprite:lottery_point_03/lottery_point_consume_03", "sprite:lottery_point_04",
-            "sprite:lottery_point_04/lottery_point_consume_04", "sprite:lottery_point_05",
-            "sprite:lottery_point_05/lottery_point_consume_05",
+            "grid:consume_set_list_grid", "sprite:Btt_lotorry/lottery_point_01",
+            "sprite:Btt_lotorry/lottery_point_01/lottery_point_consume_01", "sprite:Btt_lotorry/lottery_point_02",
+            "sprite:Btt_lotorry/lottery_point_02/lottery_point_consume_02", "sprite:Btt_lotorry/lottery_point_03",
+            "sprite:Btt_lotorry/lottery_point_03/lottery_point_consume_03", "sprite:Btt_lotorry/lottery_point_04",
+            "sprite:Btt_lotorry/lottery_point_04/lottery_point_consume_04", "sprite:Btt_lotorry/lottery_point_05",
+            "sprite:Btt_lotorry/lottery_point_05/lottery_point_consume_05",
         },
         // One consumable of the ready popup's list; the screen names its widgets by the item's key.
         ["Prefabs/UI/consume_item_element"] = new[]
