@@ -1,6 +1,7 @@
 // Stands in for the game server's account store and its item, shop and lottery rules: the account that the data
 // file's GS_C_MAIN_ENTER describes, kept for the run, and the replies that act on it, computed from the request and
-// from the game's tables (item_table.xml, shop_table.xml and arrow_num_table.xml in Assets/StreamingAssets).
+// from the game's tables (item_table.xml, shop_table.xml, arrow_num_table.xml and Map/stage_table.xml in
+// Assets/StreamingAssets).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +20,9 @@ namespace Servers
 	/// (CUnitControl.GetItemCoLevel), scaled by its part's factor (CItemPrice.CalcValue). The account has cleared
 	/// no chapter, so the lottery prices are chapter 1's and a rarity request always raises the rarity. Random
 	/// choices (a rarity try, a lottery pick) follow the data file's "seed". The lottery board is the data file's
-	/// GS_C_GET_LOTTERYBOARD cards; a reset deals them anew for ResetGold, free once the free reset is due.
+	/// GS_C_GET_LOTTERYBOARD cards; a reset deals them anew for ResetGold, free once the free reset is due. A stage
+	/// start costs the stage's 행동력 in life and the ticked consumables' prices; its reply's other fields (the life
+	/// cap, the dungeon points) come from the data file.
 	/// </summary>
 	partial class Account
 	{
@@ -30,6 +33,7 @@ namespace Servers
 		readonly Random m_random;
 		readonly XElement m_itemTable;
 		readonly XElement m_shopTable;
+		readonly XElement m_stageTable;
 		readonly int m_iBaseLevelInc;
 		readonly int m_iChapterLevelInc;
 		readonly int m_iGradeLevelInc;
@@ -38,6 +42,7 @@ namespace Servers
 		int m_iGold;
 		int m_iCash;
 		int m_iLife;
+		int m_iPlays;
 		long m_lLastUidx;
 		readonly List<CGamePacket.PackItem> m_listItem = new List<CGamePacket.PackItem>();
 		readonly Dictionary<long, byte> m_dicRateCount = new Dictionary<long, byte>();
@@ -59,6 +64,7 @@ namespace Servers
 			string strTables = FindTables(AppContext.BaseDirectory);
 			m_itemTable = XElement.Load(Path.Combine(strTables, "item_table.xml"));
 			m_shopTable = XElement.Load(Path.Combine(strTables, "shop_table.xml"));
+			m_stageTable = XElement.Load(Path.Combine(strTables, "Map", "stage_table.xml"));
 			XElement factors = XElement.Load(Path.Combine(strTables, "arrow_num_table.xml")).Descendants("row").First();
 			m_iBaseLevelInc = (int)factors.Attribute("iBase_Level_Inc");
 			m_iChapterLevelInc = (int)factors.Attribute("iChapter_Level_Inc");
@@ -161,6 +167,9 @@ namespace Servers
 						break;
 					case CGamePacket.C_GS_PICK_LOTTERY pick:
 						AnswerPickLottery(pick, (CGamePacket.GS_C_PICK_LOTTERY)reply);
+						break;
+					case CGamePacket.C_GS_GAME_START start:
+						AnswerGameStart(start, (CGamePacket.GS_C_GAME_START)reply);
 						break;
 				}
 			}
@@ -420,6 +429,29 @@ namespace Servers
 			reply.battery.n = m_iLife;
 			reply.curhave.n = m_iCash;
 			reply.hit.n = m_iGold;
+		}
+
+		// The stage's 행동력 in life and each consumable's 골드 and 캐시 (the Consume rows); the reply hands back the life
+		// left, the cash, the gold, the consumables in use and a new play key.
+		void AnswerGameStart(CGamePacket.C_GS_GAME_START request, CGamePacket.GS_C_GAME_START reply)
+		{
+			XElement stage = m_stageTable.Element("stage").Elements().FirstOrDefault(row => (int)row.Attribute("index") == request.mapIdx.n);
+			PInteger[] items = request.items.array ?? new PInteger[0];
+			XElement[] consumes = items.Select(item => m_itemTable.Element("Consume").Elements()
+				.FirstOrDefault(row => Number(row, "인덱스") == item.n)).ToArray();
+			int iLife = stage != null ? Number(stage, "행동력") : 0;
+			if (stage == null || consumes.Contains(null) || m_iLife < iLife
+				|| !Pay(consumes.Sum(row => Number(row, "골드")), consumes.Sum(row => Number(row, "캐시"))))
+			{
+				reply.sError = ERROR;
+				return;
+			}
+			m_iLife -= iLife;
+			reply.err_code.n = m_iLife;
+			reply.next_reward_time.n = m_iCash;
+			reply.battery.n = m_iGold;
+			reply.history.array = items.Select(item => new PInteger { n = item.n }).ToArray();
+			reply.leftTime.str = "play-" + request.mapIdx.n + "-" + (++m_iPlays);
 		}
 
 		// What the client shows on a card: an item's LotteryCash, the others' type PriceCash of the chapter.
