@@ -200,8 +200,6 @@ public class CAnimatorController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (m_cPathController != null)
-            m_cPathController.Update();
     }
 
     public void SetIK(bool bIK, bool bLeft, Vector3 vIKPos)
@@ -546,17 +544,10 @@ public class CAnimatorController : MonoBehaviour
     }
 
     /// <summary>
-    /// Route walker of the unit (PvP user units); made for the unit on first use.
+    /// Route walker of a PvP user unit: the pet it rides walks the map's regen routes, and the unit follows the pet.
     /// </summary>
-    public CPathController m_PathController
+    public CPetInfo m_PathController
     {
-        get
-        {
-            if (m_cPathController == null)
-                m_cPathController = new CPathController(VisualControl);
-            return m_cPathController;
-        }
+        get { return VisualControl.PlayerInfo.m_PetInfo; }
     }
-
-    private CPathController m_cPathController;
 }

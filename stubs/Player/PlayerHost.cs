@@ -36,6 +36,7 @@ public class PlayerHost
         EngineHost.Scenes = PlayerScenes.Names;
         EngineHost.SceneLoader = PlayerScenes.Build;
         EngineHost.PrefabBuilder = PlayerScenes.BuildPrefab;
+        EngineHost.AssetBuilder = PlayerScenes.BuildAsset;
     }
 
     public static string FindProjectRoot(string start)

@@ -16,7 +16,7 @@ public static class PlayerScenes
     // "object:NAME", "popuplist:NAME", "scroll:NAME" (a draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material),
     // "monster:NAME" (a monster model's animation script), "woman:NAME" and "man:NAME" (a player model's animation script),
     // "body:NAME" and "weapon:NAME" (a model's collider parts: its body standing on the ground, the reach in front of it),
-    // "missile:NAME" (a missile's collider), "panel:NAME" (a clipping panel), "center:NAME" (a grid's centring on its
+    // "missile:NAME" (a missile's collider), "animation:NAME" (an object with its animation), "panel:NAME" (a clipping panel), "center:NAME" (a grid's centring on its
     // nearest child). NAME may be PARENT/NAME to place the widget below one listed before it; a NAME listed before gets
     // the further component; an empty NAME is the prefab itself.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
@@ -176,6 +176,8 @@ public static class PlayerScenes
         ["Prefabs/Monster/mon_001"] = new[] { "monster:", "body:collider_body", "weapon:collider_weapon" },
         ["Prefabs/Monster/mon_002"] = new[] { "monster:", "body:collider_body", "weapon:collider_weapon" },
         ["Prefabs/Monster/mon_boss_001"] = new[] { "monster:", "body:collider_body", "weapon:collider_weapon" },
+        // The pet a PVP player rides: the bone the rider sits on.
+        ["Prefabs/Pet/Dragon_A_Blue"] = new[] { "object:Dummy001" },
         // The missiles of the player and the monsters: the collider that meets what they hit.
         ["Prefabs/Missile/arrow_001"] = new[] { "missile:" },
         ["Prefabs/Missile/arrow_skill_001"] = new[] { "missile:" },
@@ -214,7 +216,8 @@ public static class PlayerScenes
             "label:Loading_set_txt_hint",
         },
         // The play screen's top set: the step's mission text (which fades in), the map script's objectives and fail
-        // conditions, the rank bar, the kill and lost counts, and the chat and option buttons.
+        // conditions, the rank bar, the kill and lost counts, the chat and option buttons, and the step banner (a PVP
+        // match's round) with its animation.
         ["Prefabs/UI/play_base_set"] = new[]
         {
             "button:Btt_chat", "button:Btt_option", "fadelabel:txt_step_mission", "object:label_objective",
@@ -225,7 +228,7 @@ public static class PlayerScenes
             "object:mission_index_ani_5", "label:mission_name_5", "label:mission_value_5", "sprite:img_rank",
             "object:img_rank_ani", "sprite:rank_bar_fill", "sprite:rank_bar_fill_back", "label:txt_rank",
             "label:score_num", "object:score_num_ani", "label:lost_num", "object:lost_num_ani", "sprite:aim_point",
-            "sprite:aim_round",
+            "sprite:aim_round", "animation:step_set", "label:step_set/step_txt",
         },
         // The play screen's controls: the attack stick, the roll buttons, the three skill buttons with their gauges, and
         // the aim bar shown while charging.
@@ -538,6 +541,14 @@ public static class PlayerScenes
         }
     }
 
+    // The other assets without a file that the game loads: the PVP players' animator override controllers play the
+    // models' state machine.
+    public static void BuildAsset(string path, UnityEngine.Object asset)
+    {
+        if (asset is AnimatorOverrideController controller && path.StartsWith("Prefabs/Animator/user_"))
+            controller.runtimeAnimatorController = ModelController();
+    }
+
     // A collider part: the part's collision script and its box (centre and size in the model's space), a trigger.
     static void AddPart(GameObject go, CCollisionProcess.e_CollisionPart part, Vector3 center, Vector3 size)
     {
@@ -616,6 +627,7 @@ public static class PlayerScenes
                 go.AddComponent<TweenAlpha>();
                 break;
             case "slider": go.AddComponent<UISlider>(); break;
+            case "animation": go.AddComponent<Animation>(); break;
             case "checkbox": go.AddComponent<UICheckbox>(); break;
             case "popuplist": go.AddComponent<UIPopupList>(); break;
             case "grid": go.AddComponent<UIGrid>(); break;

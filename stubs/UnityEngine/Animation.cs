@@ -98,8 +98,25 @@ namespace UnityEngine
         internal readonly Dictionary<int, (float m_Length, int m_ToTagHash)> m_Exits = new Dictionary<int, (float, int)>();
     }
 
+    // Plays its base controller's state machine (with other clips): setting the base gives the override its states.
     public class AnimatorOverrideController : RuntimeAnimatorController
     {
+        RuntimeAnimatorController m_Base;
+
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get => m_Base;
+            set
+            {
+                m_Base = value;
+                m_AnyStateTransitions.Clear();
+                m_Exits.Clear();
+                m_DefaultTagHash = value != null ? value.m_DefaultTagHash : 0;
+                if (value == null) return;
+                m_AnyStateTransitions.AddRange(value.m_AnyStateTransitions);
+                foreach (var exit in value.m_Exits) m_Exits[exit.Key] = exit.Value;
+            }
+        }
     }
 
     public struct AnimatorStateInfo

@@ -95,6 +95,9 @@ namespace UnityEngine
         // Fills a prefab that has no file (by its resources path) with the objects the prefab would hold; set by the host.
         public static Action<string, GameObject> PrefabBuilder;
 
+        // Fills another asset that has no file (a controller...) by its resources path; set by the host.
+        public static Action<string, Object> AssetBuilder;
+
         // Gives a controller asset a transition from any state into the state tagged stateTag when the integer
         // parameter takes the value.
         public static void AddAnyStateTransition(RuntimeAnimatorController controller, string parameter, int value, string stateTag) =>
@@ -220,6 +223,7 @@ namespace UnityEngine
             SceneLoader = null;
             Scenes = new string[0];
             PrefabBuilder = null;
+            AssetBuilder = null;
             Time.time = 0f;
             Time.deltaTime = 0f;
             Time.unscaledDeltaTime = 0f;

@@ -68,6 +68,7 @@ namespace UnityEngine
             {
                 Object asset = (Object)Activator.CreateInstance(type, true);
                 asset.name = name;
+                EngineHost.AssetBuilder?.Invoke(path, asset);
                 return asset;
             }
             return null;

@@ -4,9 +4,10 @@ public class PvpTests
 {
     // From the lobby: the egg opens PVP, the mission screen's PvP button registers (the wait panel, whose cancel takes
     // the registration back), and a lone registration is matched with the server's opponent: the PVP server's room,
-    // the play scene with both players, the opponent's card and the first turn.
+    // the play scene with both players, the opponent's card and the first turn; the opponent never answers, so the
+    // match falls to the bot, whose shots hit the player as its pet carries it along the map's defender path.
     [Fact]
-    public void TheEggOpensPvpWhoseSearchMeetsAnOpponent()
+    public void TheEggOpensPvpWhoseSearchMeetsAnOpponentThenTheBotShoots()
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
@@ -28,6 +29,12 @@ public class PvpTests
         Assert.Equal(2001, units.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID).lUnitServerIndex);
         Assert.Equal(CGameMode.e_TurnType.ready_defense, CSingleton<CClient>.Instance.GameMode.m_eCurrTurn);
         Assert.True(CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork());
+
+        CUnit player = units.GetUserUnit();
+        run.WaitUntil(() => player.UnitInfo.CUR_HP < player.UnitInfo.MaxHP, 25);
+        Assert.True(CSingleton<CClient>.Instance.GameMode.GetBotGame());
+        Assert.Equal(CGameMode.e_TurnType.defense, CSingleton<CClient>.Instance.GameMode.m_eCurrTurn);
+        Assert.Equal(20f, player.Move.m_Position.z, 1);
     }
 
     // A direct bot match (and a lone player's opponent once the PVP server stays silent) is built from the player's
