@@ -476,6 +476,8 @@ public class CMainUI : CUI {
 			CSingleton<CClient>.Instance.GameUser.User_Info.bBossRaid           = pPacket.bossRaid.b;
 			CSingleton<CClient>.Instance.GameUser.User_Info.bEggOpened    = pPacket.eggOpened.b;
 			CSingleton<CClient>.Instance.GameUser.User_Info.IsTutorialDone   = pPacket.isTutorial.b;
+			// An account that has not done the tutorial plays its matches as tutorial matches.
+			CSingleton<CClient>.Instance.GameMode.m_bIsTutorial = !CSingleton<CClient>.Instance.GameUser.User_Info.IsTutorialDone;
 
 			CSingleton<CClient>.Instance.GameUser.User_Info.bEventFlag1         = pPacket.eventFlag1.b;
 			CSingleton<CClient>.Instance.GameUser.User_Info.bEventFlag2         = pPacket.eventFlag2.b;

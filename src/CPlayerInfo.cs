@@ -283,12 +283,11 @@ public class CPlayerInfo : CUnitInfo
 
     /// <summary>
     /// The main player's battle record sent with the game result: best kill series, mission
-    /// score, assists, falls, highest round reached, result score and skill boxes opened.
+    /// score, highest round reached, result score and skill boxes opened (the kills and the
+    /// monsters lost are the map's counts below).
     /// </summary>
     public int m_iKillSeries;
     public int m_iMissionScore;
-    public ushort m_ushAssistCount;
-    public ushort m_ushFallCount;
     public ushort m_ushMaxRound;
     public ushort m_ushResultScore;
     public ushort m_ushSkillOpenBox;

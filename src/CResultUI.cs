@@ -81,8 +81,8 @@ public class CResultUI : CUI
 			oGameClient.SendC_GS_GAME_RESULT(	CSingleton<CClient>.Instance.GameMode.m_nStageID,
 												CSingleton<CClient>.Instance.GameMode.m_bWin,
 												CSingleton<CClient>.Instance.GameMode.m_bTimeClear,
-												(int)playerInfo.m_ushAssistCount,
-												(int)playerInfo.m_ushFallCount,
+												playerInfo.totalKillCount,
+												playerInfo.totalRemoveCount,
 												playerInfo.m_ushMaxRound,
 												playerInfo.m_ushResultScore,
 												playerInfo.m_ushSkillOpenBox,
@@ -352,7 +352,7 @@ public class CResultUI : CUI
 		stClearMapInfo.m_ushCardSlot		= rev.m_stMap.m_ushCardSlot.n;
 		stClearMapInfo.m_iMapIdx			= rev.clearMap.idx.n;
 		stClearMapInfo.m_ushDifficult		= rev.m_stMap.m_ushDifficult.n;
-		stClearMapInfo.m_ushLotteryCount	= (ushort)rev.clearMap.full.n;
+		stClearMapInfo.m_iClearMapReward	= rev.clearMap.full.n;
 		stClearMapInfo.m_eRank				= (CUnitControl.e_Rank)rev.clearMap.star.n;
 		stClearMapInfo.m_fClearTime			= rev.clearMap.time.time;
 		// m_bFail is set when the new rank is C or better. The chapter and mission checks below
@@ -1156,7 +1156,6 @@ public class CResultUI : CUI
 	/// </summary>
 	private void ShowShareRewardLevelupPopup()
 	{
-		m_iShowShareRewardLevelupPopup = CUnitControl.E_SHARE_REWARD_LEVELUP_LEVEL.NONE;
 		m_bShowResultCallOnce = false;
 
 		string sPre = "_levelup";
@@ -1214,6 +1213,8 @@ public class CResultUI : CUI
 
 		EditUILabelText( "ItemUILabel"  + sPre,CSoomlaManager.Instance.m_strMessage);
 		EditUILabelText( "ItemUILabel_txt"		+ sPre, CSoomlaManager.Instance.m_strTitle);
+		// Cleared once the texts have taken the level, so the next Escape moves on.
+		m_iShowShareRewardLevelupPopup = CUnitControl.E_SHARE_REWARD_LEVELUP_LEVEL.NONE;
 
 		StartCoroutine( CSoomlaManager.Instance.SoomlaTakeScreenshot( null ) );
 		StartCoroutine( EnableShareLevelupPopup( 1.0f ) );

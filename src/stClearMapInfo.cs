@@ -12,8 +12,6 @@ public struct stClearMapInfo
 
 	public ushort m_ushDifficult;
 
-	public ushort m_ushLotteryCount;
-
 	public CUnitControl.e_Rank m_eRank;
 
 	/// <summary>When the map's boss was beaten.</summary>

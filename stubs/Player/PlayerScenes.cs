@@ -14,8 +14,9 @@ public static class PlayerScenes
     // Widgets: "label:NAME", "fadelabel:NAME" (a label with its alpha tween), "sprite:NAME", "texture:NAME",
     // "slider:NAME", "input:NAME", "checkbox:NAME", "button:NAME>HANDLER" (a button whose handler the scene wires; without >HANDLER the screen wires it itself),
     // "object:NAME", "scroll:NAME" (a draggable panel), "grid:NAME", "mesh:NAME" (a skinned mesh with its material),
-    // "monster:NAME" (a monster model's animation script). NAME may be PARENT/NAME to place the widget below one listed
-    // before it; an empty NAME is the prefab itself.
+    // "monster:NAME" (a monster model's animation script), "tween:NAME>HANDLER" (a sprite that the screen reveals, hidden
+    // until then, with the scale tween that pops it in and calls HANDLER on the screen when done). NAME may be
+    // PARENT/NAME to place the widget below one listed before it; an empty NAME is the prefab itself.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
     {
         ["Patch"] = new[]
@@ -70,6 +71,25 @@ public static class PlayerScenes
             "scroll:select_mission_Panel", "grid:select_mission_Panel/select_mission_grid", "sprite:mission_Backarrow",
             "sprite:mission_Frontarrow", "object:Btt_PvP_set", "button:Btt_PvP_set/Btt_PvP>EH_btn_GoPVPReady",
             "object:Btt_Survival_set", "button:Btt_Survival_set/Btt_Survival>EH_btn_GoSurvivalReady",
+        },
+        // The result: the stage's points, counts and rewards in rows, the level and experience bars, the rank before
+        // and the rank now, the reward points (lottery_point_01..05 and those already drawn), and the help text. The
+        // scene wires the tweens of the rank and of the gold reward to the screen's next steps.
+        ["result"] = new[]
+        {
+            "label:number_total_point", "object:rank_point_set", "label:rank_point_set/number_rank_point",
+            "object:rank_bonus_set", "label:rank_bonus_set/number_rank_bonus", "object:kill_set", "label:kill_set/number_kill",
+            "object:lost_set", "label:lost_set/number_lost", "object:hp_set", "label:hp_set/number_hp", "object:step_clear_set",
+            "label:step_clear_set/number_step_clear", "object:mission_bonus_set", "label:mission_bonus_set/number_mission_bonus",
+            "object:event_gold_set", "label:event_gold_set/number_event_gold", "object:event_exp_set",
+            "label:event_exp_set/number_event_exp", "object:reward_lottery_set", "label:reward_lottery_set/number_reward_lottery",
+            "label:number_reward_gold", "label:number_reward_exp", "tween:reward_gold>FinishGoldAni",
+            "label:reward_gold/reward_gold_num", "label:txt_Lv", "label:txt_Lv_up", "label:txt_exp_num",
+            "sprite:uisprite_exp_bar", "sprite:uisprite_next_exp_bar", "object:prev_rank_set", "sprite:prev_rank_set/prev_rank",
+            "tween:result_rank>FinishRankAni", "tween:lottery_point_01", "tween:lottery_point_02", "tween:lottery_point_03",
+            "tween:lottery_point_04", "tween:lottery_point_05", "tween:lottery_point_consume_01",
+            "tween:lottery_point_consume_02", "tween:lottery_point_consume_03", "tween:lottery_point_consume_04",
+            "tween:lottery_point_consume_05", "label:txt_help",
         },
     };
 
@@ -140,6 +160,23 @@ public static class PlayerScenes
             "object:mission_index_ani_5", "label:mission_name_5", "label:mission_value_5", "sprite:img_rank",
             "object:img_rank_ani", "sprite:rank_bar_fill", "sprite:rank_bar_fill_back", "label:txt_rank",
             "label:score_num", "object:score_num_ani", "label:lost_num", "object:lost_num_ani",
+        },
+        // The share popup of the result (a level reached, a chapter cleared) and of the mission screen (the tutorial
+        // cleared): its picture and texts, the share button with the reward for sharing, and the continue button.
+        ["Prefabs/UI/popup_share_result"] = new[]
+        {
+            "button:Btt_touch", "object:Facebook_event", "object:Facebook_event_chapter", "sprite:Share_image_bg",
+            "label:ItemUILabel_txt", "label:ItemUILabel", "object:popup_bg_b", "button:Btt_facebook_connect",
+            "label:txt_facebook_request", "button:popup_Btt_continue",
+        },
+        // The quest message that a finished quest step shows (issue 22 owns this prefab: its smallest entry).
+        ["Prefabs/UI/ui_quest_message"] = new[] { "label:ItemUILabel" },
+        // The tutorial's mask: the dimming that a step may block the screen with (its tap runs the step's action), the
+        // step's text, the guides of the shot, dodge and PVP dodge steps, and the markers that point at the target.
+        ["Prefabs/UI/tutorial_mask_set"] = new[]
+        {
+            "button:mask_img", "label:tutorial_center_msg_text", "object:tutorial_shot_set", "object:tutorial_dodge_set",
+            "object:tutorial_pvp_dodge_set", "object:wait_target_ani", "object:drag_target_ani", "object:drag_img_ani",
         },
         ["Prefabs/UI/popup_set_ok"] = new[]
         {
@@ -262,6 +299,11 @@ public static class PlayerScenes
             case "slider": go.AddComponent<UISlider>(); break;
             case "checkbox": go.AddComponent<UICheckbox>(); break;
             case "grid": go.AddComponent<UIGrid>(); break;
+            case "tween":
+                go.AddComponent<UISprite>();
+                go.AddComponent<TweenScale>().callWhenFinished = handler;
+                go.SetActive(false);
+                break;
             case "monster":
                 go.AddComponent<CAnimatorMonster>();
                 go.GetComponent<Animator>().runtimeAnimatorController = MonsterController();

@@ -133,6 +133,8 @@ namespace Servers
 					((PBool)field).b = value.GetBoolean();
 				else if (field is PShort)
 					((PShort)field).n = value.GetInt16();
+				else if (field is PUShort)
+					((PUShort)field).n = value.GetUInt16();
 				else if (field is PInteger)
 					((PInteger)field).n = value.GetInt32();
 				else if (field is PLong)
