@@ -14,7 +14,8 @@ namespace Servers
 	/// no reply. A PVP match is announced by GS_C_PVP_CREATE_ROOM (a "follow" of GS_C_PVP_REG in the
 	/// data file); the client (CGlobalUI) reads its img, pattern and country as the PVP server's name, IP
 	/// and port, which are set here, and takes the PVP map from the C_GS_PVP_REG request for the PVP
-	/// server's login reply.
+	/// server's login reply. A nickname the client registers (C_GS_NICKNAME, when its reply carries
+	/// no error) becomes the account's name in the later login and lobby replies.
 	/// A stage or PVP result adds the reply's rewards (from the data file) to the account, whose
 	/// experience, gold and PVP wins and losses start as GS_C_MAIN_ENTER's in the data file and are
 	/// sent in each later GS_C_MAIN_ENTER.
@@ -22,6 +23,7 @@ namespace Servers
 	class GameService : Service
 	{
 		readonly PvpService m_pvp;
+		string m_strNick;
 		CGamePacket.GS_C_MAIN_ENTER m_account;
 
 		public GameService(ServerData data, PvpService pvp)
@@ -41,6 +43,9 @@ namespace Servers
 			Packet.PKS_PACKET reply = MakeReply(request);
 			if (reply == null)
 				return;
+			CGamePacket.C_GS_NICKNAME nickname = request as CGamePacket.C_GS_NICKNAME;
+			if (nickname != null && reply.sError == 0)
+				m_strNick = nickname.nick.str;
 			Settle(request, reply);
 			Send(connection, reply);
 			foreach (string name in m_data.GetFollow(NameOf(reply)))
@@ -49,16 +54,20 @@ namespace Servers
 
 		protected override void Complete(Packet.PKS_PACKET packet, string strName)
 		{
-			CGamePacket.GS_C_MAIN_ENTER enter = packet as CGamePacket.GS_C_MAIN_ENTER;
-			if (enter != null)
+			if (m_strNick != null && packet is CGamePacket.GS_C_RES_LOGIN login)
+				login.serverTime.str = m_strNick;
+			if (m_strNick != null && packet is CGamePacket.GS_C_MAIN_ENTER enter)
+				enter.nick.str = m_strNick;
+			CGamePacket.GS_C_MAIN_ENTER totals = packet as CGamePacket.GS_C_MAIN_ENTER;
+			if (totals != null)
 			{
 				lock (this)
 				{
 					CGamePacket.GS_C_MAIN_ENTER account = Account();
-					enter.exp.n = account.exp.n;
-					enter.gold.n = account.gold.n;
-					enter.pvpWin.n = account.pvpWin.n;
-					enter.pvpLose.n = account.pvpLose.n;
+					totals.exp.n = account.exp.n;
+					totals.gold.n = account.gold.n;
+					totals.pvpWin.n = account.pvpWin.n;
+					totals.pvpLose.n = account.pvpLose.n;
 				}
 			}
 			CGamePacket.GS_C_PVP_CREATE_ROOM room = packet as CGamePacket.GS_C_PVP_CREATE_ROOM;
