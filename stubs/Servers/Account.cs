@@ -21,7 +21,8 @@ namespace Servers
 	/// choices (a rarity try, a lottery pick) follow the data file's "seed". The lottery board is the data file's
 	/// GS_C_GET_LOTTERYBOARD cards; a reset deals them anew for ResetGold, free once the free reset is due.
 	/// A stage or PVP result adds its rewards (the data file's) to the account's experience and gold, and a PVP
-	/// result to its wins or losses.
+	/// result to its wins or losses. A won stage leaves the map's reward draws (clearMap.full); each mission reward
+	/// draw (C_GS_SELECT_REWARD) spends one and wins a card of the data file's GS_C_SELECT_REWARD board at random.
 	/// </summary>
 	class Account
 	{
@@ -43,6 +44,7 @@ namespace Servers
 		int m_iExp;
 		int m_iWins;
 		int m_iLosses;
+		readonly Dictionary<int, int> m_dicDraws = new Dictionary<int, int>();
 		long m_lLastUidx;
 		readonly List<CGamePacket.PackItem> m_listItem = new List<CGamePacket.PackItem>();
 		readonly Dictionary<long, byte> m_dicRateCount = new Dictionary<long, byte>();
@@ -179,6 +181,9 @@ namespace Servers
 					case CGamePacket.C_GS_PVP_GAME_RESULT match:
 						AnswerPvpResult(match, (CGamePacket.GS_C_PVP_GAME_RESULT)reply);
 						break;
+					case CGamePacket.C_GS_SELECT_REWARD draw:
+						AnswerSelectReward(draw, (CGamePacket.GS_C_SELECT_REWARD)reply);
+						break;
 				}
 			}
 		}
@@ -192,7 +197,10 @@ namespace Servers
 			reply.m_iFallCount.n = request.score.n;
 			reply.m_iMaxRound.n = request.lp.n;
 			if (request.isWin.b)
+			{
 				reply.clearMap.time.time = DateTime.Now;
+				m_dicDraws[request.kill.n] = reply.clearMap.full.n;
+			}
 			else
 			{
 				reply.score.n = 0;
@@ -203,6 +211,58 @@ namespace Servers
 			m_iGold += reply.m_iReward.n + reply.m_iEventUserGold.n;
 			reply.m_iTotalExp.n = m_iExp;
 			reply.m_iTotalGold.n = m_iGold;
+		}
+
+		// A draw on the mission reward board of a map (the request's itemIdx) that has draws left: one card at random.
+		void AnswerSelectReward(CGamePacket.C_GS_SELECT_REWARD request, CGamePacket.GS_C_SELECT_REWARD reply)
+		{
+			int iDraws;
+			m_dicDraws.TryGetValue(request.itemIdx.n, out iDraws);
+			int iCards = reply.aiResultType.array.Length;
+			if (iDraws <= 0 || iCards == 0)
+			{
+				reply.sError = ERROR;
+				return;
+			}
+			m_dicDraws[request.itemIdx.n] = --iDraws;
+			reply.iStage.n = request.itemIdx.n;
+			reply.iReward.n = iDraws;
+
+			int iCard = m_random.Next(iCards);
+			int iItem = 0, iValue = 0;
+			for (int i = 0; i < iCard; i++)
+			{
+				if (IsItemCard(reply.aiResultType.array[i].n))
+					iItem++;
+				else
+					iValue++;
+			}
+			int iType = reply.aiResultType.array[iCard].n;
+			reply.sResult.n = (short)iCard;
+			reply.iSelectedType.n = iType;
+			if (IsItemCard(iType))
+			{
+				CGamePacket.PackItem item = new CGamePacket.PackItem();
+				item.Assign(reply.itemList.array[iItem]);
+				item.uidx.n = ++m_lLastUidx;
+				m_listItem.Add(item);
+				reply.iSelectedCount.n = 1;
+				reply.i64ItemId.n = item.uidx.n;
+			}
+			else
+			{
+				int iAmount = reply.aiResult.array[iValue].n;
+				if (iType == (int)eContentType.gold)
+					m_iGold += iAmount;
+				else if (iType == (int)eContentType.cash)
+					m_iCash += iAmount;
+				else
+					m_iLife += iAmount;
+				reply.iSelectedCount.n = iAmount;
+			}
+			reply.ucLeftLife.n = (byte)Math.Min(m_iLife, byte.MaxValue);
+			reply.dCash.n = m_iCash;
+			reply.dGold.n = m_iGold;
 		}
 
 		// A PVP match's result (the request's is_end is the win, kill the kill series): a win or, if not won, a loss.
