@@ -24,7 +24,7 @@ namespace Servers
 	/// result to its wins or losses. A won stage leaves the map's reward draws (clearMap.full); each mission reward
 	/// draw (C_GS_SELECT_REWARD) spends one and wins a card of the data file's GS_C_SELECT_REWARD board at random.
 	/// </summary>
-	class Account
+	partial class Account
 	{
 		const int ERROR = 1;
 		const int PLAYER_CHAPTER = 1;
@@ -41,7 +41,6 @@ namespace Servers
 		int m_iGold;
 		int m_iCash;
 		int m_iLife;
-		int m_iExp;
 		int m_iWins;
 		int m_iLosses;
 		readonly Dictionary<int, int> m_dicDraws = new Dictionary<int, int>();
@@ -78,7 +77,6 @@ namespace Servers
 			m_iGold = enter.gold.n;
 			m_iCash = enter.cash.n;
 			m_iLife = enter.battery.n;
-			m_iExp = enter.exp.n;
 			m_iWins = enter.pvpWin.n;
 			m_iLosses = enter.pvpLose.n;
 			foreach (CGamePacket.PackItem item in enter.items.array)
@@ -130,7 +128,6 @@ namespace Servers
 						enter.gold.n = m_iGold;
 						enter.cash.n = m_iCash;
 						enter.battery.n = m_iLife;
-						enter.exp.n = m_iExp;
 						enter.pvpWin.n = m_iWins;
 						enter.pvpLose.n = m_iLosses;
 						enter.items.array = m_listItem.ToArray();
