@@ -92,7 +92,7 @@ public class StagePlayTests
         FrameUntil(run, () => replay.m_eReplayState == E_REPLAY_STATES.REPLAY_PLAYWAIT);
         Assert.Equal(0.5f, Time.timeScale);
         Transform camera = GameObject.Find("Main Camera").transform;
-        Assert.Contains(monsters, m => m.UnitInfo.CUR_HP <= 0 && Vector3.Dot(camera.forward, (m.v3OffsetOrgBoundCenter - camera.position).normalized) > 0.95f);
+        Assert.Contains(monsters, m => m.UnitInfo?.CUR_HP <= 0 && Vector3.Dot(camera.forward, (m.v3OffsetOrgBoundCenter - camera.position).normalized) > 0.95f);
 
         run.WaitUntil(() => run.Shows("text_winresult") && run.Shows("btt_go_to_nextresult"));
         Assert.False(run.Shows("text_loseresult"));
