@@ -23,6 +23,9 @@ namespace Servers
 	/// GS_C_GET_LOTTERYBOARD cards; a reset deals them anew for ResetGold, free once the free reset is due. A stage
 	/// start costs the stage's 행동력 in life and the ticked consumables' prices; its reply's other fields (the life
 	/// cap, the dungeon points) come from the data file.
+	/// A stage or PVP result adds its rewards (the data file's) to the account's experience and gold, and a PVP
+	/// result to its wins or losses. A won stage leaves the map's reward draws (clearMap.full); each mission reward
+	/// draw (C_GS_SELECT_REWARD) spends one and wins a card of the data file's GS_C_SELECT_REWARD board at random.
 	/// </summary>
 	partial class Account
 	{
@@ -43,6 +46,9 @@ namespace Servers
 		int m_iCash;
 		int m_iLife;
 		int m_iPlays;
+		int m_iWins;
+		int m_iLosses;
+		readonly Dictionary<int, int> m_dicDraws = new Dictionary<int, int>();
 		long m_lLastUidx;
 		readonly List<CGamePacket.PackItem> m_listItem = new List<CGamePacket.PackItem>();
 		readonly Dictionary<long, byte> m_dicRateCount = new Dictionary<long, byte>();
@@ -77,6 +83,8 @@ namespace Servers
 			m_iGold = enter.gold.n;
 			m_iCash = enter.cash.n;
 			m_iLife = enter.battery.n;
+			m_iWins = enter.pvpWin.n;
+			m_iLosses = enter.pvpLose.n;
 			foreach (CGamePacket.PackItem item in enter.items.array)
 			{
 				m_listItem.Add(item);
@@ -126,6 +134,8 @@ namespace Servers
 						enter.gold.n = m_iGold;
 						enter.cash.n = m_iCash;
 						enter.battery.n = m_iLife;
+						enter.pvpWin.n = m_iWins;
+						enter.pvpLose.n = m_iLosses;
 						enter.items.array = m_listItem.ToArray();
 						break;
 					case CGamePacket.C_GS_TYPE_ITEM typeItem:
@@ -168,11 +178,115 @@ namespace Servers
 					case CGamePacket.C_GS_PICK_LOTTERY pick:
 						AnswerPickLottery(pick, (CGamePacket.GS_C_PICK_LOTTERY)reply);
 						break;
+					case CGamePacket.C_GS_GAME_RESULT stage:
+						AnswerGameResult(stage, (CGamePacket.GS_C_GAME_RESULT)reply);
+						break;
+					case CGamePacket.C_GS_PVP_GAME_RESULT match:
+						AnswerPvpResult(match, (CGamePacket.GS_C_PVP_GAME_RESULT)reply);
+						break;
+					case CGamePacket.C_GS_SELECT_REWARD draw:
+						AnswerSelectReward(draw, (CGamePacket.GS_C_SELECT_REWARD)reply);
+						break;
 					case CGamePacket.C_GS_GAME_START start:
 						AnswerGameStart(start, (CGamePacket.GS_C_GAME_START)reply);
 						break;
 				}
 			}
+		}
+
+		// A stage's result (the request's kill is the map, isWin the win, defeat the kills, score the monsters lost, lp
+		// the rounds reached) for that map with the counts sent; a stage lost clears nothing (no rank, no draws).
+		void AnswerGameResult(CGamePacket.C_GS_GAME_RESULT request, CGamePacket.GS_C_GAME_RESULT reply)
+		{
+			reply.clearMap.idx.n = request.kill.n;
+			reply.m_iAssistCount.n = request.defeat.n;
+			reply.m_iFallCount.n = request.score.n;
+			reply.m_iMaxRound.n = request.lp.n;
+			if (request.isWin.b)
+			{
+				reply.clearMap.time.time = DateTime.Now;
+				m_dicDraws[request.kill.n] = reply.clearMap.full.n;
+			}
+			else
+			{
+				reply.score.n = 0;
+				reply.clearMap.star.n = 0;
+				reply.clearMap.full.n = 0;
+			}
+			m_iExp += reply.xp.n + reply.m_iEventUserExp.n;
+			m_iGold += reply.m_iReward.n + reply.m_iEventUserGold.n;
+			reply.m_iTotalExp.n = m_iExp;
+			reply.m_iTotalGold.n = m_iGold;
+		}
+
+		// A draw on the mission reward board of a map (the request's itemIdx) that has draws left: one card at random.
+		void AnswerSelectReward(CGamePacket.C_GS_SELECT_REWARD request, CGamePacket.GS_C_SELECT_REWARD reply)
+		{
+			int iDraws;
+			m_dicDraws.TryGetValue(request.itemIdx.n, out iDraws);
+			int iCards = reply.aiResultType.array.Length;
+			if (iDraws <= 0 || iCards == 0)
+			{
+				reply.sError = ERROR;
+				return;
+			}
+			m_dicDraws[request.itemIdx.n] = --iDraws;
+			reply.iStage.n = request.itemIdx.n;
+			reply.iReward.n = iDraws;
+
+			int iCard = m_random.Next(iCards);
+			int iItem = 0, iValue = 0;
+			for (int i = 0; i < iCard; i++)
+			{
+				if (IsItemCard(reply.aiResultType.array[i].n))
+					iItem++;
+				else
+					iValue++;
+			}
+			int iType = reply.aiResultType.array[iCard].n;
+			reply.sResult.n = (short)iCard;
+			reply.iSelectedType.n = iType;
+			if (IsItemCard(iType))
+			{
+				CGamePacket.PackItem item = new CGamePacket.PackItem();
+				item.Assign(reply.itemList.array[iItem]);
+				item.uidx.n = ++m_lLastUidx;
+				m_listItem.Add(item);
+				reply.iSelectedCount.n = 1;
+				reply.i64ItemId.n = item.uidx.n;
+			}
+			else
+			{
+				int iAmount = reply.aiResult.array[iValue].n;
+				if (iType == (int)eContentType.gold)
+					m_iGold += iAmount;
+				else if (iType == (int)eContentType.cash)
+					m_iCash += iAmount;
+				else
+					m_iLife += iAmount;
+				reply.iSelectedCount.n = iAmount;
+			}
+			reply.ucLeftLife.n = (byte)Math.Min(m_iLife, byte.MaxValue);
+			reply.dCash.n = m_iCash;
+			reply.dGold.n = m_iGold;
+		}
+
+		// A PVP match's result (the request's is_end is the win, kill the kill series): a win or, if not won, a loss.
+		void AnswerPvpResult(CGamePacket.C_GS_PVP_GAME_RESULT request, CGamePacket.GS_C_PVP_GAME_RESULT reply)
+		{
+			reply.is_win.b = request.is_end.b;
+			reply.m_IsAvoid.b = !request.is_end.b;
+			reply.reward_killcount.n = request.kill.n;
+			if (request.is_end.b)
+				m_iWins++;
+			else
+				m_iLosses++;
+			m_iExp += reply.reward_xp.n + reply.m_iEventUserExp.n;
+			m_iGold += reply.reward_gold.n + reply.m_iEventUserGold.n;
+			reply.m_iTotalExp.n = m_iExp;
+			reply.m_iTotalGold.n = m_iGold;
+			reply.m_iTotalMatchWin.n = m_iWins;
+			reply.m_iTotalMatchLose.n = m_iLosses;
 		}
 
 		// The items of the tab asked for, each with its failed rarity tries.
