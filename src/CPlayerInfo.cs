@@ -282,11 +282,10 @@ public class CPlayerInfo : CUnitInfo
 	}
 
     /// <summary>
-    /// The main player's battle record sent with the game result: best kill series, mission
-    /// score, highest round reached, result score and skill boxes opened (the kills and the
-    /// monsters lost are the map's counts below).
+    /// The main player's battle record sent with the game result: mission score, highest round
+    /// reached, result score and skill boxes opened (the kills and the monsters lost are the map's
+    /// counts below).
     /// </summary>
-    public int m_iKillSeries;
     public int m_iMissionScore;
     public ushort m_ushMaxRound;
     public ushort m_ushResultScore;
@@ -315,7 +314,8 @@ public class CPlayerInfo : CUnitInfo
     public int m_iShotCount;
 
     /// <summary>
-    /// Rolls forced on this player by the opponent's PvP skill shots.
+    /// Rolls forced on this player by the opponent's PvP skill shots; the PvP result sends them (its
+    /// dodge points).
     /// </summary>
     public int m_iAvoidCount;
 

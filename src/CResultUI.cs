@@ -58,7 +58,7 @@ public class CResultUI : CUI
 			oGameClient.SendC_GS_PVP_GAME_RESULT(	CSingleton<CClient>.Instance.GameMode.m_nStageID,
 													CSingleton<CClient>.Instance.GameMode.m_bWin,
 													CSingleton<CClient>.Instance.GameMode.m_bTimeClear,
-													playerInfo.m_iKillSeries);
+													playerInfo.m_iAvoidCount);
 
 			// The stage-only rows are hidden and the PvP rows shown before the reply arrives, so
 			// the layout is already right when the numbers are filled in.

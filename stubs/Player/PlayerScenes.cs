@@ -123,8 +123,9 @@ public static class PlayerScenes
             "object:Btt_Survival_set", "button:Btt_Survival_set/Btt_Survival>EH_btn_GoSurvivalReady",
         },
         // The result: the stage's points, counts and rewards in rows, the level and experience bars, the rank before
-        // and the rank now, the reward points (lottery_point_01..05 and those already drawn), and the help text. The
-        // scene wires the tweens of the rank and of the gold reward to the screen's next steps.
+        // and the rank now, the reward points (lottery_point_01..05 and those already drawn), the help text, and a PVP
+        // match's rows (victory, dodges, base, rate, losses, wins) and its win, lose or draw mark. The scene wires the
+        // tweens of the rank and of the gold reward to the screen's next steps.
         ["result"] = new[]
         {
             "label:number_total_point", "object:rank_point_set", "label:rank_point_set/number_rank_point",
@@ -139,7 +140,12 @@ public static class PlayerScenes
             "tween:result_rank>FinishRankAni", "tween:lottery_point_01", "tween:lottery_point_02", "tween:lottery_point_03",
             "tween:lottery_point_04", "tween:lottery_point_05", "tween:lottery_point_consume_01",
             "tween:lottery_point_consume_02", "tween:lottery_point_consume_03", "tween:lottery_point_consume_04",
-            "tween:lottery_point_consume_05", "label:txt_help",
+            "tween:lottery_point_consume_05", "label:txt_help", "object:pvp_victory_set",
+            "label:pvp_victory_set/number_pvp_victory", "object:pvp_avoid_set", "label:pvp_avoid_set/number_pvp_avoid",
+            "object:pvp_base_set", "label:pvp_base_set/number_pvp_base", "object:pvp_rate_set",
+            "label:pvp_rate_set/number_pvp_rate", "object:pvp_lose_set", "label:pvp_lose_set/number_pvp_lose",
+            "object:pvp_win_set", "label:pvp_win_set/number_pvp_win", "sprite:result_pvp_win", "sprite:result_pvp_lose",
+            "sprite:result_pvp_draw",
         },
     };
 
