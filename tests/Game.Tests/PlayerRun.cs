@@ -46,4 +46,16 @@ public sealed class PlayerRun
         Do("click Btt_play");
         WaitUntil(() => Text("Lv_count") is { Length: > 0 });
     }
+
+    // From the title through the lobby's mission screen and stage 1's ready popup into its play.
+    public void ToStageOne()
+    {
+        ToLobby();
+        Do("click Btt_select_mission");
+        WaitUntil(() => Shows("Btt_go_mission1"));
+        Do("click Btt_go_mission1");
+        WaitUntil(() => Shows("Btt_play_ready"));
+        Do("click Btt_play_ready");
+        WaitUntil(() => UnityEngine.Application.loadedLevelName == "GamePlay" && Text("mission_value_0") is { Length: > 0 });
+    }
 }

@@ -8,18 +8,6 @@ public class ResultTutorialTests
 {
     static CMapManager Map => (CMapManager)CSingletonMono<CGamePlay>.Instance.Manager(CManager.EManagerID.MI_MAP_MANAGER);
 
-    // From the title to stage 1's play.
-    static void PlayStageOne(PlayerRun run)
-    {
-        run.ToLobby();
-        run.Do("click Btt_select_mission");
-        run.WaitUntil(() => run.Shows("Btt_go_mission1"));
-        run.Do("click Btt_go_mission1");
-        run.WaitUntil(() => run.Shows("Btt_play_ready"));
-        run.Do("click Btt_play_ready");
-        run.WaitUntil(() => Application.loadedLevelName == "GamePlay" && run.Text("mission_value_0") is { Length: > 0 });
-    }
-
     // The end screen's next button to the result, whose counts run (the rank, the gold, the experience bar) until its
     // help shows.
     static void OpenResult(PlayerRun run)
@@ -37,7 +25,7 @@ public class ResultTutorialTests
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
-        PlayStageOne(run);
+        run.ToStageOne();
         run.Do("drag 640 360 615 360");
         for (int i = 0; i < 40 && run.Text("mission_value_0") != "3 / 3"; i++)
             run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0");
@@ -57,7 +45,7 @@ public class ResultTutorialTests
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
-        PlayStageOne(run);
+        run.ToStageOne();
         ((CMapConTime)Map.GetMapCondition(3)).AddTime(-180f);
         OpenResult(run);
         Assert.Equal(("0", "1,502", "150", "40"), (run.Text("number_reward_lottery"), run.Text("number_total_point"), run.Text("number_reward_gold"), run.Text("number_reward_exp")));
@@ -94,7 +82,7 @@ public class ResultTutorialTests
             .Replace("\"isTutorial\": true", "\"isTutorial\": false"));
         using var servers = new StandInServers(data);
         var run = new PlayerRun("Title");
-        PlayStageOne(run);
+        run.ToStageOne();
         Assert.True(CSingleton<CClient>.Instance.GameMode.m_bIsTutorial);
 
         run.WaitUntil(() => run.Text("tutorial_center_msg_text") == "Swipe to roll away from the attack.");

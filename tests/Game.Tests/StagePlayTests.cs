@@ -10,21 +10,6 @@ public class StagePlayTests
 {
     static CManager Manager(CManager.EManagerID id) => CSingletonMono<CGamePlay>.Instance.Manager(id);
 
-    static void OpenStageOne(PlayerRun run)
-    {
-        run.ToLobby();
-        run.Do("click Btt_select_mission");
-        run.WaitUntil(() => run.Shows("Btt_go_mission1"));
-        run.Do("click Btt_go_mission1");
-        run.WaitUntil(() => run.Shows("Btt_play_ready"));
-    }
-
-    static void Play(PlayerRun run)
-    {
-        run.Do("click Btt_play_ready");
-        run.WaitUntil(() => Application.loadedLevelName == "GamePlay" && run.Text("mission_value_0") is { Length: > 0 });
-    }
-
     // Frames one by one until done (for what shows only a few frames).
     static void FrameUntil(PlayerRun run, Func<bool> done)
     {
@@ -69,8 +54,7 @@ public class StagePlayTests
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
-        OpenStageOne(run);
-        Play(run);
+        run.ToStageOne();
         var units = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
         var replay = (CReplayManager)Manager(CManager.EManagerID.MI_REPLAY_MANAGER);
         Assert.True(run.Shows("Joystick_attack0") && run.Shows("Btt_option") && run.Shows("score_num"));
@@ -108,8 +92,7 @@ public class StagePlayTests
         // This run's copy of stage 1's script gives 15 seconds instead of 180.
         string script = Path.Combine(Application.streamingAssetsPath, "Map", "stage_1.xml");
         File.WriteAllText(script, File.ReadAllText(script).Replace("시간=\"180\"", "시간=\"15\""));
-        OpenStageOne(run);
-        Play(run);
+        run.ToStageOne();
         CUnit player = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit();
         float hp = player.PlayerInfo.CUR_HP;
 

@@ -27,13 +27,7 @@ public class StartTests
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
-        run.ToLobby();
-        run.Do("click Btt_select_mission");
-        run.WaitUntil(() => run.Shows("Btt_go_mission1"));
-        run.Do("click Btt_go_mission1");
-        run.WaitUntil(() => run.Shows("Btt_play_ready"));
-        run.Do("click Btt_play_ready");
-        run.WaitUntil(() => Application.loadedLevelName == "GamePlay" && run.Text("mission_value_0") is { Length: > 0 });
+        run.ToStageOne();
         run.Player.Wait(2f);
 
         Assert.Equal("0 / 3", run.Text("mission_value_0"));
