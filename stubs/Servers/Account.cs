@@ -248,22 +248,13 @@ namespace Servers
 			reply.iSelectedType.n = iType;
 			if (IsItemCard(iType))
 			{
-				CGamePacket.PackItem item = new CGamePacket.PackItem();
-				item.Assign(reply.itemList.array[iItem]);
-				item.uidx.n = ++m_lLastUidx;
-				m_listItem.Add(item);
 				reply.iSelectedCount.n = 1;
-				reply.i64ItemId.n = item.uidx.n;
+				reply.i64ItemId.n = AddItem(reply.itemList.array[iItem]).uidx.n;
 			}
 			else
 			{
 				int iAmount = reply.aiResult.array[iValue].n;
-				if (iType == (int)eContentType.gold)
-					m_iGold += iAmount;
-				else if (iType == (int)eContentType.cash)
-					m_iCash += iAmount;
-				else
-					m_iLife += iAmount;
+				Give(iType, iAmount);
 				reply.iSelectedCount.n = iAmount;
 			}
 			reply.ucLeftLife.n = (byte)Math.Min(m_iLife, byte.MaxValue);
@@ -461,9 +452,7 @@ namespace Servers
 				reply.sError = ERROR;
 				return;
 			}
-			item.uidx.n = ++m_lLastUidx;
-			m_listItem.Add(item);
-			reply.item.Assign(item);
+			reply.item.Assign(AddItem(item));
 			reply.gold.n = m_iCash;
 			reply.itemIdx.n = m_iGold;
 		}
@@ -521,22 +510,11 @@ namespace Servers
 				int iType = m_board.lotto.array[iCard].n;
 				reply.itemUidx.n = iType;
 				if (m_boardItems[iCard] != null)
-				{
-					CGamePacket.PackItem item = new CGamePacket.PackItem();
-					item.Assign(m_boardItems[iCard]);
-					item.uidx.n = ++m_lLastUidx;
-					m_listItem.Add(item);
-					reply.isEvent.n = (int)item.uidx.n;
-				}
+					reply.isEvent.n = (int)AddItem(m_boardItems[iCard]).uidx.n;
 				else
 				{
 					int iValue = m_boardValues[iCard];
-					if (iType == (int)eContentType.gold)
-						m_iGold += iValue;
-					else if (iType == (int)eContentType.cash)
-						m_iCash += iValue;
-					else
-						m_iLife += iValue;
+					Give(iType, iValue);
 					reply.lottoKind.n = (byte)Math.Min(iValue, byte.MaxValue);
 				}
 			}
@@ -581,6 +559,27 @@ namespace Servers
 		static bool IsItemCard(int iType)
 		{
 			return iType != (int)eContentType.life && iType != (int)eContentType.gold && iType != (int)eContentType.cash;
+		}
+
+		// A copy of the item as a new item of the account.
+		CGamePacket.PackItem AddItem(CGamePacket.PackItem source)
+		{
+			CGamePacket.PackItem item = new CGamePacket.PackItem();
+			item.Assign(source);
+			item.uidx.n = ++m_lLastUidx;
+			m_listItem.Add(item);
+			return item;
+		}
+
+		// An amount of life, gold or cash (eContentType) into the account.
+		void Give(int iType, int iAmount)
+		{
+			if (iType == (int)eContentType.gold)
+				m_iGold += iAmount;
+			else if (iType == (int)eContentType.cash)
+				m_iCash += iAmount;
+			else
+				m_iLife += iAmount;
 		}
 
 		bool Pay(int iGold, int iCash)

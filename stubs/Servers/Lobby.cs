@@ -105,13 +105,10 @@ namespace Servers
 			foreach (CGamePacket.PackMail mail in claimed)
 			{
 				int iCount = mail.m_nContentCount.n;
-				switch (mail.m_btContentType.n)
-				{
-					case 3: m_iLife += iCount; break;
-					case 4: m_iGold += iCount; break;
-					case 5: m_iCash += iCount; break;
-					default: items.Add(GiveItem(mail.m_nContentIndex.n, iCount)); break;
-				}
+				if (IsItemCard(mail.m_btContentType.n))
+					items.Add(GiveItem(mail.m_nContentIndex.n, iCount));
+				else
+					Give(mail.m_btContentType.n, iCount);
 				m_listMail.Remove(mail);
 			}
 			reply.mail_indexList.array = claimed.Select(mail => new PLong { n = mail.mailIdx.n }).ToArray();
@@ -131,13 +128,11 @@ namespace Servers
 		CGamePacket.PackItem GiveItem(int iIndex, int iCount)
 		{
 			CGamePacket.PackItem item = new CGamePacket.PackItem();
-			item.uidx.n = ++m_lLastUidx;
 			item.idx.n = iIndex;
 			item.point.n = 1;
 			item.kindCount.n = iCount;
 			item.kill.array = new PInteger[0];
-			m_listItem.Add(item);
-			return item;
+			return AddItem(item);
 		}
 
 		void ClaimQuest(int iIndex, CGamePacket.GS_C_QUEST_REWARD reply)
