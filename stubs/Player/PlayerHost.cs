@@ -218,12 +218,17 @@ public class PlayerHost
         Wait(FrameStep * 2);
     }
 
-    // The named object, if a touch can reach it: a button whose collider is switched off takes none.
+    // The named object, if a touch can reach it: a hidden button, or one whose collider is switched off, takes none.
     GameObject Touchable(string name)
     {
         GameObject go = Find(name);
         if (go == null)
             m_Out.WriteLine("no object named " + name);
+        else if (!go.activeInHierarchy)
+        {
+            m_Out.WriteLine(name + " takes no touch (it is hidden)");
+            return null;
+        }
         else if (go.GetComponent<Collider>() is { enabled: false })
         {
             m_Out.WriteLine(name + " takes no touch (its collider is off)");

@@ -20,7 +20,7 @@ public static class PlayerScenes
     // panel), "center:NAME" (a grid's centring on its nearest child), "tween:NAME>HANDLER" (a sprite that the screen
     // reveals, hidden until then, with the scale tween that pops it in and calls HANDLER on the screen when done). NAME
     // may be PARENT/NAME to place the widget below one listed before it; a NAME listed before gets the further
-    // component; an empty NAME is the prefab itself.
+    // component; an empty NAME is the prefab itself. A leading "-" holds the widget hidden until the code shows it.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
     {
         ["Patch"] = new[]
@@ -31,7 +31,7 @@ public static class PlayerScenes
         },
         ["Title"] = new[]
         {
-            "label:txt_Version", "label:txt_state", "object:title_GRB_all", "button:Btt_play>EH_btn_Login",
+            "label:txt_Version", "label:txt_state", "object:title_GRB_all", "-button:Btt_play>EH_btn_Login",
         },
         ["Main"] = new[]
         {
@@ -316,15 +316,16 @@ public static class PlayerScenes
             "button:item_icon", "sprite:item_color", "sprite:rarity_num", "label:txt_reward_01", "label:txt_Contents_01",
             "label:txt_time", "button:Btt_ok_gift",
         },
-        // The attendance popups: the month's daily rewards (days 1 to 7) and the weekly one (today's reward 0 and the
-        // seven days' rewards 1 to 7), each with its mark; the close button's function is the prefab's.
+        // The attendance popups: the month's daily rewards (days 1 to 7, their marks hidden until the days are past)
+        // and the weekly one (today's reward 0 and the seven days' rewards 1 to 7), each with its mark; the close
+        // button's function is the prefab's.
         ["Prefabs/UI/popup_Daily"] = new[]
         {
-            "sprite:reward_item1", "label:reward_num1", "object:mark_1", "sprite:reward_item2", "label:reward_num2",
-            "object:mark_2", "sprite:reward_item3", "label:reward_num3", "object:mark_3", "sprite:reward_item4",
-            "label:reward_num4", "object:mark_4", "sprite:reward_item5", "label:reward_num5", "object:mark_5",
-            "sprite:reward_item6", "label:reward_num6", "object:mark_6", "sprite:reward_item7", "label:reward_num7",
-            "object:mark_7", "button:Btt_daily_close>EH_btn_daily_close",
+            "sprite:reward_item1", "label:reward_num1", "-object:mark_1", "sprite:reward_item2", "label:reward_num2",
+            "-object:mark_2", "sprite:reward_item3", "label:reward_num3", "-object:mark_3", "sprite:reward_item4",
+            "label:reward_num4", "-object:mark_4", "sprite:reward_item5", "label:reward_num5", "-object:mark_5",
+            "sprite:reward_item6", "label:reward_num6", "-object:mark_6", "sprite:reward_item7", "label:reward_num7",
+            "-object:mark_7", "button:Btt_daily_close>EH_btn_daily_close",
         },
         ["Prefabs/UI/popup_Daily02"] = new[]
         {
@@ -621,6 +622,8 @@ public static class PlayerScenes
     // A prefab's widgets are made through Find, which gives a prefab (an asset, not in the scene) its missing children.
     static void AddWidget(Transform parent, string spec, GameObject screen, bool inPrefab)
     {
+        bool hidden = spec.StartsWith('-');
+        spec = spec.TrimStart('-');
         int colon = spec.IndexOf(':');
         string kind = spec.Substring(0, colon);
         string name = spec.Substring(colon + 1);
@@ -724,5 +727,7 @@ public static class PlayerScenes
                 message.functionName = handler;
                 break;
         }
+        if (hidden)
+            go.SetActive(false);
     }
 }

@@ -38,10 +38,12 @@ public class BootLobbyTests
         Assert.Equal(2, Regex.Matches(servers.Log, "<- C_VS_REQ_LOGIN").Count); // the version check, then the server-info request
     }
 
-    // A refused login (its reply is not kept as an error packet) and a refused nickname both show their own error.
+    // A refused login (its reply is not kept as an error packet) and a new account's refused nickname both show their
+    // own error; its OK brings the title again, whose play button stays hidden and out of reach.
     [Theory]
     [InlineData("\"GS_C_RES_LOGIN\": {", "\"GS_C_RES_LOGIN\": { \"sError\": 2,", 2)]
-    [InlineData("\"GS_C_RES_LOGIN\": {", "\"GS_C_NICKNAME\": { \"sError\": 5 }, \"GS_C_RES_LOGIN\": {", 5)]
+    [InlineData("\"GS_C_RES_LOGIN\": { \"ID\": 1001, \"bCharacter\": true,",
+        "\"GS_C_NICKNAME\": { \"sError\": 5 }, \"GS_C_RES_LOGIN\": { \"ID\": 1001, \"bCharacter\": false,", 5)]
     public void LoginErrorsShowTheirError(string from, string to, int error)
     {
         using var servers = new StandInServers(Data(from, to));
@@ -49,6 +51,10 @@ public class BootLobbyTests
         run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") != null);
 
         Assert.Equal(CommonNet.CNetError.GetErrorMessage((CommonNet.ErrorNum)error), run.Text("txt_popup_set_ok_contents9999"));
+        run.Do("click Btt_popup_set_ok9999");
+        run.WaitUntil(() => Regex.Matches(servers.Log, "<- C_GS_REQ_LOGIN").Count == 2);
+        run.Do("wait 1", "click Btt_play", "wait 1");
+        Assert.Equal("Title", Application.loadedLevelName);
     }
 
     // The lobby shows the sign-in name (the boot's guest name), which the login registered as the account's name;
