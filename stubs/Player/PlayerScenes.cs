@@ -243,8 +243,8 @@ public static class PlayerScenes
             "label:Loading_set_txt_hint",
         },
         // The play screen's top set: the step's mission text (which fades in), the map script's objectives and fail
-        // conditions, the rank bar, the kill and lost counts, the chat and option buttons, and the step banner (a PVP
-        // match's round) with its animation.
+        // conditions, the rank bar, the kill and lost counts, the player's HP (text, bar and the back bar that follows
+        // it down), the chat and option buttons, and the step banner (a PVP match's round) with its animation.
         ["Prefabs/UI/play_base_set"] = new[]
         {
             "button:Btt_chat", "button:Btt_option", "fadelabel:txt_step_mission", "object:label_objective",
@@ -255,7 +255,8 @@ public static class PlayerScenes
             "object:mission_index_ani_5", "label:mission_name_5", "label:mission_value_5", "sprite:img_rank",
             "object:img_rank_ani", "sprite:rank_bar_fill", "sprite:rank_bar_fill_back", "label:txt_rank",
             "label:score_num", "object:score_num_ani", "label:lost_num", "object:lost_num_ani", "sprite:aim_point",
-            "sprite:aim_round", "animation:step_set", "label:step_set/step_txt",
+            "sprite:aim_round", "animation:step_set", "label:step_set/step_txt", "label:uilabel_hp", "sprite:hp_bar_fill",
+            "sprite:hp_bar_fill_back",
         },
         // The play screen's controls: the attack stick, the roll buttons, the three skill buttons with their gauges, and
         // the aim bar shown while charging.

@@ -94,10 +94,12 @@ public class StagePlayTests
         File.WriteAllText(script, File.ReadAllText(script).Replace("시간=\"180\"", "시간=\"15\""));
         run.ToStageOne();
         CUnit player = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit();
-        float hp = player.PlayerInfo.CUR_HP;
+        Assert.Equal("204/204", run.Text("uilabel_hp"));
 
         run.WaitUntil(() => run.Shows("btt_go_to_nextresult"));
-        Assert.True(player.PlayerInfo.CUR_HP < hp);   // meanwhile the monsters have come near and their shots hit
+        // Meanwhile the monsters have come near and their shots hit, as the HP shows.
+        Assert.True(player.PlayerInfo.CUR_HP < 204);
+        Assert.Equal((int)player.PlayerInfo.CUR_HP + "/204", run.Text("uilabel_hp"));
         Assert.Equal("00:00", run.Text("mission_value_3"));
         Assert.True(run.Shows("text_loseresult"));
         Assert.False(run.Shows("text_winresult"));
