@@ -604,8 +604,9 @@ public static class PlayerScenes
     }
 
     // The models' animator controller: a state for each animation state of the game, tagged "NUMBER.NAME", which
-    // the controller enters from any state when its iState parameter takes that number; it starts in Idle, and the
-    // motions played once (a shot, a roll, a hit, an attack, the spawn) go back to Idle after a second.
+    // the controller enters from any state when its iState parameter takes that number; it starts in Idle, the
+    // motions played once (a shot, a roll, a hit, an attack, the spawn) go back to Idle after a second, and a boss's
+    // summoning cry goes after a second to a state with no tag (which the game reads as None, the summon's end).
     static RuntimeAnimatorController ModelController()
     {
         var controller = new RuntimeAnimatorController();
@@ -615,6 +616,7 @@ public static class PlayerScenes
         foreach (CAnimatorController.e_State once in new[] { CAnimatorController.e_State.AttackShoot, CAnimatorController.e_State.Roll,
             CAnimatorController.e_State.Hit, CAnimatorController.e_State.HitByAttack, CAnimatorController.e_State.Attack, CAnimatorController.e_State.Spawn })
             EngineHost.AddExit(controller, Tag(once), 1f, Tag(CAnimatorController.e_State.Idle));
+        EngineHost.AddExit(controller, Tag(CAnimatorController.e_State.mon_crying), 1f, string.Empty);
         return controller;
     }
 
