@@ -18,7 +18,8 @@ public static class PlayerScenes
     // "body:NAME" and "weapon:NAME" (a model's collider parts: its body standing on the ground, the reach in front of it),
     // "missile:NAME" (a missile's collider), "animation:NAME" (an object with its animation), "panel:NAME" (a clipping
     // panel), "center:NAME" (a grid's centring on its nearest child), "tween:NAME>HANDLER" (a sprite that the screen
-    // reveals, hidden until then, with the scale tween that pops it in and calls HANDLER on the screen when done). NAME
+    // reveals, hidden until then, with the scale tween that pops it in and calls HANDLER on the screen when done),
+    // "scale:NAME" (a scale tween on a widget shown from the start, whose time a screen may keep a popup up for). NAME
     // may be PARENT/NAME to place the widget below one listed before it; a NAME listed before gets the further
     // component; an empty NAME is the prefab itself. A leading "-" holds the widget hidden until the code shows it.
     static readonly Dictionary<string, string[]> Widgets = new Dictionary<string, string[]>
@@ -487,11 +488,11 @@ public static class PlayerScenes
         {
             "label:txt_pvp_wait_contents", "sprite:uisprite_wait_bar", "button:Btt_pvp_wait_ok",
         },
-        // PVP play: the versus popup with both names, the opponent's card (level, name, record, gear rarities), the
+        // PVP play: the versus popup with both names (its tween's time is how long it stays), the opponent's card (level, name, record, gear rarities), the
         // opponent's HP bar, and the turns' set: the three dodge windows (button, background, its guide animation,
         // label), the "Dodge!" text, the turn's time (AP) bar, the turn number and the guide. "label:NAME=KEY" is a label
         // whose text is the localization's KEY, as the prefab sets it.
-        ["Prefabs/UI/popup_VS"] = new[] { "label:vs_player_name01", "label:vs_player_name02" },
+        ["Prefabs/UI/popup_VS"] = new[] { "scale:", "label:vs_player_name01", "label:vs_player_name02" },
         ["Prefabs/UI/popup_pvp_introduce"] = new[]
         {
             "sprite:player_pic01", "object:player_Lv01", "label:player_Lv01_num", "label:player_name01",
@@ -679,6 +680,7 @@ public static class PlayerScenes
             case "checkbox": go.AddComponent<UICheckbox>(); break;
             case "popuplist": go.AddComponent<UIPopupList>(); break;
             case "grid": go.AddComponent<UIGrid>(); break;
+            case "scale": go.AddComponent<TweenScale>(); break;
             case "tween":
                 go.AddComponent<UISprite>();
                 go.AddComponent<TweenScale>().callWhenFinished = handler;
