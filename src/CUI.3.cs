@@ -408,6 +408,10 @@ public partial class CUI : MonoBehaviour
         if (true == IsExistPopUIName("popup_set_empty(Clone)"))
 			return true;
 
+		// The options popup is closed by its own back key (OptionManager), which saves the options.
+		if (true == IsExistPopUIName("popup_option(Clone)"))
+			return true;
+
 		if (true == RestPopupUI())
 		{
 			RemovePopupUI();

@@ -76,8 +76,9 @@ public class BootLobbyTests
         Assert.True(run.Shows("popup_main_top_help_panel(Clone)"));
     }
 
-    // Music, effects, vibration and the language picked from Language.txt are saved when the popup closes, and the
-    // popup shows them after a restart.
+    // The language picked from Language.txt is saved by its button, music, effects and vibration when the back key
+    // closes the popup (the lobby's back key leaves it to the popup's own, and opens no quit popup); the popup shows
+    // them after a restart.
     [Fact]
     public void OptionsAreSavedAndShownAfterARestart()
     {
@@ -85,8 +86,9 @@ public class BootLobbyTests
         string folder = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
         var run = new PlayerRun("Title", folder);
         run.ToLobby();
-        run.Do("click Btt_option", "click Btt_music", "click Btt_SFX", "click Btt_vibration",
-            "pick Language_list English", "click Btt_Language", "click Btt_Close");
+        run.Do("click Btt_option", "pick Language_list English", "click Btt_Language", "click Btt_music", "click Btt_SFX",
+            "click Btt_vibration", "key Escape");
+        Assert.False(run.Shows("popup_option(Clone)") || run.Shows("popup_set_ok_no(Clone)0"));
         Assert.Equal("English", CLocalization.language);
         Assert.Contains("BGM=\"False\" SFX=\"False\" LANGUAGE=\"English\" VIBRATE=\"False\"",
             File.ReadAllText(Path.Combine(folder, "Assets", "StreamingAssets", "save.xml")));
