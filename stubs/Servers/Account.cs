@@ -18,7 +18,7 @@ namespace Servers
 	/// the fields the client reads them from. A request the account can't afford, or about an item it lacks, gets
 	/// sError 1. Prices follow the client's own rules on the same tables: an item's price row is its co-level
 	/// (CUnitControl.GetItemCoLevel), scaled by its part's factor (CItemPrice.CalcValue). The account has cleared
-	/// no chapter, so the lottery prices are chapter 1's and a rarity request always raises the rarity. Random
+	/// no chapter, so the lottery prices are chapter 1's, and a rarity try succeeds at its price row's rate. Random
 	/// choices (a rarity try, a lottery pick) follow the data file's "seed". The lottery board is the data file's
 	/// GS_C_GET_LOTTERYBOARD cards; a reset deals them anew for ResetGold, free once the free reset is due. A stage
 	/// start costs the stage's 행동력 in life and the ticked consumables' prices; its reply's other fields (the life
@@ -262,7 +262,8 @@ namespace Servers
 			reply.dGold.n = m_iGold;
 		}
 
-		// A PVP match's result (the request's is_end is the win, kill the kill series): a win or, if not won, a loss.
+		// A PVP match's result (the request's is_end is the win, kill the player's dodge count): a win or, if not won, a
+		// loss.
 		void AnswerPvpResult(CGamePacket.C_GS_PVP_GAME_RESULT request, CGamePacket.GS_C_PVP_GAME_RESULT reply)
 		{
 			reply.is_win.b = request.is_end.b;

@@ -3,21 +3,12 @@ using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static TestSetup;
 
 // The boot and login answers, the lobby's own widgets, the options popup with the language list, the title's back
 // key and the alarms set at quit, each from the start through the game's own screens.
 public class BootLobbyTests
 {
-    // The stand-in servers' data file with one piece of text replaced.
-    static string Data(string from, string to)
-    {
-        string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "servers.json"));
-        Assert.Contains(from, text);
-        string path = Path.Combine(Path.GetTempPath(), "servers-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(path, text.Replace(from, to));
-        return path;
-    }
-
     static string Handler(PlayerRun run, string button) => run.Player.Find(button).GetComponent<UIButtonMessage>().functionName;
 
     // Server checking (4) and an old version (3): one server-info request, then the server's message, whose OK quits

@@ -1,8 +1,7 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestSetup;
 
 // The lobby's popups from the start, against the stand-in servers: the mail box, the login's web events, notices and
 // attendance, the quests, the server check's countdown, a friend's invite and the chat's admin commands.
@@ -12,13 +11,6 @@ public class LobbyPopupTests
 
     // The number the lobby gave the popup last opened (the suffix of its widgets' names).
     static string Suffix(string popup) => UnityEngine.Object.FindObjectOfType<CMainUI>().POPUpName.Substring(popup.Length);
-
-    static PlayerRun Lobby()
-    {
-        var run = new PlayerRun("Patch");
-        run.ToLobby();
-        return run;
-    }
 
     [Fact]
     public void MailBoxShowsItsTabsAndClaimsOneMailThenTheRest()
@@ -108,31 +100,45 @@ public class LobbyPopupTests
     [Fact]
     public void ServerCheckCountsDownInMessagesToItsPopup()
     {
-        string data = Path.Combine(Path.GetTempPath(), "servers-check-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(data, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "servers.json"))
-            .Replace("\"onlyAdmin\": 0, \"strCheckMessage\": \"\"", "\"onlyAdmin\": 12, \"strCheckMessage\": \"Checked now.\""));
-        using var servers = new StandInServers(data);
+        using var servers = new StandInServers(Data("\"onlyAdmin\": 0, \"strCheckMessage\": \"\"", "\"onlyAdmin\": 12, \"strCheckMessage\": \"Checked now.\""));
         var run = Lobby();
         run.WaitUntil(() => UnityEngine.Object.FindObjectsOfType<UILabel>().Any(label => label.text == "초 뒤 "
             && label.transform.parent.name.StartsWith("ui_item_message(Clone)")));
         run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") == "Checked now.");
     }
 
-    // The invite's popup, the join popup's countdown, and the server's answer to joining.
-    [Fact]
-    public void FriendInviteOpensTheJoinPopupThatCountsDown()
+    // A friend's invite (the data file lets one follow the lobby's lists) opens its call popup, whose OK opens the join
+    // popup.
+    static PlayerRun JoinPopup()
     {
-        string data = Path.Combine(Path.GetTempPath(), "servers-invite-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(data, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "servers.json"))
-            .Replace("[ \"GS_C_SERVER_CHECK_INFO\" ]", "[ \"GS_C_SERVER_CHECK_INFO\", \"GS_C_PVP_REQ_INVITE_FRIEND\" ]"));
-        using var servers = new StandInServers(data);
         var run = Lobby();
         run.WaitUntil(() => run.Shows("Btt_invite_call_ok"));
         run.Do("click Btt_invite_call_ok");
-        run.Player.Wait(3f);
-        Assert.Equal("27", run.Text("txt_popup_stop_Time"));
+        return run;
+    }
+
+    static string InviteData() => Data("[ \"GS_C_SERVER_CHECK_INFO\" ]", "[ \"GS_C_SERVER_CHECK_INFO\", \"GS_C_PVP_REQ_INVITE_FRIEND\" ]");
+
+    // Joining: the server's answer.
+    [Fact]
+    public void FriendInviteJoinedGetsTheServersAnswer()
+    {
+        using var servers = new StandInServers(InviteData());
+        var run = JoinPopup();
         run.Do("click Btt_PvE_join_accept");
         run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") == "상대방이 게임 중이 아닙니다.");
+    }
+
+    // Left alone, the join popup counts its 30 seconds down and closes.
+    [Fact]
+    public void FriendInviteLeftAloneClosesItsJoinPopupAfterItsCountdown()
+    {
+        using var servers = new StandInServers(InviteData());
+        var run = JoinPopup();
+        run.Player.Wait(29.5f);
+        Assert.Equal("1", run.Text("txt_popup_stop_Time"));
+        run.Player.Wait(1f);
+        Assert.False(run.Shows("popup_PvE_join(Clone)"));
     }
 
     [Fact]

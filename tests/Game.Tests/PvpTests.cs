@@ -5,9 +5,11 @@ public class PvpTests
     // From the lobby: the egg opens PVP, the mission screen's PvP button registers (the wait panel, whose cancel takes
     // the registration back), and a lone registration is matched with the server's opponent: the PVP server's room,
     // the play scene with both players, the opponent's card and the first turn; the opponent never answers, so the
-    // match falls to the bot, whose shots hit the player as its pet carries it along the map's defender path.
+    // match falls to the bot, whose shots hit the player as its pet carries it along the map's defender path. The
+    // player's shots in the attack turns bring the bot down, which ends the match with the player, who has the more HP
+    // left, the winner: the result screen shows the win, and the game server's reply the account's new totals.
     [Fact]
-    public void TheEggOpensPvpWhoseSearchMeetsAnOpponentThenTheBotShoots()
+    public void TheEggOpensPvpWhoseSearchMeetsAnOpponentThenTheMatchIsPlayedToItsResult()
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
@@ -26,7 +28,8 @@ public class PvpTests
         run.WaitUntil(() => CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING && run.Shows("Btt_avoid_sel_1"));
 
         var units = (CUnitManager)CSingletonMono<CGamePlay>.Instance.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        Assert.Equal(2001, units.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID).lUnitServerIndex);
+        CUnit bot = units.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID);
+        Assert.Equal(2001, bot.lUnitServerIndex);
         Assert.Equal(CGameMode.e_TurnType.ready_defense, CSingleton<CClient>.Instance.GameMode.m_eCurrTurn);
         Assert.True(CSingleton<CClient>.Instance.GameMode.NeedPVPNetWork());
 
@@ -35,6 +38,20 @@ public class PvpTests
         Assert.True(CSingleton<CClient>.Instance.GameMode.GetBotGame());
         Assert.Equal(CGameMode.e_TurnType.defense, CSingleton<CClient>.Instance.GameMode.m_eCurrTurn);
         Assert.Equal(20f, player.Move.m_Position.z, 1);
+
+        // Each attack turn: the aim dragged onto the bot, then shots until the turn ends or the bot falls.
+        CGameMode mode = CSingleton<CClient>.Instance.GameMode;
+        while (bot.UnitInfo.CUR_HP > 0)
+        {
+            run.WaitUntil(() => mode.m_eCurrTurn == CGameMode.e_TurnType.attack, 30);
+            run.Do("wait 1", "drag 640 360 902 582");
+            while (mode.m_eCurrTurn == CGameMode.e_TurnType.attack && bot.UnitInfo.CUR_HP > 0)
+                run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0");
+        }
+        run.WaitUntil(() => UnityEngine.Application.loadedLevelName == "result" && run.Shows("result_pvp_win"), 20);
+        CUserInfo user = CSingleton<CClient>.Instance.GameUser.User_Info;
+        run.WaitUntil(() => user.WinCount == 1, 10);
+        Assert.Equal((330, 5120, 0, 1020, 15), (user.Exp, user.Gold, user.LoseCount, user.Rating, user.Point));
     }
 
     // A direct bot match (and a lone player's opponent once the PVP server stays silent) is built from the player's

@@ -1,19 +1,12 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestSetup;
 
 // The inventory, the shops, the event shop and the lottery board from the lobby, as a player uses them; the stand-in
 // game server keeps the account (servers.json, seed 2) and answers each request from it.
 public class ShopInventoryTests
 {
-    static PlayerRun Lobby()
-    {
-        var run = new PlayerRun("Title");
-        run.ToLobby();
-        return run;
-    }
-
     // The weapon tab's two bows and the armor: equip, detail, sell, upgrade, a failed rarity try, the other tab, the
     // list mode, a shop slot's long press, and a gem item dearer than the cash held, which opens the gem shop.
     [Fact]
@@ -132,27 +125,18 @@ public class ShopInventoryTests
     [Fact]
     public void EventShopSellsAtTheEventPrice()
     {
-        string data = Path.Combine(Path.GetTempPath(), "servers-event-" + Guid.NewGuid().ToString("N") + ".json");
-        File.WriteAllText(data, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "servers.json")).Replace("\"messages\": {",
+        using var servers = new StandInServers(Data("\"messages\": {",
             "\"messages\": { \"GS_C_EVENT_SHOP\": { \"eventFailIdx\": 1, \"getNum\": 3600, \"count\": [ 150 ],"
             + " \"eggs\": [ { \"idx\": 100002, \"kind\": 2, \"level\": 2, \"point\": 1, \"kindCount\": 1 } ] },"));
-        try
-        {
-            using var servers = new StandInServers(data);
-            var run = Lobby();
-            run.WaitUntil(() => run.Shows("Btt_event"));
-            run.Do("click Btt_event");
-            Assert.Equal(("Scale Armor", "150"), (run.Text("txt_item_title_event0"), run.Text("txt_cost_event0")));
-            run.Do("click Btt_inven_event0");
-            Assert.Equal("150", run.Text("popup_txt_cost_num"));
-            run.Do("click Btt_shop_buy_item");
-            run.WaitUntil(() => run.Text("gold_count") == "4,850");
-            Assert.Equal("You bought Scale Armor.", run.Text("txt_popup_set_ok_contents9999"));
-        }
-        finally
-        {
-            File.Delete(data);
-        }
+        var run = Lobby();
+        run.WaitUntil(() => run.Shows("Btt_event"));
+        run.Do("click Btt_event");
+        Assert.Equal(("Scale Armor", "150"), (run.Text("txt_item_title_event0"), run.Text("txt_cost_event0")));
+        run.Do("click Btt_inven_event0");
+        Assert.Equal("150", run.Text("popup_txt_cost_num"));
+        run.Do("click Btt_shop_buy_item");
+        run.WaitUntil(() => run.Text("gold_count") == "4,850");
+        Assert.Equal("You bought Scale Armor.", run.Text("txt_popup_set_ok_contents9999"));
     }
 
     // The board's three cards (a bow, 300 gold, 10 gems), a reset before a pick, a pick for gold that wins the gem

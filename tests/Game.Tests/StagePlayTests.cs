@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // Stage play as a user plays it from the title: the mission screen and the ready popup, the start and the loading,
-// then aiming and shooting to a win, or running out of time.
+// then aiming and shooting to a win and its result, running out of time to a loss and its result, or giving up.
 public class StagePlayTests
 {
     static CManager Manager(CManager.EManagerID id) => CSingletonMono<CGamePlay>.Instance.Manager(id);
@@ -16,6 +16,15 @@ public class StagePlayTests
         for (int i = 0; i < 600 && !done(); i++)
             run.Player.Wait(PlayerHost.FrameStep);
         Assert.True(done(), "timed out");
+    }
+
+    // The end screen's next button to the result, whose counts run (the rank, the gold, the experience bar) until its
+    // help shows.
+    static void OpenResult(PlayerRun run)
+    {
+        run.Do("click btt_go_to_nextresult");
+        run.WaitUntil(() => Application.loadedLevelName == "result" && run.Shows("txt_help"));
+        Assert.Equal(("Lv. 10", "49%"), (run.Text("txt_Lv"), run.Text("txt_exp_num")));
     }
 
     [Fact]
@@ -49,8 +58,10 @@ public class StagePlayTests
         Assert.StartsWith("play-1-", user.play_key);
     }
 
+    // The result of the win: the kills of the play, the server's rank, gold and reward draws, which lead on to the
+    // mission reward board, where one is drawn.
     [Fact]
-    public void AimingAndShootingWinsStageOneWithTheFinishingShotThenTheResult()
+    public void AimingAndShootingWinsStageOneWithTheFinishingShotThenTheResultAndTheRewardBoard()
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
@@ -80,12 +91,18 @@ public class StagePlayTests
 
         run.WaitUntil(() => run.Shows("text_winresult") && run.Shows("btt_go_to_nextresult"));
         Assert.False(run.Shows("text_loseresult"));
-        run.Do("click btt_go_to_nextresult");
-        run.WaitUntil(() => Application.loadedLevelName == "result");
+        OpenResult(run);
+        Assert.Equal(("3", "0", "2", "150"), (run.Text("number_kill"), run.Text("number_lost"), run.Text("number_reward_lottery"), run.Text("reward_gold_num")));
+        Assert.True(run.Shows("result_rank") && run.Shows("lottery_point_03") && !run.Shows("lottery_point_04"));
+
+        // Escape opens the level reached's share popup, whose continue button leaves the result.
+        run.Do("key Escape", "wait 1.2", "click popup_Btt_continue_levelup");
+        run.WaitUntil(() => Application.loadedLevelName == "lottery" && run.Text("pick_count_num_00") == "1");
     }
 
+    // The result of the loss: no rank and no draws, so Escape leads back to the mission select at the new level.
     [Fact]
-    public void StageOneIsLostWhenTheTimeRunsOutWhileTheMonstersHitThenTheResult()
+    public void StageOneIsLostWhenTheTimeRunsOutWhileTheMonstersHitThenTheResultLeadsBackToTheMissions()
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
@@ -101,7 +118,31 @@ public class StagePlayTests
         Assert.Equal("00:00", run.Text("mission_value_3"));
         Assert.True(run.Shows("text_loseresult"));
         Assert.False(run.Shows("text_winresult"));
-        run.Do("click btt_go_to_nextresult");
-        run.WaitUntil(() => Application.loadedLevelName == "result");
+        OpenResult(run);
+        Assert.Equal(("0", "1,502", "150", "40"), (run.Text("number_reward_lottery"), run.Text("number_total_point"), run.Text("number_reward_gold"), run.Text("number_reward_exp")));
+
+        run.Do("key Escape", "wait 1.2", "click popup_Btt_continue_levelup");
+        run.WaitUntil(() => Application.loadedLevelName == "select_mission_re" && run.Text("Lv_count") == "10");
+    }
+
+    // The play's option button pauses the stage with the give-up popup: its NO plays on, its OK tells the game server
+    // the game ended (C_GS_GAME_END) and goes back to the lobby.
+    [Fact]
+    public void PauseResumesOrGivesUpToTheLobby()
+    {
+        using var servers = new StandInServers();
+        var run = new PlayerRun("Title");
+        run.ToStageOne();
+        run.Do("wait 2", "click Btt_option");
+        Assert.Equal("Give up", run.Text("txt_popup_set_ok_no_contents0"));
+        string time = run.Text("mission_value_3");
+        run.Do("wait 2");
+        Assert.Equal(time, run.Text("mission_value_3"));
+
+        run.Do("click Btt_popup_set_ok_no_no0", "wait 2");
+        Assert.NotEqual(time, run.Text("mission_value_3"));
+        run.Do("click Btt_option", "click Btt_popup_set_ok_no_ok0");
+        run.WaitUntil(() => Application.loadedLevelName == "Main" && run.Shows("Btt_select_mission"));
+        Assert.Contains("<- C_GS_GAME_END", servers.Log);
     }
 }
