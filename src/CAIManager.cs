@@ -27,7 +27,7 @@ public class CAIManager : CManager
 	public override void Update()
 	{
 		// Events run only on frames where the state has not just changed.
-		if(CSingleton<CState>.Instance.prevState == CSingleton<CState>.Instance.curState)
+		if(CSingleton<CState>.Instance.delayedState == CSingleton<CState>.Instance.curState)
 		{
 			UpdateEventState();
 		}

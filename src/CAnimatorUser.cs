@@ -279,6 +279,7 @@ public class CAnimatorUser : CAnimatorController {
                             base.VisualControl.PlayerInfo.m_iArrowCount--;
                             if (base.VisualControl.PlayerInfo.m_iArrowCount <= 0)
                             {
+                                CSingleton<CClient>.Instance.GameMode.m_bLose = true;
                                 CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
                                 CSingleton<CState>.Instance.AddEventStateChangeTime(1f, true);
                             }

@@ -150,7 +150,7 @@ public class CInvenPartUI : CUI
         int curLv = unitControl.ExpToLevel(myInfo.Exp);
         // The chapter-clear notice is shown only below level 5 or once the achievement is taken,
         // and only while the global flag is set.
-        if (curLv < 5 || myInfo.IsGetAchieve)
+        if (curLv < 5 || myInfo.EnablePVP)
         {
             if (CSingleton<CGlobalUI>.Instance.m_bChapterClearNotice)
             {
@@ -566,7 +566,7 @@ public class CInvenPartUI : CUI
         int curLv = unitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp);
         // From level 5, players without the achievement are sent to the main scene instead of
         // seeing the upgrade hints.
-        if (curLv >= 5 && !CSingleton<CClient>.Instance.GameUser.User_Info.IsGetAchieve)
+        if (curLv >= 5 && !CSingleton<CClient>.Instance.GameUser.User_Info.EnablePVP)
         {
             string popupText = CLocalization.Get("script_enable_pvp_gomain");
             popupText = popupText.Replace("%1", curLv.ToString());

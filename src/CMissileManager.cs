@@ -694,9 +694,9 @@ public class CMissileManager : CManager
                 }
             }
 
-            // Positions are applied only when curState equals prevState, and UpdateEventState then does so
+            // Positions are applied only when curState equals changeState, and UpdateEventState then does so
             // only in the playing state.
-            if (CSingleton<CState>.Instance.curState == CSingleton<CState>.Instance.prevState)
+            if (CSingleton<CState>.Instance.curState == CSingleton<CState>.Instance.changeState)
             {
                 UpdateEventState();
             }

@@ -344,12 +344,4 @@ public class CPlayerInfo : CUnitInfo
     /// after it.
     /// </summary>
     public byte m_iSlotNumber;
-
-    /// <summary>
-    /// Unique ids of the default gear the game starts with: average gun (skill slot 0), wave gun
-    /// (slot 1) and utility item (slot 2); 0 when none.
-    /// </summary>
-    public long m_uidDefAverageGun;
-    public long m_uidDefWaveGun;
-    public long m_uidDefUtill;
 }

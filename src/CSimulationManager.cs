@@ -333,14 +333,16 @@ public class CSimulationManager : CManager
 
             //Registe default skill
             cunit.PlayerInfo.m_EquipSkillList.Clear();
+            CSkillControl ctlSkill = ( CSkillControl )CSingleton< CClient >.Instance.Control( CControl.EControlID.CI_SKILL_CONTROL );
 
-            CItem csAG = cUser.User_Info.GetItem( cUser.User_Info.GetMainPlayer().m_uidDefAverageGun );
+            CItem csAG = cUser.User_Info.GetItem( cUser.User_Info.EquipNecklaceId );
 
             if( null != csAG )
             {
                 CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
-                skill.m_lItemID = cUser.User_Info.GetMainPlayer().m_uidDefAverageGun;
-                skill.m_iSkillIndex = ( byte )csAG.Skill._S_iIndex;
+                skill.m_lItemID = cUser.User_Info.EquipNecklaceId;
+                skill.m_iSkillID = csAG.Skill._S_iIndex;
+                skill.m_iLeftCount = ctlSkill.GetSkillInfo( skill.m_iSkillID )._S_byReUse;
                 // The bonus level is added and then cast to byte, so a sum above 255 wraps around.
                 // For example, 250 plus 10 becomes 4.
                 skill.m_nSkillLevel = ( byte )( csAG.LEVEL + cunit.m_cState.m_nPlusAverageGunLevel );
@@ -348,34 +350,36 @@ public class CSimulationManager : CManager
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
                 // Slot 0 holds the average gun, slot 1 the wave gun and slot 2 the utility item. A
                 // missing item leaves its slot empty.
-                skill.m_iSlotNum = 0;
+                skill.m_iSkillIndex = skill.m_iSlotNum = 0;
 
                 cunit.PlayerInfo.m_EquipSkillList.Add( skill );
             }
 
-            csAG = cUser.User_Info.GetItem( cUser.User_Info.GetMainPlayer().m_uidDefWaveGun );
+            csAG = cUser.User_Info.GetItem( cUser.User_Info.EquipRingId );
 
             if( null != csAG )
             {
                 CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
-                skill.m_lItemID = cUser.User_Info.GetMainPlayer().m_uidDefWaveGun;
-                skill.m_iSkillIndex = ( byte )csAG.Skill._S_iIndex;
+                skill.m_lItemID = cUser.User_Info.EquipRingId;
+                skill.m_iSkillID = csAG.Skill._S_iIndex;
+                skill.m_iLeftCount = ctlSkill.GetSkillInfo( skill.m_iSkillID )._S_byReUse;
                 skill.m_nSkillLevel = ( byte )( csAG.LEVEL + cunit.m_cState.m_nPlusWaveGunLevel );
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
-                skill.m_iSlotNum = 1;
+                skill.m_iSkillIndex = skill.m_iSlotNum = 1;
                 cunit.PlayerInfo.m_EquipSkillList.Add( skill );
             }
 
-            csAG = cUser.User_Info.GetItem( cUser.User_Info.GetMainPlayer().m_uidDefUtill );
+            csAG = cUser.User_Info.GetItem( cUser.User_Info.EquipEarringId );
 
             if( null != csAG )
             {
                 CPlayerInfo.cEquipSkill skill = new CPlayerInfo.cEquipSkill();
-                skill.m_lItemID = cUser.User_Info.GetMainPlayer().m_uidDefUtill;
-                skill.m_iSkillIndex = ( byte )csAG.Skill._S_iIndex;
+                skill.m_lItemID = cUser.User_Info.EquipEarringId;
+                skill.m_iSkillID = csAG.Skill._S_iIndex;
+                skill.m_iLeftCount = ctlSkill.GetSkillInfo( skill.m_iSkillID )._S_byReUse;
                 skill.m_nSkillLevel = ( byte )( csAG.LEVEL + cunit.m_cState.m_nPlusUtillLevel );
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
-                skill.m_iSlotNum = 2;
+                skill.m_iSkillIndex = skill.m_iSlotNum = 2;
                 cunit.PlayerInfo.m_EquipSkillList.Add( skill );
             }
 

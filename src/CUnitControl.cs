@@ -325,7 +325,7 @@ public class CUnitControl : CControl
 								fLevel_A = float.Parse(childAttributes[attName].Value);
 							attName = "fBotSkillDelay";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotPower = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotMaxTimer = float.Parse(childAttributes[attName].Value);
 							attName = "fBotAimBound";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
 								CGamePlayUI.fBotRange = float.Parse(childAttributes[attName].Value);
@@ -757,7 +757,7 @@ public class CUnitControl : CControl
 		bot.User_Info.iHonorPoint = 0;
 		bot.User_Info.iRankPoint = 0;
 		bot.User_Info.strGuildName = string.Empty;
-		bot.User_Info.Name = pid;
+		bot.Name = pid;
 		bot.User_Info._byUserState = 0;
 		bot.User_Info.iBattleLevel = 1;
 

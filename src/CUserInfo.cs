@@ -1054,11 +1054,6 @@ public class CUserInfo
 	public int m_iAnimState;
 
 	/// <summary>
-	/// True once the player has taken the level-5 achievement that opens PvP.
-	/// </summary>
-	public bool IsGetAchieve;
-
-	/// <summary>
 	/// Values the result and reward replies report: the character played, PvP draws, stage keys,
 	/// skill points and item gold.
 	/// </summary>

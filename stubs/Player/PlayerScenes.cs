@@ -544,6 +544,9 @@ public static class PlayerScenes
             screen.m_goUIRoot = root;
             // The screen's scene name, as the scene file sets it (the screens that set it themselves set the same name).
             screen.m_strCurUI = scene;
+            // The play scene's screen is marked as in game, so that the client's start there removes the lobby's models.
+            if (scene == "GamePlay")
+                screen.nowLifeTime = CDefine.INGAME;
             if (Widgets.TryGetValue(scene, out string[] widgets))
             {
                 foreach (string widget in widgets)
@@ -686,6 +689,8 @@ public static class PlayerScenes
             case "man":
                 go.AddComponent<CAnimatorUser>().character = kind == "man" ? CAnimatorUser.e_Character.man : CAnimatorUser.e_Character.woman;
                 go.GetComponent<Animator>().runtimeAnimatorController = ModelController();
+                // The shot's clip lets the arrow go (a held skill's shot) halfway through.
+                EngineHost.AddEvent(go.GetComponent<Animator>().runtimeAnimatorController, Tag(CAnimatorController.e_State.AttackShoot), 0.5f, "onShot");
                 break;
             case "body":
                 AddPart(go, CCollisionProcess.e_CollisionPart.BODY, new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f));

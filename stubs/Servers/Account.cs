@@ -679,11 +679,12 @@ namespace Servers
 			return null;
 		}
 
+		// The row's number under the first of the names it has; 0 without one (or for a code the table lacks).
 		static int Number(XElement row, params string[] names)
 		{
 			foreach (string strName in names)
 			{
-				XAttribute attribute = row.Attribute(strName);
+				XAttribute attribute = row?.Attribute(strName);
 				if (attribute != null && attribute.Value.Length > 0)
 					return (int)attribute;
 			}

@@ -124,11 +124,14 @@ namespace Servers
 			return btTab == 0 ? btContentType <= 2 : btTab == 2 && btContentType >= 3 && btContentType <= 5;
 		}
 
-		// A new item of the account.
+		// A new item of the account, with its grade (kind) and chapter (level) from the item table, as the shop's buy.
 		CGamePacket.PackItem GiveItem(int iIndex, int iCount)
 		{
 			CGamePacket.PackItem item = new CGamePacket.PackItem();
+			XElement row = FindItem(iIndex);
 			item.idx.n = iIndex;
+			item.kind.n = Number(row, "Grade", "등급");
+			item.level.n = Number(row, "Chapter");
 			item.point.n = 1;
 			item.kindCount.n = iCount;
 			item.kill.array = new PInteger[0];

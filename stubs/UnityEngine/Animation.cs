@@ -96,6 +96,8 @@ namespace UnityEngine
             new List<(string, int, int)>();
         internal int m_DefaultTagHash;
         internal readonly Dictionary<int, (float m_Length, int m_ToTagHash)> m_Exits = new Dictionary<int, (float, int)>();
+        // The animation events of the states' clips: the function each calls on the animator's object at its time.
+        internal readonly List<(int m_TagHash, float m_Time, string m_Function)> m_Events = new List<(int, float, string)>();
     }
 
     // Plays its base controller's state machine (with other clips): setting the base gives the override its states.
@@ -206,16 +208,24 @@ namespace UnityEngine
 
         internal float m_StateTime;
 
-        // Runs each enabled animator's state for the frame at its speed; a state that ends by itself goes on to its
-        // next state once its length has run. The frame runs this after the scripts' Update, as the engine animates.
+        // Runs each enabled animator's state for the frame at its speed: the state's events whose time passes call
+        // their functions, and a state that ends by itself goes on to its next state once its length has run. The frame
+        // runs this after the scripts' Update, as the engine animates.
         internal static void StepAll(float deltaTime)
         {
             foreach (Component c in EngineHost.ActiveComponents(typeof(Animator)))
             {
                 Animator animator = (Animator)c;
-                if (!animator.enabled || animator.m_Controller == null
-                    || !animator.m_Controller.m_Exits.TryGetValue(animator.m_StateHash, out var exit)) continue;
+                if (!animator.enabled || animator.m_Controller == null) continue;
+                int state = animator.m_StateHash;
+                float from = animator.m_StateTime;
                 animator.m_StateTime += deltaTime * animator.speed;
+                foreach ((int tagHash, float time, string function) in animator.m_Controller.m_Events)
+                {
+                    if (tagHash == state && from < time && time <= animator.m_StateTime && animator.m_StateHash == state)
+                        animator.SendMessage(function);
+                }
+                if (animator.m_StateHash != state || !animator.m_Controller.m_Exits.TryGetValue(state, out var exit)) continue;
                 animator.m_NormalizedTime = animator.m_StateTime / exit.m_Length;
                 if (animator.m_StateTime < exit.m_Length) continue;
                 animator.m_StateHash = exit.m_ToTagHash;

@@ -111,6 +111,11 @@ namespace UnityEngine
         public static void AddExit(RuntimeAnimatorController controller, string stateTag, float seconds, string nextStateTag) =>
             controller.m_Exits[Animator.StringToHash(stateTag)] = (seconds, Animator.StringToHash(nextStateTag));
 
+        // Gives the clip of the controller's state tagged stateTag an animation event: at seconds into the state the
+        // animator's object gets the function's message.
+        public static void AddEvent(RuntimeAnimatorController controller, string stateTag, float seconds, string function) =>
+            controller.m_Events.Add((Animator.StringToHash(stateTag), seconds, function));
+
         internal static string ResourcesRoot = "";
 
         // The scene's root objects, in creation order.

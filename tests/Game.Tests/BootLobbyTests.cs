@@ -9,7 +9,7 @@ using Xunit;
 public class BootLobbyTests
 {
     // The stand-in servers' data file with one piece of text replaced.
-    static string Data(string from, string to)
+    internal static string Data(string from, string to)
     {
         string text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "servers.json"));
         Assert.Contains(from, text);

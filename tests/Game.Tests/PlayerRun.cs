@@ -47,10 +47,12 @@ public sealed class PlayerRun
         WaitUntil(() => Text("Lv_count") is { Length: > 0 });
     }
 
-    // From the title through the lobby's mission screen and stage 1's ready popup into its play.
-    public void ToStageOne()
+    // From the title through the lobby's mission screen and stage 1's ready popup into its play (with what the run does
+    // in the lobby first, back in the lobby after it).
+    public void ToStageOne(Action inLobby = null)
     {
         ToLobby();
+        inLobby?.Invoke();
         Do("click Btt_select_mission");
         WaitUntil(() => Shows("Btt_go_mission1"));
         Do("click Btt_go_mission1");

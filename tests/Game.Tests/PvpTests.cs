@@ -45,7 +45,7 @@ public class PvpTests
         var units = GameTables.Control<CUnitControl>(CControl.EControlID.CI_UNIT_CONTROL);
         CUser bot = units.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, "Bot");
 
-        Assert.Equal("Bot", bot.User_Info.Name);
+        Assert.Equal("Bot", bot.Name);
         for (var part = CItemInfo.e_Part.weapon; part < CItemInfo.e_Part.accessory; part++)
             Assert.NotNull(bot.User_Info.GetItemParts(part));
         Assert.NotNull(bot.User_Info.GetItemParts(CItemInfo.e_Part.pet));

@@ -84,6 +84,56 @@ public class StagePlayTests
         run.WaitUntil(() => Application.loadedLevelName == "result");
     }
 
+    // A necklace with a skill, equipped in the inventory: in play its button arms the skill (its start sound), the
+    // next shot lets the skill's missile go and spends the skill's one use, so the button arms it no more.
+    [Fact]
+    public void TheEquippedNecklacesSkillFiresAndSpendsItsUse()
+    {
+        string item = "{ \"uidx\": 3, \"idx\": 2, \"kind\": 2, \"level\": 1, \"point\": 1, \"kindCount\": 1 }";
+        using var servers = new StandInServers(BootLobbyTests.Data(item,
+            item + ", { \"uidx\": 4, \"idx\": 300001, \"kind\": 1, \"level\": 1, \"point\": 1, \"upPrice\": 300001, \"kindCount\": 1 }"));
+        var run = new PlayerRun("Title");
+        run.ToStageOne(() =>
+        {
+            run.Do("click Btt_inventory");
+            run.WaitUntil(() => run.Shows("Btt_inven_main_amulet"));
+            run.Do("click Btt_inven_main_amulet");
+            run.WaitUntil(() => run.Text("txt_item_title901") == "Knocks the target down.");
+            run.Do("click Btt_inven901", "click Btt_equip");
+            run.WaitUntil(() => run.Shows("txt_equip901"));
+            run.Do("key Escape");
+            run.WaitUntil(() => run.Shows("Btt_select_mission"));
+        });
+        CPlayerInfo player = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit().PlayerInfo;
+        CPlayerInfo.cEquipSkill skill = player.GetEquipSkill(0);
+
+        run.Do("press btt_skill_set0", "release btt_skill_set0");
+        Assert.True(run.Shows("fx_skill_start") && player.m_UseSkillIndex == 0);
+        for (int i = 0; i < 5 && skill.m_iLeftCount > 0; i++)
+            run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0", "wait 0.6");
+        Assert.True(run.Shows("fx_skill_shot"));
+        Assert.Equal(0, skill.m_iLeftCount);
+        run.Do("press btt_skill_set0", "release btt_skill_set0");
+        Assert.Equal(255, player.m_UseSkillIndex);
+    }
+
+    // The stage's last arrow ends it lost: the result shows the lost text alone.
+    [Fact]
+    public void TheLastArrowEndsTheStageLost()
+    {
+        using var servers = new StandInServers();
+        var run = new PlayerRun("Title");
+        run.ToStageOne();
+        CPlayerInfo player = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit().PlayerInfo;
+        player.m_iArrowCount = 1;
+
+        for (int i = 0; i < 5 && player.m_iArrowCount > 0; i++)
+            run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0", "wait 0.6");
+        run.WaitUntil(() => run.Shows("btt_go_to_nextresult"));
+        Assert.True(run.Shows("text_loseresult"));
+        Assert.False(run.Shows("text_winresult") || run.Shows("text_completed_setresult"));
+    }
+
     [Fact]
     public void StageOneIsLostWhenTheTimeRunsOutWhileTheMonstersHitThenTheResult()
     {
