@@ -2220,6 +2220,7 @@ public class CUnitManager : CManager
                     else
                     {
                         CCameraManager cameraManager = (CCameraManager)Manager(EManagerID.MI_CAMERA_MANAGER);
+                        CSingleton<CClient>.Instance.GameMode.m_bLose = true;
                         CSingleton<CState>.Instance.ChangeEventState(CState.E_EVENT_STATES.ESTATE_RESULT);
                         CSingleton<CState>.Instance.AddEventStateChangeTime(1.0f, true);
                         cameraManager.m_ePCView = CCameraManager.e_PlayingCameraView.normal;

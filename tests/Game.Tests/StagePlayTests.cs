@@ -135,18 +135,25 @@ public class StagePlayTests
         Assert.Equal(255, player.m_UseSkillIndex);
     }
 
-    // The stage's last arrow ends it lost: the result shows the lost text alone.
-    [Fact]
-    public void TheLastArrowEndsTheStageLost()
+    // The stage's last arrow, or the player's death under the monsters' shots, ends it lost: the result shows the lost
+    // text alone.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void TheLastArrowOrThePlayersDeathEndsTheStageLost(bool lastArrow)
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
         run.ToStageOne();
         CPlayerInfo player = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit().PlayerInfo;
-        player.m_iArrowCount = 1;
-
-        for (int i = 0; i < 5 && player.m_iArrowCount > 0; i++)
-            run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0", "wait 0.6");
+        if (lastArrow)
+        {
+            player.m_iArrowCount = 1;
+            for (int i = 0; i < 5 && player.m_iArrowCount > 0; i++)
+                run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0", "wait 0.6");
+        }
+        else
+            player.CUR_HP = 1;
         run.WaitUntil(() => run.Shows("btt_go_to_nextresult"));
         Assert.True(run.Shows("text_loseresult"));
         Assert.False(run.Shows("text_winresult") || run.Shows("text_completed_setresult"));
