@@ -488,10 +488,10 @@ public static class PlayerScenes
         {
             "label:txt_pvp_wait_contents", "sprite:uisprite_wait_bar", "button:Btt_pvp_wait_ok",
         },
-        // PVP play: the versus popup with both names (its tween's time is how long it stays), the opponent's card (level, name, record, gear rarities), the
-        // opponent's HP bar, and the turns' set: the three dodge windows (button, background, its guide animation,
-        // label), the "Dodge!" text, the turn's time (AP) bar, the turn number and the guide. "label:NAME=KEY" is a label
-        // whose text is the localization's KEY, as the prefab sets it.
+        // PVP play: the versus popup with both names (its tween's time is how long it stays), the opponent's card
+        // (level, name, record, gear rarities), the opponent's HP bar, and the turns' set: the three dodge windows
+        // (button, background, its guide animation, label), the "Dodge!" text, the turn's time (AP) bar, the turn
+        // number and the guide. "label:NAME=KEY" is a label whose text is the localization's KEY, as the prefab sets it.
         ["Prefabs/UI/popup_VS"] = new[] { "scale:", "label:vs_player_name01", "label:vs_player_name02" },
         ["Prefabs/UI/popup_pvp_introduce"] = new[]
         {

@@ -440,11 +440,7 @@ namespace Servers
 					reply.sError = ERROR;
 					return;
 				}
-				item.idx.n = request.idx.n;
-				item.kind.n = Number(row, "Grade", "등급");
-				item.level.n = Number(row, "Chapter");
-				item.point.n = 1;
-				item.kindCount.n = 1;
+				item = TableItem(request.idx.n, 1);
 				iPrice = Number(row, "Price");
 			}
 			bool bCash = Number(FindItem(item.idx.n), "ShopType") == (int)CItemInfo.e_ShopType.odin;

@@ -79,7 +79,7 @@ namespace Servers
 						((CGamePacket.GS_C_ADMIN_CASH)reply).cash.n = m_iCash;
 						break;
 					case CGamePacket.C_GS_ADMIN_ITEM item:
-						((CGamePacket.GS_C_ADMIN_ITEM)reply).item.Assign(GiveItem(item.item.n, 1));
+						((CGamePacket.GS_C_ADMIN_ITEM)reply).item.Assign(AddItem(TableItem(item.item.n, 1)));
 						break;
 					case CGamePacket.C_GS_ADMIN_RESET:
 					case CGamePacket.C_GS_ADMIN_RESETALL:
@@ -106,7 +106,7 @@ namespace Servers
 			{
 				int iCount = mail.m_nContentCount.n;
 				if (IsItemCard(mail.m_btContentType.n))
-					items.Add(GiveItem(mail.m_nContentIndex.n, iCount));
+					items.Add(AddItem(TableItem(mail.m_nContentIndex.n, iCount)));
 				else
 					Give(mail.m_btContentType.n, iCount);
 				m_listMail.Remove(mail);
@@ -124,8 +124,8 @@ namespace Servers
 			return btTab == 0 ? btContentType <= 2 : btTab == 2 && btContentType >= 3 && btContentType <= 5;
 		}
 
-		// A new item of the account, with its grade (kind) and chapter (level) from the item table, as the shop's buy.
-		CGamePacket.PackItem GiveItem(int iIndex, int iCount)
+		// An item of the item table's code, with its grade (kind) and chapter (level) from its row.
+		CGamePacket.PackItem TableItem(int iIndex, int iCount)
 		{
 			CGamePacket.PackItem item = new CGamePacket.PackItem();
 			XElement row = FindItem(iIndex);
@@ -135,7 +135,7 @@ namespace Servers
 			item.point.n = 1;
 			item.kindCount.n = iCount;
 			item.kill.array = new PInteger[0];
-			return AddItem(item);
+			return item;
 		}
 
 		void ClaimQuest(int iIndex, CGamePacket.GS_C_QUEST_REWARD reply)
