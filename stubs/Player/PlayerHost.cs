@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 
@@ -234,7 +235,35 @@ public class PlayerHost
             m_Out.WriteLine(name + " takes no touch (its collider is off)");
             return null;
         }
+        else if (PanelOff(go.transform))
+        {
+            m_Out.WriteLine(name + " takes no touch (its panel is off)");
+            return null;
+        }
+        else if (TopModalPopup() is GameObject popup && !Ancestors(go.transform).Contains(popup.transform))
+        {
+            m_Out.WriteLine(name + " takes no touch (" + popup.name + " covers it)");
+            return null;
+        }
         return go;
+    }
+
+    // The system popups whose background covers the screen (CUI's ExistProcessEscape calls them modal), with the number
+    // that a screen's or CGlobalUI's copy takes after its name.
+    static readonly Regex ModalPopup = new Regex(@"^(pvp_wait_panel|popup_set_ok_no|popup_set_ok|popup_set_empty)\(Clone\)\d*$");
+
+    // The newest modal popup shown (popups join the screen as its last children), which takes every touch but its own.
+    GameObject TopModalPopup() => AllObjects().LastOrDefault(go => ModalPopup.IsMatch(go.name) && go.activeInHierarchy && !PanelOff(go.transform));
+
+    // A popup whose panel is off (a removed popup) draws nothing and takes no touch. (GetComponents: a placeholder would
+    // make the panel it is asked for.)
+    static bool PanelOff(Transform t) => Ancestors(t).Any(up => up.GetComponents<UIPanel>().Any(panel => !panel.enabled));
+
+    // The object's transform and those above it.
+    static IEnumerable<Transform> Ancestors(Transform t)
+    {
+        for (; t != null; t = t.parent)
+            yield return t;
     }
 
     public void Type(string name, string text)

@@ -1,6 +1,6 @@
-// Stands in for the game server's account store and its item, shop and lottery rules: the account that the data
-// file's GS_C_MAIN_ENTER describes, kept for the run, and the replies that act on it, computed from the request and
-// from the game's tables (item_table.xml, shop_table.xml, arrow_num_table.xml and Map/stage_table.xml in
+// Stands in for the game server's account store and its item, shop and lottery rules: a user's account, begun as the
+// data file's GS_C_MAIN_ENTER describes and kept for the run, and the replies that act on it, computed from the
+// request and from the game's tables (item_table.xml, shop_table.xml, arrow_num_table.xml and Map/stage_table.xml in
 // Assets/StreamingAssets).
 using System;
 using System.Collections.Generic;
@@ -26,6 +26,8 @@ namespace Servers
 	/// A stage or PVP result adds its rewards (the data file's) to the account's experience and gold, and a PVP
 	/// result to its wins or losses. A won stage leaves the map's reward draws (clearMap.full); each mission reward
 	/// draw (C_GS_SELECT_REWARD) spends one and wins a card of the data file's GS_C_SELECT_REWARD board at random.
+	/// A nickname the client registers (C_GS_NICKNAME, when its reply carries no error) becomes the account's name in
+	/// the later login and lobby replies; a deletion cancelled with no error leaves the later logins' bIsFenreto off.
 	/// </summary>
 	partial class Account
 	{
@@ -48,6 +50,8 @@ namespace Servers
 		int m_iPlays;
 		int m_iWins;
 		int m_iLosses;
+		string m_strNick;
+		bool m_bDeletionCancelled;
 		readonly Dictionary<int, int> m_dicDraws = new Dictionary<int, int>();
 		long m_lLastUidx;
 		readonly List<CGamePacket.PackItem> m_listItem = new List<CGamePacket.PackItem>();
@@ -137,6 +141,18 @@ namespace Servers
 						enter.pvpWin.n = m_iWins;
 						enter.pvpLose.n = m_iLosses;
 						enter.items.array = m_listItem.ToArray();
+						enter.nick.str = m_strNick ?? enter.nick.str;
+						break;
+					case CGamePacket.C_GS_REQ_LOGIN:
+						CGamePacket.GS_C_RES_LOGIN login = (CGamePacket.GS_C_RES_LOGIN)reply;
+						login.serverTime.str = m_strNick ?? login.serverTime.str;
+						login.bIsFenreto.b &= !m_bDeletionCancelled;
+						break;
+					case CGamePacket.C_GS_NICKNAME nickname:
+						m_strNick = reply.sError == 0 ? nickname.nick.str : m_strNick;
+						break;
+					case CGamePacket.C_GS_DIS_ACCOUNT_CANCEL:
+						m_bDeletionCancelled |= reply.sError == 0;
 						break;
 					case CGamePacket.C_GS_TYPE_ITEM typeItem:
 						AnswerTypeItem(typeItem, (CGamePacket.GS_C_TYPE_ITEM)reply);

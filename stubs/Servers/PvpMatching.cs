@@ -63,6 +63,22 @@ namespace Servers
 				m_bEggOpened = true;
 		}
 
+		/// <summary>
+		/// The account of the user that the connection logged in as, made at the user's first request.
+		/// </summary>
+		Account AccountOf(Connection connection)
+		{
+			lock (m_userIds)
+			{
+				long lUserID;
+				m_userIds.TryGetValue(connection, out lUserID);
+				Account account;
+				if (!m_accounts.TryGetValue(lUserID, out account))
+					m_accounts[lUserID] = account = new Account(this, m_data.iSeed);
+				return account;
+			}
+		}
+
 		bool IsLoggedIn(long lUserID)
 		{
 			foreach (KeyValuePair<Connection, long> user in m_userIds)
@@ -142,6 +158,9 @@ namespace Servers
 				if (opponent != null && list.pvpUserList.array.Length > 0)
 				{
 					CGamePacket.GS_C_MAIN_ENTER account = (CGamePacket.GS_C_MAIN_ENTER)MakeMessage("GS_C_MAIN_ENTER");
+					Account opponentAccount = AccountOf(opponent.connection);
+					opponentAccount.Answer(new CGamePacket.C_GS_MAIN_ENTER(), account);
+					opponentAccount.AnswerLobby(new CGamePacket.C_GS_MAIN_ENTER(), account);
 					CGamePacket.PackPVPUser user = list.pvpUserList.array[0];
 					user.uidx.n = opponent.lUserID;
 					user.name.str = account.nick.str;

@@ -12,7 +12,7 @@ public class BootLobbyTests
     static string Handler(PlayerRun run, string button) => run.Player.Find(button).GetComponent<UIButtonMessage>().functionName;
 
     // Server checking (4) and an old version (3): one server-info request, then the server's message, whose OK quits
-    // or opens the store.
+    // or opens the store; it covers the title, whose play button (shown once the login is done) takes no touch.
     [Theory]
     [InlineData(4, "ApplicationQuit")]
     [InlineData(3, "GoGooglePlayStore")]
@@ -27,6 +27,9 @@ public class BootLobbyTests
         Assert.Equal("Back at ten", run.Text("txt_popup_set_ok_contents9999"));
         Assert.Equal(okHandler, Handler(run, "Btt_popup_set_ok9999"));
         Assert.Equal(2, Regex.Matches(servers.Log, "<- C_VS_REQ_LOGIN").Count); // the version check, then the server-info request
+        run.WaitUntil(() => run.Shows("Btt_play"));
+        run.Do("click Btt_play", "wait 1");
+        Assert.DoesNotContain("C_GS_MAIN_ENTER", servers.Log);
     }
 
     // A refused login (its reply is not kept as an error packet) and a new account's refused nickname both show their
@@ -49,20 +52,18 @@ public class BootLobbyTests
     }
 
     // The lobby shows the sign-in name (the boot's guest name), which the login registered as the account's name;
-    // the sign-in prompt's NO closes the prompt, and the top help opens after it.
+    // the sign-in prompt's NO (answered on the way in) closes the prompt, and the top help opens after it.
     [Fact]
     public void LobbyShowsTheRegisteredNameAndTheHelpAfterThePrompt()
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Patch");
         run.ToLobby();
-        run.Player.Wait(1f);
+        run.Player.Wait(0.5f);
 
         Assert.Equal("Guest", run.Text("txt_player_name"));
         Assert.Equal("Guest", CSingleton<CClient>.Instance.GameUser.User_Info.Name);
         Assert.True(run.Shows("img_player_profile"));
-        Assert.False(run.Shows("popup_main_top_help_panel(Clone)"));
-        run.Do("click Btt_popup_set_ok_no_no", "wait 0.5");
         Assert.False(run.Shows("popup_set_ok_no(Clone)"));
         Assert.True(run.Shows("popup_main_top_help_panel(Clone)"));
     }

@@ -54,8 +54,6 @@ public class LobbyPopupTests
     {
         using var servers = new StandInServers();
         var run = Lobby();
-        run.WaitUntil(() => run.Shows("Btt_popup_set_ok_no_no"));
-        run.Do("click Btt_popup_set_ok_no_no");
         run.WaitUntil(() => run.Shows("popup_main_top_help_panel(Clone)"));
         run.Do("key Escape", "key Escape");
 

@@ -39,12 +39,25 @@ public sealed class PlayerRun
 
     public string Text(string name) => Player.Find(name)?.GetComponent<UILabel>()?.text;
 
-    // From the title (logged in by the version check and the game login) through its play button to the lobby.
+    // From the title (logged in by the version check and the game login) through its play button to the lobby, where
+    // the sign-in prompt that the lobby's lists bring (at Lv 7 and above) is answered first, as a user must.
     public void ToLobby()
     {
         WaitUntil(() => Shows("Btt_play"));
         Do("click Btt_play");
         WaitUntil(() => Text("Lv_count") is { Length: > 0 });
+        Player.Wait(1f);
+        if (Shows("Btt_popup_set_ok_no_no"))
+            Do("click Btt_popup_set_ok_no_no");
+    }
+
+    // The lobby's egg hatched: PVP opens, and with it the inventory (which sends a player at Lv 5 and above back to the
+    // lobby until then).
+    public void OpenEgg()
+    {
+        Do("click egg_touch(Clone)");
+        WaitUntil(() => Text("txt_popup_set_ok_contents9999") == "PvP is now open!");
+        Do("click Btt_popup_set_ok9999");
     }
 
     // From the title through the lobby's mission screen and stage 1's ready popup into its play (with what the run does

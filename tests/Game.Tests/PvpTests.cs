@@ -14,9 +14,8 @@ public class PvpTests
         using var servers = new StandInServers();
         var run = new PlayerRun("Title");
         run.ToLobby();
-        run.Do("click egg_touch(Clone)");
-        run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") == "PvP is now open!");
-        run.Do("click Btt_popup_set_ok9999", "click Btt_select_mission");
+        run.OpenEgg();
+        run.Do("click Btt_select_mission");
         run.WaitUntil(() => run.Shows("Btt_PvP"));
         run.Do("click Btt_PvP", "click Btt_play_ready");
         run.WaitUntil(() => run.Text("txt_pvp_wait_contents") == "Searching for an opponent...");

@@ -14,6 +14,7 @@ public class ShopInventoryTests
     {
         using var servers = new StandInServers();
         var run = Lobby();
+        run.OpenEgg();
         run.Do("click Btt_inventory");
         run.WaitUntil(() => run.Text("txt_item_title902") == "Hunter Bow");
         run.WaitUntil(() => run.Text("txt_slot_count") == "(1 of 3)");

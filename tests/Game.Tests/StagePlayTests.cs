@@ -113,8 +113,9 @@ public class StagePlayTests
         var run = new PlayerRun("Title");
         run.ToStageOne(() =>
         {
+            run.OpenEgg();
             run.Do("click Btt_inventory");
-            run.WaitUntil(() => run.Shows("Btt_inven_main_amulet"));
+            run.WaitUntil(() => run.Text("txt_item_title902") == "Hunter Bow");
             run.Do("click Btt_inven_main_amulet");
             run.WaitUntil(() => run.Text("txt_item_title901") == "Knocks the target down.");
             run.Do("click Btt_inven901", "click Btt_equip");
