@@ -173,7 +173,7 @@ public class CAnimatorUser : CAnimatorController {
 					"skill_bar_fill",
 					havePlayerSkill.m_EquipSkillInfo.m_iSlotNum,
 					"_",
-					havePlayerSkill.m_EquipSkillInfo.m_iSkillIndex
+					havePlayerSkill.m_stInfo._S_byReUse
 				}), true);
                 cCameraManager.mGamecam.StartRecoil();
                 cUIManager.ShootEffect();

@@ -15,11 +15,6 @@ public class CPlayerInfo : CUnitInfo
 		public int	m_iSkillID;
 
 		/// <summary>
-		/// Cool time counted for the slot's skill gauge on the play screen.
-		/// </summary>
-		public float cur_cool_time;
-
-		/// <summary>
 		/// Skill level of the slot, and the level it started the game with (restored from it).
 		/// </summary>
 		public byte m_nSkillLevel;

@@ -1483,8 +1483,9 @@ public class CUIManager : CManager
         else
             player_info = unit.PlayerInfo;
 
-        // Fill is computed from cur_cool_time against equip_slot; the bar updates only while its
+        // Fill is computed from the uses left against the skill's uses; the bar updates only while its
         // button is active.
+        CSkillControl skillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
         for (byte slot = 0; slot < player_info.m_EquipSkillList.Count; slot++)
         {
             CPlayerInfo.cEquipSkill cooltime = player_info.m_EquipSkillList[slot];
@@ -1492,8 +1493,10 @@ public class CUIManager : CManager
                 continue;
 
             //gage ui 출력
+            // Of the slot's three bars (1 to 3 parts), the one of the skill's uses (skill table) shows.
+            byte uses = skillControl.GetSkillInfo(cooltime.m_iSkillID)._S_byReUse;
             if (evt.GetActiveUI("btt_skill_set" + cooltime.m_iSlotNum))
-                evt.EditUISpriteFillAmount("skill_bar_fill" + cooltime.m_iSlotNum + "_" + cooltime.m_iSkillIndex, CDefine.CalPercent(cooltime.m_iSkillIndex, cooltime.cur_cool_time)); 
+                evt.EditUISpriteFillAmount("skill_bar_fill" + cooltime.m_iSlotNum + "_" + uses, CDefine.CalPercent(uses, cooltime.m_iLeftCount)); 
         }
     }
 
@@ -1510,13 +1513,14 @@ public class CUIManager : CManager
         else
             player_info = unit.PlayerInfo;
 
+        CSkillControl skillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
         for (byte slot = 0; slot < player_info.m_EquipSkillList.Count; slot++)
         {
             CPlayerInfo.cEquipSkill cooltime = player_info.m_EquipSkillList[slot];
             if (cooltime == null)
                 continue;
 
-            UnityEngine.Component prefab = evt.GetUI("skill_bar_fill" + cooltime.m_iSlotNum + "_" + cooltime.m_iSkillIndex);
+            UnityEngine.Component prefab = evt.GetUI("skill_bar_fill" + cooltime.m_iSlotNum + "_" + skillControl.GetSkillInfo(cooltime.m_iSkillID)._S_byReUse);
             if (prefab != null && prefab.gameObject != null)
             {
                 evt.EditUISpriteFillAmount(prefab.gameObject.name, 1f);

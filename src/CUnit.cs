@@ -1083,7 +1083,7 @@ public class CUnit
             cUIMgr.evt.RevertOriginalColor("skill_bar_fill" +
                                                           cPlayerSkill.m_EquipSkillInfo.m_iSlotNum +
                                                           "_" +
-                                                          cPlayerSkill.m_EquipSkillInfo.m_iSkillIndex, true);
+                                                          cPlayerSkill.m_stInfo._S_byReUse, true);
         }
     }
 

@@ -291,6 +291,10 @@ public class PlayerHost
             text.Append(" \"").Append(label.text).Append('"');
         foreach (UIPopupList list in t.GetComponents<UIPopupList>())
             text.Append(" [").Append(list.value).Append(']');
+        // A bar or gauge that is not full: the share of it that shows.
+        string fill = t.GetComponent<UISprite>()?.fillAmount.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+        if (fill != null && fill != "1")
+            text.Append(" (fill ").Append(fill).Append(')');
         text.AppendLine();
         foreach (Transform child in t)
             Show(child, depth + 1, text);

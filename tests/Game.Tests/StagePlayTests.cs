@@ -102,28 +102,35 @@ public class StagePlayTests
         run.WaitUntil(() => Application.loadedLevelName == "lottery" && run.Text("pick_count_num_00") == "1");
     }
 
-    // A necklace with a skill, equipped in the inventory: in play its button arms the skill (its start sound), the
-    // next shot lets the skill's missile go and spends the skill's one use, so the button arms it no more.
+    // A necklace and a ring with skills, equipped in the inventory: in play each slot shows the gauge of its skill's
+    // uses (one, two); the necklace's button arms its skill (its start sound), the next shot lets the skill's missile go
+    // and spends its one use, which empties its own gauge alone, and the button arms it no more.
     [Fact]
-    public void TheEquippedNecklacesSkillFiresAndSpendsItsUse()
+    public void TheEquippedNecklacesSkillFiresAndSpendsItsUseFromItsOwnGauge()
     {
         string item = "{ \"uidx\": 3, \"idx\": 2, \"kind\": 2, \"level\": 1, \"point\": 1, \"kindCount\": 1 }";
         using var servers = new StandInServers(Data(item,
-            item + ", { \"uidx\": 4, \"idx\": 300001, \"kind\": 1, \"level\": 1, \"point\": 1, \"upPrice\": 300001, \"kindCount\": 1 }"));
+            item + ", { \"uidx\": 4, \"idx\": 300001, \"kind\": 1, \"level\": 1, \"point\": 1, \"upPrice\": 300001, \"kindCount\": 1 }"
+            + ", { \"uidx\": 5, \"idx\": 400002, \"kind\": 1, \"level\": 1, \"point\": 1, \"upPrice\": 400002, \"kindCount\": 1 }"));
         var run = new PlayerRun("Title");
         run.ToStageOne(() =>
         {
             run.Do("click Btt_inventory");
             run.WaitUntil(() => run.Shows("Btt_inven_main_amulet"));
-            run.Do("click Btt_inven_main_amulet");
-            run.WaitUntil(() => run.Text("txt_item_title901") == "Knocks the target down.");
-            run.Do("click Btt_inven901", "click Btt_equip");
-            run.WaitUntil(() => run.Shows("txt_equip901"));
+            foreach (var (tab, title) in new[] { ("amulet", "Knocks the target down."), ("ring", "Three arrows that slow the target.") })
+            {
+                run.Do("click Btt_inven_main_" + tab);
+                run.WaitUntil(() => run.Text("txt_item_title901") == title);
+                run.Do("click Btt_inven901", "click Btt_equip");
+                run.WaitUntil(() => run.Shows("txt_equip901"));
+            }
             run.Do("key Escape");
             run.WaitUntil(() => run.Shows("Btt_select_mission"));
         });
         CPlayerInfo player = ((CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER)).GetUserUnit().PlayerInfo;
         CPlayerInfo.cEquipSkill skill = player.GetEquipSkill(0);
+        float Fill(string gauge) => run.Shows(gauge) ? run.Player.Find(gauge).GetComponent<UISprite>().fillAmount : -1;
+        Assert.Equal((1f, 1f), (Fill("skill_bar_fill0_1"), Fill("skill_bar_fill1_2")));
 
         run.Do("press btt_skill_set0", "release btt_skill_set0");
         Assert.True(run.Shows("fx_skill_start") && player.m_UseSkillIndex == 0);
@@ -131,6 +138,7 @@ public class StagePlayTests
             run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0", "wait 0.6");
         Assert.True(run.Shows("fx_skill_shot"));
         Assert.Equal(0, skill.m_iLeftCount);
+        Assert.Equal((0f, 1f), (Fill("skill_bar_fill0_1"), Fill("skill_bar_fill1_2")));
         run.Do("press btt_skill_set0", "release btt_skill_set0");
         Assert.Equal(255, player.m_UseSkillIndex);
     }
