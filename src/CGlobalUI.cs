@@ -57,7 +57,6 @@ public class CGlobalUI
 
     public float fLastCommentTime;
     public byte byteValue2;
-    public bool bGooglePlusAsked;
     public bool bLoginWeekComment;
 
     private string serverCheckNotice;

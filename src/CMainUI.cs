@@ -814,7 +814,7 @@ public class CMainUI : CUI {
 			
 			// The login prompt appears once, for players at level 7 or above who are not logged
 			// in. The asked flag is saved to file so it is not shown again.
-			if ( false == CSingleton<CGlobalUI>.Instance.bGooglePlusAsked )
+			if ( CSingleton<CGlobalUI>.Instance.loginMessage )
 			{
 				COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_OPTION_CONTROL );
 				if ( false == optionControl.isGoogleLogin	)
@@ -836,7 +836,7 @@ public class CMainUI : CUI {
 						EditButtonLinkScript  ( "Btt_popup_set_ok_no_no", this, UIButtonMessage.Trigger.OnClick );															
                     
 						EditUILabelText ( "txt_popup_set_ok_no_contents", null, "script_google_plus_login_required" );
-						CSingleton<CGlobalUI>.Instance.bGooglePlusAsked = true;
+						CSingleton<CGlobalUI>.Instance.loginMessage = false;
 						fileControl.SaveFile();
 					}
 				}
