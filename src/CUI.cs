@@ -1201,7 +1201,9 @@ public partial class CUI : MonoBehaviour
     //  active
     //---------------------------------------------------------------------
 
-    public void ActiveUI(string pcName, bool pbActive, bool pbAllContainer = true)
+    //pbAllContainer: every child is set too; a call without it sets the object alone, whose children keep their own
+    //state (the PVP dodge set, hidden so at an attack-first match's start, shows its buttons again when it fades in)
+    public void ActiveUI(string pcName, bool pbActive, bool pbAllContainer = false)
     {
         if (!SetUI(pcName))
         {

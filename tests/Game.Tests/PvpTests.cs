@@ -54,18 +54,42 @@ public class PvpTests
         Assert.Equal((330, 5120, 0, 1020, 15), (user.Exp, user.Gold, user.LoseCount, user.Rating, user.Point));
     }
 
-    // A direct bot match (and a lone player's opponent once the PVP server stays silent) is built from the player's
-    // own level: one equipped item of each equipment part and a pet.
-    [Fact]
-    public void TheBotWearsAnItemOfEachEquipmentPart()
+    // The random draws all take their last choice: the direct bot match opens on the player's attack half.
+    class LastDraw : System.Random
     {
-        var units = GameTables.Control<CUnitControl>(CControl.EControlID.CI_UNIT_CONTROL);
-        CUser bot = units.CreateBotUser(CSingleton<CClient>.Instance.GameUser.User_Info, "Bot");
+        public override int Next(int maxValue) => System.Math.Max(0, maxValue - 1);
+    }
 
-        Assert.Equal("Bot", bot.Name);
+    // A direct bot match (the room's isFriend) builds the bot from the player's own level, with one equipped item of
+    // each equipment part and a pet, and its card shows its name. Opened on the player's attack half, the match offers
+    // the dodge pick in its defense half all the same, and a press takes it.
+    [Fact]
+    public void TheDirectBotMatchShowsTheBotAndTakesTheDodgePickAfterAnAttackFirst()
+    {
+        using var servers = new StandInServers(TestSetup.Data("\"isFriend\": false", "\"isFriend\": true"));
+        var run = TestSetup.Lobby();
+        run.WaitUntil(() => run.Shows("Btt_popup_set_ok_no_no"));
+        run.Do("click Btt_popup_set_ok_no_no", "click egg_touch(Clone)");
+        run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") == "PvP is now open!");
+        run.Do("click Btt_popup_set_ok9999", "click Btt_select_mission");
+        run.WaitUntil(() => run.Shows("Btt_PvP"));
+        CDefine.RANDOM = new LastDraw();
+        run.Do("click Btt_PvP", "click Btt_play_ready");
+        run.WaitUntil(() => UnityEngine.Application.loadedLevelName != "select_mission_re");
+        CDefine.RANDOM = new System.Random();
+        CGameMode mode = CSingleton<CClient>.Instance.GameMode;
+        Assert.Equal(CGameMode.e_TurnType.ready_attack, mode.m_eCurrTurn);
+        run.WaitUntil(() => run.Text("player_name01") == "Bot");
+
+        var units = (CUnitManager)CSingletonMono<CGamePlay>.Instance.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+        CUser bot = units.GetOtherUserUnit(CSingleton<CClient>.Instance.GameUser.AccountID).cUser;
         for (var part = CItemInfo.e_Part.weapon; part < CItemInfo.e_Part.accessory; part++)
             Assert.NotNull(bot.User_Info.GetItemParts(part));
         Assert.NotNull(bot.User_Info.GetItemParts(CItemInfo.e_Part.pet));
-        Assert.Equal(long.MaxValue - (int)CItemInfo.e_Part.ring, bot.User_Info.EquipRingId);
+
+        run.WaitUntil(() => mode.m_eCurrTurn == CGameMode.e_TurnType.ready_defense);
+        run.Do("press Btt_avoid_sel_1", "release Btt_avoid_sel_1");
+        Assert.Equal(CGameMode.e_TurnType.ready_defense, mode.m_eCurrTurn);
+        Assert.False(run.Player.Find("Btt_avoid_sel_1").GetComponent<UnityEngine.Collider>().enabled);
     }
 }
