@@ -348,7 +348,7 @@ public class CSimulationManager : CManager
                 skill.m_nSkillLevel = ( byte )( csAG.LEVEL + cunit.m_cState.m_nPlusAverageGunLevel );
                 // The level after the bonus is kept as the default, so it can be restored later.
                 skill.m_nSkillLevel_Defalut = skill.m_nSkillLevel;
-                // Slot 0 holds the average gun, slot 1 the wave gun and slot 2 the utility item. A
+                // Slot 0 holds the necklace, slot 1 the ring and slot 2 the earring. A
                 // missing item leaves its slot empty.
                 skill.m_iSkillIndex = skill.m_iSlotNum = 0;
 

@@ -393,6 +393,8 @@ public partial class CUI : MonoBehaviour
     /// Escape/back handling. Modal system popups (wait panel, ok/no, ok, empty) swallow the key
     /// without closing. Otherwise the newest popup is closed. Returns false only when the stack is
     /// empty, so the caller can fall back to its own back action.
+    /// The options popup keeps the key too: its own back key (OptionManager) saves the options and
+    /// closes it.
     /// </summary>
     public bool ExistProcessEscape()
 	{

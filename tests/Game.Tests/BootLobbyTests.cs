@@ -45,7 +45,7 @@ public class BootLobbyTests
         run.Do("click Btt_popup_set_ok9999");
         run.WaitUntil(() => Regex.Matches(servers.Log, "<- C_GS_REQ_LOGIN").Count == 2);
         run.Do("wait 1", "click Btt_play", "wait 1");
-        Assert.Equal("Title", Application.loadedLevelName);
+        Assert.DoesNotContain("<- C_GS_MAIN_ENTER", servers.Log);
     }
 
     // The lobby shows the sign-in name (the boot's guest name), which the login registered as the account's name;

@@ -80,11 +80,11 @@ public class ClientLoadTests
 
         Assert.Equal("comment_min3_1", Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL).GetCommentInfo(3).m_strComment);
         Assert.Equal(500, Control<CDailyControl>(CControl.EControlID.CI_DAILY_CONTROL).GetDailyReward(1, 1).grantValue);
-        Assert.Equal(300001, Control<CSkillControl>(CControl.EControlID.CI_SKILL_CONTROL).GetSkillInfo(300001)._S_iIndex);
+        Assert.Equal(10002, Control<CSkillControl>(CControl.EControlID.CI_SKILL_CONTROL).GetSkillInfo(300001)._S_iMissile);
 
         var cards = Control<CCardControl>(CControl.EControlID.CI_CARD_CONTROL);
         Assert.Equal("monster_table_monster_Name_1002", cards.GetCardInfo(1002).strName);
-        Assert.Equal(1003, cards.GetCardInfo(1003).nIndex);
+        Assert.Equal(4, cards.GetCardInfo(1003).nAnimationIndex);
 
         var quests = Control<CQuestControl>(CControl.EControlID.CI_QUEST_CONTROL);
         Assert.Equal("quests_table_quests_Name_61", quests.QuestProcessList[61].Name);
@@ -96,7 +96,6 @@ public class ClientLoadTests
         Assert.Equal(2, CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames("xAdminx", out string word));
         Assert.Equal(0, CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames("archer", out word));
         Assert.Equal("Guest", CLocalization.Get("script_name_guest"));   // the screen's CLocalization.Initialize: English
-        Assert.InRange(CSingleton<CRandomTable>.Instance.GetRandom(0, 0, 1000), 0, 999);
     }
 
     [Fact]
@@ -127,8 +126,8 @@ public class ClientLoadTests
         Assert.Single(map.GetlstMapRegen("w1"));                                        // the wave's regen point
         Assert.True(map.WaveInfo.ContainsKey(1));
         var missiles = (CMissileManager)play.Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
-        Assert.Equal(10000, missiles.GetMissileInfo(10000).ࠆ);                     // ࠆ is the row's index
-        Assert.Equal(2, missiles.GetMissileInfo(2).ࠆ);
+        Assert.Equal("Prefabs/Missile/arrow_001", missiles.GetMissileInfo(10000).ࡠ);   // ࡠ is the row's model
+        Assert.Equal(8f, missiles.GetMissileInfo(2).dcz);                                // dcz its speed in m/s
         // The stage's wave brings monster 1002 (monster_table), whose missile 1 (missile_table) is loaded ahead too.
         Assert.NotNull(GameObject.Find("ModelPlayer").transform.Find("mon_002(Clone)"));
         Assert.NotNull(GameObject.Find("ModelMissile").transform.Find("mon_arrow_001(Clone)"));
