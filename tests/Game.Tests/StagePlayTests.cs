@@ -115,7 +115,8 @@ public class StagePlayTests
         var run = new PlayerRun("Title");
         run.ToStageOne(() =>
         {
-            run.Do("click Btt_inventory");
+            run.WaitUntil(() => run.Shows("Btt_popup_set_ok_no_no"));
+            run.Do("click Btt_popup_set_ok_no_no", "click Btt_inventory");
             run.WaitUntil(() => run.Shows("Btt_inven_main_amulet"));
             foreach (var (tab, title) in new[] { ("amulet", "Knocks the target down."), ("ring", "Three arrows that slow the target.") })
             {
