@@ -1201,8 +1201,7 @@ public partial class CUI : MonoBehaviour
     //  active
     //---------------------------------------------------------------------
 
-    //pbAllContainer: every child is set too; a call without it sets the object alone, whose children keep their own
-    //state (the PVP dodge set, hidden so at an attack-first match's start, shows its buttons again when it fades in)
+    //pbAllContainer: every child is set too; a call without it sets the object alone, whose children keep their own state
     public void ActiveUI(string pcName, bool pbActive, bool pbAllContainer = false)
     {
         if (!SetUI(pcName))
