@@ -335,7 +335,7 @@ public class CGamePlayUI : CUI
                     // attack rounds are set up by the defense branch, which resets the clock to 0.
                     if (this.fBotTimer < 0)
                     {
-                        this.ActiveUI("avoid_sel_set", false);
+                        this.ActiveUI("avoid_sel_set", false, false);
                         this.AddFadeUI("play_pvp_set(Clone)", 0, 0.3f, true);
 
                         ReadyPvPAttackTurn();

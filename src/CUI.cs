@@ -1201,8 +1201,8 @@ public partial class CUI : MonoBehaviour
     //  active
     //---------------------------------------------------------------------
 
-    //pbAllContainer: every child is set too; a call without it sets the object alone, whose children keep their own state
-    public void ActiveUI(string pcName, bool pbActive, bool pbAllContainer = false)
+    //pbAllContainer: every child is set too (the default); false sets the object alone, whose children keep their own state
+    public void ActiveUI(string pcName, bool pbActive, bool pbAllContainer = true)
     {
         if (!SetUI(pcName))
         {
@@ -1680,9 +1680,9 @@ public partial class CUI : MonoBehaviour
     //  fade
     //---------------------------------------------------------------------
 
-    //pbFadeIn: alpha 0 to 1, else 1 to 0. pbIgnoreImpact: shown before the fade starts.
+    //pbFadeIn: alpha 0 to 1, else (the default) 1 to 0. pbIgnoreImpact: shown before the fade starts.
     //pbChildren: child widgets fade too. pbForce: a running fade of the name is kept.
-    public bool AddFadeUI(string pcName, float pfFadeDelay, float pfFadeTime, bool pbFadeIn = true, bool pbIgnoreImpact = false, bool pbChildren = true, bool pbForce = false)
+    public bool AddFadeUI(string pcName, float pfFadeDelay, float pfFadeTime, bool pbFadeIn = false, bool pbIgnoreImpact = false, bool pbChildren = true, bool pbForce = false)
     {
         if (!SetUI(pcName))
         {

@@ -2503,9 +2503,9 @@ public class CUnitManager : CManager
             CSkillControl skillControl = (CSkillControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SKILL_CONTROL);
             stSkillInfo skillInfo = skillControl.GetSkillInfo(enemy.UnitInfo.m_nAttackSkillCardID);
 
-            if (skillInfo._S_iMissile != 0)
+            if (skillInfo._S_iIndex != 0)
             {
-                CPlayerSkill playerSkill = attacker.PlayerInfo.GetHavePlayerSkill(skillInfo._S_iMissile);
+                CPlayerSkill playerSkill = attacker.PlayerInfo.GetHavePlayerSkill(skillInfo._S_iIndex);
 
                 if (playerSkill != null)
                 {

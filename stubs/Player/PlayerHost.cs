@@ -301,7 +301,8 @@ public class PlayerHost
         Wait(FrameStep * 2);
     }
 
-    /// <summary>The scene's objects, one a line and indented by depth, with each label's text and each popup list's value.</summary>
+    /// <summary>The scene's objects, one a line and indented by depth, with each label's text, each popup list's value, a
+    /// sprite's fill and a widget's alpha.</summary>
     public string Show()
     {
         var text = new StringBuilder();
@@ -324,6 +325,10 @@ public class PlayerHost
         string fill = t.GetComponents<UISprite>().FirstOrDefault()?.fillAmount.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
         if (fill != null && fill != "1")
             text.Append(" (fill ").Append(fill).Append(')');
+        // A widget or a panel (which fades what it holds) faded below full: its alpha.
+        float alpha = (t.GetComponents<UIWidget>().FirstOrDefault()?.color.a ?? 1f) * (t.GetComponents<UIPanel>().FirstOrDefault()?.alpha ?? 1f);
+        if (alpha < 1f)
+            text.Append(" (alpha ").Append(alpha.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(')');
         text.AppendLine();
         foreach (Transform child in t)
             Show(child, depth + 1, text);

@@ -125,7 +125,8 @@ public static class PlayerScenes
         },
         // The result: the stage's points, counts and rewards in rows, the level and experience bars, the rank before
         // and the rank now, the reward points (lottery_point_01..05 and those already drawn), the help text, and a PVP
-        // match's rows (victory, dodges, base, rate, losses, wins) and its win, lose or draw mark. The scene wires the
+        // match's rows (victory, dodges, base, rate, losses, wins) and its win, lose or draw mark, hidden until a PVP result
+        // shows them. The scene wires the
         // tweens of the rank and of the gold reward to the screen's next steps.
         ["result"] = new[]
         {
@@ -141,12 +142,12 @@ public static class PlayerScenes
             "tween:result_rank>FinishRankAni", "tween:lottery_point_01", "tween:lottery_point_02", "tween:lottery_point_03",
             "tween:lottery_point_04", "tween:lottery_point_05", "tween:lottery_point_consume_01",
             "tween:lottery_point_consume_02", "tween:lottery_point_consume_03", "tween:lottery_point_consume_04",
-            "tween:lottery_point_consume_05", "label:txt_help", "object:pvp_victory_set",
-            "label:pvp_victory_set/number_pvp_victory", "object:pvp_avoid_set", "label:pvp_avoid_set/number_pvp_avoid",
-            "object:pvp_base_set", "label:pvp_base_set/number_pvp_base", "object:pvp_rate_set",
-            "label:pvp_rate_set/number_pvp_rate", "object:pvp_lose_set", "label:pvp_lose_set/number_pvp_lose",
-            "object:pvp_win_set", "label:pvp_win_set/number_pvp_win", "sprite:result_pvp_win", "sprite:result_pvp_lose",
-            "sprite:result_pvp_draw",
+            "tween:lottery_point_consume_05", "label:txt_help", "-object:pvp_victory_set",
+            "label:pvp_victory_set/number_pvp_victory", "-object:pvp_avoid_set", "label:pvp_avoid_set/number_pvp_avoid",
+            "-object:pvp_base_set", "label:pvp_base_set/number_pvp_base", "-object:pvp_rate_set",
+            "label:pvp_rate_set/number_pvp_rate", "-object:pvp_lose_set", "label:pvp_lose_set/number_pvp_lose",
+            "-object:pvp_win_set", "label:pvp_win_set/number_pvp_win", "-sprite:result_pvp_win", "-sprite:result_pvp_lose",
+            "-sprite:result_pvp_draw",
         },
     };
 
@@ -501,6 +502,9 @@ public static class PlayerScenes
             "sprite:pvp_equip_value_set/player_armor_num", "label:pvp_equip_value_set/player_armor_g_num",
             "object:player_skill", "sprite:player_skill_img", "sprite:player_skill_num",
         },
+        // The floating texts of play: a status sprite (slow, immune, a count) and a text (a PVP dodge).
+        ["Prefabs/UI/UISprite_txt_set"] = new[] { "sprite:UISprite_txt" },
+        ["Prefabs/UI/UIText_set"] = new[] { "label:UISprite_txt" },
         ["Prefabs/UI/play_PVP_HP"] = new[] { "label:uilabel_name", "label:uilabel_hp", "sprite:hp_bar_fill", "sprite:hp_bar_fill_back" },
         ["Prefabs/UI/play_pvp_set"] = new[]
         {

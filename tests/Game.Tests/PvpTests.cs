@@ -6,8 +6,9 @@ public class PvpTests
     // the registration back), and a lone registration is matched with the server's opponent: the PVP server's room,
     // the play scene with both players, the opponent's card and the first turn; the opponent never answers, so the
     // match falls to the bot, whose shots hit the player as its pet carries it along the map's defender path. The
-    // player's shots in the attack turns bring the bot down, which ends the match with the player, who has the more HP
-    // left, the winner: the result screen shows the win, and the game server's reply the account's new totals.
+    // player's shots in the attack turns (where the attack stick shows in place of the dodge set) bring the bot down,
+    // which ends the match with the player, who has the more HP left, the winner: the result screen shows the win, and
+    // the game server's reply the account's new totals.
     [Fact]
     public void TheEggOpensPvpWhoseSearchMeetsAnOpponentThenTheMatchIsPlayedToItsResult()
     {
@@ -37,6 +38,17 @@ public class PvpTests
         Assert.True(CSingleton<CClient>.Instance.GameMode.GetBotGame());
         Assert.Equal(CGameMode.e_TurnType.defense, CSingleton<CClient>.Instance.GameMode.m_eCurrTurn);
         Assert.Equal(20f, player.Move.m_Position.z, 1);
+        // The attack stick is faded out through the defense half, the dodge set through the attack half.
+        float Alpha(string name)
+        {
+            UnityEngine.Transform widget = run.Player.Find(name).transform;
+            float alpha = widget.GetComponent<UIWidget>().color.a;
+            for (UnityEngine.Transform t = widget; t != null; t = t.parent)
+                foreach (UIPanel panel in t.GetComponents<UIPanel>())
+                    alpha *= panel.alpha;
+            return alpha;
+        }
+        Assert.Equal((0f, 1f), (Alpha("Joystick_attack0"), Alpha("Btt_avoid_sel_1")));
 
         // Each attack turn: the aim dragged onto the bot, then shots until the turn ends or the bot falls.
         CGameMode mode = CSingleton<CClient>.Instance.GameMode;
@@ -44,6 +56,7 @@ public class PvpTests
         {
             run.WaitUntil(() => mode.m_eCurrTurn == CGameMode.e_TurnType.attack, 30);
             run.Do("wait 1", "drag 640 360 902 582");
+            Assert.Equal((1f, 0f), (Alpha("Joystick_attack0"), Alpha("Btt_avoid_sel_1")));
             while (mode.m_eCurrTurn == CGameMode.e_TurnType.attack && bot.UnitInfo.CUR_HP > 0)
                 run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0");
         }

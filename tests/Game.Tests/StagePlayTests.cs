@@ -142,6 +142,30 @@ public class StagePlayTests
         Assert.Equal((0f, 1f), (Fill("skill_bar_fill0_1"), Fill("skill_bar_fill1_2")));
         run.Do("press btt_skill_set0", "release btt_skill_set0");
         Assert.Equal(255, player.m_UseSkillIndex);
+
+        // The ring's two uses slow what their arrows hit, each with a floating "slow" text; the second use's texts are the
+        // first's, back from the pool, and show their sprite again.
+        CPlayerInfo.cEquipSkill ring = player.GetEquipSkill(1);
+        List<string> ShownTexts() => new List<string>(System.Linq.Enumerable.Where(run.Player.Show().Split('\n'),
+            line => line.Trim().StartsWith("UISprite_txt_set(Clone)|") && !line.Contains("(hidden)")));
+        var firstTexts = new List<string>();
+        run.Do("drag 640 360 615 360");
+        for (int use = 2; use > 0; use--)
+        {
+            run.Do("wait 3", "press btt_skill_set1", "release btt_skill_set1");
+            for (int i = 0; i < 5 && ring.m_iLeftCount == use; i++)
+                run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0");
+            FrameUntil(run, () => ShownTexts().Count > 0);
+            foreach (string text in ShownTexts())
+            {
+                string root = text.Trim().Split(' ')[0];
+                Assert.True(run.Shows("UISprite_txt" + root.Substring(root.IndexOf('|'))), root);
+                if (use == 1)
+                    Assert.Contains(root, firstTexts);
+                firstTexts.Add(root);
+            }
+        }
+        Assert.Equal(0, ring.m_iLeftCount);
     }
 
     // The stage's last arrow, or the player's death under the monsters' shots, ends it lost: the result shows the lost
