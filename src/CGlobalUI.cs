@@ -389,7 +389,7 @@ public class CGlobalUI
         cGameClient.Disconnect();
         this.SetVersionAgreement(CommonData.eCheckVersion.eOverlap);
         CFileControl fileControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
-        NGUIPopupSetOk("동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", null, "ApplicationQuit", fileControl.m_clsNGUIControlItem);
+        NGUIPopupSetOverlap(fileControl.m_clsNGUIControlItem);
     }
     private void ProcessGS_C_PVP_REQ_INVITE_FRIEND(CGamePacket.GS_C_PVP_REQ_INVITE_FRIEND packet)
     {
@@ -1105,6 +1105,12 @@ public class CGlobalUI
         }
         // The name is returned even when no new popup was created.
         return UI;
+    }
+
+    // The notice of the account in use on another device (the game server's overlap, the boot's verdict); its OK quits.
+    public void NGUIPopupSetOverlap(CUI fileControl)
+    {
+        NGUIPopupSetOk("동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", null, "ApplicationQuit", fileControl);
     }
 
     public string NGUIPopupSetOkNo(string txt_popup_set_ok_contents

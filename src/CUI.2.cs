@@ -226,6 +226,9 @@ public partial class CUI : MonoBehaviour {
 				serverClient.m_bAcceptDuplication = false;
 
 				yield return null;
+				// The overlap notice replaces the waiting popup; its OK quits.
+				EH_btn_popup_empty();
+				globalUI.NGUIPopupSetOverlap(this);
 				break;
 			}
 

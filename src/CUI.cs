@@ -913,7 +913,7 @@ public partial class CUI : MonoBehaviour
 
             case CommonData.eCheckVersion.eOverlap:
                 m_bServerInfoAsked = true;
-                StartCoroutine(PopupAccountOverLap(0.0f));
+                StartCoroutine(PopupAccountOverLap(10.0f));
                 break;
         }
 
@@ -1087,7 +1087,7 @@ public partial class CUI : MonoBehaviour
         if (m_UIList.ContainsKey(strName) == true)
         {
             CDefine.RemoveRenderQ(((Component)m_UIList[strName]).GetComponent<UIPanel>());
-            ((Component)m_UIList[strName]).name += "remove";
+            RemoveDynamicUI(strName);
             m_UIList.Remove(strName);
         }
     }

@@ -11,12 +11,14 @@ public class BootLobbyTests
 {
     static string Handler(PlayerRun run, string button) => run.Player.Find(button).GetComponent<UIButtonMessage>().functionName;
 
-    // Server checking (4) and an old version (3): one server-info request, then the server's message, whose OK quits
-    // or opens the store; it covers the title, whose play button (shown once the login is done) takes no touch.
+    // Server checking (4), an old version (3) and the account in use elsewhere (5): one server-info request, then the
+    // server's message or the overlap notice, whose OK opens the store (3) and quits; it covers the title, whose play
+    // button (shown once the login is done, which an overlap stops) takes no touch.
     [Theory]
-    [InlineData(4, "ApplicationQuit")]
-    [InlineData(3, "GoGooglePlayStore")]
-    public void VersionVerdictShowsTheServersMessageOnce(int verdict, string okHandler)
+    [InlineData(4, "Back at ten", "ApplicationQuit")]
+    [InlineData(3, "Back at ten", "GoGooglePlayStore")]
+    [InlineData(5, "동일한 계정으로 다른 기기에서 접속 하여\n연결이 끊어 졌습니다.\n계정정보를 확인 해보시길 바랍니다.", "ApplicationQuit")]
+    public void VersionVerdictShowsTheServersMessageOnce(int verdict, string message, string okHandler)
     {
         using var servers = new StandInServers(Data("\"result\": 1, \"patchAddress\": \"\"",
             "\"result\": " + verdict + ", \"patchAddress\": \"Back at ten\""));
@@ -24,12 +26,19 @@ public class BootLobbyTests
         run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") != null);
         run.Player.Wait(1f);
 
-        Assert.Equal("Back at ten", run.Text("txt_popup_set_ok_contents9999"));
+        Assert.Equal(message, run.Text("txt_popup_set_ok_contents9999"));
         Assert.Equal(okHandler, Handler(run, "Btt_popup_set_ok9999"));
         Assert.Equal(2, Regex.Matches(servers.Log, "<- C_VS_REQ_LOGIN").Count); // the version check, then the server-info request
-        run.WaitUntil(() => run.Shows("Btt_play"));
+        run.WaitUntil(() => run.Shows("Btt_play") || verdict == 5);
         run.Do("click Btt_play", "wait 1");
         Assert.DoesNotContain("C_GS_MAIN_ENTER", servers.Log);
+
+        var log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try { run.Do("click Btt_popup_set_ok9999"); }
+        finally { Console.SetOut(console); }
+        Assert.Contains("Application.Quit", log.ToString());
     }
 
     // A refused login (its reply is not kept as an error packet) and a new account's refused nickname both show their

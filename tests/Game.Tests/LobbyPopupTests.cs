@@ -115,15 +115,22 @@ public class LobbyPopupTests
         return run;
     }
 
-    static string InviteData() => Data("[ \"GS_C_SERVER_CHECK_INFO\" ]", "[ \"GS_C_SERVER_CHECK_INFO\", \"GS_C_PVP_REQ_INVITE_FRIEND\" ]");
+    // Another invite follows each /gold typed in the chat.
+    static string InviteData() => Data("[ \"GS_C_SERVER_CHECK_INFO\" ]",
+        "[ \"GS_C_SERVER_CHECK_INFO\", \"GS_C_PVP_REQ_INVITE_FRIEND\" ], \"GS_C_ADMIN_GOLD\": [ \"GS_C_PVP_REQ_INVITE_FRIEND\" ]");
 
-    // Joining: the server's answer.
+    // Joining: the server's answer, to a second invite after the first was left to expire.
     [Fact]
     public void FriendInviteJoinedGetsTheServersAnswer()
     {
         using var servers = new StandInServers(InviteData());
-        var run = JoinPopup();
-        run.Do("click Btt_PvE_join_accept");
+        var run = Lobby();
+        run.WaitUntil(() => run.Shows("Btt_invite_call_ok"));
+        run.Player.Wait(13f);
+        run.Do("click Btt_chat", "type ChatTextListUILabel [00:00:00] /gold 1000");
+        run.WaitUntil(() => run.Shows("Btt_invite_call_ok"));
+        Assert.Equal("Friend 님의\n함께하기 초대", run.Text("txt_invite_call_name"));
+        run.Do("click Btt_invite_call_ok", "click Btt_PvE_join_accept");
         run.WaitUntil(() => run.Text("txt_popup_set_ok_contents9999") == "상대방이 게임 중이 아닙니다.");
     }
 
