@@ -21,12 +21,13 @@ public class StagePlayTests
     }
 
     // The end screen's next button to the result, whose counts run (the rank, the gold, the experience bar) until its
-    // help shows.
+    // help shows; a PVP match's rows and marks stay hidden.
     static void OpenResult(PlayerRun run)
     {
         run.Do("click btt_go_to_nextresult");
         run.WaitUntil(() => Application.loadedLevelName == "result" && run.Shows("txt_help"));
         Assert.Equal(("Lv. 10", "49%"), (run.Text("txt_Lv"), run.Text("txt_exp_num")));
+        Assert.False(run.Shows("pvp_victory_set") || run.Shows("pvp_rate_set") || run.Shows("result_pvp_win"));
     }
 
     [Fact]
@@ -104,7 +105,8 @@ public class StagePlayTests
 
     // A necklace and a ring with skills, equipped in the inventory: in play each slot shows the gauge of its skill's
     // uses (one, two); the necklace's button arms its skill (its start sound), the next shot lets the skill's missile go
-    // and spends its one use, which empties its own gauge alone, and the button arms it no more.
+    // and spends its one use, which empties its own gauge alone, and the button arms it no more. The ring's slow shows its
+    // floating text at each use.
     [Fact]
     public void TheEquippedNecklacesSkillFiresAndSpendsItsUseFromItsOwnGauge()
     {
@@ -146,16 +148,23 @@ public class StagePlayTests
         // The ring's two uses slow what their arrows hit, each with a floating "slow" text; the second use's texts are the
         // first's, back from the pool, and show their sprite again.
         CPlayerInfo.cEquipSkill ring = player.GetEquipSkill(1);
+        var units = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
         List<string> ShownTexts() => new List<string>(System.Linq.Enumerable.Where(run.Player.Show().Split('\n'),
             line => line.Trim().StartsWith("UISprite_txt_set(Clone)|") && !line.Contains("(hidden)")));
         var firstTexts = new List<string>();
         run.Do("drag 640 360 615 360");
         for (int use = 2; use > 0; use--)
         {
+            // (The monsters at full HP, so that no arrow kills, which shows no text.)
+            units.duListUser.FindAll(u => u.UnitType == CUnit.e_UnitType.monster).ForEach(u => u.UnitInfo.CUR_HP = u.UnitInfo.MaxHP);
             run.Do("wait 3", "press btt_skill_set1", "release btt_skill_set1");
-            for (int i = 0; i < 5 && ring.m_iLeftCount == use; i++)
+            for (int i = 0; i < 5 && ShownTexts().Count == 0; i++)
+            {
                 run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0");
-            FrameUntil(run, () => ShownTexts().Count > 0);
+                for (int frame = 0; frame < 40 && ShownTexts().Count == 0; frame++)
+                    run.Player.Wait(PlayerHost.FrameStep);
+            }
+            Assert.NotEmpty(ShownTexts());
             foreach (string text in ShownTexts())
             {
                 string root = text.Trim().Split(' ')[0];
