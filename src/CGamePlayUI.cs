@@ -766,8 +766,8 @@ public class CGamePlayUI : CUI
             netPVP.SendC_PVP_SYNK_START_ATTACK();
 
             // The dodge window is stored so IsAvoidArea uses the opponent's choice.
-            nBotAttackStep = ansPacket.gamePosUserID.n;
-            nBotFinalAvoidStep = ansPacket.gameRoomUserID.n;
+            nBotFinalAvoidStep = ansPacket.gamePosUserID.n;
+            nBotAttackStep = ansPacket.gameRoomUserID.n;
 
             BeginPvPAttackTurn();
         }

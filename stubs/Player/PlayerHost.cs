@@ -65,12 +65,16 @@ public class PlayerHost
         var clock = Stopwatch.StartNew();
         int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
         for (int i = 0; i < frames; i++)
-        {
-            RunFrame();
-            int ahead = (int)((i + 1) * FrameStep * 1000 - clock.ElapsedMilliseconds);
-            if (ahead > 0)
-                Thread.Sleep(ahead);
-        }
+            PacedFrame(clock, i);
+    }
+
+    // One frame, the index-th since the clock started, then a sleep until the wall clock reaches its game time.
+    void PacedFrame(Stopwatch clock, int index)
+    {
+        RunFrame();
+        int ahead = (int)((index + 1) * FrameStep * 1000 - clock.ElapsedMilliseconds);
+        if (ahead > 0)
+            Thread.Sleep(ahead);
     }
 
     /// <summary>Carries out one typed command; false once the command is quit.</summary>
@@ -202,18 +206,20 @@ public class PlayerHost
     }
 
     /// <summary>
-    /// The pointer goes down at one screen position, moves to the other over a few frames and comes up.
+    /// The pointer goes down at one screen position, moves to the other over a few frames and comes up; the frames keep
+    /// pace with the wall clock, as those of wait do.
     /// </summary>
     public void Drag(Vector2 from, Vector2 to)
     {
         const int steps = 10;
+        var clock = Stopwatch.StartNew();
         EngineHost.MovePointer(from);
         EngineHost.PointerButton(true);
-        RunFrame();
+        PacedFrame(clock, 0);
         for (int i = 1; i <= steps; i++)
         {
             EngineHost.MovePointer(Vector3.Lerp(from, to, i / (float)steps));
-            RunFrame();
+            PacedFrame(clock, i);
         }
         EngineHost.PointerButton(false);
         Wait(FrameStep * 2);
