@@ -126,8 +126,7 @@ public static class PlayerScenes
         // The result: the stage's points, counts and rewards in rows, the level and experience bars, the rank before
         // and the rank now, the reward points (lottery_point_01..05 and those already drawn), the help text, and a PVP
         // match's rows (victory, dodges, base, rate, losses, wins) and its win, lose or draw mark, hidden until a PVP result
-        // shows them. The scene wires the
-        // tweens of the rank and of the gold reward to the screen's next steps.
+        // shows them. The scene wires the tweens of the rank and of the gold reward to the screen's next steps.
         ["result"] = new[]
         {
             "label:number_total_point", "object:rank_point_set", "label:rank_point_set/number_rank_point",
