@@ -1697,7 +1697,10 @@ public partial class CUI : MonoBehaviour
         sFadeUI.m_ignore_impact = pbIgnoreImpact;
         sFadeUI.m_children = pbChildren;
 
-        if (!pbForce)
+        // A fade of the name that ends before this one starts is kept, so the two run one after
+        // the other; one that would still run is replaced.
+        CFadeUI sQueuedFade;
+        if (!pbForce && (!m_FadeUIList.TryGetValue(m_TargetUi.name, out sQueuedFade) || sQueuedFade.m_fade_end_time > sFadeUI.m_fade_start_time))
         {
             m_FadeUIList.Remove(m_TargetUi.name);
         }

@@ -1442,13 +1442,13 @@ public class CUIManager : CManager
     }
 
     /// <summary>
-    /// Low-health overlay and warning voice for the local team's mercenary, only while playing and
+    /// Low-health overlay and warning voice for a mercenary or the local player, only while playing and
     /// not switching to result. At 30 percent or less the overlay loops; above that it plays once;
     /// at zero it is removed.
     /// </summary>
     public void UpdateFXBlood(CUnit unit)
     {
-        if (unit.UnitType == CUnit.e_UnitType.mercenary)
+        if (unit.UnitType == CUnit.e_UnitType.mercenary || unit.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID)
         {
             if (CSingleton<CState>.Instance.curState == CState.E_EVENT_STATES.ESTATE_PLAYING
                 && CSingleton<CState>.Instance.changeState != CState.E_EVENT_STATES.ESTATE_RESULT)

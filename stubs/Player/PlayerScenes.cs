@@ -511,7 +511,7 @@ public static class PlayerScenes
             "object:avoid_sel_set/avoid_bg_ani_0", "label:avoid_sel_set/txt_avoid_0", "button:avoid_sel_set/Btt_avoid_sel_1",
             "sprite:avoid_sel_set/avoid_bg_1", "object:avoid_sel_set/avoid_bg_ani_1", "label:avoid_sel_set/txt_avoid_1",
             "button:avoid_sel_set/Btt_avoid_sel_2", "sprite:avoid_sel_set/avoid_bg_2", "object:avoid_sel_set/avoid_bg_ani_2",
-            "label:avoid_sel_set/txt_avoid_2", "label:txt_avoid=prefab_play_pvp_set_dodge", "label:uilabel_ap", "label:txt_ap",
+            "label:avoid_sel_set/txt_avoid_2", "-label:txt_avoid=prefab_play_pvp_set_dodge", "label:uilabel_ap", "label:txt_ap",
             "sprite:ap_bar_fill", "object:turn_num", "sprite:turn_num/img_turn_num", "object:guide_set", "object:move_set",
         },
         // PVP play's end: the win, lose and draw texts and the winner's name.

@@ -195,10 +195,16 @@ public class StagePlayTests
                 run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0", "wait 0.6");
         }
         else
-            player.CUR_HP = 1;
+        {
+            // A hit that leaves 30 % or less (the monsters here take 1 a hit) shows the low-HP overlay; the killing hit
+            // removes it.
+            player.CUR_HP = 2;
+            run.WaitUntil(() => run.Shows("Fx_blood(Clone)"));
+            Assert.Equal(1f, player.CUR_HP);
+        }
         run.WaitUntil(() => run.Shows("btt_go_to_nextresult"));
         Assert.True(run.Shows("text_loseresult"));
-        Assert.False(run.Shows("text_winresult") || run.Shows("text_completed_setresult"));
+        Assert.False(run.Shows("text_winresult") || run.Shows("text_completed_setresult") || run.Shows("Fx_blood(Clone)"));
     }
 
     // The result of the loss: no rank and no draws, so Escape leads back to the mission select at the new level.

@@ -10,6 +10,9 @@ public class StartTests
     {
         using var servers = new StandInServers();
         var run = new PlayerRun("Patch");
+        // The company logo fades in after a second and is fully shown through its hold, until it fades out.
+        run.Do("wait 2.3", "show");
+        Assert.Matches(@"\n +company_logo\r?\n", run.Output.ToString());
         run.ToLobby();
         run.Do("show");
 
