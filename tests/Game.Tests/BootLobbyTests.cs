@@ -11,6 +11,17 @@ public class BootLobbyTests
 {
     static string Handler(PlayerRun run, string button) => run.Player.Find(button).GetComponent<UIButtonMessage>().functionName;
 
+    // What the engine stand-in prints while the action runs (the application's quit, the alarms set).
+    static string ConsoleOutput(Action action)
+    {
+        var log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     // Server checking (4), an old version (3) and the account in use elsewhere (5): one server-info request, then the
     // server's message or the overlap notice, whose OK opens the store (3) and quits; it covers the title, whose play
     // button (shown once the login is done, which an overlap stops) takes no touch.
@@ -33,12 +44,7 @@ public class BootLobbyTests
         run.Do("click Btt_play", "wait 1");
         Assert.DoesNotContain("C_GS_MAIN_ENTER", servers.Log);
 
-        var log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try { run.Do("click Btt_popup_set_ok9999"); }
-        finally { Console.SetOut(console); }
-        Assert.Contains("Application.Quit", log.ToString());
+        Assert.Contains("Application.Quit", ConsoleOutput(() => run.Do("click Btt_popup_set_ok9999")));
     }
 
     // A refused login (its reply is not kept as an error packet) and a new account's refused nickname both show their
@@ -123,14 +129,10 @@ public class BootLobbyTests
         using var servers = new StandInServers(Data("\"battery\": 5,", "\"battery\": 5, \"lotteryCouponTime\": 3600,"));
         var run = new PlayerRun("Patch");
         run.ToLobby();
-        var log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try { EngineHost.Quit(); }
-        finally { Console.SetOut(console); }
+        string log = ConsoleOutput(EngineHost.Quit);
 
-        Match lotto = Regex.Match(log.ToString(), "alarm set: \"Your free draw is ready!\" in (\\d+) ms");
-        Match arrows = Regex.Match(log.ToString(), "alarm set: \"Your arrows are full again!\" in (\\d+) ms");
+        Match lotto = Regex.Match(log, "alarm set: \"Your free draw is ready!\" in (\\d+) ms");
+        Match arrows = Regex.Match(log, "alarm set: \"Your arrows are full again!\" in (\\d+) ms");
         Assert.InRange(long.Parse(lotto.Groups[1].Value), 3500000L, 3600000L);
         Assert.InRange(long.Parse(arrows.Groups[1].Value), 600000L + 1L, 1200000L);
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static TestSetup;
@@ -149,8 +150,8 @@ public class StagePlayTests
         // first's, back from the pool, and show their sprite again.
         CPlayerInfo.cEquipSkill ring = player.GetEquipSkill(1);
         var units = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-        List<string> ShownTexts() => new List<string>(System.Linq.Enumerable.Where(run.Player.Show().Split('\n'),
-            line => line.Trim().StartsWith("UISprite_txt_set(Clone)|") && !line.Contains("(hidden)")));
+        List<string> ShownTexts() => run.Player.Show().Split('\n')
+            .Where(line => line.Trim().StartsWith("UISprite_txt_set(Clone)|") && !line.Contains("(hidden)")).ToList();
         var firstTexts = new List<string>();
         run.Do("drag 640 360 615 360");
         for (int use = 2; use > 0; use--)
