@@ -153,12 +153,22 @@ public class StagePlayTests
         List<string> ShownTexts() => run.Player.Show().Split('\n')
             .Where(line => line.Trim().StartsWith("UISprite_txt_set(Clone)|") && !line.Contains("(hidden)")).ToList();
         var firstTexts = new List<string>();
-        run.Do("drag 640 360 615 360");
+        Camera camera = GameObject.Find("Main Camera").GetComponent<Camera>();
         for (int use = 2; use > 0; use--)
         {
-            // (The monsters at full HP, so that no arrow kills, which shows no text.)
-            units.duListUser.FindAll(u => u.UnitType == CUnit.e_UnitType.monster).ForEach(u => u.UnitInfo.CUR_HP = u.UnitInfo.MaxHP);
-            run.Do("wait 3", "press btt_skill_set1", "release btt_skill_set1");
+            // (The monsters stand still, so that none shoots, and the wait lets every arrow in flight end, so that none
+            // meets the use's one arrow or hurts a monster after this. Then they are at full HP, so that no arrow kills,
+            // which shows no text, and the first of them is centred on the aim line, so that the use's arrow hits it.)
+            units.ActivateAllUnit(false, true);
+            run.Do("wait 3");
+            List<CUnit> monsters = units.duListUser.FindAll(u => u.UnitType == CUnit.e_UnitType.monster && !u.UnitInfo.m_bDie);
+            monsters.ForEach(u => u.UnitInfo.CUR_HP = u.UnitInfo.MaxHP);
+            Ray aim = camera.ScreenPointToRay(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
+            Vector3 centre = monsters[0].v3OffsetOrgBoundCenter;
+            Vector3 onAim = aim.origin + aim.direction * Vector3.Dot(centre - aim.origin, aim.direction);
+            monsters[0].Visual.cGameObj.transform.position = monsters[0].Move.m_Position += onAim - centre;
+            monsters[0].ResetMoveSpeed();
+            run.Do("press btt_skill_set1", "release btt_skill_set1");
             for (int i = 0; i < 5 && ShownTexts().Count == 0; i++)
             {
                 run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0");
