@@ -33,18 +33,26 @@ public class CClock
 	public void Update ()
 	{}
 
+    // Monotonic tick count in 100 ns units, unaffected by changes to the device clock.
+    private static long MonotonicTicks()
+    {
+        long ts = System.Diagnostics.Stopwatch.GetTimestamp();
+        long freq = System.Diagnostics.Stopwatch.Frequency;
+        return (ts / freq) * TimeSpan.TicksPerSecond + (ts % freq) * TimeSpan.TicksPerSecond / freq;
+    }
+
     public long ProcessTime()
     {
         // The first call only records the start tick, so the first result is always 0. A start
         // tick of zero cannot be told apart from "not started".
         if (m_iTick == 0)
         {
-            m_iTick = DateTime.Now.Ticks;
+            m_iTick = MonotonicTicks();
         }
 
-        // This is based on DateTime.Now, so changing the device clock shifts the elapsed time and
-        // can make it negative.
-        long iTime = DateTime.Now.Ticks - m_iTick;
+        // This is based on a monotonic timestamp, so changing the device clock does not shift the
+        // elapsed time.
+        long iTime = MonotonicTicks() - m_iTick;
 
         // Whole seconds. Ticks are 100 ns, with 10,000,000 per second.
         long Sec = iTime / TimeSpan.TicksPerSecond;
