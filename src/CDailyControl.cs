@@ -376,11 +376,11 @@ public class CDailyControl : CControl
     {
         yield return new WaitForSeconds(_delaySec);
 
-        // Passes when either _index or key 1 exists, but the track shown is always the one stored
-        // under key 1, so a table without index 1 throws on the next line.
+        // Passes when either _index or key 1 exists; the track stored under _index is shown,
+        // falling back to the one under key 1 when _index is absent.
         if (m_dicWeeklyReward.ContainsKey((int)_index) || m_dicWeeklyReward.ContainsKey(1))
         {
-            stWeeklyReward _w = m_dicWeeklyReward[1];
+            stWeeklyReward _w = m_dicWeeklyReward.ContainsKey((int)_index) ? m_dicWeeklyReward[(int)_index] : m_dicWeeklyReward[1];
 
             ///    UI 데이터 만들기
 			GameObject tempGO = ( GameObject ) GameObject.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/popup_Daily02" ) );
