@@ -403,8 +403,8 @@ public class CDefine
 	{
 		MemoryStream stream = null;
 		WWW download = new WWW(strPath);
-		// The error is checked before the download has finished. Failures that show up later are
-		// not caught here, and the callback then gets the bytes as they are.
+		// The error is checked before the download starts and again once it has finished, so a
+		// failed download ends without calling the callback.
 		if (download.error != null)
 		{
 			DebugLog("error : " + download.error.ToString());
@@ -413,6 +413,11 @@ public class CDefine
 		while (!download.isDone)
 		{
 			yield return null;
+		}
+		if (download.error != null)
+		{
+			DebugLog("error : " + download.error.ToString());
+			yield break;
 		}
 		if (download.isDone)
 		{
@@ -482,7 +487,7 @@ public class CDefine
 	/// </summary>
 	public static void UpdateCShapCoroutine()
 	{
-		foreach (coroutineJob waitJob in waitJobs)
+		foreach (coroutineJob waitJob in waitJobs.ToArray())
 		{
 			if (waitJob.stackTop.MoveNext())
 			{
@@ -500,8 +505,8 @@ public class CDefine
 				removeJobs.Add(waitJob);
 				if (waitJob.endCallBack != null)
 				{
-					// The callback runs while waitJobs is still being enumerated. Starting a
-					// cached coroutine from inside it adds to waitJobs and throws.
+					// The loop runs over a copy of waitJobs, so a cached coroutine started from
+					// inside the callback is queued and first stepped on the next call.
 					waitJob.endCallBack(waitJob.oldStackTop.Current);
 				}
 			}
