@@ -614,7 +614,7 @@ public class CMessageProcess
         // text to mark a cut, unless the next character is '.' or U+B2E4. Nothing more is typed.
         if (this.FontSize != 0f && this.FontSize <= this.GetProgresLineWidth())
         {
-            if (this.PacketMessage[this.PointerMessageText] != '.' && this.PacketMessage[this.PointerMessageText] != '\uB2E4')
+            if (this.PacketMessage[this.PointerMessageText] != '.' && this.PacketMessage[this.PointerMessageText] != '\uB2E4' && this.NowProgressMessage.MessageText.text != "..")
             {
                 this.NowProgressMessage = this.GetEmptyMessageText(null);
                 this.NowProgressMessage.Line = this.NowDrawLine;
@@ -682,6 +682,10 @@ public class CMessageProcess
                     break;
             }
             this.Message = this.Message.Remove(this.PointerMessageText, 1);
+            if (this.Message.Length <= this.PointerMessageText)
+            {
+                return false;
+            }
         }
         // An '@' and its letter are removed. For 'n' the trimmed player name goes in one place
         // past the pointer, before the second Remove; that Remove then takes out the letter, so
@@ -876,10 +880,10 @@ public class CMessageProcess
             Vector3 value2 = this.OriginScale;
             // Lines not yet used shrink the sprite by one line height each and shift it up by half
             // that, keeping one edge fixed. Example: TotalLine 4 and line 2 at height 15 give a
-            // scale drop of 30 and a raise of 15. The byte subtraction wraps if the line count
+            // scale drop of 30 and a raise of 15. No shrink is applied once the line count
             // passes TotalLine.
-            byte b = this.TotalLine;
-            b -= this.NowDrawLine;
+            int b = this.TotalLine;
+            b = Mathf.Max(0, b - this.NowDrawLine);
             value.y += this.SizeFontIntervalHeight * 0.5f * (float)b;
             value2.y -= this.SizeFontIntervalHeight * (float)b;
             this.BackSprite.transform.localPosition = value;
