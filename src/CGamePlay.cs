@@ -139,7 +139,7 @@ public class CGamePlay : MonoBehaviour
                     case e_BackColorMode.fadeIn:
                         if (this._CURTIME_ > 0f)
                         {
-                            this._CURTIME_ -= Time.deltaTime;
+                            if (Event.current.type == EventType.Repaint) this._CURTIME_ -= Time.deltaTime;
                             if (this._CURTIME_ < 0f)
                             {
                                 this._CURTIME_ = 0f;
@@ -171,7 +171,7 @@ public class CGamePlay : MonoBehaviour
                         // so alpha is 0.5. At 4.5 the overlay is fully opaque.
                         if (this._CURTIME_ < 4.5f)
                         {
-                            this._CURTIME_ += Time.deltaTime;
+                            if (Event.current.type == EventType.Repaint) this._CURTIME_ += Time.deltaTime;
                             if (this._CURTIME_ > 4.5f)
                             {
                                 this._CURTIME_ = 4.5f;

@@ -186,7 +186,9 @@ namespace UnityEngine
                 RunInvokes();
                 CallRunning(s_Behaviours.ToArray(), "LateUpdate");
                 // The GUI pass, once a frame (the engine's repaint pass).
+                Event.current = new Event { type = EventType.Repaint };
                 CallRunning(s_Behaviours.ToArray(), "OnGUI");
+                Event.current = null;
                 RunCoroutines(c => c.m_Wait is WaitForEndOfFrame);
 
                 foreach ((Object obj, float time) in s_Destroys.ToArray())

@@ -318,7 +318,8 @@ namespace UnityEngine
 
     public enum EventType
     {
-        keyDown = 4
+        keyDown = 4,
+        Repaint = 7
     }
 
     public static class GUIUtility
@@ -326,10 +327,10 @@ namespace UnityEngine
         public static int keyboardControl { get; set; }
     }
 
-    // Only OnGUI has a current event; the stand-in's one GUI pass a frame carries none.
+    // Only OnGUI has a current event; the stand-in's one GUI pass a frame carries the repaint.
     public sealed class Event
     {
-        public static Event current => null;
+        public static Event current { get; internal set; }
 
         public EventType type { get; set; }
         public bool isKey => type == EventType.keyDown;
