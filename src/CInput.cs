@@ -239,6 +239,7 @@ public class CInput
 						m_TempCTouch.Prev_Position		=
 						m_TempCTouch.Current_Position	=
 						m_TempCTouch.Start_Position		= Input.mousePosition;
+						m_vLastMousePosition			= Input.mousePosition;
 						m_TempCTouch.Moving_Position	= Vector2.zero;
 						m_TempCTouch.Begin_Time			= Time.time;
 					}
