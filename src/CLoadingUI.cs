@@ -48,9 +48,9 @@ public class CLoadingUI : CUI
         EditUILabelText("Loading_set_txt_hint", CSingleton<CGlobalUI>.Instance.m_strLoadingHint);
         CSingleton<CClient>.Instance.GameUser.User_Info.GetMainPlayer().ClearHitCount();
 
-        // This starts a load here, and Update starts another one once the download flag turns true
-        // in asset-bundle mode.
-        SetSceneLoad();
+        // In asset-bundle mode the load is started by Update once the download flag turns true.
+        if (ResourceSwitcher.Mode != ResourceSwitcher.eMode.eAssetbundle)
+            SetSceneLoad();
     }
 
     // Update is called once per frame
