@@ -45,7 +45,7 @@ public class CMapActEditTime : CMapAction
 				CMapConTime tempTime = (CMapConTime)tempCondition;
 
 				// 소비된 시간 체크
-				float nTimeSub = gameMain.GameTime() - tempTime.nTime;
+				float nTimeSub = tempTime.nTime - gameMain.GameTime();
 				// A timer still running gives a positive difference, which is set to zero.
 				if(nTimeSub > 0) nTimeSub = 0;	// Pause 상태일 경우
 				float nMaxTime = mnConstantTime + nTimeSub;
