@@ -283,7 +283,7 @@ public class CMapActCreateMonster : CMapAction
 			}
 		}
 
-		if (regenType == stMapRegen.e_RegenType.spawn && ATimer + IntervalTimer < gameMain.GameTime())
+		if (regenType == stMapRegen.e_RegenType.spawn && bCreated && ATimer + IntervalTimer < gameMain.GameTime())
 		{
 			ATimer = gameMain.GameTime();
 			
