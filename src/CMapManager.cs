@@ -420,6 +420,11 @@ public class CMapManager : CManager
                                     break;
                             }
 
+                            if (newMapCondition == null)
+                            {
+                                continue;
+                            }
+
                             // A duplicate condition index keeps the first one loaded. The later
                             // object is still configured below but is not stored.
                             if (m_dicMapCondition.ContainsKey(iIndex) == false)
@@ -702,9 +707,9 @@ public class CMapManager : CManager
 
                             // A duplicate action index keeps the first action. Conditions are
                             // still read into the new one below, but it is not stored.
-                            AddMapAction(iIndex, pMapAction);
                             if (pMapAction != null)
                             {
+                                AddMapAction(iIndex, pMapAction);
                                 // Reverse holds the AND/OR mode UpdateMapCondition uses when the
                                 // action lists two or more conditions.
                                 pMapAction.AndOr = eAndOr;
