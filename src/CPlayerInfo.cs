@@ -136,6 +136,7 @@ public class CPlayerInfo : CUnitInfo
 
             if (playerSkill != null)
             {
+                playerSkill.OnDestroy();
                 m_listPlayerSkill.RemoveAt(i);
                 playerSkill = null;
             }
