@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
@@ -147,14 +148,14 @@ public class CSkillControl : CControl
                                 info._S_byReUse = byte.Parse(attrColl[tempStr].Value);
 
                             tempStr = "Attr";
-                            // float.Parse follows the current culture, so a decimal comma locale
-                            // can misread "1.5".
+                            // float.Parse uses the invariant culture, so "1.5" reads the same in
+                            // every locale.
                             if (attrColl[tempStr] != null && attrColl[tempStr].Value != string.Empty)
-                                info._S_fAttr = float.Parse(attrColl[tempStr].Value);
+                                info._S_fAttr = float.Parse(attrColl[tempStr].Value, CultureInfo.InvariantCulture);
 
                             tempStr = "Duration";
                             if (attrColl[tempStr] != null && attrColl[tempStr].Value != string.Empty)
-                                info._S_fDuration = float.Parse(attrColl[tempStr].Value);
+                                info._S_fDuration = float.Parse(attrColl[tempStr].Value, CultureInfo.InvariantCulture);
 
                             // Attributes that are absent or empty keep the struct's default value.
                             tempStr = "Target";
@@ -167,7 +168,7 @@ public class CSkillControl : CControl
 
                             tempStr = "Range";
                             if (attrColl[tempStr] != null && attrColl[tempStr].Value != string.Empty)
-                                info._S_fRange = float.Parse(attrColl[tempStr].Value);
+                                info._S_fRange = float.Parse(attrColl[tempStr].Value, CultureInfo.InvariantCulture);
 
                             tempStr = "IconFile";
                             if (attrColl[tempStr] != null && attrColl[tempStr].Value != string.Empty)
@@ -203,7 +204,7 @@ public class CSkillControl : CControl
 
                             tempStr = "TimeScale";
                             if (attrColl[tempStr] != null && attrColl[tempStr].Value != string.Empty)
-                                info._S_fTimeScale = float.Parse(attrColl[tempStr].Value);
+                                info._S_fTimeScale = float.Parse(attrColl[tempStr].Value, CultureInfo.InvariantCulture);
 
                             tempStr = "StopScene";
                             if (attrColl[tempStr] != null && attrColl[tempStr].Value != string.Empty)
