@@ -766,7 +766,12 @@ public class CSoundControl : CControl
         {
             // Falls back to Prefabs/FX when the name cannot be resolved from the cache or
             // Prefabs/zSound.
+            if ( soundList.ContainsKey( SoundName ) )
+                return;
+
             UnityEngine.Object pfbFile = ResourceSwitcher.Load( "Prefabs/FX/" + SoundName );
+            if ( pfbFile == null )
+                return;
 
             GameObject goFile = (GameObject)GameObject.Instantiate( pfbFile );
             AudioSource audiosource = (AudioSource)goFile.GetComponent( typeof( AudioSource ) );
@@ -816,7 +821,7 @@ public class CSoundControl : CControl
     /// </summary>
     public void StopBcast()
     {
-        foreach ( string key in soundList.Keys )
+        foreach ( string key in new List<string>( soundList.Keys ) )
         {
             if ( key.Contains( "bcast" ) || key.Contains( "bcomm" ) )
             {
@@ -831,7 +836,7 @@ public class CSoundControl : CControl
     /// </summary>
     public bool IsBcastPlaying()
     {
-        foreach ( string key in soundList.Keys )
+        foreach ( string key in new List<string>( soundList.Keys ) )
         {
             if ( key.Contains( "bcast" ) || key.Contains( "bcomm" ) )
             {
