@@ -49,6 +49,10 @@ public partial class CUI : MonoBehaviour
             case CItemInfo.e_Part.weapon:
             case CItemInfo.e_Part.armor:
 
+                this.ActiveUI("popup_item_grade" + suffix, true, true);
+                this.ActiveUI("popup_item_stat" + suffix, true, true);
+                this.ActiveUI("exp_bar" + suffix, true, true);
+                this.ActiveUI("popup_item_Lv" + suffix, true, true);
                 this.ActiveUI("prev_item_color" + suffix, false, true);
 
                 break;
