@@ -1072,11 +1072,13 @@ public partial class CUI : MonoBehaviour
     {
         yield return null;
 
-        if (m_UIList.ContainsKey(str.ToString()) == true)
+        string strName = (str is GameObject) ? ((GameObject)str).name : str.ToString();
+
+        if (m_UIList.ContainsKey(strName) == true)
         {
-            CDefine.RemoveRenderQ(((GameObject)str).GetComponent<UIPanel>());
-            ((GameObject)str).name += "remove";
-            m_UIList.Remove(str.ToString());
+            CDefine.RemoveRenderQ(((Component)m_UIList[strName]).GetComponent<UIPanel>());
+            ((Component)m_UIList[strName]).name += "remove";
+            m_UIList.Remove(strName);
         }
     }
 
