@@ -363,7 +363,7 @@ public class CUIManager : CManager
 
         // At zero health the bar is removed after 1 second, leaving the last frame visible.
         if (cur_hp <= 0f)
-            evt.DelayRemoveDynamicUI(1f, bossHpUI + AddBossHPUI);
+            evt.StartCoroutine(evt.DelayRemoveDynamicUI(1f, bossHpUI + "(Clone)" + AddBossHPUI));
     }
 
     /// <summary>

@@ -60,6 +60,9 @@ public class PvpTests
             while (mode.m_eCurrTurn == CGameMode.e_TurnType.attack && bot.UnitInfo.CUR_HP > 0)
                 run.Do("press Joystick_attack0", "wait 0.6", "release Joystick_attack0");
         }
+        // The fallen bot's HP bar goes a second later, before the result.
+        run.WaitUntil(() => run.Player.Find("hp_bar_fillboss") == null || UnityEngine.Application.loadedLevelName != "GamePlay", 20);
+        Assert.Equal("GamePlay", UnityEngine.Application.loadedLevelName);
         run.WaitUntil(() => UnityEngine.Application.loadedLevelName == "result" && run.Shows("result_pvp_win"), 20);
         CUserInfo user = CSingleton<CClient>.Instance.GameUser.User_Info;
         run.WaitUntil(() => user.WinCount == 1, 10);
