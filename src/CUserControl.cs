@@ -139,12 +139,14 @@ public class CUserControl : CControl
 	// 하나를 셋팅하는 로직은 해당 로직을 처리하는 부분과 분리하여 낸다.
 	public CUser GetUser(long liUIndex)
 	{
-		if (!SetUser(liUIndex))
-			return null;
+		lock (mhsUser)
+		{
+			if (!SetUser(liUIndex))
+				return null;
 		
-		// mpUser is read after the lock is released, so another thread may change it before it is
-		// returned.
-		return mpUser;
+			// mpUser is read while the lock is still held, so it is the user SetUser selected.
+			return mpUser;
+		}
 	}
 	// 호출하고 나면 mpUser는 등록된 유저를 가리키도록 한다.
 	public bool SetUser(long liUIndex)
@@ -169,10 +171,13 @@ public class CUserControl : CControl
 
 	public CUser GetUser(string szUID)
 	{
-		if (!SetUser(szUID))
-			return null;
+		lock (mhsUser)
+		{
+			if (!SetUser(szUID))
+				return null;
 
-		return mpUser;
+			return mpUser;
+		}
 	}
 	// 호출하고 나면 mpUser는 등록된 유저를 가리키도록 한다.
 	public bool SetUser(string szUID)
