@@ -205,6 +205,7 @@ public class CVisual
 		// Each pass replaces trailRendererInfo, so only the last trail's time and widths are kept,
 		// and every trail is later restored to those values.
 		trailRenderers = cGameObj.GetComponentsInChildren<TrailRenderer>();
+		isTrailRendererEnabled = true;
 		for(int i = 0; i < trailRenderers.Length; ++i)
 		{
 			trailRendererInfo = new CTrailRenderer();
@@ -424,6 +425,7 @@ public class CVisual
 	{
 		//합쳐질 오브젝트 개수
 		Dictionary<string,int> _mapCharacterPartsAssets = new Dictionary<string,int>();
+		string _bodyMaterialName = null;
 
 		// Inactive parts are destroyed here rather than merged. The count records how many parts
 		// use each material name; for example, two parts using material A give A a count of 2.
@@ -438,6 +440,9 @@ public class CVisual
 				skinnedMeshRenderers[i] = null;
 				continue;
 			}
+
+			if(skinnedMeshRenderers[i].name.Contains("body"))
+				_bodyMaterialName = skinnedMeshRenderers[i].material.name;
 
 			if(_mapCharacterPartsAssets.ContainsKey(skinnedMeshRenderers[i].material.name))
 				_mapCharacterPartsAssets[skinnedMeshRenderers[i].material.name] += 1;
@@ -465,9 +470,9 @@ public class CVisual
 			}
 
 			SkinnedMeshRenderer _smSingle = skinnedMeshRenderers[i];
-			// The body plus every part whose material is shared by more than one part go into the
+			// The body plus every part whose material is shared with the body go into the
 			// first merge. The body's materials become the material list.
-			if(_smSingle.name.Contains("body") || 1 < _mapCharacterPartsAssets[skinnedMeshRenderers[i].material.name])
+			if(_smSingle.name.Contains("body") || (1 < _mapCharacterPartsAssets[skinnedMeshRenderers[i].material.name] && skinnedMeshRenderers[i].material.name == _bodyMaterialName))
 			{
 				if(_smSingle.name.Contains("body"))
 				{
@@ -513,9 +518,9 @@ public class CVisual
 			}
 
 			SkinnedMeshRenderer _smSingle = skinnedMeshRenderers[i];
-			// The body plus every part whose material is used by only one part go into the second
+			// The body plus every part whose material is not the body's go into the second
 			// merge. Each part adds its own materials.
-			if(_smSingle.name.Contains("body") || _mapCharacterPartsAssets[skinnedMeshRenderers[i].material.name] == 1)
+			if(_smSingle.name.Contains("body") || _mapCharacterPartsAssets[skinnedMeshRenderers[i].material.name] == 1 || skinnedMeshRenderers[i].material.name != _bodyMaterialName)
 			{
 				_lstMaterial.AddRange(_smSingle.materials);
 
@@ -548,6 +553,7 @@ public class CVisual
 			SkinnedMeshRenderer _single = skinnedMeshRenderers[i];
 			if(!_single.name.Contains("body"))
 			{
+				_single.transform.parent = null;
 				UnityEngine.Object.Destroy(skinnedMeshRenderers[i].gameObject);
 				skinnedMeshRenderers[i] = null;
 			}
