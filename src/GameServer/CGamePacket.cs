@@ -295,6 +295,9 @@ namespace GameServer
                 case SUB.GS_C_RES_LOGIN:
                     return new GS_C_RES_LOGIN();
 
+                case SUB.GS_C_UPDATE_ID:
+                    return new GS_C_UPDATE_ID();
+
                 case SUB.GS_C_KEEP_ALIVE:
                     return new GS_C_KEEP_ALIVE();
 
