@@ -94,7 +94,7 @@ public class CMonsterInfo : CUnitInfo {
         int i = 0;
         while(i < m_lstMonsterSkill.Count) {
             skill = m_lstMonsterSkill[i];
-            if(skill != null && !skill.ISPASSIVE) {
+            if(skill != null && skill.ISPASSIVE) {
                 m_lstMonsterSkill.RemoveAt(i);
                 skill = null;
                 continue;
