@@ -916,10 +916,10 @@ public class CAIManager : CManager
 		stMissileInfo cMissileInfo = mgr.GetMissileInfo(_unit.ExcelInfo.nAtkMissileIndex);
 
 		// A missile code of 0 means the lookup found no entry, so nothing is fired.
-		if (cMissileInfo.ࠆ == 0)
+		if (cMissileInfo.iIndex == 0)
 			return;
 
-		for (int i = 0; i < cMissileInfo.ࣄ; ++i)
+		for (int i = 0; i < cMissileInfo.byCount; ++i)
 		{
 			int nNew = i;
 
@@ -935,15 +935,15 @@ public class CAIManager : CManager
 				nNew = nNew / 2 + 1;
 			}
 
-			Vector3 vPrepos = cMissileInfo.dcs;
+			Vector3 vPrepos = cMissileInfo.v3Interval;
 			// Only the x part of the preposition is scaled by the offset, so shots spread sideways
 			// while y and z stay as configured.
 			vPrepos.x *= nNew;
 
 			// Each shot lands fHitTiming after now plus i times fshotInterval. With a hit timing
 			// of 0.3 and an interval of 0.1, the third shot (i = 2) is due 0.5 seconds from now.
-			mgr.CreateMissile(_unit, null, target.v3OffsetOrgBoundCenter, cMissileInfo.ࠆ, i, cMissileInfo.ࢫ, 0, 0.0f,
-				Time.time + _unit.ExcelInfo.fAtkShootFXDelay + (i * cMissileInfo.dcx), 1.0f, _unit.ExcelInfo.strAtkShootPointName, target.UnitType, vPrepos);
+			mgr.CreateMissile(_unit, null, target.v3OffsetOrgBoundCenter, cMissileInfo.iIndex, i, cMissileInfo.strLaunchSound, 0, 0.0f,
+				Time.time + _unit.ExcelInfo.fAtkShootFXDelay + (i * cMissileInfo.fIntervalDelay), 1.0f, _unit.ExcelInfo.strAtkShootPointName, target.UnitType, vPrepos);
 		}
 	}
 

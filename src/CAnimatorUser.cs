@@ -332,9 +332,9 @@ public class CAnimatorUser : CAnimatorController {
                                 // Missile 10000 is the plain arrow; a zero id means it is not
                                 // loaded, and nothing is fired. Remote players use the pvp effect.
                                 stMissileInfo missileInfo = cMissileManager.GetMissileInfo(10000);
-                                if (0 != missileInfo.ࠆ)
+                                if (0 != missileInfo.iIndex)
                                 {
-                                    cMissileManager.CreateMissile(base.VisualControl, null, base.VisualControl.v3PlayersVec, missileInfo.ࠆ, 0, (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID) ? "fx_arrow_shot_PvP" : missileInfo.ࢫ, 0, 0f, Time.time, base.VisualControl.fAimPercent, "arrow01", CUnit.e_UnitType.user, default(Vector3));
+                                    cMissileManager.CreateMissile(base.VisualControl, null, base.VisualControl.v3PlayersVec, missileInfo.iIndex, 0, (base.VisualControl.lUnitServerIndex != CSingleton<CClient>.Instance.GameUser.AccountID) ? "fx_arrow_shot_PvP" : missileInfo.strLaunchSound, 0, 0f, Time.time, base.VisualControl.fAimPercent, "arrow01", CUnit.e_UnitType.user, default(Vector3));
                                 }
                             }
                             break;

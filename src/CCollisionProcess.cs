@@ -107,7 +107,7 @@ public class CCollisionProcess : MonoBehaviour
 		}
 		else
 		{
-			if (m_Missile.MISSILEINFO.dcr != stMissileInfo.e_Destroy.impossibleImmuneWall)
+			if (m_Missile.MISSILEINFO.eDestroy != stMissileInfo.e_Destroy.impossibleImmuneWall)
 			{
 				if (NavMesh.SamplePosition(m_Missile.MOVE.m_Position, out CDefine.NAVMESH_HIT, 100.0f, -1))
 				{
@@ -121,8 +121,8 @@ public class CCollisionProcess : MonoBehaviour
 
 						v = (float)0.5 * (m_Missile.MOVE.m_OldPosition + m_Missile.MOVE.m_Position);
 
-						ui.AddMissileBoom(m_Missile.MISSILEINFO.dcu, v, m_Missile.MISSILEINFO.dcv);
-						sm.AddPlay(m_Missile.MISSILEINFO.dct);
+						ui.AddMissileBoom(m_Missile.MISSILEINFO.strHitEffect, v, m_Missile.MISSILEINFO.fHitEffectSize);
+						sm.AddPlay(m_Missile.MISSILEINFO.strExplosionSound);
 						mm.RemoveMissile(m_Missile.MISSILEINDEX);
 
 						if (m_Unit != null)
@@ -186,10 +186,10 @@ public class CCollisionProcess : MonoBehaviour
 			if (m_Missile != null)
 			{
 				// Missiles of the immune-wall kind pass through walls and ground untouched.
-				if (m_Missile.MISSILEINFO.dcr != stMissileInfo.e_Destroy.impossibleImmuneWall)
+				if (m_Missile.MISSILEINFO.eDestroy != stMissileInfo.e_Destroy.impossibleImmuneWall)
 				{
-					ui.AddMissileBoom(m_Missile.MISSILEINFO.dcu, point, m_Missile.MISSILEINFO.dcv);
-					sm.AddPlay(m_Missile.MISSILEINFO.dct);
+					ui.AddMissileBoom(m_Missile.MISSILEINFO.strHitEffect, point, m_Missile.MISSILEINFO.fHitEffectSize);
+					sm.AddPlay(m_Missile.MISSILEINFO.strExplosionSound);
 					mm.RemoveMissile(m_Missile.MISSILEINDEX);
 					EnableCollider(false);
 
@@ -256,17 +256,17 @@ public class CCollisionProcess : MonoBehaviour
 		
 		if (m_Missile != null)
 		{
-			wingLevel = m_Missile.MISSILEINFO.ࠆ;
+			wingLevel = m_Missile.MISSILEINFO.iIndex;
 
 			dtime = m_Missile.ADDDAMAGERATE;
 			ratio = m_Missile.SPEED;
 
-			ui.AddMissileBoom(m_Missile.MISSILEINFO.dcu, point, m_Missile.MISSILEINFO.dcv);
-			sm.AddPlay(m_Missile.MISSILEINFO.dct);
+			ui.AddMissileBoom(m_Missile.MISSILEINFO.strHitEffect, point, m_Missile.MISSILEINFO.fHitEffectSize);
+			sm.AddPlay(m_Missile.MISSILEINFO.strExplosionSound);
 
 			// Only the normal destroy kind disappears on contact; other kinds keep flying and rely
 			// on the hit lists to avoid repeat hits.
-			if (m_Missile.MISSILEINFO.dcr == stMissileInfo.e_Destroy.normal)
+			if (m_Missile.MISSILEINFO.eDestroy == stMissileInfo.e_Destroy.normal)
 			{
 				mm.RemoveMissile(m_Missile.MISSILEINDEX);
 			}
@@ -275,10 +275,10 @@ public class CCollisionProcess : MonoBehaviour
 
 		if (cp.m_Missile != null)
 		{
-			ui.AddMissileBoom(cp.m_Missile.MISSILEINFO.dcu, point, cp.m_Missile.MISSILEINFO.dcv);
-			sm.AddPlay(cp.m_Missile.MISSILEINFO.dct);
+			ui.AddMissileBoom(cp.m_Missile.MISSILEINFO.strHitEffect, point, cp.m_Missile.MISSILEINFO.fHitEffectSize);
+			sm.AddPlay(cp.m_Missile.MISSILEINFO.strExplosionSound);
 
-			if (cp.m_Missile.MISSILEINFO.dcr == stMissileInfo.e_Destroy.normal)
+			if (cp.m_Missile.MISSILEINFO.eDestroy == stMissileInfo.e_Destroy.normal)
 			{
 				mm.RemoveMissile(cp.m_Missile.MISSILEINDEX);
 			}

@@ -73,7 +73,7 @@ public abstract class CMissile {
         // An explicit duration in the info wins; otherwise the duration is range over speed, e.g.
         // range 12 at speed 4 gives 3 seconds. With no duration and speed zero or below, the
         // info's own duration (zero or negative) is used.
-        m_fDuration = (0 < m_stInfo.dda || m_stInfo.dcz <= 0 ? m_stInfo.dda : (m_fRange / m_stInfo.dcz));
+        m_fDuration = (0 < m_stInfo.fHitTime || m_stInfo.fSpeed <= 0 ? m_stInfo.fHitTime : (m_fRange / m_stInfo.fSpeed));
         m_fEndTime = m_fStartTime + m_fDuration;
     }
 
@@ -100,7 +100,7 @@ public abstract class CMissile {
         // has turned a full 360 degrees by the end of its duration. This runs after the
         // LookRotation angle is set, so the spin is layered on top of the heading.
         if (0f < m_fDuration)
-            MOVE.CurRotEuler += m_stInfo.ࠄ * 360f * (Time.time - m_fStartTime) / m_fDuration;
+            MOVE.CurRotEuler += m_stInfo.v3Rotation * 360f * (Time.time - m_fStartTime) / m_fDuration;
     }
 
     //-------------------------------------------------------------------------------

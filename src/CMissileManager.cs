@@ -19,8 +19,8 @@ public class CMissileManager : CManager
     private System.Collections.Generic.Dictionary<int, stMissileInfo> m_MissileDictionary = new System.Collections.Generic.Dictionary<int, stMissileInfo>();
     private bool m_bActivate = true;
     /// <summary>
-    /// Returned by GetMissileInfo for unknown indexes. It is never assigned, so its ࠆ stays 0, and
-    /// callers treat ࠆ == 0 as "no such projectile".
+    /// Returned by GetMissileInfo for unknown indexes. It is never assigned, so its iIndex stays 0, and
+    /// callers treat iIndex == 0 as "no such projectile".
     /// </summary>
     private stMissileInfo m_EmptyMissileInfo;
     private GameObject m_ModelMissileRoot;
@@ -120,7 +120,7 @@ public class CMissileManager : CManager
     }
 
     /// <summary>
-    /// Both "missile" and "user_missile" sections feed one dictionary keyed by ࠆ, so their index
+    /// Both "missile" and "user_missile" sections feed one dictionary keyed by iIndex, so their index
     /// ranges must not overlap.
     /// </summary>
     private void LoadMissileTable(XmlDocument xml_doc)
@@ -161,188 +161,188 @@ public class CMissileManager : CManager
                             strName = "index";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࠆ = int.Parse(xac[strName].Value);
+                                missileInfo.iIndex = int.Parse(xac[strName].Value);
                             }
 
                             strName = "공격방향";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcq = (stMissileInfo.e_Direction)byte.Parse(xac[strName].Value);
+                                missileInfo.eDirection = (stMissileInfo.e_Direction)byte.Parse(xac[strName].Value);
                             }
 
                             strName = "타입";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࡥ = (stMissileInfo.e_Type)byte.Parse(xac[strName].Value);
+                                missileInfo.eType = (stMissileInfo.e_Type)byte.Parse(xac[strName].Value);
                             }
 
                             strName = "파괴";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcr = (stMissileInfo.e_Destroy)byte.Parse(xac[strName].Value);
+                                missileInfo.eDestroy = (stMissileInfo.e_Destroy)byte.Parse(xac[strName].Value);
                             }
 
                             strName = "모델No";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࡠ = xac[strName].Value;
+                                missileInfo.strModel = xac[strName].Value;
                             }
 
                             strName = "모델Size";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࡈ = float.Parse(xac[strName].Value);
+                                missileInfo.fModelSize = float.Parse(xac[strName].Value);
                             }
 
                             strName = "개수";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࣄ = byte.Parse(xac[strName].Value);
+                                missileInfo.byCount = byte.Parse(xac[strName].Value);
                             }
 
                             // A count of 0, whether missing or written as 0, is raised to 1, so
                             // every entry fires at least one projectile.
-                            if (missileInfo.ࣄ == 0)
+                            if (missileInfo.byCount == 0)
                             {
-                                missileInfo.ࣄ = 1;
+                                missileInfo.byCount = 1;
                             }
 
                             strName = "간격딜레이";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcx = float.Parse(xac[strName].Value);
+                                missileInfo.fIntervalDelay = float.Parse(xac[strName].Value);
                             }
 
                             strName = "간격x";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcs.x = float.Parse(xac[strName].Value);
+                                missileInfo.v3Interval.x = float.Parse(xac[strName].Value);
                             }
 
                             strName = "간격y";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcs.y = float.Parse(xac[strName].Value);
+                                missileInfo.v3Interval.y = float.Parse(xac[strName].Value);
                             }
 
                             strName = "간격z";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcs.z = float.Parse(xac[strName].Value);
+                                missileInfo.v3Interval.z = float.Parse(xac[strName].Value);
                             }
 
                             strName = "공격력계수";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcw = float.Parse(xac[strName].Value);
+                                missileInfo.fAttackFactor = float.Parse(xac[strName].Value);
                             }
 
                             strName = "타격범위m";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcy = float.Parse(xac[strName].Value);
+                                missileInfo.fHitRange = float.Parse(xac[strName].Value);
                             }
 
                             strName = "오차범위";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࢧ = float.Parse(xac[strName].Value);
+                                missileInfo.fSpread = float.Parse(xac[strName].Value);
                             }
 
                             strName = "투사체속도s";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࢨ = float.Parse(xac[strName].Value);
+                                missileInfo.fSpeedSec = float.Parse(xac[strName].Value);
                             }
 
                             strName = "투사체속도m_s";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcz = float.Parse(xac[strName].Value);
+                                missileInfo.fSpeed = float.Parse(xac[strName].Value);
                             }
 
                             strName = "투사체타격시간";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dda = float.Parse(xac[strName].Value);
+                                missileInfo.fHitTime = float.Parse(xac[strName].Value);
                             }
 
                             strName = "Degree";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ddb = float.Parse(xac[strName].Value);
+                                missileInfo.fDegree = float.Parse(xac[strName].Value);
                             }
 
                             strName = "Delta";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ddc = float.Parse(xac[strName].Value);
+                                missileInfo.fDelta = float.Parse(xac[strName].Value);
                             }
 
                             strName = "Force";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ddd = float.Parse(xac[strName].Value);
+                                missileInfo.fForce = float.Parse(xac[strName].Value);
                             }
 
                             strName = "rotationX";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࠄ.x = float.Parse(xac[strName].Value);
+                                missileInfo.v3Rotation.x = float.Parse(xac[strName].Value);
                             }
 
                             strName = "rotationY";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࠄ.y = float.Parse(xac[strName].Value);
+                                missileInfo.v3Rotation.y = float.Parse(xac[strName].Value);
                             }
 
                             strName = "rotationZ";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࠄ.z = float.Parse(xac[strName].Value);
+                                missileInfo.v3Rotation.z = float.Parse(xac[strName].Value);
                             }
 
                             strName = "이펙트이름";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcu = xac[strName].Value;
+                                missileInfo.strHitEffect = xac[strName].Value;
                             }
 
                             strName = "이펙트Size";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dcv = float.Parse(xac[strName].Value);
+                                missileInfo.fHitEffectSize = float.Parse(xac[strName].Value);
                             }
 
                             // An effect size of 0, whether missing or written as 0, becomes 1.0 so
                             // the effect is never scaled away.
-                            if (missileInfo.dcv == 0)
+                            if (missileInfo.fHitEffectSize == 0)
                             {
-                                missileInfo.dcv = 1.0f;
+                                missileInfo.fHitEffectSize = 1.0f;
                             }
 
                             strName = "발사사운드";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.ࢫ = xac[strName].Value;
+                                missileInfo.strLaunchSound = xac[strName].Value;
                             }
 
                             strName = "폭발사운드";
                             if (xac[strName] != null && xac[strName].Value != string.Empty)
                             {
-                                missileInfo.dct = xac[strName].Value;
+                                missileInfo.strExplosionSound = xac[strName].Value;
                             }
 
                             // When an index appears twice, the first row wins. Later duplicates
                             // are only logged.
-                            if (!m_MissileDictionary.ContainsKey(missileInfo.ࠆ))
+                            if (!m_MissileDictionary.ContainsKey(missileInfo.iIndex))
                             {
-                                m_MissileDictionary.Add(missileInfo.ࠆ, missileInfo);
+                                m_MissileDictionary.Add(missileInfo.iIndex, missileInfo);
                             }
                             else
                             {
-                                CDefine.DebugLog("미사일 중복키:" + missileInfo.ࠆ);
+                                CDefine.DebugLog("미사일 중복키:" + missileInfo.iIndex);
                             }
                         }
                     }
@@ -376,7 +376,7 @@ public class CMissileManager : CManager
 
             // Index 10001 is preloaded for every user, whatever they have equipped.
             stMissileInfo userMissileInfo = GetMissileInfo(10001);
-            visualManager.PreLoadVisual(userMissileInfo.ࡠ, m_ModelMissileRoot, false);
+            visualManager.PreLoadVisual(userMissileInfo.strModel, m_ModelMissileRoot, false);
 
             long itemId = 0;
             for (int slot = 0; slot < 3; slot++)
@@ -405,10 +405,10 @@ public class CMissileManager : CManager
                 {
                     stSkillInfo userSkillInfo = pSkillControl.GetSkillInfo(item.Skill._S_iIndex);
                     userMissileInfo = GetMissileInfo(userSkillInfo._S_iMissile);
-                    visualManager.PreLoadVisual(userMissileInfo.ࡠ, m_ModelMissileRoot, false);
-                    visualManager.PreLoadVisual(userMissileInfo.dcu, m_ModelMissileRoot, false);
-                    visualManager.PreLoadVisual(userMissileInfo.dcu, m_ModelMissileRoot, false);
-                    visualManager.PreLoadVisual(userMissileInfo.dcu, m_ModelMissileRoot, false);
+                    visualManager.PreLoadVisual(userMissileInfo.strModel, m_ModelMissileRoot, false);
+                    visualManager.PreLoadVisual(userMissileInfo.strHitEffect, m_ModelMissileRoot, false);
+                    visualManager.PreLoadVisual(userMissileInfo.strHitEffect, m_ModelMissileRoot, false);
+                    visualManager.PreLoadVisual(userMissileInfo.strHitEffect, m_ModelMissileRoot, false);
                     visualManager.PreLoadVisual(userSkillInfo._S_sStartEffect, m_ModelMissileRoot, false);
                     visualManager.PreLoadVisual(userSkillInfo._S_sShotEffect, m_ModelMissileRoot, false);
                     visualManager.PreLoadVisual(userSkillInfo._S_sArrowEffect, m_ModelMissileRoot, false);
@@ -431,8 +431,8 @@ public class CMissileManager : CManager
 
             stMissileInfo missileInfo = GetMissileInfo(cardInfo.nAtkMissileIndex);
 
-            visualManager.PreLoadVisual(missileInfo.ࡠ, m_ModelMissileRoot, false);
-            visualManager.PreLoadVisual(missileInfo.dcu, m_ModelMissileRoot, false);
+            visualManager.PreLoadVisual(missileInfo.strModel, m_ModelMissileRoot, false);
+            visualManager.PreLoadVisual(missileInfo.strHitEffect, m_ModelMissileRoot, false);
 
             // Only skill set 0 is scanned.
             for (int skillIndex = 0; skillIndex < 1; skillIndex++)
@@ -458,7 +458,7 @@ public class CMissileManager : CManager
                             }
 
                             // Only throwStone skills launch projectiles. Every id they list is
-                            // preloaded, and ids missing from the table come back with ࠆ == 0 and
+                            // preloaded, and ids missing from the table come back with iIndex == 0 and
                             // are skipped.
                             if (skillInfo.eType == stMonsterSkill.e_Type.throwStone)
                             {
@@ -467,12 +467,12 @@ public class CMissileManager : CManager
                                     for (int k = 0; k < skillInfo.listAtkMissileIndex.Count; k++)
                                     {
                                         missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[k]);
-                                        if (missileInfo.ࠆ == 0)
+                                        if (missileInfo.iIndex == 0)
                                         {
                                             continue;
                                         }
 
-                                        visualManager.PreLoadVisual(missileInfo.ࡠ, m_ModelMissileRoot, false);
+                                        visualManager.PreLoadVisual(missileInfo.strModel, m_ModelMissileRoot, false);
                                     }
                                 }
                             }
@@ -497,12 +497,12 @@ public class CMissileManager : CManager
                                 for (int j = 0; j < skillInfo.listAtkMissileIndex.Count; j++)
                                 {
                                     missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[j]);
-                                    if (missileInfo.ࠆ == 0)
+                                    if (missileInfo.iIndex == 0)
                                     {
                                         continue;
                                     }
 
-                                    visualManager.PreLoadVisual(missileInfo.ࡠ, m_ModelMissileRoot, false);
+                                    visualManager.PreLoadVisual(missileInfo.strModel, m_ModelMissileRoot, false);
                                 }
                             }
                         }
@@ -525,12 +525,12 @@ public class CMissileManager : CManager
                         for (int j = 0; j < skillInfo.listAtkMissileIndex.Count; j++)
                         {
                             missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[j]);
-                            if (missileInfo.ࠆ == 0)
+                            if (missileInfo.iIndex == 0)
                             {
                                 continue;
                             }
 
-                            visualManager.PreLoadVisual(missileInfo.ࡠ, m_ModelMissileRoot, false);
+                            visualManager.PreLoadVisual(missileInfo.strModel, m_ModelMissileRoot, false);
                         }
                     }
                 }
@@ -548,12 +548,12 @@ public class CMissileManager : CManager
                         for (int j = 0; j < skillInfo.listAtkMissileIndex.Count; j++)
                         {
                             missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[j]);
-                            if (missileInfo.ࠆ == 0)
+                            if (missileInfo.iIndex == 0)
                             {
                                 continue;
                             }
 
-                            visualManager.PreLoadVisual(missileInfo.ࡠ, m_ModelMissileRoot, false);
+                            visualManager.PreLoadVisual(missileInfo.strModel, m_ModelMissileRoot, false);
                         }
                     }
                 }
@@ -571,12 +571,12 @@ public class CMissileManager : CManager
                         for (int j = 0; j < skillInfo.listAtkMissileIndex.Count; j++)
                         {
                             missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[j]);
-                            if (missileInfo.ࠆ == 0)
+                            if (missileInfo.iIndex == 0)
                             {
                                 continue;
                             }
 
-                            visualManager.PreLoadVisual(missileInfo.ࡠ, m_ModelMissileRoot, false);
+                            visualManager.PreLoadVisual(missileInfo.strModel, m_ModelMissileRoot, false);
                         }
                     }
                 }
@@ -597,12 +597,12 @@ public class CMissileManager : CManager
                             for (int k = 0; k < skillInfo.listAtkMissileIndex.Count; k++)
                             {
                                 missileInfo = GetMissileInfo(skillInfo.listAtkMissileIndex[k]);
-                                if (missileInfo.ࠆ == 0)
+                                if (missileInfo.iIndex == 0)
                                 {
                                     continue;
                                 }
 
-                                visualManager.PreLoadVisual(missileInfo.ࡠ, m_ModelMissileRoot, false);
+                                visualManager.PreLoadVisual(missileInfo.strModel, m_ModelMissileRoot, false);
                             }
                         }
                     }
@@ -612,7 +612,7 @@ public class CMissileManager : CManager
     }
 
     /// <summary>
-    /// Never throws on an unknown index; the caller must check ࠆ != 0.
+    /// Never throws on an unknown index; the caller must check iIndex != 0.
     /// </summary>
     public stMissileInfo GetMissileInfo(int iIndex)
     {
@@ -767,7 +767,7 @@ public class CMissileManager : CManager
         Vector3 vector3TargetRotation = default(Vector3))
     {
         stMissileInfo missileInfo = GetMissileInfo(iMissileIndex);
-        if (missileInfo.ࠆ == 0)
+        if (missileInfo.iIndex == 0)
         {
             return;
         }
@@ -787,7 +787,7 @@ public class CMissileManager : CManager
 
         CMissile cMissile = null;
         // Any e_Type other than these three leaves cMissile null, and nothing is created or added.
-        switch (missileInfo.ࡥ)
+        switch (missileInfo.eType)
         {
             case stMissileInfo.e_Type.trajectory:
                 {
@@ -824,13 +824,13 @@ public class CMissileManager : CManager
             Vector3 vector3TemporaryTargetPosition = vector3ShootPosition;
             Vector3 vector3TempTargetPosition = targetPosition;
 
-            // Spread applies only to player targets. Example: with ࢧ = 2, constant is 100 and
-            // Next(200) - 100 gives -100..99, so x and z each move by -1.00..0.99 units. An ࢧ
+            // Spread applies only to player targets. Example: with fSpread = 2, constant is 100 and
+            // Next(200) - 100 gives -100..99, so x and z each move by -1.00..0.99 units. An fSpread
             // below 0.02 rounds constant down to 0, and Next(0) then always returns 0, so no
             // spread is applied.
-            if (eTargetObjType == CUnit.e_UnitType.user && missileInfo.ࢧ != 0)
+            if (eTargetObjType == CUnit.e_UnitType.user && missileInfo.fSpread != 0)
             {
-                int constant = (int)(50 * missileInfo.ࢧ);
+                int constant = (int)(50 * missileInfo.fSpread);
                 vector3TempTargetPosition.x += (random.Next(2 * constant) - constant) / 100f;
                 vector3TempTargetPosition.z += (random.Next(2 * constant) - constant) / 100f;
             }
@@ -851,7 +851,7 @@ public class CMissileManager : CManager
             CVisualManager pVisualManager = (CVisualManager)Manager(CManager.EManagerID.MI_START_INIT);
             // The visual comes from the pool. Its IDVisual becomes VISUALID, the handle used later to return
             // it with SetUseVisual(false).
-            cMissile.VISUAL = pVisualManager.AddNotUseVisual(cMissile.MISSILEINFO.ࡠ, false, default(Vector3), default(Quaternion));
+            cMissile.VISUAL = pVisualManager.AddNotUseVisual(cMissile.MISSILEINFO.strModel, false, default(Vector3), default(Quaternion));
             cMissile.VISUALID = cMissile.VISUAL.IDVisual;
 
             cMissile.VISUAL.cGameObj.transform.parent = m_ModelMissileRoot.transform;
@@ -871,9 +871,9 @@ public class CMissileManager : CManager
             cMissile.VISUAL.cGameObj.transform.position = cMissile.START;
             cMissile.VISUAL.cGameObj.transform.localScale = cMissile.VISUAL.originalScale;
             // Scale 0 means the table gave no size, so the prefab's base scale originalScale is kept.
-            if (cMissile.MISSILEINFO.ࡈ != 0)
+            if (cMissile.MISSILEINFO.fModelSize != 0)
             {
-                cMissile.VISUAL.cGameObj.transform.localScale = cMissile.VISUAL.originalScale * cMissile.MISSILEINFO.ࡈ;
+                cMissile.VISUAL.cGameObj.transform.localScale = cMissile.VISUAL.originalScale * cMissile.MISSILEINFO.fModelSize;
 
                 ParticleSystem[] effectObjectValues = cMissile.VISUAL.cGameObj.GetComponentsInChildren<ParticleSystem>(true);
                 if (effectObjectValues != null)
@@ -884,10 +884,10 @@ public class CMissileManager : CManager
                         // applied to this pooled visual, which is stored in switchScale. That keeps reuse
                         // from compounding. For example, a previous size of 2 and a new size of 3
                         // turn base*2 into base*3.
-                        effectObjectValues[k].startSize *= cMissile.MISSILEINFO.ࡈ;
+                        effectObjectValues[k].startSize *= cMissile.MISSILEINFO.fModelSize;
                         effectObjectValues[k].startSize /= cMissile.VISUAL.switchScale;
                     }
-                    cMissile.VISUAL.switchScale = cMissile.MISSILEINFO.ࡈ;
+                    cMissile.VISUAL.switchScale = cMissile.MISSILEINFO.fModelSize;
                 }
             }
             CCollisionProcess[] collisionProcesses =

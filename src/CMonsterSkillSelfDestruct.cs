@@ -129,14 +129,14 @@ public class CMonsterSkillSelfDestruct : CMonsterSkill
 					}
 
 					stMissileInfo missileInfo = pMissileManager.GetMissileInfo(m_stMonsterSkill.listAtkMissileIndex[0]);
-					if(missileInfo.ࠆ == 0)
+					if(missileInfo.iIndex == 0)
 					{
 						return;
 					}
 					
-					for (int j = 0; j < missileInfo.ࣄ; j++)
+					for (int j = 0; j < missileInfo.byCount; j++)
 					{
-						pMissileManager.CreateMissile(m_clsSelf, null, Vector3.zero, missileInfo.ࠆ, j, missileInfo.ࢫ, m_stMonsterSkill.nSkillIndex, 0.0f, Time.time, 1.0f, string.Empty, CUnit.e_UnitType.user, Vector3.zero);
+						pMissileManager.CreateMissile(m_clsSelf, null, Vector3.zero, missileInfo.iIndex, j, missileInfo.strLaunchSound, m_stMonsterSkill.nSkillIndex, 0.0f, Time.time, 1.0f, string.Empty, CUnit.e_UnitType.user, Vector3.zero);
 					}
 		#endregion
 				}

@@ -85,7 +85,7 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 						stMissileInfo missileInfo = pMissileManager.GetMissileInfo(index);
 						// A missile type of zero marks an entry with no usable missile, so it is
 						// skipped.
-						if (missileInfo.ࠆ == 0)
+						if (missileInfo.iIndex == 0)
 						{
 							continue;
 						}
@@ -98,10 +98,10 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 						}
 						fTargetDelayTime /= m_clsSelf.fAnimMagnificationAccel;
 
-						string boneEffect = missileInfo.ࢫ;
-						for (int j = 0; j < missileInfo.ࣄ; j++)
+						string boneEffect = missileInfo.strLaunchSound;
+						for (int j = 0; j < missileInfo.byCount; j++)
 						{
-							float fDelayTime = j * missileInfo.dcx;
+							float fDelayTime = j * missileInfo.fIntervalDelay;
 
 							int indexleftright = j;
 							if (m_clsSelf.MonsterInfo.m_BuffInfo.m_bApplyAttackSpeedBuff == true && m_clsSelf.MonsterInfo.m_BuffInfo.m_fAttackSpeedBuff != 0.0f)
@@ -120,7 +120,7 @@ public class CMonsterSkillThrowStone : CMonsterSkill
 								indexleftright = (indexleftright / 2) + 1;
 							}
 
-							Vector3 vecPosition = missileInfo.dcs;
+							Vector3 vecPosition = missileInfo.v3Interval;
 							vecPosition.x *= indexleftright;
 
 							pTriggerManager.CreateTrigger(new CTriggerCreateMissile(Time.time + fTargetDelayTime, m_clsSelf.iUnitID, -1, pTargetUnit.v3OffsetOrgBoundCenter, index, j, boneEffect, m_stMonsterSkill.nSkillIndex, 0.0f, fDelayTime, 1.0f, eventBoneSocket, pTargetUnit.UnitType, vecPosition));

@@ -242,7 +242,7 @@ public abstract class CPlayerSkill
         stMissileInfo stMissile = missilemanager.GetMissileInfo(m_stInfo._S_iMissile);
 
         // Missile id 0 means the missile info was not found, so nothing is fired.
-        if (stMissile.ࠆ == 0)
+        if (stMissile.iIndex == 0)
         {
             return;
         }
@@ -272,7 +272,7 @@ public abstract class CPlayerSkill
             }
         }
 
-        missilemanager.CreateMissile(m_OwnerUnit, m_OwnerUnit.cOtherAttackUnit, m_OwnerUnit.v3PlayersVec, m_stInfo._S_iMissile, 0, stMissile.ࢫ, m_stInfo._S_iIndex, fAddDamagerate, Time.time, 1, "arrow01", CUnit.e_UnitType.user, Vector3.zero);
+        missilemanager.CreateMissile(m_OwnerUnit, m_OwnerUnit.cOtherAttackUnit, m_OwnerUnit.v3PlayersVec, m_stInfo._S_iMissile, 0, stMissile.strLaunchSound, m_stInfo._S_iIndex, fAddDamagerate, Time.time, 1, "arrow01", CUnit.e_UnitType.user, Vector3.zero);
     
 		if (m_stInfo._S_iArrowCount > 1 && m_OwnerUnit.cOtherAttackUnit != null)
 		{

@@ -62,14 +62,14 @@ public class CTriggerSkillDamage : CTrigger
             var missileManager = (CMissileManager)Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
             var missileInfo = missileManager.GetMissileInfo(skillInfo._S_iMissile);
             // Missile type zero means the hit lands without an explosion effect or sound.
-            if (missileInfo.ࡥ == 0)
+            if (missileInfo.eType == 0)
                 return;
 
             // UI 매니저를 통해 붐 이펙트를 표시함.
-            uiManager.AddMissileBoom(missileInfo.dcu, defenceUnit.Move.m_Position, missileInfo.dda);
+            uiManager.AddMissileBoom(missileInfo.strHitEffect, defenceUnit.Move.m_Position, missileInfo.fHitTime);
 
             // 사운드 출력.
-            soundManager.AddPlay(missileInfo.dct);
+            soundManager.AddPlay(missileInfo.strExplosionSound);
         }
     }
 }

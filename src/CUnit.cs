@@ -1424,20 +1424,20 @@ public class CUnit
         CPlayerSkill cPlSkill = PlayerInfo.GetHavePlayerSkill(PlayerInfo.m_UseSkillIndex);
 
         stMissileInfo stMissile = cMissileMng.GetMissileInfo(cPlSkill == null ? 10000 : cPlSkill.m_stInfo._S_iMissile);
-        if (stMissile.dcz <= 0.0f)
+        if (stMissile.fSpeed <= 0.0f)
             return 0.0f;
 
-        stMissileInfo.e_Type eType = stMissile.ࡥ;
+        stMissileInfo.e_Type eType = stMissile.eType;
 
         switch (eType)
         {
             case stMissileInfo.e_Type.trajectory:
                 if (fLength > 1.0f)
-                    return 0.15f + (fLength - 1.0f) / stMissile.dcz;
+                    return 0.15f + (fLength - 1.0f) / stMissile.fSpeed;
                 break;
         }
 
-        return fLength / stMissile.dcz;
+        return fLength / stMissile.fSpeed;
     }
 
     public void DamageAfterProcess(CUnit Attacker, Vector3 v3Force, int playerskill, float fDamage)

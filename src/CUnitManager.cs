@@ -1654,7 +1654,7 @@ public class CUnitManager : CManager
             CMissileManager missileManager = (CMissileManager)Manager(EManagerID.MI_MISSILE_MANAGER);
             stMissileInfo missileInfo = missileManager.GetMissileInfo(nHitEffectID);
 
-            if (missileInfo.ࡠ == null || missileInfo.ࡠ == string.Empty)
+            if (missileInfo.strModel == null || missileInfo.strModel == string.Empty)
             {
                 uiManager.AddDamageFX(hitFxStr, hitPoint, false);
             }
@@ -2034,14 +2034,14 @@ public class CUnitManager : CManager
             CMissileManager missileManager = (CMissileManager)Manager(EManagerID.MI_MISSILE_MANAGER);
             stMissileInfo missileInfo = missileManager.GetMissileInfo(nHitEffectID);
 
-            if (missileInfo.ࣄ != 0)
+            if (missileInfo.byCount != 0)
             {
                 // Both the count field and the multiplier must be nonzero before the missile
                 // multiplier applies. A zero multiplier is treated as "not set" rather than as
                 // zero damage.
-                if (missileInfo.dcw != 0f)
+                if (missileInfo.fAttackFactor != 0f)
                 {
-                    fRealDamage = fRealDamage * missileInfo.dcw;
+                    fRealDamage = fRealDamage * missileInfo.fAttackFactor;
                 }
             }
         }

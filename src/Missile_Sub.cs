@@ -7,7 +7,7 @@ using System;
 /// </summary>
 public class CMissileStraight : CMissile {
     protected override Vector3 CalcPosition() {
-        return (m_vDir * (Time.time - m_fStartTime) * m_stInfo.dcz);
+        return (m_vDir * (Time.time - m_fStartTime) * m_stInfo.fSpeed);
     }
 }
 
@@ -37,8 +37,8 @@ public class CMissileTrajectory : CMissile {
 		m_vSide = (Vector3.Cross(m_vDir, horizon).normalized + horizon);
 		m_vSide.Normalize();
         //-------------------------------------------------------
-        if(DISTANCE_ADD < m_fRange && TRAJECTORY_SIDE < m_fDuration && m_stInfo.dcz > 0) {
-			m_fDuration = 0 < m_stInfo.dda ? m_stInfo.dda : (m_fRange - DISTANCE_ADD) / m_stInfo.dcz;
+        if(DISTANCE_ADD < m_fRange && TRAJECTORY_SIDE < m_fDuration && m_stInfo.fSpeed > 0) {
+			m_fDuration = 0 < m_stInfo.fHitTime ? m_stInfo.fHitTime : (m_fRange - DISTANCE_ADD) / m_stInfo.fSpeed;
 			m_fDuration += 0.15f;
 			m_fEndTime = m_fStartTime + m_fDuration;
 		}
@@ -56,7 +56,7 @@ public class CMissileTrajectory : CMissile {
         float fTotalTime = m_fDuration;                     // 총 걸리는 시간.
         float fSidePos = 0.0f;
         //-------------------------------------------------------
-		if(DISTANCE_ADD < m_fRange && TRAJECTORY_SIDE < fTotalTime && m_stInfo.dcz > 0) {
+		if(DISTANCE_ADD < m_fRange && TRAJECTORY_SIDE < fTotalTime && m_stInfo.fSpeed > 0) {
 			float fTrajectoryHeight = 20.0f;
             // Chosen so the burst's velocity reaches zero exactly at TRAJECTORY_SIDE: 20 - 200 *
             // 0.1 = 0. The peak forward offset is 20 * 0.1 - 200 * 0.01 / 2 = 1.0, which equals
@@ -76,7 +76,7 @@ public class CMissileTrajectory : CMissile {
 		}
 
 		if(fElapsedTime > 0 && fTotalTime > 0) {
-			float fForward = (m_stInfo.dcz * fElapsedTime);
+			float fForward = (m_stInfo.fSpeed * fElapsedTime);
 			finalPositon += (fForward * m_vDir);
 
 			fSidePos -= (fSidePos * fElapsedTime / fTotalTime);
@@ -84,7 +84,7 @@ public class CMissileTrajectory : CMissile {
 				// Gravity counts from the moment the straight stretch ends. For example, at speed
 				// 10 the drop starts 5 seconds into this phase, and 1 second later the missile has
 				// fallen 7 units.
-				fElapsedTime = (fElapsedTime - (STRAIGHT_MOVE_TIME / m_stInfo.dcz));
+				fElapsedTime = (fElapsedTime - (STRAIGHT_MOVE_TIME / m_stInfo.fSpeed));
 				finalPositon.y -= (GRAVITY * fElapsedTime * fElapsedTime);
 			}
 		}
@@ -108,17 +108,17 @@ public class CMissileParabola : CMissile {
     //-------------------------------------------------------------------------------
     public override void InitMissile() {
         base.InitMissile();
-        m_vSide = Quaternion.Euler(0.0f, 0.0f, -MISSILEINFO.ddb + (m_nFlag % 2 == 0 ? 1.0f : -1.0f) * ((m_nFlag + 1) / 2) * MISSILEINFO.ddc) * Vector3.up;
+        m_vSide = Quaternion.Euler(0.0f, 0.0f, -MISSILEINFO.fDegree + (m_nFlag % 2 == 0 ? 1.0f : -1.0f) * ((m_nFlag + 1) / 2) * MISSILEINFO.fDelta) * Vector3.up;
     }
 
     //-------------------------------------------------------------------------------
     protected override Vector3 CalcPosition() {
         //-------------------------------------------------------
-        float fStopTime = (0.5f * (0 < MISSILEINFO.dda || MISSILEINFO.dcz <= 0 ? MISSILEINFO.dda : (m_fRange / MISSILEINFO.dcz)));
+        float fStopTime = (0.5f * (0 < MISSILEINFO.fHitTime || MISSILEINFO.fSpeed <= 0 ? MISSILEINFO.fHitTime : (m_fRange / MISSILEINFO.fSpeed)));
         //-------------------------------------------------------
         float fElapsedTime = (Time.time - STARTTIME);
         // When no stop time can be derived, the arc is dropped and the missile flies straight.
-        if(fStopTime <= 0) return (m_vDir * fElapsedTime * m_stInfo.dcz);
-        return (m_vDir * fElapsedTime * m_stInfo.dcz + ((MISSILEINFO.ddd * fElapsedTime - 0.5f * fElapsedTime * fElapsedTime * MISSILEINFO.ddd / fStopTime) * m_vSide));
+        if(fStopTime <= 0) return (m_vDir * fElapsedTime * m_stInfo.fSpeed);
+        return (m_vDir * fElapsedTime * m_stInfo.fSpeed + ((MISSILEINFO.fForce * fElapsedTime - 0.5f * fElapsedTime * fElapsedTime * MISSILEINFO.fForce / fStopTime) * m_vSide));
     }
 }

@@ -34,71 +34,71 @@ public struct stMissileInfo
 	}
 
 	/// <summary>index</summary>
-	public int ࠆ;
+	public int iIndex;
 
 	/// <summary>공격방향</summary>
-	public e_Direction dcq;
+	public e_Direction eDirection;
 
 	/// <summary>타입</summary>
-	public e_Type ࡥ;
+	public e_Type eType;
 
 	/// <summary>파괴</summary>
-	public e_Destroy dcr;
+	public e_Destroy eDestroy;
 
 	/// <summary>모델No: the missile's prefab.</summary>
-	public string ࡠ;
+	public string strModel;
 
 	/// <summary>모델Size</summary>
-	public float ࡈ;
+	public float fModelSize;
 
 	/// <summary>개수: missiles per shot, at least 1.</summary>
-	public byte ࣄ;
+	public byte byCount;
 
 	/// <summary>간격딜레이: delay between the missiles of one shot.</summary>
-	public float dcx;
+	public float fIntervalDelay;
 
 	/// <summary>간격x/y/z: offset between the missiles of one shot.</summary>
-	public Vector3 dcs;
+	public Vector3 v3Interval;
 
 	/// <summary>공격력계수: attack multiplier.</summary>
-	public float dcw;
+	public float fAttackFactor;
 
 	/// <summary>타격범위m: hit radius.</summary>
-	public float dcy;
+	public float fHitRange;
 
 	/// <summary>오차범위: spread.</summary>
-	public float ࢧ;
+	public float fSpread;
 
 	/// <summary>투사체속도s</summary>
-	public float ࢨ;
+	public float fSpeedSec;
 
 	/// <summary>투사체속도m_s: speed in metres per second.</summary>
-	public float dcz;
+	public float fSpeed;
 
 	/// <summary>투사체타격시간</summary>
-	public float dda;
+	public float fHitTime;
 
 	/// <summary>Degree</summary>
-	public float ddb;
+	public float fDegree;
 
 	/// <summary>Delta</summary>
-	public float ddc;
+	public float fDelta;
 
 	/// <summary>Force</summary>
-	public float ddd;
+	public float fForce;
 
 	/// <summary>rotationX/Y/Z</summary>
-	public Vector3 ࠄ;
+	public Vector3 v3Rotation;
 
 	/// <summary>이펙트이름: the hit effect.</summary>
-	public string dcu;
+	public string strHitEffect;
 
 	/// <summary>이펙트Size: the hit effect's scale, 1 when the column is 0 or missing.</summary>
-	public float dcv;
+	public float fHitEffectSize;
 
 	/// <summary>발사사운드: launch sound.</summary>
-	public string ࢫ;
+	public string strLaunchSound;
 
 	/// <summary>폭발사운드: explosion sound.</summary>
-	public string dct;
+	public string strExplosionSound;
 }

@@ -126,8 +126,8 @@ public class ClientLoadTests
         Assert.Single(map.GetlstMapRegen("w1"));                                        // the wave's regen point
         Assert.True(map.WaveInfo.ContainsKey(1));
         var missiles = (CMissileManager)play.Manager(CManager.EManagerID.MI_MISSILE_MANAGER);
-        Assert.Equal("Prefabs/Missile/arrow_001", missiles.GetMissileInfo(10000).ࡠ);   // ࡠ is the row's model
-        Assert.Equal(8f, missiles.GetMissileInfo(2).dcz);                                // dcz its speed in m/s
+        Assert.Equal("Prefabs/Missile/arrow_001", missiles.GetMissileInfo(10000).strModel);
+        Assert.Equal(8f, missiles.GetMissileInfo(2).fSpeed);
         // The stage's wave brings monster 1002 (monster_table), whose missile 1 (missile_table) is loaded ahead too.
         Assert.NotNull(GameObject.Find("ModelPlayer").transform.Find("mon_002(Clone)"));
         Assert.NotNull(GameObject.Find("ModelMissile").transform.Find("mon_arrow_001(Clone)"));
