@@ -380,12 +380,12 @@ public class CAnimatorUser : CAnimatorController {
                             CCameraManager cCameraManager2 = (CCameraManager)this.Manager(CManager.EManagerID.MI_CAMERA_MANAGER);
                             // Aim time accumulates per frame and is capped at the full-aim time;
                             // with a skill selected it jumps straight to full.
-                            cCameraManager2.ࠏ += Time.deltaTime;
-                            if (base.VisualControl.PlayerInfo.fAimSpread < cCameraManager2.ࠏ || base.VisualControl.PlayerInfo.m_UseSkillIndex != 255)
+                            cCameraManager2.fAimTime += Time.deltaTime;
+                            if (base.VisualControl.PlayerInfo.fAimSpread < cCameraManager2.fAimTime || base.VisualControl.PlayerInfo.m_UseSkillIndex != 255)
                             {
-                                cCameraManager2.ࠏ = base.VisualControl.PlayerInfo.fAimSpread;
+                                cCameraManager2.fAimTime = base.VisualControl.PlayerInfo.fAimSpread;
                             }
-                            this.SetAimPercent(CDefine.CalPercent(base.VisualControl.PlayerInfo.fAimSpread, cCameraManager2.ࠏ));
+                            this.SetAimPercent(CDefine.CalPercent(base.VisualControl.PlayerInfo.fAimSpread, cCameraManager2.fAimTime));
                         }
                         this.InitIK();
                         // IK follows the aim point only when the pvp link is up or the map needs
@@ -794,7 +794,7 @@ public class CAnimatorUser : CAnimatorController {
         // The ring is turned off then on again, presumably to reset its display state.
         cUIManager.evt.ActiveUI("aim_round", false, true);
         cUIManager.evt.ActiveUI("aim_round", true, false);
-        cCameraManager.ࠏ = 0f;
+        cCameraManager.fAimTime = 0f;
         this.ResetOutLineMonster();
         base.SetAnimSubState(0f);
         this.SetAimPercent(0f);

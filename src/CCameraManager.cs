@@ -75,7 +75,7 @@ public class CCameraManager : CManager
 	/// <summary>
 	/// Seconds the user has held the aim, capped by the animator at the full-aim time.
 	/// </summary>
-	public float ࠏ;
+	public float fAimTime;
 
 	public CCameraManager(CManager.EManagerID _eManagerID, float _fUpdateTerm)
 		: base(_eManagerID, _fUpdateTerm)
@@ -103,7 +103,7 @@ public class CCameraManager : CManager
 		m_ePCView = e_PlayingCameraView.normal;
 		m_fStateTime = 0f;
 		fLerpValue = 0f;
-		ࠏ = 0f;
+		fAimTime = 0f;
 		m_eShake = e_Shake.none;
 		m_fShakeTime = 0f;
 	}

@@ -535,7 +535,7 @@ public class CGlobalUI
         {
             CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
             stMapInfo mapInfo = cMapControl.GetMapInfo(CSingleton<CClient>.Instance.GameMode.m_nStageID);
-            // A bld of 0 means no map matched. The handler stops after the player values and main
+            // An i_MapIdx of 0 means no map matched. The handler stops after the player values and main
             // UI were already updated.
             if (mapInfo.i_MapIdx == 0)
             {
@@ -548,7 +548,7 @@ public class CGlobalUI
             CSingleton<CClient>.Instance.GameUser.AutoMoveOn = false;
             CGameMode gameMode = CSingleton<CClient>.Instance.GameMode;
             int turnType;
-            // When eyv is false, the turn type is picked at random: Next(2) < 1 is a 50% chance of
+            // When m_bFixedTurn is false, the turn type is picked at random: Next(2) < 1 is a 50% chance of
             // 0, otherwise 4.
             if (CSingleton<CClient>.Instance.GameMode.m_bFixedTurn || CDefine.RANDOM.Next(2) < 1)
             {
@@ -601,7 +601,7 @@ public class CGlobalUI
         }
         CMapControl cMapControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL) as CMapControl;
         stMapInfo mapInfo = cMapControl.GetMapInfo(packet.result.n);
-        // Same rule as room creation: a bld of 0 means no map, and no scene is loaded.
+        // Same rule as room creation: an i_MapIdx of 0 means no map, and no scene is loaded.
         if (mapInfo.i_MapIdx == 0)
         {
             return;
@@ -903,7 +903,7 @@ public class CGlobalUI
         }
 
         // The reward kind comes from the Soomla manager's stored share type, not from the packet.
-        // Only the tutorial-clear type sets ࠏ.
+        // Only the tutorial-clear type sets IsTutorialShared.
         CUnitControl.E_SHARE_REWARD_TYPE type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.Instance.m_iShareFacebookType;
         switch (type)
         {
@@ -912,7 +912,7 @@ public class CGlobalUI
                 break;
         }
 
-        // Keeps the old bge value so the gain can be shown. Only a positive difference produces
+        // Keeps the old Cash value so the gain can be shown. Only a positive difference produces
         // the reward popup; otherwise the share flow continues directly.
         int sum = CSingleton<CClient>.Instance.GameUser.User_Info.Cash;
         CSingleton<CClient>.Instance.GameUser.User_Info.Cash = packet.state.n;
@@ -1159,7 +1159,7 @@ public class CGlobalUI
     {
         CUnitControl cUnitControl = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
 
-        // The text has the form "x <ࠑ>/<cap>", where the cap comes from the level derived from ࢫ.
+        // The text has the form "x <Energy>/<cap>", where the cap comes from the level derived from Exp.
         cUI.EditUILabelText("life_count", "x " + CSingleton<CClient>.Instance.GameUser.User_Info.Energy + "/"
             + cUnitControl.GetArrowNumber(cUnitControl.ExpToLevel(CSingleton<CClient>.Instance.GameUser.User_Info.Exp)), null);
         cUI.EditUILabelText("gold_count", cUI.InsertComma(CSingleton<CClient>.Instance.GameUser.User_Info.Gold.ToString()), null);
@@ -1219,17 +1219,18 @@ public class CGlobalUI
         string timeText = string.Empty;
         // PushManager's arrow alarm rings when the arrows are full again (at once when they are).
         CDefine.m_ArrowRemainTime = 0;
-        // The countdown runs only while ࠑ is below the cap from GetArrowNumber. At or above the
+        // The countdown runs only while Energy is below the cap from GetArrowNumber. At or above the
         // cap the time label is set to empty.
         if (arrowNumber > lifeCount)
         {
-            int bgi = CSingleton<CClient>.Instance.GameUser.User_Info.play_time;
+            int playTime = CSingleton<CClient>.Instance.GameUser.User_Info.play_time;
             long num = CSingleton<CClock>.Instance.ProcessTime();
-            float bgj = CSingleton<CClient>.Instance.GameUser.User_Info.play_server_tick;
-            // Seconds remaining = dro minus bgi minus the seconds elapsed since bgj. For example,
-            // dro 600, bgi 100 and 200 s elapsed gives 300, shown as "05:00". At zero or below,
-            // one is added to ࠑ, bgi is cleared and bgj restarts from now.
-            int num2 = CDefine.LIFE_RECHARGE_TIME - bgi - (int)(num - bgj);
+            float serverTick = CSingleton<CClient>.Instance.GameUser.User_Info.play_server_tick;
+            // Seconds remaining = LIFE_RECHARGE_TIME minus playTime minus the seconds elapsed since
+            // serverTick. For example, LIFE_RECHARGE_TIME 600, playTime 100 and 200 s elapsed gives
+            // 300, shown as "05:00". At zero or below, one is added to Energy, playTime is cleared
+            // and serverTick restarts from now.
+            int num2 = CDefine.LIFE_RECHARGE_TIME - playTime - (int)(num - serverTick);
             CDefine.m_ArrowRemainTime = num2 + (arrowNumber - lifeCount - 1) * CDefine.LIFE_RECHARGE_TIME;
             if (num2 <= 0)
             {
@@ -1339,8 +1340,8 @@ public class CGlobalUI
         }
         GameObject gameObject = null;
         bool flag = false;
-        // When bLayer is true, an existing object named "<AccountID>c<bgd>" is reused unless
-        // bMultiCreate forces a new one. A reused object marks the unit with exz.
+        // When bLayer is true, an existing object named "<AccountID>c<AvatarId>" is reused unless
+        // bMultiCreate forces a new one. A reused object marks the unit with m_bReusedModel.
         if (bLayer)
         {
             gameObject = GameObject.Find(cUser.AccountID.ToString() + "c" + cUser.User_Info.AvatarId);
@@ -1352,7 +1353,7 @@ public class CGlobalUI
         string path = string.Empty;
         if (!flag || bMultiCreate)
         {
-            // Only bgd values 0 and 1 have a prefab path here.
+            // Only AvatarId values 0 and 1 have a prefab path here.
             switch (cUser.User_Info.AvatarId)
             {
                 case 0:

@@ -985,7 +985,7 @@ public class CMissileManager : CManager
 
     /// <summary>
     /// Removes only the first projectile of this owner that has not launched yet, meaning Time.time
-    /// is still at or before ࠑ. Projectiles already in flight are left alone.
+    /// is still at or before STARTTIME. Projectiles already in flight are left alone.
     /// </summary>
     public void RemoveMissileBeforeStartDelay(CUnit pOwner)
     {

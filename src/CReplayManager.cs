@@ -86,7 +86,7 @@ public class CReplayManager : CManager
 
                     CSingleton<CState>.Instance.AddEventStateChangeTime(0.0f, true);
 
-                    // Outside PVP maps, dui and ࣅ are also set.
+                    // Outside PVP maps, m_bIsGameOver and m_bWin are also set.
                     if (CSingleton<CClient>.Instance.GameMode.GetMapType() != stMapInfo.e_Type.pvp)
                     {
                         CSingleton<CClient>.Instance.GameMode.m_bIsGameOver = true;
@@ -253,13 +253,13 @@ public class CReplayManager : CManager
                 }
                 else
                 {
-                    // Player targets use a fixed wait of 1.2; monsters use their own bkh value.
+                    // Player targets use a fixed wait of 1.2; monsters use their own fDieTime value.
                     kopTimeScale = 1.2f;
                 }
 
                 if (kmTargetInfoList[i].kmTargetUnit.UnitInfo != null)
                 {
-                    // Forces the target's bfc to 0 and sets ࠏ, so the unit shown in the shot
+                    // Forces the target's CUR_HP to 0 and sets m_bDie, so the unit shown in the shot
                     // counts as finished.
                     if (kmTargetInfoList[i].kmTargetUnit.UnitInfo.CUR_HP > 0)
                     {

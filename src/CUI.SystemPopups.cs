@@ -367,7 +367,7 @@ public partial class CUI : MonoBehaviour {
 	/// name match, for example "popup_set_empty(Clone)9999".
 	/// </summary>
 	public void EH_btn_popup_empty() {
-	    //  여기서 CDefine.dsh는 어차피 리무브에서 사용되니
+	    //  여기서 CDefine.POPUP_KEY는 어차피 리무브에서 사용되니
         //  임시로 편법을 쓰기 위해 균일한값 9999를 사용한다.
 		CDefine.POPUP_KEY = 9999;
 		RemovePopupUI("popup_set_empty(Clone)" + CDefine.POPUP_KEY);

@@ -847,7 +847,7 @@ public class CVisualManager : CManager {
 			for(int n = 0; n < m_Current.renderers.Length; n++) {
 				if(m_Current.renderers[n] != null) {
 					for(int k = 0; k < m_Current.renderers[n].materials.Length; k++) {
-						// Every material name must be a key in ShaderLists, or the indexer throws.
+						// Every material name must be a key in dicShader, or the indexer throws.
 						// The color is then reset to white.
 						m_Current.renderers[n].materials[k].shader = (Shader)ResourceSwitcher.Load( m_Current.dicShader[m_Current.renderers[n].materials[k].name], typeof(Shader) );
 						m_Current.renderers[n].materials[k].SetColor( "_Color", Color.white );
@@ -990,7 +990,7 @@ public class CVisualManager : CManager {
 			return Vector3.zero;
 		}
 
-		// Does not check BipTransforms for null, unlike the two methods above.
+		// Does not check bipSockets for null, unlike the two methods above.
 		if(m_Current.bipSockets.ContainsKey( ks )) {
 			Vector3 el = m_Current.bipSockets[ks].rotation.eulerAngles;
 			return el;
