@@ -8,8 +8,8 @@ public class CEventStateManager : CManager
 
     }
 
-    public CEventStateManager(CManager.EManagerID _evp, float updateSecond)
-        : base(_evp, updateSecond)
+    public CEventStateManager(CManager.EManagerID _eManagerID, float updateSecond)
+        : base(_eManagerID, updateSecond)
     {
     }
 

@@ -15,8 +15,8 @@ public class CInputManager : CManager
 
     }
 
-    public CInputManager(CManager.EManagerID _evp, float updateSecond)
-        : base(_evp, updateSecond)
+    public CInputManager(CManager.EManagerID _eManagerID, float updateSecond)
+        : base(_eManagerID, updateSecond)
     {
 
     }

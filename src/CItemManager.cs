@@ -7,8 +7,8 @@ public class CItemManager : CManager
 
     }
 
-    public CItemManager(CManager.EManagerID _evp, float updateSecond)
-        : base(_evp, updateSecond)
+    public CItemManager(CManager.EManagerID _eManagerID, float updateSecond)
+        : base(_eManagerID, updateSecond)
     {
     }
 

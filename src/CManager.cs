@@ -3,7 +3,7 @@ using System.Collections.Generic;
 public abstract class CManager : CPeriodUpdate
 {
     List<CManager> m_pManagerList = null;
-    EManagerID evp;
+    EManagerID m_eManagerID;
 
 public enum EManagerID
 	{
@@ -40,10 +40,10 @@ public enum EManagerID
 
     public abstract void Update();
 
-    public CManager(CManager.EManagerID _evp, float updateSecond)
+    public CManager(CManager.EManagerID _eManagerID, float updateSecond)
         : base(updateSecond)
     {
-        evp = _evp;
+        m_eManagerID = _eManagerID;
     }
 
     public virtual void LateUpdate()
@@ -73,10 +73,10 @@ public enum EManagerID
         set { m_pManagerList = value; }
     }
 
-    public EManagerID EvpManager
+    public EManagerID ManagerID
     {
-        get { return evp; }
-        set { evp = value; }
+        get { return m_eManagerID; }
+        set { m_eManagerID = value; }
     }
 
     /// <summary>

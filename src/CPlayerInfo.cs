@@ -336,6 +336,7 @@ public class CPlayerInfo : CUnitInfo
     /// </summary>
     public float cxk;
 
+    /// <summary>
     /// Character slot of the player; its motion sounds use index slot + 1, and the unit is named
     /// after it.
     /// </summary>
