@@ -659,7 +659,7 @@ public class CAnimatorUser : CAnimatorController {
             cUIManager.UpdateHPBarLabel(base.VisualControl, 0f);
             // The blood effect updates only when the heal crosses from at or below 30 % to above
             // 30 %.
-            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && (base.VisualControl.PlayerInfo.CUR_HP - base.VisualControl.PlayerInfo.HP_R) / (float)base.VisualControl.UnitInfo.MaxHP * 100f <= 30f && base.VisualControl.PlayerInfo.CUR_HP / (float)base.VisualControl.UnitInfo.MaxHP * 100f > 30f)
+            if (base.VisualControl.lUnitServerIndex == CSingleton<CClient>.Instance.GameUser.AccountID && (base.VisualControl.PlayerInfo.CUR_HP - base.VisualControl.PlayerInfo.HP_R) / base.VisualControl.UnitInfo.MaxHP * 100f <= 30f && base.VisualControl.PlayerInfo.CUR_HP / base.VisualControl.UnitInfo.MaxHP * 100f > 30f)
             {
                 cUIManager.UpdateFXBlood(base.VisualControl);
             }

@@ -380,7 +380,7 @@ public class CDailyControl : CControl
         // falling back to the one under key 1 when _index is absent.
         if (m_dicWeeklyReward.ContainsKey((int)_index) || m_dicWeeklyReward.ContainsKey(1))
         {
-            stWeeklyReward _w = m_dicWeeklyReward.ContainsKey((int)_index) ? m_dicWeeklyReward[(int)_index] : m_dicWeeklyReward[1];
+            stWeeklyReward _w = m_dicWeeklyReward.ContainsKey(_index) ? m_dicWeeklyReward[_index] : m_dicWeeklyReward[1];
 
             ///    UI 데이터 만들기
 			GameObject tempGO = ( GameObject ) GameObject.Instantiate( ResourceSwitcher.Load( "Prefabs/UI/popup_Daily02" ) );

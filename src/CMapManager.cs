@@ -1677,7 +1677,7 @@ public class CMapManager : CManager
 
         pUnit.PlayerInfo.totalRemoveCount = GetRemoveCount(0);
         pUnit.PlayerInfo.totalKillCount = GetKillCount(0);
-        pUI.evt.ResetRankPointUI((int)pUnit.PlayerInfo.iRankRP, (int)pUnit.PlayerInfo.iRankPoint, pUnit.PlayerInfo.totalKillCount, pUnit.PlayerInfo.totalRemoveCount, pUnit.PlayerInfo.m_iCurKillPoint, true, true);
+        pUI.evt.ResetRankPointUI(pUnit.PlayerInfo.iRankRP, pUnit.PlayerInfo.iRankPoint, pUnit.PlayerInfo.totalKillCount, pUnit.PlayerInfo.totalRemoveCount, pUnit.PlayerInfo.m_iCurKillPoint, true, true);
         pUI.evt.ResetKillCountUI(pUnit.PlayerInfo.totalKillCount, true);
     }
     /// <summary>
@@ -1729,7 +1729,7 @@ public class CMapManager : CManager
 
         pUnit.PlayerInfo.totalRemoveCount = GetRemoveCount(0);
         pUnit.PlayerInfo.totalKillCount = GetKillCount(0);
-        pUI.evt.ResetRankPointUI((int)pUnit.PlayerInfo.iRankRP, (int)pUnit.PlayerInfo.iRankPoint, pUnit.PlayerInfo.totalKillCount, pUnit.PlayerInfo.totalRemoveCount, pUnit.PlayerInfo.m_iCurKillPoint, true, true);
+        pUI.evt.ResetRankPointUI(pUnit.PlayerInfo.iRankRP, pUnit.PlayerInfo.iRankPoint, pUnit.PlayerInfo.totalKillCount, pUnit.PlayerInfo.totalRemoveCount, pUnit.PlayerInfo.m_iCurKillPoint, true, true);
         pUI.evt.ResetLostCountUI(pUnit.PlayerInfo.totalRemoveCount, true);
     }
 

@@ -212,8 +212,8 @@ public class CSimulationManager : CManager
                             csoundControl.Play( "fx_ui_fail" );
                         }
 
-                        cuiManager.evt.ResetRankPointUI( ( int )NpcUnit.PlayerInfo.iRankRP,
-                                                         ( int )NpcUnit.PlayerInfo.iRankPoint,
+                        cuiManager.evt.ResetRankPointUI( NpcUnit.PlayerInfo.iRankRP,
+                                                         NpcUnit.PlayerInfo.iRankPoint,
                                                          NpcUnit.PlayerInfo.totalKillCount,
                                                          NpcUnit.PlayerInfo.totalRemoveCount,
                                                          NpcUnit.PlayerInfo.m_iCurKillPoint,

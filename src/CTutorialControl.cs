@@ -479,7 +479,7 @@ public class CTutorialControl : CControl
                     // Not ready while the unit is mid-shot or when the unit's type_index does not
                     // equal the expected equip skill index; any type other than spear and bolt is
                     // always ready.
-                    if (user_unit.PlayerInfo.m_UseSkillIndex != (byte)EQUIP_SKILL_INDEX_SPEAR || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
+                    if (user_unit.PlayerInfo.m_UseSkillIndex != EQUIP_SKILL_INDEX_SPEAR || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
                     {
                         return false;
                     }
@@ -490,7 +490,7 @@ public class CTutorialControl : CControl
                 {
                     CUnitManager unit_manager = (CUnitManager)CSingletonMono<CGamePlay>.Instance.Manager(EManagerID.MI_UNIT_MANAGER);
                     CUnit user_unit = unit_manager.GetUserUnit();
-                    if (user_unit.PlayerInfo.m_UseSkillIndex != (byte)EQUIP_SKILL_INDEX_BOLT || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
+                    if (user_unit.PlayerInfo.m_UseSkillIndex != EQUIP_SKILL_INDEX_BOLT || user_unit.AnimCurState == CAnimatorController.e_State.AttackShoot)
                     {
                         return false;
                     }

@@ -298,9 +298,9 @@ public partial class CUI : MonoBehaviour
         // list is not loaded yet.
         if (CSingleton<CClient>.Instance != null && CSingleton<CClient>.Instance.GameUser != null && CSingleton<CClient>.Instance.GameUser.User_Info != null && CSingleton<CClient>.Instance.GameUser.User_Info.IsClearMapLoaded == true)
         {
-            // The share button appears only for a clear rank of 4 or higher on the selected map;
+            // The share button appears only for a clear rank of C or higher on the selected map;
             // every other case leaves visible false.
-            if ((int)CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(CSingleton<CClient>.Instance.GameMode.m_nStageID) >= 4)
+            if (CSingleton<CClient>.Instance.GameUser.User_Info.GetClearMapRank(CSingleton<CClient>.Instance.GameMode.m_nStageID) >= CUnitControl.e_Rank.C)
             {
                 visible = true;
                 this.EditButtonLinkScript("Btt_facebook_share_player", this, UIButtonMessage.Trigger.OnClick);

@@ -846,7 +846,7 @@ public partial class CUI : MonoBehaviour
         ActiveUI("item_aura" + uiName, (4 < _item.Info.idxRarity) ? true : false, true);
         ActiveUI("item_icon" + uiName, !string.IsNullOrEmpty(_item.Info.resName), false);
         EditUISprite("item_icon" + uiName, _item.Info.resName);
-        EditUISprite("rarity_num" + uiName, CDefine.STR_RARITY_COLOR[(int)_item.Info.idxRarity]);
+        EditUISprite("rarity_num" + uiName, CDefine.STR_RARITY_COLOR[_item.Info.idxRarity]);
 
         if (_item.Info.partType != CItemInfo.e_Part.necklace &&
             _item.Info.partType != CItemInfo.e_Part.ring &&
