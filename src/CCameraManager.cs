@@ -251,7 +251,7 @@ public class CCameraManager : CManager
 			myUnit.v3PlayersVec = ray.origin + ray.direction * fDistance;
 		}
 
-		if (m_cAimTarget != null && IsUnderAim(cUnitManager, camera, myUnit, m_cAimTarget) >= 0f)
+		if (m_cAimTarget != null && AimDistanceSq(cUnitManager, camera, myUnit, m_cAimTarget) >= 0f)
 		{
 			return m_cAimTarget;
 		}
@@ -259,9 +259,9 @@ public class CCameraManager : CManager
 		m_cAimTarget = null;
 		float fDistMin = 0f;
 
-		foreach (CUnit unit in cUnitManager.duListUser)
+		foreach (CUnit unit in cUnitManager.UserList)
 		{
-			float fDist = IsUnderAim(cUnitManager, camera, myUnit, unit);
+			float fDist = AimDistanceSq(cUnitManager, camera, myUnit, unit);
 			if (fDist < 0f)
 			{
 				continue;
@@ -281,7 +281,7 @@ public class CCameraManager : CManager
 	/// Squared screen distance of the unit from the aim point, or -1 when the unit cannot be
 	/// attacked, is behind the camera or does not cover the aim point.
 	/// </summary>
-	private float IsUnderAim(CUnitManager cUnitManager, Camera camera, CUnit myUnit, CUnit unit)
+	private float AimDistanceSq(CUnitManager cUnitManager, Camera camera, CUnit myUnit, CUnit unit)
 	{
 		if (cUnitManager.AttackAble(myUnit, unit, true) == false)
 		{

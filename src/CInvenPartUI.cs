@@ -846,14 +846,14 @@ public class CInvenPartUI : CUI
         }
         if (GetOptionStringKey(kItem).Length > 0)
         {
-            string isFloat = string.Empty;
+            string unitSuffix = string.Empty;
             if (kItem.OPTION[0].eOption == eItemOption.aim_speed ||
                 kItem.OPTION[0].eOption == eItemOption.critical_rate ||
                 kItem.OPTION[0].eOption == eItemOption.damage_down)
             {
-                isFloat = " %";
+                unitSuffix = " %";
             }
-            EditUILabelText("txt_item_option_equip", GetOptionStringKey(kItem) + " +" + kItem.OPTION[0].fValue.ToString() + isFloat);
+            EditUILabelText("txt_item_option_equip", GetOptionStringKey(kItem) + " +" + kItem.OPTION[0].fValue.ToString() + unitSuffix);
         }
         else
         {
@@ -989,14 +989,14 @@ public class CInvenPartUI : CUI
             ActiveUI("txt_item_Rarity" + viewIndex, false);
             ActiveUI("image_grade" + viewIndex, false);
             ActiveUI("txt_item_stat" + viewIndex, false);
-            string isFloat = string.Empty;
+            string unitSuffix = string.Empty;
             if (item.m_iOptionType == (int)eItemOption.aim_speed || 
                 item.m_iOptionType == (int)eItemOption.critical_rate ||
                 item.m_iOptionType == (int)eItemOption.damage_down)
             {
-                isFloat = " %";
+                unitSuffix = " %";
             }
-            EditUILabelText("txt_item_option" + viewIndex, GetOptionStringKey(item) +" + " + item.m_iOption.ToString() + isFloat);
+            EditUILabelText("txt_item_option" + viewIndex, GetOptionStringKey(item) +" + " + item.m_iOption.ToString() + unitSuffix);
         }
         else
         {
@@ -1239,14 +1239,14 @@ public class CInvenPartUI : CUI
             ActiveUI("txt_item_Rarity" + key, false);
             ActiveUI("image_grade" + key, false);
             ActiveUI("txt_item_stat" + key, false);
-            string isFloat = string.Empty;
+            string unitSuffix = string.Empty;
             if (cItem.OPTION[0].eOption == eItemOption.aim_speed ||
                 cItem.OPTION[0].eOption == eItemOption.critical_rate ||
                 cItem.OPTION[0].eOption == eItemOption.damage_down)
             {
-                isFloat = " %";
+                unitSuffix = " %";
             }
-            EditUILabelText("txt_item_option" + key, GetOptionStringKey(cItem) + " + " + cItem.OPTION[0].fValue.ToString() + isFloat);
+            EditUILabelText("txt_item_option" + key, GetOptionStringKey(cItem) + " + " + cItem.OPTION[0].fValue.ToString() + unitSuffix);
         }
         else
         {

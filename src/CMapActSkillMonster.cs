@@ -35,9 +35,9 @@ public class CMapActSkillMonster : CMapAction
 		
 		// 가지고 있는 몬스터 체크
 		CUnit	unit;
-		for(int i = 0; i < unitManager.duListUser.Count; ++i)
+		for(int i = 0; i < unitManager.UserList.Count; ++i)
 		{
-			unit = unitManager.duListUser[i];
+			unit = unitManager.UserList[i];
 			if(unit == null) continue;
 			// Units with type value zero or no object data are skipped.
 			if((int)unit.UnitType == 0) continue;

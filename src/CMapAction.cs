@@ -359,7 +359,7 @@ public class CMapActDestroyMonster : CMapAction
 		CTriggerManager tm = (CTriggerManager)gameMain.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
 		CUnitManager um = (CUnitManager)gameMain.Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-		foreach(CUnit unit in um.duListUser)
+		foreach(CUnit unit in um.UserList)
 		{
 			if (unit == null)
 				continue;

@@ -181,9 +181,9 @@ public abstract class CMonsterSkill {
             CTriggerManager clsTrigger = Manager(CManager.EManagerID.MI_TRIGGER_MANAGER) as CTriggerManager;// 트리거 매니저.
             CUnit clsTemp = null;
             // 유닛.
-            for (int i = 0; i < clsUnitMgr.duListUser.Count; i++)
+            for (int i = 0; i < clsUnitMgr.UserList.Count; i++)
             {
-                clsTemp = clsUnitMgr.duListUser[i];
+                clsTemp = clsUnitMgr.UserList[i];
                 if (null == clsTemp) continue;
                 if (null == clsTemp.UnitInfo) continue;               // 오브젝트 체크.
                 if (clsTemp.Visual == null) continue;       // 제거 체크.

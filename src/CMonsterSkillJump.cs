@@ -122,9 +122,9 @@ public class CMonsterSkillJump : CMonsterSkill
                 {
                     CUnitManager unitmanager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
 
-                    for (int i = 0; i < unitmanager.duListUser.Count; i++)
+                    for (int i = 0; i < unitmanager.UserList.Count; i++)
                     {
-                        CUnit unit = unitmanager.duListUser[i];
+                        CUnit unit = unitmanager.UserList[i];
 
                         if (unitmanager.AttackAble(m_clsSelf, unit, false, true) == false)
                         {

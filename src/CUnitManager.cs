@@ -3052,7 +3052,7 @@ public class CUnitManager : CManager
     /// <summary>
     /// Exposes the live list itself. Changes made through the property affect the manager directly.
     /// </summary>
-    public List<CUnit> duListUser
+    public List<CUnit> UserList
     {
         get
         {

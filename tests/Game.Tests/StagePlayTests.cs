@@ -79,7 +79,7 @@ public class StagePlayTests
         var monsters = new List<CUnit>();
         for (int i = 0; i < 40 && run.Text("mission_value_0") != "3 / 3"; i++)
         {
-            monsters = units.duListUser.FindAll(u => u.UnitType == CUnit.e_UnitType.monster);
+            monsters = units.UserList.FindAll(u => u.UnitType == CUnit.e_UnitType.monster);
             run.Do("press Joystick_attack0");
             run.Player.Wait(0.6f);
             run.Do("release Joystick_attack0");
@@ -161,7 +161,7 @@ public class StagePlayTests
             // which shows no text, and the first of them is centred on the aim line, so that the use's arrow hits it.)
             units.ActivateAllUnit(false, true);
             run.Do("wait 3");
-            List<CUnit> monsters = units.duListUser.FindAll(u => u.UnitType == CUnit.e_UnitType.monster && !u.UnitInfo.m_bDie);
+            List<CUnit> monsters = units.UserList.FindAll(u => u.UnitType == CUnit.e_UnitType.monster && !u.UnitInfo.m_bDie);
             monsters.ForEach(u => u.UnitInfo.CUR_HP = u.UnitInfo.MaxHP);
             Ray aim = camera.ScreenPointToRay(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
             Vector3 centre = monsters[0].v3OffsetOrgBoundCenter;
