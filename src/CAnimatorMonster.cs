@@ -75,8 +75,11 @@ public class CAnimatorMonster : CAnimatorController
             // After a warp the old path would lead away from the new spot, so the path is dropped
             // and the destination is set to where the model now stands, which keeps the agent in
             // place.
-            this._NavMeshAgent.ResetPath();
-            this._NavMeshAgent.destination = this.VisualControl.Visual.cGameObj.transform.position;
+            if (this._NavMeshAgent != null)
+            {
+                this._NavMeshAgent.ResetPath();
+                this._NavMeshAgent.destination = this.VisualControl.Visual.cGameObj.transform.position;
+            }
         }
 
         e_State state = this.GetAnimState();
@@ -446,7 +449,7 @@ public class CAnimatorMonster : CAnimatorController
                 break;
             case CMonsterInfo.e_WalkState.run:
                 {
-                    this.SetAnimState(e_State.Idle, forceReassign, false);
+                    this.SetAnimState(e_State.Run, forceReassign, false);
 
                     if (this.m_Animator != null)
                     {
