@@ -173,15 +173,15 @@ public class CFileControl : CControl
                 // The list is replaced, not merged. It is cleared only when a "newitem" element
                 // exists, so a file without one keeps the current list.
                 CSingleton<CGlobalUI>.Instance.NewItems.Clear();
-                // Only attribute names ID0 up to ID(count-1) are looked up. For example, with
-                // three attributes, the names checked are ID0, ID1 and ID2.
+                // Every attribute is read in file order, whatever number its ID name carries, and
+                // the list is keyed from 0 up as the other adders key it.
                 for (int i = 0; i < attr.Count; i++)
                 {
                     // Empty values and "0" are not added to the list, so the list only holds
                     // entries that have a value.
-                    if (attr["ID" + i.ToString()] != null)
-                        if (!attr["ID" + i.ToString()].Value.Equals(string.Empty) && !attr["ID" + i.ToString()].Value.Equals("0"))
-                            CSingleton<CGlobalUI>.Instance.NewItems.Add(i, attr["ID" + i.ToString()].Value);
+                    if (attr[i] != null)
+                        if (!attr[i].Value.Equals(string.Empty) && !attr[i].Value.Equals("0"))
+                            CSingleton<CGlobalUI>.Instance.NewItems.Add(CSingleton<CGlobalUI>.Instance.NewItems.Count, attr[i].Value);
                 }
             }
         }
