@@ -171,8 +171,9 @@ public class CMapActWaveInvoke : CMapAction
 					{
 						nCardKey = waveInfo.lstMID[CDefine.RANDOM.Next(0, waveInfo.lstMID.Count)];
 						// The range shrinks by i because each earlier summon in this wave has
-						// already used one regen point.
-						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.lstRegenKeys.Count - i);
+						// already used one regen point; once every point is used they are all
+						// freed below, and the count starts again.
+						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.lstRegenKeys.Count - i % Math.Max(1, waveInfo.lstRegenKeys.Count));
 					}
 					else if(waveInfo.eRandomPlace == stWaveInfo.e_RandomPlace.random_place)
 					{
@@ -184,7 +185,7 @@ public class CMapActWaveInvoke : CMapAction
 						{
 							nCardKey = waveInfo.lstMID[i];
 						}
-						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.lstRegenKeys.Count - i);
+						nRegenKey = CDefine.RANDOM.Next(0, waveInfo.lstRegenKeys.Count - i % Math.Max(1, waveInfo.lstRegenKeys.Count));
 					}
 
 					stCardInfo sCardInfo = cardControl.GetCardInfo(nCardKey);
