@@ -210,9 +210,8 @@ public class CNoticeControl : CControl
             {
                 m_lstWebNotice.Clear();
 
-                // Exactly two notices are read whatever count the service sends, so the reply must
-                // hold at least two entries.
-                for (int i = 0; i < 2; i++)
+                // As with events, the notices are read for the full count the service reports.
+                for (int i = 0; i < iListCnt; i++)
                 {
                     stWebNotice tmpNotice = new stWebNotice();
 
@@ -243,7 +242,7 @@ public class CNoticeControl : CControl
                     tmpNotice.strContents = tmpNotice.strContents.Replace("</EM>", "");
 
                     // 이미지 전처리
-                    System.Text.RegularExpressions.Regex oRegex = new System.Text.RegularExpressions.Regex(@"<img.*name=""([^""]*?)"" [^>]*\/?>");
+                    System.Text.RegularExpressions.Regex oRegex = new System.Text.RegularExpressions.Regex(@"<img[^>]*name=""([^""]*?)"" [^>]*\/?>");
 
                     string szText = tmpNotice.strContents;
 
@@ -279,7 +278,7 @@ public class CNoticeControl : CControl
 		if (www.error == null)
 		{
 			SimpleJSON.JSONNode jsonListCnt = SimpleJSON.JSON.Parse(www.text);
-			// Unlike notices, events are read for the full count the service reports.
+			// Events are read for the full count the service reports.
 			int iListCnt = int.Parse((string)jsonListCnt["listCnt"]);
 			if (iListCnt > 0)
 			{
@@ -507,9 +506,8 @@ public class CNoticeControl : CControl
             m_clsNGUIControlItem.EditButtonLinkScript("Btt_event_close", m_clsNGUIControlItem, UIButtonMessage.Trigger.OnClick);
             m_clsNGUIControlItem.EditButtonLinkFunction("Btt_event_close", "EH_btn_Event_close", UIButtonMessage.Trigger.OnClick);
 
-            // This throws if the event's banner has not finished downloading, since there is no
-            // cache check before the lookup.
-            Texture2D tmpTex = dicUITexture[m_lstWebEvent[index].strKey];
+            // A banner that has not finished downloading leaves the background as it is.
+            Texture2D tmpTex = dicUITexture.ContainsKey(m_lstWebEvent[index].strKey) ? dicUITexture[m_lstWebEvent[index].strKey] : null;
             m_clsNGUIControlItem.EditUITexture("popup_bg_event", tmpTex);
         }
     }
