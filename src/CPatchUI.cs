@@ -384,11 +384,11 @@ public class CPatchUI : CUI
             }
             else
             {
-                // Unlike the explicit failure above, this path sets the guest name but does not
-                // call onAccountCompleted. The state stays on max and the loading does not move
-                // on.
+                // As with the explicit failure above, the guest name is used.
                 CSingleton<CNetClient>.Instance.m_strNickName = CLocalization.Get("script_name_guest");
                 CSingleton<CNetClient>.Instance.GoogleName = CSingleton<CNetClient>.Instance.m_strNickName;
+
+                onAccountCompleted();
             }
         }
     }
