@@ -504,7 +504,10 @@ public partial class Gulim12Text : TextLabel
 
                 if (specialCode == 2)
                 {
-                    --lineCount;
+                    // A line with glyphs has already advanced on reaching its width; an empty one
+                    // (at the start or after another break) has not.
+                    if (i > 0 && hangeulcodes[i - 1].MessageType != 2)
+                        --lineCount;
                     t_NewLine = true;
                 }
                 else if (3 <= specialCode && specialCode <= 12)
