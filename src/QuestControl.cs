@@ -557,9 +557,7 @@ public class CQuestControl : CControl
             m_dicQuestProcess[index].CheckOn = false;
             m_dicQuestProcess[index].HasPreviousQuest = false;
             
-            // Also wipes the prerequisite link loaded from XML, so after a reset no quest is gated
-            // until the table is reloaded.
-            m_dicQuestProcess[index].nSelectQuestIndex = 0;
+            // The prerequisite link loaded from XML is kept; only the player's progress is reset.
             m_dicQuestProcess[index].SeasonInfo = 0;
             m_dicQuestProcess[index].ProgressNow = 0;
             m_dicQuestProcess[index].ClearedCount = 0;
