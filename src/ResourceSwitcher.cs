@@ -208,12 +208,13 @@ public static class ResourceSwitcher
 								{
 									_whichPath	= m_dicAssetBundle[index.key];
 								}
-								retrunObject	= _whichPath.LoadAsset( System.IO.Path.GetFileName( pathIncludeFileName ), type );
+								if(_whichPath != null)
+									retrunObject	= _whichPath.LoadAsset( System.IO.Path.GetFileName( pathIncludeFileName ), type );
 							}
 						}
 						
 						// Falls back to built-in Resources when the path is not a bundle path, has
-						// no index entry, or the bundle lacks the asset.
+						// no index entry, or the bundle is missing or lacks the asset.
 						if(retrunObject == null)
 						{
 							retrunObject		= Resources.Load(pathIncludeFileName	, type );
