@@ -98,7 +98,7 @@ public partial class CEventControl : CControl
     }
     /// <summary>
     /// Keys picked out by CheckEventEnable and searched in this order by GetEventItem; it is only
-    /// emptied by ResetEventKey or trimmed by ClearEventItem.
+    /// emptied by ResetEventKey or SetEventList, or trimmed by ClearEventItem.
     /// </summary>
     List<int> m_EventKeyList = new List<int>();      //Item List
     /// <summary>
@@ -659,10 +659,9 @@ public partial class CEventControl : CControl
             ResetSection();
             
             m_eSectionSelect = nSelectString;
-            // The chosen option (0 to 4) is added to the event index. This matches the way
-            // SectionTalk found the options at firstKeyValue + n, as long as the event index
-            // equals that firstKeyValue.
-            m_nNowEventIndex += (int)m_eSectionSelect;
+            // The chosen option (0 to 4) is added to the talk's event index, the way SectionTalk
+            // found the options at firstKeyValue + n; the multi-section talk has its own.
+            m_nNowEventIndex = (m_nNowEventIndex == MAX_EVENT ? m_pMultiSectionTalk.m_iEventIndex : m_nNowEventIndex) + (int)m_eSectionSelect;
 			if (m_EventDic.ContainsKey(m_nNowEventIndex) == false)
 			{
 				ClearMessageEvent();
@@ -911,9 +910,9 @@ public partial class CEventControl : CControl
     //Item Event
     public void SetEventList(CGamePacket.GS_C_EVENT_LIST eventList)
     {
-        // Each packet replaces the whole list, while m_EventKeyList keeps its old keys;
-        // GetEventItem then throws on a key that no longer exists.
+        // Each packet replaces the whole list, and the keys picked from the old one go with it.
         m_EventItemList.Clear();
+        m_EventKeyList.Clear();
         if (eventList.eventList.array != null && eventList.eventList.array.Length > 0)
         {
             for (int idx = 0; idx < eventList.eventList.array.Length; ++idx)
