@@ -271,7 +271,7 @@ public class CEventShopPopup : MonoBehaviour
         if (_clsItemInfo.ENHANCE > 0 && _clsItemInfo.OPTION.Count > 0 && _clsItemInfo.Info.ContentTypeFromPartType(_clsItemInfo.Part) < 9)
         {
             CLotteryOption stTempOptionInfo = clsItemControl.GetLotteryOption(_clsItemInfo.ENHANCE, _clsItemInfo.Info.ContentTypeFromPartType(_clsItemInfo.Part), _clsItemInfo.GetOptionType());
-            float optionPercent = (((_clsItemInfo.GetOptionValue() - stTempOptionInfo.m_iMinOption) / (stTempOptionInfo.m_iMaxOption - stTempOptionInfo.m_iMinOption)) * 100f);
+            float optionPercent = (((float)(_clsItemInfo.GetOptionValue() - stTempOptionInfo.m_iMinOption) / (stTempOptionInfo.m_iMaxOption - stTempOptionInfo.m_iMinOption)) * 100f);
             if (optionPercent > RARE_ITEM_OPTION_PIVOT)
             {
                 FC.m_clsNGUIControlItem.ActiveUI("item_rare" + uiNum, true, true);

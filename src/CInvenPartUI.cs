@@ -644,13 +644,14 @@ public class CInvenPartUI : CUI
         GameObject original = ResourceSwitcher.Load("Prefabs/UI/inven_armor") as GameObject;
         GameObject newObject = null;
         List<CItem> inven = CSingleton<CClient>.Instance.GameUser.User_Info.Items;
+        List<CItem> alignedOrder = new List<CItem>(inven);
         inven.Sort(
             delegate(CItem p1, CItem p2)
             {
                 // Sort keys: equipped items map to 1 and others to 0, and the result is p2 minus
-                // p1, so equipped items come first. The order among items with the same flag is
-                // not kept, because List.Sort is unstable.
-                return ((p2.m_bEquip) ? 1 : 0) - ((p1.m_bEquip) ? 1 : 0);
+                // p1, so equipped items come first. Items with the same flag keep their order
+                // from before the sort (the chosen alignment), since List.Sort alone is unstable.
+                return (p1.m_bEquip != p2.m_bEquip) ? ((p2.m_bEquip) ? 1 : 0) - ((p1.m_bEquip) ? 1 : 0) : alignedOrder.IndexOf(p1) - alignedOrder.IndexOf(p2);
             }
             );
         
@@ -1048,7 +1049,7 @@ public class CInvenPartUI : CUI
             // This is the option value's position within the lottery min..max range for its
             // chapter, content type and option, as a percentage. Anything above RARE_OPTION_RATE
             // (80) gets the rare marker and the orange background.
-            float ratePer = (item.m_iOption - lotteryMinMax.m_iMinOption) / (lotteryMinMax.m_iMaxOption - lotteryMinMax.m_iMinOption) * 100f;
+            float ratePer = (float)(item.m_iOption - lotteryMinMax.m_iMinOption) / (lotteryMinMax.m_iMaxOption - lotteryMinMax.m_iMinOption) * 100f;
             if (ratePer > RARE_OPTION_RATE)
             {
                 ActiveUI("item_rare" + viewIndex, true);
@@ -2303,7 +2304,7 @@ public class CInvenPartUI : CUI
         if (useItem.ENHANCE < targetChapter)
         {
             string message = CLocalization.Get("script_const_chapter_levelup");
-            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo(message, key, "EH_btn_UpgradeChapter_SendPacket", "RemovePopupUI", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo(message, key, "EH_btn_ChapterUp_Gold", "RemovePopupUI", this);
             return;
         }
         // The cost compared here is the gold figure that CalcItemLevelup wrote into resultGold.
