@@ -226,15 +226,15 @@ public class CUserControl : CControl
 			List<long> keyList = new List<long>();
 			foreach (long key in mhsUser.Keys)
 			{
-				// Null entries are removed. Connected users idle for more than 1800 seconds (30
-				// minutes) are removed too. Users flagged as disconnected are kept.
+				// Null entries are removed. Users flagged as disconnected are removed too once
+				// they have been idle for more than 1800 seconds (30 minutes).
 				mpUser = mhsUser[key];
 
 				if (mpUser == null)
 				{
 					keyList.Add(key);
 				}
-				else if (!mpUser.bIsDisconnect)
+				else if (mpUser.bIsDisconnect)
 				{
 					long peocessTick = DateTime.Now.Ticks - mpUser.updateTick.Ticks;
 					TimeSpan t = new TimeSpan(peocessTick);

@@ -1109,8 +1109,8 @@ public class CUser
     public bool bIsDisconnect;
 
     /// <summary>
-    /// Last time this user was refreshed; RemoveUserDisconnect drops connected users idle for more
-    /// than 1800 seconds after it.
+    /// Last time this user was refreshed; RemoveUserDisconnect drops disconnected users idle for
+    /// more than 1800 seconds after it.
     /// </summary>
     public DateTime updateTick = DateTime.Now;
 
