@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using System.Xml;
+using System.Globalization;
 using System.Linq;
 
 // 게임에 사용되는 수식에 대한 테이블을 생성한다(surface).
@@ -269,25 +270,25 @@ public class CUnitControl : CControl
 							childAttributes = childNodes[j].Attributes;
 							attName = "fAttack_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								fAttack_Factor = float.Parse(childAttributes[attName].Value);
+								fAttack_Factor = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fShield_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								fShield_Factor = float.Parse(childAttributes[attName].Value);
+								fShield_Factor = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fItem_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								fItem_Factor = float.Parse(childAttributes[attName].Value);
+								fItem_Factor = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fExp_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								fExp_Factor = float.Parse(childAttributes[attName].Value);
+								fExp_Factor = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fHP_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								fHP_Factor = float.Parse(childAttributes[attName].Value);
+								fHP_Factor = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fLevel_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								fLevel_Factor = float.Parse(childAttributes[attName].Value);
+								fLevel_Factor = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fBase_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								fBase_Factor = float.Parse(childAttributes[attName].Value);
+								fBase_Factor = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 
 							attName = "iLevel_Base";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
@@ -310,28 +311,28 @@ public class CUnitControl : CControl
 
 							attName = "fWeapon_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CItemPrice.m_fWeaponBoxPriceMultiplier = float.Parse(childAttributes[attName].Value);
+								CItemPrice.m_fWeaponBoxPriceMultiplier = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fArmor_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CItemPrice.m_fArmorBoxPriceMultiplier = float.Parse(childAttributes[attName].Value);
+								CItemPrice.m_fArmorBoxPriceMultiplier = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fGem_Factor";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CItemPrice.m_fAccessoryBoxPriceMultiplier = float.Parse(childAttributes[attName].Value);
+								CItemPrice.m_fAccessoryBoxPriceMultiplier = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fPvPPetDamage";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								fPvPPetDamage_Factor = float.Parse(childAttributes[attName].Value);
+								fPvPPetDamage_Factor = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fPvPDamage";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								fLevel_A = float.Parse(childAttributes[attName].Value);
+								fLevel_A = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fBotSkillDelay";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotMaxTimer = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotMaxTimer = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fBotAimBound";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotRange = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotRange = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "fBotAIDelay";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
-								CGamePlayUI.fBotAutoHitTimer = float.Parse(childAttributes[attName].Value);
+								CGamePlayUI.fBotAutoHitTimer = float.Parse(childAttributes[attName].Value, CultureInfo.InvariantCulture);
 							attName = "iBotSkillRate";
 							if (childAttributes[attName] != null && childAttributes[attName].Value != string.Empty)
 								CGamePlayUI.nSelectEffectCount = int.Parse(childAttributes[attName].Value);
