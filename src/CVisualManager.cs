@@ -705,8 +705,9 @@ public class CVisualManager : CManager {
 								}
 
 								// Saves the original texture only the first time a slot is filled.
-								// Saved slots are appended in order, so a skipped earlier index
-								// shifts which material each saved texture belongs to.
+								// Skipped earlier indexes are held by null slots, so each saved
+								// texture stays at its material's index.
+								while(m_Current.angelTextures[cq].Count < k) m_Current.angelTextures[cq].Add( null );
 								if(m_Current.angelTextures[cq].Count <= k) {
 									m_Current.angelTextures[cq].Add( m_Current.renderers[n].materials[k].GetTexture( "_MainTex" ) );
 								}
