@@ -21,12 +21,11 @@ public class CTriggerRestoreShader : CTrigger
         if (CSingleton<CClient>.Instance.GameMode.GetMapType() == stMapInfo.e_Type.pvp)
         {
             var unitManager = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
-            // On PvP maps the unit is used without a null check, so the source unit must still
-            // exist.
+            // A source unit that is gone has no item to restore.
             var unit = unitManager.GetUnit(Index);
 
             // 캐릭터고 아이템이 있으면.
-            if (unit.UnitType == CUnit.e_UnitType.user
+            if (unit != null && unit.UnitType == CUnit.e_UnitType.user
                 && unit.PlayerInfo != null
                 && unit.PlayerInfo.m_PetInfo != null)
             {
