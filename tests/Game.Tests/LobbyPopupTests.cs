@@ -1,4 +1,7 @@
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using static TestSetup;
@@ -73,6 +76,48 @@ public class LobbyPopupTests
         Assert.False(run.Shows("reward_num7"));
         run.Do("click Btt_daily_close");
         Assert.Null(run.Player.Find("popup_Daily(Clone)"));
+    }
+
+    // The same popups on the web service's own lists (answered here; the stand-in web server moves off port 80): an
+    // event whose banner cannot be downloaded, then three notices, the first with two images on one line of its text.
+    [Fact]
+    public void LoginPopupsShowTheServicesCountOfNoticesAndAnEventWithoutItsBanner()
+    {
+        using var servers = new StandInServers(Data("\"web\": 80", "\"web\": 0"));
+        using var web = new HttpListener();
+        web.Prefixes.Add("http://notice.example/");
+        web.Start();
+        Task.Run(() =>
+        {
+            while (true)
+            {
+                var call = web.GetContext();
+                string path = call.Request.Url.AbsolutePath;
+                byte[] body = Encoding.UTF8.GetBytes(path.EndsWith("event_pop") ? """{"listCnt":"1","eventList":[{"eventTitle":"Lost","eventSDate":"2026-12-01 00:00:00","eventEDate":"2026-12-31 23:59:59","eventSummary":"","eventBanner":"http://notice.example/images/no_banner.png"}]}"""
+                    : path.EndsWith("notice_pop") ? """{"noticeList_top":"3","noticeList":[{"noticeTitle":"Pictures","noticeSDate":"2026-12-03 09:00:00","noticeContent":"<p>Before:<img src=\"http://notice.example/images/a.png\" name=\"a.png\" alt=\"\" /> between,<img src=\"http://notice.example/images/b.png\" name=\"b.png\" alt=\"\" /> after.</p>"},{"noticeTitle":"Second","noticeSDate":"2026-12-02 09:00:00","noticeContent":"Two."},{"noticeTitle":"Third","noticeSDate":"2026-12-01 09:00:00","noticeContent":"Three."}]}""" : "");
+                call.Response.StatusCode = body.Length > 0 ? 200 : 404;
+                call.Response.OutputStream.Write(body);
+                call.Response.Close();
+            }
+        });
+        var run = Lobby();
+        run.WaitUntil(() => run.Shows("popup_main_top_help_panel(Clone)"));
+        run.Do("key Escape", "key Escape");
+
+        // The event opens without its banner, and its close leads on to the web notice.
+        run.WaitUntil(() => run.Shows("Btt_event_close"));
+        run.Do("click Btt_event_close");
+        run.WaitUntil(() => run.Shows("Btt_notice_list"));
+
+        // The list holds the three notices the service reports.
+        run.Do("click Btt_notice_list");
+        run.WaitUntil(() => run.Text("txt_notice_title2") == "Third");
+
+        // The first notice keeps the text between its two images, each of which it places below the text.
+        run.Do("click Btt_ok_detail0");
+        run.WaitUntil(() => run.Text("notice_txt(Clone)content") is { Length: > 0 });
+        Assert.Equal("Before: between, after.", run.Text("notice_txt(Clone)content"));
+        Assert.NotNull(run.Player.Find("notice_pic(Clone)1"));
     }
 
     [Fact]
