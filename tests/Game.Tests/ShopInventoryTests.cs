@@ -71,6 +71,24 @@ public class ShopInventoryTests
         run.WaitUntil(() => run.Text("popup_item_name_Shop_Popup") == "Gems");
     }
 
+    // Upgrading an item of a lower chapter than the player's (the bow at chapter 0; stage 1 is chapter 1) asks first to
+    // raise its chapter; OK sends the chapter-up, which the game server charges in gold.
+    [Fact]
+    public void UpgradeBelowThePlayersChapterSendsTheChapterUp()
+    {
+        using var servers = new StandInServers(Data("{ \"uidx\": 1, \"idx\": 1, \"kind\": 1, \"level\": 1,",
+            "{ \"uidx\": 1, \"idx\": 1, \"kind\": 1, \"level\": 0,"));
+        var run = Lobby();
+        run.OpenEgg();
+        run.Do("click Btt_inventory");
+        run.WaitUntil(() => run.Text("txt_item_title902") == "Hunter Bow");
+        run.Do("click Btt_inven_upgrade", "click Btt_upgrade");
+        Assert.Equal("Chapter up", run.Text("txt_popup_set_ok_no_contents9999"));
+        run.Do("click Btt_popup_set_ok_no_ok9999");
+        run.WaitUntil(() => run.Text("gold_count") == "4,849");
+        Assert.Contains("<- C_GS_RARITY_UP_ITEM", servers.Log);
+    }
+
     // From the lottery's top bar: a gold pack, then a life pack; a gem pack the store leaves unpaid is refused with no
     // receipt, and one the test's store pays for is saved as a receipt, reported to the game server and deleted.
     [Fact]
@@ -122,17 +140,20 @@ public class ShopInventoryTests
     }
 
     // An event (GS_C_EVENT_SHOP) shows the lobby's event button; its shop offers the event's item at the event's
-    // price, and buying it charges that price.
+    // price, and buying it charges that price. The item's option (type 5, value 190) lies at 90% of its chapter's
+    // lottery range (100 to 200), above the 80% that marks it rare.
     [Fact]
     public void EventShopSellsAtTheEventPrice()
     {
         using var servers = new StandInServers(Data("\"messages\": {",
             "\"messages\": { \"GS_C_EVENT_SHOP\": { \"eventFailIdx\": 1, \"getNum\": 3600, \"count\": [ 150 ],"
-            + " \"eggs\": [ { \"idx\": 100002, \"kind\": 2, \"level\": 2, \"point\": 1, \"kindCount\": 1 } ] },"));
+            + " \"eggs\": [ { \"idx\": 100002, \"kind\": 2, \"level\": 2, \"point\": 1, \"kindCount\": 1,"
+            + " \"kill\": [ 327870 ] } ] },"));
         var run = Lobby();
         run.WaitUntil(() => run.Shows("Btt_event"));
         run.Do("click Btt_event");
         Assert.Equal(("Scale Armor", "150"), (run.Text("txt_item_title_event0"), run.Text("txt_cost_event0")));
+        Assert.True(run.Shows("item_rare_event0"));
         run.Do("click Btt_inven_event0");
         Assert.Equal("150", run.Text("popup_txt_cost_num"));
         run.Do("click Btt_shop_buy_item");
