@@ -114,6 +114,43 @@ public class GameRuleTests
         Assert.Equal(0, names.CheckForibbdenNames("g", out _));
     }
 
+    // The lobby keeps the game server's event list (GS_C_EVENT_LIST); a gold, life or gem purchase's reply picks the
+    // list's groups of its kind and takes their event item. A new list replaces the old one with the groups picked from it.
+    [Fact]
+    public void ANewEventListDropsTheGroupsPickedFromTheOldOne()
+    {
+        var events = GameTables.Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL);
+        GameServer.CGamePacket.GS_C_EVENT_LIST List(int group, E_EVENT_TYPE type)
+        {
+            var item = new GameServer.CGamePacket.PackEvent();
+            (item.index.n, item.detail.n, item.btnType.n) = (group, group * 10, (byte)type);
+            (item.start_time.time, item.end_time.time) = (DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1));
+            var list = new GameServer.CGamePacket.GS_C_EVENT_LIST();
+            list.eventList.array = new[] { item };
+            return list;
+        }
+
+        events.SetEventList(List(1, E_EVENT_TYPE.gold_buy));
+        Assert.True(events.CheckEventEnable(E_EVENT_TYPE.gold_buy));
+        Assert.Equal(10, events.GetEventItem().iIndex);
+        events.SetEventList(List(2, E_EVENT_TYPE.life_buy));
+        Assert.True(events.CheckEventEnable(E_EVENT_TYPE.life_buy));
+        Assert.Equal(20, events.GetEventItem().iIndex);
+    }
+
+    // The logout (CUI.ReStartGame on the logout button) resets the quests' progress; the next login's quest list
+    // (GS_C_QUEST_LIST) links each quest to its prerequisite in the quest table again, so one whose prerequisite is
+    // not done stays hidden.
+    [Fact]
+    public void AfterTheLogoutsResetAQuestStillWaitsForItsPrerequisite()
+    {
+        var quests = GameTables.Control<CQuestControl>(CControl.EControlID.CI_QUEST_CONTROL);
+        quests.ResetQuest();
+        quests.SetQuestProcess(new GameServer.CGamePacket.GS_C_QUEST_LIST());
+        Assert.False(quests.QuestProcessList[1].HasPreviousQuest);
+        Assert.True(quests.QuestProcessList[2].HasPreviousQuest);   // after quest 1
+    }
+
     // AI skill choice and monster placement draw from the shared table at the server's seed.
     [Fact]
     public void RandomTableDrawsAtSeedPlusOffsetAndWraps()

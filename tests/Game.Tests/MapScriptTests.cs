@@ -93,4 +93,23 @@ public class MapScriptTests
         triggers.Update();
         Assert.Equal("destroy", b.Calls[^1]);
     }
+
+    // Hits recolour a unit's outline through a timed trigger, which on a PvP map recolours its player's item too; a
+    // source unit gone by then leaves the outline's recolour alone, without an error.
+    [Fact]
+    public void ShaderColourTriggerOnAPvpMapRunsWhenItsUnitIsGone()
+    {
+        GameTables.Control<CItemControl>(CControl.EControlID.CI_START_INIT);
+        var main = new CGameMain(CManager.EManagerID.MI_GAME_MAIN, 0f);
+        var triggers = (CTriggerManager)main.Manager(CManager.EManagerID.MI_TRIGGER_MANAGER);
+        triggers.ManagerList = main.ManagerList;
+        CGameMode mode = CSingleton<CClient>.Instance.GameMode;
+        mode.SetMapType(stMapInfo.e_Type.pvp, 0, false);
+        try
+        {
+            triggers.CreateTrigger(new CTriggerChangeShaderColor(Time.time - 2f, 1f, 99, 0, "m4story/outline", "_Color", Color.white));
+            Assert.Null(Record.Exception(() => triggers.Update()));
+        }
+        finally { mode.SetMapType(stMapInfo.e_Type.normal, 0, false); }
+    }
 }

@@ -245,6 +245,39 @@ public class StagePlayTests
         run.WaitUntil(() => Application.loadedLevelName == "select_mission_re" && run.Text("Lv_count") == "10");
     }
 
+    // The stage's wave summons its monsters; a wave placed at random over fewer regen points than its summons uses the
+    // points again once each is taken, so all of them come.
+    [Fact]
+    public void ARandomlyPlacedWaveWithMoreSummonsThanRegenPointsSummonsThemAll()
+    {
+        using var servers = new StandInServers();
+        var run = new PlayerRun("Title");
+        // This run's copy of the wave table gives stage 1's wave three summons placed at random over its one point w1.
+        string table = Path.Combine(Application.streamingAssetsPath, "Map", "wave_table.xml");
+        File.WriteAllText(table, File.ReadAllText(table).Replace(
+            "random_place=\"0\" count=\"2\" regen_delay=\"3\" remove_mon=\"0\" wave_count=\"1\" regen_1=\"w1\" regen_2=\"w2\"",
+            "random_place=\"2\" count=\"3\" regen_delay=\"3\" remove_mon=\"0\" wave_count=\"1\" regen_1=\"w1\""));
+        run.ToStageOne();
+        var units = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+        run.Do("wait 3");
+        // The script's own monster at point 1 and the wave's three.
+        Assert.Equal(4, units.UserList.Count(u => u.UnitType == CUnit.e_UnitType.monster));
+    }
+
+    // The stage's monsters walk to the player; one whose walk state is run (as its escape skills set it) runs instead.
+    [Fact]
+    public void AMonsterSetToRunRunsWhenItMoves()
+    {
+        using var servers = new StandInServers();
+        var run = new PlayerRun("Title");
+        run.ToStageOne();
+        var units = (CUnitManager)Manager(CManager.EManagerID.MI_UNIT_MANAGER);
+        run.WaitUntil(() => units.UserList.Any(u => u.UnitType == CUnit.e_UnitType.monster));
+        CUnit monster = units.UserList.First(u => u.UnitType == CUnit.e_UnitType.monster);
+        monster.MonsterInfo.m_eWalkState = CMonsterInfo.e_WalkState.run;
+        FrameUntil(run, () => monster.AnimForceState == CAnimatorController.e_State.Run);
+    }
+
     // The play's option button pauses the stage with the give-up popup: its NO plays on, its OK tells the game server
     // the game ended (C_GS_GAME_END) and goes back to the lobby.
     [Fact]
