@@ -936,8 +936,9 @@ public partial class CEventControl : CControl
     public bool CheckEventEnable(E_EVENT_TYPE eType)
     {
         bool result = false;
-        // Collects every key whose group has the requested type; it returns true if at least one
-        // does.
+        // Collects, in place of the last purchase's pick, every key whose group has the requested
+        // type; it returns true if at least one does.
+        ResetEventKey();
         foreach (int keyindex in m_EventItemList.Keys)
         {
             if (m_EventItemList[keyindex].eventType == eType)

@@ -115,25 +115,34 @@ public class GameRuleTests
     }
 
     // The lobby keeps the game server's event list (GS_C_EVENT_LIST); a gold, life or gem purchase's reply picks the
-    // list's groups of its kind and takes their event item. A new list replaces the old one with the groups picked from it.
+    // list's groups of its kind and takes their event item. A new list replaces the old one with the groups picked from it,
+    // and each purchase picks only the groups of its own kind.
     [Fact]
     public void ANewEventListDropsTheGroupsPickedFromTheOldOne()
     {
         var events = GameTables.Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL);
-        GameServer.CGamePacket.GS_C_EVENT_LIST List(int group, E_EVENT_TYPE type)
+        GameServer.CGamePacket.GS_C_EVENT_LIST List(params (int group, E_EVENT_TYPE type)[] groups)
         {
-            var item = new GameServer.CGamePacket.PackEvent();
-            (item.index.n, item.detail.n, item.btnType.n) = (group, group * 10, (byte)type);
-            (item.start_time.time, item.end_time.time) = (DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1));
             var list = new GameServer.CGamePacket.GS_C_EVENT_LIST();
-            list.eventList.array = new[] { item };
+            list.eventList.array = groups.Select(g =>
+            {
+                var item = new GameServer.CGamePacket.PackEvent();
+                (item.index.n, item.detail.n, item.btnType.n) = (g.group, g.group * 10, (byte)g.type);
+                (item.start_time.time, item.end_time.time) = (DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1));
+                return item;
+            }).ToArray();
             return list;
         }
 
-        events.SetEventList(List(1, E_EVENT_TYPE.gold_buy));
+        events.SetEventList(List((1, E_EVENT_TYPE.gold_buy)));
         Assert.True(events.CheckEventEnable(E_EVENT_TYPE.gold_buy));
         Assert.Equal(10, events.GetEventItem().iIndex);
-        events.SetEventList(List(2, E_EVENT_TYPE.life_buy));
+        events.SetEventList(List((2, E_EVENT_TYPE.life_buy)));
+        Assert.True(events.CheckEventEnable(E_EVENT_TYPE.life_buy));
+        Assert.Equal(20, events.GetEventItem().iIndex);
+
+        events.SetEventList(List((1, E_EVENT_TYPE.gold_buy), (2, E_EVENT_TYPE.life_buy)));
+        Assert.True(events.CheckEventEnable(E_EVENT_TYPE.gold_buy));
         Assert.True(events.CheckEventEnable(E_EVENT_TYPE.life_buy));
         Assert.Equal(20, events.GetEventItem().iIndex);
     }
