@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 using static TestSetup;
 
-// The boot and login answers, the lobby's own widgets, the options popup with the language list, the title's back
-// key and the alarms set at quit, each from the start through the game's own screens.
+// The boot and login answers, the lobby's own widgets, the options popup with the language list, the saved new-item
+// list, the title's back key and the alarms set at quit, each from the start through the game's own screens.
 public class BootLobbyTests
 {
     static string Handler(PlayerRun run, string button) => run.Player.Find(button).GetComponent<UIButtonMessage>().functionName;
@@ -105,6 +105,20 @@ public class BootLobbyTests
         run.Do("click Btt_option");
         Assert.Equal(new[] { "OFF", "OFF", "OFF" }, new[] { run.Text("txt_music"), run.Text("txt_SFX"), run.Text("Label_vibration") });
         Assert.Equal("English", run.Player.Find("Language_list").GetComponent<UIPopupList>().value);
+    }
+
+    // The start (the patch screen) reads the save file's new-item list: every saved item, whatever numbers its ID names
+    // carry (an empty ID0 skipped at an earlier load leaves ID1 and ID3).
+    [Fact]
+    public void StartReadsEverySavedNewItem()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(folder, "Assets", "StreamingAssets"));
+        File.WriteAllText(Path.Combine(folder, "Assets", "StreamingAssets", "save.xml"),
+            "<root><save /><option /><newitem ID1=\"5001\" ID3=\"5003\" /></root>");
+        new PlayerRun("Patch", folder);
+
+        Assert.Equal(new[] { "5001", "5003" }, CSingleton<CGlobalUI>.Instance.NewItems.Values);
     }
 
     // The title's back key opens the quit popup; it stays on a second press, and once closed it opens again filled

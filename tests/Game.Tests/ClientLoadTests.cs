@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -96,6 +97,24 @@ public class ClientLoadTests
         Assert.Equal(2, CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames("xAdminx", out string word));
         Assert.Equal(0, CSingleton<Table.CTableForbiddenNames>.Instance.CheckForibbdenNames("archer", out word));
         Assert.Equal("Guest", CLocalization.Get("script_name_guest"));   // the screen's CLocalization.Initialize: English
+    }
+
+    // On a device whose language writes decimals with a comma, the game started at the title still reads the unit
+    // control's balance table's dot decimals as written (arrow_num_table fItem_Factor="1.5", fPvPDamage="0.25").
+    [Fact]
+    public void BalanceTableDecimalsReadAsWrittenUnderACommaCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            new PlayerRun("Title");
+            Assert.True(CSingleton<CClient>.Instance.IsControlLoadComplete());
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+
+        Assert.Equal(1.5f, CUnitControl.fScaleBase);
+        Assert.Equal(0.25f, CUnitControl.fPvPDamage);
     }
 
     [Fact]

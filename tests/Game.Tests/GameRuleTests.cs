@@ -99,6 +99,23 @@ public class GameRuleTests
         Assert.Equal(CItemPrice.m_fAccessoryBoxPriceMultiplier / CUnitControl.fScaleBase, ratio, 0.01);  // both truncated
     }
 
+    // The bitmap-font label (Gulim12Text) builds a 12-pixel quad per glyph, each line 13 pixels below the one before;
+    // a line break opens a line also at the start of the text or right after another break.
+    [Fact]
+    public void BitmapLabelOpensALineAtEachBreak()
+    {
+        var label = new GameObject("label").AddComponent<Gulim12Text>();
+        label.verticalFontAlign = Gulim12Text.VerticalFontAlign.Top;
+        label.material = (Material)Resources.Load("Resource Pack/Font/gulim_12pt", typeof(Material));
+        label.material.mainTexture = new Texture2D(512, 256);   // the font's atlas (not among the Resources)
+
+        label.Text = "\n12";
+        Assert.Equal(-12f, label.GetComponent<MeshFilter>().sharedMesh.vertices[0].y);   // the top of the second line
+        label.Text = "1\n\n2";
+        Vector3[] quads = label.GetComponent<MeshFilter>().sharedMesh.vertices;
+        Assert.Equal(2 * 13f, quads[0].y - quads[4].y);                                // 2 on the third line
+    }
+
     // The nickname screens refuse a name that holds a listed word anywhere, in any case.
     [Fact]
     public void ForbiddenNameCheckFindsListedWordsInsideNames()
