@@ -98,7 +98,7 @@ public partial class CEventControl : CControl
     }
     /// <summary>
     /// Keys picked out by CheckEventEnable and searched in this order by GetEventItem; it is only
-    /// emptied by ResetEventKey or SetEventList, or trimmed by ClearEventItem.
+    /// emptied by ResetEventKey or trimmed by ClearEventItem.
     /// </summary>
     List<int> m_EventKeyList = new List<int>();      //Item List
     /// <summary>
@@ -910,9 +910,9 @@ public partial class CEventControl : CControl
     //Item Event
     public void SetEventList(CGamePacket.GS_C_EVENT_LIST eventList)
     {
-        // Each packet replaces the whole list, and the keys picked from the old one go with it.
+        // Each packet replaces the whole list; the keys picked from the old one are dropped by the
+        // next CheckEventEnable, which every purchase calls before GetEventItem.
         m_EventItemList.Clear();
-        m_EventKeyList.Clear();
         if (eventList.eventList.array != null && eventList.eventList.array.Length > 0)
         {
             for (int idx = 0; idx < eventList.eventList.array.Length; ++idx)
